@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// デバッグの設定をデバッグプレハブからバトルに送る
+public class BattleDebugCoopStart : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// キャラ経験値デバッグメニュー
+public class CharaExpDebugMenuCtrl : MonoBehaviour
+{
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// キャラ疲労デバッグメニュー
+public class CharaFatigueDebugCtrl : MonoBehaviour
+{
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// キャラ自爆デバッグメニュー
+public class CharaLeftDebugCtrl : MonoBehaviour
+{
+
+}

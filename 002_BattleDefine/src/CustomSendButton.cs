@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// デバッグ用送信用クラス
+/// </summary>
+public class CustomSendButton : MonoBehaviour {
+}

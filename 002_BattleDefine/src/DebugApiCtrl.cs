@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// デバッグ用APIコントローラ
+/// </summary>
+public class DebugApiCtrl : MonoBehaviour {
+
+}

@@ -1,0 +1,15 @@
+using System.Security.Authentication;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using LitJson;
+using Extensions;
+using SceneInstManager;
+using SerializeField.Menu.Battle;
+using Live2D;
+
+/// <summary>
+/// デバッグ用調査シーンコントローラ
+/// </summary>
+public class DebugMenuCtrl : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+#if PRODUCTION_DEBUG_TOOL
+
+using UnityEngine;
+
+public class SendPresentDebugCtrl : MonoBehaviour
+{
+   
+}
+#endif // PRODUCTION_DEBUG_TOOL//

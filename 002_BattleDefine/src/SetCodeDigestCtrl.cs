@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+//コード詳解ページのデバッグメニューEX
+public class SetCodeDigestCtrl : MonoBehaviour {
+}//SetCodeDigestCtrl
