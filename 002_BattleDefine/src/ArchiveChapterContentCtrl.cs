@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UiEffect;
 
 public class ArchiveChapterContentCtrl : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using PP2;
-using SQExt.FBList;
 using System;
 using System.Linq;
 using UnityEngine;

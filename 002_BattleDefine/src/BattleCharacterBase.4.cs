@@ -1,5 +1,3 @@
-using Common.Enum;
-using Common.Vo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
-using XUUtil;
 
 public partial class BattleCharacterBase : MonoBehaviour
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SpineAnime;
-using MaskGraphic;
 
 #if WW_DEBUG
 using UnityEditor;

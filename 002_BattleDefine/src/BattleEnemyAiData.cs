@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using SerializableDictionary;
 
 /// <summary>
 /// Enemy AI table row for one behaviour: movement, target shape and up to four conditional

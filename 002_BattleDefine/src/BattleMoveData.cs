@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDataEditor;
 
 /// <summary>
 /// One movement segment; rows sharing an id run one after another.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using DorbeZoProject;
 
 /// <summary>
 /// 背景変更ダイアログです.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Galvitia;
 
 public class CharaStatusAccessoryCtrl : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ExtensionMethods;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PandoraThreadLocal;
 
 /// <summary>
 /// Dialog comparing the equipped accessory (index 0) with the newly selected one (index 1);

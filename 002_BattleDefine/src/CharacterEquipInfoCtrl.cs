@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PandoraThreadLocal;
 
 /// <summary>
 /// Fills the viewed character's six equipment slots and marks slots locked during a continual

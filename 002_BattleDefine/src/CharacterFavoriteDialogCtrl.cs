@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DorbeZoProject;
-using Historie.OutGame.Core;
 
 /// <summary>
 /// お気に入りキャラクター設定ダイアログ.

@@ -1,4 +1,3 @@
-using Dialog.CharacterListLogic;
 using UnityEngine;
 
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorbeZoProject;
-using Historie.OutGame;
 using System;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using SakashoLibrary.Network;
 
 /// <summary>
 /// Dialog for unlocking one revise sheet with souls; Make fills it, and Update reports through

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System.Collections.Generic;
-using SA.OutGame;
 using UnityEngine;
 using UnityEngine.UI;
 using CustomizeTextParameter = ScriptCommandMessageAction.CustomizeTextParameter;

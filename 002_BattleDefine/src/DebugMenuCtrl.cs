@@ -2,10 +2,6 @@ using System.Security.Authentication;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using LitJson;
-using Extensions;
-using SceneInstManager;
-using SerializeField.Menu.Battle;
 using Live2D;
 
 /// <summary>

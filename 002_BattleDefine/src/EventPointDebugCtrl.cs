@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SerializeField.Menu.Battle;
 
 /// <summary>
 /// イベントポイントのデバッグ制御

@@ -1,5 +1,3 @@
-using SVOCore;
-using CoreData;
 
 using System.Collections.Generic;
 using MiniJSON;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SakashoAPIRequest;
 using MiniJSON;
 using System;
 using System.Linq.Expressions;
 using System.Linq;
-using Network;
 
 public class FollowProxy
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SerializeField.Menu.Battle;
 
 /// <summary>
 /// 撓みBoxガチャの確率調整用のデバッグ機能

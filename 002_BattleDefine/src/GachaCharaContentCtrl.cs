@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using Spine;
 using System;
 using System.Collections.Generic;
-using SAConfig;
-using Save;
 
 public class GachaCharaContentCtrl : BaseGachaInfoContent
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using System;
 using System.Text;
-using ExtensionMethods;
 
 // ガチャ
 public class GachaProxy

@@ -1,4 +1,3 @@
-using DeviceKit;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Security.Authentication;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
-using Gsc.App;
-using Gsc.Network;
-using SceneInstManager;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 using UnityEngine.UI;
 using DG.Tweening;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Gsc;
 
-using UnitySprite;
 
 /** @defgroup NewsboxProxy お知らせ系API
 

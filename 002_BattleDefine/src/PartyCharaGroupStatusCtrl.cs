@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SmartDeviceBattleScene;
 
 //*****************************************************
 // 一番下に出る、ステータスコントロール.

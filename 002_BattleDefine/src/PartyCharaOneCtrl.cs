@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SmartDeviceBattleScene;
 
 //*************************************************************
 // 編成の画面にいる、編成キャラ一つのコントロール.

@@ -2,8 +2,6 @@ using UnityEngine;
 using MiniJSON;
 using System.Collections.Generic;
 using System;
-using Star;
-using Star.runtime;
 
 /// <summary>
 /// Client calls for the gift inbox. Each call sets its BaseProxy's m_callback_task_finish on both

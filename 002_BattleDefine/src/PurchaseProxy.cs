@@ -2,8 +2,6 @@ using UnityEngine;
 using MiniJSON;
 using System.Collections.Generic;
 using System;
-using Star;
-using Star.runtime;
 
 /// <summary>
 /// ゲーム内通貨(pg=0)決済コードをまとめたクラス

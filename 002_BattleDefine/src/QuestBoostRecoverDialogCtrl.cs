@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 public class QuestBoostRecoverDialogCtrl : MonoBehaviour, IInfiniteScrollSetup

@@ -1,5 +1,3 @@
-using ValraLix;
-using ValraLix.Net.API;
 using System;
 using System.Collections;
 using System.Collections.Generic;

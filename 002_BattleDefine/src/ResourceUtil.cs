@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Text;
-using Message;
 using UnityEngine;
 using UnityEngine.UI;
-using SpineS;
 
 /// <summary>
 /// アセットの使用箇所ごとに一つの「LoadXXXX」メソッドを用意すること

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using AccessoryListCtrlCallback;
-using AccessoryUnderInfoCtrlCallback;
-using AccessoryPowerUpCtrlCallback;
-using AccessoryLimitOverCtrlCallback;
-using SerializeJson;
-using SimpleJSON;
 
 //! アクセサリ画面シーン制御.
 public partial class SQ_AccessoryCtrl : MonoBehaviour

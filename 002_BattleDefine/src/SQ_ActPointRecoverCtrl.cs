@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SAS7;
-using StoryMessageWindow;
 
 //---------------------------------------------------------------------------------------
 /** 

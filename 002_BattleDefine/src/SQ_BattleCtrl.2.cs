@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameEvent;
-using IngameDebugConsole;
 
 public partial class SQ_BattleCtrl:
     MonoBehaviour

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using ObjectSerializeExtension;
-using TouchBase;
-using ConstParameter;
-using BattleParameters;
 using  LeaderLog;
 
 public partial class SQ_BattleCtrl :  MonoBehaviour

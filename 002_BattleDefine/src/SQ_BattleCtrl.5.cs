@@ -2,16 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using PriFramework;
-using PriStaticData;
-using PriStaticData.Battle;
-using PriResource;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using SakashoAPI;
-using SakashoUtil;
-using ExternalAssets;
 
 #pragma warning disable CS1060
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Sakasho;
 using System;
-using Extensions;
 
 public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
 {

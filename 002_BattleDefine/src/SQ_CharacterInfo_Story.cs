@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SQ;
 
 
 public class SQ_CharacterInfo_Story : SQ_CharacterInfo_Base

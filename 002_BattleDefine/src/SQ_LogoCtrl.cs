@@ -1,19 +1,10 @@
 using System.Threading.Tasks;
 using System.Collections;
-using Stores.User;
-using SimpleJSON;
 using Firebase.Messaging;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UIWidgets;
-using RO;
-using Outgame;
 
-using Tools;
-using Wizard;
-using Town;
-using Box;
 using DG.Tweening;
 
 /// <summary>

@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using DatabaseResources;
-using FoldHread;
 using SakashoAPI;
-using GuardPropertySystem;
 using System.Linq;
 
 

@@ -1,16 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SakashoAPI;
-using Message;
-using ItemInfo;
-using GuardPropertySpace;
-using CharaInfo;
 using Photon;
-using TutorialInfo;
-using ShopInfo;
-using ServerDateTimeInfo;
-using CommonDialogInfo;
-using ProductInfo;
 
 public partial class SQ_QuestPageCtrl : MonoBehaviour
 {

@@ -1,8 +1,4 @@
-using DeviceKit;
-using SmartPhone;
-using SmartPhone_Quest;
 using UnityEngine;
-using UnitySteer2D;
 
 public partial class SQ_QuestPageCtrl : MonoBehaviour
 {

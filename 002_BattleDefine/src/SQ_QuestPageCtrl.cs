@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SaveDataUtility;
 using UnityEngine;
 using UnityEngine.UI;
 public partial class SQ_QuestPageCtrl : MonoBehaviour

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Firebase.Analytics;
-using SpineActionEnumManager;
 using UnityEngine;
 using UnityEngine.UI;
 

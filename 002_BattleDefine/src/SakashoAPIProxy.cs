@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 #if UNITY_PURCHASING
-using UnityEngine.Purchasing;
 #endif
 
 public class SakashoAPIProxy

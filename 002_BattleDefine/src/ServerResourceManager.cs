@@ -1,10 +1,8 @@
 using UnityEngine;    // MonoBehaviour Vector2
-using SimpleSpriteAnimator;
 using System.Collections;    // IEnumerator
 using System.Collections.Generic;    // List<>
 using System;
 using UnityEngine.UI;
-using SA.OutGame;
 using System.IO;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TownData;
 
 /// <summary>
 /// 引き継ぎのロジック.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using UnityEngine.Purchasing;
 
 
 public class UserLevelUpDialogCtrl : StandardDialogCtrl

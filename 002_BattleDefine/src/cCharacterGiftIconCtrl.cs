@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AdventureUnityPrototechType;
 
 /// <summary>
 /// プレゼント画面のキャラリスト

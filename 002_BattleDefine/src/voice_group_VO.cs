@@ -4,11 +4,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Serialization;
 using GuardProperty;
-using Valderio;
-using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Time;
-using CodeStage.AntiCheat.Storage;
-using CodeStage.AntiCheat.Detectors;
 /// <summary>
 /// Container asset for the voice group table; both loops delegate to each element in list order.
 /// </summary>
