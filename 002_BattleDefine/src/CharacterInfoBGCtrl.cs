@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// キャラクター情報画面（スタンド部分）のキャラクターと背景を管理する

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using Rect = UnityEngine.Rect;
 using Object = System.Object;
 
