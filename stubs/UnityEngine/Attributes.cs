@@ -23,8 +23,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type requiredComponent) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { }
+        internal readonly Type[] m_Types;
+        public RequireComponent(Type requiredComponent) { m_Types = new[] { requiredComponent }; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Types = new[] { requiredComponent, requiredComponent2 }; }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

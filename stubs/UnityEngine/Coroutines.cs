@@ -1,9 +1,74 @@
-// Stand-in for UnityEngine yield instructions (Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation ...) (Unity engine).
+// Stand-in for UnityEngine yield instructions (Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitUntil, WaitWhile, AsyncOperation) (Unity engine).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { public WaitForSeconds(float seconds) { } }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Routine;
+        internal string m_MethodName;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal bool m_Done;
+        internal object m_Wait;            // what the coroutine waits on
+        internal float m_Until;            // for WaitForSeconds
+        internal int m_YieldFrame;         // frame of the last yield
+        internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
+        internal Coroutine() { }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public class AsyncOperation : YieldInstruction { }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => m_Predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_Done;
+        internal float m_Progress;
+        internal Action m_OnDone;
+        public bool isDone => m_Done;
+        public float progress => m_Done ? 1f : m_Progress;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal void Finish()
+        {
+            if (m_Done) return;
+            m_Done = true; m_Progress = 1f;
+            m_OnDone?.Invoke();
+            completed?.Invoke(this);
+        }
+    }
 }

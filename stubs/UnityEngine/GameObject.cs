@@ -1,7 +1,108 @@
-// Stand-in for UnityEngine.GameObject (Unity engine): a node of the scene holding components.
+// Stand-in for UnityEngine.GameObject (Unity engine): a node of the scene holding components, active state, tag and layer.
+using System;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
 namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal Transform m_Transform;
+        internal bool m_ActiveSelf = true;
+        internal int m_Scene;          // handle of the scene this object belongs to (0: none, an asset)
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, null) { }
+        public GameObject(string name, params Type[] components)
+        {
+            RawName = name;
+            m_Scene = Engine.SceneForNewObjects;
+            bool rect = false;
+            if (components != null) foreach (Type t in components) rect |= t == typeof(RectTransform);
+            m_Transform = rect ? new RectTransform() : new Transform();
+            m_Transform.m_GameObject = this;
+            m_Components.Add(m_Transform);
+            if (components != null)
+                foreach (Type t in components)
+                    if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool rectTransform, int scene)
+        {
+            RawName = name;
+            m_Scene = scene;
+            m_Transform = rectTransform ? new RectTransform() : new Transform();
+            m_Transform.m_GameObject = this;
+            m_Components.Add(m_Transform);
+        }
+
+        public Transform transform => m_Transform;
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool activeSelf => m_ActiveSelf;
+        public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
+        public bool CompareTag(string t) => tag == t;
+        public bool GetActive() => m_ActiveSelf;
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value || m_Destroyed) return;
+            bool was = activeInHierarchy;
+            m_ActiveSelf = value;
+            Lifecycle.ActiveChanged(this, was);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type) => Lifecycle.AddComponent(this, type);
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
+            return null;
+        }
+        public T[] GetComponents<T>() => Hierarchy.Collect<T>(this, false, true, false).ToArray();
+        public Component[] GetComponents(Type type) => Hierarchy.Collect(this, type, false, true, false).ToArray();
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) { var l = Hierarchy.Collect<T>(this, true, includeInactive, true); return l.Count > 0 ? l[0] : default; }
+        public Component GetComponentInChildren(Type type) { var l = Hierarchy.Collect(this, type, true, false, true); return l.Count > 0 ? l[0] : null; }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Collect<T>(this, true, includeInactive, false).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Hierarchy.Collect(this, type, true, includeInactive, false).ToArray();
+        public T GetComponentInParent<T>() => (T)(object)Hierarchy.InParent(this, typeof(T));
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => Messages.Send(this, methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => Messages.Send(this, methodName, null, options);
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (Transform t in Hierarchy.Subtree(m_Transform)) if (t.gameObject.activeInHierarchy) Messages.Send(t.gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public static GameObject Find(string name) => Hierarchy.FindGameObject(name);
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (GameObject go in Engine.AllGameObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
+            return list.ToArray();
+        }
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Plane || type == PrimitiveType.Quad || type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            return go;
+        }
     }
 }

@@ -1,12 +1,55 @@
-// Stand-in for UnityEngine physics (Rigidbody, Collider, Physics, Ray, RaycastHit, Plane, LayerMask) (Unity engine): holds values, simulates nothing.
+// Stand-in for UnityEngine physics (Rigidbody, Collider, Physics, Ray, RaycastHit, LayerMask) (Unity engine): hold values; nothing is simulated and no ray hits.
 namespace UnityEngine
 {
-    public class Rigidbody : Component { }
-    public class Collider : Component { }
-    public class BoxCollider : Collider { }
-    public static class Physics { }
-    public struct Ray { }
-    public struct RaycastHit { }
-    public struct Plane { }
-    public struct LayerMask { }
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public void MovePosition(Vector3 position) => transform.position = position;
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 center { get; set; }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = default; return false; }
+    }
+
+    public struct Ray
+    {
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get; set; }
+        public Vector3 GetPoint(float distance) => origin + direction * distance;
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+    }
+
+    public struct LayerMask
+    {
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public int value { get; set; }
+        public static int NameToLayer(string layerName) => System.Array.IndexOf(s_Names, layerName);
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int i) => new LayerMask { value = i };
+    }
 }

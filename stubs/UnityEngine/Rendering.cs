@@ -1,30 +1,335 @@
-// Stand-in for UnityEngine rendering classes (Renderer, Camera, Material, Shader, Texture, Sprite, Canvas ...) (Unity engine): hold values, draw nothing.
+// Stand-in for UnityEngine rendering classes (Renderer, Camera, Material, Shader, Texture, Sprite, Canvas, ParticleSystem ...) (Unity engine): hold the values set on them, draw nothing.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-    public class Renderer : Component { }
+    public class Renderer : Component
+    {
+        Material[] m_Materials = { new Material((Shader)null) { name = "Default-Material" } };
+        public bool enabled { get; set; } = true;
+        public Material material { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
+    public class MeshFilter : Component { }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] m_Positions = new Vector3[2];
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
+        public Vector3 GetPosition(int index) => m_Positions[index];
+    }
+
     public class ParticleSystemRenderer : Renderer { }
-    public class ParticleSystem : Component { }
-    public class Camera : Behaviour { }
-    public class Light : Behaviour { }
-    public class Material : Object { }
-    public class Shader : Object { }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
-    public class RenderTexture : Texture { }
-    public class WebCamTexture : Texture { }
-    public struct WebCamDevice { }
-    public class Sprite : Object { }
+
+    public class ParticleSystem : Component
+    {
+        float m_SimulationSpeed = 1f;
+        bool m_Playing;
+        Burst[] m_Bursts = new Burst[0];
+
+        public struct Burst
+        {
+            public float time { get; set; }
+            public short minCount { get; set; }
+            public short maxCount { get; set; }
+        }
+        public struct MainModule
+        {
+            readonly ParticleSystem m_System;
+            internal MainModule(ParticleSystem s) { m_System = s; }
+            public float simulationSpeed { get => m_System.m_SimulationSpeed; set => m_System.m_SimulationSpeed = value; }
+        }
+        public struct EmissionModule
+        {
+            readonly ParticleSystem m_System;
+            internal EmissionModule(ParticleSystem s) { m_System = s; }
+            public int GetBursts(Burst[] bursts)
+            {
+                int n = Math.Min(bursts.Length, m_System.m_Bursts.Length);
+                Array.Copy(m_System.m_Bursts, bursts, n);
+                return n;
+            }
+            public void SetBursts(Burst[] bursts) => m_System.m_Bursts = (Burst[])bursts.Clone();
+        }
+
+        public MainModule main => new MainModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+        public bool playOnAwake { get; set; } = true;
+        public float playbackSpeed { get => m_SimulationSpeed; set => m_SimulationSpeed = value; }
+        public float gravityModifier { get; set; }
+        public bool isPlaying => m_Playing;
+        public void Play() => m_Playing = true;
+        public void Play(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.m_Playing = true; }
+        public void Stop() => m_Playing = false;
+        public void Stop(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.m_Playing = false; }
+    }
+
+    public class Camera : Behaviour
+    {
+        static readonly List<Camera> s_All = new List<Camera>();
+        public Camera() { s_All.Add(this); }
+
+        // the first live, enabled camera tagged MainCamera
+        public static Camera main
+        {
+            get
+            {
+                s_All.RemoveAll(c => c.m_Destroyed);
+                foreach (Camera c in s_All) if (c.gameObject != null && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+        public float fieldOfView { get; set; } = 60f;
+        public float aspect { get; set; } = (float)Screen.width / Screen.height;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public RenderTexture targetTexture { get; set; }
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        // Projection as Unity's camera does it: perspective or orthographic, screen origin bottom left.
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = transform.InverseTransformPoint(p);
+            float halfH = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            if (halfH == 0f) halfH = 1e-6f;
+            float halfW = halfH * aspect;
+            return new Vector3((v.x / halfW * 0.5f + 0.5f) * pixelWidth, (v.y / halfH * 0.5f + 0.5f) * pixelHeight, v.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            float halfH = orthographic ? orthographicSize : s.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfW = halfH * aspect;
+            var local = new Vector3((s.x / pixelWidth - 0.5f) * 2f * halfW, (s.y / pixelHeight - 0.5f) * 2f * halfH, s.z);
+            return transform.TransformPoint(local);
+        }
+        public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z));
+        public Ray ScreenPointToRay(Vector3 s)
+        {
+            Vector3 far = ScreenToWorldPoint(new Vector3(s.x, s.y, orthographic ? nearClipPlane + 1f : 1f));
+            Vector3 origin = orthographic ? ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)) : transform.position;
+            return new Ray(origin, far - origin);
+        }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; foreach (var p in source.m_Props) m_Props[p.Key] = p.Value; name = source.name; }
+        internal Material() { }
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; } = 2000;
+        public void SetFloat(string n, float v) => m_Props[n] = v;
+        public float GetFloat(string n) => m_Props.TryGetValue(n, out object v) && v is float f ? f : 0f;
+        public void SetInt(string n, int v) => m_Props[n] = (float)v;
+        public int GetInt(string n) => (int)GetFloat(n);
+        public void SetColor(string n, Color v) { if (n == "_Color") color = v; else m_Props[n] = v; }
+        public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
+        public void SetTexture(string n, Texture v) { if (n == "_MainTex") mainTexture = v; else m_Props[n] = v; }
+        public Texture GetTexture(string n) => n == "_MainTex" ? mainTexture : m_Props.TryGetValue(n, out object v) ? v as Texture : null;
+        public void SetVector(string n, Vector4 v) => m_Props[n] = v;
+        public bool HasProperty(string n) => n == "_Color" || n == "_MainTex" || m_Props.ContainsKey(n);
+    }
+
+    public class Shader : Object
+    {
+        internal Shader() { }
+        static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
+        // every shader name is found: a blank shader of that name
+        public static Shader Find(string name)
+        {
+            if (!s_Shaders.TryGetValue(name, out Shader s)) s_Shaders[name] = s = new Shader { name = name };
+            return s;
+        }
+    }
+
+    public class Texture : Object
+    {
+        internal int m_Width = 2, m_Height = 2;
+        internal Texture() { }
+        public virtual int width { get => m_Width; set => m_Width = value; }
+        public virtual int height { get => m_Height; set => m_Height = value; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        Color32[] m_Pixels;
+        internal Texture2D() { }
+        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        static Texture2D s_White;
+        public static Texture2D whiteTexture => s_White ??= new Texture2D(4, 4) { name = "white" };
+        Color32[] Pixels => m_Pixels ??= new Color32[Math.Max(0, m_Width * m_Height)];
+        public Color GetPixel(int x, int y) => m_Width <= 0 || m_Height <= 0 ? Color.clear : (Color)Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = c; }
+        public void Apply() { }
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        // The bytes are kept, the picture is not decoded: a PNG's size is read from its header.
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24) return false;
+            if (data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+                m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+                m_Pixels = null;
+            }
+            return true;
+        }
+        public byte[] EncodeToPNG() => new byte[0];
+        public byte[] EncodeToJPG() => new byte[0];
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
+        public static RenderTexture active { get; set; }
+        public bool Create() => true;
+        public void Release() { }
+    }
+
+    public class WebCamTexture : Texture
+    {
+        bool m_Playing;
+        public WebCamTexture() { }
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) { m_Width = requestedWidth; m_Height = requestedHeight; }
+        public static WebCamDevice[] devices => new WebCamDevice[0];   // no camera here
+        public bool isPlaying => m_Playing;
+        public int videoRotationAngle => 0;
+        public bool videoVerticallyMirrored => false;
+        public void Play() => m_Playing = true;
+        public void Stop() => m_Playing = false;
+    }
+
+    public struct WebCamDevice
+    {
+        public string name { get; set; }
+        public bool isFrontFacing { get; set; }
+    }
+
+    public class Sprite : Object
+    {
+        internal Sprite() { }
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+    }
+
     public class Mesh : Object { }
-    public class Font : Object { }
-    public sealed class Canvas : Behaviour { }
-    public sealed class CanvasGroup : Behaviour { }
-    public sealed class CanvasRenderer : Component { }
-    public class RectOffset { }
-    public static class QualitySettings { }
-    public static class Gizmos { }
-    public class GUIStyle { }
-    public class GUIStyleState { }
+
+    public class Font : Object
+    {
+        public static event Action<Font> textureRebuilt;
+        internal static void RaiseTextureRebuilt(Font f) => textureRebuilt?.Invoke(f);
+        public int fontSize { get; set; } = 14;
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public bool overrideSorting { get; set; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public float scaleFactor { get; set; } = 1f;
+        public float planeDistance { get; set; } = 100f;
+        public bool pixelPerfect { get; set; }
+        public Canvas rootCanvas { get { Canvas top = this; foreach (Canvas c in GetComponentsInParent()) top = c; return top; } }
+        Canvas[] GetComponentsInParent()
+        {
+            var list = new List<Canvas>();
+            for (Transform t = transform; t != null; t = t.parent) { Canvas c = t.GetComponent<Canvas>(); if (c != null) list.Add(c); }
+            return list.ToArray();
+        }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+    public sealed class CanvasRenderer : Component
+    {
+        Color m_Color = Color.white;
+        public void SetColor(Color color) => m_Color = color;
+        public Color GetColor() => m_Color;
+        public void SetAlpha(float alpha) => m_Color.a = alpha;
+        public float GetAlpha() => m_Color.a;
+        public bool cull { get; set; }
+    }
+
+    public class RectOffset
+    {
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+        public int horizontal => left + right;
+        public int vertical => top + bottom;
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment { get; set; }
+        public int fontSize { get; set; }
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+    }
+
+    public class GUIStyleState
+    {
+        public Texture2D background { get; set; }
+        public Color textColor { get; set; } = Color.black;
+    }
 }

@@ -1,18 +1,150 @@
-// Stand-in for UnityEngine runtime services (Debug, Time, Application, Screen, Input, SystemInfo, PlayerPrefs, JsonUtility ...) (Unity engine).
+// Stand-in for UnityEngine runtime services (Debug, Time, Application, Screen, Input, SystemInfo, Handheld ...) (Unity engine): plain desktop values; logs go to standard output.
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+
 namespace UnityEngine
 {
-    public static class Debug { }
-    public static class Time { }
-    public static class Application { }
-    public static class Screen { }
-    public static class Input { }
-    public struct Touch { }
-    public static class SystemInfo { }
-    public static class PlayerPrefs { }
-    public static class JsonUtility { }
-    public static class Handheld { }
-    public static class SleepTimeout { }
+    public static class Debug
+    {
+        static void Write(string kind, object message)
+        {
+            Console.Out.WriteLine(kind.Length > 0 ? kind + ": " + message : message?.ToString() ?? "Null");
+            Console.Out.Flush();
+        }
+        public static void Log(object message) => Write("", message);
+        public static void Log(object message, Object context) => Write("", message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning", message);
+        public static void LogWarning(object message, Object context) => Write("Warning", message);
+        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
+        public static void LogError(object message) => Write("Error", message);
+        public static void LogError(object message, Object context) => Write("Error", message);
+        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
+        public static void LogException(Exception exception) => Write("Exception", exception);
+        public static void LogException(Exception exception, Object context) => Write("Exception", exception);
+        public static bool isDebugBuild => true;
+    }
+
+    public static class Time
+    {
+        internal static float m_FixedTime;
+        static float s_Time, s_Unscaled, s_Delta, s_UnscaledDelta;
+        static int s_Frame;
+        internal static void Advance(float step)
+        {
+            s_Frame++;
+            s_UnscaledDelta = step;
+            s_Delta = Math.Min(step, maximumDeltaTime) * timeScale;
+            s_Time += s_Delta;
+            s_Unscaled += step;
+        }
+        public static float time => s_Time;
+        public static float deltaTime => s_Delta;
+        public static float smoothDeltaTime => s_Delta;
+        public static float unscaledDeltaTime => s_UnscaledDelta;
+        public static float unscaledTime => s_Unscaled;
+        public static float realtimeSinceStartup => s_Unscaled;
+        public static float timeSinceLevelLoad => s_Time;
+        public static int frameCount => s_Frame;
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+    }
+
+    public static class Application
+    {
+        public static bool isPlaying => true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static string dataPath => Engine.DataPath;
+        public static string persistentDataPath => Engine.DataPath;
+        public static string streamingAssetsPath => Path.Combine(Engine.DataPath, "StreamingAssets");
+        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "GameCache");
+        public static int targetFrameRate { get; set; } = -1;
+        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+        public static void Quit() => Engine.QuitRequested = true;
+    }
+
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+        public static float dpi => 96f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    // No keyboard, mouse or touch screen is read: nothing is pressed or touched.
+    public static class Input
+    {
+        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 acceleration => new Vector3(0f, 0f, -1f);
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static int touchCount => 0;
+        public static Touch[] touches => new Touch[0];
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
+        public static string[] GetJoystickNames() => new string[0];
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier => "standin-device";
+        public static string deviceModel => "Desktop";
+        public static string deviceName => Environment.MachineName;
+        public static DeviceType deviceType => DeviceType.Desktop;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int systemMemorySize => 8192;
+    }
+
+    public static class Handheld
+    {
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
+    }
+
     public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
-    public class AndroidJavaObject : System.IDisposable { public void Dispose() { } }
-    public class AndroidJavaClass : AndroidJavaObject { }
+
+    // No Java runtime here: calls answer with default values.
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => default;
+        public T GetStatic<T>(string fieldName) => default;
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) => default;
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
 }

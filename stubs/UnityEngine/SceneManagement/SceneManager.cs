@@ -1,7 +1,57 @@
-// Stand-in for UnityEngine.SceneManagement (Unity engine): scene loads built from the table the start hands over.
+// Stand-in for UnityEngine.SceneManagement (Unity engine): scene loads built from the table the start hands over (UnityEngine.StandIn.Engine.RegisterScene).
+using System;
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { }
-    public struct Scene { }
     public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        readonly int m_Handle;
+        internal Scene(int handle) { m_Handle = handle; }
+        Engine.SceneData Data => Engine.Data(m_Handle);
+        public string name => Data?.Name;
+        public int buildIndex => Data?.BuildIndex ?? -1;
+        public bool isLoaded => Data != null && Data.Loaded;
+        public bool IsValid() => Data != null;
+        public int rootCount => Data?.Roots.Count ?? 0;
+        public GameObject[] GetRootGameObjects() => Data != null ? Data.Roots.ToArray() : new GameObject[0];
+        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
+        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
+        public override bool Equals(object o) => o is Scene s && s.m_Handle == m_Handle;
+        public override int GetHashCode() => m_Handle;
+    }
+
+    public static class SceneManager
+    {
+        public static event Action<Scene, Scene> activeSceneChanged;
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        internal static void RaiseActiveSceneChanged(Scene from, Scene to)
+        {
+            try { activeSceneChanged?.Invoke(from, to); } catch (Exception e) { Debug.LogException(e); }
+        }
+        internal static void RaiseSceneLoaded(Scene s, LoadSceneMode mode)
+        {
+            try { sceneLoaded?.Invoke(s, mode); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        public static Scene GetActiveScene() => new Scene(Engine.s_Active.Handle);
+        public static int sceneCount => Engine.s_Scenes.Count;
+
+        // The load completes at the end of the frame, as in Unity.
+        public static void LoadScene(string sceneName) => Engine.QueueLoad(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(Engine.SceneName(sceneBuildIndex), mode);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode);
+
+        public static bool UnloadScene(string sceneName)
+        {
+            foreach (Engine.SceneData s in Engine.s_Scenes.ToArray())
+                if (s.Name == sceneName) { Engine.Unload(s); return true; }
+            return false;
+        }
+    }
 }

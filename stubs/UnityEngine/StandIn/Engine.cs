@@ -1,0 +1,261 @@
+// Not part of Unity's API: the stand-in's frame loop, scene table and data-folder setting, driven by the start (Unity engine stand-in).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine.StandIn
+{
+    public static class Engine
+    {
+        // ---- settings the start may set ----
+
+        /// Length of one frame in seconds; Time advances by this step each frame (times Time.timeScale).
+        public static float FrameTime { get; set; } = 1f / 60f;
+
+        static string s_DataPath;
+        /// The data folder that Resources, AssetBundle, TextAsset and PlayerPrefs read from:
+        /// environment variable GAME_DATA_DIR, else ./GameData; the start may set it.
+        public static string DataPath
+        {
+            get => s_DataPath ??= Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_DIR") is string e && e.Length > 0 ? e : "GameData");
+            set => s_DataPath = value == null ? null : Path.GetFullPath(value);
+        }
+
+        /// Set when the game called Application.Quit.
+        public static bool QuitRequested { get; internal set; }
+
+        // ---- scene table ----
+
+        internal static readonly List<string> s_SceneNames = new List<string>();
+        static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
+
+        /// Registers a scene: its builder creates the scene's root objects (new GameObject, AddComponent, field values);
+        /// Awake/OnEnable run after the builder returns, as after a scene file is read. Build index = order of registration.
+        public static void RegisterScene(string name, Action builder)
+        {
+            if (!s_Builders.ContainsKey(name)) s_SceneNames.Add(name);
+            s_Builders[name] = builder;
+        }
+
+        // ---- frame loop ----
+
+        public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
+
+        public static void RunFrame()
+        {
+            Time.Advance(FrameTime);
+            while (Time.m_FixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.m_FixedTime += Time.fixedDeltaTime;
+                Call("FixedUpdate", true);
+                Scheduler.Resume(2);
+            }
+            foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray())
+                if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Messages.Message(b, "Start"); }
+            Call("Update", true);
+            Scheduler.RunInvokes();
+            Scheduler.Resume(0);
+            Call("LateUpdate", true);
+            Scheduler.Resume(1);
+            ProcessDestroys();
+            ProcessSceneLoads();
+        }
+
+        static void Call(string message, bool startedOnly)
+        {
+            foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray())
+                if ((!startedOnly || b.m_Started) && b.isActiveAndEnabled && Messages.Has(b, message)) Messages.Message(b, message);
+        }
+
+        /// Calls OnApplicationQuit on every live behaviour and writes PlayerPrefs, as Unity does on exit.
+        public static void Shutdown()
+        {
+            Call("OnApplicationQuit", false);
+            PlayerPrefs.Save();
+        }
+
+        // ---- destruction ----
+
+        static readonly List<(Object obj, float at)> s_Timed = new List<(Object, float)>();
+        static readonly List<Object> s_Pending = new List<Object>();
+
+        internal static void QueueDestroy(Object obj, float t)
+        {
+            if (t > 0f) { s_Timed.Add((obj, Time.time + t)); return; }
+            if (obj.m_DestroyPending) return;
+            obj.m_DestroyPending = true;
+            s_Pending.Add(obj);
+        }
+
+        static void ProcessDestroys()
+        {
+            for (int i = s_Timed.Count - 1; i >= 0; i--)
+                if (Time.time >= s_Timed[i].at) { QueueDestroy(s_Timed[i].obj, 0f); s_Timed.RemoveAt(i); }
+            while (s_Pending.Count > 0)
+            {
+                Object[] batch = s_Pending.ToArray();
+                s_Pending.Clear();
+                foreach (Object o in batch) DestroyNow(o);
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj.m_Destroyed) return;
+            switch (obj)
+            {
+                case GameObject go: Lifecycle.DestroyGameObject(go); break;
+                case Transform t: Debug.LogError("Destroying the transform component is not allowed."); obj.m_DestroyPending = false; break;
+                case Component c: Lifecycle.DestroyComponent(c); break;
+                default: obj.m_Destroyed = true; break;
+            }
+        }
+
+        // ---- scenes and their roots ----
+
+        internal sealed class SceneData
+        {
+            public int Handle; public string Name; public int BuildIndex; public bool Loaded = true;
+            public readonly List<GameObject> Roots = new List<GameObject>();
+        }
+
+        static int s_NextHandle = 3;
+        static readonly SceneData s_Ddol = new SceneData { Handle = 1, Name = "DontDestroyOnLoad", BuildIndex = -1 };
+        internal static readonly List<SceneData> s_Scenes = new List<SceneData> { new SceneData { Handle = 2, Name = "", BuildIndex = -1 } };
+        internal static SceneData s_Active = s_Scenes[0];
+        static SceneData s_Building;
+
+        internal static int SceneForNewObjects => (s_Building ?? s_Active).Handle;
+
+        internal static SceneData Data(int handle)
+        {
+            if (handle == s_Ddol.Handle) return s_Ddol;
+            foreach (SceneData s in s_Scenes) if (s.Handle == handle) return s;
+            return null;
+        }
+
+        internal static void AddRoot(GameObject go)
+        {
+            if (go.m_Scene == 0) return;
+            SceneData s = Data(go.m_Scene);
+            if (s == null) { s = s_Active; SetScene(go.transform, s.Handle); }
+            if (!s.Roots.Contains(go)) s.Roots.Add(go);
+        }
+
+        internal static void RemoveRoot(GameObject go) => Data(go.m_Scene)?.Roots.Remove(go);
+        internal static int RootIndex(GameObject go) => Data(go.m_Scene)?.Roots.IndexOf(go) ?? 0;
+
+        internal static void SetScene(Transform t, int handle)
+        {
+            foreach (Transform x in Hierarchy.Subtree(t)) x.gameObject.m_Scene = handle;
+        }
+
+        internal static IEnumerable<GameObject> Roots()
+        {
+            var all = new List<GameObject>();
+            foreach (SceneData s in s_Scenes) all.AddRange(s.Roots);
+            all.AddRange(s_Ddol.Roots);
+            return all;
+        }
+
+        internal static IEnumerable<GameObject> AllGameObjects()
+        {
+            foreach (GameObject root in Roots())
+                foreach (Transform t in Hierarchy.Subtree(root.transform))
+                    if (!t.gameObject.m_Destroyed) yield return t.gameObject;
+        }
+
+        internal static IEnumerable<Object> FindObjects(Type type)
+        {
+            foreach (GameObject go in AllGameObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) yield return go;
+                foreach (Component c in go.m_Components.ToArray())
+                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+        }
+
+        internal static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go == null) return;
+            if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            RemoveRoot(go);
+            SetScene(go.transform, s_Ddol.Handle);
+            s_Ddol.Roots.Add(go);
+        }
+
+        // ---- scene loading ----
+
+        sealed class LoadRequest { public string Name; public LoadSceneMode Mode; public AsyncOperation Op; }
+        static readonly List<LoadRequest> s_Loads = new List<LoadRequest>();
+
+        internal static string SceneName(int buildIndex) => buildIndex >= 0 && buildIndex < s_SceneNames.Count ? s_SceneNames[buildIndex] : null;
+
+        internal static AsyncOperation QueueLoad(string name, LoadSceneMode mode)
+        {
+            if (name == null || !s_Builders.ContainsKey(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return null;
+            }
+            var op = new AsyncOperation { m_Progress = 0.9f };
+            s_Loads.Add(new LoadRequest { Name = name, Mode = mode, Op = op });
+            return op;
+        }
+
+        static void ProcessSceneLoads()
+        {
+            while (s_Loads.Count > 0)
+            {
+                LoadRequest r = s_Loads[0];
+                if (!r.Op.allowSceneActivation) return;   // held at progress 0.9, as Unity does
+                s_Loads.RemoveAt(0);
+                Load(r);
+            }
+        }
+
+        static void Load(LoadRequest r)
+        {
+            Scene old = new Scene(s_Active.Handle);
+            if (r.Mode == LoadSceneMode.Single)
+            {
+                foreach (SceneData s in s_Scenes.ToArray()) Unload(s);
+            }
+            var data = new SceneData { Handle = s_NextHandle++, Name = r.Name, BuildIndex = s_SceneNames.IndexOf(r.Name) };
+            s_Scenes.Add(data);
+            if (r.Mode == LoadSceneMode.Single || s_Active == null || !s_Scenes.Contains(s_Active)) s_Active = data;
+            s_Building = data;
+            Lifecycle.Suspend();
+            try { s_Builders[r.Name]?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+            finally { Lifecycle.Resume(); s_Building = null; }
+            foreach (GameObject root in data.Roots.ToArray())
+            {
+                foreach (Transform t in Hierarchy.Subtree(root.transform))
+                    foreach (Component c in t.gameObject.m_Components.ToArray()) Serialized.FillPlaceholders(c);
+            }
+            foreach (GameObject root in data.Roots.ToArray()) Lifecycle.ActivateTree(root);
+            r.Op.Finish();
+            if (r.Mode == LoadSceneMode.Single) SceneManager.RaiseActiveSceneChanged(old, new Scene(data.Handle));
+            SceneManager.RaiseSceneLoaded(new Scene(data.Handle), r.Mode);
+        }
+
+        internal static void Unload(SceneData s)
+        {
+            foreach (GameObject root in s.Roots.ToArray()) DestroyNow(root);
+            s.Roots.Clear();
+            s.Loaded = false;
+            s_Scenes.Remove(s);
+            if (s_Active == s) s_Active = s_Scenes.Count > 0 ? s_Scenes[0] : null;
+            if (s_Active == null)
+            {
+                // Unity always has a scene; an empty one stands in until the next load
+                s_Active = new SceneData { Handle = s_NextHandle++, Name = "", BuildIndex = -1 };
+                s_Scenes.Add(s_Active);
+            }
+        }
+    }
+}
