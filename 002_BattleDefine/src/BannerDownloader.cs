@@ -4,7 +4,6 @@ using System.Collections.Generic;    // List<>
 using System;
 using UnityEngine.UI;
 using System.IO;
-using DG.Tweening;
 
 //バナー専用ダウンローダー
 public class BannerDownloader

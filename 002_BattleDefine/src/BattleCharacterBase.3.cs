@@ -1,4 +1,3 @@
-using PP2;
 using System;
 using System.Linq;
 using UnityEngine;

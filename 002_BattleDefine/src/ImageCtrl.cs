@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 public class ImageCtrl : UnityEngine.UI.Image
 {

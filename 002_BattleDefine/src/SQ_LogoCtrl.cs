@@ -5,7 +5,6 @@ using Firebase.Messaging;
 using UnityEngine;
 using UnityEngine.UI;
 
-using DG.Tweening;
 
 /// <summary>
 /// A state machine stepped once per frame by Update. Each *_INIT mode does its work once and moves

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SakashoAPI;
-using Photon;
 
 public partial class SQ_QuestPageCtrl : MonoBehaviour
 {

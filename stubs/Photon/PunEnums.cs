@@ -1,0 +1,24 @@
+// Stand-in for the PUN enums PhotonTargets, ClientState and ServerConnection (Photon Unity Networking).
+public enum PhotonTargets
+{
+	All,
+	Others,
+	AllBuffered,
+	OthersBuffered,
+	AllViaServer,
+}
+
+public enum ClientState
+{
+	PeerCreated,
+	ConnectedToMaster,
+	JoinedLobby,
+	Joined,
+	Disconnected,
+}
+
+public enum ServerConnection
+{
+	MasterServer,
+	GameServer,
+}
