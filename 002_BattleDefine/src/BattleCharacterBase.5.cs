@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Spine;
-using Spine.Unity;
 using UnityEngine;
 
 public partial class BattleCharacterBase : MonoBehaviour

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Spine;
-using Spine.Unity;
 
 public partial class BattleCharacterBase : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine.Unity;
 
 /// <summary>
 /// Per-enemy display and movement settings read by other battle code; this class only holds

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Spine.Unity;
 
 // ギミック基底クラス
 public class BattleGimmick : BattleCharacterBase

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Spine.Unity;
 
 public class BattleGimmickMagicCircle : BattleGimmick
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Spine.Unity;
 
 /// <summary>
 /// バトルのUIを統括する

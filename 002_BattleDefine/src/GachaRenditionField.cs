@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Spine.Unity;
 using System.Collections.Generic;
 using static OutGameConst;
 
