@@ -1,4 +1,3 @@
-using Sakasho;
 
 /// <summary>
 /// マイページバナーコンテンツパラメータ.

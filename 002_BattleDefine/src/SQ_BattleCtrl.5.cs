@@ -5,7 +5,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
-using SakashoAPI;
 
 #pragma warning disable CS1060
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sakasho;
 using System;
 
 public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SakashoAPI;
 using Photon;
 
 public partial class SQ_QuestPageCtrl : MonoBehaviour
