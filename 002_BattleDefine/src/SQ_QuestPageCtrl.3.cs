@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SakashoAPI;
 
 public partial class SQ_QuestPageCtrl : MonoBehaviour
 {
