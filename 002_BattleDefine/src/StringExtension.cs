@@ -1,0 +1,102 @@
+using System.Globalization;
+
+/// <summary>
+/// 文字列と画面に出す数値の書式.
+/// </summary>
+public static class StringExtension
+{
+	//=========================================================================
+	//  文字列.
+	//=========================================================================
+
+	/// <summary>
+	/// null, 空文字, またはマスターが空値として持つ文字列 "null" なら true.
+	/// </summary>
+	public static bool IsNullOrNullStringOrEmpty(this string str)
+	{
+		return string.IsNullOrEmpty(str) || str == "null";
+	}
+
+	/// <summary>
+	/// マスターやサーバーの文字列にある "\n" (バックスラッシュと n の 2 文字) を改行にする.
+	/// </summary>
+	public static string ToCorrectLine(this string str)
+	{
+		if (str == null)
+		{
+			return null;
+		}
+		return str.Replace("\\n", "\n");
+	}
+
+	//=========================================================================
+	//  パラメータ表示. isGroup で 3 桁区切り, isUnit で単位を付ける.
+	//=========================================================================
+
+	public static string ToStringParam(this int value, bool isGroup = false, bool isUnit = false)
+	{
+		return mfFormat(value, isGroup, string.Empty, false);
+	}
+
+	public static string ToStringParamDst(this int value)
+	{
+		return mfFormat(value, true, string.Empty, true);
+	}
+
+	/// <summary>運 (%).</summary>
+	public static string ToStringLuck(this int value, bool isGroup = false, bool isUnit = false)
+	{
+		return mfFormat(value, isGroup, isUnit ? PERCENT : string.Empty, false);
+	}
+
+	public static string ToStringLuckDst(this int value)
+	{
+		return mfFormat(value, true, PERCENT, true);
+	}
+
+	/// <summary>キャラの技 (%).</summary>
+	public static string ToStringCharTech(this int value, bool isGroup = false, bool isUnit = false)
+	{
+		return mfFormat(value, isGroup, isUnit ? PERCENT : string.Empty, false);
+	}
+
+	public static string ToStringCharTechDst(this int value)
+	{
+		return mfFormat(value, true, PERCENT, true);
+	}
+
+	/// <summary>装備の技 (%).</summary>
+	public static string ToStringAcceTech(this int value, bool isGroup = false, bool isUnit = false)
+	{
+		return mfFormat(value, isGroup, isUnit ? PERCENT : string.Empty, false);
+	}
+
+	public static string ToStringAcceTechDst(this int value)
+	{
+		return mfFormat(value, true, PERCENT, true);
+	}
+
+	/// <summary>秒数. 小数第 1 位まで.</summary>
+	public static string ToStringSecondParam(this float value, bool isUnit)
+	{
+		string str = value.ToString("0.#", CultureInfo.InvariantCulture);
+		return isUnit ? str + SECOND : str;
+	}
+
+	//=========================================================================
+	//  内部処理.
+	//=========================================================================
+
+	private const string PERCENT = "%";
+	private const string SECOND = "s";
+
+	private static string mfFormat(int value, bool isGroup, string unit, bool isSign)
+	{
+		string str = value.ToString(isGroup ? "#,0" : "0", CultureInfo.InvariantCulture);
+		if (isSign && value > 0)
+		{
+			str = "+" + str;
+		}
+		return str + unit;
+	}
+}

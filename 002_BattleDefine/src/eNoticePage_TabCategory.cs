@@ -1,0 +1,11 @@
+/// <summary>
+/// お知らせ画面のタブ.
+/// </summary>
+public enum eNoticePage_TabCategory
+{
+	ALL = 0,
+	NEWER,
+	ADMIN,
+	STORY,
+	FOLLOW,
+}
