@@ -32,8 +32,7 @@ public class rot_VOs : ScriptableObject {
 	/// One route row. Its per-row Init and CheckAlteration are empty, so the container loops
 	/// currently have no effect.
 	/// </summary>
-	[Serializable]
-	public class rot_VO  {
+	public partial class rot_VO  {
 		public string chapter_id;
 		public string quest_id;
 		public string route_id;
@@ -46,13 +45,5 @@ public class rot_VOs : ScriptableObject {
 
 
 		public rot_VO() {
-		}
-		
-
-
-		public void Init() {
-		}
-
-		public void CheckAlteration(ref CheatLogString cheatLog) {
 		}
 	}

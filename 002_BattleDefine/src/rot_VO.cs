@@ -5,7 +5,7 @@ using UnityEngine;
 /// One row of the rot table. This file has no list class for it, and its Init and check are empty.
 /// </summary>
 [System.Serializable]
-public class rot_VO
+public partial class rot_VO
 {
 	public string chara_id;
 	public int id;
