@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// テキストのアルファ送り（1文字ずつ表示していく）
+/// 未表示の文字は透明色のリッチテキストで置いておくので、文字の配置は最初から変わらない。
+/// </summary>
+[RequireComponent( typeof( Text ) )]
+public class TextAlphaSendCtrl : MonoBehaviour
+{
+	/// <summary>
+	/// 文字範囲の色指定（StartIndex～EndIndexは1始まり、両端を含む）
+	/// 色は"red"や"#ff0000"のようなリッチテキストの色
+	/// </summary>
+	public class TextColorParameter
+	{
+		public int		StartIndex;
+		public int		EndIndex;
+		public string	BaseColor;
+		public string	OutLineColor;
+		public string	GradationColor;
+
+		public TextColorParameter( int a_StartIndex, int a_EndIndex, string a_BaseColor, string a_OutLineColor, string a_GradationColor )
+		{
+			StartIndex		= a_StartIndex;
+			EndIndex		= a_EndIndex;
+			BaseColor		= a_BaseColor;
+			OutLineColor	= a_OutLineColor;
+			GradationColor	= a_GradationColor;
+		}
+	}
+
+	/// <summary>未表示の文字の色</summary>
+	private const string HIDE_COLOR = "#00000000";
+
+	/// <summary>1秒に送る文字数</summary>
+	[SerializeField]
+	private float m_SendCharPerSec = 30f;
+
+	private Text						m_Text			= null;
+	private string						m_Message		= string.Empty;
+	private List<TextColorParameter>	m_Colors		= new List<TextColorParameter>();
+	private float						m_SendCount		= 0f;
+	private bool						m_IsSending		= false;
+	private StringBuilder				m_StringBuilder	= new StringBuilder();
+
+	/// <summary>
+	/// 初期化（文字と色指定を消す）
+	/// </summary>
+	public void Initialize()
+	{
+		m_Text		= GetComponent<Text>();
+		m_Message	= string.Empty;
+		m_Colors.Clear();
+		m_SendCount	= 0f;
+		m_IsSending	= false;
+		m_Text.text	= string.Empty;
+	}
+
+	/// <summary>
+	/// 文字範囲の色指定を追加
+	/// </summary>
+	public void SetColor( TextColorParameter a_Color )
+	{
+		m_Colors.Add( a_Color );
+	}
+
+	/// <summary>
+	/// 送る文字の設定
+	/// </summary>
+	public void SetText( string a_Text )
+	{
+		m_Message = a_Text;
+	}
+
+	/// <summary>
+	/// 送り開始
+	/// </summary>
+	public void StartSending()
+	{
+		m_SendCount	= 0f;
+		m_IsSending	= true;
+		ApplyText();
+	}
+
+	void Update()
+	{
+		if ( !m_IsSending )
+		{
+			return;
+		}
+
+		m_SendCount += m_SendCharPerSec * Time.deltaTime;
+		if ( m_SendCount >= m_Message.Length )
+		{
+			m_SendCount	= m_Message.Length;
+			m_IsSending	= false;
+		}
+		ApplyText();
+	}
+
+	/// <summary>
+	/// 送った文字数までを表示、残りを透明にしたテキストを作る
+	/// </summary>
+	private void ApplyText()
+	{
+		int sendCount = (int)m_SendCount;
+		m_StringBuilder.Length = 0;
+		for ( int i = 0; i < m_Message.Length; i++ )
+		{
+			string color = ( i < sendCount ) ? GetBaseColor( i + 1 ) : HIDE_COLOR;
+			if ( color != null )
+			{
+				m_StringBuilder.Append( "<color=" ).Append( color ).Append( ">" ).Append( m_Message[i] ).Append( "</color>" );
+			}
+			else
+			{
+				m_StringBuilder.Append( m_Message[i] );
+			}
+		}
+		m_Text.text = m_StringBuilder.ToString();
+	}
+
+	/// <summary>
+	/// 文字（1始まり）の色指定
+	/// </summary>
+	private string GetBaseColor( int a_CharNo )
+	{
+		for ( int i = 0; i < m_Colors.Count; i++ )
+		{
+			if ( m_Colors[i].StartIndex <= a_CharNo && a_CharNo <= m_Colors[i].EndIndex && !string.IsNullOrEmpty( m_Colors[i].BaseColor ) )
+			{
+				return m_Colors[i].BaseColor;
+			}
+		}
+		return null;
+	}
+}
