@@ -399,7 +399,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 		//リトライする前にダイアログを閉じるのをやめた
 		m_callback(ERROR_TYPE.COMMON);
         SA.m_CommonDialogCtrl.CloseRq();
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DECIDE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
 	/// <summary>
@@ -415,7 +415,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 
 		// Resets the retry state before leaving, so a later error starts a new count.
 		SA.m_SQManager.ReturnTitle();
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DECIDE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
 	private void HandleError(string responceCode)
@@ -427,7 +427,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 
 			//エラーダイアログを閉じる
 			SA.m_CommonDialogCtrl.CloseRq();
-			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DIALOG_CLOSE);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 		},string.Empty, true);
 	}
 
@@ -466,7 +466,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
             {
                 //リトライできないエラーなので、エラーダイアログを閉じる
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DIALOG_CLOSE);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
                 callbackError(ERROR_TYPE.APPLICATION_API);
 			}
                                , false, string.Empty, null
@@ -497,7 +497,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
                                          , true, internal_text_mast_Proxy.Get_string(centerButtonTitle), () =>
                                          {
 											 SA.m_CommonDialogCtrl.CloseRq();
-                                             SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DIALOG_CLOSE);
+                                             SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
                                              callbackError(ERROR_TYPE.SAKASHO_API);
                                          }
                                , false, string.Empty, null
@@ -517,7 +517,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 		                             , true, internal_text_mast_Proxy.Get_string("TEXT_OK"), () =>
 		                             {
 			                             SA.m_CommonDialogCtrl.CloseRq();
-			                             SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.SoundCommon.DIALOG_CLOSE);
+			                             SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 			                             callbackError(ERROR_TYPE.ETC);
 		                             }
 		                             , false, string.Empty, null

@@ -331,7 +331,7 @@ public class AccessoryResultCtrl : BaseDialogCtrl
     {
         this.m_Animator.SetTrigger("Open");
         // 開けるタイミングで効果音再生
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon.CommonSE.SE_COMMON_HINT);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_COMMON_DIALOG);
     }
 
     /// <summary>

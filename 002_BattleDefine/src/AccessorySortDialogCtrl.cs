@@ -422,7 +422,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     }
     public void Open()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_SLIDE_OPEN);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
         m_Animator.SetTrigger("Open");
     }
 
@@ -460,7 +460,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     /// </summary>
     public void OnCloseButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_SLIDE_CLOSE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
         // The callback is invoked without a check, so SetOnCloseButtonCallback must be called
         // before the button can be pressed.
         m_OnCloseButtonCallback();
@@ -551,7 +551,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         // Commit the working copy into the object passed to OpenRq; this is the only place the
         // caller's settings change.
         m_AccessoryEnvironmentVO.Copy(m_AccessoryEnvironmentVO_Temp);
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         // The callback is invoked without a check, so SetOnDecisionButtonCallback must be called
         // before the button can be pressed.
         m_OnDecisionButtonCallback();
@@ -595,7 +595,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
             m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][l_I] = include;
         }
         // The reset sound plays once here, so the refreshes below are told not to play their own.
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         UpdateSortButtons(false);
         SetupFilterButtons();
     }
@@ -609,7 +609,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     {
         if( _playSE ) 
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         }
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
@@ -746,7 +746,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     /// </summary>
     public void OnLvOnlyButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LV1];
@@ -756,7 +756,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnNotLimitButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER];
@@ -766,7 +766,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnExpMaterialButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_EXP_MATERIAL];
@@ -776,7 +776,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnLimitOverMaterialButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER_MATERIAL];
@@ -790,7 +790,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     /// </summary>
     public void OnNButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_N];
@@ -800,7 +800,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnRButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_R];
@@ -810,7 +810,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnSRButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SR];
@@ -820,7 +820,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnURButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_UR];
@@ -830,7 +830,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnJinButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_JIN];
@@ -840,7 +840,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnGiButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_GI];
@@ -850,7 +850,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnReiButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_REI];
@@ -860,7 +860,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnChiButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_CHI];
@@ -870,7 +870,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnShinButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SHIN];
@@ -880,7 +880,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnNonElementButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON];
@@ -890,7 +890,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnKagoButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_KAGO];
@@ -900,7 +900,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnNonKagoButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON_KAGO];
@@ -910,7 +910,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnAttackSkillButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_ATTACK_SKILL];
@@ -920,7 +920,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
     public void OnSupportSkillButtonCallback()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.COMMON_DECIDE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
         bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SUPPORT_SKILL];

@@ -200,7 +200,7 @@ public class BattleUIGameOver : BaseDialogCtrl
 
         if( mode == SHOW_MODE.OPEN )
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.SE.GAME_OVER_NEW );
+            SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_ERROR );
             m_GameOverWindowAnim.SetTrigger( "Open" );
         }
         else if( mode == SHOW_MODE.CLOSE )

@@ -343,7 +343,7 @@ public class ChangeCostumeCtrl : MonoBehaviour
         {
             return;
         }
-        SA.m_SoundManagerCtrl.PlayCommonSE(eSoundCommonCategoryCommonSe.TouchButton);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         m_CostumeListType = CostumeListType.NORMAL;
         UpdateButton();
         UpdateList();
@@ -355,7 +355,7 @@ public class ChangeCostumeCtrl : MonoBehaviour
         {
             return;
         }
-        SA.m_SoundManagerCtrl.PlayCommonSE(eSoundCommonCategoryCommonSe.TouchButton);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         m_CostumeListType = CostumeListType.SPECIAL;
         UpdateButton();
         UpdateList();

@@ -235,7 +235,7 @@ public class CharaSortDialogCtrl : BaseDialogCtrl
 		
 		m_SortVO_Temp.Copy(charaSortVO_Init);
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.NO);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		
 		SortRaidio();
 		FilterDisp();
@@ -258,7 +258,7 @@ public class CharaSortDialogCtrl : BaseDialogCtrl
 	{
 		m_SortVO_Temp.m_SortKind = a_SortKind;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.NO);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
 		SortRaidio();
 	}
@@ -284,7 +284,7 @@ public class CharaSortDialogCtrl : BaseDialogCtrl
 		bool flag = m_SortVO_Temp.m_ElementFilter[a_ElementFilterKind];
 		m_SortVO_Temp.m_ElementFilter[a_ElementFilterKind] = ! flag;
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.NO);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		
 		FilterDisp();
 	}
@@ -294,7 +294,7 @@ public class CharaSortDialogCtrl : BaseDialogCtrl
 		bool rarirtyFlag = m_SortVO_Temp.m_RarityFilter[a_RarityFilterKind];
 		m_SortVO_Temp.m_RarityFilter[a_RarityFilterKind] = !rarirtyFlag;
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.NO);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		
 		FilterDisp();
 	}
@@ -304,7 +304,7 @@ public class CharaSortDialogCtrl : BaseDialogCtrl
 		bool flag = m_SortVO_Temp.m_TypeFilter[a_TypeFilterKind];
 		m_SortVO_Temp.m_TypeFilter[a_TypeFilterKind] = !flag;
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.NO);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		
 		FilterDisp();
 	}

@@ -479,15 +479,15 @@ public class CommonDialogCtrl : MonoBehaviour
         {
             if ( m_DialogType == TYPE_ERROR )
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE( CommonSEType.SEKIJOUCrash );
+                SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_ERROR );
             }
             else if ( ! m_IsOpenedByUser )
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE( CommonSEType.SEDialog2 );
+                SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_COMMON_DIALOG );
             }
             else
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE( CommonSEType.SEDialogOK );
+                SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
             }
         }
 		m_Animator.SetTrigger("Open");
@@ -580,7 +580,7 @@ public class CommonDialogCtrl : MonoBehaviour
                true, text_mast_Proxy.Get_string("TEXT_CLOSE"), () =>
                {
                    SA.m_CommonDialogCtrl.CloseRq();
-                   SA.m_SoundManagerCtrl.PlayCommonSE(CommonSEType.SEDialogClose);
+                   SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 
                    if (callbackClose != null) callbackClose();
                }, false, string.Empty, null);

@@ -79,7 +79,7 @@ public class InputUserNameDialogCtrl : BaseDialogCtrl
 		m_Animator.SetTrigger( "Open" );
 		if( m_IsPlaySe == true )
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.se_common_window_open );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 		}
 	}
 
@@ -141,6 +141,6 @@ public class InputUserNameDialogCtrl : BaseDialogCtrl
 		// Writes back the corrected name; if OnValueChanged never ran, this restores the text
 		// captured in Init.
 		m_InputUserName.text = m_TmpInputString;
-		SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.se_common_ok );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 	}
 }

@@ -100,7 +100,7 @@ public class Pager : MonoBehaviour
     private void ChangePager(int a_PageIndex)
     {
         // インデックスの変更時に効果音を鳴らす
-        if (m_CurrentIndex != a_PageIndex && m_IsPlayPageChangeSE) SA.m_SoundManagerCtrl.PlayCommonSE(CommonSeInfo.SYSTEM_PAGE_TAP);
+        if (m_CurrentIndex != a_PageIndex && m_IsPlayPageChangeSE) SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 
         m_CurrentIndex = a_PageIndex;
     }

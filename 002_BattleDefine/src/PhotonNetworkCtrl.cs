@@ -704,7 +704,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 			parameters.ToString(),
 			(errorType) =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CBTN_SELECT);	// 通常ボタンMXの音
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);	// 通常ボタンMXの音
 				SA.m_APILoadingCtrl.CloseRq();
 				if (m_OnFailedPhotonCallback != null)
 				{
@@ -836,7 +836,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 			text_mast_Proxy.Get_string("TEXT_OK"),
 			() =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CBTN_SELECT);	// 通常ボタンMXの音
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);	// 通常ボタンMXの音
 				SA.m_CommonDialogCtrl.CloseRq();
 				if (m_OnFailedPhotonCallback!=null)
 				{
@@ -890,7 +890,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 			text_mast_Proxy.Get_string("TEXT_OK"),
 			() =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CBTN_SELECT);	// 通常ボタンMXの音
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);	// 通常ボタンMXの音
 				SA.m_CommonDialogCtrl.CloseRq();
 				if (m_OnFailedPhotonCallback!=null)
 				{

@@ -1357,7 +1357,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 						// The OK callback only acts while the dialog is in its open loop, so a
 						// repeated tap after closing has started is ignored.
 						if( m_Mode != MODE.EXCHANGE_RECEIVE_DIALOG_OPEN_LOOP ) { return; }
-						SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DECISION_BUTTON);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 						ModeChange( MODE.EXCHANGE_RECEIVE_DIALOG_CLOSE_INIT );
 					},
 					false,
@@ -1459,7 +1459,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				// The limit-over warning takes precedence over the level warning. When neither is
 				// needed, limit-over is sent without a dialog.
 				if( m_AccessoryConsumeMaterialDialogCtrl.IsNeedWarningLimitOverDialog(m_LimitOver_Material) ) {
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OPEN_DIALOG );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 					m_AccessoryConsumeMaterialDialogCtrl.OpenRq();
 					m_AccessoryConsumeMaterialDialogCtrl.MakeWarningLimitOver( m_ListMode, GetTitleForList(), m_AccessoryType );
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnYesButtonCallback( ()=>{
@@ -1468,14 +1468,14 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.YES;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_CLOSE_INIT );
 					});
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnNoButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.NO;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.CANCEL_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_CLOSE_INIT );
 					});
 
@@ -1486,21 +1486,21 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 					m_DialogResult = DialogResult.NONE;
 					ModeChange(MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_OPEN_LOOP);
 				} else if( m_AccessoryConsumeMaterialDialogCtrl.IsNeedWarningLevelDialog(m_LimitOver_Material) ) {
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OPEN_DIALOG );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 					m_AccessoryConsumeMaterialDialogCtrl.OpenRq();
 					m_AccessoryConsumeMaterialDialogCtrl.MakeWarningLevel( m_ListMode, GetTitleForList(), m_AccessoryType );
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnYesButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.YES;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_CLOSE_INIT );
 					});
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnNoButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.NO;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.CANCEL_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_CLOSE_INIT );
 					});
 
@@ -1536,21 +1536,21 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				// warning, then rarity warning. Each stage shows its dialog only when needed, and
 				// a No at any stage cancels the rest.
 				if( m_AccessoryConsumeMaterialDialogCtrl.IsNeedWarningLimitOverDialog( m_PowerUp_Material ) ) {
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OPEN_DIALOG );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 					m_AccessoryConsumeMaterialDialogCtrl.OpenRq();
 					m_AccessoryConsumeMaterialDialogCtrl.MakeWarningLimitOver( m_ListMode, GetTitleForList(), m_AccessoryType );
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnYesButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.YES;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LEVEL_CLOSE_INIT );
 					});
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnNoButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.NO;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.CANCEL_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LEVEL_CLOSE_INIT );
 					});
 
@@ -1559,21 +1559,21 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 					m_DialogResult = DialogResult.NONE;
 					ModeChange(MODE.CONFIRM_CONSUME_MATERIAL_LEVEL_OPEN_LOOP);
 				} else if( m_AccessoryConsumeMaterialDialogCtrl.IsNeedWarningLevelDialog( m_PowerUp_Material ) ) {
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OPEN_DIALOG );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 					m_AccessoryConsumeMaterialDialogCtrl.OpenRq();
 					m_AccessoryConsumeMaterialDialogCtrl.MakeWarningLevel( m_ListMode, GetTitleForList(), m_AccessoryType );
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnYesButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.YES;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LEVEL_CLOSE_INIT );
 					});
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnNoButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.NO;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.CANCEL_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LEVEL_CLOSE_INIT );
 					});
 
@@ -1604,21 +1604,21 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				break;
 			case MODE.CONFIRM_CONSUME_MATERIAL_RARITY_OPEN_INIT:
 				if( m_AccessoryConsumeMaterialDialogCtrl.IsNeedWarningRarityDialog(m_PowerUp_Material) ) {
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OPEN_DIALOG );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 					m_AccessoryConsumeMaterialDialogCtrl.OpenRq();
 					m_AccessoryConsumeMaterialDialogCtrl.MakeWarningRarity( m_ListMode, GetTitleForList(), m_AccessoryType );
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnYesButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.YES;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_RARITY_CLOSE_INIT );
 					});
 					m_AccessoryConsumeMaterialDialogCtrl.SetOnNoButtonCallback( ()=>{
 						if( m_ClickLock == true ) { return; }	//最速でロックはかける
 						m_ClickLock = true;
 						m_DialogResult = DialogResult.NO;
-						SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.CANCEL_BUTTON );
+						SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 						ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_RARITY_CLOSE_INIT );
 					});
 
@@ -1630,7 +1630,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 					// When no rarity warning is needed, the OK sound plays here because no dialog
 					// button did it. List mode 5 comes through this stage as well and is sent as a
 					// limit-over.
-					SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.OK_BUTTON );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 					if( m_ListMode == 5 ) { 
 						ModeChange(MODE.ACCESSORY_LIMIT_OVER_API_INIT);
 					} else {

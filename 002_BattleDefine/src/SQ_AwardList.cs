@@ -522,7 +522,7 @@ public class SQ_AwardList : MonoBehaviour
 		if (!m_ClickLock)
 		{
 			m_ClickLock = true;
-			SA.m_SoundManagerCtrl.PlayCommonSE();
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 			ModeChange(MODE.CHANGE_SORT_TYPE_AWARD_LIST_INIT);
 		}
 	}
@@ -580,7 +580,7 @@ public class SQ_AwardList : MonoBehaviour
 		// is open and is only released by INPUT_WAIT_INIT.
 		if (m_Mode == MODE.DIALOG_LOOP)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE();
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 			if (!m_AwardList[m_PlayerAttachAwardIndex].is_set)
 			{
 				m_ClickLock = true;
@@ -635,7 +635,7 @@ public class SQ_AwardList : MonoBehaviour
 	{
 		if (m_Mode == MODE.DIALOG_LOOP)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE();
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 			ModeChange(MODE.CHANGE_SORT_FILTER_AWARD_LIST_INIT);
 		}
 	}

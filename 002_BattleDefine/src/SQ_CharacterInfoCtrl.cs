@@ -1082,7 +1082,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
 
         m_CharacterInfo_Common.clickLock = true;
 
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CLOSE_1);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 
         // 装備一覧 → 限界突破
         if (m_CharacterInfo_Common.sceneMovemode == CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_GIFT)
@@ -1219,11 +1219,11 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 // タッチしたエリアによって効果音を再生する（仮）
                 if (id == OutGameConst.touchRectId_Body)
                 {
-                    SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TOUCH_02);
+                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                 }
                 else
                 {
-                    SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TOUCH_01);
+                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                 }
 
                 SA.m_HadoopLogManager.Add("CHARACTER_INFO_TOUCH_CHARA", "chara_id", SVO.on_view_chara.chara_id, "touch_area", id.ToString());

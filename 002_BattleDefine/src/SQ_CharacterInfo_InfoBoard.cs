@@ -1119,7 +1119,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_005);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		m_CharacterInfoSubMenuCtrl.scrollSelector.OnHorizontalPrev();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.ARROW_MOVE_LOOP;
 	}
@@ -1129,7 +1129,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_005);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		m_CharacterInfoSubMenuCtrl.scrollSelector.OnHorizontalNext();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.ARROW_MOVE_LOOP;
 	}
@@ -1152,7 +1152,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		m_CharacterInfo_Common.clickLock = true;
 		m_IsSetFavorite = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_002);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.SET_FAVORITE_DIALOG_CLOSE_INIT;
 	}
 	/*****************************************************/
@@ -1162,7 +1162,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		m_CharacterInfo_Common.clickLock = true;
 		m_IsSetFavorite = false;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.SET_FAVORITE_DIALOG_CLOSE_INIT;
 	}
 	/*****************************************************/
@@ -1183,7 +1183,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 
 		// If the tutorial is running and not yet finished, its guide and tap icon are hidden and
@@ -1215,7 +1215,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CLOSE_INIT;
 		m_CharacterInfo_Common.sceneMovemode = CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_EQUIP;
@@ -1230,7 +1230,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 
 		//TutorialManager チュートリアル完了してなくてもここでは停止させる
@@ -1257,7 +1257,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 		// The switch reads the previous mode. From any other mode, the lock is released and no
 		// transition starts, but the mode still becomes STORY.
@@ -1283,7 +1283,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 		m_CharacterInfo_Common.sceneMovemode = CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_CHARA_REVISE;
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CLOSE_INIT;
@@ -1297,7 +1297,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_BACK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_PROFILE_DIALOG_CLOSE_INIT;
 	}
 	/*****************************************************/
@@ -1307,7 +1307,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CHANGE_BACKGROUND_CLOSE_INFO_INIT;
 		SA.m_HadoopLogManager.Add("CHARACTER_INFO_CLICK_CHANGE_BACKGROUND",
@@ -1321,7 +1321,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_002);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CHANGE_BACKGROUND_API_INIT;
 	}
 	/*****************************************************/
@@ -1333,7 +1333,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 
 		// Cancel selects the stored background, so the API step reloads it and drops the preview.
 		m_SelectBgId = SVO.on_view_chara.background_id;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_BACK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CHANGE_BACKGROUND_API_INIT;
 	}
 	/*****************************************************/
@@ -1347,7 +1347,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		m_CharacterInfo_Common.clickLock = true;
 
 		m_SelectBgId = bg_id;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHANGE_BACKGROUND_DATA_LOAD_INIT;
 	}
 	/*****************************************************/
@@ -1356,7 +1356,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		LeaveModeDisable();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CHANGE_COSTUME_CLOSE_INFO_INIT;
 		SA.m_HadoopLogManager.Add("CHARACTER_INFO_CLICK_CHANGE_COSTUME",
@@ -1389,7 +1389,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		}
 
 		if (isPlayDecisionSE) {
-			SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_002);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 		}
 	}
 	/*****************************************************/
@@ -1411,7 +1411,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			m_EmoteRenderImageCtrl.SetPosition(EmoteRenderImageCtrl.AT_LEFT_POSITION);
 		}
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_BACK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		PlaySpecialBGM(m_SelectCostumeId);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_CHANGE_COSTUME_CLOSE_INIT;
 	}
@@ -1423,7 +1423,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		if (m_SelectCostumeId == costume_id)
 			return false;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
         // 非同期ロードを止める
         if(!m_EmoteCtrl.IsLoadedFile())
@@ -1476,7 +1476,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		if (m_CharacterInfo_Common.clickLock)
 			return;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		// A tap while a voice window is open closes the window instead. It does not take
 		// clickLock.
 		if (m_IsOpenVoiceWindow) {
@@ -1739,7 +1739,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		m_CharacterInfo_Common.clickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_002);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_SUB_FAVORITE_API_INIT;
 	}
 	/*****************************************************/
@@ -1751,7 +1751,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		// Clears the pending removals, so a later decision re-evaluates from the start.
 		m_RemoveFavoriteList.Clear();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_BACK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_SUB_FAVORITE_CLOSE_INIT;
 	}
 	/*****************************************************/
@@ -1798,7 +1798,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		}
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.TRUST_STATE_SETTING_INIT;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}
 	/*****************************************************/
 	/// <summary>
@@ -1809,7 +1809,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		}
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_DIALOG_CLOSE_INIT;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 	}
 	/*****************************************************/
 	/// <summary>
@@ -1823,7 +1823,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		// Changes only the selection inside the dialog. It is saved when confirm runs
 		// TRUST_STATE_SETTING_INIT.
 		m_characterInfoDialogParent.characterFacialExpressionAndSpeechDialogCtrl.ChangeOfFacialExpressionIconAndIntimacyButton(ButtonNum);
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}
 	/*****************************************************/
 	/// <summary>
@@ -1846,7 +1846,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		// Calling with no argument resets the selection. It is still not saved until confirm.
 		m_characterInfoDialogParent.characterFacialExpressionAndSpeechDialogCtrl.ChangeOfFacialExpressionIconAndIntimacyButton();
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_DIALOG_CONFIRMATION_DIALOG_CLOSE_INIT;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_DECIDE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}
 	/*****************************************************/
 	/// <summary>
@@ -1857,7 +1857,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 			return;
 		}
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_DIALOG_CONFIRMATION_DIALOG_CLOSE_INIT;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundDefine.SE_ID.SYS_CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 	}
 	/*****************************************************/
 	/// <summary>

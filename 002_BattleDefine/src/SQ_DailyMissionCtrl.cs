@@ -446,7 +446,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         m_EventAchievementControlId = eventMissionId;
 
         m_DailyMissionPageUICtrl.SetTabCurrency(CurrentTabCategory);
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.ULTRANORMAL_CLICK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
         // デイリーミッションタブ、かつデイリーミッション更新確認
         if (_newTab == eDailyMission_TabCategory.DAILY_MISSION)
@@ -512,7 +512,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         }
         SetClickLock(true);
         m_BaseDebug.Log("OnContentClickCallback");
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.NORMAL_CLICK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         SelectedMissionContent = _dailyMissionContent;
         // Only one of the two branches can match, because the tab category is a single value.
         if (CurrentTabCategory == eDailyMission_TabCategory.DAILY_MISSION)
@@ -536,7 +536,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         }
         SetClickLock(true);
         m_BaseDebug.Log("OnReceiveAllMissionButtonClickCallback");
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.NORMAL_CLICK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         if (CurrentTabCategory == eDailyMission_TabCategory.DAILY_MISSION)
         {
             ModeChange(MODE.DAILY_MISSION_LIST_ALL_RECEIVE_REWARD_API_INIT);
@@ -590,7 +590,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         }
         SetClickLock(true);
         m_BaseDebug.Log("OnContentInfoClickCallback");
-        SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.TAB_SELECT);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_TAB_TAP);
         if (CurrentTabCategory == eDailyMission_TabCategory.DAILY_MISSION)
         {
             m_DailyMissionRewardInfoDialogCtrl.SetDailyMissionData(_dailyMissionContent.ThisMissionVO);
@@ -2087,7 +2087,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
 
         SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CommonDialogType.NOT_WINDOW, null, message, false, null, null, true, text_mast_Proxy.Get_string("TEXT_OK"), delegate () {
             m_BaseDebug.Log("Do_SHOW_ALL_RECEIVE_REWARD_DIALOG_LOOP_END");
-            SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.MENUSELECT);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
             SA.m_CommonDialogCtrl.CloseRq();
 
             // Queued awards are shown after OK, and the last award's close fades the list out.
@@ -2616,7 +2616,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
             {
                 return;
             }
-            SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.TAB_SELECT);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_TAB_TAP);
             SA.m_CommonMenuCtrl.OpenRq();
         });
         SA.m_HeaderCtrl.SetCallbackReturnButton(delegate () {
@@ -2624,7 +2624,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
             {
                 return;
             }
-            SA.m_SoundManagerCtrl.PlayCommonSE(SoundCommon_SE.MENU_BACK);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
             OnReturnButtonClickCallback();
         });
         SA.m_HeaderCtrl.SetCallbackAddGoidCoinButton(delegate () {

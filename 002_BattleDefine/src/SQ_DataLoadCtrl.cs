@@ -240,7 +240,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 return;
             }
             ModeChange(MODE.MOVIE_TUTORIAL_PROGRESS_CHECK);
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_006);
+            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
         },
         internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_FINISH_BUTTON"));
     }
@@ -708,7 +708,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         rightButtonCallback: () =>
                         {
                             SA.m_CommonDialogCtrl.CloseRq();
-                            SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_007);
+                            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                             ModeChange(MODE.PERMISSION_CHECK_INIT);
                             IsPermissionDenied = true;
                         }
@@ -1465,13 +1465,13 @@ public class SQ_DataLoadCtrl : MonoBehaviour
         SA.m_CommonDialogCtrl.OpenRq(Texts.EDialog.ThreeButton, "", message, true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_OK"), () =>
         {
             SA.m_CommonDialogCtrl.CloseRq();
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_006);
+            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
             ModeChange(MODE.ZIP_EXTRACT_RETRY);
         }, false, " ", () => { },
             true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_NG"), () =>
         {
             SA.m_CommonDialogCtrl.CloseRq();
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_007);
+            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
             ModeChange(MODE.ZIP_EXTRACT_TITLE);
         }, false);
         ModeChange(MODE.ERROR_DIALOG_LOOP);
@@ -1525,7 +1525,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             leftButtonCallback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_007);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
@@ -1534,7 +1534,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             rightButtonCallback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_005);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
                 startDownloadCallback();
                 // Records that the player agreed to download. Existing non-zero values such as 2
                 // are kept.
@@ -1570,7 +1570,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             leftButtonCallback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_007);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
@@ -1579,7 +1579,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             rightButtonCallback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)Adx2CommonSE.CMN_SE_005);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
                 startDownloadCallback();
             }
                 

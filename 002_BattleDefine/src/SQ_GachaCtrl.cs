@@ -906,7 +906,7 @@ public class SQ_GachaCtrl : BaseSQ
 			break;
 		case MODE.GACHA_HISTORY_CLOSE_INIT:
 			m_BaseDebug.Log(MODE.GACHA_HISTORY_CLOSE_INIT);
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			m_GachaHistoryCtrl.CloseRq(() =>
 			{
 				ModeChange(MODE.INPUT_WAIT_INIT);
@@ -935,7 +935,7 @@ public class SQ_GachaCtrl : BaseSQ
 			m_VoiceCharaId = string.Empty;
 			m_VoiceLoadedCallback = null;
 
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			m_GachaInfoFrameCtrl.CloseRq(() =>
 			{
 				ModeChange(MODE.INPUT_WAIT_INIT);
@@ -987,7 +987,7 @@ public class SQ_GachaCtrl : BaseSQ
 			break;
 		case MODE.GACHA_STEP_INFO_CLOSE_INIT:
 			m_BaseDebug.Log(MODE.GACHA_STEP_INFO_CLOSE_INIT);
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			m_GachaStepInfoDialog.CloseRq(() =>
 			{
 				ModeChange(MODE.INPUT_WAIT_INIT);
@@ -1053,7 +1053,7 @@ public class SQ_GachaCtrl : BaseSQ
 		case MODE.GACHA_BOX_INFO_OPEN_INIT:
 			m_BaseDebug.Log(MODE.GACHA_BOX_INFO_OPEN_INIT);
 			m_GachaHelpViewCtrl.OpenRq();
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_OPEN);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 			ModeChange(MODE.GACHA_BOX_INFO_OPEN_LOOP);
 			break;
 		case MODE.GACHA_BOX_INFO_OPEN_LOOP:
@@ -1069,7 +1069,7 @@ public class SQ_GachaCtrl : BaseSQ
 			
 			m_GachaHelpViewCtrl.CloseRq();
 			SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 			ModeChange(MODE.GACHA_BOX_INFO_CLOSE_LOOP);
 			break;
 		case MODE.GACHA_BOX_INFO_CLOSE_LOOP:
@@ -1111,7 +1111,7 @@ public class SQ_GachaCtrl : BaseSQ
 				// Closing this dialog reloads the list and reactivates the top screen, which may
 				// have been hidden.
 				m_GachaTopScreenCtrl.gameObject.SetActive(true);
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 				SA.m_CommonDialogCtrl.CloseRq();
 				ModeChange(MODE.GACHA_LIST_API_INIT);
 			});
@@ -1169,14 +1169,14 @@ public class SQ_GachaCtrl : BaseSQ
 			SA.m_CommonDialogCtrl.OpenRq(1, string.Empty, resetText, true,
 			                             text_mast_Proxy.Get_string("TEXT_NO"), () =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 				SA.m_CommonDialogCtrl.CloseRq();
 				m_BoxGachaResetState = BoxGachaResetState.CANCEL;
 			}, false,
 			                             string.Empty, null,
 			                             true, text_mast_Proxy.Get_string("TEXT_YES"), () =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.OK);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				SA.m_CommonDialogCtrl.CloseRq();
 				m_BoxGachaResetState = BoxGachaResetState.RESET;
 			}, false, true);
@@ -1232,7 +1232,7 @@ public class SQ_GachaCtrl : BaseSQ
 				                             string.Empty, null,
 				                             true, text_mast_Proxy.Get_string("GACHA_CLOSE"), () =>
 				{
-					SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+					SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 					SA.m_CommonDialogCtrl.CloseRq();
 					
 					// ガチャリスト更新
@@ -1264,7 +1264,7 @@ public class SQ_GachaCtrl : BaseSQ
 			// IsAllGetBoxItem below.
 			m_GachaBoxResetCheckCtrl.ShowDialog(() =>
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 				SA.m_CommonDialogCtrl.CloseRq();
 				m_BoxGachaResetState = BoxGachaResetState.CANCEL;
 			});
@@ -1404,7 +1404,7 @@ public class SQ_GachaCtrl : BaseSQ
 				string.Empty, null,
 				true, text_mast_Proxy.Get_string("GACHA_CLOSE"), () =>
 				{
-					SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+					SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 					SA.m_CommonDialogCtrl.CloseRq();
 					
 					// チュートリアルの場合はタイトルへ戻る
@@ -1665,7 +1665,7 @@ public class SQ_GachaCtrl : BaseSQ
 			return false;
 		}
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_OPEN);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 
 		return true;
 	}
@@ -1787,7 +1787,7 @@ public class SQ_GachaCtrl : BaseSQ
 		}
 		ClickLock();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		// BOXガチャ一覧が開いている場合は閉じるだけ
 		if (m_BoxItemListCtrl.IsShow)
 		{
@@ -1822,7 +1822,7 @@ public class SQ_GachaCtrl : BaseSQ
 		if (a_CanGachaSpin)
 		{
 			// ガチャ演出に入るSE
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 			// A draw whose first price is zero skips the confirm dialog.
 			if(a_GachaButtonStruct.gachaVO.IsFirstPriceZero())
 			{
@@ -1854,7 +1854,7 @@ public class SQ_GachaCtrl : BaseSQ
 				// UNDEFINED is -1, so priceValue is always the drawn price.
 				priceValue = (UNDEFINED >= 0) ? UNDEFINED : (int)a_GachaButtonStruct.gachaVO.GetGachaPriceToDraw(CurrencyType.GOLD_COIN, a_GachaButtonStruct.isOneSpin);
 				dialogMessage = text_mast_Proxy.Get_string("GACHA_DEFICIENT_GOLD_COIN");
-				SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 				SA.m_CommonDialogCtrl.OpenRq(1, dialogTitle, dialogMessage, true,
 				                             text_mast_Proxy.Get_string("GACHA_DONT_BUY_GOLD_COIN"), OnCancelBuyGoldCoin, false,
 				                             string.Empty, null,
@@ -1934,7 +1934,7 @@ public class SQ_GachaCtrl : BaseSQ
 
 		m_BaseDebug.Log("== ガチャ演出コールバック ==");
 		// 演出閉じる音を鳴らす
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		// アクセサリ獲得数加算
 		UpdateAccessoryCount(m_GachaResultResponseVO.gacha);
 		// ボーナス報酬があればアクセサリ獲得数を加算
@@ -2142,7 +2142,7 @@ public class SQ_GachaCtrl : BaseSQ
 		}
 		ClickLock();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		ModeChange(MODE.GACHA_BOX_ITEM_LIST_OPEN_INIT);
 	}
 
@@ -2351,14 +2351,14 @@ public class SQ_GachaCtrl : BaseSQ
 
 		ModeChange(MODE.SHOP_IAP_LIST_INIT);
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		m_IsGachaAnimation = false;
 		SA.m_CommonDialogCtrl.CloseRq();
 	}
 	// 購入しない
 	private void OnCancelBuyGoldCoin()
 	{
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DIALOG_CLOSE);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 		m_IsGachaAnimation = false;
 		SA.m_CommonDialogCtrl.CloseRq();
 	}
@@ -2654,7 +2654,7 @@ public class SQ_GachaCtrl : BaseSQ
 		// Taps are ignored until a message is showing.
 		if (!m_NaviCtrl.IsMessageOpen()) { return; }
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.TAP);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		
 		// 次のメッセージが存在するなら送る
 		if (m_NaviCtrl.IsExistNextMessage())

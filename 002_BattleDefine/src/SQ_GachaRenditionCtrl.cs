@@ -1035,7 +1035,7 @@ public class SQ_GachaRenditionCtrl : BaseSQ
                     // fade-in finishes.
                     m_GachaRenditionCtrl.GetGachaRenditionFinishButton().SetOnPointerClickCallback(null);
 
-                    SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.GACHA_RENDITION_END);
+                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_RARE_GET);
 
                     GachaRenditionResultCtrl.Instance.FadeInToIconList();
 
@@ -1190,7 +1190,7 @@ public class SQ_GachaRenditionCtrl : BaseSQ
         // the mode passes through CLICK_WAIT_INIT.
         if (m_ClickLock == true) { return; }
         m_ClickLock = true;
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         this.ModeChange(MODE.CLOSE_RESULT_INIT);
     }
 
@@ -1624,7 +1624,7 @@ public class SQ_GachaRenditionCtrl : BaseSQ
         SA.m_Adx2Manager.Stop(Adx2Const.CATEGORY.SE);
 
         // スキップ時のSE
-        SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
 
         m_GachaRenditionCtrl.SetSkip();

@@ -478,7 +478,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         m_IsRetryLogin = true;
                         m_IsMaintenance = false;
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.SYSTEM_02);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_DECIDE);
                         ModeChange(MODE.GET_STATIC_DATA_API_INIT);
                         return;
                     }
@@ -496,7 +496,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     }
                     else
                     {
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.SYSTEM_02);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_DECIDE);
                         SA.m_SoundManagerCtrl.PlayVoice(m_GameStartVoiceKey, 1f, 1f);
                         ModeChange(MODE.CHECK_SIGNATURE_INIT);
                     }
@@ -658,11 +658,11 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     else
                     { // 機種変更登録中
                         m_BaseDebug.Log("機種変更登録中");
-                        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-                            title: internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_TITLE"),
-                            message: string.Format(internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_NOTE"), player_id),
-                            isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-                            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+                        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+                            a_Title: internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_TITLE"),
+                            a_Message: string.Format(internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_NOTE"), player_id),
+                            a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+                            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
                             {
                                 SA.m_CommonDialogCtrl.CloseRq();
                                 // Local prefs are deleted before returning to the title, so the
@@ -671,7 +671,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                                 OutGameUtility.DeletePlayerPrefs();
                                 this.ModeChange(MODE.ERROR_FINISH);
                             },
-                            isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+                            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
                     }
                 }, (SakashoError error_GetPLayerStatus) =>
                 {
@@ -1311,17 +1311,17 @@ public class SQ_GameStartCtrl : MonoBehaviour
             case MODE.TAKEOVER_DEVIATED_ID_DIALOG_INIT:
                 m_TakeoverDevitedIdForAppName = PlayerPrefs.GetString(OutGameConst.key_TakeoverDeviatedIdForAppName);
 
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-                    title: null,
-                    message: string.Format(internal_text_mast_Proxy.Get_string("TAKEOVER_DEVIATED_ID"), m_TakeoverDevitedIdForAppName),
-                    isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-                    isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+                    a_Title: null,
+                    a_Message: string.Format(internal_text_mast_Proxy.Get_string("TAKEOVER_DEVIATED_ID"), m_TakeoverDevitedIdForAppName),
+                    a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+                    a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.TAKEOVER_SAKASHO_GET_LINKAGE_TOKEN_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                     },
-                    isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+                    a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
 
                 ModeChange(MODE.TAKEOVER_DEVIATED_ID_DIALOG_LOOP);
                 break;
@@ -1433,17 +1433,17 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     }
                 }
                 
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-                    title: null,
-                    message: successMessage,
-                    isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-                    isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+                    a_Title: null,
+                    a_Message: successMessage,
+                    a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+                    a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
                     {
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                         ModeChange(MODE.GET_USER_DATA_API_INIT);
                         SA.m_CommonDialogCtrl.CloseRq();
                     },
-                    isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+                    a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
 
                 ModeChange(MODE.TAKEOVER_SUCCESS_DIALOG_LOOP);
                 break;
@@ -1602,16 +1602,16 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 // returns to the click wait instead of starting the game.
                 if (m_Isinvaliduuid)
                 {
-                    SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-                                                  title: internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_TITLE"),
-                                                  message: string.Format(internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_NOTE"), SVO.user_id),
-                                                  isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: () => { },
-                                                  isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+                    SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+                                                  a_Title: internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_TITLE"),
+                                                  a_Message: string.Format(internal_text_mast_Proxy.Get_string("PLAYER_STAUS_TAKEOVER_NOTE"), SVO.user_id),
+                                                  a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: () => { },
+                                                  a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
                                                   {
                                                       SA.m_CommonDialogCtrl.CloseRq();
                                                       ModeChange(MODE.CLICK_INIT);
                                                   },
-                                                  isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: () => { });
+                                                  a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: () => { });
 
                     ModeChange(MODE.ERROR_DIALOG_LOOP);
                 }
@@ -1787,13 +1787,13 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     m_CacheClearWarning.gameObject.SetActive(true);
                 }
 
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.DOUBLE,
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_MIDDLE,
                     internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),
                     internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_MESSAGE"),
                     true, internal_text_mast_Proxy.Get_string("TEXT_NO"), () => {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.CLICK_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                         // m_CacheClearWarning is not null-checked here, unlike in
                         // DELETE_ALL_RESOURCES_DIALOG_INIT.
                         m_CacheClearWarning.gameObject.SetActive(false);
@@ -1802,13 +1802,13 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     true, internal_text_mast_Proxy.Get_string("TEXT_YES"), () => {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.DECIDE);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
                     },
                     true,
                     true);
 
                 SA.m_CommonDialogCtrl.EnableMessageRichText(true);
-                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialog.BUTTON_IMAGE_INDEX.RED);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
                 SA.m_CommonDialogCtrl.SetMessageAlignment(TextAnchor.UpperCenter);
                 ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_LOOP);
                 break;
@@ -1831,7 +1831,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 }
 
                 SA.m_CommonDialogCtrl.OpenRq(
-                    CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
+                    CommonDialogCtrl.TYPE_SMALL,
                     null,
                     internal_text_mast_Proxy.Get_string("CACHE_CLEAR_CONFIRM_DIALOG_MESSAGE"),
                     true,
@@ -1840,7 +1840,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.CLICK_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                     },
                     false,
                     string.Empty,
@@ -1851,7 +1851,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.DELETE_ALL_RESOURCES_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.DECIDE);
+                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
                     },
                     true,
                     true);
@@ -1862,7 +1862,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
 
             case MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_LOOP:
                 // The red left-button image is set again every frame while this dialog is open.
-                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialog.BUTTON_IMAGE_INDEX.RED);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
                 break;
 
             case MODE.DELETE_ALL_RESOURCES_INIT:
@@ -1879,23 +1879,23 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 SA.m_AssetBundleManager.mfClearAssetBundleZipListJsonToLocal();
 
                 SA.m_CommonDialogCtrl.OpenRq(
-                    CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-                    title: internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),
-                    message: internal_text_mast_Proxy.Get_string("CACHE_CLEAR_RESULT_DIALOG_MESSAGE"),
-                    isActiveLeftButton: false,
-                    leftButtonText: string.Empty,
-                    leftButtonCallback: null,
-                    isActiveRightButton: true,
-                    rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_OK"),
-                    rightButtonCallback: () =>
+                    CommonDialogCtrl.TYPE_SMALL,
+                    a_Title: internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),
+                    a_Message: internal_text_mast_Proxy.Get_string("CACHE_CLEAR_RESULT_DIALOG_MESSAGE"),
+                    a_L_Active: false,
+                    a_L_Label: string.Empty,
+                    a_L_Callback: null,
+                    a_R_Active: true,
+                    a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_OK"),
+                    a_R_Callback: () =>
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.CLICK_INIT);
                         SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.REQSTLIST_RECEIVE_2);
                     },
-                    isActiveMiddleButton: false,
-                    middleButtonText: string.Empty,
-                    middleButtonCallback: null);
+                    a_C_Active: false,
+                    a_C_Label: string.Empty,
+                    a_C_Callback: null);
                 ModeChange(MODE.DELETE_ALL_RESOURCES_LOOP);
                 break;
 
@@ -2104,29 +2104,29 @@ public class SQ_GameStartCtrl : MonoBehaviour
         app_error_text_mast_VO errorData = internal_app_error_text_Proxy.GetById(responseCode);
         string message = string.Format(internal_text_mast_Proxy.Get_string("ERROR_MESSAGE_FORMAT"), StringExtension.ToCorrectLine(errorData.text_ja), errorData.discrimination_code);
         SA.m_CommonDialogCtrl.OpenRq(
-            CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            message: message,
-            title: string.Empty,
-            isActiveLeftButton: true,
-            leftButtonText: internal_text_mast_Proxy.Get_string("TEXT_OK"),
-            leftButtonCallback: () =>
+            CommonDialogCtrl.TYPE_SMALL,
+            a_Message: message,
+            a_Title: string.Empty,
+            a_L_Active: true,
+            a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_OK"),
+            a_L_Callback: () =>
                 {
                     this.ErrorFinish();
-                    SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.DECIDE);
+                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
                     SA.m_CommonDialogCtrl.CloseRq();
                 },
-            isActiveRightButton: true,
-            rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_INQUIRY"),
-            rightButtonCallback: () => {
+            a_R_Active: true,
+            a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_INQUIRY"),
+            a_R_Callback: () => {
                 this.ErrorFinish();
                 // ErrorFinish sets ERROR_FINISH first, and the next line replaces it with the
                 // inquiry web view. m_RecoverMode is set to ERROR_FINISH as the exit after it.
                 m_RecoverMode = MODE.ERROR_FINISH;
                 ModeChange(MODE.INFORMATION_WEB_VIEW_OPEN_INIT);
             },
-            isActiveMiddleButton: false,
-            middleButtonText: string.Empty,
-            middleButtonCallback: null);
+            a_C_Active: false,
+            a_C_Label: string.Empty,
+            a_C_Callback: null);
         SA.m_CommonDialogCtrl.EnableMessageRichText(true);
         SA.m_CommonDialogCtrl.SetLeftButtonImage((int)OutGameConst.TITLE_COMMON_DIALOG.REDBTN);
     }
@@ -2136,16 +2136,16 @@ public class SQ_GameStartCtrl : MonoBehaviour
     /// </summary>
     private void ShowConfirmAppDownload()
     {
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            title: internal_text_mast_Proxy.Get_string("UPDATE_APP_DIALOG_TITLE"),
-            message: internal_text_mast_Proxy.Get_string("UPDATE_APP_DIALOG_MESSAGE"),
-            isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("GO_TO_STORE_BUTTON_TEXT"), rightButtonCallback: () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+            a_Title: internal_text_mast_Proxy.Get_string("UPDATE_APP_DIALOG_TITLE"),
+            a_Message: internal_text_mast_Proxy.Get_string("UPDATE_APP_DIALOG_MESSAGE"),
+            a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("GO_TO_STORE_BUTTON_TEXT"), a_R_Callback: () =>
             {
                 Application.OpenURL(SVO.common_defines.store_url);
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.DECIDE);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
             },
-            isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
     }
 
     /// <summary>
@@ -2153,26 +2153,26 @@ public class SQ_GameStartCtrl : MonoBehaviour
     /// </summary>
     private void ShowBanLevelWarning(string title, string message)
     {
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.DOUBLE,
-            title: title,
-            message: message ,
-            isActiveLeftButton: true, leftButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), leftButtonCallback: () => {
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_MIDDLE,
+            a_Title: title,
+            a_Message: message ,
+            a_L_Active: true, a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_L_Callback: () => {
                                                     SA.m_CommonDialogCtrl.CloseRq();
-                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                                                 },
-            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_TERMS_OF_SERVICE"), rightButtonCallback: () =>
+            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_TERMS_OF_SERVICE"), a_R_Callback: () =>
             {
                 // The terms and inquiry views return to the start-button loop, so the ban warning
                 // shows again afterwards.
                 m_RecoverMode = MODE.GAME_START_BUTTON_OPEN_LOOP;
                 ModeChange(MODE.TERMS_OF_SERVICE_WEBVIEW_INIT);
             },
-            isActiveMiddleButton: true, middleButtonText: internal_text_mast_Proxy.Get_string("TEXT_INQUIRY"), middleButtonCallback: () =>
+            a_C_Active: true, a_C_Label: internal_text_mast_Proxy.Get_string("TEXT_INQUIRY"), a_C_Callback: () =>
             {
                 m_RecoverMode = MODE.GAME_START_BUTTON_OPEN_LOOP;
                 ModeChange(MODE.INFORMATION_WEB_VIEW_OPEN_INIT);
             });
-        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialog.BUTTON_IMAGE_INDEX.RED);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
     }
 
     /// <summary>
@@ -2190,22 +2190,22 @@ public class SQ_GameStartCtrl : MonoBehaviour
             maintenanceMessage = internal_app_error_text_Proxy.Get_string("errors.maintenance");
         }
         SA.m_CommonDialogCtrl.OpenRq(dialogType,
-            title: internal_text_mast_Proxy.Get_string("TEXT_MAINTENANCE"),
-            message: maintenanceMessage,
-            isActiveLeftButton: true, leftButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), leftButtonCallback: () => {
+            a_Title: internal_text_mast_Proxy.Get_string("TEXT_MAINTENANCE"),
+            a_Message: maintenanceMessage,
+            a_L_Active: true, a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_L_Callback: () => {
                                                     SA.m_CommonDialogCtrl.CloseRq();
-                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                                                     ModeChange(MODE.CLICK_INIT);
                                                 },
-            isActiveRightButton: false, rightButtonText: string.Empty, rightButtonCallback: null,
-            isActiveMiddleButton: true, middleButtonText: internal_text_mast_Proxy.Get_string("TEXT_NEWS"), middleButtonCallback: () => 
+            a_R_Active: false, a_R_Label: string.Empty, a_R_Callback: null,
+            a_C_Active: true, a_C_Label: internal_text_mast_Proxy.Get_string("TEXT_NEWS"), a_C_Callback: () => 
             {
                                                             SA.m_CommonDialogCtrl.CloseRq();
                                                             // The middle button opens news. The mode passed in
                                                             // is NEWS_INIT.
                                                             ModeChange(recoverMode);
                                                         });
-        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialog.BUTTON_IMAGE_INDEX.RED);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
     }
 
     /// <summary>
@@ -2295,17 +2295,17 @@ public class SQ_GameStartCtrl : MonoBehaviour
     private void ShowDialogWithRecover(MODE nextMode)
     {
         var message = internal_text_mast_Proxy.Get_string("SHOP_IAP_EXIST_RECOVER_MESSAGE");
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            title: internal_text_mast_Proxy.Get_string("TEXT_CONFIRM"),
-            message: message,
-            isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+            a_Title: internal_text_mast_Proxy.Get_string("TEXT_CONFIRM"),
+            a_Message: message,
+            a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 ModeChange(nextMode);
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.REQSTLIST_RECEIVE_2);
             },
-            isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
     }
 
     /// <summary>
@@ -2313,16 +2313,16 @@ public class SQ_GameStartCtrl : MonoBehaviour
     /// </summary>
     private void ShowDialogSuccessRecovery()
     {
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            title: string.Empty,
-            message: internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_SUCCESS_MESSAGE"),
-            isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+            a_Title: string.Empty,
+            a_Message: internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_SUCCESS_MESSAGE"),
+            a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.REQSTLIST_RECEIVE_2);
             },
-            isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
     }
 
     /// <summary>
@@ -2331,11 +2331,11 @@ public class SQ_GameStartCtrl : MonoBehaviour
     private void ShowDialogFailedRecovery()
     {
         ModeChange(MODE.ERROR_DIALOG_LOOP);
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            title: string.Empty,
-            message: internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_FAILED_MESSAGE"),
-            isActiveLeftButton: false, leftButtonText: string.Empty, leftButtonCallback: null,
-            isActiveRightButton: true, rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), rightButtonCallback: () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+            a_Title: string.Empty,
+            a_Message: internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_FAILED_MESSAGE"),
+            a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
+            a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.REQSTLIST_RECEIVE_2);
@@ -2343,7 +2343,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 // closing the title screen.
                 ModeChange(MODE.GAME_START_CLOSE_INIT);
             },
-            isActiveMiddleButton: false, middleButtonText: string.Empty, middleButtonCallback: null);
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
     }
 
     private void LoadSNSLinkStatus()
@@ -2404,22 +2404,22 @@ public class SQ_GameStartCtrl : MonoBehaviour
     {
         string message = string.Format(internal_text_mast_Proxy.Get_string("TAKE_OVER_DEVIATED_ID_RETRY"), m_TakeoverDevitedIdForAppName);
 
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.SINGLE,
-            title: null,
-            message: message,
-            isActiveLeftButton: false,
-            leftButtonText: string.Empty,
-            leftButtonCallback: null,
-            isActiveRightButton: true,
-            rightButtonText: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-            rightButtonCallback: () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
+            a_Title: null,
+            a_Message: message,
+            a_L_Active: false,
+            a_L_Label: string.Empty,
+            a_L_Callback: null,
+            a_R_Active: true,
+            a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+            a_R_Callback: () =>
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)OutGameConst.SE_COMMON.CANCEL);
+                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
                 ErrorFinish();
             },
-            isActiveMiddleButton: false,
-            middleButtonText: string.Empty,
-            middleButtonCallback: null); 
+            a_C_Active: false,
+            a_C_Label: string.Empty,
+            a_C_Callback: null); 
     }
 
     /// <summary>
@@ -2483,7 +2483,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                             return;
                         }
 
-                        SA.m_CommonDialogCtrl.OpenRq(CommonDialog.WINDOW_TYPE_INDEX.DOUBLE,
+                        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_MIDDLE,
                                                      "Google 타기기 연동 관련 안내",
                                                      "해당 Google 아이디의 연동이 다른 기계에서 이루어져 이 기기의 연동을 종료합니다.\n\n게임을 종료합니다.",
                                                      false,

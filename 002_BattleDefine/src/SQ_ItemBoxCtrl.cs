@@ -555,7 +555,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.ConsumptionItem;
-        SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.ITEMTAB );
+        SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -569,7 +569,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Material;
-        SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.ITEMTAB );
+        SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -583,7 +583,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Gift;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.ITEMTAB );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -597,7 +597,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Costume;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.ITEMTAB );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -611,7 +611,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Background;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.ITEMTAB );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -629,7 +629,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 		
 		//SEを鳴らす
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.BUTTON1 );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
 
 		//検索ドロップIDの保存
 		m_SearchDropId = dropId;
@@ -658,7 +658,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.WINDOW_CLOSE );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CLOSE );
 
 		//閉じるモードへ遷移
 		ModeChange( MODE.DROP_LOCATION_DIALOG_CLOSE_INIT );
@@ -677,7 +677,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
         m_BaseDebug.Log("任務遷移開始");
         
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.BUTTON2 );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
 		
 		m_NextScene = SQManager.SQ.QUEST_PAGE;
 
@@ -697,7 +697,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
         m_BaseDebug.Log("依頼遷移開始");
         
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.BUTTON2 );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
 		
 		m_NextScene = SQManager.SQ.REQUEST;
 
@@ -759,7 +759,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 
 		//SE鳴らす
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)OutGameDefine.COMMON_SE.RETURN );
+		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
 
 		// The back key and the header return button share this handler, and both lead to the my
 		// page scene.

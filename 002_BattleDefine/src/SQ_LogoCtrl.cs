@@ -243,7 +243,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                     {
                         // 左側のテキスト
 
-                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_003);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_ERROR);
 
                         ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_CLOSE_INIT);
                     },
@@ -255,7 +255,7 @@ public class SQ_LogoCtrl : MonoBehaviour
 
                         SA.m_CommonDialogCtrl.CloseRq();
 
-                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_002);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 
                         ModeChange(MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_INIT);
                     },
@@ -297,7 +297,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                             {
                             // 左側のテキスト
 
-                            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_003);
+                            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_ERROR);
 
                                 ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_CLOSE_INIT);
                             },
@@ -309,7 +309,7 @@ public class SQ_LogoCtrl : MonoBehaviour
 
                             SA.m_CommonDialogCtrl.CloseRq();
 
-                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_002);
+                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 
                                 ModeChange(MODE.DELETE_ALL_RESOURCES_INIT);
                             },
@@ -354,7 +354,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                             true, TextMaster.Get("TEXT_OK"),              // 中側のテキスト
                             () =>
                             {
-                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_006);
+                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 
                                 ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_CLOSE_INIT);
                             },
@@ -417,7 +417,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                             {
                                 SA.m_CommonDialogCtrl.CloseRq();
 
-                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_002);
+                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 
                                 // The request itself reports nothing here. The mode only moves on
                                 // from PERMISSION_CHECK_LOOP through OnApplicationPause, which
@@ -457,7 +457,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                             {
                                 SA.m_CommonDialogCtrl.CloseRq();
 
-                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.PN_OUT_GAME.SE_003);
+                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_ERROR);
 
                                 ModeChange(MODE.PERMISSION_CHECK_INIT);
                                 IsPermissionDenied = true;

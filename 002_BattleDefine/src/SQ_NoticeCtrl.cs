@@ -183,7 +183,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		// index is parsed as a long in Do_NOTICE_GET_USER_DATA_API_INIT.
 		SVO.m_JumpFollowUserId = m_NoticeDetailDialogCtrl.noticeVO.notice_info[1];
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		m_JumpSQ = SQManager.SQ.FOLLOW;
 		ModeChange(MODE.TO_OTHER_SQ_INIT);
 	}
@@ -194,7 +194,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_ClickLock) { return; }
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		// For STORY notices, notice_info[1] is a chara_id; it is mapped to its character group so
 		// that any owned character of that group can open the story.
@@ -223,7 +223,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_ClickLock) { return; }
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		m_JumpSQ = SQManager.SQ.REQUEST;
 		ModeChange(MODE.TO_OTHER_SQ_INIT);
@@ -246,7 +246,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		}
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		m_JumpSQ = SQManager.SQ.GACHA;
 		ModeChange(MODE.TO_OTHER_SQ_INIT);
@@ -261,7 +261,7 @@ public class SQ_NoticeCtrl : BaseSQ
 
 		m_BaseDebug.Log("OnReturnButtonClickCallback");
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Cancel);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		ModeChange(MODE.TO_MY_PAGE_INIT);
 	}
 
@@ -284,7 +284,7 @@ public class SQ_NoticeCtrl : BaseSQ
 
 		m_BaseDebug.Log("OnNoticeClickCallback");
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		m_SelectedNoticeContentCtrl = _noticeContentCtrl;
 
@@ -318,7 +318,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (CurrentPageNumber > 1)
 		{
 			m_NextPage--;
-			SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.FlipPage);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 			ModeChange(MODE.NOTICE_LIST_CHANGE_PAGE);
 		}
 	}
@@ -334,7 +334,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_CurrentPage < TotalPageNumber)
 		{
 			m_NextPage++;
-			SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.FlipPage);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 			ModeChange(MODE.NOTICE_LIST_CHANGE_PAGE);
 		}
 	}
@@ -345,7 +345,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_ClickLock) { return; }
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		m_BaseDebug.Log("OnReadAllButtonClickCallback");
 
@@ -363,7 +363,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_ClickLock) { return; }
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 		m_BaseDebug.Log("OnClickAllReadConfirmYes");
 		m_IsConfirmDialogNo = false;
@@ -379,7 +379,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		if (m_ClickLock) { return; }
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Cancel);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
 		m_BaseDebug.Log("OnClickAllReadConfirmNo");
 		m_IsConfirmDialogNo = true;
@@ -432,7 +432,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		CurrentTabCategory = _newTab;
 		m_NoticePageUICtrl.SetTabDisplay(CurrentTabCategory);
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Difficulty);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 		// 一覧を作りなおす
 		m_AfterCloseMode = MODE.NOTICE_LIST_CHANGE_TAB;
@@ -461,7 +461,7 @@ public class SQ_NoticeCtrl : BaseSQ
 				case eNoticeCategory.GACHA: OnNoticeCategory_GACHA_Callback(); break;
 				default:
 					m_NoticeDetailDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Ok);
+					SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 					ModeChange(MODE.CLICK_INIT);
 					break;
 			}
@@ -472,7 +472,7 @@ public class SQ_NoticeCtrl : BaseSQ
 			m_NoticePageUICtrl.SetNewNoticeDisplay();
 			m_SelectedNoticeContentCtrl.ForceUpdateContent(eNoticeCategory.GACHA == m_SelectedNoticeContentCtrl.ThisNoticeVO.NoticeCategory);
 
-			SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Cancel);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			m_NoticeDetailDialogCtrl.CloseRq();
 			ModeChange(MODE.CLICK_INIT);
 		}, false);
@@ -637,7 +637,7 @@ public class SQ_NoticeCtrl : BaseSQ
 			// screen.
 			if (m_ClickLock) { return; }
 
-			SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.OpenCommonMenu);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 			SA.m_CommonMenuCtrl.OpenRq();
 		});
 
@@ -647,7 +647,7 @@ public class SQ_NoticeCtrl : BaseSQ
 		{
 			if (m_ClickLock) { return; }
 
-			SA.m_SoundManagerCtrl.PlayCommonSE(eSE_CommonSE.Cancel);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			// Cancel SE is played here and again inside OnReturnButtonClickCallback.
 			OnReturnButtonClickCallback();
 		});

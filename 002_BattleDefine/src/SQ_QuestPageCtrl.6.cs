@@ -26,7 +26,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
                 m_ContinualBattleRoomPartyVO.sub2_chara_id = string.Empty;
                 break;
         }
-        SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         this.ModeChange(MODE.CONTINUAL_BATTLE_ROOM_CHARA_LIST_CLOSE_INIT);
     }
     /// <summary>ソートダイアログリターンボタンコールバック</summary>
@@ -34,7 +34,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
     {
         if (ClickLock) { return; }
         m_ClickLock = true;
-        SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.CLOSE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
         ModeChange(MODE.CHARA_SORT_DIALOG_CLOSE_INIT);
     }
     /// <summary>ソートダイアログ決定ボタンコールバック</summary>
@@ -43,7 +43,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
         if (ClickLock) { return; }
         m_ClickLock = true;
         m_SortableCharaListCtrl.Sort();
-        SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.SELECT);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
         ModeChange(MODE.CHARA_SORT_DIALOG_CLOSE_INIT);
     }
     /// <summary>並び順切替ボタン押下コールバック</summary>
@@ -52,7 +52,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
     {
         // This path checks the lock but never takes it, because it changes no mode.
         if (ClickLock) { return; }
-        SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.SELECT);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
         // The order choice is saved for the COOP list before sorting, so it persists even if the
         // sort is never shown.
         m_SortableCharaListCtrl.GetCharaSortVO().m_SortOrderMode = sortOrderMode;
@@ -757,7 +757,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
                 m_SortableCharaListCtrl.SetSelectedCharaId(m_ContinualBattleRoomPartyVO.sub2_chara_id);
                 break;
         }
-        SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         m_ChangeModeFromContinualBattleRoomPartyClose = MODE.CONTINUAL_BATTLE_ROOM_CHARA_LIST_OPEN_INIT;
         this.ModeChange(MODE.QUEST_CONTINUAL_BATTLE_ROOM_PARTY_CLOSE_INIT);
     }
@@ -836,7 +836,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
                 }
             }
             PlayerPrefs.SetString(OutGameConst.key_ViewContinualBattleRoomAllClearDialog, saveEventIDs);
-            SA.m_SoundManagerCtrl.PlayCommonSE(global::OutGameConst.COMMON_SE.CLOSE);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
             SA.m_CommonDialogCtrl.CloseRq();
         });
         SA.m_CommonDialogCtrl.EnableMessageRichText(true);

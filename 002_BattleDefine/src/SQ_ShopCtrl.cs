@@ -443,25 +443,25 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				ModeChange(MODE.RETURN_MY_PAGE_INIT);
 			}
 
-			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 			return;
 		}
 		switch (m_Mode) 
 		{
 			case MODE.ITEM_LIST_LOOP:
 				ModeChange(MODE.ITEM_LIST_CLOSE_INIT);
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				break;
 			case MODE.IAP_LIST_LOOP:
 				ModeChange(MODE.IAP_LIST_CLOSE_INIT);
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				break;
 			case MODE.EXCHANGE_LIST_LOOP:
 				ModeChange(MODE.EXCHANGE_LIST_CLOSE_INIT);
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				break;
 			case MODE.INPUT_WAIT_LOOP:
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				// From the shop top, QuestJumpState 2 returns to the quest page; otherwise it goes
 				// to my page.
 				if(SVO.QuestJumpState == 2)
@@ -641,14 +641,14 @@ public class SQ_ShopCtrl : MonoBehaviour {
 						if (m_Mode != MODE.EXCHANGE_DIALOG_LOOP && m_Mode != MODE.EXCHANGE_LIST_LOOP) {
 							return;
 						}
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_SUBMIT);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 						ModeChange(MODE.EXCHANGE_API_INIT);
 					}, 
 					() => { //call back cancel
 						if (m_Mode != MODE.EXCHANGE_DIALOG_LOOP && m_Mode != MODE.EXCHANGE_LIST_LOOP) {
 							return;
 						}
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 						ModeChange(MODE.EXCHANGE_DIALOG_CLOSE_INIT);
 					},
 					OnClickItemDetailsConfirmDialogOpenButton
@@ -1893,7 +1893,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 						if (m_Mode != MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_LOOP) {
 							return;
 						}
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 						ModeChange(MODE.EXCHANGE_RECEIVE_DIALOG_CLOSE_INIT);
 						PlayVoiceResultExchangeItem();
 					},
@@ -2511,7 +2511,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
 				ModeChange(nextMode);
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 			},
 			false, string.Empty, null, false, true);
 	}
@@ -2524,7 +2524,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_DECISION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				if(callbackCancel != null) {
 					callbackCancel();
 				}
@@ -2533,7 +2533,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			true, text_mast_Proxy.Get_string("TEXT_YES"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 				if(callbackShop != null) {
 					callbackShop();
 				}
@@ -2550,7 +2550,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 				ModeChange(nextMode);
 			},
 			false, string.Empty, null, false, true);
@@ -2563,7 +2563,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			text_mast_Proxy.Get_string("SHOP_FINISH_REGISTER_BIRTHDAY_MESSAGE"), false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 				if(callbackClose != null) {
 					callbackClose();
 				}
@@ -2578,7 +2578,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 				if(callbackNo != null) {
 					callbackNo();
 				}
@@ -2587,7 +2587,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			true, text_mast_Proxy.Get_string("TEXT_YES"), 
 			() => { 
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_SUBMIT);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 				if(callbackYes != null) {
 					callbackYes();
 				}
@@ -2601,7 +2601,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	// CALLBACK
 	private void CallbackTopButtons(VIEW view) 
 	{
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 		ChangeView(view);
 	}
 	
@@ -2851,9 +2851,9 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		}
 
 		if(id == OutGameConst.touchRectId_Body) {
-			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.CHARACTER_BODY);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CHARA_TAP_OTHER);
 		} else {
-			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.CHARACTER_HEAD);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CHARA_TAP_FACE);
 		}
 
 		chara_voice_mast_VO vo = null;
@@ -2916,7 +2916,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		}
 		m_BaseDebug.Log("EXCHANGE TYPE :" + type);
 		m_CurrentExchangerType = type;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_INVALIDITY);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_ERROR);
 		m_ExchangeTopButtonsCtrl.ChangeDisplayExchangeType(type);
 		ModeChange(MODE.EXCHANGE_LIST_CHANGE_CLOSE_INIT);
 	}
@@ -2932,7 +2932,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		m_CurrentExchangerDisplayType = m_CurrentExchangerDisplayType == ExchangerDisplayType.Simple ? ExchangerDisplayType.All : ExchangerDisplayType.Simple;
 		m_ExchangeTopButtonsCtrl.ChangeSpriteDisplayButton(m_CurrentExchangerDisplayType == ExchangerDisplayType.All);
 		m_BaseDebug.Log("EXCHANGE DISPLAY TYPE :" + m_CurrentExchangerDisplayType);
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 		// 全表示か単体表示かだけの違いなのでバナーを閉じる必要はない
 		ModeChange(MODE.EXCHANGE_LIST_CHANGE_CLOSE_INIT);
 	}
@@ -2942,7 +2942,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_Mode != MODE.EXCHANGE_DIALOG_LOOP) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		m_ExchangeMaterialDialog.Make(itemVo, false, OnCloseMaterialDialogButton, OnClickDropLocationButton);
 		ModeChange(MODE.EXCHANGE_MATERIAL_DIALOG_OPEN_INIT);
 	}
@@ -2952,7 +2952,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_Mode != MODE.EXCHANGE_MATERIAL_DIALOG_OPEN_LOOP) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		ModeChange(MODE.EXCHANGE_MATERIAL_DIALOG_CLOSE_INIT);
 	}
 	
@@ -2962,7 +2962,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			return;
 		}
 		
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 		
 		m_SearchDropId = dropId;
 		
@@ -2982,7 +2982,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_Mode != MODE.EXCHANGE_MATERIAL_DROP_LOCATION_DIALOG_WAIT) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		ModeChange(MODE.EXCHANGE_MATERIAL_DROP_LOCATION_DIALOG_CLOSE_INIT);
 	}
 	
@@ -3051,7 +3051,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_Mode != MODE.EXCHANGE_MATERIAL_DROP_LOCATION_DIALOG_WAIT) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 		m_BaseDebug.Log("任務遷移開始");
 		ModeChange(MODE.RETURN_QUEST_INIT);
 	}
@@ -3060,7 +3060,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_Mode != MODE.EXCHANGE_MATERIAL_DROP_LOCATION_DIALOG_WAIT) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 		m_BaseDebug.Log("依頼遷移開始");
 		ModeChange(MODE.RETURN_REQUEST_INIT);
 	}
@@ -3103,7 +3103,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if(m_Mode == MODE.EXCHANGE_ITEM_DETAIL_DIALOG_LOOP) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_SUBMIT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		ModeChange(MODE.EXCHANGE_ITEM_DETAIL_DIALOG_OPEN_INIT);
 	}
 
@@ -3114,7 +3114,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if(m_Mode != MODE.EXCHANGE_ITEM_DETAIL_DIALOG_LOOP) {
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_NEG);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 		ModeChange(MODE.EXCHANGE_ITEM_DETAIL_DIALOG_CLOSE_INIT);
 	}
 	
@@ -3141,7 +3141,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		}
 		
 		ModeChange(MODE.EXCHANGE_LIST_CHANGE_CLOSE_INIT);
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE.TOUCH_TRANSITION);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 		m_ExchangeBannerCtrl.SetInteractive(false);
 		m_ExchangeSummonBannerCtrl.SetInteractive(false);
 

@@ -291,7 +291,7 @@ public class SQ_Takeover : MonoBehaviour
 					leftButtonCallback				: () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
 					isVisibleMiddleButton			: false,
@@ -450,7 +450,7 @@ public class SQ_Takeover : MonoBehaviour
                     middleButtonCallback        : () =>
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
                         SQClose();
                     },
                     isVisibleRightButton        : false,
@@ -486,7 +486,7 @@ public class SQ_Takeover : MonoBehaviour
 					leftButtonCallback          : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 						m_TakeoverViewCtrl.SetPlaySe(false);
 
@@ -499,7 +499,7 @@ public class SQ_Takeover : MonoBehaviour
 					rightButtonText             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
 					rightButtonCallback         : () =>
 					{
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_801_DECIDE);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 						SA.m_CommonDialogCtrl.CloseRq();
 
@@ -551,7 +551,7 @@ public class SQ_Takeover : MonoBehaviour
 					middleButtonCallback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
 					isVisibleRightButton        : false,
@@ -658,7 +658,7 @@ public class SQ_Takeover : MonoBehaviour
 					middleButtonCallback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
 					isVisibleRightButton        : false,
@@ -694,7 +694,7 @@ public class SQ_Takeover : MonoBehaviour
 					leftButtonCallback          : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 						m_TakeoverViewCtrl.SetPlaySe(false);
 
@@ -707,7 +707,7 @@ public class SQ_Takeover : MonoBehaviour
 					rightButtonText             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
 					rightButtonCallback         : () =>
 					{
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_801_DECIDE);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 						SA.m_CommonDialogCtrl.CloseRq();
 
@@ -759,7 +759,7 @@ public class SQ_Takeover : MonoBehaviour
 					middleButtonCallback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
 					isVisibleRightButton        : false,
@@ -797,17 +797,17 @@ public class SQ_Takeover : MonoBehaviour
 					() =>
 					{
 						ModeChange(MODE.PASSPHRASE_GET_API_INIT);
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_817_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 					},
 					() =>
 					{
 						ModeChange(MODE.PASSPHRASE_GET_CONFIRM_DIALOG_CLOSE_INIT);
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 					}
 				);
 				m_TakeoverGetPassphraseConfirmDialog.OpenRq();
 
-				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_702_Q_DIALOG_OPEN);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 
 				ModeChange(MODE.PASSPHRASE_GET_CONFIRM_DIALOG_OPEN_LOOP);
 				break;
@@ -864,7 +864,7 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverGetPassphraseDialog.Init(SVO.user_id.ToString(), m_SakashoPassphrase,
 					() =>
 					{
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 						ModeChange(MODE.PASSPHRASE_GET_RESULT_DIALOG_CLOSE_INIT);
 					}
@@ -946,7 +946,7 @@ public class SQ_Takeover : MonoBehaviour
 						// Sound is muted so that the input dialog reopens quietly after a "No".
 						m_TakeoverInputPassphraseDialog.SetPlaySe(false);
 
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						ModeChange(MODE.PASSPHRASE_INPUT_DIALOG_OPEN_INIT);
 					},
 					isVisibleMiddleButton		: false,
@@ -955,7 +955,7 @@ public class SQ_Takeover : MonoBehaviour
 					isVisibleRightButton		: true,
 					rightButtonText				: internal_text_mast_Proxy.Get_string("TEXT_YES"),
 					rightButtonCallback			: () => {
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_801_DECIDE);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 						SA.m_CommonDialogCtrl.CloseRq();
 						ModeChange(MODE.SAKASHO_CREATE_PLAYER_FROM_PASSPHRASE_INIT);
 					},
@@ -1215,7 +1215,7 @@ public class SQ_Takeover : MonoBehaviour
 						SVO.m_EmoteStepUpdate = (emoteAnimationSwitch == 1) ? false : true;
 						SVO.m_CallCharaProxyList = false;
 
-						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_800_DECIDE);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 						SA.m_CommonDialogCtrl.CloseRq();
 
@@ -1412,7 +1412,7 @@ public class SQ_Takeover : MonoBehaviour
 		// PASSPHRASE_INPUT_DIALOG_OPEN_INIT.
 		m_TakeoverInputPassphraseDialog.CloseRq();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_817_CURSOR);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 		// The empty-ID and empty-passphrase checks come before parsing, so each one shows its own
 		// specific error dialog. On any input error the flow returns to the input dialog with
@@ -1457,7 +1457,7 @@ public class SQ_Takeover : MonoBehaviour
 			return;
 		}
 
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.CommonSE_Id.SE_816_CURSOR);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 		ModeChange(MODE.PASSPHRASE_INPUT_DIALOG_CLOSE_INIT);
 	}

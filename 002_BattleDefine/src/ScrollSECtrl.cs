@@ -59,7 +59,7 @@ public class ScrollSECtrl : MonoBehaviour
 
 			if(OldY >= SOUNDCRITERION )
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE( ( int )CommonSE.SELECT_TABMENU );
+				SA.m_SoundManagerCtrl.PlayCommonSE( ( int )SoundManagerCtrl.COMMON_SE_TAB_TAP );
 			}
 
 			this.StartCoroutine( this.CoOnScroll() );

@@ -756,7 +756,7 @@ public class Shop_ExchangeDialogCtrl : StandardDialogCtrl
 			return;
 		}
 
-		SA.m_SoundManagerCtrl.PlayCommonSE( CommonSEIndex.DIALOG_CLOSE );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CLOSE );
 
         switch (type)
         {

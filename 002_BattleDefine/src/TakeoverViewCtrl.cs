@@ -358,7 +358,7 @@ public class TakeoverViewCtrl : MonoBehaviour
     {
         if (m_IsPlaySe)
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.OPEN_WINDOW);  // SE.
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);  // SE.
         }
 
         // Each OpenRq pushes one back key callback, and each CloseRq pops one. Opens and closes
@@ -382,7 +382,7 @@ public class TakeoverViewCtrl : MonoBehaviour
     {
         if (m_IsPlaySe)
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.CLOSE_WINDOW);  // SE.
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);  // SE.
         }
 
         // Pops the handler pushed in OpenRq.
@@ -418,7 +418,7 @@ public class TakeoverViewCtrl : MonoBehaviour
         UpdateButtons();
 
         // SE.
-        SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.SE_USE_ITEM);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
     /// <summary>
@@ -441,7 +441,7 @@ public class TakeoverViewCtrl : MonoBehaviour
         UpdateButtons();
 
         // SE.
-        SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.SE_USE_ITEM);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ public class TakeoverViewCtrl : MonoBehaviour
         UpdateButtons();
 
         // SE.
-        SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.SE_USE_ITEM);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ public class TermsOfServiceDialogCtrl : BaseDialogCtrl
 
 		if( m_IsPlaySe == true )
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE( CommonSE.se_common_window_open );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OPEN );
 		}
 	}
 

@@ -145,7 +145,7 @@ public class TutorialGuideWindowCtrl : MonoBehaviour
 
         if (!m_IsOpened)
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.OPEN_WINDOW); // 説明ウィンドウを開くSE.
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN); // 説明ウィンドウを開くSE.
             m_WindowAnimator.SetTrigger("Open");
             m_IsOpened = true;
         }
@@ -158,7 +158,7 @@ public class TutorialGuideWindowCtrl : MonoBehaviour
     {
         if (m_IsOpened)
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE(VoiceCommonData.ID.CLOSE_WINDOW); // 説明ウィンドウを閉じるSE.
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE); // 説明ウィンドウを閉じるSE.
             m_WindowAnimator.SetTrigger("Close");
             m_IsOpened = false;
         }

@@ -53,7 +53,7 @@ public class UserInfoFavoriteDialogCtrl : BaseDialogCtrl
 	{
 		if (isPlayOpenSE)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE(CommonSE.DECIDE);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 		}
 		this.m_OpenRq = true;
 		this.m_CloseRq = false;
