@@ -246,7 +246,7 @@ public class BattleBuff {
                 if (player != null) {
                     // Only NORMAL-type player characters can pass this range. Anything that is not
                     // a BattlePlayer fails when no CharaVO was supplied.
-                    if (player.CharacterType != BattleDefine.CHARACTER_TYPE.NORMAL) {
+                    if (player.CharacterType != BattleCharacterBase.CHARACTER_TYPE.NORMAL) {
                         return false;
                     }
                     charVo = player.CharacterVo;
@@ -1049,8 +1049,8 @@ public class BattleBuff {
             battleSkill: null,
             hitPoint: m_Parent.transform.position + Vector3.up * m_Parent.BodyHeight / 2f,
             res: damageRes,
-            knockRate: 1.0f,
-            slipDamage: true
+            damageRate: 1.0f,
+            isCameraVib: true
             );
 
         // ダメージ計算も行い、行動不能ダメージ削減

@@ -783,7 +783,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                     break;
 
                                 case BattleDefine.CONDITION.CHARACTER_TYPE_NO_PLAYER:
-                                    if (this.CharacterType != BattleDefine.CHARACTER_TYPE.PLAYER)
+                                    if (this.CharacterType != BattleCharacterBase.CHARACTER_TYPE.PLAYER)
                                     {
                                         isConditionSuccess = true;
                                     }

@@ -104,7 +104,7 @@ public class BattleSoundManager : MonoBehaviour
 		}
 
 		// 自横と戻る時のボイスロード
-		if( target.CharacterType == BattleDefine.CHARACTER_TYPE.HUNTER )
+		if( target.CharacterType == BattleCharacterBase.CHARACTER_TYPE.HUNTER )
 		{
 			LoadVoice( target.AllMaster[0], "NeedContinue", target.Id );
 			LoadVoice( target.AllMaster[0], "Retire", target.Id );

@@ -1553,7 +1553,7 @@ public class BattleUI : MonoBehaviour, IBattleInput
 			if( playerData == null ){
 				continue;
 			}
-			if( playerData.CharacterType == BattleDefine.CHARACTER_TYPE.NORMAL
+			if( playerData.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NORMAL
 				&& System.Array.IndexOf(haveExtraUICharacterList, playerData.Id) >= 0
 				){
 				loadCount++;

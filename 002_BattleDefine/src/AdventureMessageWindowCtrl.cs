@@ -1,0 +1,126 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+/// <summary>
+/// メッセージ窓 (話し手の名前と、行ごとの本文・ルビ).
+/// 本文は TextSending を呼ぶ毎に送り速度の文字数ずつ表示する.
+/// </summary>
+public class AdventureMessageWindowCtrl : MonoBehaviour
+{
+	// 話し手の名前
+	[SerializeField]
+	private Text m_TalkName;
+
+	// 話し手の名前の枠 (モノローグでは消す)
+	[SerializeField]
+	private GameObject m_objTalkNameBase;
+
+	// 本文 (行ごと)
+	[SerializeField]
+	private Text[] m_MessageLines;
+
+	// ルビ (行ごと)
+	[SerializeField]
+	private Text[] m_RubyLines;
+
+	private string[] m_Messages = new string[0];
+	private int m_SendCount;
+	private int m_SendSpeed = 1;
+
+	/// <summary>
+	/// 全ての行を空にする
+	/// </summary>
+	public void mfClearMessageAll()
+	{
+		m_Messages = new string[0];
+		for (int i = 0; i < m_RubyLines.Length; i++)
+		{
+			m_RubyLines[i].text = string.Empty;
+		}
+		m_SendCount = 0;
+		mfUpdateLines();
+	}
+
+	/// <summary>
+	/// 話し手の名前 (モノローグは名前を出さない、プレイヤーはユーザー名)
+	/// </summary>
+	public void mfSetTalkName(ScriptCommandConst.Talker eTalker, string sName)
+	{
+		if (eTalker == ScriptCommandConst.Talker.player)
+		{
+			sName = SVO.user_data.user_name;
+		}
+		bool tIsShow = eTalker != ScriptCommandConst.Talker.monologue && !string.IsNullOrEmpty(sName);
+		m_objTalkNameBase.SetActive(tIsShow);
+		m_TalkName.text = tIsShow ? sName : string.Empty;
+	}
+
+	/// <summary>
+	/// 行の本文とルビを表示するか
+	/// </summary>
+	public void mfSetMessageActive(int iLine, bool tIsMessage, bool tIsRuby)
+	{
+		if (iLine < m_MessageLines.Length)
+		{
+			m_MessageLines[iLine].gameObject.SetActive(tIsMessage);
+		}
+		if (iLine < m_RubyLines.Length)
+		{
+			m_RubyLines[iLine].gameObject.SetActive(tIsRuby);
+		}
+	}
+
+	/// <summary>
+	/// 行の本文とルビを設定して送りをやり直す
+	/// </summary>
+	public void mfSetMessage(int iLine, string sMessage, string sRuby, List<TextAlphaSendCtrl.TextColorParameter> textColors = null)
+	{
+		if (iLine >= m_Messages.Length)
+		{
+			System.Array.Resize(ref m_Messages, iLine + 1);
+		}
+		m_Messages[iLine] = sMessage ?? string.Empty;
+		if (iLine < m_RubyLines.Length)
+		{
+			m_RubyLines[iLine].text = sRuby ?? string.Empty;
+		}
+		m_SendCount = 0;
+		mfUpdateLines();
+	}
+
+	/// <summary>
+	/// 1回で送る文字数
+	/// </summary>
+	public void mfSetSendSpeed(int iSpeed)
+	{
+		m_SendSpeed = iSpeed;
+	}
+
+	/// <summary>
+	/// 文字送り (isSkip で全部出す). 全部出したら true
+	/// </summary>
+	public bool TextSending(bool isSkip)
+	{
+		int total = 0;
+		for (int i = 0; i < m_Messages.Length; i++)
+		{
+			total += m_Messages[i] != null ? m_Messages[i].Length : 0;
+		}
+		m_SendCount = isSkip ? total : Mathf.Min(m_SendCount + m_SendSpeed, total);
+		mfUpdateLines();
+		return m_SendCount >= total;
+	}
+
+	private void mfUpdateLines()
+	{
+		int rest = m_SendCount;
+		for (int i = 0; i < m_MessageLines.Length; i++)
+		{
+			string sMessage = i < m_Messages.Length && m_Messages[i] != null ? m_Messages[i] : string.Empty;
+			int count = Mathf.Min(rest, sMessage.Length);
+			m_MessageLines[i].text = sMessage.Substring(0, count);
+			rest -= count;
+		}
+	}
+}
