@@ -1,4 +1,3 @@
-using PP2;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -783,7 +782,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                     break;
 
                                 case BattleDefine.CONDITION.CHARACTER_TYPE_NO_PLAYER:
-                                    if (this.CharacterType != BattleDefine.CHARACTER_TYPE.PLAYER)
+                                    if (this.CharacterType != BattleCharacterBase.CHARACTER_TYPE.PLAYER)
                                     {
                                         isConditionSuccess = true;
                                     }

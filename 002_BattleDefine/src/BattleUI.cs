@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Spine.Unity;
 
 /// <summary>
 /// バトルのUIを統括する
@@ -1553,7 +1552,7 @@ public class BattleUI : MonoBehaviour, IBattleInput
 			if( playerData == null ){
 				continue;
 			}
-			if( playerData.CharacterType == BattleDefine.CHARACTER_TYPE.NORMAL
+			if( playerData.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NORMAL
 				&& System.Array.IndexOf(haveExtraUICharacterList, playerData.Id) >= 0
 				){
 				loadCount++;
