@@ -1,0 +1,103 @@
+// Stand-in API (not Unity's) for the start's input: a tap on a UI object runs its pointer handlers as a touch does through Unity's EventSystem.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public static class StandInInput
+    {
+        // Presses and releases the pointer on the object, as Unity's input module does for a touch:
+        // pointer-down goes to the nearest object at or above it that handles it (else the press
+        // falls to the nearest click handler), pointer-up goes to the pressed object, and the click
+        // goes to the pressed object when it is also the nearest click handler. A Button's onClick
+        // runs through its click handler. Nothing happens for an inactive object or one under a
+        // CanvasGroup that does not block raycasts. Returns whether a handler ran.
+        public static bool Tap(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy || !BlocksRaycasts(go))
+                return false;
+
+            Vector2 screen = go.transform.position;
+            PointerEventData data = new PointerEventData();
+            data.position = screen;
+            data.pressPosition = screen;
+            data.m_Target = go;
+
+            bool handled = false;
+            GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            if (pressed != null)
+                handled = true;
+            else
+                pressed = GetEventHandler<IPointerClickHandler>(go);
+            if (pressed == null)
+                return handled;
+
+            handled |= Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+            if (pressed == GetEventHandler<IPointerClickHandler>(go))
+                handled |= Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+            return handled;
+        }
+
+        // A CanvasGroup with blocksRaycasts off lets touches through to what lies behind; groups above
+        // an ignoreParentGroups one do not count.
+        private static bool BlocksRaycasts(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g == null || !g.enabled)
+                    continue;
+                if (!g.blocksRaycasts)
+                    return false;
+                if (g.ignoreParentGroups)
+                    break;
+            }
+            return true;
+        }
+
+        // The handlers of the object's components that are active and enabled.
+        private static List<T> Handlers<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            List<T> found = new List<T>();
+            if (go == null || !go.activeInHierarchy)
+                return found;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                T h = c as T;
+                if (h == null)
+                    continue;
+                Behaviour b = c as Behaviour;
+                if (b != null && !b.isActiveAndEnabled)
+                    continue;
+                found.Add(h);
+            }
+            return found;
+        }
+
+        private static bool Execute<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
+        {
+            List<T> handlers = Handlers<T>(go);
+            foreach (T h in handlers)
+                call(h);
+            return handlers.Count > 0;
+        }
+
+        private static GameObject GetEventHandler<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (Handlers<T>(t.gameObject).Count > 0)
+                    return t.gameObject;
+            }
+            return null;
+        }
+
+        private static GameObject ExecuteHierarchy<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
+        {
+            GameObject handler = GetEventHandler<T>(go);
+            if (handler != null)
+                Execute(handler, call);
+            return handler;
+        }
+    }
+}
