@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler
     {
         private bool m_Interactable = true;
         private Graphic m_TargetGraphic;
@@ -37,10 +37,6 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable())
                 OnSelect(eventData);
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
         }
 
         public virtual void OnSelect(BaseEventData eventData)
