@@ -11,14 +11,15 @@ public enum PhotonTargets
 public enum ClientState
 {
 	PeerCreated,
+	ConnectingToNameServer,
 	ConnectedToMaster,
 	JoinedLobby,
 	Joined,
-	Disconnected,
 }
 
 public enum ServerConnection
 {
 	MasterServer,
 	GameServer,
+	NameServer,
 }
