@@ -38,8 +38,6 @@ namespace Spine
 				if (current == null) continue;
 				float trackDelta = delta * current.TimeScale;
 				current.Time += trackDelta;
-				TrackEntry next = current.Next;
-				if (next != null && current.LastTime >= next.Delay) SetCurrent(i, next);
 			}
 		}
 

@@ -3,15 +3,15 @@ namespace Spine
 {
 	public class TrackEntry
 	{
-		internal TrackEntry Next;
-		internal float Delay;
 		internal float LastTime = -1;
-		internal float Time;
 		internal float TimeScale = 1;
 
 		public readonly Animation Animation;
 		public bool Loop;
 		public float endTime;
+
+		public float Time { get; set; }
+		public float EndTime { get { return endTime; } set { endTime = value; } }
 
 		public event AnimationState.StartEndDelegate Start;
 		public event AnimationState.StartEndDelegate End;
