@@ -56,6 +56,7 @@ public class SkeletonAnimation : MonoBehaviour
 		SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
 		skeleton = new Skeleton(data);
 		if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
+		skeleton.UpdateWorldTransform();
 		state = new Spine.AnimationState(skeletonDataAsset.GetAnimationStateData());
 		if (!string.IsNullOrEmpty(_animationName))
 		{
