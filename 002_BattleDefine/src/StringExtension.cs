@@ -1,4 +1,5 @@
 using System.Globalization;
+using UnityEngine;
 
 /// <summary>
 /// 文字列と画面に出す数値の書式.
@@ -27,6 +28,24 @@ public static class StringExtension
 			return null;
 		}
 		return str.Replace("\\n", "\n");
+	}
+
+	/// <summary>
+	/// 色コード ("#RRGGBB" / "#RRGGBBAA", # は無くてもよい) を色にする. 読めなければ白.
+	/// </summary>
+	public static Color ToColor(this string code)
+	{
+		string hex = code == null ? string.Empty : code.TrimStart('#');
+		uint value;
+		if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+		{
+			return Color.white;
+		}
+		if (hex.Length == 6)
+		{
+			value = (value << 8) | 0xFFu;
+		}
+		return new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
 	}
 
 	//=========================================================================

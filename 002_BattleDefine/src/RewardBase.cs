@@ -1,0 +1,65 @@
+/// <summary>
+/// 報酬 1 件の共通部分. キャラ・装備・アイテムなどの報酬 VO はこれを継承する.
+/// reward_type はサーバーの種類文字列 ("chara", "accessory", "item", "gold_coin", "silver_coin",
+/// "copper_coin", "soul" ...), m_RewardType はそれを enum にしたもの.
+/// </summary>
+public class RewardBase
+{
+	// 報酬の種類.
+	public RewardType m_RewardType;
+
+	// サーバーの種類文字列.
+	public string reward_type;
+
+	// キャラ ID / 装備 ID / アイテム ID (通貨では空).
+	public string m_RewardId;
+
+	// 個数. 個数を持たない報酬は null.
+	public int? m_RewardCount;
+
+	// 宝箱の見た目 (1: 通常, 2, 3: レア). 指定が無ければ 0.
+	public int box_rarity;
+
+	// 初めて手に入れたものか.
+	public bool m_IsNew;
+
+	public RewardBase()
+	{
+		reward_type = string.Empty;
+		m_RewardId = string.Empty;
+	}
+
+	public RewardBase(string a_RewardType, string a_RewardId, int? a_RewardCount)
+	{
+		reward_type = a_RewardType;
+		m_RewardType = ToRewardType(a_RewardType);
+		m_RewardId = a_RewardId;
+		m_RewardCount = a_RewardCount;
+	}
+
+	/// <summary>
+	/// 通常の宝箱 (レアでない) で出る報酬か.
+	/// </summary>
+	public virtual bool IsNormalRarity()
+	{
+		return box_rarity <= 1;
+	}
+
+	/// <summary>
+	/// サーバーの種類文字列を RewardType にする. 知らない文字列はアイテム扱い.
+	/// </summary>
+	public static RewardType ToRewardType(string a_RewardType)
+	{
+		switch (a_RewardType)
+		{
+			case "chara":		return RewardType.CHARA;
+			case "accessory":	return RewardType.ACCESSORY;
+			case "gold_coin":	return RewardType.GOLD_COIN;
+			case "silver_coin":	return RewardType.SILVER_COIN;
+			case "copper_coin":	return RewardType.COPPER_COIN;
+			case "soul":		return RewardType.SOUL;
+			case "award":		return RewardType.AWARD;
+			default:			return RewardType.ITEM;
+		}
+	}
+}
