@@ -1,0 +1,7 @@
+/// <summary>
+/// RectTransform のアンカーの位置.
+/// </summary>
+public enum AnchorType
+{
+	BottomCenter = 0,
+}
