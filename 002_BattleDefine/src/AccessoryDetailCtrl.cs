@@ -502,7 +502,7 @@ public class AccessoryDetailCtrl : BaseDialogCtrl
             // Only is_busy decides that an equipped character exists; the chara_group_VO returned
             // here is dereferenced without a null check, so an equip_chara_group_id missing from
             // SVO.chara_list throws before the master null check below.
-            chara_group_VO charaVOByCharaGroupId = SVO.chara_list.GetCharaVOByCharaGroupId(this.m_AccessoryVO.equip_chara_group_id);
+            CharaVO charaVOByCharaGroupId = SVO.chara_list.GetCharaVOByCharaGroupId(this.m_AccessoryVO.equip_chara_group_id);
             chara_mast_VO m_chara_mast_VO = charaVOByCharaGroupId.m_chara_mast_VO;
             if (m_chara_mast_VO != null)
             {
