@@ -223,7 +223,7 @@ public class MoviePlayerCtrl : MonoBehaviour
 				Skip();
 			}, false, true, AnimatorUpdateMode.Normal, null);
 
-		SA.m_CommonDialogCtrl.SetLeftButtonImage((int)COMMON_DIALOG_BUTTON.NEGATIVE);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_WHITE);
 		MovieCtrl.Pause(true);
 	}
 

@@ -700,12 +700,12 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 else
                 {
                     SA.m_CommonDialogCtrl.OpenRq(
-                        Texts.EDialog.OneButton,
-                        message: internal_text_mast_Proxy.Get_string("PERMISSION_DESC_MESSAGE"),
-                        isLeftButton: false,
-                        isRightButton: true,
-                        rightButtonTitle: internal_text_mast_Proxy.Get_string("TEXT_OK"),
-                        rightButtonCallback: () =>
+                        CommonDialogCtrl.TYPE_SMALL, a_Title: string.Empty,
+                        a_Message: internal_text_mast_Proxy.Get_string("PERMISSION_DESC_MESSAGE"),
+                        a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null, a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null,
+                        a_R_Active: true,
+                        a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_OK"),
+                        a_R_Callback: () =>
                         {
                             SA.m_CommonDialogCtrl.CloseRq();
                             SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
@@ -1462,7 +1462,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
     private void HandleErrorZipRetry(string errorMessage, string optionMessage = "")
     {
         string message = internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_MESSAGE");
-        SA.m_CommonDialogCtrl.OpenRq(Texts.EDialog.ThreeButton, "", message, true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_OK"), () =>
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "", message, true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_OK"), () =>
         {
             SA.m_CommonDialogCtrl.CloseRq();
             SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
@@ -1516,22 +1516,22 @@ public class SQ_DataLoadCtrl : MonoBehaviour
     private void ShowConfirmDownLoadSizeMessage(string mainDownLoadSize, Action cancelCallback, Action startDownloadCallback)
     {
         SA.m_CommonDialogCtrl.OpenRq(
-            Texts.EDialog.TwoButton,
+            CommonDialogCtrl.TYPE_SMALL,
             internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_TITLE"),
-            message: string.Format(internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_MESSAGE"), mainDownLoadSize),
+            a_Message: string.Format(internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_MESSAGE"), mainDownLoadSize),
             // 「いいえ」ボタン
-            isLeftButton: true,
-            leftButtonTitle: internal_text_mast_Proxy.Get_string("TEXT_NO"),
-            leftButtonCallback: () =>
+            a_L_Active: true,
+            a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_NO"),
+            a_L_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
-            isRightButton: true,
-            rightButtonTitle: internal_text_mast_Proxy.Get_string("TEXT_YES"),
-            rightButtonCallback: () =>
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null, a_R_Active: true,
+            a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_YES"),
+            a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
@@ -1561,22 +1561,22 @@ public class SQ_DataLoadCtrl : MonoBehaviour
     private void ShowConfirmDownLoadSizeMessageToAsset(string mainDownLoadSize, Action cancelCallback, Action startDownloadCallback)
     {
         SA.m_CommonDialogCtrl.OpenRq(
-            Texts.EDialog.TwoButton,
+            CommonDialogCtrl.TYPE_SMALL,
             internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_TITLE"),
-            message: string.Format(internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_MESSAGE"), mainDownLoadSize),
+            a_Message: string.Format(internal_text_mast_Proxy.Get_string("DATA_FIRST_DOWNLOAD_MESSAGE"), mainDownLoadSize),
             // 「いいえ」ボタン
-            isLeftButton: true,
-            leftButtonTitle: internal_text_mast_Proxy.Get_string("TEXT_NO"),
-            leftButtonCallback: () =>
+            a_L_Active: true,
+            a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_NO"),
+            a_L_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
-            isRightButton: true,
-            rightButtonTitle: internal_text_mast_Proxy.Get_string("TEXT_YES"),
-            rightButtonCallback: () =>
+            a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null, a_R_Active: true,
+            a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_YES"),
+            a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
                 SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);

@@ -226,7 +226,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                 {
                     if (m_CacheClearWarning != null)
                     {
-                        m_CacheClearWarning.text = TextMaster.Get("CACHE_CLEAR_DIALOG_MESSAGE2");
+                        m_CacheClearWarning.text = internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_MESSAGE2");
                         SA.m_CommonDialogCtrl.AddDialogObject(m_CacheClearWarning.transform);
                         m_CacheClearWarning.gameObject.SetActive(true);
                     }
@@ -235,10 +235,10 @@ public class SQ_LogoCtrl : MonoBehaviour
                     // itself and moves on to the second confirmation.
                     SA.m_CommonDialogCtrl.OpenRq(
                         CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
-                        TextMaster.Get("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
-                        TextMaster.Get("CACHE_CLEAR_DIALOG_MESSAGE"),  // メッセージ
+                        internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
+                        internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_MESSAGE"),  // メッセージ
                         true,
-                        TextMaster.Get("TEXT_NO"),                     // 左側のテキスト
+                        internal_text_mast_Proxy.Get_string("TEXT_NO"),                     // 左側のテキスト
                         () =>
                     {
                         // 左側のテキスト
@@ -248,7 +248,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                         ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_CLOSE_INIT);
                     },
                         false, string.Empty, null, // 中側のテキスト
-                        true, TextMaster.Get("TEXT_YES"),              // 右側のテキスト
+                        true, internal_text_mast_Proxy.Get_string("TEXT_YES"),              // 右側のテキスト
                         () =>
                     {
                         // 右側のテキスト
@@ -290,9 +290,9 @@ public class SQ_LogoCtrl : MonoBehaviour
                         SA.m_CommonDialogCtrl.OpenRq(
                             CommonDialogCtrl.DIALOG_TYPE.OK,
                             null,  // タイトル
-                            TextMaster.Get("CACHE_CLEAR_CONFIRM_DIALOG_MESSAGE"),  // メッセージ
+                            internal_text_mast_Proxy.Get_string("CACHE_CLEAR_CONFIRM_DIALOG_MESSAGE"),  // メッセージ
                             true,
-                            TextMaster.Get("TEXT_NO"),                     // 左側のテキスト
+                            internal_text_mast_Proxy.Get_string("TEXT_NO"),                     // 左側のテキスト
                             () =>
                             {
                             // 左側のテキスト
@@ -302,7 +302,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                                 ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_CLOSE_INIT);
                             },
                             false, string.Empty, null, // 中側のテキスト
-                            true, TextMaster.Get("TEXT_YES"),              // 右側のテキスト
+                            true, internal_text_mast_Proxy.Get_string("TEXT_YES"),              // 右側のテキスト
                             () =>
                             {
                             // 右側のテキスト
@@ -348,10 +348,10 @@ public class SQ_LogoCtrl : MonoBehaviour
                         // as No.
                         SA.m_CommonDialogCtrl.OpenRq(
                             CommonDialogCtrl.DIALOG_TYPE.OK,
-                            TextMaster.Get("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
-                            TextMaster.Get("CACHE_CLEAR_RESULT_DIALOG_MESSAGE"),  // メッセージ
+                            internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
+                            internal_text_mast_Proxy.Get_string("CACHE_CLEAR_RESULT_DIALOG_MESSAGE"),  // メッセージ
                             false, string.Empty, null, // 左側のテキスト
-                            true, TextMaster.Get("TEXT_OK"),              // 中側のテキスト
+                            true, internal_text_mast_Proxy.Get_string("TEXT_OK"),              // 中側のテキスト
                             () =>
                             {
                                 SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
@@ -450,7 +450,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                         SA.m_CommonDialogCtrl.OpenRq(
                             CommonDialogCtrl.DIALOG_TYPE.OK,
                             null,    // タイトル
-                            TextMaster.Get("PERMISSION_DESC_MESSAGE"),  // メッセージ
+                            internal_text_mast_Proxy.Get_string("PERMISSION_DESC_MESSAGE"),  // メッセージ
                             false, null, null, // 左側のテキスト
                             true, "확인",              // 中側のテキスト
                             () =>

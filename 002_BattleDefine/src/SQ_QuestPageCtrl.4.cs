@@ -17,8 +17,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			// releases the click lock on this path.
 			this.m_OpenCoopCheckCtrl.ShowDialog(delegate
 			{
-				SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(6);
-				SingletonMonoBehaviour<CommonRoot>.Instance.m_CommonDialogCtrl.CloseRq();
+				SA.m_SoundManagerCtrl.PlayCommonSE(6);
+				SA.m_CommonDialogCtrl.CloseRq();
 				this.m_ClickLock = false;
 			});
 			return;
@@ -26,7 +26,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		// The previous category is kept because IsOpenNormalQuestPartList must judge the view
 		// being left, and the field is overwritten with 3 on the next lines.
 		int selectChapterCategoryId = this.m_SelectChapterCategoryId;
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		this.m_SelectChapterCategoryId = 3;
 		if (this.IsOpenNormalQuestPartList(selectChapterCategoryId))
 		{
@@ -48,9 +48,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		// Picks the first event chapter list of type "U" that has at least one chapter, and stops
 		// there. When none matches, the previous quest list selection, chapter type and difficulty
 		// stay as they were.
-		for (int i = 0; i < SingletonCustom<SaveDataManager>.Instance.sao.event_chapters.Count; i++)
+		for (int i = 0; i < SVO.event_chapters.Count; i++)
 		{
-			EventChapterListVO eventChapterListVO = SingletonCustom<SaveDataManager>.Instance.sao.event_chapters[i];
+			EventChapterListVO eventChapterListVO = SVO.event_chapters[i];
 			if (!(eventChapterListVO.event_type != "U"))
 			{
 				if (eventChapterListVO.chapter.Count > 0)
@@ -59,7 +59,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					this.m_SelectChapterType = "S";
 					// Difficulty is reset to 1 on entering coop, whatever was chosen before.
 					this.m_CurrentDifficulty = 1;
-					SingletonCustom<SaveDataManager>.Instance.sao.battle_quest_list_type = this.m_SelectQuestListVO.event_type;
+					SVO.battle_quest_list_type = this.m_SelectQuestListVO.event_type;
 					break;
 				}
 			}
@@ -73,7 +73,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(1);
+		SA.m_SoundManagerCtrl.PlayCommonSE(1);
 		// These checks are separate ifs, not an else chain. Only modes 1, 4, 6 and 8 return early,
 		// so each later check still reads m_ReturnButtonMode after ModeChange has run.
 		if (this.m_ReturnButtonMode == 0)
@@ -87,7 +87,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				// The sub player is dropped and the group reset before leaving the Photon room.
 				// The matching close mode is stored first so it can run once the leave finishes.
-				SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party.RemoveSubPlayerInfo();
+				SVO.battle_coop_party.RemoveSubPlayerInfo();
 				this.ResetCoopPartyGroupParam();
 				this.m_PhotonAfterMode = SQ_QuestPageCtrl.MODE.COOP_QUEST_MATCHING_CLOSE_INIT;
 				this.ModeChange(SQ_QuestPageCtrl.MODE.PHOTON_LEAVE_ROOM_INIT);
@@ -178,13 +178,13 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		this.m_SelectHelperVO = a_HelperVO;
 		if (this.m_SelectHelperVO != null)
 		{
-			this.m_SelectHelperVO.m_HelperFavoriteCharaIndex = SingletonCustom<SaveDataManager>.Instance.sao.m_HelperListTab;
+			this.m_SelectHelperVO.m_HelperFavoriteCharaIndex = SVO.m_HelperListTab;
 		}
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_HELPER_LIST_CLOSE_INIT);
 		if (a_HelperVO != null)
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_HELPER", "helper_user_id", a_HelperVO.user_id.ToString());
+			SA.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_HELPER", "helper_user_id", a_HelperVO.user_id.ToString());
 		}
 	}
 
@@ -198,8 +198,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_HelperListTab = contentID;
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SVO.m_HelperListTab = contentID;
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_HELPER_TAB_CHANGE_INIT);
 	}
 
@@ -215,19 +215,19 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		this.m_PartyVO.party_no = 1;
 		// Any slot holding a character the player does not own is emptied, including its id, group
 		// id and object.
-		if (SingletonCustom<SaveDataManager>.Instance.sao.chara_list.GetCharaVOByCharaId(this.m_PartyVO.leader_chara_id) == null)
+		if (SVO.chara_list.GetCharaVOByCharaId(this.m_PartyVO.leader_chara_id) == null)
 		{
 			this.m_PartyVO.leader_chara_id = null;
 			this.m_PartyVO.leader_chara_group_id = null;
 			this.m_PartyVO.leader_chara = null;
 		}
-		if (SingletonCustom<SaveDataManager>.Instance.sao.chara_list.GetCharaVOByCharaId(this.m_PartyVO.sub1_chara_id) == null)
+		if (SVO.chara_list.GetCharaVOByCharaId(this.m_PartyVO.sub1_chara_id) == null)
 		{
 			this.m_PartyVO.sub1_chara_id = null;
 			this.m_PartyVO.sub1_chara_group_id = null;
 			this.m_PartyVO.sub1_chara = null;
 		}
-		if (SingletonCustom<SaveDataManager>.Instance.sao.chara_list.GetCharaVOByCharaId(this.m_PartyVO.sub2_chara_id) == null)
+		if (SVO.chara_list.GetCharaVOByCharaId(this.m_PartyVO.sub2_chara_id) == null)
 		{
 			this.m_PartyVO.sub2_chara_id = null;
 			this.m_PartyVO.sub2_chara_group_id = null;
@@ -237,15 +237,15 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			// There is no break, so the last owned character that is neither sub becomes leader,
 			// not the first.
-			for (int i = 0; i < SingletonCustom<SaveDataManager>.Instance.sao.chara_list.chara.Count; i++)
+			for (int i = 0; i < SVO.chara_list.chara.Count; i++)
 			{
-				string chara_id = SingletonCustom<SaveDataManager>.Instance.sao.chara_list.chara[i].chara_id;
+				string chara_id = SVO.chara_list.chara[i].chara_id;
 				if (this.m_PartyVO.sub1_chara_id == null || this.m_PartyVO.sub1_chara_id.CompareTo(chara_id) != 0)
 				{
 					if (this.m_PartyVO.sub2_chara_id == null || this.m_PartyVO.sub2_chara_id.CompareTo(chara_id) != 0)
 					{
 						this.m_PartyVO.leader_chara_id = chara_id;
-						this.m_PartyVO.leader_chara_group_id = SingletonCustom<SaveDataManager>.Instance.sao.chara_list.chara[i].chara_group_id;
+						this.m_PartyVO.leader_chara_group_id = SVO.chara_list.chara[i].chara_group_id;
 						this.m_PartyVO.SetReference();
 					}
 				}
@@ -256,21 +256,21 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		// cannot appear twice.
 		if (this.m_PartyVO.leader_chara_id == null)
 		{
-			this.m_PartyVO.leader_chara_id = SingletonCustom<SaveDataManager>.Instance.sao.chara_list.chara[0].chara_id;
-			this.m_PartyVO.leader_chara_group_id = SingletonCustom<SaveDataManager>.Instance.sao.chara_list.chara[0].chara_group_id;
+			this.m_PartyVO.leader_chara_id = SVO.chara_list.chara[0].chara_id;
+			this.m_PartyVO.leader_chara_group_id = SVO.chara_list.chara[0].chara_group_id;
 			this.m_PartyVO.sub1_chara = null;
 			this.m_PartyVO.sub2_chara = null;
 			this.m_PartyVO.SetReference();
 		}
 		// The quest is built fresh with part 1. Its client master is loaded only after the party
 		// is set, and no helper is ever attached.
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest = new QuestVO();
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest.part_no = 1;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest.chapter_id = chapterId;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest.quest_id = questId;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_party = this.m_PartyVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest.GetClientMaster();
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_helper = null;
+		SVO.battle_quest = new QuestVO();
+		SVO.battle_quest.part_no = 1;
+		SVO.battle_quest.chapter_id = chapterId;
+		SVO.battle_quest.quest_id = questId;
+		SVO.battle_party = this.m_PartyVO;
+		SVO.battle_quest.GetClientMaster();
+		SVO.battle_helper = null;
 	}
 
 	private void OnSortieButtonClickCallback()
@@ -282,9 +282,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		this.m_ClickLock = true;
 		// Battle data is written before any check, so every error branch below leaves it set. The
 		// out-of-time dialog button is what clears it.
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest = this.m_SelectQuestVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_party = this.m_PartyVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_helper = this.m_SelectHelperVO;
+		SVO.battle_quest = this.m_SelectQuestVO;
+		SVO.battle_party = this.m_PartyVO;
+		SVO.battle_helper = this.m_SelectHelperVO;
 		// Only non-"N" chapters carry a held time, so normal chapters skip the time check.
 		if (this.m_SelectQuestListVO.chapter_type != "N" && !this.m_SelectQuestListVO.IsInHeldTime())
 		{
@@ -294,7 +294,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			this.ShowHasRequestErrorDialog();
 		}
-		else if (SingletonCustom<SaveDataManager>.Instance.sao.battle_party.leader_chara == null)
+		else if (SVO.battle_party.leader_chara == null)
 		{
 			this.ShowEmptyLeaderPartyErrorDialog();
 		}
@@ -303,7 +303,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		}
 		else
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
+			SA.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
 			this.OnQuestStart();
 		}
 	}
@@ -315,15 +315,15 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest = this.m_SelectQuestVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_party = this.m_ContinualBattleRoomPartyVO;
+		SVO.battle_quest = this.m_SelectQuestVO;
+		SVO.battle_party = this.m_ContinualBattleRoomPartyVO;
 		// Repeat battles never take a helper.
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_helper = null;
+		SVO.battle_helper = null;
 		if (this.m_SelectQuestListVO.chapter_type != "N" && !this.m_SelectQuestListVO.IsInHeldTime())
 		{
 			this.ModeChange(SQ_QuestPageCtrl.MODE.ERROR_OUT_OF_TIME_INIT);
 		}
-		else if (SingletonCustom<SaveDataManager>.Instance.sao.battle_party.leader_chara == null)
+		else if (SVO.battle_party.leader_chara == null)
 		{
 			this.ShowEmptyLeaderPartyErrorDialogFromContinualBattleRoom();
 		}
@@ -340,7 +340,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				return;
 			}
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
+			SA.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
 			// For repeat battles the sortie goes through a party-set API mode instead of starting
 			// the quest at once.
 			this.ModeChange(SQ_QuestPageCtrl.MODE.CONTINUAL_BATTLE_ROOM_PARTY_SET_PARTY_API_INIT);
@@ -356,21 +356,21 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 	{
 		// The dialog is closed before the click-lock check, so the forced start still clears an
 		// open dialog even when the lock stops the rest.
-		if (isSkipEquipDialog && SingletonMonoBehaviour<CommonRoot>.Instance.m_CommonDialogCtrl.IsOpen())
+		if (isSkipEquipDialog && SA.m_CommonDialogCtrl.IsOpen())
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_CommonDialogCtrl.CloseRq();
+			SA.m_CommonDialogCtrl.CloseRq();
 		}
 		if (this.ClickLock)
 		{
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest = this.m_SelectQuestVO;
+		SVO.battle_quest = this.m_SelectQuestVO;
 		if (this.m_SelectQuestListVO.chapter_type != "N" && !this.m_SelectQuestListVO.IsInHeldTime())
 		{
 			this.ModeChange(SQ_QuestPageCtrl.MODE.ERROR_OUT_OF_TIME_INIT);
 		}
-		else if (SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party.player == null)
+		else if (SVO.battle_coop_party.player == null)
 		{
 			this.m_BaseDebug.LogErrorFormat("CoopPartyに自分自身がいません questID:{0}", new object[]
 			{
@@ -392,26 +392,26 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 	private void OnCoopQuestStart()
 	{
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
+		SA.m_SoundManagerCtrl.PlaySE(OutGameConst.sortieButtonSE, 1f, 1f);
 		this.m_StartCoopQuest = true;
 		// Readiness, including the EXP booster flag, is sent to the other players before the
 		// header and party buttons are disabled. The quest then starts like a solo one.
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_PhotonNetworkCtrl.SetMyReadyToSortieEverywhere(this.m_QuestPartyGroupCtrl.IsUseExpBooster());
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_HeaderCtrl.SetInteractiveHeaderButtonsWithColorChange(false);
+		SA.m_PhotonNetworkCtrl.SetMyReadyToSortieEverywhere(this.m_QuestPartyGroupCtrl.IsUseExpBooster());
+		SA.m_HeaderCtrl.SetInteractiveHeaderButtonsWithColorChange(false);
 		this.m_QuestPartyGroupCtrl.SetInteractiveButtonsWithColorChange(false);
 		this.OnQuestStart();
 	}
 
 	private void OnOutOfQuestHeldTimeDialogButton()
 	{
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_CommonDialogCtrl.CloseRq();
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_CommonDialogCtrl.CloseRq();
 		// All pending battle data, coop included, is cleared before the page closes, so nothing
 		// stale carries into a later sortie.
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_quest = null;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_party = null;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_helper = null;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party = null;
+		SVO.battle_quest = null;
+		SVO.battle_party = null;
+		SVO.battle_helper = null;
+		SVO.battle_coop_party = null;
 		this.CloseRq();
 	}
 
@@ -434,11 +434,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		}
 		this.m_PartyVO = prevPartyVO;
 		this.m_QuestPartyGroupCtrl.SetSlide(this.m_PartyVO, this.m_SelectHelperVO, QuestPartyGroupCtrl.SLIDE_MODE.RIGHT_OUT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(9);
+		SA.m_SoundManagerCtrl.PlayCommonSE(9);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.PARTY_GROUP_SLIDE_LOOP);
 		// The arrow buttons play two sounds in a row, the slide sound and then the click. The
 		// flick versions play only the slide sound.
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 
 	public void OnPartyArrowRightButton()
@@ -456,9 +456,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		}
 		this.m_PartyVO = nextPartyVO;
 		this.m_QuestPartyGroupCtrl.SetSlide(this.m_PartyVO, this.m_SelectHelperVO, QuestPartyGroupCtrl.SLIDE_MODE.LEFT_OUT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(9);
+		SA.m_SoundManagerCtrl.PlayCommonSE(9);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.PARTY_GROUP_SLIDE_LOOP);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 
 	public void OnPartyFlickLeftButton()
@@ -476,7 +476,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		}
 		this.m_PartyVO = nextPartyVO;
 		this.m_QuestPartyGroupCtrl.SetSlide(this.m_PartyVO, this.m_SelectHelperVO, QuestPartyGroupCtrl.SLIDE_MODE.LEFT_OUT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(9);
+		SA.m_SoundManagerCtrl.PlayCommonSE(9);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.PARTY_GROUP_SLIDE_LOOP);
 	}
 
@@ -495,7 +495,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		}
 		this.m_PartyVO = prevPartyVO;
 		this.m_QuestPartyGroupCtrl.SetSlide(this.m_PartyVO, this.m_SelectHelperVO, QuestPartyGroupCtrl.SLIDE_MODE.RIGHT_OUT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(9);
+		SA.m_SoundManagerCtrl.PlayCommonSE(9);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.PARTY_GROUP_SLIDE_LOOP);
 	}
 
@@ -530,7 +530,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_FRIEND_DETAIL_API_INIT);
 		if (a_HelperVO != null)
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_HELPER_DETAIL", "helper_user_id", a_HelperVO.user_id.ToString());
+			SA.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_HELPER_DETAIL", "helper_user_id", a_HelperVO.user_id.ToString());
 		}
 	}
 
@@ -544,9 +544,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			return;
 		}
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(1);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.StopAllBGM();
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_ChangeViewLoadingCtrl.OpenRq(null);
+		SA.m_SoundManagerCtrl.PlayCommonSE(1);
+		SA.m_SoundManagerCtrl.StopAllBGM();
+		SA.m_ChangeViewLoadingCtrl.OpenRq(null);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_FRIEND_DETAIL_DIALOG_CLOSE_INIT);
 	}
 
@@ -567,8 +567,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			this.m_CurrentDifficulty = 1;
 		}
-		SingletonCustom<SaveDataManager>.Instance.sao.m_QuestDifficulty = this.m_CurrentDifficulty;
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SVO.m_QuestDifficulty = this.m_CurrentDifficulty;
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		this.m_QuestListCtrl.SwitchDifficultyView(this.m_CurrentDifficulty);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_DIFICALITY_CHANGE_INIT);
 	}
@@ -587,7 +587,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 	private void OnNormalQuest()
 	{
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		this.ModeChange(SQ_QuestPageCtrl.MODE.QUEST_DETAIL_CLOSE_INIT);
 	}
 
@@ -596,21 +596,21 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		// Title priority runs coop first, then chapter type "N", then event type.
 		if (this.m_SelectChapterCategoryId == 3)
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("COOP_TITLE"), false);
+			SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("COOP_TITLE"), false);
 		}
 		else if (this.m_SelectChapterType == "N")
 		{
-			SingletonMonoBehaviour<CommonRoot>.Instance.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_STORY_SELECT"), false);
+			SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_STORY_SELECT"), false);
 		}
 		else
 		{
 			if (this.m_SelectQuestListVO.event_type == "S")
 			{
-				SingletonMonoBehaviour<CommonRoot>.Instance.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT"), false);
+				SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT"), false);
 			}
 			else
 			{
-				SingletonMonoBehaviour<CommonRoot>.Instance.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT_TITLE"), false);
+				SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT_TITLE"), false);
 			}
 			// The E5 boss flag is only ever set here, never cleared, so it stays on for later
 			// lists in this page's life.
@@ -676,13 +676,13 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 	private void CreateCoopPartySelect()
 	{
-		this.m_QuestPartyGroupCtrl.Make(SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party, this.m_SelectQuestVO, new Action(this.OnCoopChangeCharaButtonCallback), this.m_CoopForceSortieCountDownInfo.is_running);
+		this.m_QuestPartyGroupCtrl.Make(SVO.battle_coop_party, this.m_SelectQuestVO, new Action(this.OnCoopChangeCharaButtonCallback), this.m_CoopForceSortieCountDownInfo.is_running);
 		this.m_QuestPartyGroupCtrl.SetDispMode(0);
 		this.m_QuestPartyGroupCtrl.Set(this.m_SelectQuestVO, this.m_SelectQuestListVO, new Action<QuestVO>(this.OnQuestInfoButtonClickCallback));
 		// These update flags are cleared after the party is rebuilt, so the next change sets them
 		// again.
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party.is_update_party_info = false;
-		SingletonCustom<SaveDataManager>.Instance.sao.battle_coop_party.is_entry_sub_player = false;
+		SVO.battle_coop_party.is_update_party_info = false;
+		SVO.battle_coop_party.is_entry_sub_player = false;
 		this.m_QuestPartyGroupCtrl.m_SortieButton.SetOnPointerClickCallback(new Action(this.OnCoopSortieButtonClickCallback), null);
 		this.m_QuestPartyGroupCtrl.SetCallbackBuyBoost(delegate
 		{
@@ -744,37 +744,37 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 	/// </summary>
 	private void SetJumpSQInfo()
 	{
-		SingletonCustom<SaveDataManager>.Instance.sao.m_SelectChapterCategoryId = this.m_SelectChapterCategoryId;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_SelectQuestListVO = this.m_SelectQuestListVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_SelectQuestVO = this.m_SelectQuestVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_SelectChapterNo = this.m_SelectQuestChapterNo;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_SelectHelperVO = this.m_SelectHelperVO;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_TransratePartyNo = this.m_PartyVO.party_no;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_QuestDifficulty = this.m_CurrentDifficulty;
+		SVO.m_SelectChapterCategoryId = this.m_SelectChapterCategoryId;
+		SVO.m_SelectQuestListVO = this.m_SelectQuestListVO;
+		SVO.m_SelectQuestVO = this.m_SelectQuestVO;
+		SVO.m_SelectChapterNo = this.m_SelectQuestChapterNo;
+		SVO.m_SelectHelperVO = this.m_SelectHelperVO;
+		SVO.m_TransratePartyNo = this.m_PartyVO.party_no;
+		SVO.m_QuestDifficulty = this.m_CurrentDifficulty;
 	}
 
 	private void OnClickGotoPartyDeck()
 	{
 		// Each jump stores its own QuestJumpState before saving the selection. Party uses 1,
 		// exchange 3, mission 4, gacha 5 and equipment 6.
-		SingletonCustom<SaveDataManager>.Instance.sao.QuestJumpState = 1;
+		SVO.QuestJumpState = 1;
 		this.SetJumpSQInfo();
 		this.ModeChange(SQ_QuestPageCtrl.MODE.GO_TO_SQ_PARTY_INIT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_CHANGE_PARTY");
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_HadoopLogManager.Add("QUEST_PAGE_CLICK_CHANGE_PARTY");
 	}
 
 	private void OnClickGotoCharaInfoEquip(string _chara_id)
 	{
-		SingletonCustom<SaveDataManager>.Instance.sao.QuestJumpState = 6;
+		SVO.QuestJumpState = 6;
 		this.SetJumpSQInfo();
-		SingletonCustom<SaveDataManager>.Instance.sao.m_TransrateCharacterInfoId = _chara_id;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_CharacterInfoType = CharacterInfoType.EquipToQuest;
+		SVO.m_TransrateCharacterInfoId = _chara_id;
+		SVO.m_CharacterInfoType = CharacterInfoType.EquipToQuest;
 		// The repeat-battle party is saved as well, so it is still there when the player comes
 		// back from equipment.
-		SingletonCustom<SaveDataManager>.Instance.sao.m_ContinualBattleRoomPartyVO = this.m_ContinualBattleRoomPartyVO;
+		SVO.m_ContinualBattleRoomPartyVO = this.m_ContinualBattleRoomPartyVO;
 		this.ModeChange(SQ_QuestPageCtrl.MODE.GO_TO_SQ_CHARA_INFO_EQUIP_INIT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 
 	private void OnClickGotoLeaderCharaInfoEquip()
@@ -816,11 +816,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.QuestJumpState = 3;
-		SingletonCustom<SaveDataManager>.Instance.sao.m_TransformShopToExchange = true;
+		SVO.QuestJumpState = 3;
+		SVO.m_TransformShopToExchange = true;
 		this.SetJumpSQInfo();
 		this.ModeChange(SQ_QuestPageCtrl.MODE.GO_TO_EXCHANGE_INIT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 
 	private void OnClickGotoMission()
@@ -830,10 +830,10 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.QuestJumpState = 4;
+		SVO.QuestJumpState = 4;
 		this.SetJumpSQInfo();
 		this.ModeChange(SQ_QuestPageCtrl.MODE.GO_TO_MISSION_INIT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 
 	private void OnClickGotoGacha()
@@ -843,9 +843,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		this.m_ClickLock = true;
-		SingletonCustom<SaveDataManager>.Instance.sao.QuestJumpState = 5;
+		SVO.QuestJumpState = 5;
 		this.SetJumpSQInfo();
 		this.ModeChange(SQ_QuestPageCtrl.MODE.GO_TO_GACHA_INIT);
-		SingletonMonoBehaviour<CommonRoot>.Instance.m_SoundManagerCtrl.PlayCommonSE(0);
+		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 	}
 }
