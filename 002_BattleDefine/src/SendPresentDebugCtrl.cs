@@ -1,9 +1,13 @@
-#if PRODUCTION_DEBUG_TOOL
-
 using UnityEngine;
 
+/// <summary>
+/// プレゼント送信デバッグメニュー
+/// </summary>
 public class SendPresentDebugCtrl : MonoBehaviour
 {
-   
+	private void Awake()
+	{
+		SA.m_SendPresentDebugCtrl = this;
+		this.gameObject.SetActive( false );
+	}
 }
-#endif // PRODUCTION_DEBUG_TOOL//
