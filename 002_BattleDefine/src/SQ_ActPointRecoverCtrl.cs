@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SAS7;
 
 //---------------------------------------------------------------------------------------
 /** 
@@ -380,7 +379,7 @@ public class SQ_ActPointRecoverCtrl : MonoBehaviour
 						// the caller react while this scene is still loaded.
 						m_CallbackGoToShop();
 					}
-					SA.m_SQManager.LoadAsync( SAS7.SQManager.SQ.SHOP, null );
+					SA.m_SQManager.LoadAsync( SQManager.SQ.SHOP, null );
 					ModeChange( MODE.CLOSE );
 				}
 			}
