@@ -198,7 +198,7 @@ public class BattleBuff {
             if (charVo != null) {
                 // Types 1 to 9 compare against ELEMENT directly, so condition_type 3 means
                 // (ELEMENT)3.
-                return charVo.element == ((ELEMENT)(buffVo.condition_type - 1 + 1));
+                return charVo.element == ((Element)(buffVo.condition_type - 1 + 1));
             }
             return false;
         }
@@ -257,7 +257,7 @@ public class BattleBuff {
             }
             if (charVo != null) {
                 // Types 60 to 66 map to ELEMENT values 0 to 6, so 62 means (ELEMENT)2.
-                return charVo.element == ((ELEMENT)(buffVo.condition_type - 60));
+                return charVo.element == ((Element)(buffVo.condition_type - 60));
             }
             return false;
         }

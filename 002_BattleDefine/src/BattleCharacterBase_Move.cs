@@ -801,7 +801,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		if ( attackData != null ){//falseなどがここに来ている
 			// Tests whether the attack shape, placed at the homed position and facing the target's
 			// side, overlaps the target's damage body.
-			BattleReturnData retData = BattleCollisionUtil.CheckInRangeWithPoint( this, target.transform.position, target.DamageBodySize, target.DamageBodyHeight, attackData.Shape, homingDif, transform.position, targetDif.x >= 0?1:-1);
+			BattleCollisionUtil.CheckInRangeResult retData = BattleCollisionUtil.CheckInRangeWithPoint( this, target.transform.position, target.DamageBodySize, target.DamageBodyHeight, attackData.Shape, homingDif, transform.position, targetDif.x >= 0?1:-1);
 			if ( retData.IsHit == false ){
 				return false;
 			}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using enemy_mast_Proxy = SMVarietyDataUtil.enemy_mast_Proxy;
-using enemy_resist_mast_Proxy = SMVarietyDataUtil.enemy_resist_mast_Proxy;
 
 /// <summary>
 /// バトルエネミー
@@ -1145,7 +1143,7 @@ public class BattleEnemy : BattleCharacterBase
 										int offsetSign;
 										Vector3 centerPos = BattleUtili.GetShapeTargetPos(this, currentAi.ShapeTarget, TargetCharacter, out offsetSign);
 										Vector3 posPlayer = bp.transform.position;
-										CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, posPlayer, bp.DamageBodySize, bp.DamageBodyHeight,
+										BattleCollisionUtil.CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, posPlayer, bp.DamageBodySize, bp.DamageBodyHeight,
 											currentAi.Shape,
 											centerPos, centerPos, offsetSign);
 
@@ -1319,7 +1317,7 @@ public class BattleEnemy : BattleCharacterBase
 										int offsetSign;
 										Vector3 centerPos = BattleUtili.GetShapeTargetPos(this, currentAi.ShapeTarget, TargetCharacter, out offsetSign);
 										Vector3 posBullet = bullet.transform.position;
-										CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, posBullet, bullet.DamageBodySize, bullet.DamageBodyHeight,
+										BattleCollisionUtil.CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, posBullet, bullet.DamageBodySize, bullet.DamageBodyHeight,
 											currentAi.Shape,
 											centerPos, centerPos, offsetSign);
 
@@ -2099,7 +2097,7 @@ public class BattleEnemy : BattleCharacterBase
 		// The check is a hit if the point lies in the shape for any of the mirror signs.
 		for (int j = 0; j < moveSigns.Length; j++)
 		{
-			CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, targetPos, 0f, 0f,
+			BattleCollisionUtil.CheckInRangeResult result = BattleCollisionUtil.CheckInRangeWithPoint(this, targetPos, 0f, 0f,
 				shape, centerPos, centerPos, moveSigns[j]);
 
 			if (result.IsHit)

@@ -620,7 +620,7 @@ public class BattlePlayer : BattleCharacterBase
         {
             // Auto play covers the local player with auto mode on, NPCs, remote NPCs only on the
             // master client or without a coop party, and any fighter under BERSERK.
-            return (((((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PLAYER) && (SQ_BattleCtrl.Instance.AutoMode != AutoModeType.Off)) || ((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NPC) || ((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PHOTON_NPC) && ((SVO.battle_coop_party == null) || SVO.battle_coop_party.IsMasterClient)))) && this.IsDebugAutoEnable) || this.IsBerserk);
+            return (((((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PLAYER) && (SQ_BattleCtrl.Instance.AutoMode != SQ_BattleCtrl.AUTO_MODE.NON)) || ((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NPC) || ((this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PHOTON_NPC) && ((SVO.battle_coop_party == null) || SVO.battle_coop_party.IsMasterClient)))) && this.IsDebugAutoEnable) || this.IsBerserk);
         }
     }
 

@@ -87,7 +87,7 @@ public class CharaSoulDialogCtrl :  BaseDialogCtrl  {
 		{
 			// UR characters get the special soul icon and text. Every other rarity uses the SR
 			// soul text.
-			if(CharaMast.rarity == (uint)BtlParameter.RARITY.UR)
+			if(CharaMast.rarity == (uint)RarityType.UR)
 			{
 				ResourceUtil.LoadItemIconSprite(OutGameConst.charaSpecialSoulID, (Sprite sp) =>{
 					if(sp != null){
