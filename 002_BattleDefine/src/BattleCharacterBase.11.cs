@@ -559,7 +559,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 			break;
 		case BattleDefine.BattleMoveType.ACCELE_TO_BULLET:
 		{
-			BattleAttackBullet bullet = null;
+			BattleBullet bullet = null;
 			if ( m_BulletList != null )
 			{
 				string findName = BattleMoveData.TryGetStringParam( 0, null );

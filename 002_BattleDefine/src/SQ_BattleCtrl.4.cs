@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using  LeaderLog;
 
 public partial class SQ_BattleCtrl :  MonoBehaviour
 {
