@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+namespace BattleDefineStart
+{
+    /// <summary>
+    /// Does Unity's part at launch: the first scene's resident managers, the scene table and the first load.
+    /// Nothing here decides what the game does.
+    /// </summary>
+    public static class Launcher
+    {
+        public const string FirstScene = "SQ_Intro";
+
+        /// <summary>
+        /// The objects the first scene holds: the resident managers that register themselves in SA in their Awake,
+        /// kept across scenes.
+        /// </summary>
+        public static readonly string[] ResidentManagers =
+        {
+            "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
+            "TipLoadingCtrl", "CommonDialogCtrl", "APIErrorDialogCtrl", "AssetBundleManager", "ServerResourceManager",
+            "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
+            "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "TutorialManager", "HadoopLogManager",
+            "ShakePhysicsCtrl", "InputEffectCtrl", "GoogleLoginFlag", "ThreadManager", "WebViewCtrl",
+        };
+
+        static readonly Assembly s_Game = Assembly.Load("Game");
+
+        /// <summary>The data folder shipped beside the start.</summary>
+        public static string DefaultDataPath => Path.Combine(AppContext.BaseDirectory, "Data");
+
+        /// <summary>
+        /// Names the data folder, builds the resident objects, hands the stand-in the scene table and loads the
+        /// first scene; the caller then runs frames.
+        /// </summary>
+        public static void Setup(string dataPath)
+        {
+            Engine.DataPath = dataPath;
+            SceneManager.activeSceneChanged += (from, to) => Console.WriteLine("[scene] " + to.name);
+
+            GameObject resident = new GameObject("Resident");
+            UnityEngine.Object.DontDestroyOnLoad(resident);
+            foreach (string name in ResidentManagers)
+            {
+                Type type = GameType(name);
+                if (type == null)
+                {
+                    Console.WriteLine("[start] not in the build: " + name);
+                    continue;
+                }
+                GameObject go = new GameObject(name);
+                go.transform.SetParent(resident.transform, false);
+                go.AddComponent(type);
+            }
+
+            foreach (string scene in SceneNames())
+            {
+                Type ctrl = GameType(scene + "Ctrl") ?? GameType(scene);
+                Engine.RegisterScene(scene, () =>
+                {
+                    if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
+                        new GameObject(ctrl.Name).AddComponent(ctrl);
+                });
+            }
+            SceneManager.LoadScene(FirstScene);
+        }
+
+        /// <summary>Every scene name in SQManager's list.</summary>
+        static IEnumerable SceneNames()
+        {
+            Type sqManager = GameType("SQManager");
+            Component manager = UnityEngine.Object.FindObjectOfType(sqManager) as Component;
+            IDictionary list = sqManager.GetField("m_SQ_List", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager) as IDictionary;
+            return list.Values;
+        }
+
+        static Type GameType(string name) => s_Game.GetType(name, false);
+
+        /// <summary>Clicks the active object of that name, as a touch does.</summary>
+        public static bool Tap(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            return go != null && StandInInput.Tap(go);
+        }
+
+        public static string ActiveScene => SceneManager.GetActiveScene().name;
+    }
+}
