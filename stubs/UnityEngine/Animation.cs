@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
+        readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         readonly Dictionary<int, (string state, float start)> m_Layers = new Dictionary<int, (string, float)>();
 
         public float speed { get; set; } = 1f;
@@ -13,14 +13,19 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool applyRootMotion { get; set; }
 
-        public void SetTrigger(string name) => m_Params[name] = true;
-        public void ResetTrigger(string name) => m_Params.Remove(name);
-        public void SetBool(string name, bool value) => m_Params[name] = value;
-        public bool GetBool(string name) => m_Params.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetInteger(string name, int value) => m_Params[name] = value;
-        public int GetInteger(string name) => m_Params.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Params[name] = value;
-        public float GetFloat(string name) => m_Params.TryGetValue(name, out object v) && v is float f ? f : 0f;
+        public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
+        public void ResetTrigger(string name) => m_Params.Remove(StringToHash(name));
+        public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
+        public bool GetBool(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is bool b && b;
+        public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
+        public void SetInteger(int id, int value) => m_Params[id] = value;
+        public static int StringToHash(string name)
+        {
+            unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
+        }
+        public int GetInteger(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is int i ? i : 0;
+        public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
+        public float GetFloat(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
@@ -47,8 +52,8 @@ namespace UnityEngine
         public bool IsName(string name) => m_Name != null && (m_Name == name || name.EndsWith("." + m_Name) || m_Name.EndsWith("." + name));
         public float normalizedTime => m_Time;
         public float length => 1f;
-        public int shortNameHash => m_Name?.GetHashCode() ?? 0;
-        public int fullPathHash => m_Name?.GetHashCode() ?? 0;
+        public int shortNameHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
+        public int fullPathHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
     }
 
     public class RuntimeAnimatorController : Object { }

@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_GameObject;
+        internal int m_PlaceholderDepth;   // how deep in a chain of placeholders this component was made
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;

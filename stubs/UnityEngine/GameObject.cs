@@ -23,6 +23,7 @@ namespace UnityEngine
             m_Transform = rect ? new RectTransform() : new Transform();
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
+            Engine.AddRoot(this);
             if (components != null)
                 foreach (Type t in components)
                     if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);

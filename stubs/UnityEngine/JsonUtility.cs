@@ -18,12 +18,16 @@ namespace UnityEngine
         {
             var seen = new List<FieldInfo>();
             for (Type b = t; b != null && b != typeof(object) && b != typeof(Object) && b != typeof(ScriptableObject) && b != typeof(MonoBehaviour) && b != typeof(Behaviour) && b != typeof(Component); b = b.BaseType)
+            {
+                var own = new List<FieldInfo>();
                 foreach (FieldInfo f in b.GetFields(Flags | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    seen.Insert(0, f);
+                    own.Add(f);
                 }
+                seen.InsertRange(0, own);   // base class fields first, as Unity writes them
+            }
             return seen;
         }
 

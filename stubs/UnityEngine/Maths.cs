@@ -370,6 +370,19 @@ namespace UnityEngine
             Vector3 x = q * new Vector3(s.x, 0f, 0f), y = q * new Vector3(0f, s.y, 0f), z = q * new Vector3(0f, 0f, s.z);
             return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f };
         }
+        // inverse of TRS(pos, q, s): scale⁻¹ · rotation⁻¹ · translation⁻¹
+        internal static Matrix4x4 InverseTRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Quaternion iq = Quaternion.Inverse(q);
+            Vector3 c0 = iq * Vector3.right, c1 = iq * Vector3.up, c2 = iq * Vector3.forward, t = iq * -pos;
+            float ix = s.x == 0f ? 0f : 1f / s.x, iy = s.y == 0f ? 0f : 1f / s.y, iz = s.z == 0f ? 0f : 1f / s.z;
+            return new Matrix4x4
+            {
+                m00 = c0.x * ix, m01 = c1.x * ix, m02 = c2.x * ix, m03 = t.x * ix,
+                m10 = c0.y * iy, m11 = c1.y * iy, m12 = c2.y * iy, m13 = t.y * iy,
+                m20 = c0.z * iz, m21 = c1.z * iz, m22 = c2.z * iz, m23 = t.z * iz, m33 = 1f
+            };
+        }
         public Vector3 MultiplyPoint(Vector3 p)
         {
             var r = new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);

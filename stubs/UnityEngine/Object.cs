@@ -30,7 +30,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && IsNull(this);
         public override int GetHashCode() => m_InstanceID;
-        public override string ToString() => m_Name + " (" + GetType().FullName + ")";
+        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)

@@ -111,6 +111,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
         public static string[] GetJoystickNames() => new string[0];
+        public static float GetAxis(string axisName) => 0f;
     }
 
     public static class SystemInfo

@@ -95,6 +95,7 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
 
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
+        public Matrix4x4 worldToLocalMatrix => Matrix4x4.InverseTRS(position, rotation, lossyScale);
 
         public Vector3 TransformPoint(Vector3 p)
         {

@@ -52,7 +52,7 @@ namespace UnityEngine.StandIn
                 Scheduler.Resume(2);
             }
             foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray())
-                if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Messages.Message(b, "Start"); }
+                if (!b.m_Started && b.m_Awoken && b.isActiveAndEnabled) { b.m_Started = true; Messages.Message(b, "Start"); }
             Call("Update", true);
             Scheduler.RunInvokes();
             Scheduler.Resume(0);
@@ -232,11 +232,12 @@ namespace UnityEngine.StandIn
             try { s_Builders[r.Name]?.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }
             finally { Lifecycle.Resume(); s_Building = null; }
+            var built = new List<Component>();
             foreach (GameObject root in data.Roots.ToArray())
-            {
-                foreach (Transform t in Hierarchy.Subtree(root.transform))
-                    foreach (Component c in t.gameObject.m_Components.ToArray()) Serialized.FillPlaceholders(c);
-            }
+                foreach (Transform t in Hierarchy.Subtree(root.transform)) built.AddRange(t.gameObject.m_Components);
+            Lifecycle.Suspend();
+            try { foreach (Component c in built) Serialized.FillPlaceholders(c); }
+            finally { Lifecycle.Resume(); }
             foreach (GameObject root in data.Roots.ToArray()) Lifecycle.ActivateTree(root);
             r.Op.Finish();
             if (r.Mode == LoadSceneMode.Single) SceneManager.RaiseActiveSceneChanged(old, new Scene(data.Handle));

@@ -12,6 +12,7 @@ namespace UnityEngine.StandIn
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         const int MaxDepth = 2;
         [ThreadStatic] static int s_Depth;
+        internal static int CurrentDepth => s_Depth;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly s_Own = typeof(Object).Assembly;
 
@@ -56,11 +57,13 @@ namespace UnityEngine.StandIn
 
         internal static void FillPlaceholders(Component c)
         {
-            if (c == null || c.m_Destroyed || s_Depth >= MaxDepth) return;
-            s_Depth++;
+            int depth = Math.Max(s_Depth, c == null ? 0 : c.m_PlaceholderDepth);
+            if (c == null || c.m_Destroyed || depth >= MaxDepth) return;
+            int saved = s_Depth;
+            s_Depth = depth + 1;
             try { Fill(c, c, 0); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { s_Depth--; }
+            finally { s_Depth = saved; }
         }
 
         static void Fill(object target, Component host, int nest)
