@@ -23,6 +23,17 @@ namespace UnityEngine
         public Vector3 center { get; set; }
     }
 
+    public class CapsuleCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+    }
+
+    public class Joint : Component
+    {
+        public Vector3 connectedAnchor { get; set; }
+    }
+
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
