@@ -1,5 +1,8 @@
 // Stand-in for the Sakasho SDK's request dispatch: holds each call's answer and delivers it to the caller's callbacks on a later frame.
+using System;
 using System.Collections.Generic;
+using Stubs;
+using UnityEngine;
 
 internal static class SakashoCallQueue
 {
@@ -12,12 +15,8 @@ internal static class SakashoCallQueue
         public SakashoError Error;
     }
 
-    // Answers queued during the current frame wait in s_Incoming; the frame's end moves them to
-    // s_Ready, and the next frame's Update delivers them. So no answer reaches its caller in the
-    // frame that made the call.
-    private static List<Answer> s_Incoming = new List<Answer>();
-    private static List<Answer> s_Ready = new List<Answer>();
-    private static List<Answer> s_Delivering = new List<Answer>();
+    // Answers not yet delivered, so that a group can be dropped.
+    private static readonly List<Answer> s_Pending = new List<Answer>();
 
     internal static SakashoAPICallContext Success(SakashoSystemCallback.OnSuccess onSuccess, SakashoSystemCallback.OnError onError, string json, string group = null)
     {
@@ -31,34 +30,26 @@ internal static class SakashoCallQueue
 
     private static SakashoAPICallContext Add(Answer answer)
     {
-        s_Incoming.Add(answer);
+        s_Pending.Add(answer);
+        LibraryFrames.Later(() => Deliver(answer));
         return new SakashoAPICallContext();
     }
 
     // Drops the answers of one group (a sign-in flow) that have not been delivered yet.
     internal static void Clear(string group)
     {
-        s_Incoming.RemoveAll(a => a.Group == group);
-        s_Ready.RemoveAll(a => a.Group == group);
-        s_Delivering.RemoveAll(a => a.Group == group);
+        s_Pending.RemoveAll(a => a.Group == group);
     }
 
-    // Called at the end of each frame.
-    internal static void EndFrame()
+    // An exception in the caller's callback is logged, as Unity logs one from a message it calls.
+    private static void Deliver(Answer answer)
     {
-        s_Ready.AddRange(s_Incoming);
-        s_Incoming.Clear();
-    }
-
-    // Called once each frame, before the game's own updates where possible.
-    internal static void Deliver()
-    {
-        s_Delivering.AddRange(s_Ready);
-        s_Ready.Clear();
-        while (s_Delivering.Count > 0)
+        if (!s_Pending.Remove(answer))
         {
-            Answer answer = s_Delivering[0];
-            s_Delivering.RemoveAt(0);
+            return;
+        }
+        try
+        {
             if (answer.Error != null)
             {
                 answer.OnError(answer.Error);
@@ -67,6 +58,10 @@ internal static class SakashoCallQueue
             {
                 answer.OnSuccess(answer.Json);
             }
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
         }
     }
 }
