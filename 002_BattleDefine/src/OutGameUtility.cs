@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+using SecureLib;
 
 public static class OutGameUtility
 {
