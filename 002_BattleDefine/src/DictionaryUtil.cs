@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// サーバーの応答 (MiniJSON で読んだ Dictionary&lt;string, object&gt;) から型付きで値を取り出す.
+/// サーバーの応答 (MiniJSON で読んだ Dictionary&lt;string, object&gt; など) から型付きで値を取り出す.
 /// 数値は long / double / 文字列のどれで届いても読む. キーが無い・null・読めない値は
 /// 数値なら 0, 真偽値なら false, 文字列なら空文字, リストと辞書なら null を返す.
 /// </summary>
@@ -13,37 +13,37 @@ public static class DictionaryUtil
 	//  値.
 	//=========================================================================
 
-	public static int GetInt(this Dictionary<string, object> dict, string key)
+	public static int GetInt(this IDictionary<string, object> dict, string key)
 	{
 		return (int)mfGetLong(dict, key);
 	}
 
-	public static uint GetUInt(this Dictionary<string, object> dict, string key)
+	public static uint GetUInt(this IDictionary<string, object> dict, string key)
 	{
 		return (uint)mfGetLong(dict, key);
 	}
 
-	public static long GetLong(this Dictionary<string, object> dict, string key)
+	public static long GetLong(this IDictionary<string, object> dict, string key)
 	{
 		return mfGetLong(dict, key);
 	}
 
-	public static ulong GetULong(this Dictionary<string, object> dict, string key)
+	public static ulong GetULong(this IDictionary<string, object> dict, string key)
 	{
 		return (ulong)mfGetLong(dict, key);
 	}
 
-	public static float GetFloat(this Dictionary<string, object> dict, string key)
+	public static float GetFloat(this IDictionary<string, object> dict, string key)
 	{
 		return (float)mfGetDouble(dict, key);
 	}
 
-	public static double GetDouble(this Dictionary<string, object> dict, string key)
+	public static double GetDouble(this IDictionary<string, object> dict, string key)
 	{
 		return mfGetDouble(dict, key);
 	}
 
-	public static bool GetBool(this Dictionary<string, object> dict, string key)
+	public static bool GetBool(this IDictionary<string, object> dict, string key)
 	{
 		object value = mfGet(dict, key);
 		if (value is bool)
@@ -64,7 +64,7 @@ public static class DictionaryUtil
 		return value != null && mfGetDouble(dict, key) != 0.0;
 	}
 
-	public static string GetString(this Dictionary<string, object> dict, string key)
+	public static string GetString(this IDictionary<string, object> dict, string key)
 	{
 		object value = mfGet(dict, key);
 		if (value == null)
@@ -79,7 +79,7 @@ public static class DictionaryUtil
 	}
 
 	/// <summary>ミリ秒の Unix 時刻を UTC の DateTime にする.</summary>
-	public static DateTime GetDateTimeAddMilliseconds(this Dictionary<string, object> dict, string key)
+	public static DateTime GetDateTimeAddMilliseconds(this IDictionary<string, object> dict, string key)
 	{
 		return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(mfGetLong(dict, key));
 	}
@@ -88,12 +88,12 @@ public static class DictionaryUtil
 	//  入れ物.
 	//=========================================================================
 
-	public static Dictionary<string, object> GetDictionary(this Dictionary<string, object> dict, string key)
+	public static Dictionary<string, object> GetDictionary(this IDictionary<string, object> dict, string key)
 	{
 		return mfGet(dict, key) as Dictionary<string, object>;
 	}
 
-	public static List<Dictionary<string, object>> GetListDictionary(this Dictionary<string, object> dict, string key)
+	public static List<Dictionary<string, object>> GetListDictionary(this IDictionary<string, object> dict, string key)
 	{
 		System.Collections.IList list = mfGet(dict, key) as System.Collections.IList;
 		if (list == null)
@@ -108,7 +108,7 @@ public static class DictionaryUtil
 		return result;
 	}
 
-	public static List<string> GetListString(this Dictionary<string, object> dict, string key)
+	public static List<string> GetListString(this IDictionary<string, object> dict, string key)
 	{
 		System.Collections.IList list = mfGet(dict, key) as System.Collections.IList;
 		if (list == null)
@@ -123,7 +123,7 @@ public static class DictionaryUtil
 		return result;
 	}
 
-	public static List<long> GetListLong(this Dictionary<string, object> dict, string key)
+	public static List<long> GetListLong(this IDictionary<string, object> dict, string key)
 	{
 		System.Collections.IList list = mfGet(dict, key) as System.Collections.IList;
 		if (list == null)
@@ -138,7 +138,7 @@ public static class DictionaryUtil
 		return result;
 	}
 
-	public static List<int> GetListInt(this Dictionary<string, object> dict, string key)
+	public static List<int> GetListInt(this IDictionary<string, object> dict, string key)
 	{
 		System.Collections.IList list = mfGet(dict, key) as System.Collections.IList;
 		if (list == null)
@@ -157,7 +157,7 @@ public static class DictionaryUtil
 	//  内部処理.
 	//=========================================================================
 
-	private static object mfGet(Dictionary<string, object> dict, string key)
+	private static object mfGet(IDictionary<string, object> dict, string key)
 	{
 		object value;
 		if (dict == null || key == null || !dict.TryGetValue(key, out value))
@@ -167,12 +167,12 @@ public static class DictionaryUtil
 		return value;
 	}
 
-	private static long mfGetLong(Dictionary<string, object> dict, string key)
+	private static long mfGetLong(IDictionary<string, object> dict, string key)
 	{
 		return mfToLong(mfGet(dict, key));
 	}
 
-	private static double mfGetDouble(Dictionary<string, object> dict, string key)
+	private static double mfGetDouble(IDictionary<string, object> dict, string key)
 	{
 		object value = mfGet(dict, key);
 		if (value == null || value is bool)

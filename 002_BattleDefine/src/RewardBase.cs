@@ -23,6 +23,9 @@ public class RewardBase
 	// 初めて手に入れたものか.
 	public bool m_IsNew;
 
+	// この報酬で得たソウルの数 (重複したキャラがソウルになった分など).
+	public int m_Soul;
+
 	public RewardBase()
 	{
 		reward_type = string.Empty;
