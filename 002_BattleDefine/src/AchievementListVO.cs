@@ -17,4 +17,13 @@ public class AchievementListVO
 	public long moddt { get; set; }					// DB上のレコード更新日時
 	public long last_moddt { get; set; }			// 前回たたいたときのレコード更新日時
 	public List<AchievementVO> list { get; set; }
+
+	/// <summary>
+	/// 達成済みで報酬をまだ受け取っていない数
+	/// </summary>
+	public int GetClearedCount()
+	{
+		if (list == null) { return 0; }
+		return list.FindAll(x => x.achievement_dt != 0 && x.incentive_receive_dt == 0).Count;
+	}
 }
