@@ -24,7 +24,12 @@ public class CriAtomSource : MonoBehaviour
 	{
 		get
 		{
-			if (m_player == null) m_player = new CriAtomExPlayer();
+			// A copy made by Instantiate gets a player of its own.
+			if (m_player == null || m_player.owner != this)
+			{
+				m_player = new CriAtomExPlayer(this);
+				m_lastPlayback = default(CriAtomExPlayback);
+			}
 			return m_player;
 		}
 	}
@@ -33,6 +38,7 @@ public class CriAtomSource : MonoBehaviour
 	{
 		get
 		{
+			if (m_player == null || m_player.owner != this) return Status.Stop;
 			switch (m_lastPlayback.GetStatus())
 			{
 				case CriAtomExPlayback.Status.Prep: return Status.Prep;
@@ -67,6 +73,13 @@ public class CriAtomSource : MonoBehaviour
 
 public class CriAtomExPlayer
 {
+	internal readonly CriAtomSource owner;
+
+	internal CriAtomExPlayer(CriAtomSource owner)
+	{
+		this.owner = owner;
+	}
+
 	bool m_loop;
 	bool m_fader;
 	int m_fadeOutMs;

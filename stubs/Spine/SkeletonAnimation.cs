@@ -42,8 +42,16 @@ public class SkeletonAnimation : MonoBehaviour
 		}
 	}
 
+	// A copy made by Instantiate starts with no subscribers, and a missing data asset gets a blank one, as the Unity stand-in does for serialized references.
 	void Awake()
 	{
+		OnReset = null;
+		OnResetMaterial = null;
+		if (skeletonDataAsset == null)
+		{
+			skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+			skeletonDataAsset.name = "skeletonDataAsset";
+		}
 		Reset();
 	}
 
