@@ -2,6 +2,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+[RequireComponent(typeof(Text))]
 public class HyphenationJpn : MonoBehaviour
 {
 	public void GetText(string text)
