@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using CustomizeTextParameter = ScriptCommandMessageAction.CustomizeTextParameter;
 
 /// <summary>
 /// ビギナーのアルファ送りを利用して改行コードを解釈する処理
