@@ -9,7 +9,6 @@ public class CriAtomSource : MonoBehaviour
 		Prep,
 		Playing,
 		PlayEnd,
-		Error,
 	}
 
 	public string cueSheet;
@@ -39,11 +38,7 @@ public class CriAtomSource : MonoBehaviour
 		get
 		{
 			if (m_player == null || m_player.owner != this) return Status.Stop;
-			switch (m_lastPlayback.GetStatus())
-			{
-				case CriAtomExPlayback.Status.Prep: return Status.Prep;
-				case CriAtomExPlayback.Status.Playing: return Status.Playing;
-			}
+			if (m_lastPlayback.GetStatus() == CriAtomExPlayback.Status.Playing) return Status.Playing;
 			return m_lastPlayback.WasPlayed ? Status.PlayEnd : Status.Stop;
 		}
 	}
@@ -141,7 +136,6 @@ public struct CriAtomExPlayback
 {
 	public enum Status
 	{
-		Prep,
 		Playing,
 		Removed,
 	}

@@ -8,9 +8,6 @@ namespace CriMana
 		public enum Status
 		{
 			Stop,
-			Dechead,
-			WaitPrep,
-			Prep,
 			Ready,
 			Playing,
 			PlayEnd,

@@ -189,7 +189,7 @@ public static class PhotonNetwork
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
 		if (prefab == null)
 		{
-			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)");
+			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder");
 			return null;
 		}
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);

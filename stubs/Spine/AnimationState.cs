@@ -22,7 +22,7 @@ namespace Spine
 		public event EventDelegate Event;
 		public event CompleteDelegate Complete;
 
-		public AnimationState(AnimationStateData data)
+		internal AnimationState(AnimationStateData data)
 		{
 			if (data == null) throw new ArgumentNullException("data");
 			this.data = data;
@@ -75,13 +75,7 @@ namespace Spine
 			}
 		}
 
-		public void ClearTracks()
-		{
-			for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
-			tracks.Clear();
-		}
-
-		public void ClearTrack(int trackIndex)
+		internal void ClearTrack(int trackIndex)
 		{
 			if (trackIndex >= tracks.Count) return;
 			TrackEntry current = tracks[trackIndex];

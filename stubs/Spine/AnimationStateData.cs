@@ -5,7 +5,7 @@ namespace Spine
 	{
 		public readonly SkeletonData skeletonData;
 
-		public AnimationStateData(SkeletonData skeletonData)
+		internal AnimationStateData(SkeletonData skeletonData)
 		{
 			this.skeletonData = skeletonData;
 		}

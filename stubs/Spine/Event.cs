@@ -1,20 +1,18 @@
-// Stand-in for Spine.Event and Spine.EventData (Spine runtime): an event keyed in an animation, with its int, float and string values.
+// Stand-in for Spine.Event and Spine.EventData (Spine runtime): an event keyed in an animation, with its int and string values.
 namespace Spine
 {
 	public class Event
 	{
 		public EventData Data { get; private set; }
 		public int Int { get; private set; }
-		public float Float { get; private set; }
 		public string String { get; private set; }
 		internal float Time { get; private set; }
 
-		internal Event(EventData data, float time, int intValue, float floatValue, string stringValue)
+		internal Event(EventData data, float time, int intValue, string stringValue)
 		{
 			Data = data;
 			Time = time;
 			Int = intValue;
-			Float = floatValue;
 			String = stringValue;
 		}
 	}

@@ -13,7 +13,7 @@ namespace Spine
 		public float R = 1, G = 1, B = 1, A = 1;
 		public List<Bone> Bones { get { return bones; } }
 
-		public Skeleton(SkeletonData data)
+		internal Skeleton(SkeletonData data)
 		{
 			this.data = data;
 			for (int i = 0; i < data.bones.Count; i++)
@@ -24,7 +24,7 @@ namespace Spine
 			}
 		}
 
-		public void UpdateWorldTransform()
+		internal void UpdateWorldTransform()
 		{
 			for (int i = 0; i < bones.Count; i++) bones[i].UpdateWorldTransform(0, 0);
 		}

@@ -81,7 +81,6 @@ namespace Spine
 								JsonElement def = eventDefaults[name];
 								events.Add(new Event(ed, Num(key, "time", 0),
 									(int)Num(key, "int", Num(def, "int", 0)),
-									Num(key, "float", Num(def, "float", 0)),
 									Str(key, "string", Str(def, "string", null))));
 							}
 							events.Sort((x, y) => x.Time.CompareTo(y.Time));

@@ -9,13 +9,13 @@ public class SkeletonDataAsset : ScriptableObject
 	SkeletonData m_skeletonData;
 	AnimationStateData m_stateData;
 
-	public SkeletonData GetSkeletonData(bool quiet)
+	internal SkeletonData GetSkeletonData(bool quiet)
 	{
 		if (m_skeletonData == null) m_skeletonData = SkeletonData.ReadJson(skeletonJSON != null ? skeletonJSON.text : null);
 		return m_skeletonData;
 	}
 
-	public AnimationStateData GetAnimationStateData()
+	internal AnimationStateData GetAnimationStateData()
 	{
 		if (m_stateData == null) m_stateData = new AnimationStateData(GetSkeletonData(false));
 		return m_stateData;
