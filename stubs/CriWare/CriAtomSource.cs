@@ -9,7 +9,6 @@ public class CriAtomSource : MonoBehaviour
 		Prep,
 		Playing,
 		PlayEnd,
-		Error,
 	}
 
 	public string cueSheet;
@@ -24,7 +23,12 @@ public class CriAtomSource : MonoBehaviour
 	{
 		get
 		{
-			if (m_player == null) m_player = new CriAtomExPlayer();
+			// A copy made by Instantiate gets a player of its own.
+			if (m_player == null || m_player.owner != this)
+			{
+				m_player = new CriAtomExPlayer(this);
+				m_lastPlayback = default(CriAtomExPlayback);
+			}
 			return m_player;
 		}
 	}
@@ -33,11 +37,8 @@ public class CriAtomSource : MonoBehaviour
 	{
 		get
 		{
-			switch (m_lastPlayback.GetStatus())
-			{
-				case CriAtomExPlayback.Status.Prep: return Status.Prep;
-				case CriAtomExPlayback.Status.Playing: return Status.Playing;
-			}
+			if (m_player == null || m_player.owner != this) return Status.Stop;
+			if (m_lastPlayback.GetStatus() == CriAtomExPlayback.Status.Playing) return Status.Playing;
 			return m_lastPlayback.WasPlayed ? Status.PlayEnd : Status.Stop;
 		}
 	}
@@ -67,6 +68,13 @@ public class CriAtomSource : MonoBehaviour
 
 public class CriAtomExPlayer
 {
+	internal readonly CriAtomSource owner;
+
+	internal CriAtomExPlayer(CriAtomSource owner)
+	{
+		this.owner = owner;
+	}
+
 	bool m_loop;
 	bool m_fader;
 	int m_fadeOutMs;
@@ -128,7 +136,6 @@ public struct CriAtomExPlayback
 {
 	public enum Status
 	{
-		Prep,
 		Playing,
 		Removed,
 	}
