@@ -240,7 +240,7 @@ public class AccessoryUnderInfoCtrl : MonoBehaviour
             {
                 // The first material at or above the confirm rarity replaces the message with a
                 // warning, and the loop stops there.
-                if( a_Material[loop].AccessoryVo.m_accessory_mast_VO.rarity >= AccessorySceneDefine.NEED_CONFIRM_RARITY )
+                if( a_Material[loop].AccessoryVo.m_accessory_mast_VO.rarity >= (uint)AccessorySceneDefine.NEED_CONFIRM_RARITY )
                 {
 
                     if( a_Material[loop].AccessoryVo.IsEquip() == true )
@@ -326,7 +326,7 @@ public class AccessoryUnderInfoCtrl : MonoBehaviour
                  
                 for( int loop = 0; loop < a_Material.Count; loop++ )
                 {
-                    if( a_Material[loop].AccessoryVo.m_accessory_mast_VO.rarity >= AccessorySceneDefine.NEED_CONFIRM_RARITY )
+                    if( a_Material[loop].AccessoryVo.m_accessory_mast_VO.rarity >= (uint)AccessorySceneDefine.NEED_CONFIRM_RARITY )
                     {
                         if( a_Material[loop].AccessoryVo.IsEquip() == true )
                         {

@@ -364,11 +364,11 @@ public static class OutGameConst
 
 	public const string AccessoryType_Equip = "equ";
 	public const string AccessoryType_Skill = "skl";
-	public const int BATTLE_TYPE_BOSS = 3;
-	public const int BATTLE_TYPE_BOSS_AND_LIMIT_TIME = 4;
-	public const int BATTLE_TYPE_DEFENCE = 1;
-	public const int BATTLE_TYPE_LIMIT_TIME = 2;
-	public const int BATTLE_TYPE_ONLY_SCENARIO = 5;
+	public const string BATTLE_TYPE_BOSS = "boss";
+	public const string BATTLE_TYPE_BOSS_AND_LIMIT_TIME = "boss_limit_time";
+	public const string BATTLE_TYPE_DEFENCE = "defence";
+	public const string BATTLE_TYPE_LIMIT_TIME = "limit_time";
+	public const string BATTLE_TYPE_ONLY_SCENARIO = "only_scenario";
 	public const string bg_AccFrontName = "bg_AccFrontName";
 	public const string bg_AccName = "bg_AccName";
 	public const string bg_ArcName = "bg_ArcName";
@@ -427,8 +427,8 @@ public static class OutGameConst
 	public const string mypageBackground_yoru = "mypageBackground_yoru";
 	public const int mypageNewsOverlimitCount = 99;
 	public const int present_box_type_history = 1;
-	public const int present_page_move_back = -1;
-	public const int present_page_move_forward = 1;
+	public const bool present_page_move_back = false;
+	public const bool present_page_move_forward = true;
 	public static readonly string[] presentTutorialCharaIdList = new string[0];
 	public const int purchaseMaxCount = 99;
 	public const int QUEST_DIFFICULTY_CHALLENGE = 2;

@@ -14,6 +14,9 @@ public class RewardBase
 	// キャラ ID / 装備 ID / アイテム ID (通貨では空).
 	public string m_RewardId;
 
+	// 表示名.
+	public string m_RewardTitle;
+
 	// 個数. 個数を持たない報酬は null.
 	public int? m_RewardCount;
 
@@ -22,6 +25,9 @@ public class RewardBase
 
 	// 初めて手に入れたものか.
 	public bool m_IsNew;
+
+	// 所持上限を超えてプレゼントボックスへ送られたか.
+	public bool present;
 
 	// この報酬で得たソウルの数 (重複したキャラがソウルになった分など).
 	public int m_Soul;

@@ -3433,7 +3433,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				m_IsFinishedOnlyScenarioQuest = true;
 				// Scenario-only quests register a clear right away; "G" events use the trial
 				// register API. Other quests continue into the real quest start and battle.
-				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == (int)OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
+				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
 				{
 					event_control_mast_VO event_control_mast_VO = event_control_mast_Proxy.GetEventControlMastFromChapterId(SVO.battle_quest.chapter_id);
 
@@ -3457,7 +3457,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				m_RecoverMode = MODE.QUEST_RESULT_API_INIT;
 
-				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == (int)OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
+				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
 				{
 
 					// 補てんデータ
@@ -3488,7 +3488,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				m_RecoverMode = MODE.TRIAL_QUEST_RESULT_API_INIT;
 
-				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == (int)OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
+				if (SVO.battle_quest.m_battle_quest_mast_VO.battle_type == OutGameConst.BATTLE_TYPE_ONLY_SCENARIO)
 				{
 
 					// 補てんデータ
