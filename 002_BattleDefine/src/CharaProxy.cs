@@ -182,14 +182,11 @@ public class CharaProxy
 	}
 
 	/// <summary>
-	/// 一度に贈れる数をSVO.MaxGiftCntに入れる
+	/// 贈れるかをサーバーに確かめる(一度に贈れる数はSVO.MaxGiftCntの決まった値)
 	/// </summary>
 	public static void MaxGiftCnt(string a_chara_group_id, string a_item_id)
 	{
-		Call(m_MaxGiftCnt, "CharaMaxGiftCnt", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id), (response) =>
-		{
-			SVO.MaxGiftCnt = DictionaryUtil.GetInt(response, "max_gift_cnt");
-		});
+		Call(m_MaxGiftCnt, "CharaMaxGiftCnt", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id), (response) => { });
 	}
 
 	public static void RankUp(string a_chara_id, string a_soul_id)
