@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// 協力クエストのAPI(ルームの検索・作成、出撃、準備、オーナー交代、結果登録)。
+/// </summary>
+public class CoopQuestProxy
+{
+	public static BaseProxy m_SearchRoomList = new BaseProxy();
+	public static BaseProxy m_CreateRoom = new BaseProxy();
+	public static BaseProxy m_CoopQuestStart = new BaseProxy();
+	public static BaseProxy m_CoopQuestReady = new BaseProxy();
+	public static BaseProxy m_CoopChangeOwner = new BaseProxy();
+	public static BaseProxy m_CoopQuestRegister = new BaseProxy();
+
+	/// <summary>
+	/// APIを呼び、成功時はa_successで答えを読んでから、失敗時はそのままa_errorを呼ぶ。
+	/// どちらの場合もm_callback_task_finishを立てる。
+	/// </summary>
+	private static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, Action<Dictionary<string, object>> a_success, Action a_error = null)
+	{
+		a_proxy.Call(a_api, a_params,
+			(Dictionary<string, object> response) =>
+			{
+				a_success(response);
+				a_proxy.m_callback_task_finish = true;
+			},
+			(Dictionary<string, object> response) =>
+			{
+				a_proxy.m_callback_task_finish = true;
+				if (a_error != null) { a_error(); }
+			});
+	}
+
+	private static Dictionary<string, object> RoomParams(QuestVO a_quest, string a_event_id, bool a_mutual_follow)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("chapter_id", a_quest.chapter_id);
+		parameters.Add("quest_id", a_quest.quest_id);
+		parameters.Add("difficulty", a_quest.difficulty);
+		parameters.Add("event_id", a_event_id);
+		parameters.Add("mutual_follow", a_mutual_follow);
+		return parameters;
+	}
+
+	/// <summary>
+	/// 入れるルームの名前の一覧をa_callbackに渡す(無ければ空)
+	/// </summary>
+	public static void SearchRoomList(QuestVO a_quest, string a_event_id, bool a_mutual_follow, Action<List<string>> a_callback)
+	{
+		Call(m_SearchRoomList, "CoopSearchRoomList", RoomParams(a_quest, a_event_id, a_mutual_follow), (response) =>
+		{
+			if (a_callback != null)
+			{
+				a_callback(DictionaryUtil.GetListString(response, "room_name") ?? new List<string>());
+			}
+		});
+	}
+
+	/// <summary>
+	/// ルームを作り、その番号をa_callbackに渡す
+	/// </summary>
+	public static void CreateRoom(QuestVO a_quest, string a_event_id, bool a_mutual_follow, Action<long> a_callback)
+	{
+		Call(m_CreateRoom, "CoopCreateRoom", RoomParams(a_quest, a_event_id, a_mutual_follow), (response) =>
+		{
+			if (a_callback != null)
+			{
+				a_callback(DictionaryUtil.GetLong(response, "room_no"));
+			}
+		});
+	}
+
+	/// <summary>
+	/// ルームで出撃し、クエスト番号をa_callbackに渡す。答えはSVO.m_QuestStartResponseVOにも入る。
+	/// </summary>
+	public static void CoopQuestStart(long a_room_no, Action<long> a_callback)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("room_no", a_room_no);
+		Call(m_CoopQuestStart, "CoopQuestStart", parameters, (response) =>
+		{
+			long questNo = DictionaryUtil.GetLong(response, "coop_quest_no");
+			SVO.m_QuestStartResponseVO = new QuestStartResponseVO(questNo, new List<DropVO>());
+			if (a_callback != null) { a_callback(questNo); }
+		});
+	}
+
+	/// <summary>
+	/// 戦闘の準備ができたことを送る
+	/// </summary>
+	public static void CoopQuestReady(long a_coop_quest_no, Action a_callback, Action a_error)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("coop_quest_no", a_coop_quest_no);
+		Call(m_CoopQuestReady, "CoopQuestReady", parameters, (response) =>
+		{
+			if (a_callback != null) { a_callback(); }
+		}, a_error);
+	}
+
+	/// <summary>
+	/// ルームのオーナーが替わったことを送る
+	/// </summary>
+	public static void CoopChangeOwner(long a_room_no, long a_owner_user_id, Action a_callback)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("room_no", a_room_no);
+		parameters.Add("owner_user_id", a_owner_user_id);
+		Call(m_CoopChangeOwner, "CoopChangeOwner", parameters, (response) =>
+		{
+			if (a_callback != null) { a_callback(); }
+		});
+	}
+
+	/// <summary>
+	/// 協力クエストの戦闘結果を登録する。パーティの成長はSVO.m_QuestRegisterResponseVOに入る。
+	/// </summary>
+	public static void CoopQuestRegister()
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("coop_quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.coop_quest_no : 0L);
+		parameters.Add("result", SVO.m_QuestRegisterBattleVO.m_QuestResult);
+		parameters.Add("mission_clear", SVO.m_QuestRegisterBattleVO.m_MissionClear);
+		Call(m_CoopQuestRegister, "CoopQuestRegister", parameters, (response) =>
+		{
+			List<CharaGrowthPatternResponseVO> party = new List<CharaGrowthPatternResponseVO>();
+			List<Dictionary<string, object>> charas = DictionaryUtil.GetListDictionary(response, "party") ?? new List<Dictionary<string, object>>();
+			for (int i = 0; i < charas.Count; i++)
+			{
+				party.Add(new CharaGrowthPatternResponseVO(
+					DictionaryUtil.GetString(charas[i], "chara_id"),
+					DictionaryUtil.GetString(charas[i], "chara_group_id"),
+					DictionaryUtil.GetInt(charas[i], "level_before"),
+					DictionaryUtil.GetInt(charas[i], "level_after"),
+					DictionaryUtil.GetLong(charas[i], "exp"),
+					DictionaryUtil.GetLong(charas[i], "exp_boost_effect"),
+					DictionaryUtil.GetLong(charas[i], "exp_buff"),
+					DictionaryUtil.GetLong(charas[i], "exp_buff_boost_effect"),
+					DictionaryUtil.GetLong(charas[i], "exp_before"),
+					DictionaryUtil.GetLong(charas[i], "exp_after"),
+					DictionaryUtil.GetListLong(charas[i], "exp_table"),
+					DictionaryUtil.GetInt(charas[i], "trust_level_before"),
+					DictionaryUtil.GetInt(charas[i], "trust_level_after"),
+					DictionaryUtil.GetLong(charas[i], "trust_exp_before"),
+					DictionaryUtil.GetLong(charas[i], "trust_exp_after"),
+					DictionaryUtil.GetListLong(charas[i], "trust_exp_table")));
+			}
+			ItemBoxProxy.SyncUserdataFromReward(response);
+			SVO.m_QuestRegisterResponseVO = new QuestRegisterResponseVO(
+				a_rank_before: DictionaryUtil.GetInt(response, "rank_before"),
+				a_rank_after: DictionaryUtil.GetInt(response, "rank_after"),
+				a_exp: DictionaryUtil.GetLong(response, "exp"),
+				a_party: party);
+		});
+	}
+}
