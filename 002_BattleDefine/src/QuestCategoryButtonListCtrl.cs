@@ -10,9 +10,17 @@ using UnityEngine.UI;
 /// </summary>
 public class QuestCategoryButtonListCtrl : BaseUI
 {
-	private const int	CATEGORY_NORMAL		= 0;
-	private const int	CATEGORY_EVENT		= 2;
-	private const int	CATEGORY_COOP		= 3;
+	/// <summary>
+	/// カテゴリ番号
+	/// </summary>
+	public enum CHAPTER_CATEGORY_ID
+	{
+		NORMAL	= 0,	// メイン
+		SPECIAL	= 1,	// 特殊
+		EVENT	= 2,	// イベント
+		COOP	= 3,	// 共闘
+	}
+
 	private const string EVENT_TYPE_COOP	= "U";
 	private const string EVENT_IMAGE_PATH	= "Server_Asset/Event/Chapter";
 
@@ -55,7 +63,7 @@ public class QuestCategoryButtonListCtrl : BaseUI
 	/// </summary>
 	public void CheckActiveCoopCategoryButton(bool a_CanPlayCoopQuest)
 	{
-		m_CategoryButtons[CATEGORY_COOP].gameObject.SetActive(a_CanPlayCoopQuest);
+		m_CategoryButtons[(int)CHAPTER_CATEGORY_ID.COOP].gameObject.SetActive(a_CanPlayCoopQuest);
 	}
 
 	/// <summary>
@@ -72,7 +80,7 @@ public class QuestCategoryButtonListCtrl : BaseUI
 	/// </summary>
 	public bool IsActiveEventCategoryButton()
 	{
-		return m_CategoryButtons[CATEGORY_EVENT].gameObject.activeSelf;
+		return m_CategoryButtons[(int)CHAPTER_CATEGORY_ID.EVENT].gameObject.activeSelf;
 	}
 
 	/// <summary>
@@ -86,7 +94,7 @@ public class QuestCategoryButtonListCtrl : BaseUI
 		{
 			m_SelectedObjects[i].SetActive(i == a_CategoryId);
 		}
-		m_MorePartNavi.SetActive(a_IsMorePartNavi && a_CategoryId == CATEGORY_NORMAL);
+		m_MorePartNavi.SetActive(a_IsMorePartNavi && a_CategoryId == (int)CHAPTER_CATEGORY_ID.NORMAL);
 	}
 
 	/// <summary>
@@ -95,7 +103,7 @@ public class QuestCategoryButtonListCtrl : BaseUI
 	private IEnumerator CoLoadEventButtonImage()
 	{
 		EventChapterListVO eventChapter = SVO.event_chapters.Find((EventChapterListVO x) => x.event_type != EVENT_TYPE_COOP && x.IsInEventTime());
-		m_CategoryButtons[CATEGORY_EVENT].gameObject.SetActive(eventChapter != null);
+		m_CategoryButtons[(int)CHAPTER_CATEGORY_ID.EVENT].gameObject.SetActive(eventChapter != null);
 		if (eventChapter != null)
 		{
 			yield return StartCoroutine(SA.m_ServerResourceManager.DownloadBanner(eventChapter.event_id, SVO.m_SakashoAssetBaseUrl + eventChapter.chapter_image_url, EVENT_IMAGE_PATH,

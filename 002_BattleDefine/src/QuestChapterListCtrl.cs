@@ -86,6 +86,13 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 	{
 		get { return m_ListMode; }
 	}
+	//	リスト種別（ListModeの値）.
+	public static class LIST_MODE
+	{
+		public const int NORMAL		= 0;	//	メインストーリー.
+		public const int COLLECTION	= 1;	//	特殊・イベントの一覧.
+		public const int SELECTED	= 2;	//	選択したイベント.
+	}
 	public bool						IsUnlockChapter
 	{
 		get { return m_IsUnlockChapter; }

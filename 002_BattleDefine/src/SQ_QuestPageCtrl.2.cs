@@ -705,7 +705,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 								{
 									// 合致するイベント章に検索イベントIDをセットする
 									m_JumpQuestInfo["event_id"] = SVO.event_chapters[i].event_id;
-									m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT;
+									m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT;
 									notFoundEvent = false;
 									break;
 								}
@@ -771,7 +771,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 							// the quest list opens directly.
 							if (CheckJumpNormalQuest(chapterId_, difficulty))
 							{
-								m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+								m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 
 								SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_STORY_SELECT"));
 								ModeChange(MODE.QUEST_SKIP_TO_LIST_WAIT);
@@ -796,7 +796,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 								if (!m_OpenCoopCheckCtrl.CanPlayCoopQuest)
 								{
 									m_SelectPartNo = 0;
-									m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL;
+									m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL;
 									m_SelectChapterType = "N";
 									ModeChange(MODE.QUEST_JUMP_CHECK_LOOP);
 									break;
@@ -804,7 +804,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 								else
 								{
 									SVO.battle_quest_list_type = m_SelectQuestListVO.event_type;
-									m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP;
+									m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP;
 									m_ReturnButtonMode = 6;
 									m_QuestChapterListCtrl.UpdateListWithCoop();
 									SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("COOP_TITLE"));
@@ -839,11 +839,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 							    m_SelectQuestListVO.event_type == "E2" ||
 							    m_SelectQuestListVO.event_type == "E6")
 							{
-								m_ReturnButtonMode = RETURN_EVENT_STORY_COLLECTION;
+								m_ReturnButtonMode = RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST;
 							}
 							else
 							{
-								m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+								m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 
 								SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT"));
 								ModeChange(MODE.QUEST_SKIP_TO_LIST_WAIT);
@@ -927,7 +927,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 									if (!m_OpenCoopCheckCtrl.CanPlayCoopQuest)
 									{
 										m_SelectPartNo = 0;
-										m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL;
+										m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL;
 										m_SelectChapterType = "N";
 										ModeChange(MODE.QUEST_JUMP_CHECK_LOOP);
 										break;
@@ -935,7 +935,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 									else
 									{
 										SVO.battle_quest_list_type = eventChapterListVO.event_type;
-										m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP;
+										m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP;
 										// Takes the event's first chapter, so the event must have
 										// at least one chapter.
 										m_SelectQuestListVO = eventChapterListVO.chapter[0];
@@ -959,7 +959,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 								m_SelectQuestListVO = eventChapterListVO.chapter[0];
 
 								SVO.battle_quest_list_type = m_SelectQuestListVO.event_type;
-								m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT;
+								m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT;
 								SetupEventCommonUI();
 
 								if (eventChapterListVO.event_type == "E1" || eventChapterListVO.event_type == "E2" || eventChapterListVO.event_type == "E6")
@@ -972,19 +972,19 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 										if (m_SelectQuestListVO.event_type == "E1")
 										{
-											m_ReturnButtonMode = RETURN_EVENT_STORY_COLLECTION;
+											m_ReturnButtonMode = RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST;
 											ModeChange(MODE.QUEST_EVENT_REWARD_LIST_API_INIT);
 											break;
 										}
 										else
 										{
-											m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+											m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 											ModeChange(MODE.QUEST_CHAPTER_LIST_COLLECTION_INIT);
 											break;
 										}
 									}
 								}
-								m_ReturnButtonMode = RETURN_EVENT_STORY_COLLECTION;
+								m_ReturnButtonMode = RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST;
 								SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT"));
 								if (eventChapterListVO.event_type == "E1")
 								{
@@ -1030,7 +1030,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				{
 					if (CanMoveToNormalQuestPartOneOrLater)
 					{
-						if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL)
+						if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL)
 						{
 							if (m_SelectPartNo == 0)
 							{
@@ -1102,7 +1102,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				m_CurrentTime = 0;
 				// The category buttons are only closed when leaving for coop; other categories
 				// keep them on screen.
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					m_QuestCategoryButtonListCtrl.CloseRq();
 				}
@@ -1151,9 +1151,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				m_QuestListCtrl.gameObject.SetActive(false);
 
 				// ボスプレイボタン押下で飛んだ場合は収集ページ
-				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl2.LIST_MODE.SELECTED)
+				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl.LIST_MODE.SELECTED)
 				{
-					m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+					m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 
 					if (m_SelectQuestListVO != null)
 					{
@@ -1184,10 +1184,10 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					}
 				}
 
-				// The return button mode is shifted one level. RETURN_NORMAL_MAIN becomes 0, and
-				// RETURN_EVENT_STORY_COLLECTION becomes RETURN_NORMAL_MAIN after the
+				// The return button mode is shifted one level. RETURN_BUTTON_MODE_CHAPTER_LIST becomes 0, and
+				// RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST becomes RETURN_BUTTON_MODE_CHAPTER_LIST after the
 				// remaining-time window is refreshed.
-				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl2.LIST_MODE.COLLECTION ||
+				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl.LIST_MODE.COLLECTION ||
 				    m_IsReturnedScene)
 				{
 					if (m_IsReturnedScene)
@@ -1195,23 +1195,23 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 						m_IsReturnedScene = false;
 					}
 
-					if (m_ReturnButtonMode == RETURN_NORMAL_MAIN)
+					if (m_ReturnButtonMode == RETURN_BUTTON_MODE_CHAPTER_LIST)
 					{
 						m_ReturnButtonMode = 0;
 					}
-					else if (m_ReturnButtonMode == RETURN_EVENT_STORY_COLLECTION)
+					else if (m_ReturnButtonMode == RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST)
 					{
 						if (m_SelectQuestListVO != null)
 						{
 							m_QuestEventCommonInfoCtrl.SetupRemainTimeWindow(m_SelectQuestListVO.to_time);
 						}
-						m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+						m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 					}
 					ModeChange(MODE.QUEST_CHAPTER_LIST_COLLECTION_INIT);
 					break;
 				}
 
-				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl2.LIST_MODE.NORMAL)
+				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl.LIST_MODE.NORMAL)
 				{
 					// スキップジャンプ
 					if (CanMoveToNormalQuestPartOneOrLater)
@@ -1236,7 +1236,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		case MODE.QUEST_CHAPTER_LIST_COLLECTION_INIT:
 			{
 				m_ShowPhotonErrorDialogFlag = false;
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL)
 				{
 					// The normal category has no quest list VO; clearing it keeps event-only UI
 					// paths from running.
@@ -1249,7 +1249,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 						m_ReturnButtonMode = 6;
 					}
 				}
-				else if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.SPECIAL)
+				else if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.SPECIAL)
 				{
 					m_SelectPartNo = 0;
 					m_QuestChapterListCtrl.UpdateListWithSpecial();
@@ -1257,7 +1257,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_CHAPTER_SELECT"));
 				}
 
-				else if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT)
+				else if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT)
 				{
 					m_SelectPartNo = 0;
 					SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_EVENT_SELECT_TITLE"));
@@ -1287,14 +1287,14 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 				SwitchChapterButton();
 
-				if (m_SelectChapterCategoryId != (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId != (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					UpdateQuestPageHierarchy();
 				}
 
 				// Coop skips the chapter list. It needs a chosen character and a Photon connection
 				// before showing the quest list.
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					if (SVO.battle_coop_chara == null)
 					{
@@ -1339,7 +1339,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				// The event list waits until the event category button is active. Return is used
 				// instead of break here, with the same effect on this frame.
-				if (m_SelectQuestListVO == null && m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT && !m_QuestCategoryButtonListCtrl.IsActiveEventCategoryButton())
+				if (m_SelectQuestListVO == null && m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT && !m_QuestCategoryButtonListCtrl.IsActiveEventCategoryButton())
 				{
 					return;
 				}
@@ -1465,7 +1465,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					m_QuestChapterListCtrl.RightCloseRq();
 				}
 
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					m_QuestCategoryButtonListCtrl.CloseRq();
 				}
@@ -1485,7 +1485,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				}
 
 				// Normalのスキップジャンプで戻る場合
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL && CanMoveToNormalQuestPartOneOrLater)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL && CanMoveToNormalQuestPartOneOrLater)
 				{
 					ModeChange(MODE.QUEST_PART_LIST_OPEN_INIT);
 				}
@@ -1520,7 +1520,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				}
 
 				// イベント詳細
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT && m_SelectQuestListVO != null)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT && m_SelectQuestListVO != null)
 				{
 					m_QuestCategoryButtonListCtrl.CloseRq();
 
@@ -1571,7 +1571,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				}
 
 				// イベント詳細
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.EVENT && m_SelectQuestListVO != null)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT && m_SelectQuestListVO != null)
 				{
 					if (!m_QuestCategoryButtonListCtrl.IsClose()) break;
 
@@ -1590,7 +1590,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				}
 
 				m_QuestChapterListCtrl.gameObject.SetActive(false);
-				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl2.LIST_MODE.SELECTED)
+				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl.LIST_MODE.SELECTED)
 				{
 					// Where SELECTED mode goes next depends on event type: E1 loads rewards, E2
 					// and E6 reopen the chapter list, other events set up the event UI and fall
@@ -1610,7 +1610,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 						SetupEventCommonUI();
 					}
 				}
-				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl2.LIST_MODE.COLLECTION)
+				if (m_QuestChapterListCtrl.ListMode == QuestChapterListCtrl.LIST_MODE.COLLECTION)
 				{
 					if (m_QuestChapterListCtrl.m_SelectQuestListVO.event_type == "E1"
 					    || m_QuestChapterListCtrl.m_SelectQuestListVO.event_type == "E2"
@@ -1677,7 +1677,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					// E1・E2・E6
 					if (m_SelectQuestListVO.event_type == "E1" || m_SelectQuestListVO.event_type == "E2" || m_SelectQuestListVO.event_type == "E6")
 					{
-						m_ReturnButtonMode = RETURN_EVENT_STORY_COLLECTION;
+						m_ReturnButtonMode = RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST;
 					}
 					else
 					{
@@ -1686,25 +1686,25 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 							m_OpenHelp = !m_ViewedEventIds.Contains(m_SelectQuestListVO.event_id);
 						}
 						// S～U
-						if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+						if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 						{
 							m_ReturnButtonMode = 6;
 							SetUpCoopCommonUI();
 						}
 						else
 						{
-							m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+							m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 
 						}
 					}
 				}
 				else
 				{
-					m_ReturnButtonMode = RETURN_NORMAL_MAIN;
+					m_ReturnButtonMode = RETURN_BUTTON_MODE_CHAPTER_LIST;
 				}
 
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL
-				    || m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.SPECIAL)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL
+				    || m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.SPECIAL)
 				{
 					m_QuestCategoryButtonListCtrl.OpenRq();
 				}
@@ -1774,7 +1774,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 				// Right slide is used after a difficulty or chapter change, but coop always opens
 				// normally.
-				if (m_IsRightSlide && m_SelectChapterCategoryId != (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_IsRightSlide && m_SelectChapterCategoryId != (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					m_QuestListCtrl.RightOpenRq();
 				}
@@ -1930,7 +1930,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					SA.m_APILoadingCtrl.CloseRq();
 					// The current return mode is saved so QUEST_EVENT_HELP_CLOSE can restore it.
 					m_PreReturnButton = m_ReturnButtonMode;
-					m_ReturnButtonMode = RETURN_EVENT_HELP;
+					m_ReturnButtonMode = RETURN_BUTTON_MODE_CLOSE_HELP_VIEW;
 					ModeChange(MODE.QUEST_EVENT_HELP_ERROR_DIALOG_CHECK_LIST);
 				}
 			}
@@ -2113,7 +2113,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				m_QuestEventRewardListCtrl.gameObject.SetActive(true);
 				m_QuestEventRewardListCtrl.Init(m_SelectQuestListVO.event_id);
-				m_QuestEventFooterMenuCtrl.SetViewMode(QuestEventFooterMenuItem2.VIEW_MODE.VIEW_STORY_COLLECTION);
+				m_QuestEventFooterMenuCtrl.SetViewMode(QuestEventFooterMenuCtrl.MODE_EVENT_REWARD_LIST);
 				ModeChange(MODE.QUEST_EVENT_REWARD_LIST_LOAD_LOOP);
 			}
 			break;
@@ -2134,7 +2134,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				if (!m_QuestEventRewardListCtrl.IsOpen()) break;
 				if (!m_QuestEventFooterMenuCtrl.IsOpen()) break;
 
-				m_ReturnButtonMode = RETURN_EVENT_STORY_COLLECTION;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_EVENT_CHAPTER_LIST;
 				ModeChange(MODE.CLICK_INIT);
 			}
 			break;
@@ -2201,8 +2201,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					m_AlphaMask_BossTop.SetActive(false);
 				}
 
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL
-				    || m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.SPECIAL)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL
+				    || m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.SPECIAL)
 				{
 					m_QuestCategoryButtonListCtrl.CloseRq();
 				}
@@ -2237,7 +2237,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 
 				}
 				m_QuestListCtrl.gameObject.SetActive(false);
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					ModeChange(MODE.COOP_QUEST_ROOM_SEARCH_API_INIT);
 				}
@@ -2277,7 +2277,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				m_BaseDebug.Log("助っ人選択オープン");
 
-				m_ReturnButtonMode = RETURN_EVENT_UNIT_EDIT;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_QUEST_LIST;
 
 				SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("QUEST_HELPER_SELECT"));
 
@@ -2315,7 +2315,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				m_CurrentTime = 0;
 				m_QuestListCtrl.CloseRq();
 
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP)
 				{
 					m_QuestCategoryButtonListCtrl.CloseRq();
 				}
@@ -2490,7 +2490,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				                               && !m_SelectQuestListVO.IsPrologueChapter
 				                              );
 
-				m_ReturnButtonMode = RETURN_PARTY_UI;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_HELPER_SELECT;
 				ModeChange(MODE.CLICK_INIT);
 			}
 			break;
@@ -2540,7 +2540,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		case MODE.QUEST_CONTINUAL_BATTLE_ROOM_PARTY_OPEN_LOOP:
 			{
 				if (!m_QuestPartyGroupCtrl.IsOpen()) break;
-				m_ReturnButtonMode = RETURN_CONTINUAL_BATTLE_ROOM_PARTY_UI;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_CLOSE_CONTINUAL_BATTLE_ROOM_PARTY;
 				ModeChange(MODE.CLICK_INIT);
 			}
 			break;
@@ -2589,7 +2589,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				if (!m_QuestHelperListCtrl.IsOpen()) break;
 				if (!m_QuestHelperListCtrl.IsCompleteSlide()) break;
 
-				m_ReturnButtonMode = RETURN_EVENT_UNIT_EDIT;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_QUEST_LIST;
 				ModeChange(MODE.CLICK_INIT);
 			}
 			break;
@@ -2633,7 +2633,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			{
 				m_BaseDebug.Log("マッチング待機画面オープン");
 
-				m_ReturnButtonMode = RETURN_EVENT_UNIT_EDIT;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_QUEST_LIST;
 
 				SA.m_HeaderCtrl.SetTitleName(text_mast_Proxy.Get_string("COOP_TITLE_LOBBY"));
 
@@ -3093,7 +3093,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 					ModeChange(MODE.QUEST_LIST_API_INIT);
 				}
 
-				if (m_SelectChapterCategoryId == (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.COOP && SA.m_PhotonNetworkCtrl.IsConnected() == false)
+				if (m_SelectChapterCategoryId == (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP && SA.m_PhotonNetworkCtrl.IsConnected() == false)
 				{
 					// A lost coop connection is ignored while no coop character is chosen or a
 					// scene jump is waiting.
@@ -3577,7 +3577,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				// The return button mode is saved and restored when the list closes.
 				m_PreReturnButton = m_ReturnButtonMode;
 
-				m_ReturnButtonMode = RETURN_EXCHANGE_CHARA_LIST;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_CLOSE_CHARA_LIST;
 
 				ModeChange(MODE.CLICK_INIT);
 			}
@@ -3623,7 +3623,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 							ModeChange(MODE.QUEST_CHAPTER_CHANGE_INIT);
 						}
 
-						m_SelectChapterCategoryId = (int)SAPageControlCtrl2.CHAPTER_CATEGORY_ID.NORMAL;
+						m_SelectChapterCategoryId = (int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.NORMAL;
 						m_SelectQuestListVO = null;
 						ClearCoopParam();
 
@@ -3654,7 +3654,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				m_SortableCharaListCtrl.Sort();
 				m_SortableCharaListCtrl.OpenRq();
 
-				m_ReturnButtonMode = RETURN_EXCHANGE_CHARA_LIST_FOR_CONTINUAL_BATTLE_ROOM;
+				m_ReturnButtonMode = RETURN_BUTTON_MODE_CLOSE_CONTINUAL_BATTLE_ROOM_CHARA_LIST;
 
 				ModeChange(MODE.CONTINUAL_BATTLE_ROOM_CHARA_LIST_OPEN_LOOP);
 			}

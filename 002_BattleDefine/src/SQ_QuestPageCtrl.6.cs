@@ -134,7 +134,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
             // chapter list.
             if (m_SelectQuestListVO.event_type == "E1")
             {
-                m_QuestEventFooterMenuCtrl.SetViewMode((int)QuestEventFooterMenuCtrl.MODE.COPE);
+                m_QuestEventFooterMenuCtrl.SetViewMode(QuestEventFooterMenuCtrl.MODE_EVENT_TOP);
                 m_QuestEventFooterMenuCtrl.OpenRq();
                 m_QuestChapterListCtrl.SetScrollViewBottomOffset(m_QuestEventFooterMenuCtrl.ChapterListBottomOffset);
             }
