@@ -181,7 +181,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		return (targetPos - transform.position) / deltTime;
 	}
 
-	private void OnParentBoneAnimationReset(SkeletonRenderer skeletonRenderer)
+	private void OnParentBoneAnimationReset(SkeletonAnimation skeletonRenderer)
 	{
 		if (m_AttachParentBoneAnime != null)
 		{
