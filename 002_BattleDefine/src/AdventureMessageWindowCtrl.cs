@@ -18,11 +18,11 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 
 	// 本文 (行ごと)
 	[SerializeField]
-	private Text[] m_MessageLines;
+	private Text[] m_MessageLines = new Text[0];
 
 	// ルビ (行ごと)
 	[SerializeField]
-	private Text[] m_RubyLines;
+	private Text[] m_RubyLines = new Text[0];
 
 	private string[] m_Messages = new string[0];
 	private int m_SendCount;

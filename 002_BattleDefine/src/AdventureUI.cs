@@ -13,11 +13,11 @@ public class AdventureUI : MonoBehaviour
 
 	// 立ち絵 (位置ごと)
 	[SerializeField]
-	private RawImage[] m_CharImages;
+	private RawImage[] m_CharImages = new RawImage[0];
 
 	// エモートを置く親 (位置ごと)
 	[SerializeField]
-	public GameObject[] m_CharEmoteBases;
+	public GameObject[] m_CharEmoteBases = new GameObject[0];
 
 	// エモートの表示プレハブ
 	[SerializeField]
@@ -25,11 +25,11 @@ public class AdventureUI : MonoBehaviour
 
 	// エフェクトを置く親 (位置ごと)
 	[SerializeField]
-	public GameObject[] m_CharEffectBases;
+	public GameObject[] m_CharEffectBases = new GameObject[0];
 
 	// エフェクトのプレハブ (番号順)
 	[SerializeField]
-	public GameObject[] m_CharEffects;
+	public GameObject[] m_CharEffects = new GameObject[0];
 
 	// シネマの帯
 	[SerializeField]

@@ -10,7 +10,7 @@ public class BattleUIScreenCaptureEffect : MonoBehaviour
 {
 	// 写した絵を貼る面 (割る:全部、斬る:0 と 1、三連斬り:0～2)
 	[SerializeField]
-	private RawImage[] m_Faces;
+	private RawImage[] m_Faces = new RawImage[0];
 
 	// 斬る線の向きに回す根元
 	[SerializeField]
@@ -18,13 +18,13 @@ public class BattleUIScreenCaptureEffect : MonoBehaviour
 
 	// 合成方法ごとのマテリアル (BattleDefine.BLEND の順)
 	[SerializeField]
-	private Material[] m_BlendMaterials;
+	private Material[] m_BlendMaterials = new Material[0];
 
 	// スクリーンエフェクトのプレハブ (名前がエフェクト ID)
 	[SerializeField]
-	private GameObject[] m_ScreenEffects;
+	private GameObject[] m_ScreenEffects = new GameObject[0];
 
-	private Vector3[] m_FaceSpeeds;
+	private Vector3[] m_FaceSpeeds = new Vector3[0];
 	private float m_Time;
 	private float m_DelayTime;
 

@@ -12,7 +12,7 @@ public class BattleUIScreenFade : MonoBehaviour
 
 	// 合成方法ごとのマテリアル (BattleDefine.BLEND の順)
 	[SerializeField]
-	private Material[] m_BlendMaterials;
+	private Material[] m_BlendMaterials = new Material[0];
 
 	private Color m_StartColor = Color.clear;
 	private Color m_EndColor = Color.clear;

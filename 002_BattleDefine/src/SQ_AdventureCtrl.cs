@@ -110,7 +110,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		// 解析済みならそのまま使う
 		if (SVO._AdventureScriptParsed != null)
 		{
-			m_ParsedScript = SVO._AdventureScriptParsed;
+			m_ParsedScript = (clsParsedScript)SVO._AdventureScriptParsed;
 			m_Mode = MODE.READY;
 			return;
 		}

@@ -15,7 +15,7 @@ public class TweenMove : TweenInterface
 	}
 
 	[SerializeField]
-	private MoveData[] datas;
+	private MoveData[] datas = new MoveData[0];
 
 	private Vector3 startPos;
 	private bool isPlay;
