@@ -297,6 +297,15 @@ namespace UnityEngine
         public bool cull { get; set; }
     }
 
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Color32 color;
+        public Vector2 uv0;
+        public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255), normal = new Vector3(0f, 0f, -1f) };
+    }
+
     public class RectOffset
     {
         public RectOffset() { }
