@@ -20,4 +20,5 @@ namespace UnityEngine
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 43 }
+    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
 }

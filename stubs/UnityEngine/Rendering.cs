@@ -75,11 +75,19 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float playbackSpeed { get => m_SimulationSpeed; set => m_SimulationSpeed = value; }
         public float gravityModifier { get; set; }
-        public bool isPlaying => m_Playing;
-        public void Play() => m_Playing = true;
-        public void Play(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.m_Playing = true; }
-        public void Stop() => m_Playing = false;
-        public void Stop(bool withChildren) { foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.m_Playing = false; }
+        // a system that does not loop plays for its duration of scaled time
+        float m_PlayStart;
+        public float duration { get; set; } = 5f;
+        public bool isPlaying => m_Playing && (loop || Time.time - m_PlayStart < duration / Mathf.Max(m_SimulationSpeed, 1e-3f));
+        public bool isStopped => !isPlaying;
+        public bool loop { get; set; } = true;
+        public float startSize { get; set; } = 1f;
+        public bool IsAlive(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.isPlaying) return true; return false; }
+        ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        public void Play() => Play(true);
+        public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.m_Playing = true; p.m_PlayStart = Time.time; } }
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_Playing = false; }
     }
 
     public class Camera : Behaviour

@@ -65,6 +65,14 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => Engine.QuitRequested = true;
+        // no camera or microphone here: nothing is authorised
+        public static bool HasUserAuthorization(UserAuthorization mode) => false;
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
+        {
+            var op = new AsyncOperation();
+            op.Finish();
+            return op;
+        }
     }
 
     public static class Screen
