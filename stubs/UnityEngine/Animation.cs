@@ -11,7 +11,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
 
         public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
         public void ResetTrigger(string name) => m_Params.Remove(StringToHash(name));
@@ -23,7 +22,6 @@ namespace UnityEngine
         {
             unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
         }
-        public int GetInteger(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
         public float GetFloat(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f;
 
@@ -41,7 +39,6 @@ namespace UnityEngine
             return new AnimatorStateInfo(s.state, (Time.time - s.start) * speed);
         }
         public void Update(float deltaTime) { }
-        public void Rebind() { m_Params.Clear(); m_Layers.Clear(); }
     }
 
     public struct AnimatorStateInfo
@@ -52,7 +49,6 @@ namespace UnityEngine
         public bool IsName(string name) => m_Name != null && (m_Name == name || name.EndsWith("." + m_Name) || m_Name.EndsWith("." + name));
         public float normalizedTime => m_Time;
         public float length => 1f;
-        public int shortNameHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
         public int fullPathHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
     }
 

@@ -89,7 +89,6 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Hierarchy.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

@@ -38,7 +38,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
         public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);

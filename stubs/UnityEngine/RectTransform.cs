@@ -8,7 +8,6 @@ namespace UnityEngine
         internal RectTransform() { }
 
         public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         Rect ParentRect => m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
         // the point in the parent's space that anchoredPosition is measured from
@@ -71,23 +70,7 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            int i = (int)axis;
-            Vector2 s = m_SizeDelta;
-            s[i] = size - (i == 0 ? pr.width : pr.height) * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = s;
-        }
 
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
     }
 
     public static class RectTransformUtility
@@ -98,11 +81,6 @@ namespace UnityEngine
             Vector3 p = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
             localPoint = new Vector2(p.x, p.y);
             return true;
-        }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 lp);
-            return rect.rect.Contains(lp);
         }
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : new Vector2(worldPoint.x, worldPoint.y);
     }

@@ -14,8 +14,6 @@ namespace UnityEngine
         public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -25,14 +23,11 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
     {
         Vector3[] m_Positions = new Vector3[2];
-        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
         public Vector3 GetPosition(int index) => m_Positions[index];
     }
@@ -110,9 +105,7 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
@@ -154,7 +147,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; } = 2000;
         public void SetFloat(string n, float v) => m_Props[n] = v;
         public float GetFloat(string n) => m_Props.TryGetValue(n, out object v) && v is float f ? f : 0f;
         public void SetInt(string n, int v) => m_Props[n] = (float)v;
@@ -162,9 +154,6 @@ namespace UnityEngine
         public void SetColor(string n, Color v) { if (n == "_Color") color = v; else m_Props[n] = v; }
         public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
         public void SetTexture(string n, Texture v) { if (n == "_MainTex") mainTexture = v; else m_Props[n] = v; }
-        public Texture GetTexture(string n) => n == "_MainTex" ? mainTexture : m_Props.TryGetValue(n, out object v) ? v as Texture : null;
-        public void SetVector(string n, Vector4 v) => m_Props[n] = v;
-        public bool HasProperty(string n) => n == "_Color" || n == "_MainTex" || m_Props.ContainsKey(n);
     }
 
     public class Shader : Object
@@ -200,7 +189,6 @@ namespace UnityEngine
         public static Texture2D whiteTexture => s_White ??= new Texture2D(4, 4) { name = "white" };
         Color32[] Pixels => m_Pixels ??= new Color32[Math.Max(0, m_Width * m_Height)];
         public Color GetPixel(int x, int y) => m_Width <= 0 || m_Height <= 0 ? Color.clear : (Color)Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) Pixels[y * m_Width + x] = c; }
         public void Apply() { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         // The bytes are kept, the picture is not decoded: a PNG's size is read from its header.
@@ -275,16 +263,7 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public float scaleFactor { get; set; } = 1f;
         public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
-        public Canvas rootCanvas { get { Canvas top = this; foreach (Canvas c in GetComponentsInParent()) top = c; return top; } }
-        Canvas[] GetComponentsInParent()
-        {
-            var list = new List<Canvas>();
-            for (Transform t = transform; t != null; t = t.parent) { Canvas c = t.GetComponent<Canvas>(); if (c != null) list.Add(c); }
-            return list.ToArray();
-        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -302,7 +281,6 @@ namespace UnityEngine
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Color.a = alpha;
         public float GetAlpha() => m_Color.a;
-        public bool cull { get; set; }
     }
 
     public class RectOffset

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception", exception);
-        public static bool isDebugBuild => true;
     }
 
     public static class Time
@@ -43,9 +42,7 @@ namespace UnityEngine
         public static float deltaTime => s_Delta;
         public static float smoothDeltaTime => s_Delta;
         public static float unscaledDeltaTime => s_UnscaledDelta;
-        public static float unscaledTime => s_Unscaled;
         public static float realtimeSinceStartup => s_Unscaled;
-        public static float timeSinceLevelLoad => s_Time;
         public static int frameCount => s_Frame;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -59,10 +56,7 @@ namespace UnityEngine
         public static string dataPath => Engine.DataPath;
         public static string persistentDataPath => Engine.DataPath;
         public static string streamingAssetsPath => Path.Combine(Engine.DataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "GameCache");
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
-        public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => Engine.QuitRequested = true;
         // no camera or microphone here: nothing is authorised
@@ -79,7 +73,6 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static float dpi => 96f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
@@ -96,11 +89,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     // No keyboard, mouse or touch screen is read: nothing is pressed or touched.
@@ -114,10 +104,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
         public static string[] GetJoystickNames() => new string[0];
         public static float GetAxis(string axisName) => 0f;
     }
@@ -129,12 +116,10 @@ namespace UnityEngine
         public static string deviceName => Environment.MachineName;
         public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 8192;
     }
 
     public static class Handheld
     {
-        public static void StartActivityIndicator() { }
         public static void StopActivityIndicator() { }
     }
 

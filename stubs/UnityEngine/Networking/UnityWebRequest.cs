@@ -18,8 +18,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone => m_Op != null && m_Op.isDone;
-        public bool isNetworkError => error != null && responseCode == 0;
-        public bool isHttpError => responseCode >= 400;
 
         public AsyncOperation Send() => SendWebRequest();
         public AsyncOperation SendWebRequest()

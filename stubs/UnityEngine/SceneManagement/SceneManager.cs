@@ -15,9 +15,6 @@ namespace UnityEngine.SceneManagement
         public string name => Data?.Name;
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.Loaded;
-        public bool IsValid() => Data != null;
-        public int rootCount => Data?.Roots.Count ?? 0;
-        public GameObject[] GetRootGameObjects() => Data != null ? Data.Roots.ToArray() : new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override bool Equals(object o) => o is Scene s && s.m_Handle == m_Handle;
@@ -27,18 +24,12 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         internal static void RaiseActiveSceneChanged(Scene from, Scene to)
         {
             try { activeSceneChanged?.Invoke(from, to); } catch (Exception e) { Debug.LogException(e); }
         }
-        internal static void RaiseSceneLoaded(Scene s, LoadSceneMode mode)
-        {
-            try { sceneLoaded?.Invoke(s, mode); } catch (Exception e) { Debug.LogException(e); }
-        }
 
-        public static Scene GetActiveScene() => new Scene(Engine.s_Active.Handle);
         public static int sceneCount => Engine.s_Scenes.Count;
 
         // The load completes at the end of the frame, as in Unity.

@@ -49,7 +49,6 @@ namespace UnityEngine.StandIn
             {
                 Time.m_FixedTime += Time.fixedDeltaTime;
                 Call("FixedUpdate", true);
-                Scheduler.Resume(2);
             }
             foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray())
                 if (!b.m_Started && b.m_Awoken && b.isActiveAndEnabled) { b.m_Started = true; Messages.Message(b, "Start"); }
@@ -241,7 +240,6 @@ namespace UnityEngine.StandIn
             foreach (GameObject root in data.Roots.ToArray()) Lifecycle.ActivateTree(root);
             r.Op.Finish();
             if (r.Mode == LoadSceneMode.Single) SceneManager.RaiseActiveSceneChanged(old, new Scene(data.Handle));
-            SceneManager.RaiseSceneLoaded(new Scene(data.Handle), r.Mode);
         }
 
         internal static void Unload(SceneData s)

@@ -72,7 +72,7 @@ namespace UnityEngine.StandIn
 
         static bool Alive(Coroutine c) => c.m_Owner && c.m_Owner.gameObject.activeInHierarchy;
 
-        // phase: 0 after Update, 1 end of frame, 2 after FixedUpdate
+        // phase: 0 after Update, 1 end of frame
         internal static void Resume(int phase)
         {
             foreach (Coroutine c in s_Coroutines.ToArray())
@@ -83,8 +83,7 @@ namespace UnityEngine.StandIn
                 bool go;
                 if (w is Coroutine) go = false;
                 else if (phase == 1) go = w is WaitForEndOfFrame;
-                else if (phase == 2) go = w is WaitForFixedUpdate;
-                else if (w is WaitForEndOfFrame || w is WaitForFixedUpdate) go = false;
+                else if (w is WaitForEndOfFrame) go = false;
                 else if (w is WaitForSeconds) go = Time.time >= c.m_Until && c.m_YieldFrame < Time.frameCount;
                 else if (w is AsyncOperation op) go = op.isDone;
                 else go = c.m_YieldFrame < Time.frameCount;
