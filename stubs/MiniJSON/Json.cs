@@ -127,8 +127,9 @@ namespace MiniJSON
 					case '\r': sb.Append("\\r"); break;
 					case '\t': sb.Append("\\t"); break;
 					default:
-						if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-						else sb.Append(c);
+						// Printable ASCII as it is, everything else as \uXXXX, as MiniJSON writes.
+						if (c >= ' ' && c <= '~') sb.Append(c);
+						else sb.Append("\\u").Append(((int)c).ToString("x4"));
 						break;
 				}
 			}
