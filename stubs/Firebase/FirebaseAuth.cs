@@ -15,7 +15,7 @@ namespace Firebase.Auth
 		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
 		{
 			TaskCompletionSource<FirebaseUser> answer = new TaskCompletionSource<FirebaseUser>();
-			LibraryFrames.Later(() => answer.SetCanceled());
+			LibraryFrames.LaterComplete(answer.Task, () => answer.SetCanceled());
 			return answer.Task;
 		}
 

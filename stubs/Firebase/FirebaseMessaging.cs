@@ -12,14 +12,14 @@ namespace Firebase.Messaging
 		public static Task SubscribeAsync(string topic)
 		{
 			TaskCompletionSource<bool> answer = new TaskCompletionSource<bool>();
-			LibraryFrames.Later(() => { s_topics.Add(topic); answer.SetResult(true); });
+			LibraryFrames.LaterComplete(answer.Task, () => { s_topics.Add(topic); answer.SetResult(true); });
 			return answer.Task;
 		}
 
 		public static Task UnsubscribeAsync(string topic)
 		{
 			TaskCompletionSource<bool> answer = new TaskCompletionSource<bool>();
-			LibraryFrames.Later(() => { s_topics.Remove(topic); answer.SetResult(true); });
+			LibraryFrames.LaterComplete(answer.Task, () => { s_topics.Remove(topic); answer.SetResult(true); });
 			return answer.Task;
 		}
 	}

@@ -15,7 +15,7 @@ namespace Google
 		public Task<GoogleSignInUser> SignIn()
 		{
 			TaskCompletionSource<GoogleSignInUser> answer = new TaskCompletionSource<GoogleSignInUser>();
-			LibraryFrames.Later(() => answer.SetCanceled());
+			LibraryFrames.LaterComplete(answer.Task, () => answer.SetCanceled());
 			return answer.Task;
 		}
 
