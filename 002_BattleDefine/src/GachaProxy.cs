@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MiniJSON;
 using System;
 using System.Text;
+using System.Linq;
 
 // ガチャ
 public class GachaProxy

@@ -1,12 +1,28 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// リストの判定.
+/// リストの判定と写像.
 /// </summary>
 public static class ListExtension
 {
 	public static bool IsNullOrEmpty<T>(this List<T> list)
 	{
 		return list == null || list.Count == 0;
+	}
+
+	/// <summary>
+	/// 各要素を selector で写したものを順に返す. source が null なら何も返さない.
+	/// </summary>
+	public static IEnumerable<TResult> Map<T, TResult>(this IEnumerable<T> source, Func<T, TResult> selector)
+	{
+		if (source == null)
+		{
+			yield break;
+		}
+		foreach (T item in source)
+		{
+			yield return selector(item);
+		}
 	}
 }

@@ -19,6 +19,12 @@ public static class OutGameConst
 		REDBTN = 2,		// CommonDialogCtrl.BUTTON_TYPE_RED
 	}
 
+	/// <summary>共通 SE (SoundManagerCtrl.PlayCommonSE の番号).</summary>
+	public enum SE_COMMON
+	{
+		REQSTLIST_RECEIVE_2 = 0,	// SoundManagerCtrl.COMMON_SE_OK (ダイアログを閉じる OK)
+	}
+
 	/// <summary>プロフィール背景の色 (属性・レアリティ別).</summary>
 	public static class UserInfo
 	{

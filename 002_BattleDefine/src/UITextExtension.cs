@@ -1,16 +1,16 @@
-using UnityEngine.UI;
+using UnityEngine;
 
 /// <summary>
-/// Text の表示切り替え.
+/// Text などの UI 部品の表示切り替え.
 /// </summary>
 public static class UITextExtension
 {
-	/// <summary>Text の GameObject を出し入れする. null なら何もしない.</summary>
-	public static void SetActive(this Text text, bool isActive)
+	/// <summary>部品の GameObject を出し入れする. null なら何もしない.</summary>
+	public static void SetActive(this Component component, bool isActive)
 	{
-		if (text != null)
+		if (component != null)
 		{
-			text.gameObject.SetActive(isActive);
+			component.gameObject.SetActive(isActive);
 		}
 	}
 }
