@@ -52,6 +52,18 @@ public class AchievementVO
 	public long incentive_receive_dt { get; private set; }	// 報酬受け取り日時
 
 	/// <summary>
+	/// Google Playの実績の番号(1から)。マスターに無い時は0。
+	/// </summary>
+	public int gpgs_type
+	{
+		get
+		{
+			achievement_mast_VO mast = achievement_mast_proxy.GetById(achievement_id);
+			return mast == null ? 0 : mast.gpgs_type;
+		}
+	}
+
+	/// <summary>
 	/// 同じカテゴリの次のレベルのアチーブメント(受け取り後に表示する)
 	/// </summary>
 	public AchievementVO next_achievement_vo { get; set; }
