@@ -6,7 +6,7 @@ public static class ArrayExtension
 	/// <summary>
 	/// 並びをランダムに入れ替える (Fisher-Yates)
 	/// </summary>
-	public static void Shuffle<T>(T[] array)
+	public static void Shuffle<T>(this T[] array)
 	{
 		for (int i = array.Length - 1; i > 0; i--)
 		{

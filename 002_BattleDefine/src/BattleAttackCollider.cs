@@ -1,3 +1,4 @@
+using BattleDefine;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -625,7 +626,7 @@ public class BattleAttackCollider : MonoBehaviour
 	/// </summary>
 	/// <param name="oldAttackData"></param>
 	/// <param name="nextAttackData"></param>
-	public void EndAttackData(BattleAttackData oldAttackData, BattleAttackData nextAttackData)
+	public void EndAttackData(BattleAttackData oldAttackData, BattleAttackData nextAttackData = null)
 	{
 		// Only at the very end of an attack: one final check runs unless the attack targets self,
 		// has NO_MOTION_END_HIT, or shares its EndTime with the previous data.

@@ -640,7 +640,7 @@ public class BattleBuff {
 
 
     /// <summary> valを減らす </summary>
-    public float SubBuffParam(BattleDefine.BUFF_ID buffId, float val) {
+    public float SubBuffParam(BattleDefine.BUFF_ID buffId, float val = 1f) {
         for (int i = 0; i < m_BuffList.Count; i++) {
             BattleBuffData buffData = m_BuffList[i];
             if (buffData.BuffId == buffId && buffData.EnableCondition) {

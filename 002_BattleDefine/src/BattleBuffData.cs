@@ -1,3 +1,4 @@
+using BattleDefine;
 using UnityEngine;
 
 #region --- BattleBuffData ---
@@ -405,7 +406,7 @@ public class BattleBuffData
 		return m_ParamCtrl.TryGetFloatParam(index, defaultParam);
 	}
 
-	public string TryGetStringParam(int index, string defaultParam)
+	public string TryGetStringParam(int index, string defaultParam = null)
 	{
 		if (m_ParamCtrl == null) return defaultParam;
 		return m_ParamCtrl.TryGetStringParam(index, defaultParam);

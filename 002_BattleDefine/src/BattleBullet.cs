@@ -1,3 +1,4 @@
+using BattleDefine;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -146,7 +146,7 @@ public partial class BattleCharacterBase : MonoBehaviour
             m_BGCutInEffect = null;
         }
         // Destroyed even when it matches neither tracked cut-in.
-        effectBase.DestroySelf(IsPhaseTime: false);
+        effectBase.DestroySelf(fromComplete: false);
     }
 
 
@@ -177,7 +177,7 @@ public partial class BattleCharacterBase : MonoBehaviour
             m_Effects.Remove(effect);
         }
 
-        effect.DestroySelf(IsPhaseTime: true);
+        effect.DestroySelf(fromComplete: true);
     }
 
     private void OnDeadEndBullet(BattleCharacterBase bullet_)

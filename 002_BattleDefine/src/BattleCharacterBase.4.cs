@@ -1,3 +1,4 @@
+using BattleDefine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

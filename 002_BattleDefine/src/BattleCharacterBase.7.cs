@@ -1,3 +1,4 @@
+using BattleDefine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -405,7 +406,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		ConditionChangeBuff(buffData, false, true, isEffectTimeUp);
 	}
 
-	public virtual void ConditionChangeBuff(BattleBuffData buffData, bool enable, bool isWeekChange, bool isEffectTimeUp = false)
+	public virtual void ConditionChangeBuff(BattleBuffData buffData, bool enable, bool isWeekChange = false, bool isEffectTimeUp = false)
 	{
 		if (m_BattleUiMiniHp != null)
 		{
@@ -845,7 +846,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 			return true;
 		}
 	}
-	public void PreInitAnim(GameObject animPrefab, string skin_name)
+	public void PreInitAnim(GameObject animPrefab, string skin_name = null)
 	{
 		// Pre-initialised with the normal shader and a placeholder skin; m_IsPreInitAnim marks
 		// that this happened.

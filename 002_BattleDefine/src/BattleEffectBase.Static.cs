@@ -86,7 +86,7 @@ public static class BattleUtili
     /// <summary>
     /// シェイプの座標ターゲット取得
     /// </summary>
-    public static Vector3 GetShapeTargetPos(BattleCharacterBase attacker, BattleDefine.SHAPE_TARGET shapeTarget, BattleCharacterBase target) {
+    public static Vector3 GetShapeTargetPos(BattleCharacterBase attacker, BattleDefine.SHAPE_TARGET shapeTarget, BattleCharacterBase target = null) {
         int moveSign = 0;
         bool isTargetExist = false;
         return GetShapeTargetPos(attacker, shapeTarget, target, out moveSign, out isTargetExist);

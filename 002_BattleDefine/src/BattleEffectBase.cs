@@ -158,7 +158,7 @@ public class BattleEffectBase : MonoBehaviour
 	/// <param name="turnType">向きによって変わるか</param>
 	/// <param name="scale">スケール</param>
 	/// <param name="color">カラー</param>
-	public void Init(string animeName, float animeSpeed, float animeOffsetTime, Vector3 pos, Vector3 angle, int sign, BattleDefine.EFFECT_TURN_TYPE turnType, Vector3 scale, Color color, Action<BattleEffectBase> onComplete)
+	public void Init(string animeName, float animeSpeed, float animeOffsetTime, Vector3 pos, Vector3 angle, int sign, BattleDefine.EFFECT_TURN_TYPE turnType, Vector3 scale, Color color, Action<BattleEffectBase> onComplete = null)
 	{
 		Init(animeName, animeSpeed, 1.0f, animeOffsetTime, pos, angle, sign, turnType, scale, color, null, false, false, onComplete);
 	}
@@ -357,7 +357,7 @@ public class BattleEffectBase : MonoBehaviour
 	/// 初期化
 	/// </summary>
 	/// <param name="onComplete"></param>
-	public void ResetComplete(Action<BattleEffectBase> onComplete)
+	public void ResetComplete(Action<BattleEffectBase> onComplete = null)
 	{
 		m_OnComplete = onComplete;
 	}

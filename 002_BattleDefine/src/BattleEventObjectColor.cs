@@ -109,7 +109,7 @@ public class BattleEventObjectColor {
     /// Tweens from whatever color is current, tint included; a time of zero or less applies the
     /// target at once.
     /// </summary>
-    public void ColorToUpdate(Color val, float time, float accele) {
+    public void ColorToUpdate(Color val, float time, float accele = 1f) {
         m_Time = 0;
         m_EndTime = time;
         m_Accele = accele;

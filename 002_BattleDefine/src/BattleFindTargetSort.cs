@@ -1,3 +1,4 @@
+using BattleDefine;
 /// <summary>
 /// Comparer for choosing a homing target: -1 means target should replace currentTarget, 1 keeps
 /// currentTarget. Holds state (m_IsLastTarget), so one instance serves one search pass.

@@ -89,7 +89,7 @@ public class BattleParamCtrl
 		return defaultParam;
 	}
 
-	public string TryGetStringParam(int index, string defaultParam)
+	public string TryGetStringParam(int index, string defaultParam = null)
 	{
 		if (this.ParamList != null && this.ParamList.Count > index)
 		{

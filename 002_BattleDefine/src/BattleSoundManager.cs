@@ -228,12 +228,12 @@ public class BattleSoundManager : MonoBehaviour
 
 	}
 
-    public void PlaySe(string key, Vector3 pos, float volume, float pitch)
+    public void PlaySe(string key, Vector3 pos, float volume = 1f, float pitch = 1f)
     {
 		SA.m_SoundManagerCtrl.PlaySE(key, volume, BattleUtili.ToADXPitch(pitch), pos);
     }
 
-    public void PlaySe2D(string key, float volume, float pitch)
+    public void PlaySe2D(string key, float volume = 1f, float pitch = 1f)
     {
         // A "2D" sound is played at the camera's position, so it has no distance falloff relative
         // to the listener.

@@ -1,3 +1,4 @@
+using BattleDefine;
 /// <summary>
 /// Resolves which trigger each motion mode fires for one enemy, from master data.
 /// </summary>

@@ -95,7 +95,7 @@ public class QuestRegisterBattleVO
 	/// <summary>
 	/// Upserts by chara_id: an existing entry has its count overwritten, not added to.
 	/// </summary>
-	public void AddParty(string char_id, int super_skill_count)
+	public void AddParty(string char_id, int super_skill_count = 0)
 	{
 		foreach (Dictionary<string, object> current in this.m_Party)
 		{

@@ -168,7 +168,7 @@ public partial class SQ_BattleCtrl :  MonoBehaviour
 	/// <summary>
 	/// 現在のマップを終了
 	/// </summary>
-	public void ClearMap(BattleCharacterBase lastEnemy)
+	public void ClearMap(BattleCharacterBase lastEnemy = null)
 	{
 		// The mode changes first, so later branches overwrite it with the actual next mode.
 		ModeChange(MODE.CLEAR_MAP_INIT);

@@ -357,7 +357,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
                 var frontCutin = BattleUtili.ShowCutInEffect("CutInBossAppear",
                         null,
-                        _EndCallBack: (eff) =>
+                        onComplete: (eff) =>
                         {
                         });
                 var frontCutinBossName = frontCutin as BattleEffectBossNameCutIn;
@@ -536,7 +536,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
             {
                 var frontCutin = BattleUtili.ShowCutInEffect("DefenseAppear",
                         null,
-                        _EndCallBack: (eff) =>
+                        onComplete: (eff) =>
                         {
                         });
                 var frontCutinBossName = frontCutin as BattleEffectDefenseNameCutIn;
