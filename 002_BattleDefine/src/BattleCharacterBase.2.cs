@@ -390,7 +390,7 @@ public partial class BattleCharacterBase : MonoBehaviour
         //============================================================
         // 時間スキップ演出の設定
         //============================================================
-        m_NoGameTimeScaleType = NO_TIME_SCALE_TYPE.NON;
+        m_NoGameTimeScaleType = NO_TIME_SCALE_TYPE.NONE;
         
         //============================================================
         // BodyColliderの初期化

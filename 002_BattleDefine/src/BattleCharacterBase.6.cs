@@ -173,7 +173,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 						for (int i = 0; i < skills.Length; i++) {
 							if (skills[i] != null) {
 								skills [i].ChargeNum (damage / 100f);
-								BattleUI.Instance.BattleUIGaugeUp.PlayGaugeUp ((i == 0) ? BattleUIGaugeUp.UP_TYPE.SKILL_SMALL : BattleUIGaugeUp.UP_TYPE.SKILL_LARGE, damage, arg.HitPos);
+								BattleUI.Instance.BattleUIGaugeUp.PlayGaugeUp ((i == 0) ? BattleUIGaugeUp.UP_TYPE.CHAR_SKILL : BattleUIGaugeUp.UP_TYPE.ACCE_SKILL, damage, arg.HitPos);
 							}
 						}
 					}

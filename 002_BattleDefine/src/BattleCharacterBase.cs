@@ -324,7 +324,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		}
 	}
 	public bool IsUpperDamage { get { return (m_Mode == BattleDefine.CHARA_MODE.SIDE_BLOW_END || m_Mode == BattleDefine.CHARA_MODE.UPPER_DAMAGE_UNLIMIT || m_Mode == BattleDefine.CHARA_MODE.UPPER_DAMAGE_HANABI); } }
-	public bool IsCommonAttack { get { return (BattleDefine.CHARA_MODE.ATTACK_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.ATTACK_END); } }
+	public bool IsCommonAttack { get { return (BattleDefine.CHARA_MODE.COMMON_ATTACK_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.COMMON_ATTACK_END); } }
 	public virtual bool IsSkill { get { return (BattleDefine.CHARA_MODE.SKILL_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SKILL_END); } }
 
 	public virtual bool IsSuperSkill { get { return BattleDefine.CHARA_MODE_Extension.IsSuperSkill(m_Mode); } }
@@ -346,8 +346,8 @@ public partial class BattleCharacterBase : MonoBehaviour
 	public bool IsFlying { get { return IsFlyingBuff || Invalid.IsFlying(); } }
 
 	public bool IsAppear { get { return (BattleDefine.CHARA_MODE.APPEAR_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.APPEAR_END); } }
-	public bool IsSwitchOut { get { return (BattleDefine.CHARA_MODE.SWITCH_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_END); } }
-	public bool IsSwitchIn { get { return (BattleDefine.CHARA_MODE.SWITCH_IN_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_IN_END) || (BattleDefine.CHARA_MODE.SWITCH_ATTACK_START <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_ATTACK_END); } }
+	public bool IsSwitchOut { get { return (BattleDefine.CHARA_MODE.SWITCH_OUT <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_OUT_END); } }
+	public bool IsSwitchIn { get { return (BattleDefine.CHARA_MODE.SWITCH_IN <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_IN_END) || (BattleDefine.CHARA_MODE.SWITCH_IN2 <= m_Mode && m_Mode < BattleDefine.CHARA_MODE.SWITCH_IN2_END); } }
 	public bool IsFall { get { return m_Mode == BattleDefine.CHARA_MODE.FALL; } }
 	public bool IsFallEnd { get { return m_Mode == BattleDefine.CHARA_MODE.FALL_END; } }
 

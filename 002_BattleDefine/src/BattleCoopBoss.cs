@@ -215,7 +215,7 @@ public class BattleCoopBoss : Photon.MonoBehaviour
         }
 
         // トリガーなし.
-        if (newTrigger == EnemyCoopTriggerMotionVo.TriggerType.NONE)
+        if (newTrigger == EnemyCoopTriggerMotionVo.TriggerType.NON)
         {
             return;
         }
@@ -515,7 +515,7 @@ public class BattleCoopBoss : Photon.MonoBehaviour
         }
 
         // NON means no sync data has arrived yet.
-        if (m_CorrectMode == BattleDefine.CHARA_MODE.NON)
+        if (m_CorrectMode == BattleDefine.CHARA_MODE.NONE)
         {
             return;
         }

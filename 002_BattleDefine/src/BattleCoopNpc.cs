@@ -143,7 +143,7 @@ public class BattleCoopNpc : Photon.MonoBehaviour
             }
 
             //ハードシンク
-            bool isSuperSkill = m_BattlePlayer.IsSuperSkill || (BattleDefine.CHARA_MODE.START_SKILL_10000 <= m_CorrectMode && m_CorrectMode <= BattleDefine.CHARA_MODE.END_SKILL_10000);
+            bool isSuperSkill = m_BattlePlayer.IsSuperSkill || (BattleDefine.CHARA_MODE.NO_STOP_SUPER_SKILL_START <= m_CorrectMode && m_CorrectMode <= BattleDefine.CHARA_MODE.NO_STOP_SUPER_SKILL_END);
 
             if (!isSuperSkill || BattleDefine.CHARA_MODE_Extension.IsClear(m_CorrectMode))
             {

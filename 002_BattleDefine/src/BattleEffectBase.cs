@@ -174,7 +174,7 @@ public class BattleEffectBase : MonoBehaviour
     /// <param name="turnType">向きによって変わるか</param>
     /// <param name="scale">スケール</param>
     /// <param name="color">カラー</param>
-	public virtual void Init(string animeName, float animeSpeed, float timeScale, float animeOffsetTime, Vector3 pos, Vector3 angle, int sign, BattleDefine.EFFECT_TURN_TYPE turnType, Vector3 scale, Color color, BattleCharacterBase rootParent, bool isEndWithAuthorDamage, bool isEndWithAttack, Action<BattleEffectBase> onComplete)
+	public virtual void Init(string animeName, float animeSpeed, float timeScale, float animeOffsetTime, Vector3 pos, Vector3 angle, int sign, BattleDefine.EFFECT_TURN_TYPE turnType, Vector3 scale, Color color, BattleCharacterBase rootParent, bool isEndWithAuthorDamage, bool isEndWithAttack, Action<BattleEffectBase> onComplete = null)
     {
         // A pooled effect is initialised again on reuse, so Spine skeletons are only reset from
         // the second Init onward, or when the animation name actually changes.

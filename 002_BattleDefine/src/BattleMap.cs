@@ -1164,7 +1164,7 @@ public class BattleMap : MonoBehaviour {
             if(Walls[i].IsHit(pos, size)) {
                 // Walls without a parent gimmick, and walls whose gimmick is invalid in any way
                 // other than NONE, count as unbreakable.
-                if(Walls[i].Parent == null || Walls[i].Parent.Invalid != BattleDefine.INVALID.NONE)
+                if(Walls[i].Parent == null || Walls[i].Parent.Invalid != BattleDefine.INVALID_TYPE.NON)
                     return Walls[i];
             }
         }
@@ -1205,7 +1205,7 @@ public class BattleMap : MonoBehaviour {
     public void DestroyOldElementPillar() {
         for (int i = 0; i < CurrentMapParam.WaveParams.Length; i++) {
             BattleWave wave = CurrentMapParam.WaveParams[i];
-            if (wave.GetElement != Element.NONE) {
+            if (wave.GetElement != Element.NON) {
                 wave.AllGimmickSuicide();
             }
         }

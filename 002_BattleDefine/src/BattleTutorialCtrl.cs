@@ -216,7 +216,7 @@ public class BattleTutorialCtrl : MonoBehaviour {
 		SA.m_TutorialManager.TutorialVirtualPadIcon.gameObject.SetActive( true );
 		BattleUI.Instance.IsEnableInputStick = true;
 		// Waits until the movement guide arrow shows no direction.
-		while( BattleUI.Instance.CurrentGuidGoType != BattleDefine.GUIDEGO_TYPE.NON )
+		while( BattleUI.Instance.CurrentGuidGoType != BattleUI.GuidGoType.Close )
 		{
 			yield return null;
 		}

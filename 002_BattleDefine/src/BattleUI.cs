@@ -1114,7 +1114,7 @@ public class BattleUI : MonoBehaviour, IBattleInput
         case BattleDefine.CLEAR_CONDITION.GIMMICK_KILL :
             // 制限時間が発生しているかの限定表示へ対応
             if( 0 < SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks.Count ) {
-                BattleEnemy boss = SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks[ 0 ];
+                BattleGimmick boss = SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks[ 0 ];
 
                 // 対象名に文字色付け
                 string name = string.Format( "<color=#725fe8>{0}</color>", boss.CharaName );
@@ -1139,7 +1139,7 @@ public class BattleUI : MonoBehaviour, IBattleInput
         case BattleDefine.CLEAR_CONDITION.GIMMICK_ALIVE :
             // 制限時間が発生しているかの限定表示へ対応
             if( 0 < SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks.Count ) {
-                BattleEnemy boss = SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks[ 0 ];
+                BattleGimmick boss = SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearConditionWaveParam.Gimmicks[ 0 ];
 
                 // 対象名に文字色付け
                 string name = string.Format( "<color=#725fe8>{0}</color>", boss.CharaName );

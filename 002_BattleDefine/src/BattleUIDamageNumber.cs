@@ -300,7 +300,7 @@ public class BattleUIDamageNumber : BattleEffectBase
             {
                 resultScale = 1.0f;
             }
-            else if (target.CharacterType == BattleCharacterBase.CharacterTypes.Player)
+            else if (target.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PLAYER)
             {
                 resultScale = PLAYER_DAMAGE_SCALE;
             }
@@ -333,7 +333,7 @@ public class BattleUIDamageNumber : BattleEffectBase
         {
             resultScale = 1.0f;
         }
-        else if (settingDamageSize == SettingDamageSizeCtrl.DamageSize.NONE)
+        else if (settingDamageSize == SettingDamageSizeCtrl.DamageSize.NON)
         {
             // 数値を非表示にする
             m_Number.AllNumberSetActive(false);

@@ -53,7 +53,7 @@ public class BattleWave : MonoBehaviour
 	[SerializeField][Header("新しい五徳柱召喚時古いのを自爆させる")] private bool m_SuicideFlg;
 
 	[SerializeField][Header("五徳柱の属性")]
-	private Element m_ElementPillarType = Element.NONE;
+	private Element m_ElementPillarType = Element.NON;
 
 	[SerializeField][Header("五徳柱の座標ランダム設定フラグ")]
 	private bool m_RandomPostionFlg = false;
@@ -464,7 +464,7 @@ public class BattleWave : MonoBehaviour
 		//五徳柱を倒すぜ！
 		if(gameObject.activeInHierarchy)
         {
-            if(GetElement != Element.NONE)
+            if(GetElement != Element.NON)
 			{
 				int cnt = Gimmicks.Count;
 				for( int i=0; i<cnt; i++)
@@ -795,7 +795,7 @@ public class BattleWave : MonoBehaviour
 		if(SQ_BattleCtrl.Instance.Map.CurrentMapParam != null)
 		{
 			//リザルトへ行く場合
-			if(SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearCondition == BattleDefine.CLEAR_CONDITION.NORMAL
+			if(SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearCondition == BattleDefine.CLEAR_CONDITION.ALL_KILL
 				||	SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearCondition == BattleDefine.CLEAR_CONDITION.BOSS_KILL
 				||	SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearCondition == BattleDefine.CLEAR_CONDITION.ALL_BOSS_KILL)
 			{

@@ -422,7 +422,7 @@ public partial class SQ_BattleCtrl:
                     for (int i = 0; i < FieldPlayers.Count; ++i)
                     {
                         BattlePlayer player = FieldPlayers[i];
-                        if (player.CharacterType == BattleDefine.BATTLE_CHARACTER_TYPE.PLAYER && player.IsFall)
+                        if (player.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PLAYER && player.IsFall)
                         {
                             // The mode is changed before BackStage, and the loop stops at the
                             // first fallen player, so one fall starts one return.

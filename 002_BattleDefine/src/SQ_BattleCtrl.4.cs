@@ -106,7 +106,7 @@ public partial class SQ_BattleCtrl :  MonoBehaviour
 	private void UpdateCharacterAfterPos()
 	{
 		//演出中
-		if(m_Mode <= SQ_BattleCtrl.MODE.TUTORIAL_LOOP || m_Mode == SQ_BattleCtrl.MODE.FINISH){ return; }
+		if(m_Mode <= SQ_BattleCtrl.MODE.ADV_LOOP || m_Mode == SQ_BattleCtrl.MODE.FINISH){ return; }
 
 		for(int i = 0; i < FieldPlayers.Count; i++)
 		{
@@ -296,11 +296,11 @@ public partial class SQ_BattleCtrl :  MonoBehaviour
 		{
 			key = "BattleCoopAutoModeKey";
 		}
-		int autoMode = PlayerPrefsEx.GetInt(key, (int)AUTO_MODE.NONE);
+		int autoMode = PlayerPrefsEx.GetInt(key, (int)AUTO_MODE.NON);
 		// A stored value outside AUTO_MODE falls back to NONE.
 		if (System.Enum.IsDefined(typeof(AUTO_MODE), (AUTO_MODE)autoMode) == false)
 		{
-			autoMode = (int)AUTO_MODE.NONE;
+			autoMode = (int)AUTO_MODE.NON;
 		}
 		AutoMode = (AUTO_MODE)autoMode;
 

@@ -504,8 +504,8 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 		}
 
 		// Reverse scroll mirrors both wipe directions.
-		OpenWipeType = (BattleUI.WipeType)(Map.BattleStageParam.m_ReverseScroll ? BattleUI.WipeType.LoseToRight : BattleUI.WipeType.WinToLeft);
-		CloseWipeType = (BattleUI.WipeType)(Map.BattleStageParam.m_ReverseScroll ? BattleUI.WipeType.LoseToLeft : BattleUI.WipeType.WinToRight);
+		OpenWipeType = (BattleUI.WipeType)(Map.BattleStageParam.m_ReverseScroll ? BattleUI.WipeType.OpenLeftToRight : BattleUI.WipeType.OpenRightToLeft);
+		CloseWipeType = (BattleUI.WipeType)(Map.BattleStageParam.m_ReverseScroll ? BattleUI.WipeType.CloseRightToLeft : BattleUI.WipeType.CloseLeftToRight);
 		m_BattleUI.ShowMapNum(m_Map.CurrentMapIndex + 1, m_Map.AllMapNum);
 		if (Map.BattleStageParam.m_BreakFieldBattle)
 		{
@@ -950,7 +950,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
 		// The mode changes before the loading screens close, so the first visible frame is already
 		// in the right mode.
-		ModeChange(isAdv ? MODE.ADV : MODE.INIT);
+		ModeChange(isAdv ? MODE.ADV_INIT : MODE.WAVE_IN_INIT);
 
 		if (SA.m_TipLoadingCtrl != null)
 		{

@@ -769,7 +769,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
         Time.timeScale = DefaultTimeScale;
 
-        if (AutoMode != BattleDefine.AUTO_MODE.NONE)
+        if (AutoMode != AUTO_MODE.NON)
         {
             m_IsUseAuto = true;
         }

@@ -284,6 +284,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 		NON,
 		SPEED_1,
 		SPEED_2,
+		COOP,		// 協力プレイのオート
 	}
 	#endregion
 

@@ -571,7 +571,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
         {
             // Relies on every loading mode having an enum value at or below MAX_LOAD; adding a
             // load mode after MAX_LOAD leaves it out of this check.
-            return (((int)m_Mode <= (int)MODE.MAX_LOAD)
+            return (((int)m_Mode <= (int)MODE.LOAD_LOOP)
                 || (m_Mode == MODE.ADV_INIT)
                 || (m_Mode == MODE.ADV_WAIT)
                 || (m_Mode == MODE.ADV_LOOP)
@@ -863,7 +863,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
     {
         // Start runs the battle only when nothing has set a mode yet, so a controller that was
         // already started elsewhere is not run twice.
-        if (m_Mode == MODE.NON)
+        if (m_Mode == MODE.NONE)
         {
             Run();
         }

@@ -10,6 +10,7 @@ namespace BattleDefine
 		GIMMICK_KILL,
 		GIMMICK_ALIVE,
 		ALL_BOSS_KILL,
+		STAGE_CLEAR,		// ステージの端まで進む
 	}
 	public enum COND_CHECK_TYPE
 	{
