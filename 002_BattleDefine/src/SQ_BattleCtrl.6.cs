@@ -357,7 +357,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
                 var frontCutin = BattleUtili.ShowCutInEffect("CutInBossAppear",
                         null,
-                        _EndCallBack: (eff) =>
+                        onComplete: (eff) =>
                         {
                         });
                 var frontCutinBossName = frontCutin as BattleEffectBossNameCutIn;
@@ -536,7 +536,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
             {
                 var frontCutin = BattleUtili.ShowCutInEffect("DefenseAppear",
                         null,
-                        _EndCallBack: (eff) =>
+                        onComplete: (eff) =>
                         {
                         });
                 var frontCutinBossName = frontCutin as BattleEffectDefenseNameCutIn;
@@ -769,7 +769,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
         Time.timeScale = DefaultTimeScale;
 
-        if (AutoMode != BattleDefine.AUTO_MODE.NONE)
+        if (AutoMode != AUTO_MODE.NON)
         {
             m_IsUseAuto = true;
         }
