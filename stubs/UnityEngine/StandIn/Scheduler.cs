@@ -36,6 +36,7 @@ namespace UnityEngine.StandIn
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); Finish(c); return; }
+                if (c.m_Done) return;   // stopped from inside
                 if (!moved)
                 {
                     c.m_Stack.Pop();

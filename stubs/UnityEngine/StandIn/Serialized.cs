@@ -113,13 +113,13 @@ namespace UnityEngine.StandIn
             if (t.Assembly == s_Own || t.BaseType == null) CopyAll(from, to, t, map);
             else
             {
-                for (Type b = t; b != null && b.Assembly != s_Own; b = b.BaseType) { }
                 for (Type b = t; b != null; b = b.BaseType) if (b.Assembly == s_Own) { CopyAll(from, to, b, map); break; }
                 foreach (FieldInfo f in Fields(t)) f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, 0));
             }
         }
 
-        // A stand-in's own state (e.g. a renderer's colour) is copied field by field, the object bookkeeping left out.
+        // A stand-in's own state (e.g. a text's string and colour) is copied field by field, the object bookkeeping left out;
+        // an event or other object it holds is made afresh (runtime listeners are not copied, as in Unity).
         static void CopyAll(object from, object to, Type type, Dictionary<Object, Object> map)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(Transform); t = t.BaseType)
@@ -127,8 +127,10 @@ namespace UnityEngine.StandIn
                 {
                     if (f.IsInitOnly || f.IsLiteral) continue;
                     object v = f.GetValue(from);
-                    if (v is Object o && map.TryGetValue(o, out Object m)) v = m;
-                    f.SetValue(to, v);
+                    if (v == null || v is string || v is Delegate || v.GetType().IsValueType) { if (!(v is Delegate)) f.SetValue(to, v); continue; }
+                    if (v is Object || v is Array || (v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)))
+                    { f.SetValue(to, CopyValue(v, f.FieldType, map, 0)); continue; }
+                    if (v.GetType().IsSerializable) f.SetValue(to, v.GetType().Assembly == s_Own ? New(v.GetType()) : CopyValue(v, f.FieldType, map, 0));
                 }
         }
 
