@@ -6,7 +6,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-        readonly Dictionary<int, (string state, float start)> m_Layers = new Dictionary<int, (string, float)>();
+        readonly Dictionary<int, (int state, float start)> m_Layers = new Dictionary<int, (int, float)>();
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
@@ -28,14 +28,16 @@ namespace UnityEngine
         public void Play(string stateName) => Play(stateName, -1, 0f);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         // a state lasts one second of animator time from where it is started
-        public void Play(string stateName, int layer, float normalizedTime)
+        public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
+        public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
+        public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            m_Layers[layer < 0 ? 0 : layer] = (stateName, Time.time - normalizedTime / (speed == 0f ? 1f : speed));
+            m_Layers[layer < 0 ? 0 : layer] = (stateNameHash, Time.time - normalizedTime / (speed == 0f ? 1f : speed));
         }
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (!m_Layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo(null, 0f);
+            if (!m_Layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo(0, 0f);
             return new AnimatorStateInfo(s.state, (Time.time - s.start) * speed);
         }
         public void Update(float deltaTime) { }
@@ -43,13 +45,14 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        readonly string m_Name;
+        readonly int m_Hash;
         readonly float m_Time;
-        internal AnimatorStateInfo(string name, float time) { m_Name = name; m_Time = time; }
-        public bool IsName(string name) => m_Name != null && (m_Name == name || name.EndsWith("." + m_Name) || m_Name.EndsWith("." + name));
+        internal AnimatorStateInfo(int hash, float time) { m_Hash = hash; m_Time = time; }
+        // a name may come with its layer ("Base Layer.Idle")
+        public bool IsName(string name) => m_Hash != 0 && (Animator.StringToHash(name) == m_Hash || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == m_Hash);
         public float normalizedTime => m_Time;
         public float length => 1f;
-        public int fullPathHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
+        public int fullPathHash => m_Hash;
     }
 
     public class RuntimeAnimatorController : Object { }

@@ -204,7 +204,7 @@ namespace UnityEngine
             return true;
         }
         public byte[] EncodeToPNG() => new byte[0];
-        public byte[] EncodeToJPG() => new byte[0];
+        public byte[] EncodeToJPG(int quality) => new byte[0];
     }
 
     public class RenderTexture : Texture

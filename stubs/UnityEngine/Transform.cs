@@ -32,7 +32,7 @@ namespace UnityEngine
             bool wasActive = go.activeInHierarchy;
             if (m_Parent != null) m_Parent.m_Children.Remove(this); else Engine.RemoveRoot(go);
             m_Parent = p;
-            if (p != null) { p.m_Children.Add(this); go.m_Scene = p.gameObject.m_Scene; }
+            if (p != null) { p.m_Children.Add(this); if (go.m_Scene != p.gameObject.m_Scene) Engine.SetScene(this, p.gameObject.m_Scene); }
             else Engine.AddRoot(go);
             if (worldPositionStays)
             {
