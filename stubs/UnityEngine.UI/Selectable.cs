@@ -140,5 +140,12 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
+        // The handle's share of the bar, 0 to 1; Unity's default for a new scrollbar.
+        private readonly float m_Size = 0.2f;
+
+        public float size
+        {
+            get { return m_Size; }
+        }
     }
 }
