@@ -114,12 +114,8 @@ public static class SVO
 	public static SkillExtensionResponseVO skill_extension_response;
 	public static EquipExtensionResponseVO equip_extension_response;
 
-	/// <summary>1 回に贈れるプレゼントの上限.</summary>
-	public static int MaxGiftCnt
-	{
-		get { return MAX_GIFT_CNT; }
-	}
-	private const int MAX_GIFT_CNT = 99;
+	/// <summary>1 回に贈れるプレゼントの上限 (CharaMaxGiftCnt の答え. 受け取るまでは既定値).</summary>
+	public static int MaxGiftCnt = 99;
 
 	//=========================================================================
 	//  装備.
