@@ -12,6 +12,21 @@ public static class ListExtension
 	}
 
 	/// <summary>
+	/// ランダムに 1 つ選んでリストから取り除き, それを返す. 空なら既定値 (null).
+	/// </summary>
+	public static T GetAndRemoveAtRandom<T>(this List<T> list)
+	{
+		if (list == null || list.Count == 0)
+		{
+			return default(T);
+		}
+		int index = UnityEngine.Random.Range(0, list.Count);
+		T item = list[index];
+		list.RemoveAt(index);
+		return item;
+	}
+
+	/// <summary>
 	/// 各要素を selector で写したものを順に返す. source が null なら何も返さない.
 	/// </summary>
 	public static IEnumerable<TResult> Map<T, TResult>(this IEnumerable<T> source, Func<T, TResult> selector)
