@@ -1,181 +1,225 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 /// <summary>
-/// 宝箱に入った獲得アイテム1つ
-/// 宝箱（Spine）が開き切ったら中のアイテムを見せる。初めて手に入れたアイテムはNEW演出を出す。
+/// 報酬1つ分の宝箱.
+/// 宝箱 (Spine の pose_n / pose_r) を開く (open_n / open_r) と中の報酬を出す. タップと長押しを呼び出し側に返す.
+/// 箱の種類は RewardBase.box_rarity (1:N 2:R 3:SR、R と SR は同じ箱).
 /// </summary>
-public class DropItemCtrl : MonoBehaviour
+public class DropItemCtrl : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 {
-	private const string ANIM_CLOSE	= "close";	// 閉じた宝箱
-	private const string ANIM_OPEN	= "open";	// 宝箱が開く
+	/// <summary> 長押しになるまでの時間 (秒) </summary>
+	private const float LONG_PRESS_TIME = 0.5f;
 
-	[SerializeField] private SkeletonAnimation		m_BoxSpine = null;		// 宝箱
-	[SerializeField] private RewardPrefabCtrl		m_RewardCtrl = null;	// 中のアイテム
-	[SerializeField] private Text					m_CountText = null;		// 個数
-	[SerializeField] private LongPressButtonCtrl	m_Button = null;		// タップ・長押し
-	[SerializeField] private Animator				m_NewEffectAnimator = null;	// NEW演出
+	// 宝箱
+	[SerializeField]
+	private SkeletonAnimation m_BoxAnim;
 
-	private bool	m_IsOpen = false;
-	private bool	m_IsPlayingNewEffect = false;
-	private Action	m_OnOpenComplete = null;
+	// 中の報酬
+	[SerializeField]
+	private RewardPrefabCtrl m_RewardItem;
 
-	/// <summary>中のアイテム</summary>
-	public RewardBase DisplayRewardBase { get; private set; }
+	// 個数
+	[SerializeField]
+	private Text m_CountText;
 
-	/// <summary>中のアイテムの画像を読み込み終わったか</summary>
-	public bool IsLoadComplete
-	{
-		get { return DisplayRewardBase == null || m_RewardCtrl.IsLoadCompleted(); }
-	}
+	private RewardBase m_Reward;
+	private string m_AnimType = "n";
+	private bool m_IsOpen;
+	private bool m_IsNewItem;
+
+	private Action<string> m_OnOpenComplete;
+	private Action m_OnFinishedSpine;
+	private Action<DropItemCtrl> m_OnClick;
+	private Action<DropItemCtrl> m_OnLongPress;
+
+	private bool m_IsPress;
+	private bool m_IsLongPressed;
+	private float m_PressTime;
+
+	/// <summary> 表示している報酬 </summary>
+	public RewardBase DisplayRewardBase { get { return m_Reward; } }
+
+	/// <summary> 報酬の画像の読み込みが終わったか </summary>
+	public bool IsLoadComplete { get { return m_Reward == null || m_RewardItem.IsLoadCompleted(); } }
 
 	/// <summary>
-	/// 中のアイテムの設定（nullなら空）
+	/// 報酬を設定 (null は空)
 	/// </summary>
-	public void Init(RewardBase a_Reward, int a_Count)
+	public void Init(RewardBase reward, int count)
 	{
-		DisplayRewardBase = a_Reward;
-		if (a_Reward != null)
+		m_Reward = reward;
+		m_AnimType = reward != null && (reward.box_rarity == 2 || reward.box_rarity == 3) ? "r" : "n";
+		m_CountText.text = reward != null && count > 1 ? "x" + count : string.Empty;
+		if (reward != null)
 		{
-			m_RewardCtrl.Init(a_Reward, 0);
+			m_RewardItem.Init(reward, 0);
 		}
-		m_CountText.text = (a_Count > 1) ? "x" + a_Count : string.Empty;
 	}
 
 	/// <summary>
-	/// 閉じた宝箱に戻す
+	/// 閉じた宝箱を出す
 	/// </summary>
 	public void Reset()
 	{
+		RemoveSpainStateCompleteCallback();
 		m_IsOpen = false;
-		m_IsPlayingNewEffect = false;
-		m_BoxSpine.gameObject.SetActive(true);
-		m_RewardCtrl.gameObject.SetActive(false);
-		m_NewEffectAnimator.gameObject.SetActive(false);
-		if (m_BoxSpine.state != null)
+		m_IsNewItem = false;
+		m_BoxAnim.gameObject.SetActive(m_Reward != null);
+		m_RewardItem.gameObject.SetActive(false);
+		m_CountText.gameObject.SetActive(false);
+		if (m_Reward != null)
 		{
-			m_BoxSpine.state.SetAnimation(0, ANIM_CLOSE, true);
+			m_BoxAnim.state.SetAnimation(0, "pose_" + m_AnimType, true);
 		}
 	}
 
 	/// <summary>
-	/// 宝箱もアイテムも隠す
+	/// 宝箱も報酬も隠す
 	/// </summary>
 	public void Hide()
 	{
-		m_BoxSpine.gameObject.SetActive(false);
-		m_RewardCtrl.gameObject.SetActive(false);
-		m_NewEffectAnimator.gameObject.SetActive(false);
+		m_BoxAnim.gameObject.SetActive(false);
+		m_RewardItem.gameObject.SetActive(false);
+		m_CountText.gameObject.SetActive(false);
 	}
 
 	/// <summary>
-	/// 宝箱を開く（開き切ったらアイテムを見せてコールバック）
+	/// 宝箱を開く (開き終わったら報酬を出す)
 	/// </summary>
 	public void Open()
 	{
-		if (m_BoxSpine.state == null)
-		{
-			OnOpenComplete();
-			return;
-		}
-		m_BoxSpine.state.Complete += OnSpineComplete;
-		m_BoxSpine.state.SetAnimation(0, ANIM_OPEN, false);
+		m_BoxAnim.state.Complete += OnBoxAnimComplete;
+		m_BoxAnim.state.SetAnimation(0, "open_" + m_AnimType, false);
 	}
 
 	/// <summary>
-	/// 初めて手に入れたアイテムとして開く（NEW演出付き）
+	/// 新しい報酬として開く
 	/// </summary>
 	public void OpenNewItem()
 	{
-		m_IsPlayingNewEffect = true;
-		m_NewEffectAnimator.gameObject.SetActive(true);
-		m_NewEffectAnimator.SetTrigger("Open");
+		m_IsNewItem = true;
 		Open();
 	}
 
-	/// <summary>
-	/// 演出を飛ばして開いた状態にする
-	/// </summary>
-	public void Skip()
-	{
-		RemoveSpainStateCompleteCallback();
-		m_IsPlayingNewEffect = false;
-		ShowItem();
-	}
-
-	/// <summary>
-	/// 開き切ったか
-	/// </summary>
 	public bool IsOpen()
 	{
 		return m_IsOpen;
 	}
 
 	/// <summary>
-	/// NEW演出が終わったか
+	/// 新しい報酬の演出が終わったか
 	/// </summary>
-	public bool IsFinishEffect()
+	public bool IsFinishNewEffect()
 	{
-		if (!m_IsPlayingNewEffect)
-		{
-			return true;
-		}
-		if (m_NewEffectAnimator.runtimeAnimatorController == null)
-		{
-			return m_IsOpen;
-		}
-		return !m_NewEffectAnimator.IsInTransition(0) && m_NewEffectAnimator.GetCurrentAnimatorStateInfo(0).IsName("OpenLoop");
+		return !m_IsNewItem || (m_IsOpen && !m_RewardItem.IsAnimate());
 	}
 
 	/// <summary>
-	/// 開き切った時のコールバック設定
+	/// 開いた状態にする
 	/// </summary>
-	public void SetOnOpenCompleteCallBack(Action a_Callback)
-	{
-		m_OnOpenComplete = a_Callback;
-	}
-
-	/// <summary>
-	/// 宝箱が開き切った時の処理を外す
-	/// </summary>
-	public void RemoveSpainStateCompleteCallback()
-	{
-		if (m_BoxSpine.state != null)
-		{
-			m_BoxSpine.state.Complete -= OnSpineComplete;
-		}
-	}
-
-	public void SetOnClick(Action<DropItemCtrl> a_Callback)
-	{
-		m_Button.SetOnPointerClickCallback(() => { if (a_Callback != null) a_Callback(this); });
-	}
-
-	public void SetOnLongPress(Action<DropItemCtrl> a_Callback)
-	{
-		m_Button.SetOnPointerLongPressCallback(() => { if (a_Callback != null) a_Callback(this); });
-	}
-
-	private void OnSpineComplete(Spine.AnimationState a_State, int a_TrackIndex, int a_LoopCount)
+	public void Skip()
 	{
 		RemoveSpainStateCompleteCallback();
-		OnOpenComplete();
+		mfShowReward();
 	}
 
-	private void OnOpenComplete()
+	public void RemoveSpainStateCompleteCallback()
 	{
-		ShowItem();
+		m_BoxAnim.state.Complete -= OnBoxAnimComplete;
+	}
+
+	/// <summary>
+	/// 開き終わった時 (引数は報酬の ID)
+	/// </summary>
+	public void SetOnOpenCompleteCallBack(Action<string> callback)
+	{
+		m_OnOpenComplete = callback;
+	}
+
+	/// <summary>
+	/// 宝箱のアニメが終わった時
+	/// </summary>
+	public void SetCallbackFinishedSpine(Action callback)
+	{
+		m_OnFinishedSpine = callback;
+	}
+
+	public void SetOnClick(Action<DropItemCtrl> callback)
+	{
+		m_OnClick = callback;
+	}
+
+	public void SetOnLongPress(Action<DropItemCtrl> callback)
+	{
+		m_OnLongPress = callback;
+	}
+
+	private void OnBoxAnimComplete(Spine.AnimationState state, int trackIndex, int loopCount)
+	{
+		RemoveSpainStateCompleteCallback();
+		mfShowReward();
+
+		Action onFinishedSpine = m_OnFinishedSpine;
+		m_OnFinishedSpine = null;
+		if (onFinishedSpine != null)
+		{
+			onFinishedSpine();
+		}
 		if (m_OnOpenComplete != null)
 		{
-			m_OnOpenComplete();
+			m_OnOpenComplete(m_Reward != null ? m_Reward.m_RewardId : null);
 		}
 	}
 
-	private void ShowItem()
+	private void mfShowReward()
 	{
 		m_IsOpen = true;
-		m_BoxSpine.gameObject.SetActive(false);
-		m_RewardCtrl.gameObject.SetActive(DisplayRewardBase != null);
+		m_BoxAnim.gameObject.SetActive(false);
+		m_RewardItem.gameObject.SetActive(m_Reward != null);
+		m_CountText.gameObject.SetActive(m_Reward != null);
+		if (m_IsNewItem)
+		{
+			m_RewardItem.NewItemOpen();
+		}
+	}
+
+	private void Update()
+	{
+		if (m_IsPress && !m_IsLongPressed)
+		{
+			m_PressTime += Time.unscaledDeltaTime;
+			if (m_PressTime >= LONG_PRESS_TIME)
+			{
+				m_IsLongPressed = true;
+				if (m_OnLongPress != null)
+				{
+					m_OnLongPress(this);
+				}
+			}
+		}
+	}
+
+	public void OnPointerDown(PointerEventData eventData)
+	{
+		m_IsPress = true;
+		m_IsLongPressed = false;
+		m_PressTime = 0f;
+	}
+
+	public void OnPointerUp(PointerEventData eventData)
+	{
+		m_IsPress = false;
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		// 長押しした時はタップにしない
+		if (!m_IsLongPressed && m_OnClick != null)
+		{
+			m_OnClick(this);
+		}
 	}
 }

@@ -3,47 +3,46 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 獲得アイテムの宝箱を並べる
+/// 報酬の宝箱を並べる.
+/// 報酬ごとに m_DropItemPrefab を m_ItemParent の下に複製し、番号で開く・飛ばす.
 /// </summary>
 public class DropItemRewardCtrl : MonoBehaviour
 {
-	[SerializeField] protected DropItemCtrl	m_DropItemPrefab = null;	// 宝箱1つ
-	[SerializeField] protected Transform	m_ItemParent = null;		// 宝箱を並べる親
-	[SerializeField] private ButtonCtrl		m_SkipAllButton = null;		// 演出を全て飛ばす
-	[SerializeField] private float			m_QuestResultScale = 1.0f;	// クエスト結果画面での宝箱の大きさ
+	[SerializeField]
+	protected DropItemCtrl m_DropItemPrefab;
+
+	[SerializeField]
+	protected Transform m_ItemParent;
 
 	protected List<DropItemCtrl> m_DropItems = new List<DropItemCtrl>();
-	private Action<DropItemCtrl> m_OnClickItem = null;
-	private Action<DropItemCtrl> m_OnLongPressItem = null;
 
-	/// <summary>全ての宝箱の中身を読み込み終わったか</summary>
+	private Action m_LoadCompleteCallback;
+	private Action<DropItemCtrl> m_OnClickItem;
+	private Action<DropItemCtrl> m_OnLongPressItem;
+
+	/// <summary>
+	/// 全ての報酬の読み込みが終わったか
+	/// </summary>
 	public bool m_IsLoadComplete
 	{
 		get
 		{
-			foreach (DropItemCtrl item in m_DropItems)
-			{
-				if (!item.IsLoadComplete)
-				{
-					return false;
-				}
-			}
-			return true;
+			return m_DropItems.TrueForAll(x => x.IsLoadComplete);
 		}
 	}
 
 	/// <summary>
-	/// 演出を全て飛ばすボタンのコールバック設定
+	/// 全ての報酬の読み込みが終わった時
 	/// </summary>
-	public void SetCallBack(Action a_Callback)
+	public void SetCallBack(Action callback)
 	{
-		m_SkipAllButton.SetOnPointerClickCallback(a_Callback);
+		m_LoadCompleteCallback = callback;
 	}
 
 	/// <summary>
-	/// 獲得アイテムごとに閉じた宝箱を作る
+	/// 報酬の宝箱を作る
 	/// </summary>
-	public void CreateRewardItems(List<RewardBase> a_Rewards)
+	public void CreateRewardItems(List<RewardBase> rewards)
 	{
 		foreach (DropItemCtrl item in m_DropItems)
 		{
@@ -51,89 +50,96 @@ public class DropItemRewardCtrl : MonoBehaviour
 		}
 		m_DropItems.Clear();
 
-		foreach (RewardBase reward in a_Rewards)
+		for (int i = 0; i < rewards.Count; i++)
 		{
-			DropItemCtrl item = Instantiate(m_DropItemPrefab, m_ItemParent, false);
+			DropItemCtrl item = Instantiate(m_DropItemPrefab);
+			item.transform.SetParent(m_ItemParent, false);
 			item.gameObject.SetActive(true);
-			item.Init(reward, reward.m_RewardCount.GetValueOrDefault(1));
-			item.Reset();
+			item.Init(rewards[i], rewards[i].m_RewardCount ?? 1);
 			item.SetOnClick(OnClickItem);
 			item.SetOnLongPress(OnLongPressItem);
+			item.Hide();
 			m_DropItems.Add(item);
 		}
 	}
 
 	/// <summary>
-	/// クエスト結果画面に合わせた大きさにする
+	/// クエスト結果に合わせて閉じた宝箱を出す
 	/// </summary>
 	public void AdjustWithQuestResult()
 	{
-		m_ItemParent.localScale = Vector3.one * m_QuestResultScale;
+		foreach (DropItemCtrl item in m_DropItems)
+		{
+			item.Reset();
+		}
 	}
 
-	public void SetCallbackFinishedSpine(int a_Index, Action a_Callback)
+	public void SetCallbackFinishedSpine(int iIndex, Action callback)
 	{
-		m_DropItems[a_Index].SetOnOpenCompleteCallBack(a_Callback);
+		m_DropItems[iIndex].SetCallbackFinishedSpine(callback);
 	}
 
-	public void Open(int a_Index)
+	public void Open(int iIndex)
 	{
-		m_DropItems[a_Index].Open();
+		m_DropItems[iIndex].Open();
 	}
 
-	public void OpenNewItem(int a_Index)
+	public void OpenNewItem(int iIndex)
 	{
-		m_DropItems[a_Index].OpenNewItem();
+		m_DropItems[iIndex].OpenNewItem();
 	}
 
-	public bool IsOpen(int a_Index)
+	public bool IsOpen(int iIndex)
 	{
-		return m_DropItems[a_Index].IsOpen();
+		return m_DropItems[iIndex].IsOpen();
 	}
 
 	/// <summary>
-	/// NEW演出が全て終わったか
+	/// 新しい報酬の演出が全て終わったか
 	/// </summary>
 	public bool IsFinishEffect()
 	{
-		foreach (DropItemCtrl item in m_DropItems)
+		return m_DropItems.TrueForAll(x => x.IsFinishNewEffect());
+	}
+
+	public void DropItemAnimSkip(int iIndex)
+	{
+		m_DropItems[iIndex].Skip();
+	}
+
+	public void SetOnClickItem(Action<DropItemCtrl> callback)
+	{
+		m_OnClickItem = callback;
+	}
+
+	public void SetOnLongPressItem(Action<DropItemCtrl> callback)
+	{
+		m_OnLongPressItem = callback;
+	}
+
+	private void Update()
+	{
+		if (m_LoadCompleteCallback != null && m_DropItems.Count > 0 && m_IsLoadComplete)
 		{
-			if (!item.IsFinishEffect())
-			{
-				return false;
-			}
+			Action callback = m_LoadCompleteCallback;
+			m_LoadCompleteCallback = null;
+			callback();
 		}
-		return true;
 	}
 
-	public void DropItemAnimSkip(int a_Index)
-	{
-		m_DropItems[a_Index].Skip();
-	}
-
-	public void SetOnClickItem(Action<DropItemCtrl> a_Callback)
-	{
-		m_OnClickItem = a_Callback;
-	}
-
-	public void SetOnLongPressItem(Action<DropItemCtrl> a_Callback)
-	{
-		m_OnLongPressItem = a_Callback;
-	}
-
-	private void OnClickItem(DropItemCtrl a_Item)
+	private void OnClickItem(DropItemCtrl item)
 	{
 		if (m_OnClickItem != null)
 		{
-			m_OnClickItem(a_Item);
+			m_OnClickItem(item);
 		}
 	}
 
-	private void OnLongPressItem(DropItemCtrl a_Item)
+	private void OnLongPressItem(DropItemCtrl item)
 	{
 		if (m_OnLongPressItem != null)
 		{
-			m_OnLongPressItem(a_Item);
+			m_OnLongPressItem(item);
 		}
 	}
 }

@@ -3,42 +3,45 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 獲得アイテムの宝箱を並べる（数が多い時のスクロールする一覧）
-/// 演出中はスクロールさせず、開く宝箱の位置までスクロールする
+/// 報酬の宝箱をスクロールのリストに並べる (報酬が多い時).
+/// 開いている間はマスクでスクロールを止め、全て開いたらスクロールできるようにする.
 /// </summary>
 public class DropItemRewardListCtrl : DropItemRewardCtrl
 {
-	[SerializeField] private ScrollRect	m_ScrollRect = null;	// 一覧のスクロール
-	[SerializeField] private ButtonCtrl	m_ScrollMask = null;	// 演出中に一覧を覆うマスク
+	[SerializeField]
+	private ScrollRect m_ScrollRect;
+
+	// 開いている間スクロールを止めるマスク
+	[SerializeField]
+	private ButtonCtrl m_ScrollMask;
 
 	/// <summary>
-	/// 宝箱が見える位置までスクロール（飛ばし中は位置だけ合わせる）
+	/// iIndex の宝箱が見えるようにスクロールする (isSkip なら最後まで)
 	/// </summary>
-	public void SetScrollPos(int a_Index, bool a_IsSkip)
+	public void SetScrollPos(int iIndex, bool isSkip)
 	{
-		m_ScrollRect.enabled = false;
-		float position = (m_DropItems.Count <= 1) ? 1f : 1f - (float)a_Index / (m_DropItems.Count - 1);
-		m_ScrollRect.verticalNormalizedPosition = Mathf.Clamp01(position);
-		if (a_IsSkip)
+		if (m_DropItems.Count <= 1)
 		{
-			m_ScrollRect.StopMovement();
+			return;
 		}
+		float rate = isSkip ? 1f : Mathf.Clamp01((float)iIndex / (m_DropItems.Count - 1));
+		// 縦のリストは上から下
+		m_ScrollRect.verticalNormalizedPosition = 1f - rate;
 	}
 
-	/// <summary>
-	/// 演出中のマスクを押した時のコールバック設定
-	/// </summary>
-	public void SetOnClickScrollMask(Action a_Callback)
+	public void SetOnClickScrollMask(Action callback)
 	{
-		m_ScrollMask.SetOnPointerClickCallback(a_Callback);
+		m_ScrollMask.gameObject.SetActive(true);
+		m_ScrollMask.SetOnPointerClickCallback(callback);
+		m_ScrollRect.enabled = false;
 	}
 
 	/// <summary>
-	/// 演出が終わったのでスクロールできるようにする
+	/// スクロールできるようにする
 	/// </summary>
 	public void ScrollEnable()
 	{
-		m_ScrollRect.enabled = true;
 		m_ScrollMask.gameObject.SetActive(false);
+		m_ScrollRect.enabled = true;
 	}
 }

@@ -3,95 +3,163 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 画面ごとのチュートリアル（説明画像をページ送りで見せるウィンドウ）
-/// Initで画像を読み込みながら開き、閉じるボタンで閉じる
+/// チュートリアルの説明画像を横にページ送りで見せるウィンドウ.
+/// Initで画像を読み込み、読み込み終わったら開く. 閉じるボタンで閉じる.
 /// </summary>
-public class TutorialScrollCtrl : BaseUI
+public class TutorialScrollCtrl : BaseUI, IInfiniteScrollSetup
 {
-	[SerializeField] private Image			m_PageImage = null;		// 説明画像
-	[SerializeField] private ButtonCtrl		m_PrevButton = null;	// 前のページ
-	[SerializeField] private ButtonCtrl		m_NextButton = null;	// 次のページ
-	[SerializeField] private ButtonCtrl		m_CloseButton = null;	// 閉じる
+	[SerializeField]
+	private InfiniteScroll m_InfiniteScroll;
+	[SerializeField]
+	private ScrollRect m_ScrollRect;
+	[SerializeField]
+	private ScrollSelector m_ScrollSelector;
 
-	private List<Sprite>	m_PageSprites = new List<Sprite>();
-	private int				m_LoadCount = 0;
-	private int				m_PageIndex = 0;
+	[SerializeField]
+	private ButtonCtrl m_ButtonPrev;
+	[SerializeField]
+	private ButtonCtrl m_ButtonNext;
+
+	[SerializeField]
+	private ButtonCtrl m_CloseButton;
+
+	[SerializeField]
+	private Pager m_Pager;
+
+	// ページごとの画像
+	private Sprite[] m_Sprites = new Sprite[0];
+
+	// 読み込み終わった画像の数
+	private int m_LoadedCount;
+
+	private bool m_IsLoadCompleted;
+
+	private bool m_Initialized;
 
 	/// <summary>
-	/// チュートリアルの画像を読み込んで開く
+	/// 初期化. カテゴリのチュートリアル画像を読み込み、読み込み終わったら開く
 	/// </summary>
+	/// <param name="a_TutorialList">表示するチュートリアル (1件1ページ)</param>
 	public void Init(List<tutorial_outgame_mast_VO> a_TutorialList)
 	{
 		gameObject.SetActive(true);
-		m_PageSprites.Clear();
-		m_LoadCount = 0;
-		m_PageIndex = 0;
+		m_IsLoadCompleted = false;
+		m_LoadedCount = 0;
+		m_Sprites = new Sprite[a_TutorialList.Count];
+
+		m_CloseButton.SetOnPointerClickCallback(() =>
+		{
+			// 開き切る前の閉じるは受けない
+			if (!IsOpen()) { return; }
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
+			CloseRq();
+		});
+
+		if (a_TutorialList.Count == 0)
+		{
+			mfLoadCompleted();
+			return;
+		}
 
 		for (int i = 0; i < a_TutorialList.Count; i++)
 		{
-			m_PageSprites.Add(null);
 			int index = i;
 			ResourceUtil.LoadTutorialImage(a_TutorialList[i].image, (Sprite sprite) =>
 			{
-				m_PageSprites[index] = sprite;
-				m_LoadCount++;
-				if (index == m_PageIndex)
+				m_Sprites[index] = sprite;
+				m_LoadedCount++;
+				if (m_LoadedCount == m_Sprites.Length)
 				{
-					ShowPage();
+					mfLoadCompleted();
 				}
 			});
 		}
-
-		m_PrevButton.SetOnPointerClickCallback(() => ChangePage(-1));
-		m_NextButton.SetOnPointerClickCallback(() => ChangePage(1));
-		m_CloseButton.SetOnPointerClickCallback(OnCloseButton);
-		ShowPage();
-		Open();
 	}
 
 	/// <summary>
-	/// 画像を全て読み込んだか
+	/// 画像を読み込み終わったか
 	/// </summary>
 	public bool IsLoadCompleted()
 	{
-		return m_LoadCount >= m_PageSprites.Count;
+		return m_IsLoadCompleted;
 	}
 
 	/// <summary>
-	/// 閉じるリクエスト中か
+	/// 閉じるリクエスト中か (閉じ切るまで立っている)
 	/// </summary>
 	public bool IsCloseRq()
 	{
 		return m_CloseRq;
 	}
 
-	private void ChangePage(int a_Add)
+	/// <summary>
+	/// 全画像の読み込み完了. ページを作って開く.
+	/// 開くのはここで即座に行い、読み込み完了から開き始めるまでの間に閉じていると判定されないようにする
+	/// </summary>
+	private void mfLoadCompleted()
 	{
-		int page = Mathf.Clamp(m_PageIndex + a_Add, 0, Mathf.Max(m_PageSprites.Count - 1, 0));
-		if (page == m_PageIndex)
-		{
-			return;
-		}
-		m_PageIndex = page;
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
-		ShowPage();
+		mfSetup();
+		m_IsLoadCompleted = true;
+		Open();
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 	}
 
-	private void ShowPage()
+	private void mfSetup()
 	{
-		m_PageImage.sprite = (m_PageIndex < m_PageSprites.Count) ? m_PageSprites[m_PageIndex] : null;
-		m_PrevButton.gameObject.SetActive(m_PageIndex > 0);
-		m_NextButton.gameObject.SetActive(m_PageIndex < m_PageSprites.Count - 1);
-		m_CloseButton.gameObject.SetActive(m_PageIndex >= m_PageSprites.Count - 1);
+		// 初回だけスクロールのアイテムを作り、以降は数を合わせる
+		if (!m_Initialized)
+		{
+			m_InfiniteScroll.InitForLimited(this, m_ScrollRect, m_Sprites.Length);
+			m_Initialized = true;
+		}
+		else
+		{
+			m_InfiniteScroll.UpdateList(this, m_ScrollRect.content, m_Sprites.Length);
+		}
+
+		// 1画像1ページ
+		m_ScrollSelector.Init(m_Sprites.Length, 1, m_ButtonPrev, m_ButtonNext);
+		m_ScrollSelector.SetCallbackStartMove(() =>
+		{
+			mfUpdatePages();
+		});
+
+		m_ButtonPrev.SetOnPointerClickCallback(() =>
+		{
+			m_ScrollSelector.OnHorizontalPrev(false);
+			mfUpdatePages();
+		});
+
+		m_ButtonNext.SetOnPointerClickCallback(() =>
+		{
+			m_ScrollSelector.OnHorizontalNext(false);
+			mfUpdatePages();
+		});
+
+		m_Pager.Reset();
+		m_Pager.Init(m_Sprites.Length, 0);
+		mfUpdatePages();
 	}
 
-	private void OnCloseButton()
+	private void mfUpdatePages()
 	{
-		if (m_CloseRq)
+		m_Pager.SetPageDisplayFromIndex(m_ScrollSelector.m_CurrentHorizontalIndex);
+	}
+
+	public void OnPostSetupItems()
+	{
+		m_InfiniteScroll.onUpdateItem.AddListener(OnUpdateItem);
+	}
+
+	public void OnUpdateItem(int itemIndex, GameObject obj)
+	{
+		// 画像の数を超えたアイテムは隠す
+		if (itemIndex < 0 || itemIndex >= m_Sprites.Length)
 		{
+			obj.SetActive(false);
 			return;
 		}
-		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
-		CloseRq();
+		obj.SetActive(true);
+		obj.GetComponentInChildren<Image>().sprite = m_Sprites[itemIndex];
 	}
 }

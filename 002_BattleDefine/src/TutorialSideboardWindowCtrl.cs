@@ -2,29 +2,40 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// バトル中の立て看板のウィンドウ
-/// 看板の範囲にいる間はHoldで開いたままにし、呼ばれなくなって一定時間で閉じる
+/// バトルの立て札の窓.
+/// 立て札の範囲に入ると開き (Open)、範囲にいる間は Hold で開いたままにする. Hold が途切れて一定時間で閉じる.
 /// </summary>
 public class TutorialSideboardWindowCtrl : MonoBehaviour
 {
-	/// <summary>Holdが途切れてから閉じるまでの秒数</summary>
-	[SerializeField] private float	m_HoldTime = 0.5f;
-	[SerializeField] private GameObject	m_Window = null;		// ウィンドウ
-	[SerializeField] private Text		m_TitleText = null;		// 見出し
-	[SerializeField] private Text		m_DescText = null;		// 説明
+	/// <summary> Hold が途切れてから閉じるまでの時間 (秒) </summary>
+	private const float HOLD_TIME = 0.5f;
 
-	private float m_HoldRemainTime = 0f;
+	// 窓の根元
+	[SerializeField]
+	private GameObject m_Window;
 
-	/// <summary>開いているか</summary>
+	// 立て札の文
+	[SerializeField]
+	private Text m_MessageText;
+
+	// クエストの説明
+	[SerializeField]
+	private Text m_DescText;
+
+	private float m_HoldTime;
+
+	/// <summary> 開いているか </summary>
 	public bool IsOpened { get; private set; }
 
-	/// <summary>
-	/// 開く
-	/// </summary>
-	public void Open(string a_Title, string a_Desc)
+	private void Awake()
 	{
-		m_TitleText.text = a_Title;
-		m_DescText.text = a_Desc;
+		m_Window.SetActive(false);
+	}
+
+	public void Open(string message, string desc)
+	{
+		m_MessageText.text = message;
+		m_DescText.text = desc;
 		m_Window.SetActive(true);
 		IsOpened = true;
 		Hold();
@@ -35,17 +46,17 @@ public class TutorialSideboardWindowCtrl : MonoBehaviour
 	/// </summary>
 	public void Hold()
 	{
-		m_HoldRemainTime = m_HoldTime;
+		m_HoldTime = HOLD_TIME;
 	}
 
-	void Update()
+	private void Update()
 	{
 		if (!IsOpened)
 		{
 			return;
 		}
-		m_HoldRemainTime -= Time.deltaTime;
-		if (m_HoldRemainTime <= 0f)
+		m_HoldTime -= Time.unscaledDeltaTime;
+		if (m_HoldTime <= 0f)
 		{
 			m_Window.SetActive(false);
 			IsOpened = false;

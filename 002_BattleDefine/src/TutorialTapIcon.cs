@@ -1,76 +1,94 @@
 using UnityEngine;
 
 /// <summary>
-/// チュートリアルでタップする場所を示す指アイコン
-/// 指（向き・反転・ずらし）、タップの波紋、「タップ」のメッセージからなる
+/// チュートリアルのタップを促す指のアイコン (指とタップのエフェクトとメッセージ)
 /// </summary>
 public class TutorialTapIcon : MonoBehaviour
 {
-	[SerializeField] private RectTransform m_RectTransform = null;		// アイコン全体
-	[SerializeField] private RectTransform m_Finger = null;				// 指
-	[SerializeField] private RectTransform m_TapEffect = null;			// タップの波紋
-	[SerializeField] private RectTransform m_TapMessage = null;			// 「タップ」のメッセージ
+	// 指
+	[SerializeField]
+	private RectTransform m_Finger;
 
-	/// <summary>タップの波紋の最初のずらし位置</summary>
-	public Vector2 TapObjectInitialOffset { get; private set; }
+	// タップのエフェクト
+	[SerializeField]
+	private RectTransform m_TapObject;
 
-	void Awake()
+	// 「タップ」のメッセージ
+	[SerializeField]
+	private RectTransform m_TapMessage;
+
+	private Vector2 m_TapObjectInitialOffset;
+	private bool m_IsInit;
+
+	/// <summary> タップのエフェクトの最初の位置 </summary>
+	public Vector2 TapObjectInitialOffset
 	{
-		TapObjectInitialOffset = m_TapEffect.anchoredPosition;
+		get
+		{
+			mfInit();
+			return m_TapObjectInitialOffset;
+		}
+	}
+
+	public void SetActive(bool isActive)
+	{
+		gameObject.SetActive(isActive);
 	}
 
 	public RectTransform GetRectTransform()
 	{
-		return m_RectTransform;
-	}
-
-	public void SetActive(bool a_IsActive)
-	{
-		gameObject.SetActive(a_IsActive);
+		return (RectTransform)transform;
 	}
 
 	/// <summary>
-	/// 指すボタンの位置にずらしを足した位置に置く（ワールド座標）
+	/// アイコンを position (ワールド座標) に offset ずらして置く
 	/// </summary>
-	public void SetPosition(Vector3 a_Position, Vector3 a_Offset)
+	public void SetPosition(Vector3 position, Vector3 offset)
 	{
-		m_RectTransform.position = a_Position;
-		m_RectTransform.localPosition += a_Offset;
+		transform.position = position;
+		transform.localPosition += offset;
+	}
+
+	public void SetPositionTabMasseage(Vector3 localPosition)
+	{
+		m_TapMessage.localPosition = localPosition;
 	}
 
 	/// <summary>
-	/// 指の角度
+	/// 指を z 軸で回す (度)
 	/// </summary>
-	public void SetRotationFinger(float a_Angle)
+	public void SetRotationFinger(float angle)
 	{
-		m_Finger.localEulerAngles = new Vector3(0f, 0f, a_Angle);
+		m_Finger.localEulerAngles = new Vector3(0f, 0f, angle);
 	}
 
 	/// <summary>
-	/// 指を左右反転するか
+	/// 指を左右反転する
 	/// </summary>
-	public void SetFlipFinger(bool a_IsFlip)
+	public void SetFlipFinger(bool isFlip)
 	{
 		Vector3 scale = m_Finger.localScale;
-		scale.x = a_IsFlip ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x);
+		scale.x = Mathf.Abs(scale.x) * (isFlip ? -1f : 1f);
 		m_Finger.localScale = scale;
 	}
 
-	public void SetFingerOffset(Vector2 a_Offset)
+	public void SetFingerOffset(Vector2 offset)
 	{
-		m_Finger.anchoredPosition = a_Offset;
+		m_Finger.anchoredPosition = offset;
 	}
 
-	public void SetTapEffectOffset(Vector2 a_Offset)
+	public void SetTapEffectOffset(Vector2 offset)
 	{
-		m_TapEffect.anchoredPosition = a_Offset;
+		mfInit();
+		m_TapObject.anchoredPosition = offset;
 	}
 
-	/// <summary>
-	/// 「タップ」のメッセージの位置
-	/// </summary>
-	public void SetPositionTabMasseage(Vector3 a_LocalPosition)
+	private void mfInit()
 	{
-		m_TapMessage.localPosition = a_LocalPosition;
+		if (!m_IsInit)
+		{
+			m_TapObjectInitialOffset = m_TapObject.anchoredPosition;
+			m_IsInit = true;
+		}
 	}
 }

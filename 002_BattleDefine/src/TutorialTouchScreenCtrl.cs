@@ -3,42 +3,49 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// チュートリアルで画面全体のタップを受けるスクリーン
-/// タップでコールバックを呼ぶ。「タップ」の表示はActiveTapObjectで出す。
+/// チュートリアル中に画面全体のタッチを受けるスクリーン.
+/// タップされるたびにInitで渡されたコールバックを呼ぶ (次のメッセージへ進める等).
 /// </summary>
 public class TutorialTouchScreenCtrl : MonoBehaviour, IPointerClickHandler
 {
-	[SerializeField] private GameObject m_TapObject = null;	// 「タップ」の表示
+	// 「タップしてね」の表示
+	[SerializeField]
+	private GameObject m_TapObject;
 
-	private Action m_Callback = null;
+	// タップされた時のコールバック
+	private Action m_OnTapCallback;
 
 	/// <summary>
-	/// タップされた時のコールバック設定（「タップ」の表示は消す）
+	/// 初期化. タップ表示は ActiveTapObject で出すまで隠しておく
 	/// </summary>
-	public void Init(Action a_Callback)
+	/// <param name="a_OnTapCallback">タップされた時のコールバック</param>
+	public void Init(Action a_OnTapCallback)
 	{
-		m_Callback = a_Callback;
+		m_OnTapCallback = a_OnTapCallback;
 		m_TapObject.SetActive(false);
 	}
 
-	public void SetActive(bool a_IsActive)
+	public void SetActive(bool isActive)
 	{
-		gameObject.SetActive(a_IsActive);
+		gameObject.SetActive(isActive);
 	}
 
 	/// <summary>
-	/// 「タップ」の表示を出す
+	/// タップ表示を出す
 	/// </summary>
 	public void ActiveTapObject()
 	{
 		m_TapObject.SetActive(true);
 	}
 
+	/// <summary>
+	/// タップ時処理
+	/// </summary>
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		if (m_Callback != null)
+		if (m_OnTapCallback != null)
 		{
-			m_Callback();
+			m_OnTapCallback();
 		}
 	}
 }

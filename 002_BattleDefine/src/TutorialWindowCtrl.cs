@@ -1,6 +1,6 @@
 /// <summary>
-/// チュートリアルのメッセージウィンドウ
-/// 開閉はBaseUIのOpenRq/CloseRqで、閉じ切ったらチュートリアル終了とみなされる
+/// チュートリアルの説明ウィンドウ.
+/// 開閉はBaseUIのOpenRq/CloseRqで行い、閉じ切ったらチュートリアル終了とみなす (TutorialManager.IsFinished).
 /// </summary>
 public class TutorialWindowCtrl : BaseUI
 {
