@@ -201,7 +201,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 								 internal_text_mast_Proxy.Get_string("TEXT_APP_STORE"), okCallback,
 								 sOption);
 
-				SA.m_CommonDialogCtrl.SetLeftButtonImage(PapeImage.NONE);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 				return true;
 
 			case ERROR_CODE_PLAY_TIME_RESTRICTION:

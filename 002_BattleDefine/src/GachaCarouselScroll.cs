@@ -158,7 +158,7 @@ public class GachaCarouselScroll : BaseUI
         {
             TransitionFromWebview();
         }
-        else if (SVO.QuestJumpState == GameWebAPI.TransitionHomeHolder.StrategyJumpType.EVENT_QUEST)
+        else if (SVO.QuestJumpState == SQ_QuestPageCtrl.JUMP_STATE_FROM_GACHA)
         {
             TransitionFromEventQuest();
         }

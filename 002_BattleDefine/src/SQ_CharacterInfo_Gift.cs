@@ -859,7 +859,7 @@ public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
                         string naigai_body_title = text_mast_Proxy.Get_string("CHARACTER_RELEASE_NEW_STORY_TITLE");
 
                         SA.m_CommonDialogCtrl.OpenRq(
-                            ViewSelect.NO_HEADER_FILTER,
+                            CommonDialogCtrl.TYPE_SMALL,
                             naigai_body_title,
                             naigai_body_message,
                             true,
@@ -896,7 +896,7 @@ public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
                                 
                                 m_CharacterInfo_Common.sceneMovemode = CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_STORY;
                             }, false);
-                        SA.m_CommonDialogCtrl.SetLeftButtonImage(ViewSelect.NO_HEADER_FILTER);
+                        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
 
                         m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.DIALOG_LOOP;
@@ -1477,7 +1477,7 @@ public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
     private void OpenCheckGiftBurnishDialog()
     {
         SA.m_CommonDialogCtrl.OpenRq(
-            ViewSelect.NO_HEADER_FILTER,
+            CommonDialogCtrl.TYPE_SMALL,
             null,
             text_mast_Proxy.Get_string("CHECK_GIFT_BURNISH"),
             true,
@@ -1486,7 +1486,7 @@ public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
             string.Empty, null, true,
             text_mast_Proxy.Get_string("TEXT_YES"), OnStartGifting,
             false);
-        SA.m_CommonDialogCtrl.SetLeftButtonImage(ViewSelect.NO_HEADER_FILTER);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
     }
 
     private void OnCheckGiftBurnishDialogNo()

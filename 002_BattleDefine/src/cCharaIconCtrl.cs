@@ -634,7 +634,7 @@ public class cCharaIconCtrl : MonoBehaviour
 
 		switch ( _sortKind )
 		{
-			case (int)SortableCharaList.SortType.LEVEL_DOWN: 
+			case (int)CharaSortVO.SORT_KIND_LEVEL_INDEX: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_LV,
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
 						 			CharaVO.level.ToString(),
@@ -642,7 +642,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.LevelTitleTextColorBottom,
 									OutGameConst.LevelTitleTextColorOutline );
 				break;
-			case (int)SortableCharaList.SortType.HP_DOWN			: 
+			case (int)CharaSortVO.SORT_KIND_HP_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_hp.ToString(),
@@ -650,7 +650,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)SortableCharaList.SortType.ATTACK_DOWN		: 
+			case (int)CharaSortVO.SORT_KIND_ATTACK_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_attack.ToString(),
@@ -658,7 +658,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)SortableCharaList.SortType.DEFENSE_DOWN		: 
+			case (int)CharaSortVO.SORT_KIND_DEFENSE_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_defense.ToString(),
@@ -666,7 +666,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)SortableCharaList.SortType.TOTAL_DOWN			: 
+			case (int)CharaSortVO.SORT_KIND_TOTAL_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_total.ToString(),
@@ -674,13 +674,13 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)SortableCharaList.SortType.LIMIT_OVER: 
+			case (int)CharaSortVO.SORT_KIND_LIMIT_OVER_INDEX: 
 				_setLimit( eCharaIconDisplayType.TYPE_LIMIT, 
 						 						SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
 						 						CharaVO.limit_over_count);
 				break;
 			// The EXP sort shows the level under the level sort's title, index 0.
-			case (int)SortableCharaList.SortType.EXP_DOWN: 
+			case (int)CharaSortVO.SORT_KIND_GET_INDEX: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_LV, 
 										SortableCharaListCtrl.SortKindTitles[0], 
 										CharaVO.level.ToString(),
@@ -688,7 +688,7 @@ public class cCharaIconCtrl : MonoBehaviour
 										OutGameConst.LevelTitleTextColorBottom,
 										OutGameConst.LevelTitleTextColorOutline ) ; 
 					break;
-			case (int)SortableCharaList.SortType.TRUST_DOWN: 
+			case (int)CharaSortVO.SORT_KIND_TRUST_INDEX: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_TRUST, 
 										SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 										CharaVO.trust_level.ToString(),
@@ -697,7 +697,7 @@ public class cCharaIconCtrl : MonoBehaviour
 										OutGameConst.TrustTitleTextColorOutline );
 					break;
 			// The default sort also shows the level with title 0.
-			case (int)SortableCharaList.SortType.DEFAULT			: 
+			case (int)CharaSortVO.SORT_KIND_RARITY_INDEX			: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_LV, 
 										SortableCharaListCtrl.SortKindTitles[0], 
 										CharaVO.level.ToString(),

@@ -134,19 +134,19 @@ public class cItemBoxIconCtrl : MonoBehaviour
         switch (item_Mast_VO.icon_type)
         {
             case "gft":
-                itemType = (int)ProgressManager.ITEM_TYPE.GIFT;
+                itemType = (int)cItemIconController.TYPE_ITEM_GIFT;
                 break;
             case "oth":
-                itemType = (int)ProgressManager.ITEM_TYPE.MATERIAL;
+                itemType = (int)cItemIconController.TYPE_ITEM_OTHER;
                 break;
             case "bg":
-                itemType = (int)ProgressManager.ITEM_TYPE.BACK_GROUND;
+                itemType = (int)cItemIconController.TYPE_ITEM_BG;
                 break;
             case "cos":
-                itemType = (int)ProgressManager.ITEM_TYPE.COSTUME;
+                itemType = (int)cItemIconController.TYPE_ITEM_COSTUME;
                 break;
             case "con":
-                itemType = (int)ProgressManager.ITEM_TYPE.SOUL;
+                itemType = (int)cItemIconController.TYPE_ITEM_CONSUME;
                 break;
             default:
                 break;
