@@ -26,6 +26,15 @@ public class GachaRenditionField : MonoBehaviour
     /// スパインアニメーション（魔法陣）
     /// </summary>
     static readonly string MAHOJIN_STOP = "mahojin_stop";
+    static readonly string MAHOJIN_START = "mahojin_start";
+    static readonly string MAHOJIN_DEFAULT = "mahojin_default";
+
+    /// <summary>
+    /// 竜巻演出のSE（レアリティ別）
+    /// </summary>
+    static readonly string se_GachaTornadoNR = "se_GachaTornadoNR";
+    static readonly string se_GachaTornadoSR = "se_GachaTornadoSR";
+    static readonly string se_GachaTornadoUR = "se_GachaTornadoUR";
 
     /// <summary>
     /// 透明な白

@@ -275,7 +275,7 @@ public class NewCharaEntryDialogCtrl : StandardDialogCtrl
     private void SetRarety(int rarity)
     {
         //SRとURの場合は画像入れ替え
-        if (rarity == (int)m_charaRarity.EX)
+        if (rarity == (int)RarityType.SR)
         {
             // EX is drawn with the SR assets and LEGEND with the UR assets; every other rarity
             // gets the NON assets.
@@ -288,7 +288,7 @@ public class NewCharaEntryDialogCtrl : StandardDialogCtrl
             //カラーを変更
             m_RarityBase.color = RARITY_BASE_SR_COLOR;
         }
-        else if (rarity == (int)m_charaRarity.LEGEND)
+        else if (rarity == (int)RarityType.UR)
         {
             m_BG.GetComponent<Image>().sprite = m_BGSprites[(int)Rarity.UR];
             m_SRUI.gameObject.SetActive(false);
