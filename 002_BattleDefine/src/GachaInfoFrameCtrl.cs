@@ -59,7 +59,7 @@ public class GachaInfoFrameCtrl : BaseUI
 		gacha_control_mast_VO controlMast = gacha_control_mast_Proxy.GetGachaControlMasterFromID(a_GachaGroupVO.gacha_control_id);
 		if (controlMast != null)
 		{
-			gacha_group_mast_VO groupMast = gacha_group_mast_Proxy.GetGachaGroupMasterFromID(controlMast.gacha_group_id);
+			gacha_group_mast_VO groupMast = gacha_group_mast_proxy.GetGachaGroupMasterFromID(controlMast.gacha_group_id);
 			if (groupMast != null)
 			{
 				m_GachaName.text = groupMast.name;

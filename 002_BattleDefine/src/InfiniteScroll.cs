@@ -58,6 +58,9 @@ public class InfiniteScroll : MonoBehaviour
 	/// <summary>初期化済みか</summary>
 	private bool m_IsInitialized = false;
 
+	/// <summary>初期化済みか (InitForLimitedでアイテムを作り終えたか)</summary>
+	public bool isInitListComplete { get { return m_IsInitialized; } }
+
 	private RectTransform m_RectTransform = null;
 
 	/// <summary>
