@@ -38,10 +38,10 @@ public class rot_VOs : ScriptableObject {
 		public string route_id;
 		public int route_num;
 		public string conditions_type;
-		public GuardedString conditions_value;
+		public GuardString conditions_value;
 		public string TextMess;
-		public GuardedInt width;
-		public GuardedInt height;
+		public GuardInt width;
+		public GuardInt height;
 
 
 		public rot_VO() {
