@@ -648,7 +648,7 @@ public class BattleWave : MonoBehaviour
     }
 
 	// 通信対戦時の追加
-	public void UpdateAddEnemyForCoop(short enemyIndex, ushort unitID, bool isAppear, Vector3? pos)
+	public void UpdateAddEnemyForCoop(short enemyIndex, ushort unitID, bool isAppear, Vector3? pos = null)
 	{
 		// 通信対戦時はこの方法で敵を出現させる
 

@@ -1405,7 +1405,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 		}
 		else
 		{
-			SQ_BattleCtrl.Instance.Map.CurrentMapParam.WaveParams[waveIndex].SetActiveFromCoop( time  : time);
+			SQ_BattleCtrl.Instance.Map.CurrentMapParam.WaveParams[waveIndex].SetActiveFromCoop( currentTime  : time);
 		}
 	}
 
@@ -1421,7 +1421,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 				m_BaseDebug.LogError( "waveIndex out of range: " + waveIndex );
 				return;
 			}
-			SQ_BattleCtrl.Instance.Map.CurrentMapParam.WaveParams[waveIndex].SetActiveFromCoop( time  : time) ;
+			SQ_BattleCtrl.Instance.Map.CurrentMapParam.WaveParams[waveIndex].SetActiveFromCoop( currentTime  : time) ;
 		}
 		else
 		{
