@@ -23,6 +23,7 @@ namespace UnityEngine
             m_Transform = rect ? new RectTransform() : new Transform();
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
+            Engine.AddRoot(this);
             if (components != null)
                 foreach (Type t in components)
                     if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
@@ -88,7 +89,6 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Hierarchy.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
