@@ -58,13 +58,13 @@ public class DropItemRewardCtrl : MonoBehaviour
 			item.Init(rewards[i], rewards[i].m_RewardCount ?? 1);
 			item.SetOnClick(OnClickItem);
 			item.SetOnLongPress(OnLongPressItem);
-			item.Hide();
+			item.Reset();
 			m_DropItems.Add(item);
 		}
 	}
 
 	/// <summary>
-	/// クエスト結果に合わせて閉じた宝箱を出す
+	/// クエスト結果に合わせて閉じた宝箱を出し直す
 	/// </summary>
 	public void AdjustWithQuestResult()
 	{
