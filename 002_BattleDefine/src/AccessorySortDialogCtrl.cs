@@ -479,70 +479,70 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     {
         // Sort handlers set the sort kind only; the redraw that follows plays the selection sound.
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_LV;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_ACCESSORY_LEVEL;
         UpdateSortButtons();
     }
 
     public void OnLimitBreakButtonCallback()
     {
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_LIMIT_BREAK;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_LIMIT_BREAK;
         UpdateSortButtons();
     }
 
     public void OnRarityButtonCallback()
     {
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_RARITY;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_RARITY;
         UpdateSortButtons();
     }
 
     public void OnPowButtonCallback()
     {        
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_POW;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_POW;
         UpdateSortButtons();
     }
 
     public void OnHPButtonCallback()
     {        
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.EQUIP_SORT_HP;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_HP;
         UpdateSortButtons();
     }
 
     public void OnPowerButtonCallback()
     {        
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.EQUIP_SORT_POWER;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_POWER;
         UpdateSortButtons();
     }
 
     public void OnDefenseButtonCallback()
     {        
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.EQUIP_SORT_DEFENCE;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_DEFENSE;
         UpdateSortButtons();
     }
     
     public void OnTotalPowerButtonCallback()
     {        
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.EQUIP_SORT_TOTAL_POWER;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_TOTAL_POWER;
         UpdateSortButtons();
     }
     
     public void OnCoolTimeButtonCallback()
     {
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_COOL_TIME;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_COOL_TIME;
         UpdateSortButtons();
     }
 
     public void OnGetOrderButtonCallback()
     {
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_ORDER;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_GET_ORDER;
         UpdateSortButtons();
     }
 
@@ -569,7 +569,7 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
     public void OnResetButtonCallback()
     {
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.ACCESSORY_SORT_LV;
+        m_AccessoryEnvironmentVO_Temp.m_SortKind[l_TabIndex] = AccessoryEnvironmentVO.SORT_KIND_ACCESSORY_LEVEL;
 
         // The loop index is matched against the filter constants, so those constants must be
         // positions in this list; a tab with fewer entries simply leaves the later filters
@@ -581,10 +581,10 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
             switch (l_I)
             {
                 // 除外フィルター群
-                case AccessoryEnvironmentVO.ACCESSORY_FILTER_LV1:
-                case AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER:
-                case AccessoryEnvironmentVO.ACCESSORY_FILTER_EXP_MATERIAL:
-                case AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER_MATERIAL:
+                case AccessoryEnvironmentVO.FILTER_KIND_ONLY_LEVEL_ONE:
+                case AccessoryEnvironmentVO.FILTER_KIND_NO_LIMIT_OVER:
+                case AccessoryEnvironmentVO.FILTER_KIND_EXP_MATERIAL:
+                case AccessoryEnvironmentVO.FILTER_KIND_LIMITOVER_MATERIAL:
                     // Exclusion filters hide items when on, so their neutral state is off while
                     // all other filters default to on.
                     include = false;
@@ -637,37 +637,37 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         // visible, so the hidden one just keeps step. An unknown value leaves every box off.
         switch (l_SortKind)
         {
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_LV:
+            case AccessoryEnvironmentVO.SORT_KIND_ACCESSORY_LEVEL:
                 m_SkillLevelCheckBox.SetOn(true);
                 m_EquipLevelCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_LIMIT_BREAK:
+            case AccessoryEnvironmentVO.SORT_KIND_LIMIT_BREAK:
                 m_SkillLimitBreakCheckBox.SetOn(true);
                 m_EquipLimitBreakCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_RARITY:
+            case AccessoryEnvironmentVO.SORT_KIND_RARITY:
                 m_SkillRarityCheckBox.SetOn(true);
                 m_EquipRarityCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_POW:
+            case AccessoryEnvironmentVO.SORT_KIND_POW:
                 m_SkillPowCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.EQUIP_SORT_HP:
+            case AccessoryEnvironmentVO.SORT_KIND_HP:
                 m_EquipHpCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.EQUIP_SORT_POWER:
+            case AccessoryEnvironmentVO.SORT_KIND_POWER:
                 m_EquipPowerCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.EQUIP_SORT_DEFENCE:
+            case AccessoryEnvironmentVO.SORT_KIND_DEFENSE:
                 m_EquipDefenseCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.EQUIP_SORT_TOTAL_POWER:
+            case AccessoryEnvironmentVO.SORT_KIND_TOTAL_POWER:
                 m_EquipTotalPowerCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_COOL_TIME:
+            case AccessoryEnvironmentVO.SORT_KIND_COOL_TIME:
                 m_SkillCoolTimeCheckBox.SetOn(true);
                 break;
-            case AccessoryEnvironmentVO.ACCESSORY_SORT_ORDER:
+            case AccessoryEnvironmentVO.SORT_KIND_GET_ORDER:
                 m_SkillGetOrderCheckBox.SetOn(true);
                 m_EquipGetOrderCheckBox.SetOn(true);
                 break;
@@ -682,40 +682,40 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         switch (l_ListMode)
         {
             // 交換考察装備下画面
-            case AccessoryEnvironmentVO.MODE_CHANGE_EXAMINATION_EQUIP:
+            case AccessoryEnvironmentVO.LIST_MODE_CHARACTER_INFO:
             // 交換考察スキル玉下画面
-            case AccessoryEnvironmentVO.MODE_CHANGE_EXAMINATION_SKILL:
+            case AccessoryEnvironmentVO.LIST_MODE_LIST:
             // ベース装備選択
-            case AccessoryEnvironmentVO.MODE_BASE_EQUIP:
-                if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_SKILL)
+            case AccessoryEnvironmentVO.LIST_MODE_LIMIT_OVER:
+                if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_SKILL)
                 {
                     SetupSortButtonsForSkill();
                 }
-                else if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_EQUIP)
+                else if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_EQUIPMENT)
                 {
                     SortSortButtonsForEquip();
                 }
                 break;
             // エンハンス下画面
-            case AccessoryEnvironmentVO.MODE_ENHANCE:
-                if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_SKILL)
+            case AccessoryEnvironmentVO.LIST_MODE_POWER_UP:
+                if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_SKILL)
                 {
                     SetupSortButtonsForSkill();
                 }
-                else if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_EQUIP)
+                else if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_EQUIPMENT)
                 {
                     SortSortButtonsForEquip();
                 }
                 break;
             // 強化下画面
             // 限界突破下画面
-            case AccessoryEnvironmentVO.MODE_BUILD_UP:
-            case AccessoryEnvironmentVO.MODE_LIMIT_OVER:
-                if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_SKILL)
+            case AccessoryEnvironmentVO.LIST_MODE_MATERIAL_POWER_UP:
+            case AccessoryEnvironmentVO.LIST_MODE_MATERIAL_LIMIT_OVER:
+                if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_SKILL)
                 {
                     SetupSortButtonsForSkill();
                 }
-                else if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_EQUIP)
+                else if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_EQUIPMENT)
                 {
                     SortSortButtonsForEquip();
                 }
@@ -749,8 +749,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LV1];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LV1] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ONLY_LEVEL_ONE];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ONLY_LEVEL_ONE] = !b;
         SetupFilterButtons();
     }
 
@@ -759,8 +759,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NO_LIMIT_OVER];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NO_LIMIT_OVER] = !b;
         SetupFilterButtons();
     }
 
@@ -769,8 +769,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_EXP_MATERIAL];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_EXP_MATERIAL] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_EXP_MATERIAL];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_EXP_MATERIAL] = !b;
         SetupFilterButtons();
     }
 
@@ -779,8 +779,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER_MATERIAL];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER_MATERIAL] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_LIMITOVER_MATERIAL];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_LIMITOVER_MATERIAL] = !b;
         SetupFilterButtons();
     }
 
@@ -793,8 +793,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_N];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_N] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_N];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_N] = !b;
         SetupFilterButtons();
     }
 
@@ -803,8 +803,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_R];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_R] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_R];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_R] = !b;
         SetupFilterButtons();
     }
 
@@ -813,8 +813,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SR];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SR] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SR];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SR] = !b;
         SetupFilterButtons();
     }
 
@@ -823,8 +823,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_UR];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_UR] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_UR];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_UR] = !b;
         SetupFilterButtons();
     }
 
@@ -833,8 +833,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_JIN];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_JIN] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_JIN];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_JIN] = !b;
         SetupFilterButtons();
     }
 
@@ -843,8 +843,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_GI];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_GI] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_GI];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_GI] = !b;
         SetupFilterButtons();
     }
 
@@ -853,8 +853,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_REI];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_REI] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_REI];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_REI] = !b;
         SetupFilterButtons();
     }
 
@@ -863,8 +863,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_CHI];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_CHI] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_CHI];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_CHI] = !b;
         SetupFilterButtons();
     }
 
@@ -873,8 +873,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SHIN];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SHIN] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SHIN];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SHIN] = !b;
         SetupFilterButtons();
     }
 
@@ -883,8 +883,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_MU];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_MU] = !b;
         SetupFilterButtons();
     }
 
@@ -893,8 +893,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_KAGO];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_KAGO] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_KAGO];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_KAGO] = !b;
         SetupFilterButtons();
     }
 
@@ -903,8 +903,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON_KAGO];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON_KAGO] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NON_KAGO];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NON_KAGO] = !b;
         SetupFilterButtons();
     }
 
@@ -913,8 +913,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_ATTACK_SKILL];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_ATTACK_SKILL] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ATTACK_SKILL];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ATTACK_SKILL] = !b;
         SetupFilterButtons();
     }
 
@@ -923,8 +923,8 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
-        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SUPPORT_SKILL];
-        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SUPPORT_SKILL] = !b;
+        bool b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SUPPORT_SKILL];
+        m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SUPPORT_SKILL] = !b;
         SetupFilterButtons();
     }
 
@@ -938,52 +938,52 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
 
         int l_TabIndex = m_AccessoryEnvironmentVO_Temp.m_TabIndex;
 
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_JIN];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_JIN];
         m_JinCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_GI];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_GI];
         m_GiCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_REI];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_REI];
         m_ReiCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_CHI];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_CHI];
         m_ChiCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SHIN];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SHIN];
         m_ShinCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_MU];
         m_NonGotokuCheckBox.SetOn(b);
 
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_KAGO];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_KAGO];
         m_EquipKagoCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_NON_KAGO];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NON_KAGO];
         m_EquipNonKagoCheckBox.SetOn(b);
 
         // One rarity flag drives both the skill and equipment checkbox, so they can never
         // disagree.
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_N];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_N];
         m_SkillNCheckBox.SetOn(b);
         m_EquipNCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_R];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_R];
         m_SkillRCheckBox.SetOn(b);
         m_EquipRCheckBox.SetOn(b);
 
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SR];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SR];
         m_SkillSRCheckBox.SetOn(b);
         m_EquipSRCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_UR];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_UR];
         m_SkillURCheckBox.SetOn(b);
         m_EquipURCheckBox.SetOn(b);
 
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_ATTACK_SKILL];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ATTACK_SKILL];
         m_AttackSkillCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_SUPPORT_SKILL];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_SUPPORT_SKILL];
         m_SupportSkillCheckBox.SetOn(b);
 
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LV1];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_ONLY_LEVEL_ONE];
         m_LvOnlyCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_NO_LIMIT_OVER];
         m_NotLimitOverCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_EXP_MATERIAL];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_EXP_MATERIAL];
         m_ExpMaterialCheckBox.SetOn(b);
-        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.ACCESSORY_FILTER_LIMIT_OVER_MATERIAL];
+        b = m_AccessoryEnvironmentVO_Temp.m_FilterKind[l_TabIndex][AccessoryEnvironmentVO.FILTER_KIND_LIMITOVER_MATERIAL];
         m_LimitOverMaterialCheckBox.SetOn(b);
 
         // All windows are hidden first so a switch of tab mode or list mode leaves nothing from
@@ -1001,12 +1001,12 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         int l_TabMode = m_AccessoryEnvironmentVO_Temp.m_TabMode[l_TabIndex2];
         int l_ListMode = m_AccessoryEnvironmentVO_Temp.m_ListMode;
 
-        if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_SKILL)
+        if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_SKILL)
         {
             m_WindowSkillTypeFilter.SetActive(true);
             m_WindowSkillRarityFilter.SetActive(true);
         }
-        else if (l_TabMode == AccessoryEnvironmentVO.ACCESSORY_MODE_EQUIP)
+        else if (l_TabMode == AccessoryEnvironmentVO.TAB_MODE_EQUIPMENT)
         {
             m_WindowEquipElementFilter.SetActive(true);
             m_WindowEquipKagoAndRarityFilter.SetActive(true);
@@ -1017,14 +1017,14 @@ public class AccessorySortDialogCtrl : BaseDialogCtrl
         switch (l_ListMode)
         {
             // 強化
-            case AccessoryEnvironmentVO.MODE_BUILD_UP:
+            case AccessoryEnvironmentVO.LIST_MODE_MATERIAL_POWER_UP:
                 m_WindowOtherFilter.SetActive(true);
                 // With the other filter window visible the items stay at their base position.
                 m_ItemRoot.anchoredPosition = ITEMS_OFFSET_ON_MATERIAL_MODE;
                 m_OtherExpCheckBox.SetActive(true);
                 break;
             // 限界突破
-            case AccessoryEnvironmentVO.MODE_LIMIT_OVER:
+            case AccessoryEnvironmentVO.LIST_MODE_MATERIAL_LIMIT_OVER:
                 m_WindowOtherFilter.SetActive(true);
                 m_ItemRoot.anchoredPosition = ITEMS_OFFSET_ON_MATERIAL_MODE;
                 m_OtherLimitOverCheckBox.SetActive(true);

@@ -479,12 +479,12 @@ public class SQ_PresentBoxCtrl : BaseSQ
 
 		case MODE.GET_PRESENT_LIST_LOOP:
 
-			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.PROXY_NONREQUEST)
+			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_NONE)
 			{
 				break;
 			}
 
-			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_GetPresentList.GetErrorCode());
 			}
@@ -542,12 +542,12 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			break;
 			
 		case MODE.GET_PRESENT_HISTORY_LOOP:
-			if (PresentBoxProxy.m_GetReceiveHistoryList.GetStatusCode() == BaseProxy.PROXY_NONREQUEST)
+			if (PresentBoxProxy.m_GetReceiveHistoryList.GetStatusCode() == BaseProxy.STATUS_NONE)
 			{
 				break;
 			}
 			
-			if (PresentBoxProxy.m_GetReceiveHistoryList.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_GetReceiveHistoryList.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_GetReceiveHistoryList.GetErrorCode());
 			}
@@ -660,7 +660,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			if (PresentBoxProxy.m_ReceivePresent.m_callback_task_finish == false) { break; }
 
 			SA.m_APILoadingCtrl.CloseRq();
-			if (PresentBoxProxy.m_ReceivePresent.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_ReceivePresent.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_ReceivePresent.GetErrorCode());
 			}
@@ -702,7 +702,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			if (PresentBoxProxy.m_ReceivePresent.m_callback_task_finish == false) { break; }
 			
 			SA.m_APILoadingCtrl.CloseRq();
-			if (PresentBoxProxy.m_ReceivePresent.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_ReceivePresent.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_ReceivePresent.GetErrorCode());
 			}
@@ -1210,7 +1210,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			if (m_BaseProxy.m_callback_task_finish == false) { break; }
 
 			SA.m_APILoadingCtrl.CloseRq();
-			if (m_BaseProxy.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (m_BaseProxy.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(m_BaseProxy.GetErrorCode());
 			}
@@ -1319,10 +1319,10 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			break;
 
 		case MODE.EXTENSION_LOOP:
-			if (m_BaseProxy.GetStatusCode() == BaseProxy.PROXY_NONREQUEST) { break; }
+			if (m_BaseProxy.GetStatusCode() == BaseProxy.STATUS_NONE) { break; }
 
 			SA.m_APILoadingCtrl.CloseRq();
-			if (m_BaseProxy.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (m_BaseProxy.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				// 購入上限の場合は購入ダイアログに戻る
 				if (m_BaseProxy.GetErrorCode() == "errors.shop.overlimit")
@@ -1464,7 +1464,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 				ModeChange(MODE.GET_PRESENT_UPDATE_INIT);
 			};
 
-			SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DialogType.YESNO,
+			SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 										 text_mast_Proxy.Get_string("PRESENT_NOT_ENOUGH_GOLD_HEAD"),
 										 text_mast_Proxy.Get_string("PRESENT_NOT_ENOUGH_GOLD_MESSAGE"),
 										 true, text_mast_Proxy.Get_string("TEXT_NO"),
@@ -1559,13 +1559,13 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			break;
 
 		case MODE.IAP_SYNC_LOOP:
-			if (m_BaseProxy.GetStatusCode() == BaseProxy.PROXY_NONREQUEST)
+			if (m_BaseProxy.GetStatusCode() == BaseProxy.STATUS_NONE)
 			{
 				break;
 			}
 			
 			SA.m_APILoadingCtrl.CloseRq();
-			if (m_BaseProxy.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (m_BaseProxy.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				ShowDialogFailedRecovery();
 			}
@@ -1597,12 +1597,12 @@ public class SQ_PresentBoxCtrl : BaseSQ
 
 		case MODE.SORT_LOOP:
 
-			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.PROXY_NONREQUEST)
+			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_NONE)
 			{
 				break;
 			}
 			
-			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_GetPresentList.GetErrorCode());
 			}
@@ -1926,7 +1926,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			}
 
 			SA.m_CommonDialogCtrl.OpenRq(
-				CommonDialogCtrl.DialogType.YESNO,
+				CommonDialogCtrl.TYPE_SMALL,
 				string.Empty,
 				messageText,
 				true,
@@ -2002,7 +2002,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 		case MODE.SELL_API_LOOP:	
 			if (PresentBoxProxy.m_DirectSale.m_callback_task_finish == false) { break; }
 
-			if (PresentBoxProxy.m_DirectSale.GetStatusCode() == BaseProxy.PROXY_STATUS_SELFERR)
+			if (PresentBoxProxy.m_DirectSale.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
 				HandleError(PresentBoxProxy.m_DirectSale.GetErrorCode());
 			}
@@ -2138,7 +2138,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 		ModeChange(MODE.ERROR_DIALOG_LOOP);
 		SA.m_APIErrorDialogCtrl.OpenErrorDialog(responceCode, (APIErrorDialogCtrl.ERROR_TYPE errorType) =>
 		{
-			if (errorType == APIErrorDialogCtrl.ERROR_TYPE.DIALOG_CLOSE)
+			if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
 			{
 				// Both close paths go back to m_RecoverMode; an application API error also turns
 				// the buttons and header back on and releases the click lock.
@@ -2199,7 +2199,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 
 		string message = string.Format(text_mast_Proxy.Get_string("PRESENT_BOX_CAN_NOT_RECEIVE_CURRENCY_FORMAT"), currencyName);
 
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DialogType.YESNO,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 									text_mast_Proxy.Get_string("TEXT_ERROR"),
 									message,
 									false, string.Empty, null, 
@@ -2551,7 +2551,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			ModeChange(MODE.GET_PRESENT_UPDATE_INIT);
 		};
 
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DialogType.YESNO,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 									 text_mast_Proxy.Get_string("PRESENT_BOX_OVER_EQUIP"),
 									 message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 									 () =>
@@ -2889,7 +2889,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 	private void ShowDialogConfirmPurchaseItem(string message, bool isPurchaseGold, Action callbackYes, Action callbackNo)
 	{
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.DialogType.YESNO,
+			CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_ITEM_DIALOG_TITLE"),
 			message,
 			true,
@@ -2943,7 +2943,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 	{
 		string message = internal_text_mast_Proxy.Get_string("SHOP_IAP_EXIST_RECOVER_MESSAGE");
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.DialogType.YESNO,
+			CommonDialogCtrl.TYPE_SMALL,
 			internal_text_mast_Proxy.Get_string("TEXT_CONFIRM"),
 			message, false, string.Empty, null, true,
 			internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), () =>
@@ -2958,7 +2958,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 	{
 		m_IsExistRecover = false;
 		SA.m_CommonDialogCtrl.OpenRq(
-				CommonDialogCtrl.DialogType.YESNO,
+				CommonDialogCtrl.TYPE_SMALL,
 				string.Empty,
 				internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_SUCCESS_MESSAGE"), false, string.Empty, null, true,
 				internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), () =>
@@ -2974,7 +2974,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 		m_IsExistRecover = false;
 		ModeChange(MODE.ERROR_DIALOG_LOOP);
 		SA.m_CommonDialogCtrl.OpenRq(
-				CommonDialogCtrl.DialogType.YESNO,
+				CommonDialogCtrl.TYPE_SMALL,
 				string.Empty,
 				internal_text_mast_Proxy.Get_string("PURCHASE_RECOVERY_FAILED_MESSAGE"), false, string.Empty, null, true,
 				internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), () =>

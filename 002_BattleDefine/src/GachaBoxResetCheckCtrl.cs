@@ -140,7 +140,7 @@ public class GachaBoxResetCheckCtrl
 
         // ガチャリセットの案内ボタンを表示
         SA.m_CommonDialogCtrl.OpenRq(
-            CommonDialogCtrl.eButtonLayout.CENTER_ONLY,
+            CommonDialogCtrl.TYPE_SMALL,
             string.Empty,
             centerText,
             false,
@@ -150,6 +150,6 @@ public class GachaBoxResetCheckCtrl
             m_GachaCloseText,
             closeCallback);
 
-        SA.m_CommonDialogCtrl.SetCenterButtonImage(CommonDialogCtrl.eCenterButtonType.OK);
+        SA.m_CommonDialogCtrl.SetCenterButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
     }
 }

@@ -73,11 +73,11 @@ public class GetAllPresentDebugCtrl : MonoBehaviour
 			{
 				// Polled each frame while the list request waits. Any status other than Wait or
 				// ErrorEnd moves on to receiving.
-				if( PresentBoxProxy.m_GetPresentList.GetStatusCode() == (int)BaseProxy.Status.Wait )
+				if( PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_NONE )
 				{
 					break;
 				}
-				else if( PresentBoxProxy.m_GetPresentList.GetStatusCode() == (int)BaseProxy.Status.ErrorEnd)
+				else if( PresentBoxProxy.m_GetPresentList.GetStatusCode() == BaseProxy.STATUS_ERROR)
 				{
 					SA.m_CommonDialogCtrl.OpenRq( 1, "Failed", "プレゼントの一括受け取りに失敗しました。\nerror:" + PresentBoxProxy.m_GetPresentList.GetErrorCode(), false, string.Empty, () =>
 					{
@@ -124,7 +124,7 @@ public class GetAllPresentDebugCtrl : MonoBehaviour
 					break;
 				}
 				//API通信エラー
-				if ( PresentBoxProxy.m_ReceivePresent.GetStatusCode() == (int)BaseProxy.Status.ErrorEnd )
+				if ( PresentBoxProxy.m_ReceivePresent.GetStatusCode() == BaseProxy.STATUS_ERROR )
 				{
 					SA.m_CommonDialogCtrl.OpenRq( 1, "Failed", "プレゼントの一括受け取りに失敗しました。\nerror:" + PresentBoxProxy.m_ReceivePresent.GetErrorCode(), false, string.Empty, () =>
 					{

@@ -1344,7 +1344,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				}
 
 				SA.m_CommonDialogCtrl.OpenRq( 
-					CommonDialogCtrl.DIALOG_TYPE.TITLE_NO_RUBY_WITH_SINGLE_OK,
+					CommonDialogCtrl.TYPE_SMALL,
 					text_mast_Proxy.Get_string("EXCHANGE_DIALOG_DECISION_TITLE"),
 					exchangeItemDialogMessage,
 					false,

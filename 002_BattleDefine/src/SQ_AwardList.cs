@@ -616,7 +616,7 @@ public class SQ_AwardList : MonoBehaviour
 
 	private void ShowAwardAttachRemoveDialog(string desc)
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.Kind.OK, null, desc, isCloseButton: false, string.Empty, null, isOkButton: true, text_mast_Proxy.Get_string("TEXT_CLOSE"), delegate
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, null, desc, isCloseButton: false, string.Empty, null, isOkButton: true, text_mast_Proxy.Get_string("TEXT_CLOSE"), delegate
 		{
 			// The mode check stops a second OK tap, or a tap after the mode has moved on, from
 			// restarting the close sequence.

@@ -352,7 +352,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                 break;
             case CharacterInfo_Common.MODE.CAMERA_PERMISSION_DIALOG_OPEN_INIT:
                 SA.m_CommonDialogCtrl.OpenRq(
-                    CommonDialogCtrl.DIALOG_TYPE.COMM_BUTTON_1,
+                    CommonDialogCtrl.TYPE_SMALL,
                     null,
                     text_mast_Proxy.Get_string("CAMERA_PERMISSION_DESC_MESSAGE"),
                     false,
@@ -388,7 +388,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                 m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
                 break;
             case CharacterInfo_Common.MODE.NO_CAMERA_AVAILABLE_DIALOG_OPEN_INIT:
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_TYPE.COMM_BUTTON_1,
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
                     null,
                     text_mast_Proxy.Get_string("NO_CAMERA_AVAILABLE_DIALOG_MESSAGE"),
                     false,
@@ -468,7 +468,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                 }
             break;
             case CharacterInfo_Common.MODE.CHARACTER_VIEW_SCREENSHOT_ERROR_DIALOG_OPEN_INIT:
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_TYPE.COMM_BUTTON_1,
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
                     null,
                     text_mast_Proxy.Get_string("SCREENSHOT_ERROR_DESC_MESSAGE"),
                     false,

@@ -2085,7 +2085,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
             message = string.Format(text_mast_Proxy.Get_string("DAILY_MISSION_REWARD_ALL_DIALOG_MESSAGE"), m_ReceivePossibleCount);
         }
 
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CommonDialogType.NOT_WINDOW, null, message, false, null, null, true, text_mast_Proxy.Get_string("TEXT_OK"), delegate () {
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, null, message, false, null, null, true, text_mast_Proxy.Get_string("TEXT_OK"), delegate () {
             m_BaseDebug.Log("Do_SHOW_ALL_RECEIVE_REWARD_DIALOG_LOOP_END");
             SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
             SA.m_CommonDialogCtrl.CloseRq();

@@ -490,7 +490,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             // UI初期化
             case MODE.UI_LOAD_INIT:
                 // Played once, without looping.
-                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volumeRatio : 1.0f, loop : false);
+                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volume : 1.0f);
                 ModeChange(MODE.UI_OPEN_INIT);
                 break;
 
@@ -541,7 +541,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
 
             // UI一括DL初期化
             case MODE.UI_TOTAL_DOWNLOAD_LOAD_INIT:
-                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volumeRatio : 1.0f, loop : false);
+                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volume : 1.0f);
                 ModeChange(MODE.UI_TOTAL_DOWNLOAD_OPEN_INIT);
                 break;
 
@@ -1023,9 +1023,9 @@ public class SQ_DataLoadCtrl : MonoBehaviour
 				break;
             case MODE.EXTERNAL_SOUND_INSTALL_END:
                 // サウンドを全て読み込む
-                SA.m_SoundManagerCtrl.LoadExternalSe();
+                SA.m_SoundManagerCtrl.LoadExternalSe(false);
                 SA.m_SoundManagerCtrl.LoadExternalBgm();
-                SA.m_SoundManagerCtrl.LoadExternalOutgameSe();
+                SA.m_SoundManagerCtrl.LoadExternalOutgameSe(false, null);
 
                 // ロード画面ダウンロード
                 ModeChange(MODE.LOADING_COMIC_IMAGE_API_INIT);
@@ -1256,7 +1256,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 // here instead.
                 if( SVO.common_defines.is_show_opening_movie == false )
                 {
-                    SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volumeRatio : 1.0f, loop : false);
+                    SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volume : 1.0f);
                     ModeChange(MODE.CLOSE_WAIT_INIT);
                     break;
                 }
@@ -1343,7 +1343,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 m_MoviePlayer = null;
 
                 // BGM 再生
-                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volumeRatio : 1.0f, loop : false);
+                SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, volume : 1.0f);
 
                 ModeChange(MODE.TUTORIAL_PROGRESS_API_INIT);
                 break;

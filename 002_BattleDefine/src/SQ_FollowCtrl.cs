@@ -1996,7 +1996,7 @@ public class SQ_FollowCtrl : BaseSQ
 
         SA.m_APIErrorDialogCtrl.OpenErrorDialog(responceCode, (errorType) =>
         {
-            if (errorType == APIErrorDialogCtrl.ERROR_TYPE.NONE)
+            if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
             {
                 ModeChange(m_RecoverMode);
             }

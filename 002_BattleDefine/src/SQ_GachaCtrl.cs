@@ -2590,7 +2590,7 @@ public class SQ_GachaCtrl : BaseSQ
 				MemberProxy.m_TutorialProgress.GetErrorCode(),
 				(APIErrorDialogCtrl.ERROR_TYPE errorType) => 
 				{
-					if (errorType == APIErrorDialogCtrl.ERROR_TYPE.RETRY)
+					if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
 					{
 						ModeChange(MODE.TUTORIAL_PROGRESS_API_INIT);
 						return;

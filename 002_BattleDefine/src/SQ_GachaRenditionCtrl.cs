@@ -1929,10 +1929,10 @@ public class SQ_GachaRenditionCtrl : BaseSQ
         ModeChange(MODE.ERROR_DIALOG_LOOP);
         SA.m_APIErrorDialogCtrl.OpenErrorDialog(responceCode, (APIErrorDialogCtrl.ERROR_TYPE errorType) =>
         {
-            // After an app version error, the scene returns to m_RecoverMode, which is CLOSE_INIT,
+            // After a common (retry) error, the scene returns to m_RecoverMode, which is CLOSE_INIT,
             // and closes. After an application API error, it stops at ERROR_FINISH. Any other
             // error type leaves the scene in ERROR_DIALOG_LOOP.
-            if (errorType == APIErrorDialogCtrl.ERROR_TYPE.APP_VERSION)
+            if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
             {
                 ModeChange(m_RecoverMode);
             }

@@ -2086,7 +2086,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
         SA.m_APIErrorDialogCtrl.OpenErrorDialog(responceCode,
             (APIErrorDialogCtrl.ERROR_TYPE errorType) =>
             {
-                if (errorType == APIErrorDialogCtrl.ERROR_TYPE.RETRY)
+                if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
                 {
                     // Retry re-enters the last INIT state recorded in m_RecoverMode. Every API
                     // step sets it before calling, so retry repeats only the failed request.

@@ -212,7 +212,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 				break;
 			}
 
-			if ( ItemBoxProxy.m_List.GetStatusCode() == (int)BaseProxy.Status.OTHER_ERROR ){
+			if ( ItemBoxProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR ){
 				HandleError( ItemBoxProxy.m_List.GetErrorCode() );
 				// This is assigned after HandleError opened the dialog. That is only correct
 				// because the dialog callback runs later, not synchronously.
@@ -391,7 +391,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
             if (DropProxy.m_DropLocation.m_callback_task_finish == false) break;
 
             // エラー発生
-            if (DropProxy.m_DropLocation.GetStatusCode() == (int)BaseProxy.Status.OTHER_ERROR)
+            if (DropProxy.m_DropLocation.GetStatusCode() == BaseProxy.STATUS_ERROR)
             {
                 HandleError(DropProxy.m_DropLocation.GetErrorCode());
                 m_RecoverMode = MODE.GET_DROP_LOCATION_INIT;
@@ -737,7 +737,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		//エラーダイアログを開く
 		SA.m_APIErrorDialogCtrl.OpenErrorDialog( responceCode, ( APIErrorDialogCtrl.ERROR_TYPE errorType )=>{
 			//キャンセルした場合
-			if ( errorType == APIErrorDialogCtrl.ERROR_TYPE.CANCEL ){
+			if ( errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON ){
 				ModeChange( m_RecoverMode);
 				return;
 			}

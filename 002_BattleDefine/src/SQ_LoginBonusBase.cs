@@ -359,9 +359,9 @@ public class SQ_LoginBonusBase : MonoBehaviour
                 responceCode,
                 errorType =>
                 {
-                    if (errorType == APIErrorDialogCtrl.ERROR_TYPE.CLOSE)
+                    if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
                     {
-                        // CLOSE goes through ModeChange, which resets the state timer and reports
+                        // COMMON goes through ModeChange, which resets the state timer and reports
                         // the mode. Any other result restores the mode directly and keeps the old
                         // timer.
                         ModeChange(m_RecoverMode);

@@ -233,7 +233,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                     // Left is No and closes the flow. Right is Yes, which closes this dialog
                     // itself and moves on to the second confirmation.
                     SA.m_CommonDialogCtrl.OpenRq(
-                        CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                        CommonDialogCtrl.TYPE_SMALL,
                         internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
                         internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_MESSAGE"),  // メッセージ
                         true,
@@ -263,7 +263,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                     );
 
                     SA.m_CommonDialogCtrl.EnableMessageRichText(true);
-                    SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+                    SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
                     SA.m_CommonDialogCtrl.SetMessageAlignment(TextAnchor.UpperCenter);
 
                     ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_LOOP);
@@ -287,7 +287,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                         }
                         
                         SA.m_CommonDialogCtrl.OpenRq(
-                            CommonDialogCtrl.DIALOG_TYPE.OK,
+                            CommonDialogCtrl.TYPE_SMALL,
                             null,  // タイトル
                             internal_text_mast_Proxy.Get_string("CACHE_CLEAR_CONFIRM_DIALOG_MESSAGE"),  // メッセージ
                             true,
@@ -327,7 +327,7 @@ public class SQ_LogoCtrl : MonoBehaviour
             case MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_LOOP:
                 // The left button image is set again on every frame while the confirm dialog is
                 // up, not once as for the first dialog.
-                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
                 break;
 
@@ -346,7 +346,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                         // This dialog has only a middle OK button. It leads to the same close path
                         // as No.
                         SA.m_CommonDialogCtrl.OpenRq(
-                            CommonDialogCtrl.DIALOG_TYPE.OK,
+                            CommonDialogCtrl.TYPE_SMALL,
                             internal_text_mast_Proxy.Get_string("CACHE_CLEAR_DIALOG_TITLE"),    // タイトル
                             internal_text_mast_Proxy.Get_string("CACHE_CLEAR_RESULT_DIALOG_MESSAGE"),  // メッセージ
                             false, string.Empty, null, // 左側のテキスト
@@ -407,7 +407,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                     else
                     {
                         SA.m_CommonDialogCtrl.OpenRq(
-                            CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                            CommonDialogCtrl.TYPE_SMALL,
                             "권한 사용을 위한 동의",    // タイトル
                             "게임을 플레이하기 위해서는 아래의 권한이 필요합니다.\n\n필수 권한 : 사진, 미디어, 파일 엑세스\n게임 설치, 업데이트 데이터 저장\n\n선택 권한 : 카메라\nAR 카메라 기능 사용",  // メッセージ
                             false, null, null, // 左側のテキスト
@@ -447,7 +447,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                     else
                     {
                         SA.m_CommonDialogCtrl.OpenRq(
-                            CommonDialogCtrl.DIALOG_TYPE.OK,
+                            CommonDialogCtrl.TYPE_SMALL,
                             null,    // タイトル
                             internal_text_mast_Proxy.Get_string("PERMISSION_DESC_MESSAGE"),  // メッセージ
                             false, null, null, // 左側のテキスト
@@ -583,7 +583,7 @@ public class SQ_LogoCtrl : MonoBehaviour
     private void SetupPush()
     {
         SA.m_CommonDialogCtrl.OpenRq(
-                CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                CommonDialogCtrl.TYPE_SMALL,
                 "공지사항 알림",    // タイトル
                 "공지사항 알림(운영 푸쉬 메세지)를 받으시겠습니까?\n\n공지사항 알림은 설정에서 다시 바꾸실 수 있습니다.",  // メッセージ
 
@@ -600,7 +600,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                           if (task.IsCanceled == true)
                           {
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 끄기에 실패하였습니다.",  // メッセージ
                                   false, null, null, // 左側のテキスト
@@ -626,7 +626,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                               SA.m_APILoadingCtrl.CloseRq();
 
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 끄기에 실패하였습니다.",  // メッセージ
                                   false, null, null, // 左側のテキスト
@@ -646,7 +646,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                           else
                           {
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 끄기에 성공하였습니다.\n거부 시간 : " + System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"),  // メッセージ
                                   false, null, null, // 左側のテキスト
@@ -679,7 +679,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                           if (task.IsCanceled == true)
                           {
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 켜기에 실패하였습니다.",  // メッセージ
                                   false, null, null, // 左側のテキスト
@@ -701,7 +701,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                               SA.m_APILoadingCtrl.CloseRq();
 
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 켜기에 실패하였습니다.",  // メッセージ
                                   false, null, null, // 左側のテキスト
@@ -721,7 +721,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                           else
                           {
                               SA.m_CommonDialogCtrl.OpenRq(
-                                  CommonDialogCtrl.DIALOG_TYPE.OK_AND_CANCEL,
+                                  CommonDialogCtrl.TYPE_SMALL,
                                   "공지사항 알림",    // タイトル
                                   "공지사항 알림 켜기에 성공하였습니다.\n허가 시간 : " + System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"),  // メッセージ
                                   false, null, null, // 左側のテキスト

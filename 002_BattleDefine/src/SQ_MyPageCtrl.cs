@@ -418,7 +418,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 		SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
 
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.TYPE.CONFIRM
+			CommonDialogCtrl.TYPE_SMALL
 			, null
 			, text_mast_Proxy.Get_string( "APPLICATION_QUIT_TEXT" )
 			, true
@@ -1121,7 +1121,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 			// dialog stores the current month, so it shows once per month.
 			if(lastLoginMonth != currentMonth){
 				SA.m_CommonDialogCtrl.OpenRq(
-					CommonDialogCtrl.TYPE.CONFIRM
+					CommonDialogCtrl.TYPE_SMALL
 					, null
 					, text_mast_Proxy.Get_string( "UNINSTALL_WARNING_MESSAGE" )
 					, false
@@ -2802,7 +2802,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 		// エラーダイヤログオープン
 		SA.m_APIErrorDialogCtrl.OpenErrorDialog( responceCode, ( APIErrorDialogCtrl.ERROR_TYPE errorType )
 		                                        => {
-			if( APIErrorDialogCtrl.ERROR_TYPE.REQUEST == errorType )
+			if( APIErrorDialogCtrl.ERROR_TYPE.COMMON == errorType )
 			{
 				ModeChange(m_RecoverMode);
 			}
@@ -3490,7 +3490,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 	/// </summary>
 	private void DrawLineLinkWarningDialog(){
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.TYPE.OK
+			CommonDialogCtrl.TYPE_SMALL
 			,text_mast_Proxy.Get_string("LINE_LINK_WARNING_DIALOG_TITLE")
 			, text_mast_Proxy.Get_string( "LINE_LINK_WARNING_DIALOG_MESSAGE" )
 			, false

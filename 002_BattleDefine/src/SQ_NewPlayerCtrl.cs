@@ -735,7 +735,7 @@ public class SQ_NewPlayerCtrl : MonoBehaviour
 		this.ModeChange(MODE.ERROR_DIALOG_LOOP);
 		SA.m_APIErrorDialogCtrl.OpenErrorDialog(currentErrorMessage, delegate(APIErrorDialogCtrl.ERROR_TYPE errorType)
 		{
-			if (errorType == APIErrorDialogCtrl.ERROR_TYPE.RETRY)
+			if (errorType == APIErrorDialogCtrl.ERROR_TYPE.COMMON)
 			{
 				this.ModeChange(recoverMode);
 			}

@@ -1036,7 +1036,7 @@ public class SQ_RequestCtrl : MonoBehaviour
                 // Stops navi voice and animation so they do not play under the dialog.
                 OnCharaMessageCancel();
 
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_TYPE.BASIC_2_BUTTON,
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
                     text_mast_Proxy.Get_string("REQUEST_ABORT_TITLE"),
                     text_mast_Proxy.Get_string("REQUEST_ABORT_DESC"),
                     true,
@@ -1045,7 +1045,7 @@ public class SQ_RequestCtrl : MonoBehaviour
                     true, text_mast_Proxy.Get_string("TEXT_YES"), OnAbortDialogRunButtonClickCallback,
                     true);
 
-                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.LEFT_BUTTON_IMAGE.NO);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
                 ModeChange(MODE.ABORT_DIALOG_OPEN_LOOP);
                 break;
@@ -2626,7 +2626,7 @@ public class SQ_RequestCtrl : MonoBehaviour
 
                 // Asked when gold coins run short. Yes opens the purchase list, and No returns to
                 // input wait.
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_TYPE.BASIC_2_BUTTON,
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
                                      text_mast_Proxy.Get_string("REQUEST_TEXT_SHORT_GOLD_HEAD"),
                                      text_mast_Proxy.Get_string("REQUEST_TEXT_SHORT_GOLD_TITLE"),
                                      true, text_mast_Proxy.Get_string("TEXT_NO"),
@@ -2648,7 +2648,7 @@ public class SQ_RequestCtrl : MonoBehaviour
                                          ModeChange(MODE.SHOP_IAP_DIALOG_INIT);
                                      },
                                      false);
-                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.LEFT_BUTTON_IMAGE.NO);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
                 ModeChange(MODE.SHOP_DIALOG_LOOP);
                 break;
 
@@ -3998,7 +3998,7 @@ public class SQ_RequestCtrl : MonoBehaviour
         }
         string message = string.Format(string_format, return_fee_coin);
 
-        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_TYPE.BASIC_2_BUTTON,
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
                                      text_mast_Proxy.Get_string("TEXT_CONFIRM"),
                                      message,
                                      true, text_mast_Proxy.Get_string("TEXT_NO"),
@@ -4027,7 +4027,7 @@ public class SQ_RequestCtrl : MonoBehaviour
                                          }
                                      },
                                      false);
-        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.LEFT_BUTTON_IMAGE.NO);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
         SA.m_CommonDialogCtrl.EnableMessageRichText(true);
         // The commercial-law button is shown only for gold payments.
         SA.m_CommonDialogCtrl.SetActiveCommercialLawButton(m_TimeReductionCurrency == RequestProxy.CURRENCY_GOLD);

@@ -1886,7 +1886,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 					}
 				}
 				
-				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 					text_mast_Proxy.Get_string("EXCHANGE_DIALOG_DECISION_TITLE"),
 					message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_OK"), 
 					() => { 
@@ -2505,7 +2505,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	private void ShowDialogWithRecover(MODE nextMode)
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_IAP_EXIST_RECOVER_MESSAGE");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("TEXT_CONFIRM"),
 			message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2519,7 +2519,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	private void ShowDialogWithIapShop(Action callbackCancel, Action callbackShop) 
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_NOT_ENOUGH_GOLD_WITH_PURCHASE_ITEM");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_GOLD_BUY_TITLE"),
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
@@ -2539,13 +2539,13 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 			},
 			false, false);
-		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 	}
 	
 	private void ShowDialogOverPurchaseIapAmount (MODE nextMode)
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_BUY_GOLD_OVER_AMOUNT_MESSAGE");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_GOLD_BUY_TITLE"),
 			message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2558,7 +2558,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	
 	private void ShowDialogWithRegisterBirthdayFinish(Action callbackClose) 
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_FINISH_REGISTER_BIRTHDAY_TITLE"),
 			text_mast_Proxy.Get_string("SHOP_FINISH_REGISTER_BIRTHDAY_MESSAGE"), false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2573,7 +2573,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	
 	private void ShowDialogConfirmPurchaseItem (string message, bool isPurchaseGold, Action callbackYes, Action callbackNo) 
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_ITEM_DIALOG_TITLE"),
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
@@ -2593,7 +2593,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 			},
 			false, false);
-		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 		SA.m_CommonDialogCtrl.EnableMessageRichText ( true );
 		SA.m_CommonDialogCtrl.SetActiveCommercialLawButton(isPurchaseGold);
 	}

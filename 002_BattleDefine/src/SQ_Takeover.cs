@@ -508,7 +508,7 @@ public class SQ_Takeover : MonoBehaviour
 					isCorrectVerticalPosition	: true
 				);
 
-				SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.CommonButtonImageType.DEFAULT);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 
 				ModeChange(MODE.TWITTER_UNLINK_CONFIRM_LOOP);
 				break;
@@ -716,7 +716,7 @@ public class SQ_Takeover : MonoBehaviour
 					isCorrectVerticalPosition	: true
 				);
 
-				SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.CommonButtonImageType.DEFAULT);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 
 				ModeChange(MODE.LINE_UNLINK_CONFIRM_LOOP);
 				break;
@@ -962,7 +962,7 @@ public class SQ_Takeover : MonoBehaviour
 					isVisibleCloseButton		: false,
 					dialogRectTransform			: null
 				);
-				SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.CommonButtonImageType.DEFAULT);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 
 				ModeChange(MODE.PASSPHRASE_INPUT_CONFRIM_DIALOG_OPEN_LOOP);
 				break;

@@ -309,7 +309,7 @@ public class SoundManagerCtrl : MonoBehaviour
         SA.m_Adx2Manager.UnloadSoundData(category, sourceName);
     }
 
-    public void LoadAsync(Adx2Const.CATEGORY category, string sourceName, string acbFilePath, string awbFilePath, bool isInternal, Action onLoadComplete = null)
+    public void LoadAsync(Adx2Const.CATEGORY category, string sourceName, string acbFilePath, string awbFilePath, bool isInternal = false, Action onLoadComplete = null)
     {
         m_IsLoading = true;
         SA.m_Adx2Manager.LoadSoundDataAsync(category, sourceName, acbFilePath, awbFilePath, isInternal);
@@ -446,7 +446,7 @@ public class SoundManagerCtrl : MonoBehaviour
     #endregion
 
     #region SE
-    public void PlaySE(string key, float volume, float pitch)
+    public void PlaySE(string key, float volume = 1.0f, float pitch = 1.0f)
     {
         PlaySE(key, volume, pitch, Camera.main.transform.position);
     }
@@ -539,7 +539,7 @@ public class SoundManagerCtrl : MonoBehaviour
 
     #region VOICE
 
-    public void PlayVoice(string key, float volume, float pitch)
+    public void PlayVoice(string key, float volume = 1.0f, float pitch = 1.0f)
     {
         PlayVoice(key, volume, pitch, Camera.main.transform.position);
     }
