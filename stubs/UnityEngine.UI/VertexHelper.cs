@@ -1,17 +1,5 @@
-// Stand-in for UnityEngine.UI.VertexHelper and UnityEngine.UIVertex (Unity UI): a graphic's mesh as plain lists of vertices and triangle indices.
+// Stand-in for UnityEngine.UI.VertexHelper (Unity UI): a graphic's mesh as plain lists of vertices and triangle indices.
 using System.Collections.Generic;
-
-namespace UnityEngine
-{
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
-
-        public static readonly UIVertex simpleVert = new UIVertex { position = Vector3.zero, color = new Color32(255, 255, 255, 255), uv0 = Vector2.zero };
-    }
-}
 
 namespace UnityEngine.UI
 {

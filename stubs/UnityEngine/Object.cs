@@ -30,7 +30,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && IsNull(this);
         public override int GetHashCode() => m_InstanceID;
-        public override string ToString() => m_Name + " (" + GetType().FullName + ")";
+        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
@@ -38,7 +38,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
         public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);

@@ -12,6 +12,7 @@ namespace UnityEngine.StandIn
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         const int MaxDepth = 2;
         [ThreadStatic] static int s_Depth;
+        internal static int CurrentDepth => s_Depth;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly s_Own = typeof(Object).Assembly;
 
@@ -56,11 +57,13 @@ namespace UnityEngine.StandIn
 
         internal static void FillPlaceholders(Component c)
         {
-            if (c == null || c.m_Destroyed || s_Depth >= MaxDepth) return;
-            s_Depth++;
+            int depth = Math.Max(s_Depth, c == null ? 0 : c.m_PlaceholderDepth);
+            if (c == null || c.m_Destroyed || depth >= MaxDepth) return;
+            int saved = s_Depth;
+            s_Depth = depth + 1;
             try { Fill(c, c, 0); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { s_Depth--; }
+            finally { s_Depth = saved; }
         }
 
         static void Fill(object target, Component host, int nest)
@@ -110,13 +113,13 @@ namespace UnityEngine.StandIn
             if (t.Assembly == s_Own || t.BaseType == null) CopyAll(from, to, t, map);
             else
             {
-                for (Type b = t; b != null && b.Assembly != s_Own; b = b.BaseType) { }
                 for (Type b = t; b != null; b = b.BaseType) if (b.Assembly == s_Own) { CopyAll(from, to, b, map); break; }
                 foreach (FieldInfo f in Fields(t)) f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, 0));
             }
         }
 
-        // A stand-in's own state (e.g. a renderer's colour) is copied field by field, the object bookkeeping left out.
+        // A stand-in's own state (e.g. a text's string and colour) is copied field by field, the object bookkeeping left out;
+        // an event or other object it holds is made afresh (runtime listeners are not copied, as in Unity).
         static void CopyAll(object from, object to, Type type, Dictionary<Object, Object> map)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(Transform); t = t.BaseType)
@@ -124,8 +127,10 @@ namespace UnityEngine.StandIn
                 {
                     if (f.IsInitOnly || f.IsLiteral) continue;
                     object v = f.GetValue(from);
-                    if (v is Object o && map.TryGetValue(o, out Object m)) v = m;
-                    f.SetValue(to, v);
+                    if (v == null || v is string || v is Delegate || v.GetType().IsValueType) { if (!(v is Delegate)) f.SetValue(to, v); continue; }
+                    if (v is Object || v is Array || (v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)))
+                    { f.SetValue(to, CopyValue(v, f.FieldType, map, 0)); continue; }
+                    if (v.GetType().IsSerializable) f.SetValue(to, v.GetType().Assembly == s_Own ? New(v.GetType()) : CopyValue(v, f.FieldType, map, 0));
                 }
         }
 
