@@ -18,12 +18,12 @@ namespace BattleDefineStart
         public const string FirstScene = "SQ_Intro";
 
         /// <summary>
-        /// The objects the first scene holds: the resident managers that register themselves in SA in their Awake,
-        /// kept across scenes.
+        /// The objects the first scene holds: the sound library's initializer and atom, then the resident managers
+        /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
         public static readonly string[] ResidentManagers =
         {
-            "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
+            "CriWareInitializer", "CriAtom", "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
             "TipLoadingCtrl", "CommonDialogCtrl", "APIErrorDialogCtrl", "AssetBundleManager", "ServerResourceManager",
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
             "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "TutorialManager", "HadoopLogManager",
@@ -31,6 +31,7 @@ namespace BattleDefineStart
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
+        static readonly Assembly s_Libraries = typeof(UnityEngine.Object).Assembly;
 
         /// <summary>The data folder shipped beside the start.</summary>
         public static string DefaultDataPath => Path.Combine(AppContext.BaseDirectory, "Data");
@@ -80,7 +81,7 @@ namespace BattleDefineStart
             return list.Values;
         }
 
-        static Type GameType(string name) => s_Game.GetType(name, false);
+        static Type GameType(string name) => s_Game.GetType(name, false) ?? s_Libraries.GetType(name, false);
 
         /// <summary>Clicks the active object of that name, as a touch does.</summary>
         public static bool Tap(string name)
