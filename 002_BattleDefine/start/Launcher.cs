@@ -43,7 +43,11 @@ namespace BattleDefineStart
         public static void Setup(string dataPath)
         {
             Engine.DataPath = dataPath;
-            SceneManager.activeSceneChanged += (from, to) => Console.WriteLine("[scene] " + to.name);
+            SceneManager.activeSceneChanged += (from, to) =>
+            {
+                ActiveScene = to.name;
+                Console.WriteLine("[scene] " + to.name);
+            };
 
             GameObject resident = new GameObject("Resident");
             UnityEngine.Object.DontDestroyOnLoad(resident);
@@ -90,6 +94,7 @@ namespace BattleDefineStart
             return go != null && StandInInput.Tap(go);
         }
 
-        public static string ActiveScene => SceneManager.GetActiveScene().name;
+        /// <summary>The scene the stand-in last made active.</summary>
+        public static string ActiveScene { get; private set; }
     }
 }
