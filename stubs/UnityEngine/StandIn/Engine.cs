@@ -221,7 +221,7 @@ namespace UnityEngine.StandIn
             Scene old = new Scene(s_Active.Handle);
             if (r.Mode == LoadSceneMode.Single)
             {
-                foreach (SceneData s in s_Scenes.ToArray()) Unload(s);
+                foreach (SceneData s in s_Scenes.ToArray()) Unload(s, false);
             }
             var data = new SceneData { Handle = s_NextHandle++, Name = r.Name, BuildIndex = s_SceneNames.IndexOf(r.Name) };
             s_Scenes.Add(data);
@@ -242,14 +242,16 @@ namespace UnityEngine.StandIn
             if (r.Mode == LoadSceneMode.Single) SceneManager.RaiseActiveSceneChanged(old, new Scene(data.Handle));
         }
 
-        internal static void Unload(SceneData s)
+        internal static void Unload(SceneData s) => Unload(s, true);
+
+        static void Unload(SceneData s, bool keepOne)
         {
             foreach (GameObject root in s.Roots.ToArray()) DestroyNow(root);
             s.Roots.Clear();
             s.Loaded = false;
             s_Scenes.Remove(s);
             if (s_Active == s) s_Active = s_Scenes.Count > 0 ? s_Scenes[0] : null;
-            if (s_Active == null)
+            if (s_Active == null && keepOne)
             {
                 // Unity always has a scene; an empty one stands in until the next load
                 s_Active = new SceneData { Handle = s_NextHandle++, Name = "", BuildIndex = -1 };
