@@ -15,7 +15,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
         public void ResetTrigger(string name) => m_Params.Remove(StringToHash(name));
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
-        public bool GetBool(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is bool b && b;
         public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => m_Params[id] = value;
         public static int StringToHash(string name)
@@ -23,10 +22,8 @@ namespace UnityEngine
             unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
         }
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
-        public float GetFloat(string name) => m_Params.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         // a state lasts one second of animator time from where it is started
         public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
         public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
@@ -40,7 +37,6 @@ namespace UnityEngine
             if (!m_Layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo(0, 0f);
             return new AnimatorStateInfo(s.state, (Time.time - s.start) * speed);
         }
-        public void Update(float deltaTime) { }
     }
 
     public struct AnimatorStateInfo
@@ -51,7 +47,6 @@ namespace UnityEngine
         // a name may come with its layer ("Base Layer.Idle")
         public bool IsName(string name) => m_Hash != 0 && (Animator.StringToHash(name) == m_Hash || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == m_Hash);
         public float normalizedTime => m_Time;
-        public float length => 1f;
         public int fullPathHash => m_Hash;
     }
 

@@ -48,7 +48,6 @@ namespace UnityEngine
         public bool isDone => m_Done;
         public float progress => m_Done ? 1f : m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Finish()
         {

@@ -70,32 +70,20 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() => Hierarchy.Collect<T>(this, false, true, false).ToArray();
-        public Component[] GetComponents(Type type) => Hierarchy.Collect(this, type, false, true, false).ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var l = Hierarchy.Collect<T>(this, true, includeInactive, true); return l.Count > 0 ? l[0] : default; }
-        public Component GetComponentInChildren(Type type) { var l = Hierarchy.Collect(this, type, true, false, true); return l.Count > 0 ? l[0] : null; }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Collect<T>(this, true, includeInactive, false).ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Hierarchy.Collect(this, type, true, includeInactive, false).ToArray();
         public T GetComponentInParent<T>() => (T)(object)Hierarchy.InParent(this, typeof(T));
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Messages.Send(this, methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => Messages.Send(this, methodName, null, options);
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             foreach (Transform t in Hierarchy.Subtree(m_Transform)) if (t.gameObject.activeInHierarchy) Messages.Send(t.gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
         public static GameObject Find(string name) => Hierarchy.FindGameObject(name);
-        public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllGameObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-            return list.ToArray();
-        }
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_OnEnableCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
@@ -18,16 +17,12 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
-        public void StopCoroutine(string methodName) => Scheduler.Stop(this, methodName);
         public void StopAllCoroutines() => Scheduler.StopAll(this);
 
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public struct LayerMask

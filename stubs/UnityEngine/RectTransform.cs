@@ -7,8 +7,6 @@ namespace UnityEngine
 
         internal RectTransform() { }
 
-        public enum Axis { Horizontal, Vertical }
-
         Rect ParentRect => m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
         // the point in the parent's space that anchoredPosition is measured from
         Vector2 AnchorReference
@@ -69,7 +67,6 @@ namespace UnityEngine
                 anchoredPosition = a + Vector2.Scale(d, m_Pivot);
             }
         }
-
 
     }
 

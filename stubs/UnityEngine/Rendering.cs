@@ -29,7 +29,6 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -142,15 +141,12 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; foreach (var p in source.m_Props) m_Props[p.Key] = p.Value; name = source.name; }
         internal Material() { }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public void SetFloat(string n, float v) => m_Props[n] = v;
         public float GetFloat(string n) => m_Props.TryGetValue(n, out object v) && v is float f ? f : 0f;
-        public void SetInt(string n, int v) => m_Props[n] = (float)v;
-        public int GetInt(string n) => (int)GetFloat(n);
         public void SetColor(string n, Color v) { if (n == "_Color") color = v; else m_Props[n] = v; }
         public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
         public void SetTexture(string n, Texture v) { if (n == "_MainTex") mainTexture = v; else m_Props[n] = v; }
@@ -253,7 +249,6 @@ namespace UnityEngine
     {
         public static event Action<Font> textureRebuilt;
         internal static void RaiseTextureRebuilt(Font f) => textureRebuilt?.Invoke(f);
-        public int fontSize { get; set; } = 14;
     }
 
     public sealed class Canvas : Behaviour
@@ -278,9 +273,7 @@ namespace UnityEngine
     {
         Color m_Color = Color.white;
         public void SetColor(Color color) => m_Color = color;
-        public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Color.a = alpha;
-        public float GetAlpha() => m_Color.a;
     }
 
     public struct UIVertex
@@ -295,13 +288,10 @@ namespace UnityEngine
     public class RectOffset
     {
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
         public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
     }
 
     public static class QualitySettings

@@ -13,16 +13,12 @@ namespace UnityEngine
             Console.Out.Flush();
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
-        public static void LogWarning(object message, Object context) => Write("Warning", message);
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
         public static void LogError(object message) => Write("Error", message);
-        public static void LogError(object message, Object context) => Write("Error", message);
         public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception", exception);
-        public static void LogException(Exception exception, Object context) => Write("Exception", exception);
     }
 
     public static class Time
@@ -113,7 +109,6 @@ namespace UnityEngine
     {
         public static string deviceUniqueIdentifier => "standin-device";
         public static string deviceModel => "Desktop";
-        public static string deviceName => Environment.MachineName;
         public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => Environment.OSVersion.ToString();
     }

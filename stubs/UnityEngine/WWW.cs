@@ -34,14 +34,12 @@ namespace UnityEngine
             m_Bytes = File.ReadAllBytes(path);
         }
 
-        public string url => m_Url;
         public override bool keepWaiting => false;
         public bool isDone => true;
         public float progress => 1f;
         public string error => m_Error;
         public byte[] bytes => m_Bytes ?? new byte[0];
         public int size => m_Bytes?.Length ?? 0;
-        public string text => m_Bytes == null ? "" : Encoding.UTF8.GetString(m_Bytes);
         public AssetBundle assetBundle
         {
             get
@@ -57,6 +55,5 @@ namespace UnityEngine
     {
         readonly Dictionary<string, string> m_Fields = new Dictionary<string, string>();
         public void AddField(string fieldName, string value) => m_Fields[fieldName] = value;
-        public void AddField(string fieldName, int i) => m_Fields[fieldName] = i.ToString();
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine.Networking
         public UnityWebRequest(string url) { m_Url = url; }
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
 
-        public string url => m_Url;
         public DownloadHandler downloadHandler { get; set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
@@ -52,7 +51,6 @@ namespace UnityEngine.Networking
         protected internal virtual void CompleteContent() { }
         protected internal virtual void ReceiveContentLength(int contentLength) { }
         public virtual byte[] data => null;
-        public virtual string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
         public virtual void Dispose() { }
     }
 
@@ -65,7 +63,6 @@ namespace UnityEngine.Networking
 
     public class DownloadHandlerScript : DownloadHandler
     {
-        public DownloadHandlerScript() { }
         public DownloadHandlerScript(byte[] preallocatedBuffer) { }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
         Engine.SceneData Data => Engine.Data(m_Handle);
         public string name => Data?.Name;
-        public int buildIndex => Data?.BuildIndex ?? -1;
-        public bool isLoaded => Data != null && Data.Loaded;
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override bool Equals(object o) => o is Scene s && s.m_Handle == m_Handle;
@@ -33,9 +31,7 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => Engine.s_Scenes.Count;
 
         // The load completes at the end of the frame, as in Unity.
-        public static void LoadScene(string sceneName) => Engine.QueueLoad(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(Engine.SceneName(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.QueueLoad(sceneName, mode);
 
         public static bool UnloadScene(string sceneName)

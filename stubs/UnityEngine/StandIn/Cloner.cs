@@ -27,6 +27,7 @@ namespace UnityEngine.StandIn
                     if (pair.Key is Component from && !(from is Transform)) Serialized.CopyComponent(from, (Component)pair.Value, map);
                 Engine.AddRoot(root);
                 if (parent != null) root.transform.SetParent(parent, worldPositionStays);
+                if (parent == null || worldPositionStays) { root.transform.position = srcGo.transform.position; root.transform.rotation = srcGo.transform.rotation; }
                 if (at.HasValue) { root.transform.position = at.Value.pos; root.transform.rotation = at.Value.rot; }
                 foreach (var pair in map)
                     if (pair.Value is Component c && !(c is Transform)) Serialized.FillPlaceholders(c);
