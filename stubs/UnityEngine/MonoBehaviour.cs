@@ -17,6 +17,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
+        public void StopCoroutine(string methodName) => Scheduler.Stop(this, methodName);
         public void StopAllCoroutines() => Scheduler.StopAll(this);
 
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);
