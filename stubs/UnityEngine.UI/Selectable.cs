@@ -32,6 +32,12 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
+        // Makes this the selected object, as the event system does.
+        public virtual void Select()
+        {
+            OnSelect(new BaseEventData());
+        }
+
         // A press selects the object.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
