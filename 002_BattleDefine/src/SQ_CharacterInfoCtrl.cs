@@ -316,7 +316,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                         break;
                     }
 
-                    if (CharaProxy.m_List.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                    if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_List.GetErrorCode());
                         // HandleError takes over the flow, and recoverMode is where the retry
@@ -357,7 +357,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-                    if (ItemBoxProxy.m_List.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                    if (ItemBoxProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(ItemBoxProxy.m_List.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.GET_ITEMLIST_API_INIT;
@@ -398,7 +398,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-                    if (CharaProxy.m_Visit.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                    if (CharaProxy.m_Visit.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_Visit.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.VISIT_API_INIT;
@@ -585,7 +585,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     // error.
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    if (CharaProxy.m_Gifting.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                    if (CharaProxy.m_Gifting.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         // On failure the screen returns to input wait instead of retrying the
                         // gift.
@@ -625,7 +625,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
 
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                    if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_MaxGiftCnt.GetErrorCode());
@@ -1012,7 +1012,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 if (!MemberProxy.m_TutorialProgress.m_callback_task_finish) return;
 
                 SA.m_APILoadingCtrl.CloseRq();
-                if (MemberProxy.m_TutorialProgress.GetStatusCode() == STATUS_CODE.PARAMERER_ERROR)
+                if (MemberProxy.m_TutorialProgress.GetStatusCode() == BaseProxy.STATUS_ERROR)
                 {
                     m_CharacterInfo_Common.HandleError(MemberProxy.m_TutorialProgress.GetErrorCode());
                     m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.TUTORIAL_PROGRESS_API_INIT;

@@ -232,7 +232,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.CHARA_LIST_API_LOOP:
 			if (CharaProxy.m_List.m_callback_task_finish)
 			{
-				if (CharaProxy.m_List.GetStatusCode() == Constant.STATUS_CODE.ERROR ) {
+				if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
 					HandleError(CharaProxy.m_List.GetErrorCode());
 				}
 				else {
@@ -254,7 +254,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_List.m_callback_task_finish )
 			{
-				if( PartyProxy.m_List.GetStatusCode() == Constant.STATUS_CODE.ERROR )	{
+				if( PartyProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
 					HandleError( PartyProxy.m_List.GetErrorCode() );
 				}
 				else {
@@ -305,7 +305,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_SetParty.m_callback_task_finish )
 			{
-				if( PartyProxy.m_SetParty.GetStatusCode() == Constant.STATUS_CODE.ERROR )	{
+				if( PartyProxy.m_SetParty.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
 					HandleError( PartyProxy.m_SetParty.GetErrorCode() );
 				}
 				else {
@@ -331,7 +331,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.PARTY_SET_DEFAULT_API_LOOP:
 
 			if( PartyProxy.m_SetDefault.m_callback_task_finish ) {
-				if( PartyProxy.m_SetDefault.GetStatusCode() == Constant.STATUS_CODE.ERROR ) {
+				if( PartyProxy.m_SetDefault.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
 					HandleError( PartyProxy.m_SetDefault.GetErrorCode() );
 				}
 				else {
