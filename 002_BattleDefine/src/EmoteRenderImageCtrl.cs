@@ -435,7 +435,7 @@ public partial class EmoteRenderImageCtrl : MonoBehaviour, IPointerClickHandler,
     /// <param name="moveVector">移動方向ベクトル</param>
     public void Move(Vector2 moveVector)
     {
-        // Bounds come from a member of another part of this class; they are used only in overlay
+        // Bounds of the image on screen; they are used only in overlay
         // mode.
         Vector2 wallMax = new Vector2();
         Vector2 wallMin = new Vector2();
