@@ -201,7 +201,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 								 internal_text_mast_Proxy.Get_string("TEXT_APP_STORE"), okCallback,
 								 sOption);
 
-				SA.m_CommonDialogCtrl.SetLeftButtonImage(PapeImage.NONE);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 				return true;
 
 			case ERROR_CODE_PLAY_TIME_RESTRICTION:
@@ -553,8 +553,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 		                                       {
 			                                       //リトライできないエラーなので、エラーダイアログを閉じる
 			                                       SA.m_CommonDialogCtrl.CloseRq ( ) ;
-			                                       SA.m_SoundManagerCtrl.PlayCommonSE ( SoundManagerCtrl.SoundCommon
-			                                                                                             .DIALOG_CLOSE ) ;
+			                                       SA.m_SoundManagerCtrl.PlayCommonSE ( SoundManagerCtrl.COMMON_SE_CLOSE ) ;
 			                                       callbackError ( ERROR_TYPE.SECURELIB ) ;
 		                                       }
 		                                       , false, string.Empty, null

@@ -146,7 +146,7 @@ public class Adx2Installer : MonoBehaviour
 	/// <param name="callbackFinished">ダウンロードするファイルリストを作成終了のコールバック</param>
 	/// <returns></returns>
 	public IEnumerator CoCheckFiles (Action<string> callbackOnError, Action callbackFinished) {
-		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.LoadModeEnum.DOWNLOAD)
+		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.enLoadMode.SERVER_ASSETBUNDLE)
 		{
 			callbackFinished();
 			yield break;
@@ -187,7 +187,7 @@ public class Adx2Installer : MonoBehaviour
 		m_BaseDebug.LogFormat("<Adx2Installer> インストールを開始します(リモート：{0})", m_BaseRemoteURL);
 
 		// アセットバンドルの機能が無効なら中断
-		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.LoadModeEnum.DOWNLOAD)
+		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.enLoadMode.SERVER_ASSETBUNDLE)
 		{
 			m_BaseDebug.Log("<Adx2Installer> インストール機能をスキップします");
 			m_CurrentInstallCount = 1;
@@ -390,7 +390,7 @@ public class Adx2Installer : MonoBehaviour
 			remoteUrl += "/";
 		}
 
-		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.LoadModeEnum.DOWNLOAD)
+		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.enLoadMode.SERVER_ASSETBUNDLE)
 		{
 			callbackFinished();
 			yield break;
@@ -431,7 +431,7 @@ public class Adx2Installer : MonoBehaviour
 		m_BaseDebug.LogFormat("<Adx2Installer> インストールを開始します(リモート：{0})", remoteUrl);
 
 		// アセットバンドルの機能が無効なら中断
-		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.LoadModeEnum.DOWNLOAD)
+		if (SA.m_AssetBundleManager.LoadMode != AssetBundleManager.enLoadMode.SERVER_ASSETBUNDLE)
 		{
 			m_BaseDebug.Log("<Adx2Installer> インストール機能をスキップします");
 			m_CurrentInstallCount = 1;

@@ -55,7 +55,7 @@ public class Adx2Manager : MonoBehaviour
 
 		// Local mode installs downloaded files to the device install path, while any other mode
 		// reads them from a folder beside the project's Assets folder.
-		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ELoadMode.Local)
+		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET)
 		{
 			m_ExternalSoundDataPath = Adx2Const.GetLocalInstallPath();
 			
@@ -183,7 +183,7 @@ public class Adx2Manager : MonoBehaviour
 		//ローカルロードの場合はファイルインストールを行う。
 		//この処理を行わないと、データがまだ未ダウンロードの場合、
 		//ダウンロード完了を待ってから処理を行うことが出来ない。
-		if(isInternalSound == false && SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ELoadMode.Local)
+		if(isInternalSound == false && SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET)
 		{
 			//acbのインストール
 			if(StringExtension.IsNullOrNullStringOrEmpty(acbFilePath) == false && File.Exists(acbFilePath) == false)
@@ -650,7 +650,7 @@ public class Adx2Manager : MonoBehaviour
 	/// <param name="path">パス</param>
 	public void DeleteFile(string path)
 	{
-		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ELoadMode.Local)
+		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET)
 		{
 			//フルパスを作る
 			string delete_file_path = m_ExternalSoundDataPath + path;
@@ -667,7 +667,7 @@ public class Adx2Manager : MonoBehaviour
 	/// </summary>
 	public void DeleteAllAdvFiles()
 	{
-		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ELoadMode.Local)
+		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET)
 		{
 			//ADVサウンドがあるフォルダのパスを作成
 			string path = Path.Combine(Adx2Const.EXTERNAL_SOUND_FOLDER_NAME, Adx2Const.ADV_SOUND_FOLDER_NAME);
@@ -689,7 +689,7 @@ public class Adx2Manager : MonoBehaviour
 	/// <returns>ADX2ファイル群のインストールパス</returns>
 	public string GetExteranalSoundInstallPath(string folderPath)
 	{
-		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ELoadMode.Local)
+		if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET)
 		{
 			return Adx2Const.EXTERNAL_SOUND_FOLDER_NAME + "/" + folderPath;
 		}

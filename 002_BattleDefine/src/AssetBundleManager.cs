@@ -1325,7 +1325,7 @@ public class AssetBundleManager : MonoBehaviour
 
 
 				if (m_cABFList_Server_Cur != null) {
-					string tCurServerJsonFileData = JsonUtility.ToJson (m_cABFList_Server_Cur, true);
+					tCurServerJsonFileData = JsonUtility.ToJson (m_cABFList_Server_Cur, true);
 					mfSaveAssetBundleListJsonToLocal (tCurServerJsonFileData, AssetBundleConst.enUpdateType.NEW,m_sChkTmpABFListName);
 				}
 

@@ -68,7 +68,7 @@ public class AwardBannerTypeContentCtrl : MonoBehaviour {
             m_IconCtrl = SA.m_ItemIconPoolCtrl.Request(m_IconParent);
         }
         m_IconCtrl.Initialize(
-                (int)IconType.TYPE.AWARD, // 決め打ち
+                cItemIconController.TYPE_AWARD, // 決め打ち
                 award.award_id, 
                 OnFinishedIconLoadCallback,
                 RarityType.N,

@@ -42,7 +42,7 @@ public class AwardContentCtrl : MonoBehaviour {
             m_PoolIconCtrl = SA.m_ItemIconPoolCtrl.Request( m_PoolIconParent );
         }
         m_PoolIconCtrl.Initialize(
-            (int)IconType.TYPE.AWARD,
+            cItemIconController.TYPE_AWARD,
             award.award_id,
             OnFinishedLoadAwardIcon,
             RarityType.N,

@@ -136,7 +136,7 @@ public class AwardInfoDialogCtrl : BaseDialogCtrl
             m_IconCtrl = SA.m_ItemIconPoolCtrl.Request( m_IconTransform );
         }
         m_IconCtrl.Initialize(
-                (int)IconType.TYPE.AWARD,
+                cItemIconController.TYPE_AWARD,
                 award.award_id, 
                 OnFinishedLoadIconImageCallback,
                 RarityType.N,

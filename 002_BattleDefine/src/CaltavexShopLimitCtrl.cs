@@ -52,10 +52,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_HalfMonthBoostButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "14일 정액제 구매", "구매 즉시 [금화 400개]가 지급되며\n구매한 날 포함 14일 동안 매일 접속하면 [휘앵석 25개]가 지급됩니다.\n\n※ 접속하지 않은 날은 휘앵석을 받을 수 없습니다.\n※ 정액제 적용이 끝난 이후에 재구매할 수 있습니다.\n\n[14일 정액제] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "14일 정액제 구매", "구매 즉시 [금화 400개]가 지급되며\n구매한 날 포함 14일 동안 매일 접속하면 [휘앵석 25개]가 지급됩니다.\n\n※ 접속하지 않은 날은 휘앵석을 받을 수 없습니다.\n※ 정액제 적용이 끝난 이후에 재구매할 수 있습니다.\n\n[14일 정액제] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     // Product index 7 is the boost; the grant and button lock run only inside the
@@ -86,10 +86,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_MonthLimitButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "금화 보너스 패키지 구매", "구매 즉시 [금화 6000개]가 지급됩니다.\n\n※ 금화 보너스 패키지는 매월 1회까지 구매할 수 있습니다.\n※ 매월 1일 오전 4시에 구매 횟수가 초기화됩니다.\n\n[금화 보너스 패키지] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "금화 보너스 패키지 구매", "구매 즉시 [금화 6000개]가 지급됩니다.\n\n※ 금화 보너스 패키지는 매월 1회까지 구매할 수 있습니다.\n※ 매월 1일 오전 4시에 구매 횟수가 초기화됩니다.\n\n[금화 보너스 패키지] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     // Product index 8; the button is locked right away without asking the server
@@ -114,10 +114,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_MitamaButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "극 미타마 패키지 구매", "구매 즉시 [금화 1800개]가 지급되며\n선물함으로[극 미타마 1개]가 지급됩니다.\n\n※ 극 미타마 패키지는 매월 1회까지 구매할 수 있습니다.\n※ 매월 1일 오전 4시에 구매 횟수가 초기화됩니다.\n\n[극 미타마 패키지] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "극 미타마 패키지 구매", "구매 즉시 [금화 1800개]가 지급되며\n선물함으로[극 미타마 1개]가 지급됩니다.\n\n※ 극 미타마 패키지는 매월 1회까지 구매할 수 있습니다.\n※ 매월 1일 오전 4시에 구매 횟수가 초기화됩니다.\n\n[극 미타마 패키지] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     m_purchaser.OnBtnPurchaseClicked(10, delegate (int coin)
@@ -141,10 +141,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_LimitButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "부임 기념 패키지 구매", "구매 즉시 [금화 5100개]가 지급되며\n선물함으로[부임 기념 소집서 1개]가 지급됩니다.\n\n※ [부임 기념 소집서]는 교환소에서 UR, SR 미츠루기와 교환할 수 있는 아이템입니다.\n※ 부임 기념 패키지는 계정당 1회만 구매할 수 있습니다.\n\n[부임 기념 패키지] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "부임 기념 패키지 구매", "구매 즉시 [금화 5100개]가 지급되며\n선물함으로[부임 기념 소집서 1개]가 지급됩니다.\n\n※ [부임 기념 소집서]는 교환소에서 UR, SR 미츠루기와 교환할 수 있는 아이템입니다.\n※ 부임 기념 패키지는 계정당 1회만 구매할 수 있습니다.\n\n[부임 기념 패키지] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     // Product index 9; locking here keeps a second purchase from starting before
@@ -168,10 +168,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_OnceGoldLimitButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "백화요란 패키지 구매", "구매 즉시 [금화 6100개]가 지급됩니다.\n\n※ 백화요란 패키지는 1회만 구매할 수 있습니다.\n\n[백화요란 패키지] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "백화요란 패키지 구매", "구매 즉시 [금화 6100개]가 지급됩니다.\n\n※ 백화요란 패키지는 1회만 구매할 수 있습니다.\n\n[백화요란 패키지] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     // Product index 11.
@@ -194,10 +194,10 @@ public class CaltavexShopLimitCtrl : MonoBehaviour
             m_StartPackageButton.activeButton(delegate
             {
                 SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "초보자 패키지 구매", "구매 즉시 [금화 1050개]가 지급되며\n선물함으로 [죠이즈미 마사무네 2명],[쿠와나 고우 2명],[고오 요시미츠 2명]이 지급됩니다.\n\n※ 초보자 패키지는 1회만 구매할 수 있습니다.\n* 이미 미츠루기를 보유하고 있다면, 미타마로 지급됩니다.\n\n[초보자 패키지] 상품을 구매하시겠습니까?", is_close_button_happen: true, "아니요", delegate
+                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "초보자 패키지 구매", "구매 즉시 [금화 1050개]가 지급되며\n선물함으로 [죠이즈미 마사무네 2명],[쿠와나 고우 2명],[고오 요시미츠 2명]이 지급됩니다.\n\n※ 초보자 패키지는 1회만 구매할 수 있습니다.\n* 이미 미츠루기를 보유하고 있다면, 미타마로 지급됩니다.\n\n[초보자 패키지] 상품을 구매하시겠습니까?", true, "아니요", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
-                }, is_close2_button_happen: false, null, null, is_YES: true, "예", delegate
+                }, false, null, null, true, "예", delegate
                 {
                     SA.m_CommonDialogCtrl.CloseRq();
                     // Product index 12.

@@ -190,7 +190,7 @@ public class CharacterReviseCarouselScroll : MonoBehaviour
 		}
 
 		// スクロールセレクターの初期化
-		m_ScrollSelector.Init( m_Contents.Count, 1, m_ArrowLeftButton, m_ArrowRightButton, offsetL: 0, offsetR: 0 );
+		m_ScrollSelector.Init( m_Contents.Count, 1, m_ArrowLeftButton, m_ArrowRightButton, 0, 0 );
 
 		// ページャーの初期化
 		if( m_PagerCtrl == null )
@@ -277,7 +277,7 @@ public class CharacterReviseCarouselScroll : MonoBehaviour
 			m_ScrollSelector.Init( m_Contents.Count, 1, m_ArrowLeftButton, m_ArrowRightButton, specialSheetIndex - 1,
 				0 );
 			m_ScrollSelector.SetSrcHIndex();
-			m_ScrollSelector.OnHorizontalNext( isAnimation: false );
+			m_ScrollSelector.OnHorizontalNext( false );
 		}
 	}
 

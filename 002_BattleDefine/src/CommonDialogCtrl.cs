@@ -286,7 +286,7 @@ public class CommonDialogCtrl : MonoBehaviour
 	    int a_Type, string a_Title, string a_Message,
 		bool a_L_Active, string a_L_Label, System.Action a_L_Callback,
 		bool a_C_Active, string a_C_Label, System.Action a_C_Callback,
-		bool a_R_Active, string a_R_Label, System.Action a_R_Callback,
+		bool a_R_Active = false, string a_R_Label = null, System.Action a_R_Callback = null,
         bool   isOpenedByUser    = false,
         bool   needsPlayOpenSE   = true,
 	    AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal,

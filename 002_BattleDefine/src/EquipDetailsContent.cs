@@ -80,7 +80,7 @@ public class EquipDetailsContent : MonoBehaviour
 			m_EquipIconCtrl = SA.m_ItemIconPoolCtrl.Request(m_EquipIconParent);
 		}
 		m_EquipIconCtrl.Initialize(
-			(int)cItemIconController.IconType.Equip,
+			cItemIconController.TYPE_ACCESSORY_EQUIP,
 			VO.accessory_id,
 			null,
 			(RarityType)VO.rarity,

@@ -76,19 +76,19 @@ public class GachaEquipContentCtrl : BaseGachaInfoContent {
 		// m_IsLoadCompleted becomes true only from this callback, so loading counts as finished
 		// only after the icon reports back.
 		m_Icon.Initialize (
-			itemType: 2,
-			id: equipVo.accessory_id,
-			initEndCB: () => {
+			a_ItemType: 2,
+			a_ItemId: equipVo.accessory_id,
+			a_LoadCompleteCallback: () => {
 				// 読み込み完了
 				m_IsLoadCompleted = true;
 			},
-			rarity: (RarityType)equipVo.rarity,
-			element: (Element)equipVo.element_type,
-			character: CharacterType.UNDEFINED,
-			skillType: CharacterStatusType.None,
-			useglobalNoneMary: string.Empty,
-			spineSpriteKey: "normal",
-			isOpenWindow: false
+			a_Rarity: (RarityType)equipVo.rarity,
+			a_Element: (Element)equipVo.element_type,
+			a_CharaType: CharacterType.UNDEFINED,
+			a_CharaStatusType: CharacterStatusType.None,
+			a_CharaName: string.Empty,
+			a_CharaConditionStatus: "normal",
+			a_IsLoginBonus: false
 		);
 		m_Icon.transform.SetLocalScale (ICON_SCALE, ICON_SCALE, ICON_SCALE);
 

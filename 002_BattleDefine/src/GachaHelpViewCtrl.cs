@@ -276,7 +276,7 @@ public class GachaHelpViewCtrl : MonoBehaviour, IInfiniteScrollSetup {
 			m_IsSetupInfiniteScroll = true;
 		} else {
 			// 初期化済みなら更新
-			m_InfiniteScroll.UpdateList (this, m_ScrollRect.content, m_SpriteNameList.Count, recycle: true);
+			m_InfiniteScroll.UpdateList (this, m_ScrollRect.content, m_SpriteNameList.Count, keepItemIndex: true);
 		}
 		// スナップ機能を使えるようにする
 		m_ScrollSelector.InitWithInfiniteScroll(

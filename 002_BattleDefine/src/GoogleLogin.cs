@@ -43,9 +43,9 @@ public class GoogleLogin : MonoBehaviour
     public void GoogleLoginBtnOnClick()
     {
         // left button image change
-        SA.m_CommonDialogCtrl.SetLeftButtonImage();
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
-        SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동", "현재 기기에서 플레이 중인 데이터를" + "\n" + "Google 계정에 연동 하실 수 있으시며," + "\n" + "\n" + "다른 기기에서 플레이 중인 데이터를" + "\n" + "불러 오실 수도 있습니다." + "\n" + "\n" + "Google 데이터 연동을 시작합니다."
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동", "현재 기기에서 플레이 중인 데이터를" + "\n" + "Google 계정에 연동 하실 수 있으시며," + "\n" + "\n" + "다른 기기에서 플레이 중인 데이터를" + "\n" + "불러 오실 수도 있습니다." + "\n" + "\n" + "Google 데이터 연동을 시작합니다."
             , true, "아니요", () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
@@ -70,9 +70,9 @@ public class GoogleLogin : MonoBehaviour
     public void GoogleLogoutBtnOnClick()
     {
         // left button image change
-        SA.m_CommonDialogCtrl.SetLeftButtonImage();
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
-        SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동 해제", "Google 연동 해제하시겠습니까?" + "\n" + "\n" + "* 연동 해제을 하시면 Google 계정과 이 기기의 데이터와의 연결이 해제됩니다." + "\n" + "\n" + "* 데이터 이사를 하실 경우 이 작업을 실행하지 마세요." + "\n" + "\n" + "* 본 기기의 데이터는 유지되지만" + "\n" + "추후 데이터 삭제시 복구 불가능하니 주의해주세요."
+        SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동 해제", "Google 연동 해제하시겠습니까?" + "\n" + "\n" + "* 연동 해제을 하시면 Google 계정과 이 기기의 데이터와의 연결이 해제됩니다." + "\n" + "\n" + "* 데이터 이사를 하실 경우 이 작업을 실행하지 마세요." + "\n" + "\n" + "* 본 기기의 데이터는 유지되지만" + "\n" + "추후 데이터 삭제시 복구 불가능하니 주의해주세요."
             , true, "아니요", () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
@@ -97,7 +97,7 @@ public class GoogleLogin : MonoBehaviour
                     // close api loading.
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동 해제 완료", "Google 연동 해제가 완료되었습니다."
+                    SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동 해제 완료", "Google 연동 해제가 완료되었습니다."
                         , false, null, null
                         , true, "확인", () =>
                         {
@@ -113,7 +113,7 @@ public class GoogleLogin : MonoBehaviour
                     //로딩닫기
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동 해제 실패", "Google 연동 해제에 실패하였습니다."
+                    SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동 해제 실패", "Google 연동 해제에 실패하였습니다."
                         , false, null, null
                         , true, "확인", () =>
                         {
@@ -188,10 +188,10 @@ public class GoogleLogin : MonoBehaviour
                             SA.m_APILoadingCtrl.CloseRq();
 
                             // left button image change
-                            SA.m_CommonDialogCtrl.SetLeftButtonImage();
+                            SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
                             // All three button slots are used here.
-                            SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동", "선택한 Google 계정에서" + "\n" + "기존에 연동하신 데이터가 발견되었습니다." + "\n" + "\n" + "[기존 데이터] : 기존 플레이 하던 데이터를 불러옵니다." + "\n" + "\n" + "[신규 데이터] : 현 기기의 데이터를 Google 계정에 새로 연동합니다." + "\n" + "(신규 데이터 선택 시 기존 데이터는 삭제됩니다.)" + "\n" + "\n" + "신중히 선택하여 주세요."
+                            SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동", "선택한 Google 계정에서" + "\n" + "기존에 연동하신 데이터가 발견되었습니다." + "\n" + "\n" + "[기존 데이터] : 기존 플레이 하던 데이터를 불러옵니다." + "\n" + "\n" + "[신규 데이터] : 현 기기의 데이터를 Google 계정에 새로 연동합니다." + "\n" + "(신규 데이터 선택 시 기존 데이터는 삭제됩니다.)" + "\n" + "\n" + "신중히 선택하여 주세요."
                                 , true, "취소", () =>
                                 {
                                     // Signing out of both makes CurrentUser null again. Otherwise
@@ -207,9 +207,9 @@ public class GoogleLogin : MonoBehaviour
                                     SA.m_CommonDialogCtrl.CloseRq();
 
                                     // left button image change
-                                    SA.m_CommonDialogCtrl.SetLeftButtonImage();
+                                    SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
-                                    SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동", "[기존 데이터]를 선택하셨습니다." + "\n" + "\n" + "현재 기기에서 플레이 중이셨던 데이터는 삭제되며," + "\n" + "기존에 연동해 두었던 데이터를 불러와서 시작합니다." + "\n" + "\n" + "진행하시겠습니까?"
+                                    SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동", "[기존 데이터]를 선택하셨습니다." + "\n" + "\n" + "현재 기기에서 플레이 중이셨던 데이터는 삭제되며," + "\n" + "기존에 연동해 두었던 데이터를 불러와서 시작합니다." + "\n" + "\n" + "진행하시겠습니까?"
                                         , true, "아니요", () =>
                                         {
                                             // Same sign-out as cancelling, for the same reason.
@@ -242,9 +242,9 @@ public class GoogleLogin : MonoBehaviour
                                     SA.m_CommonDialogCtrl.CloseRq();
 
                                     // left button image change
-                                    SA.m_CommonDialogCtrl.SetLeftButtonImage();
+                                    SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 
-                                    SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동", "[신규 데이터]를 선택하셨습니다." + "\n" + "\n" + "Google 계정에 연동되어 있는" + "\n" + "기존데이터를 삭제하고" + "\n" + "현재 기기에 있는 데이터를" + "\n" + "Google 계정에 새로 연결합니다." + "\n" + "\n" + "진행하시겠습니까?"
+                                    SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동", "[신규 데이터]를 선택하셨습니다." + "\n" + "\n" + "Google 계정에 연동되어 있는" + "\n" + "기존데이터를 삭제하고" + "\n" + "현재 기기에 있는 데이터를" + "\n" + "Google 계정에 새로 연결합니다." + "\n" + "\n" + "진행하시겠습니까?"
                                         , true, "아니요", () =>
                                         {
                                             // Same sign-out as cancelling.
@@ -273,7 +273,7 @@ public class GoogleLogin : MonoBehaviour
                                 //로딩닫기
                                 SA.m_APILoadingCtrl.CloseRq();
 
-                                SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "Google 연동", "신규 Google 연동이 완료되었습니다."
+                                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "Google 연동", "신규 Google 연동이 완료되었습니다."
                                     , false, null, null
                                     , true, "확인", () =>
                                     {
@@ -298,7 +298,7 @@ public class GoogleLogin : MonoBehaviour
                                             // before the reward notice opens.
                                             CbtRewardProxy.Delete_Call(newUser.UserId, SVO.user_id, null, null);
 
-                                            SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "CBT 참여 보상 지급", "CBT 참여 보상 지급이 완료되었습니다.\n\n우편함을 확인해주세요!"
+                                            SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "CBT 참여 보상 지급", "CBT 참여 보상 지급이 완료되었습니다.\n\n우편함을 확인해주세요!"
                                                 , false, null, null
                                                 , true, "확인", () =>
                                                 {
@@ -315,7 +315,7 @@ public class GoogleLogin : MonoBehaviour
                                 //로딩닫기
                                 SA.m_APILoadingCtrl.CloseRq();
 
-                                SA.m_CommonDialogCtrl.OpenRq(DialogType.LEFT_RIGHT, "연동 실패", "연동에 실패하였습니다."
+                                SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "연동 실패", "연동에 실패하였습니다."
                                     , false, null, null
                                     , true, "확인", () =>
                                     {

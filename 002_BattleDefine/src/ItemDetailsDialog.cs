@@ -101,7 +101,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					rarity = VO.rarity;
 					elementType = VO.element_type;
-					iconType = (int)cItemIconController.IconType.Chara;
+					iconType = cItemIconController.TYPE_CHARA;
 				}
 				break;
 			case ExchangerVO.GoodsType.ski:
@@ -116,7 +116,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					rarity = VO.rarity;
 					elementType = VO.element_type;
-					iconType = (int)cItemIconController.IconType.Skill;
+					iconType = cItemIconController.TYPE_ACCESSORY_SKILL;
 				}
 				break;
 			case ExchangerVO.GoodsType.acc:
@@ -131,7 +131,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					rarity = VO.rarity;
 					elementType = VO.element_type;
-					iconType = (int)cItemIconController.IconType.Equip;
+					iconType = cItemIconController.TYPE_ACCESSORY_EQUIP;
 				}
 				break;
 			case ExchangerVO.GoodsType.gft:
@@ -146,7 +146,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					// For gifts, rarity and element stay at their defaults and are not read from
 					// the item master.
-					iconType = (int)cItemIconController.IconType.Gift;
+					iconType = cItemIconController.TYPE_ITEM_GIFT;
 				}
 				break;
 			case ExchangerVO.GoodsType.bg:
@@ -161,7 +161,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					rarity = VO.rarity;
 					elementType = VO.element_type;
-					iconType = (int)cItemIconController.IconType.Background;
+					iconType = cItemIconController.TYPE_ITEM_BG;
 				}
 				break;
 			case ExchangerVO.GoodsType.oth:
@@ -192,7 +192,7 @@ public class ItemDetailsDialog : StandardDialogCtrl
 					}
 					rarity = VO.rarity;
 					elementType = VO.element_type;
-					iconType = (int)cItemIconController.IconType.Consume;
+					iconType = cItemIconController.TYPE_ITEM_CONSUME;
 				}
 				break;
 		}
@@ -216,12 +216,12 @@ public class ItemDetailsDialog : StandardDialogCtrl
 	private int SetOthItemIconType(string iconType)
 	{
 		// An icon_type that matches none of these falls back to the generic item icon.
-		if (iconType == OutGameConst.item_icon_costume) return (int)cItemIconController.IconType.Costume;
-		if (iconType == OutGameConst.item_icon_bg) return (int)cItemIconController.IconType.Background;
-		if (iconType == OutGameConst.item_icon_gift) return (int)cItemIconController.IconType.Gift;
-		if (iconType == OutGameConst.item_icon_consume) return (int)cItemIconController.IconType.Consume;
+		if (iconType == OutGameConst.item_icon_costume) return cItemIconController.TYPE_ITEM_COSTUME;
+		if (iconType == OutGameConst.item_icon_bg) return cItemIconController.TYPE_ITEM_BG;
+		if (iconType == OutGameConst.item_icon_gift) return cItemIconController.TYPE_ITEM_GIFT;
+		if (iconType == OutGameConst.item_icon_consume) return cItemIconController.TYPE_ITEM_CONSUME;
 
-		return (int)cItemIconController.IconType.Item;
+		return cItemIconController.TYPE_ITEM_OTHER;
 	}
 
 	/// <summary>

@@ -158,7 +158,7 @@ public class LoginBonusCampaignCtrl : MonoBehaviour
         }
 
         // Runs for every icon type, including failed lookups and the default case.
-        m_Icons[m_IconsCount].EnabledTookItem(false);
+        m_Icons[m_IconsCount].EnabledTookItem(false, -1);
         m_Icons[m_IconsCount].gameObject.SetActive(true);
     }
 

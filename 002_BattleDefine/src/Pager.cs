@@ -31,7 +31,7 @@ public class Pager : MonoBehaviour
     /// </summary>
     /// <param name="a_PageCount">ページ数</param>
     /// <param name="a_StartPageIndex">初期表示ページIndex</param>
-    public void Init(int a_PageCount, int a_StartPageIndex)
+    public void Init(int a_PageCount, int a_StartPageIndex = 0)
     {
         //必要なページ数分生成
         for (int i = 0; i < a_PageCount; i++)

@@ -105,7 +105,7 @@ public class QuestBoostRecoverContentCtrl : MonoBehaviour
                 this.m_ImageIcon.gameObject.SetActive(true);
                 this.m_ImageLoadIcon.gameObject.SetActive(false);
 
-            }, item_type: string.Empty, isClone: true);
+            }, iconType: string.Empty, isPool: true);
         }
         else if (itemVo.Type == "S")
         {
@@ -122,7 +122,7 @@ public class QuestBoostRecoverContentCtrl : MonoBehaviour
                 this.m_ImageIcon.gameObject.SetActive(true);
                 this.m_ImageLoadIcon.gameObject.SetActive(false);
 
-            }, item_type: string.Empty, isClone: true);
+            }, iconType: string.Empty, isPool: true);
         }
 
         this.m_ButtonContent.SetOnPointerClickCallback(() =>

@@ -191,32 +191,32 @@ public class QuestEventRewardCtrl : MonoBehaviour
             if (this.m_PoolIconCtrl != null)
             {
                 this.m_PoolIconCtrl.Initialize(
-                    item_type: item_type,
-                    item_id: item_id,
-                    iCollectTime: null,
-                    rarity: (RarityType)rarity,
-                    element: (Element)element,
-                    character_type: CharacterType.UNDEFINED,
-                    character_status_type: CharacterStatusType.None,
-                    iDispCnt: string.Empty,
-                    iMode: "normal",
-                    isOwned: false);
+                    a_ItemType: item_type,
+                    a_ItemId: item_id,
+                    a_LoadCompleteCallback: null,
+                    a_Rarity: (RarityType)rarity,
+                    a_Element: (Element)element,
+                    a_CharaType: CharacterType.UNDEFINED,
+                    a_CharaStatusType: CharacterStatusType.None,
+                    a_CharaName: string.Empty,
+                    a_CharaConditionStatus: "normal",
+                    a_IsLoginBonus: false);
                 this.m_PoolIconCtrl.SetActiveItemCountObject(false);
             }
         }
         else
         {
             this.m_PoolIconCtrl.Initialize(
-                    item_type: item_type,
-                    item_id: item_id,
-                    iCollectTime: null,
-                    rarity: (RarityType)rarity,
-                    element: (Element)element,
-                    character_type: CharacterType.UNDEFINED,
-                    character_status_type: CharacterStatusType.None,
-                    iDispCnt: string.Empty,
-                    iMode: "normal",
-                    isOwned: false);
+                    a_ItemType: item_type,
+                    a_ItemId: item_id,
+                    a_LoadCompleteCallback: null,
+                    a_Rarity: (RarityType)rarity,
+                    a_Element: (Element)element,
+                    a_CharaType: CharacterType.UNDEFINED,
+                    a_CharaStatusType: CharacterStatusType.None,
+                    a_CharaName: string.Empty,
+                    a_CharaConditionStatus: "normal",
+                    a_IsLoginBonus: false);
             this.m_PoolIconCtrl.SetActiveItemCountObject(false);
         }
         this.m_RewardTitleText.text = title;

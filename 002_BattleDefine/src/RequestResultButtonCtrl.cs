@@ -36,7 +36,7 @@ public class RequestResultButtonCtrl : MonoBehaviour
 	{
 		m_Animator = GetComponent<Animator>();
 
-		m_CloseButton.SetInteractiveWithText();
+		m_CloseButton.SetInteractiveWithText(1, true);
 
 		// 失敗時は、もう1回挑戦するボタンは無効にする.
 		if(successDegree == "failure")
@@ -46,7 +46,7 @@ public class RequestResultButtonCtrl : MonoBehaviour
 		else
 		{
 			m_OnceMoreButton.SetImageSprite (m_NormalButtonSprite);
-			m_OnceMoreButton.SetInteractiveWithText (true);
+			m_OnceMoreButton.SetInteractiveWithText (1, true);
 		}
 	}
 
@@ -120,8 +120,8 @@ public class RequestResultButtonCtrl : MonoBehaviour
 	/// </summary>
 	public void SetInteractiveAllButton( bool active )
 	{
-		m_OnceMoreButton.SetInteractiveWithText( true, active );
-		m_CloseButton.SetInteractiveWithText( true, active );
+		m_OnceMoreButton.SetInteractiveWithText( 1, active );
+		m_CloseButton.SetInteractiveWithText( 1, active );
 	}
 
 	/// <summary>

@@ -95,7 +95,7 @@ public class ResourceUtil
     /// </summary>
     public static bool IsExistCharacterAsset(string chara_id)
     {
-        if(SA.m_AssetBundleManager.LoadMode != AssetBundleManager.ASSET_LOAD_MODE.FROMLOCAL)
+        if(SA.m_AssetBundleManager.LoadMode != AssetBundleManager.enLoadMode.LOCAL_ASSET)
         {
             return true;
         }
@@ -438,7 +438,7 @@ public class ResourceUtil
         // In local mode this reads straight from the downloaded archive file, bypassing
         // mfAssetLoadAny. Both the archive path and the asset name are lowercased for that reader.
         // Unlike LoadCharaProfileImage, there is no fallback for unknown ids.
-        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ASSET_LOAD_MODE.FROMLOCAL) {
+        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET) {
             string stFilePath = CHARACTER_ASSET_BUNDLE_PATH + chara_id + ".bytes";
             string stFilePath2 = CHARACTER_FILE_NAME_PATH + chara_id + "/profile_image/" + "c_profile_" + chara_id + ".png";
             stFilePath = stFilePath.ToLower();
@@ -459,7 +459,7 @@ public class ResourceUtil
         // The paths are built before the mode check, so costume ids are redirected in both modes.
         string stFilePath = CharacterAssetBundleFullPath(chara_id);                
         string stFilePath2 = CharacterFileNameFullPath(chara_id, "/Bustup/", chara_id, ".png");
-        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ASSET_LOAD_MODE.FROMLOCAL) {
+        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET) {
             // Lowercasing applies only to the direct local read. The bundle manager in the else
             // branch gets the original case.
             stFilePath = stFilePath.ToLower();
@@ -492,7 +492,7 @@ public class ResourceUtil
     public static void LoadCharaProfileSerifImageDirectly(string chara_id, System.Action<Texture2D> callbackLoadFinished) {
         // Same local-versus-bundle split as LoadCharaProfileImageDirectly, but for the
         // "c_banner_text_" image.
-        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.ASSET_LOAD_MODE.FROMLOCAL) {
+        if(SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.LOCAL_ASSET) {
             string stFilePath = CHARACTER_ASSET_BUNDLE_PATH + chara_id + ".bytes";
             string stFilePath2 = CHARACTER_FILE_NAME_PATH + chara_id + "/profile_image/" + "c_banner_text_" + chara_id + ".png";
             stFilePath = stFilePath.ToLower();

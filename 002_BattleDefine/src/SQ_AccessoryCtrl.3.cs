@@ -193,7 +193,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
                                            {
                                                SA.m_SoundManagerCtrl.PlayCommonSE(6);
                                                ModeChange(MODE.EXCHANGE_DIALOG_CLOSE_INIT);
-                                           });
+                                           }, null);
 
         m_ShopExchangeDialogCtrl.SetInformation(m_AccessoryDropExchangeListCtrl.GetSelectedItemVO(), OnMaterialItemButton);
         ModeChange(MODE.EXCHANGE_DIALOG_OPEN_INIT);
@@ -296,7 +296,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 
         // Toggles between showing all exchangers and only those in stock, then closes the list so
         // it reopens filtered.
-        m_CurrentExchangerDisplayType = (m_CurrentExchangerDisplayType == ExchangerDisplayType.All) ? ExchangerDisplayType.OnlyMyStock : ExchangerDisplayType.All;
+        m_CurrentExchangerDisplayType = (m_CurrentExchangerDisplayType == ExchangerDisplayType.All) ? ExchangerDisplayType.Exchangable : ExchangerDisplayType.All;
         m_AccessoryDropExchangeListCtrl.ChangeSpriteDisplayButton(m_CurrentExchangerDisplayType == ExchangerDisplayType.All);
 
         SA.m_SoundManagerCtrl.PlayCommonSE(0);

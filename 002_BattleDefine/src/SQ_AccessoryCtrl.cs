@@ -377,7 +377,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 
         // Header is set up with a background colour and a return button. The return button routes
         // to OnReturnButtonClickCallback, which decides where to go based on m_ReturnButtonMode.
-        SA.m_HeaderCtrl.Init(bgColor:true, returnButton:true);
+        SA.m_HeaderCtrl.Init(true, true);
         SA.m_HeaderCtrl.SetCallbackMenuButton(() =>
         {
             // Every header button does nothing while m_ClickLock is true. The field starts true,

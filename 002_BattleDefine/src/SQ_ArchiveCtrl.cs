@@ -1034,31 +1034,29 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 			case MODE.MOVIE_DOWNLOAD_GUIDE_DIALOG_INIT:
 				SA.m_CommonDialogCtrl.OpenRq
 				(
-					typeId:1,
-					titleText:null,
-					contentText:text_mast_Proxy.Get_string("ARCHIVE_MOVIE_DOWNLOAD_TEXT"),
-					useUpperModalCloseButton:true,
+					a_Type:1,
+					a_Title:null,
+					a_Message:text_mast_Proxy.Get_string("ARCHIVE_MOVIE_DOWNLOAD_TEXT"),
+					a_L_Active:true,
 
-					upperButtonText: text_mast_Proxy.Get_string("TEXT_NO"),
-					upperButtonCallback: () => 
+					a_L_Label: text_mast_Proxy.Get_string("TEXT_NO"),
+					a_L_Callback: () => 
 					{	
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(1);
 						ModeChange(MODE.CLICK_INIT);
 					},
-					useLowerModalCloseButton:false,
-					lowerButtonText:string.Empty,
-					lowerButtonCallback:null,
-					directionLowerButtonIsDefault:true,
-					lowerButtonText2:text_mast_Proxy.Get_string("TEXT_YES"),
-					lowerButtonCallback2:() => 
+					a_C_Active:false,
+					a_C_Label:string.Empty,
+					a_C_Callback:null,
+					a_R_Active:true,
+					a_R_Label:text_mast_Proxy.Get_string("TEXT_YES"),
+					a_R_Callback:() => 
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(0);
 						ModeChange(MODE.MOVIE_DOWNLOAD_INIT);
-					},
-					isArchiveType:false,
-					useBlackPanel:true
+					}
 				);
 				ModeChange(MODE.MOVIE_DOWNLOAD_GUIDE_DIALOG_LOOP);
 				break;

@@ -172,13 +172,13 @@ public class SQ_AwardList : MonoBehaviour
 			}
 			break;
 		case MODE.UI_CREATE_INIT:
-			SA.m_HeaderCtrl.SetActiveUiObject(flag: true);
-			SA.m_HeaderCtrl.SetActiveBgObject(flag: true);
-			SA.m_HeaderCtrl.SetActiveCommonObject(flag: true);
+			SA.m_HeaderCtrl.SetActiveUiObject(isActive: true);
+			SA.m_HeaderCtrl.SetActiveBgObject(isActive: true);
+			SA.m_HeaderCtrl.SetActiveCommonObject(isActive: true);
 			// The shared header is re-parented into this screen; OnDestroy calls ResetParent to
 			// give it back.
 			SA.m_HeaderCtrl.SetParent(m_AwardUICtrl.HeaderTransform());
-			SA.m_HeaderCtrl.Init(coin: true, stone: true);
+			SA.m_HeaderCtrl.Init(true, true);
 			SA.m_HeaderCtrl.SetCallbackReturnButton(OnReturnButtonCallback);
 			SA.m_HeaderCtrl.SetCallbackMenuButton(OnMenuButtonCallback);
 			SA.m_HeaderCtrl.OpenRq();
@@ -616,7 +616,7 @@ public class SQ_AwardList : MonoBehaviour
 
 	private void ShowAwardAttachRemoveDialog(string desc)
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, null, desc, isCloseButton: false, string.Empty, null, isOkButton: true, text_mast_Proxy.Get_string("TEXT_CLOSE"), delegate
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, null, desc, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), delegate
 		{
 			// The mode check stops a second OK tap, or a tap after the mode has moved on, from
 			// restarting the close sequence.

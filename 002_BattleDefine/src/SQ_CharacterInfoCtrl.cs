@@ -931,8 +931,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 // シナリオウィンドウを開く
                 SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                     text_mast_Proxy.Get_string("TUTORIAL_CHARA_WORD_BURNISH"),
-                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                    isStencil: false
+                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
                 );
 
                 // タップアイコンを表示
@@ -963,8 +962,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 SA.m_TutorialManager.AddTutorialGuideMessage(text_mast_Proxy.Get_string("TUTORIAL_CHARA_WORD_GIFT_3"));
                 SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                     SA.m_TutorialManager.GetGuideMessage(),
-                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                    isStencil: false
+                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
                 );
 
                 SA.m_TutorialManager.TutorialTouchScreenCtrl.SetActive(true);
@@ -1373,8 +1371,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
         {
             SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                 SA.m_TutorialManager.GetGuideMessage(),
-                TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                isStencil: false
+                TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
             );
         }
         else

@@ -340,7 +340,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 						m_characterInfoDialogParent.OpenRq(true);
 					} else {
 						m_characterInfoDialogParent.characterFavoriteDialogCtrl.Setup(SVO.chara_list.favorite_chara_id,
-																					  SVO.on_view_chara.chara_id);
+																					  SVO.on_view_chara.chara_id, FavoriteCharaIndex.MAIN);
 						m_characterInfoDialogParent.SetDialogScale(CharacterInfoDialogParent.DialogType.Favorite);
 						m_characterInfoDialogParent.EnabledDialog(CharacterInfoDialogParent.DialogType.Favorite);
 						SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(OnSetFavoriteButtonNo);
@@ -866,7 +866,7 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 												 true, m_RemoveFavoriteRight, OnDecisionSubFavoriteRemoveButton,
 												 false);
 					SA.m_CommonDialogCtrl.SetLeftButtonImage(1);
-					SA.m_CommonDialogCtrl.SetRightButtonImage();
+					SA.m_CommonDialogCtrl.SetRightButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 					m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_INFO_SUB_FAVORITE_OPEN_LOOP;
 				}
 				break;
@@ -1843,8 +1843,8 @@ public class SQ_CharacterInfo_InfoBoard : SQ_CharacterInfo_Base {
 		if (m_CharacterInfo_Common.mode != CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_DIALOG_CONFIRMATION_DIALOG_WAIT_LOOP) {
 			return;
 		}
-		// Calling with no argument resets the selection. It is still not saved until confirm.
-		m_characterInfoDialogParent.characterFacialExpressionAndSpeechDialogCtrl.ChangeOfFacialExpressionIconAndIntimacyButton();
+		// Calling with 0 resets the selection. It is still not saved until confirm.
+		m_characterInfoDialogParent.characterFacialExpressionAndSpeechDialogCtrl.ChangeOfFacialExpressionIconAndIntimacyButton(0);
 		m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_DIALOG_CONFIRMATION_DIALOG_CLOSE_INIT;
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}

@@ -343,7 +343,7 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 			// Clicks are accepted only once the message is showing. OnClickScreenButton sets the
 			// lock again on each click.
 			m_ClickLock = false;
-			m_LoginBonusMessageCtrl.UpdateTextSending(dispimdiately: false);
+			m_LoginBonusMessageCtrl.UpdateTextSending(isSkip: false);
 			break;
 		case MODE.PARALLEL_LOGIN_BONUS_UI_LOAD_INIT:
 			((UnityEngine.Component)m_EmoteCtrl).gameObject.SetActive(value: false);
@@ -431,7 +431,7 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 			if (m_LoginBonusMessageCtrl.isPlay)
 			{
 				m_BaseDebug.Log("SKIP MESSAGE");
-				m_LoginBonusMessageCtrl.UpdateTextSending(dispimdiately: true);
+				m_LoginBonusMessageCtrl.UpdateTextSending(isSkip: true);
 				ModeChange(MODE.MESSAGE_LOOP);
 			}
 			else if (m_HasComebackBonus || m_IsNextLoginBonus || m_IsCampaignBonus || m_OpenedParallelLoginBonus)
@@ -468,13 +468,13 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 			}
 			else if (m_IsNextParallelLoginBonus)
 			{
-				m_LoginBonusUICtrl.EnabledUIRoot(isEnable: true);
+				m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: true);
 				m_IsNextParallelLoginBonus = false;
 				AfterNextLoginBonusMode(SVO.user_data.parallelLoginBonusVoList[m_ParallelLoginBonusIndex - 1].nextLoginBonusSheet);
 			}
 			else if (m_ParallelLoginBonusIndex < SVO.user_data.parallelLoginBonusVoList.Count)
 			{
-				m_LoginBonusUICtrl.EnabledUIRoot(isEnable: true);
+				m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: true);
 				InitParallelLoginBonussheet(SVO.user_data.parallelLoginBonusVoList[m_ParallelLoginBonusIndex].loginBonusSheet);
 				SetWhiteFadeIn(MODE.PARALLEL_LOGIN_BONUS_UI_LOAD_INIT);
 			}
@@ -626,13 +626,13 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 		if (!m_OpenedParallelLoginBonus)
 		{
 			InitLoginBonusSheet(SVO.user_data.loginBonusVo.loginBonusSheet, text_mast_Proxy.Get_string("LOGIN_BONUS_MESSAGE_ONE"));
-			m_LoginBonusUICtrl.EnabledUIRoot(isEnable: true);
+			m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: true);
 			ModeChange(MODE.UI_OPEN_INIT);
 		}
 		else
 		{
 			InitParallelLoginBonussheet(SVO.user_data.parallelLoginBonusVoList[m_ParallelLoginBonusIndex].loginBonusSheet);
-			m_LoginBonusUICtrl.EnabledUIRoot(isEnable: true);
+			m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: true);
 			SetWhiteFadeIn(MODE.PARALLEL_LOGIN_BONUS_UI_LOAD_INIT);
 		}
 	}
@@ -643,7 +643,7 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 	/// </summary>
 	private void ParallelLoginBonusAfterMode()
 	{
-		m_LoginBonusUICtrl.EnabledUIRoot(isEnable: true);
+		m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: true);
 		InitLoginBonusSheet(SVO.user_data.loginBonusVo.loginBonusSheet, text_mast_Proxy.Get_string("LOGIN_BONUS_MESSAGE_ONE"));
 		m_IsSkipMarkAnimation = false;
 		m_OpenedParallelLoginBonus = false;
@@ -652,7 +652,7 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 
 	private void AfterCampaignMode(LoginBonusVO loginBonusVo)
 	{
-		m_LoginBonusUICtrl.EnabledUIRoot(isEnable: false);
+		m_LoginBonusUICtrl.EnabledUIRoot(isLoginBonus: false);
 		m_LoginBonusMessageCtrl.CampaignSetMessage();
 		m_LoginBonusUICtrl.InitCampaign(loginBonusVo);
 		ModeChange(MODE.CAMPAIGN_OPEN_INIT);
@@ -671,13 +671,13 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 
 	private void InitLoginBonusSheet(LoginBonusSheetVO loginBonusSheet, string meesage)
 	{
-		m_LoginBonusUICtrl.Init(loginBonusSheet, isParallelLoginBonus: false);
+		m_LoginBonusUICtrl.Init(loginBonusSheet, isParallel: false);
 		m_LoginBonusMessageCtrl.LoginBonusSetMessage(meesage, loginBonusSheet, true);
 	}
 
 	private void InitParallelLoginBonussheet(LoginBonusSheetVO loginBonusSheet, bool isDrawTalkName = false)
 	{
-		m_LoginBonusUICtrl.Init(loginBonusSheet, isParallelLoginBonus: true);
+		m_LoginBonusUICtrl.Init(loginBonusSheet, isParallel: true);
 		m_LoginBonusMessageCtrl.ParallelLoginBonusSetMessage(loginBonusSheet, isDrawTalkName);
 	}
 }

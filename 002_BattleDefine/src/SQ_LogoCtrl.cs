@@ -257,9 +257,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                         SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 
                         ModeChange(MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_INIT);
-                    },
-                        left_button_disable_active: true,
-                        right_button_disable_active: true
+                    }
                     );
 
                     SA.m_CommonDialogCtrl.EnableMessageRichText(true);
@@ -311,9 +309,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                                 SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
 
                                 ModeChange(MODE.DELETE_ALL_RESOURCES_INIT);
-                            },
-                            left_button_disable_active: true,
-                            right_button_disable_active: true
+                            }
                         );
 
                         SA.m_CommonDialogCtrl.EnableOutLine(true, OutGameConst.Warning_Text_Outline_color);

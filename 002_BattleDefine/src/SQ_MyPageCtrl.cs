@@ -3331,7 +3331,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 		// Removes the highlight canvases added for the current step, including the step's own
 		// button.
 		if(TutorialManager.PROGRESS_MYPAGE.REWARD == m_TutorialProgress){
-			SA.m_TutorialManager.RemoveCanvasWithMyPage(m_HeaderParent.gameObject, m_CharacterViewMessageCtrl.gameObject);
+			SA.m_TutorialManager.RemoveCanvasWithMyPage(m_HeaderParent.gameObject, m_CharacterViewMessageCtrl.gameObject, null);
 		} else if(TutorialManager.PROGRESS_MYPAGE.BATTLE == m_TutorialProgress){
 			SA.m_TutorialManager.RemoveCanvasWithMyPage(m_HeaderParent.gameObject, m_CharacterViewMessageCtrl.gameObject, m_MyPageUICtrl.GetObjectWithMissionButton());
 		} else if(TutorialManager.PROGRESS_MYPAGE.DAILY_MISSION == m_TutorialProgress){

@@ -561,7 +561,7 @@ public class SQ_NewPlayerCtrl : MonoBehaviour
 			}
 			// The gacha scene under async asset loading first needs the sound files checked and
 			// the asset list reloaded.
-			if (this.m_NextTutorialScene == SQManager.SQ.GACHA && SA.m_AssetBundleManager.LoadMode == AssetBundleManager.LOAD_MODE.ASYNC)
+			if (this.m_NextTutorialScene == SQManager.SQ.GACHA && SA.m_AssetBundleManager.LoadMode == AssetBundleManager.enLoadMode.SERVER_ASSETBUNDLE)
 			{
 				this.ModeChange(MODE.SOUND_FILE_CHECK_INIT);
 			}

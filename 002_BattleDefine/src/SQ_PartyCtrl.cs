@@ -618,18 +618,18 @@ public class SQ_PartyCtrl : MonoBehaviour
 					continue;
 				}
 				if( i == 0 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.leader_chara, m_QuestVO );
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.leader_chara, m_QuestVO, false );
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_CurrentPartyVO.leader_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 				else if( i == 1 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub1_chara, m_QuestVO );
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub1_chara, m_QuestVO, false );
 					// This uses m_PrevPartyVO while the leader branch uses m_CurrentPartyVO, so
 					// here the canvas-group flag follows whether the slot was occupied before the
 					// change.
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_PrevPartyVO.sub1_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 				else if( i == 2 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub2_chara, m_QuestVO ) ;
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub2_chara, m_QuestVO, false ) ;
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_PrevPartyVO.sub2_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 			}

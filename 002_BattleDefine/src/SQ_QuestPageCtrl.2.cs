@@ -2046,7 +2046,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			break;
 		case MODE.SUPPRESSION_RESET_DIALOG_INIT:
 			{
-				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_ID.DIALOG2,
+				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 					null,
 					text_mast_Proxy.Get_string("SUPPRESSION_RESET_DIALOG_TEXT"),
 					true,
@@ -2076,7 +2076,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 						SA.m_CommonDialogCtrl.CloseRq();
 					});
 				SA.m_CommonDialogCtrl.EnableMessageRichText(true);
-				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTONIMAGE_CLOSE);
+				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 				ModeChange(MODE.SUPPRESSION_RESET_DIALOG_LOOP);
 			}
 			break;
@@ -2836,7 +2836,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			break;
 		case MODE.ERROR_OUT_OF_TIME_INIT:
 			{
-				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_ID.DIALOG2,
+				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 					text_mast_Proxy.Get_string("TEXT_ERROR"),
 					text_mast_Proxy.Get_string("QUEST_ERROR_OUT_OF_TIME"),
 					false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_OK"), OnOutOfQuestHeldTimeDialogButton,
@@ -3048,7 +3048,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				if (PlayerPrefsEx.GetInt(OutGameConst.key_ClearAllQuest, -1) == 0)
 				{
 					SA.m_CommonDialogCtrl.OpenRq(
-						CommonDialogCtrl.DIALOG_ID.DIALOG2,
+						CommonDialogCtrl.TYPE_SMALL,
 						text_mast_Proxy.Get_string("QUEST_RESULT_ALL_CLEAR_TITLE"),
 						text_mast_Proxy.Get_string("QUEST_RESULT_ALL_CLEAR_MESSAGE"),
 						false,
@@ -4360,7 +4360,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				if (SVO.battle_coop_party.player.chara.IsEquipSkillCheck() &&
 				    !SVO.battle_coop_party.player.chara.IsEquipSkillAvailableForCoopBeta())
 				{
-					SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_ID.DIALOG2,
+					SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 						string.Empty,
 						text_mast_Proxy.Get_string("COOP_EQUIP_DISABLE_DIALOG_TEXT"),
 						true,
@@ -4378,8 +4378,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 						SA.m_CommonDialogCtrl.CloseRq();
 						ModeChange(MODE.COOP_FORCE_START_DIALOG_INIT);
 						});
-					SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTONIMAGE_CLOSE);
-					SA.m_CommonDialogCtrl.SetRightButtonImage(CommonDialogCtrl.BUTTONIMAGE_START);
+					SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
+					SA.m_CommonDialogCtrl.SetRightButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 					ModeChange(MODE.COOP_EQUIP_DIALOG_LOOP);
 				}
 				else
@@ -4403,7 +4403,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				// the start goes ahead.
 				if (SVO.battle_coop_party.sub_players == null || SVO.battle_coop_party.IsOnlyPlayer)
 				{
-					SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.DIALOG_ID.DIALOG2,
+					SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 						string.Empty,
 						text_mast_Proxy.Get_string("COOP_FORCE_START_DIALOG_TEXT"),
 						true,
@@ -4421,8 +4421,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 							SA.m_CommonDialogCtrl.CloseRq();
 							OnCoopQuestStart();
 						});
-					SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTONIMAGE_CLOSE);
-					SA.m_CommonDialogCtrl.SetRightButtonImage(CommonDialogCtrl.BUTTONIMAGE_START);
+					SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
+					SA.m_CommonDialogCtrl.SetRightButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 					ModeChange(MODE.COOP_FORCE_START_DIALOG_LOOP);
 				}
 				else

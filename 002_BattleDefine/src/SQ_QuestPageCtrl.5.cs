@@ -180,7 +180,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
   {
     m_QuestBoostRecoverDialogCtrl.gameObject.SetActive(true);
     m_QuestBoostRecoverDialogCtrl.Init(
-        callbackBuyButton: () =>
+        callbackContent: () =>
         {
           // The mode change comes before closing the recover dialog. SetPlaySe(false) keeps the
           // close from playing its own sound, since the buy sound plays here.
@@ -189,7 +189,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
           m_QuestBoostRecoverDialogCtrl.CloseRq();
           SA.m_SoundManagerCtrl.PlayCommonSE(0);
         },
-        callbackIAPButton: () =>
+        callbackPurchaseIap: () =>
         {
           // OBT時は表示しない
           if (SVO.common_defines.is_obt_progress)
@@ -203,7 +203,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
           ModeChange(MODE.SHOP_IAP_DIALOG_INIT);
           m_QuestBoostRecoverDialogCtrl.CloseRq();
         },
-        callbackCloseButton: () =>
+        callbackClose: () =>
         {
           m_QuestBoostRecoverDialogCtrl.CloseRq();
           ModeChange(MODE.CLICK_INIT);

@@ -807,7 +807,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
     private void ShowContinualBattleRoomAllClearDialog()
     {
         SA.m_CommonDialogCtrl.OpenRq(
-        CommonDialogCtrl.MODE.OK,
+        CommonDialogCtrl.TYPE_SMALL,
         text_mast_Proxy.Get_string("CONTINUAL_BATTLE_ROOM_ALL_CLEAR_DIALOG_TITLE"),
         text_mast_Proxy.Get_string("CONTINUAL_BATTLE_ROOM_ALL_CLEAR_DIALOG_MESSAGE"),
         false,

@@ -1586,7 +1586,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				else
 				{
 					m_ExchangeItemListCtrl.UpdateListItem(m_CurrentExchangerType, m_CurrentExchangerDisplayType, m_SelectedEventBanenrId);
-					if(m_CurrentExchangerType == ExchangerType.All && m_ExchangeBannerCtrl.m_IsClosed)
+					if(m_CurrentExchangerType == ExchangerType.Event && m_ExchangeBannerCtrl.m_IsClosed)
 					{
 						m_ExchangeBannerCtrl.OpenRq();
 					}
@@ -2129,7 +2129,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				m_ExchangeItemListCtrl.CloseRq();
 				// Only the banner that does not belong to the new type is closed. Either All or
 				// Special keeps its own banner open.
-				if( m_CurrentExchangerType != ExchangerType.All && m_ExchangeBannerCtrl.m_IsClosed == false )
+				if( m_CurrentExchangerType != ExchangerType.Event && m_ExchangeBannerCtrl.m_IsClosed == false )
 				{
 					m_ExchangeBannerCtrl.CloseRq();
 				}
@@ -2159,7 +2159,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 				// Each type remembers its own banner selection in the temp fields, so switching
 				// back restores it.
-				m_SelectedEventBanenrId = m_CurrentExchangerType == ExchangerType.All ? m_tempSelectedEventBannerId : m_tempSelectedSummonBannerId;
+				m_SelectedEventBanenrId = m_CurrentExchangerType == ExchangerType.Event ? m_tempSelectedEventBannerId : m_tempSelectedSummonBannerId;
 				m_ExchangeItemListCtrl.UpdateListItem(m_CurrentExchangerType, m_CurrentExchangerDisplayType, m_SelectedEventBanenrId);
 				
 				ModeChange(MODE.EXCHANGE_LIST_OPEN_INIT);
@@ -2910,7 +2910,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		}
 		if( m_ExchangeSummonBannerCtrl.m_IsClosed == true 
 			&& m_ExchangeBannerCtrl.m_IsAnimationCompleted == false 
-			&& m_CurrentExchangerType == ExchangerType.All )
+			&& m_CurrentExchangerType == ExchangerType.Event )
 		{
 			return;
 		}
@@ -2929,7 +2929,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_ExchangeItemListCtrl.isAnimationCompleted == false) {
 			return;
 		}
-		m_CurrentExchangerDisplayType = m_CurrentExchangerDisplayType == ExchangerDisplayType.Simple ? ExchangerDisplayType.All : ExchangerDisplayType.Simple;
+		m_CurrentExchangerDisplayType = m_CurrentExchangerDisplayType == ExchangerDisplayType.Exchangable ? ExchangerDisplayType.All : ExchangerDisplayType.Exchangable;
 		m_ExchangeTopButtonsCtrl.ChangeSpriteDisplayButton(m_CurrentExchangerDisplayType == ExchangerDisplayType.All);
 		m_BaseDebug.Log("EXCHANGE DISPLAY TYPE :" + m_CurrentExchangerDisplayType);
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
@@ -3132,7 +3132,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		
 		m_SelectedEventBanenrId = eventBannerId;
 		
-		if(m_CurrentExchangerType == ExchangerType.All)
+		if(m_CurrentExchangerType == ExchangerType.Event)
 		{
 			m_tempSelectedEventBannerId = m_SelectedEventBanenrId;
 		}else if (m_CurrentExchangerType == ExchangerType.Special)
@@ -3156,7 +3156,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			if (email == null) {
 				continue;
 			}
-			part.Add(new ExchangerBannerParam(email.event_achievement_control_id, email.image_url, null));
+			part.Add(new ExchangerBannerParam(email.event_achievement_control_id, email.image_url, null, false));
 		}
 		return part;
 	}
@@ -3221,7 +3221,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	/// </summary>
 	private void UpdateEventBannerExchageableIcon () {
 		// (目当て交換所を除く)特殊交換所表示時にはバナーを表示しない
-		if (m_CurrentExchangerType != ExchangerType.All) {
+		if (m_CurrentExchangerType != ExchangerType.Event) {
 			m_ExchangeBannerCtrl.SetExchangeableIconActive(false);
 			return;
 		}
@@ -3240,7 +3240,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		for(int i = 0; i < SVO.m_ShopBannerList.Count; ++i) {
 			// The list position is used as the banner id, so ids follow the order of
 			// SVO.m_ShopBannerList.
-			part.Add(new ShopBannerParam(i.ToString(), SVO.m_ShopBannerList[i].shop_type, SVO.m_ShopBannerList[i].priority, SVO.m_ShopBannerList[i].text, SVO.m_ShopBannerList[i].image_url, SVO.m_ShopBannerList[i].validation_from_time, null));
+			part.Add(new ShopBannerParam(i.ToString(), SVO.m_ShopBannerList[i].shop_type, SVO.m_ShopBannerList[i].priority, SVO.m_ShopBannerList[i].text, SVO.m_ShopBannerList[i].image_url, SVO.m_ShopBannerList[i].validation_from_time, null, false));
 		}
 		
 		return part;

@@ -283,28 +283,27 @@ public class SQ_Takeover : MonoBehaviour
 
 			case MODE.WARNING_SNS_LINK_INIT:
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType				: 2,
-					title							: internal_text_mast_Proxy.Get_string("TAKEOVER_SNS_LINE_WARNING_DIALOG_TITLE"),
-					message							: internal_text_mast_Proxy.Get_string("TAKEOVER_SNS_LINE_WARNING_DIALOG_MESSAGE"),
-					isVisibleLeftButton				: true,
-					leftButtonText					: internal_text_mast_Proxy.Get_string("TEXT_NO"),
-					leftButtonCallback				: () =>
+					a_Type				: 2,
+					a_Title							: internal_text_mast_Proxy.Get_string("TAKEOVER_SNS_LINE_WARNING_DIALOG_TITLE"),
+					a_Message							: internal_text_mast_Proxy.Get_string("TAKEOVER_SNS_LINE_WARNING_DIALOG_MESSAGE"),
+					a_L_Active				: true,
+					a_L_Label					: internal_text_mast_Proxy.Get_string("TEXT_NO"),
+					a_L_Callback				: () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
-					isVisibleMiddleButton			: false,
-					middleButtonText				: string.Empty,
-					middleButtonCallback			: null,
-					isVisibleRightButton			: true,
-					rightButtonText					: internal_text_mast_Proxy.Get_string("TEXT_YES"),
-					rightButtonCallback				: () =>
+					a_C_Active			: false,
+					a_C_Label				: string.Empty,
+					a_C_Callback			: null,
+					a_R_Active			: true,
+					a_R_Label					: internal_text_mast_Proxy.Get_string("TEXT_YES"),
+					a_R_Callback				: () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						ModeChange(MODE.TAKE_OVER_INIT);
-					},
-					isCorrectVerticalPosition		: true
+					}
 				);
 
 				ModeChange(MODE.WARNING_SNS_LINK_LOOP);
@@ -439,25 +438,23 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-                    commonDialogType            : 1,
-					title                       : string.Empty,
-                    message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_TWITTER_LINK_MESSAGE"),
-                    isVisibleLeftButton         : false,
-                    leftButtonText              : string.Empty,
-                    leftButtonCallback          : null,
-                    isVisibleMiddleButton       : true,
-                    middleButtonText            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-                    middleButtonCallback        : () =>
+                    a_Type            : 1,
+					a_Title                       : string.Empty,
+                    a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_TWITTER_LINK_MESSAGE"),
+                    a_L_Active         : false,
+                    a_L_Label              : string.Empty,
+                    a_L_Callback          : null,
+                    a_C_Active       : true,
+                    a_C_Label            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+                    a_C_Callback        : () =>
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
                         SQClose();
                     },
-                    isVisibleRightButton        : false,
-                    rightButtonText             : string.Empty,
-                    rightButtonCallback         : null,
-					isVisibleCloseButton		: true,
-					isCorrectVerticalPosition	: true
+                    a_R_Active        : false,
+                    a_R_Label             : string.Empty,
+                    a_R_Callback         : null
 				);
 
 				ModeChange(MODE.TWITTER_LINK_FINISH_LOOP);
@@ -478,12 +475,12 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_DIALOG_TWITTER_UNLINK_MESSAGE"),
-					isVisibleLeftButton         : true,
-					leftButtonText              : internal_text_mast_Proxy.Get_string("TEXT_NO"),
-					leftButtonCallback          : () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_DIALOG_TWITTER_UNLINK_MESSAGE"),
+					a_L_Active         : true,
+					a_L_Label              : internal_text_mast_Proxy.Get_string("TEXT_NO"),
+					a_L_Callback          : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
@@ -492,20 +489,19 @@ public class SQ_Takeover : MonoBehaviour
 
 						ModeChange(MODE.TAKE_OVER_DIALOG_INIT);
 					},
-					isVisibleMiddleButton       : false,
-					middleButtonText            : string.Empty,
-					middleButtonCallback        : null,
-					isVisibleRightButton        : true,
-					rightButtonText             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
-					rightButtonCallback         : () =>
+					a_C_Active       : false,
+					a_C_Label            : string.Empty,
+					a_C_Callback        : null,
+					a_R_Active        : true,
+					a_R_Label             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
+					a_R_Callback         : () =>
 					{
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 						SA.m_CommonDialogCtrl.CloseRq();
 
 						ModeChange(MODE.TWITTER_UNLINK_API_INIT);
-					},
-					isCorrectVerticalPosition	: true
+					}
 				);
 
 				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
@@ -540,25 +536,23 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_TWITTER_UNLINK_MESSAGE"),
-					isVisibleLeftButton         : false,
-					leftButtonText              : string.Empty,
-					leftButtonCallback          : null,
-					isVisibleMiddleButton       : true,
-					middleButtonText            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-					middleButtonCallback        : () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_TWITTER_UNLINK_MESSAGE"),
+					a_L_Active         : false,
+					a_L_Label              : string.Empty,
+					a_L_Callback          : null,
+					a_C_Active       : true,
+					a_C_Label            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+					a_C_Callback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
-					isVisibleRightButton        : false,
-					rightButtonText             : string.Empty,
-					rightButtonCallback         : null,
-					isVisibleCloseButton		: true,
-					isCorrectVerticalPosition	: true
+					a_R_Active        : false,
+					a_R_Label             : string.Empty,
+					a_R_Callback         : null
 				);
 
 				ModeChange(MODE.TWITTER_UNLINK_FINISH_LOOP);
@@ -647,25 +641,23 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_LINE_LINK_MESSAGE"),
-					isVisibleLeftButton         : false,
-					leftButtonText              : string.Empty,
-					leftButtonCallback          : null,
-					isVisibleMiddleButton       : true,
-					middleButtonText            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-					middleButtonCallback        : () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_LINE_LINK_MESSAGE"),
+					a_L_Active         : false,
+					a_L_Label              : string.Empty,
+					a_L_Callback          : null,
+					a_C_Active       : true,
+					a_C_Label            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+					a_C_Callback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
-					isVisibleRightButton        : false,
-					rightButtonText             : string.Empty,
-					rightButtonCallback         : null,
-					isVisibleCloseButton		: true,
-					isCorrectVerticalPosition	: true
+					a_R_Active        : false,
+					a_R_Label             : string.Empty,
+					a_R_Callback         : null
 				);
 
 				ModeChange(MODE.LINE_LINK_FINISH_LOOP);
@@ -686,12 +678,12 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_DIALOG_LINE_UNLINK_MESSAGE"),
-					isVisibleLeftButton         : true,
-					leftButtonText              : internal_text_mast_Proxy.Get_string("TEXT_NO"),
-					leftButtonCallback          : () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_DIALOG_LINE_UNLINK_MESSAGE"),
+					a_L_Active         : true,
+					a_L_Label              : internal_text_mast_Proxy.Get_string("TEXT_NO"),
+					a_L_Callback          : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
@@ -700,20 +692,19 @@ public class SQ_Takeover : MonoBehaviour
 
 						ModeChange(MODE.TAKE_OVER_DIALOG_INIT);
 					},
-					isVisibleMiddleButton       : false,
-					middleButtonText            : string.Empty,
-					middleButtonCallback        : null,
-					isVisibleRightButton        : true,
-					rightButtonText             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
-					rightButtonCallback         : () =>
+					a_C_Active       : false,
+					a_C_Label            : string.Empty,
+					a_C_Callback        : null,
+					a_R_Active        : true,
+					a_R_Label             : internal_text_mast_Proxy.Get_string("TEXT_YES"),
+					a_R_Callback         : () =>
 					{
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
 						SA.m_CommonDialogCtrl.CloseRq();
 
 						ModeChange(MODE.LINE_UNLINK_API_INIT);
-					},
-					isCorrectVerticalPosition	: true
+					}
 				);
 
 				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
@@ -748,25 +739,23 @@ public class SQ_Takeover : MonoBehaviour
 				m_TakeoverViewCtrl.CloseRq();
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_LINE_UNLINK_MESSAGE"),
-					isVisibleLeftButton         : false,
-					leftButtonText              : string.Empty,
-					leftButtonCallback          : null,
-					isVisibleMiddleButton       : true,
-					middleButtonText            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-					middleButtonCallback        : () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : internal_text_mast_Proxy.Get_string("TAKEOVER_SUCCESS_LINE_UNLINK_MESSAGE"),
+					a_L_Active         : false,
+					a_L_Label              : string.Empty,
+					a_L_Callback          : null,
+					a_C_Active       : true,
+					a_C_Label            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+					a_C_Callback        : () =>
 					{
 						SA.m_CommonDialogCtrl.CloseRq();
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						SQClose();
 					},
-					isVisibleRightButton        : false,
-					rightButtonText             : string.Empty,
-					rightButtonCallback         : null,
-					isVisibleCloseButton		: true,
-					isCorrectVerticalPosition	: true
+					a_R_Active        : false,
+					a_R_Label             : string.Empty,
+					a_R_Callback         : null
 				);
 
 				ModeChange(MODE.LINE_UNLINK_FINISH_LOOP);
@@ -935,12 +924,12 @@ public class SQ_Takeover : MonoBehaviour
 
 			case MODE.PASSPHRASE_INPUT_CONFRIM_DIALOG_OPEN_INIT:
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType			: 1,
-					title						: string.Empty,
-					message						: internal_text_mast_Proxy.Get_string("TAKEOVER_CONFIRM_MESSAGE"),
-					isVisibleLeftButton			: true,
-					leftButtonText				: internal_text_mast_Proxy.Get_string("TEXT_NO"),
-					leftButtonCallback			: () => {
+					a_Type			: 1,
+					a_Title						: string.Empty,
+					a_Message						: internal_text_mast_Proxy.Get_string("TAKEOVER_CONFIRM_MESSAGE"),
+					a_L_Active			: true,
+					a_L_Label				: internal_text_mast_Proxy.Get_string("TEXT_NO"),
+					a_L_Callback			: () => {
 						SA.m_CommonDialogCtrl.CloseRq();
 
 						// Sound is muted so that the input dialog reopens quietly after a "No".
@@ -949,18 +938,16 @@ public class SQ_Takeover : MonoBehaviour
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 						ModeChange(MODE.PASSPHRASE_INPUT_DIALOG_OPEN_INIT);
 					},
-					isVisibleMiddleButton		: false,
-					middleButtonText			: string.Empty,
-					middleButtonCallback		: null,
-					isVisibleRightButton		: true,
-					rightButtonText				: internal_text_mast_Proxy.Get_string("TEXT_YES"),
-					rightButtonCallback			: () => {
+					a_C_Active		: false,
+					a_C_Label			: string.Empty,
+					a_C_Callback		: null,
+					a_R_Active		: true,
+					a_R_Label				: internal_text_mast_Proxy.Get_string("TEXT_YES"),
+					a_R_Callback			: () => {
 						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 						SA.m_CommonDialogCtrl.CloseRq();
 						ModeChange(MODE.SAKASHO_CREATE_PLAYER_FROM_PASSPHRASE_INIT);
-					},
-					isVisibleCloseButton		: false,
-					dialogRectTransform			: null
+					}
 				);
 				SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_BLUE);
 
@@ -1191,15 +1178,15 @@ public class SQ_Takeover : MonoBehaviour
 				}
 
 				SA.m_CommonDialogCtrl.OpenRq(
-					commonDialogType            : 1,
-					title                       : string.Empty,
-					message                     : message,
-					isVisibleLeftButton         : false,
-					leftButtonText              : string.Empty,
-					leftButtonCallback          : null,
-					isVisibleMiddleButton       : true,
-					middleButtonText            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-					middleButtonCallback		: () =>
+					a_Type            : 1,
+					a_Title                       : string.Empty,
+					a_Message                     : message,
+					a_L_Active         : false,
+					a_L_Label              : string.Empty,
+					a_L_Callback          : null,
+					a_C_Active       : true,
+					a_C_Label            : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+					a_C_Callback		: () =>
 					{
 						// キャッシュにした値を書き戻す
 						ResetSaveData();
@@ -1227,10 +1214,9 @@ public class SQ_Takeover : MonoBehaviour
 
 						SQClose();
 					},
-					isVisibleRightButton        : false,
-					rightButtonText             : string.Empty,
-					rightButtonCallback         : null,
-					isCorrectVerticalPosition	: true
+					a_R_Active        : false,
+					a_R_Label             : string.Empty,
+					a_R_Callback         : null
 				);
 
 				// Rich text is turned on because the success messages may contain markup.
@@ -1283,44 +1269,44 @@ public class SQ_Takeover : MonoBehaviour
 	private void ShowInputErrorUserId(MODE recoverMode)
 	{
 		SA.m_CommonDialogCtrl.OpenRq(
-			commonDialogType        : 1,
-			title                   : internal_text_mast_Proxy.Get_string("TEXT_ERROR"),
-			message                 : internal_text_mast_Proxy.Get_string("TAKEOVER_INVALID_USER_ID"),
-			isVisibleLeftButton     : false,
-			leftButtonText          : string.Empty,
-			leftButtonCallback      : null,
-			isVisibleMiddleButton   : true,
-			middleButtonText        : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-			middleButtonCallback    : () => {
+			a_Type        : 1,
+			a_Title                   : internal_text_mast_Proxy.Get_string("TEXT_ERROR"),
+			a_Message                 : internal_text_mast_Proxy.Get_string("TAKEOVER_INVALID_USER_ID"),
+			a_L_Active     : false,
+			a_L_Label          : string.Empty,
+			a_L_Callback      : null,
+			a_C_Active   : true,
+			a_C_Label        : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+			a_C_Callback    : () => {
 				SA.m_CommonDialogCtrl.CloseRq();
 
 				ModeChange(recoverMode);
 			},
-			isVisibleRightButton    : false,
-			rightButtonText         : string.Empty,
-			rightButtonCallback     : null
+			a_R_Active    : false,
+			a_R_Label         : string.Empty,
+			a_R_Callback     : null
 		);
 	}
 
 	private void ShowInputErrorPassphrase(MODE recoverMode)
 	{
 		SA.m_CommonDialogCtrl.OpenRq(
-			commonDialogType        : 1,
-			title                   : internal_text_mast_Proxy.Get_string("TEXT_ERROR"),
-			message                 : internal_text_mast_Proxy.Get_string("TAKEOVER_INVALID_PASSPHRASE"),
-			isVisibleLeftButton     : false,
-			leftButtonText          : string.Empty,
-			leftButtonCallback      : null,
-			isVisibleMiddleButton   : true,
-			middleButtonText        : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
-			middleButtonCallback    : () => {
+			a_Type        : 1,
+			a_Title                   : internal_text_mast_Proxy.Get_string("TEXT_ERROR"),
+			a_Message                 : internal_text_mast_Proxy.Get_string("TAKEOVER_INVALID_PASSPHRASE"),
+			a_L_Active     : false,
+			a_L_Label          : string.Empty,
+			a_L_Callback      : null,
+			a_C_Active   : true,
+			a_C_Label        : internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
+			a_C_Callback    : () => {
 				SA.m_CommonDialogCtrl.CloseRq();
 
 				ModeChange(recoverMode);
 			},
-			isVisibleRightButton    : false,
-			rightButtonText         : string.Empty,
-			rightButtonCallback     : null
+			a_R_Active    : false,
+			a_R_Label         : string.Empty,
+			a_R_Callback     : null
 		);
 	}
 

@@ -207,12 +207,12 @@ public class Shop_ExchangeBannerCtrl : MonoBehaviour, IInfiniteScrollSetup
 		m_InfiniteScroll.InitForLimited(this, m_ScrollRect, eventBannerCount);
 
 		m_ScrollSelector.InitWithInfiniteScroll(
-			moveNum: eventBannerCount,
-			phaseNum: 1,
-			x: null,
-			y: null,
-			row: 0,
-			col: 0
+			a_HorizontalIndex: eventBannerCount,
+			a_VerticalIndex: 1,
+			a_arrowL: null,
+			a_arrowR: null,
+			a_InitHorizontalIndex: 0,
+			a_InitVerticalIndex: 0
 		);
 		// A single banner has nowhere to move, so the selector is turned off.
 		m_ScrollSelector.enabled = (eventBannerCount != 1);

@@ -63,7 +63,7 @@ public class SkillDetailsContent : MonoBehaviour
 			m_SkillIconCtrl = SA.m_ItemIconPoolCtrl.Request(m_SkillIconParent);
 		}
 		m_SkillIconCtrl.Initialize(
-			(int)cItemIconController.IconType.Skill,
+			cItemIconController.TYPE_ACCESSORY_SKILL,
 			VO.accessory_id,
 			null,
 			(RarityType)VO.rarity,

@@ -129,15 +129,15 @@ public class UIBackgroundBase : MonoBehaviour
         m_ErrorUrlList.Clear();
 
         ResourceUtil.LoadBackground(
-            id: id,
-            callback: sprite =>
+            bg_id: id,
+            callbackLoadFinished: sprite =>
             {
                 m_bgImage.sprite = sprite;
                 m_bgImage.enabled = true;
 
                 isLoaded = true;
             },
-            isMine: true);
+            isPool: true);
     }
 
     /// <summary>

@@ -114,12 +114,12 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 		this.m_FavoriteCharaIndex = favoriteCharaIndex;
 		// Only the two default slots get the large background; every element or type slot is
 		// small.
-		bool isLage = this.m_FavoriteCharaIndex == FavoriteCharaIndex.MAIN_DEFAULT || this.m_FavoriteCharaIndex == FavoriteCharaIndex.SUB_DEFAULT;
+		bool isLage = this.m_FavoriteCharaIndex == FavoriteCharaIndex.MAIN || this.m_FavoriteCharaIndex == FavoriteCharaIndex.SUB_DEFAULT;
 		Element element = this.m_FavoriteCharaIndex.ToElement();
 		CharacterType characterType = this.m_FavoriteCharaIndex.ToCharacterType();
 		// Order matters: the default slots are checked first, then element, then character type;
 		// if none match, the icons keep their previous sprite but the size is still applied.
-		if (this.m_FavoriteCharaIndex == FavoriteCharaIndex.MAIN_DEFAULT)
+		if (this.m_FavoriteCharaIndex == FavoriteCharaIndex.MAIN)
 		{
 			this.m_ContentIcon.SetFavoriteIcon();
 			this.m_EmptySymbol.SetFavoriteIcon();
@@ -129,12 +129,12 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 			this.m_ContentIcon.SetDefaultIcon();
 			this.m_EmptySymbol.SetDefaultIcon();
 		}
-		else if (element != Element.NONE)
+		else if (element != Element.NON)
 		{
 			this.m_ContentIcon.SetElementIcon(element);
 			this.m_EmptySymbol.SetElementIcon(element);
 		}
-		else if (characterType != CharacterType.NONE)
+		else if (characterType != CharacterType.UNDEFINED)
 		{
 			this.m_ContentIcon.SetCharaTypeIcon(characterType);
 			this.m_EmptySymbol.SetCharaTypeIcon(characterType);

@@ -26,6 +26,14 @@ public class cDailyMissionContentButtonCtrl : ButtonCtrl
         // Sets the colour used while the button is held down.
         m_DownColor = color ;
     }
+
+    /// <summary>
+    /// テクスチャボタンの今の色を設定
+    /// </summary>
+    public void SetColor( Color color )
+    {
+        m_Image.color = color ;
+    }
     // ----------------------------------.
 
     public override void OnPointerClick( PointerEventData eventData )
