@@ -232,11 +232,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.CHARA_LIST_API_LOOP:
 			if (CharaProxy.m_List.m_callback_task_finish)
 			{
-<<<<<<< HEAD
-				if (CharaProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error ) {
-=======
 				if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
->>>>>>> main
 					HandleError(CharaProxy.m_List.GetErrorCode());
 				}
 				else {
@@ -258,11 +254,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_List.m_callback_task_finish )
 			{
-<<<<<<< HEAD
-				if( PartyProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error )	{
-=======
 				if( PartyProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
->>>>>>> main
 					HandleError( PartyProxy.m_List.GetErrorCode() );
 				}
 				else {
@@ -313,11 +305,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_SetParty.m_callback_task_finish )
 			{
-<<<<<<< HEAD
-				if( PartyProxy.m_SetParty.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error )	{
-=======
 				if( PartyProxy.m_SetParty.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
->>>>>>> main
 					HandleError( PartyProxy.m_SetParty.GetErrorCode() );
 				}
 				else {
@@ -343,11 +331,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.PARTY_SET_DEFAULT_API_LOOP:
 
 			if( PartyProxy.m_SetDefault.m_callback_task_finish ) {
-<<<<<<< HEAD
-				if( PartyProxy.m_SetDefault.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error ) {
-=======
 				if( PartyProxy.m_SetDefault.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
->>>>>>> main
 					HandleError( PartyProxy.m_SetDefault.GetErrorCode() );
 				}
 				else {
