@@ -2,30 +2,31 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// JsonUtilityでリストを読み書きする（JsonUtilityは最上位の配列を扱えないので包んで書く）
+/// JsonUtility で読み書きできないリストを, {"Items":[...]} の形に包んで読み書きする.
 /// </summary>
 public static class UnityJsonHelper
 {
 	[System.Serializable]
 	private class Wrapper<T>
 	{
-		public List<T> items;
+		public List<T> Items;
 	}
 
-	/// <summary>
-	/// ToJsonで書いた文字列からリストを読む
-	/// </summary>
-	public static List<T> FromJson<T>(string a_Json)
+	/// <summary>ToJson で書いた文字列をリストに戻す. 中身が無ければ空のリスト.</summary>
+	public static List<T> FromJson<T>(string json)
 	{
-		Wrapper<T> wrapper = JsonUtility.FromJson<Wrapper<T>>(a_Json);
-		return (wrapper != null && wrapper.items != null) ? wrapper.items : new List<T>();
+		Wrapper<T> wrapper = JsonUtility.FromJson<Wrapper<T>>(json);
+		if (wrapper == null || wrapper.Items == null)
+		{
+			return new List<T>();
+		}
+		return wrapper.Items;
 	}
 
-	/// <summary>
-	/// リストを文字列にする
-	/// </summary>
-	public static string ToJson<T>(List<T> a_List)
+	public static string ToJson<T>(List<T> list)
 	{
-		return JsonUtility.ToJson(new Wrapper<T> { items = a_List });
+		Wrapper<T> wrapper = new Wrapper<T>();
+		wrapper.Items = list;
+		return JsonUtility.ToJson(wrapper);
 	}
 }

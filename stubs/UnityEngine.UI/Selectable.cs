@@ -32,6 +32,12 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
+        // Makes this the selected object, as the event system does.
+        public virtual void Select()
+        {
+            OnSelect(new BaseEventData());
+        }
+
         // A press selects the object.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
@@ -140,5 +146,12 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
+        // The handle's share of the bar, 0 to 1; Unity's default for a new scrollbar.
+        private readonly float m_Size = 0.2f;
+
+        public float size
+        {
+            get { return m_Size; }
+        }
     }
 }
