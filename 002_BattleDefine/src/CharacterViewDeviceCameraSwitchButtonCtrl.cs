@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -53,5 +54,21 @@ public class CharacterViewDeviceCameraSwitchButtonCtrl : CharacterViewUIAnimatio
             retPos.x -= m_OnSystemButtonMoveRange;
         }
         return retPos;
+    }
+
+    [SerializeField, Tooltip("端末カメラ切り替えボタン")]
+    private ButtonCtrl m_SwitchButton;
+
+    /// <summary>
+    /// 端末カメラ切り替えボタンに登録
+    /// </summary>
+    public void SetCallback(Action callback)
+    {
+        m_SwitchButton.SetOnPointerClickCallback(callback, null);
+    }
+
+    public void SetActive(bool isActive)
+    {
+        gameObject.SetActive(isActive);
     }
 }

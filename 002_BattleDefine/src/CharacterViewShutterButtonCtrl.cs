@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -53,5 +54,16 @@ public class CharacterViewShutterButtonCtrl : CharacterViewUIAnimationBase
             retPos.x -= m_OnSystemButtonMoveRange;
         }
         return retPos;
+    }
+
+    [SerializeField, Tooltip("撮影ボタン")]
+    private ButtonCtrl m_ShutterButton;
+
+    /// <summary>
+    /// 撮影ボタンに登録
+    /// </summary>
+    public void SetCallback(Action callback)
+    {
+        m_ShutterButton.SetOnPointerClickCallback(callback, null);
     }
 }

@@ -73,4 +73,20 @@ public class CharacterViewSubMenuCtrl : CharacterViewUIAnimationBase
     {
         m_CanvasGroup.alpha = alpha;
     }
+
+    /// <summary>
+    /// レイキャストを受け付けるか
+    /// </summary>
+    public void SetBlocksRaycasts(bool isBlock)
+    {
+        m_CanvasGroup.blocksRaycasts = isBlock;
+    }
+
+    /// <summary>
+    /// レイキャストを受け付けるようにする
+    /// </summary>
+    public void ChangeBlocksRaycasts()
+    {
+        SetBlocksRaycasts(true);
+    }
 }

@@ -190,10 +190,16 @@ public class QuestPartyGroupCtrl : BaseUI
 
 	/// <summary>
 	/// 共闘任務のパーティの表示を今の部屋の状態で作り直す
+	/// （前の表示を読み込み中なら作り直さずfalseを返す）
 	/// </summary>
-	public void UpdateCoopPartyUI(bool a_IsForceSortieCountDownRunning)
+	public bool UpdateCoopPartyUI(bool a_IsForceSortieCountDownRunning)
 	{
+		if (!m_PartyRoot.IsLoaded())
+		{
+			return false;
+		}
 		m_PartyRoot.Make(SVO.battle_coop_party, m_QuestVO, m_CallbackOrganization, a_IsForceSortieCountDownRunning);
+		return true;
 	}
 
 	/// <summary>

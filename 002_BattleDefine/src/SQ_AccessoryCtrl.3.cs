@@ -28,7 +28,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
                     SetListCloseAfterMode(MODE.LIST_LOAD_INIT);
                     SA.m_CommonDialogCtrl.CloseRq();
                 }, false, string.Empty, null, false, true,
-                UnityEngine.UI.Extensions.Examples.DIALOG_ANIMATION_TYPE.Mode4);
+                AnimatorUpdateMode.Normal);
         }
         else
         {
@@ -934,7 +934,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
                 }, false, " ", () =>
                 {
                 }, false, true,
-                UnityEngine.UI.Extensions.Examples.DIALOG_ANIMATION_TYPE.Mode4);
+                AnimatorUpdateMode.Normal);
             return;
         }
 
@@ -961,7 +961,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
                 }, false, " ", () =>
                 {
                 }, false, true,
-                UnityEngine.UI.Extensions.Examples.DIALOG_ANIMATION_TYPE.Mode4);
+                AnimatorUpdateMode.Normal);
             return;
         }
 
