@@ -316,7 +316,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                         break;
                     }
 
-                    if (CharaProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                    if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_List.GetErrorCode());
                         // HandleError takes over the flow, and recoverMode is where the retry
@@ -357,7 +357,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-                    if (ItemBoxProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                    if (ItemBoxProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(ItemBoxProxy.m_List.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.GET_ITEMLIST_API_INIT;
@@ -398,7 +398,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-                    if (CharaProxy.m_Visit.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                    if (CharaProxy.m_Visit.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_Visit.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.VISIT_API_INIT;
@@ -585,7 +585,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     // error.
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    if (CharaProxy.m_Gifting.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                    if (CharaProxy.m_Gifting.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         // On failure the screen returns to input wait instead of retrying the
                         // gift.
@@ -625,7 +625,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
 
                     SA.m_APILoadingCtrl.CloseRq();
 
-                    if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                    if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == BaseProxy.STATUS_ERROR)
                     {
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_MaxGiftCnt.GetErrorCode());
@@ -931,8 +931,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 // シナリオウィンドウを開く
                 SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                     text_mast_Proxy.Get_string("TUTORIAL_CHARA_WORD_BURNISH"),
-                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                    isStencil: false
+                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
                 );
 
                 // タップアイコンを表示
@@ -963,8 +962,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 SA.m_TutorialManager.AddTutorialGuideMessage(text_mast_Proxy.Get_string("TUTORIAL_CHARA_WORD_GIFT_3"));
                 SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                     SA.m_TutorialManager.GetGuideMessage(),
-                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                    isStencil: false
+                    TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
                 );
 
                 SA.m_TutorialManager.TutorialTouchScreenCtrl.SetActive(true);
@@ -1012,7 +1010,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 if (!MemberProxy.m_TutorialProgress.m_callback_task_finish) return;
 
                 SA.m_APILoadingCtrl.CloseRq();
-                if (MemberProxy.m_TutorialProgress.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
+                if (MemberProxy.m_TutorialProgress.GetStatusCode() == BaseProxy.STATUS_ERROR)
                 {
                     m_CharacterInfo_Common.HandleError(MemberProxy.m_TutorialProgress.GetErrorCode());
                     m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.TUTORIAL_PROGRESS_API_INIT;
@@ -1373,8 +1371,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
         {
             SA.m_TutorialManager.TutorialGuidWindowOpen(TutorialGuideWindowCtrl.Chara.C01000,
                 SA.m_TutorialManager.GetGuideMessage(),
-                TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION,
-                isStencil: false
+                TutorialManager.CHARA_INFO_TUTORIAL_GUID_WINDOW_POSITION
             );
         }
         else
