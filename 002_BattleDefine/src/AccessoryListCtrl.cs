@@ -1078,7 +1078,7 @@ public class AccessoryListCtrl : MonoBehaviour {
 		} else if( selectedList.Count > 0 ) {
 			long nowExp = 0;
 			for( int i = 0; i < selectedList.Count; i++ ) {
-				long addExp = selectedList[ i ].AccessoryVo.material_exp;
+				long addExp = (long)selectedList[ i ].AccessoryVo.material_exp;
 				// 同属性時は強化ボーナスがかかる
 				if( targetAccessoryVO.IsEquip()
 					&& targetAccessoryVO.m_accessory_mast_VO.element_type != 0

@@ -172,7 +172,7 @@ public class FollowSortDialogCtrl : BaseDialogCtrl {
 
         // The follow registration order choice appears only on the following and follower tabs.
         // Its check box is still updated while hidden.
-        if( this.m_SQ_FollowCtrl.GetViewTabType() == FollowUICtrl.FollowViewType.FolloWing ||
+        if( this.m_SQ_FollowCtrl.GetViewTabType() == FollowUICtrl.FollowViewType.Follow ||
             this.m_SQ_FollowCtrl.GetViewTabType() == FollowUICtrl.FollowViewType.Follower )
         {
             this.m_FollowRegistationOrder.SetActive( true );

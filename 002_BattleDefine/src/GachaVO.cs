@@ -672,12 +672,12 @@ public class GachaVO
     }
 
     /// <summary>
-    /// Only currencies between UNDEFIND and MEDAL, excluding tickets, have a default price in
+    /// Only currencies between UNDEFIND and MAX_TYPE, excluding tickets, have a default price in
     /// m_DefaultConsume.
     /// </summary>
     private bool DefaultCurrencyTypeCheck (CurrencyType currencyType)
     {
-        if (currencyType <= CurrencyType.UNDEFIND || CurrencyType.GACHA_TICKET == currencyType || currencyType >= CurrencyType.MEDAL)
+        if (currencyType <= CurrencyType.UNDEFIND || CurrencyType.GACHA_TICKET == currencyType || currencyType >= CurrencyType.MAX_TYPE)
         {
             new BaseDebug ().LogErrorFormat ( "この通貨タイプではデフォルト価格を参照できません type{0}", currencyType );
             return false;

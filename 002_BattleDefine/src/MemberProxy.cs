@@ -203,15 +203,22 @@ public class MemberProxy
 	/// <summary>
 	/// チュートリアルの進行度を送り、成功したらSVO.user_dataにも入れてa_callbackを呼ぶ
 	/// </summary>
-	public static void TutorialProgress(int a_category, int a_progress, Action a_callback = null)
+	public static void TutorialProgress(int a_category, int a_progress, Action<bool> a_callback = null)
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("category", a_category);
 		parameters.Add("progress", a_progress);
-		Call(m_TutorialProgress, "TutorialProgress", parameters, (response) =>
+		// The callback is told whether the call succeeded.
+		m_TutorialProgress.Call("TutorialProgress", parameters, (response) =>
 		{
 			SVO.user_data.tutorial_progress[a_category] = a_progress;
-		}, a_callback);
+			m_TutorialProgress.m_callback_task_finish = true;
+			if (a_callback != null) { a_callback(true); }
+		}, (response) =>
+		{
+			m_TutorialProgress.m_callback_task_finish = true;
+			if (a_callback != null) { a_callback(false); }
+		});
 	}
 
 	/// <summary>

@@ -432,7 +432,7 @@ public static class OutGameConst
 	public const string mypageBackground_hiru = "mypageBackground_hiru";
 	public const string mypageBackground_yoru = "mypageBackground_yoru";
 	public const int mypageNewsOverlimitCount = 99;
-	public const int present_box_type_history = 1;
+	public const int present_box_type_history = 5;	// PresentBoxUICtrl.VIEWTYPE_GETHISTORY
 	public const bool present_page_move_back = false;
 	public const bool present_page_move_forward = true;
 	public static readonly string[] presentTutorialCharaIdList = new string[0];

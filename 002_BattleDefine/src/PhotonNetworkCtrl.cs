@@ -826,7 +826,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 		m_FailedConnectRoom = true;
 
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.COMMON_DIALOG_TEMPLATE_ID.NOTICE_01,
+			CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("PHOTON_ERROR_FAILED_CREATE_ROOM_TITLE"),
 			text_mast_Proxy.Get_string("PHOTON_ERROR_FAILED_CREATE_ROOM_TEXT"),
 			false,
@@ -880,7 +880,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 		m_FailedConnectRoom = true;
 
 		SA.m_CommonDialogCtrl.OpenRq(
-			CommonDialogCtrl.COMMON_DIALOG_TEMPLATE_ID.NOTICE_01,
+			CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("PHOTON_ERROR_FAILED_RANDOM_JOIN_TITLE"),
 			text_mast_Proxy.Get_string("PHOTON_ERROR_FAILED_RANDOM_JOIN_TEXT"),
 			false,

@@ -283,7 +283,7 @@ public class PresentContentCtrl : MonoBehaviour
 			}, (RarityType)rare, (Element)element, type, CharacterStatusType.None, string.Empty, "normal", false);
 		}
 
-		if (m_Mode == (int)SQ_PresentBoxCtrl.STATE.HISTORY)
+		if (m_Mode == PresentBoxUICtrl.VIEWTYPE_GETHISTORY)
 		{
 			m_ReceiveButton.gameObject.SetActive(false);
 			m_ReceiveTextObject.SetActive(false);

@@ -191,9 +191,11 @@ public class QuestPartyGroupCtrl : BaseUI
 	/// <summary>
 	/// 共闘任務のパーティの表示を今の部屋の状態で作り直す
 	/// </summary>
-	public void UpdateCoopPartyUI(bool a_IsForceSortieCountDownRunning)
+	/// <returns>作り直したら true</returns>
+	public bool UpdateCoopPartyUI(bool a_IsForceSortieCountDownRunning)
 	{
 		m_PartyRoot.Make(SVO.battle_coop_party, m_QuestVO, m_CallbackOrganization, a_IsForceSortieCountDownRunning);
+		return true;
 	}
 
 	/// <summary>

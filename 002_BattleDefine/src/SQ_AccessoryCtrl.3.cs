@@ -635,7 +635,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
                     // The next limit counts the levels already broken plus one per material
                     // already selected. A new material is accepted only while that sum stays below
                     // the cap.
-                    int next_limit = m_SelectAccessoryVO.limit_over + material_count;
+                    int next_limit = (int)m_SelectAccessoryVO.limit_over + material_count;
                     int limit_max = m_SelectAccessoryVO.max_limit_over;
                     // The cap is the accessory's own maximum, clamped to 3. For example, at
                     // limit_over 1 with max 5 the cap is 3, so at most two materials (1+0 and 1+1

@@ -542,7 +542,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 				SA.m_APILoadingCtrl.OpenRq();
 
 				// チュートリアル99段階で磨き完了
-				MemberProxy.TutorialProgress( TutorialManager.TutorialType.View, 99 );
+				MemberProxy.TutorialProgress( (int)TutorialManager.CATEGORY.BUNIRSH, 99 );
 
 				ModeChange( MODE.TUTORIAL_PROGRESS_API_LOOP );
 				break;
@@ -672,7 +672,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
                 // Dusting accepts clicks only, and OnDusting replaces OnClickBeforeBurnish as the
                 // click handler. The next INPUT_WAIT_INIT unlocks input, and the first tap
                 // switches to the timed loop.
-                m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.INPUT_MODE.CLICK_ONLY );
+                m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.MODE_DUSTING );
 				m_CharacterBurnishInputCtrl.SetClickCallback( OnDusting );
 
 				ModeChange( MODE.INPUT_WAIT_INIT );
@@ -692,7 +692,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 
 				m_CharacterBurnishTextCtrl.TapLoopOpenRq();
 
-				m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.INPUT_MODE.CLICK_ONLY );
+				m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.MODE_DUSTING );
 				m_CharacterBurnishInputCtrl.SetClickCallback( OnDusting );
 
 				ModeChange( MODE.INPUT_WAIT_INIT );
@@ -856,7 +856,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 
 					m_EmoteVoiceSynchronicity.Play( m_ResultAnimMast.chara_id, m_EmoteCtrl, m_ResultVoiceMast.voice_id, m_EmoteVoiceParameter, true );
 
-					m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.INPUT_MODE.ALL );
+					m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.MODE_MESSAGE_SKIP );
 					m_CharacterBurnishInputCtrl.SetClickCallback( OnEndResult );
 
 					ModeChange( MODE.RESULT_MESSAGE_LOOP );

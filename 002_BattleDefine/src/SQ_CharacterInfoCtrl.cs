@@ -734,7 +734,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
 
                     AllDestroyGameObjectAndCtrl();
 
-                    if (m_CharacterInfo_Common.sceneMovemode == CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_NONE)
+                    if (m_CharacterInfo_Common.sceneMovemode == CharacterInfo_State_Scene_MoveMode.SCENE_MOVEMODE_CLOSE)
                     {
                         // キャラ訪問はここでセーブ && キャラ一覧に遷移
                         AccessoryProxy.SaveKnownAccessoryUniqueIDs(SVO.m_KnownAccessoryUniqueIDs);

@@ -275,18 +275,16 @@ public class SQ_CharacterListCtrl : MonoBehaviour
                     //ヘッダー生成
                     CreateHeader();
 
-                    SortableCharaListCtrl.OnSoratedCallback onSorted = null;
                     Action onSortButton = OnSortButtonCallback;
                     Action<cCharaIconCtrl> onCharaIcon = OnCharaIconClickCallback;
-                    SortableCharaListCtrl.OnCharacterRarelityIconCallback onCharacterRarelityIconCallback = null;
-                    // The sort button and icon taps are handled here. The sorted and rarity-icon
-                    // callbacks are left null.
+                    // The sort button and icon taps are handled here. The party, quest and party-remove
+                    // arguments are left null.
                     m_CharaListCtrl.Init(SortableCharaListType.CHARAINFO,
                         null,
-                        onSorted,
+                        null,
                         onSortButton,
                         onCharaIcon,
-                        onCharacterRarelityIconCallback);
+                        null);
 
                     //昇順降順ボタン生成
                     m_CharaListCtrl.AscendingSwitchButton.SetOnPointerClickCallback(() => 

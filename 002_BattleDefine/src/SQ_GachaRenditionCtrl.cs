@@ -193,7 +193,7 @@ public class SQ_GachaRenditionCtrl : BaseSQ
     /// <summary>
     /// ガチャボタンタイプ
     /// </summary>
-    private GachaButtonType m_GachaButtonType = GachaButtonType.NONE;
+    private GachaButtonType m_GachaButtonType = GachaButtonType.UNDEFIND;
 
     /// <summary>
     /// 景品の番号
