@@ -172,7 +172,7 @@ public class BattleStatus
 				}
 
 				//バフ追加
-				for( int j = 0; j < (int)AccessoryVO.PassiveBuffNum.BUFF_MAX; j++ )
+				for( int j = 0; j < AccessoryVO.PASSIVE_BUFF_NUM; j++ )
 				{
 					string buf  = charaSlotVo.accessory_vo.GetPassiveBuffID( j );
 					float  prm  = charaSlotVo.accessory_vo.GetCurrentBuffParams( j );
@@ -187,7 +187,7 @@ public class BattleStatus
 				if( characterVo.element == charaSlotVo.accessory_vo.element && characterVo.m_CharacterType == charaSlotVo.accessory_vo.character_type )
 				{
 					// 属性タイプもしくは同種タイプが合致していたら追加
-					for( int j = 0; j < (int)AccessoryVO.CharaTypeBuffNum.BUFF_MAX; j++ )
+					for( int j = 0; j < AccessoryVO.PASSIVE_BUFF_NUM; j++ )
 					{
 						string buf  = charaSlotVo.accessory_vo.GetCharaTypeBuffID( j );
 						float  prm  = charaSlotVo.accessory_vo.GetCurrentCharaTypeBuffParam( j );
