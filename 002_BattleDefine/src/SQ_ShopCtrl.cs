@@ -1586,7 +1586,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				else
 				{
 					m_ExchangeItemListCtrl.UpdateListItem(m_CurrentExchangerType, m_CurrentExchangerDisplayType, m_SelectedEventBanenrId);
-					if(m_CurrentExchangerType == ExchangerType.All && m_ExchangeBannerCtrl.m_IsClosed)
+					if(m_CurrentExchangerType == ExchangerType.Event && m_ExchangeBannerCtrl.m_IsClosed)
 					{
 						m_ExchangeBannerCtrl.OpenRq();
 					}
@@ -1886,7 +1886,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 					}
 				}
 				
-				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+				SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 					text_mast_Proxy.Get_string("EXCHANGE_DIALOG_DECISION_TITLE"),
 					message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_OK"), 
 					() => { 
@@ -2129,7 +2129,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				m_ExchangeItemListCtrl.CloseRq();
 				// Only the banner that does not belong to the new type is closed. Either All or
 				// Special keeps its own banner open.
-				if( m_CurrentExchangerType != ExchangerType.All && m_ExchangeBannerCtrl.m_IsClosed == false )
+				if( m_CurrentExchangerType != ExchangerType.Event && m_ExchangeBannerCtrl.m_IsClosed == false )
 				{
 					m_ExchangeBannerCtrl.CloseRq();
 				}
@@ -2159,7 +2159,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 				// Each type remembers its own banner selection in the temp fields, so switching
 				// back restores it.
-				m_SelectedEventBanenrId = m_CurrentExchangerType == ExchangerType.All ? m_tempSelectedEventBannerId : m_tempSelectedSummonBannerId;
+				m_SelectedEventBanenrId = m_CurrentExchangerType == ExchangerType.Event ? m_tempSelectedEventBannerId : m_tempSelectedSummonBannerId;
 				m_ExchangeItemListCtrl.UpdateListItem(m_CurrentExchangerType, m_CurrentExchangerDisplayType, m_SelectedEventBanenrId);
 				
 				ModeChange(MODE.EXCHANGE_LIST_OPEN_INIT);
@@ -2505,7 +2505,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	private void ShowDialogWithRecover(MODE nextMode)
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_IAP_EXIST_RECOVER_MESSAGE");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("TEXT_CONFIRM"),
 			message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2519,7 +2519,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	private void ShowDialogWithIapShop(Action callbackCancel, Action callbackShop) 
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_NOT_ENOUGH_GOLD_WITH_PURCHASE_ITEM");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_GOLD_BUY_TITLE"),
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
@@ -2539,13 +2539,13 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 			},
 			false, false);
-		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 	}
 	
 	private void ShowDialogOverPurchaseIapAmount (MODE nextMode)
 	{
 		string message = text_mast_Proxy.Get_string("SHOP_BUY_GOLD_OVER_AMOUNT_MESSAGE");
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_GOLD_BUY_TITLE"),
 			message, false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2558,7 +2558,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	
 	private void ShowDialogWithRegisterBirthdayFinish(Action callbackClose) 
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_FINISH_REGISTER_BIRTHDAY_TITLE"),
 			text_mast_Proxy.Get_string("SHOP_FINISH_REGISTER_BIRTHDAY_MESSAGE"), false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_CLOSE"), 
 			() => { 
@@ -2573,7 +2573,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	
 	private void ShowDialogConfirmPurchaseItem (string message, bool isPurchaseGold, Action callbackYes, Action callbackNo) 
 	{
-		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.CONTENTS_TEXTAREA_TYPE.TEXT,
+		SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
 			text_mast_Proxy.Get_string("SHOP_PURCHASE_ITEM_DIALOG_TITLE"),
 			message, true, text_mast_Proxy.Get_string("TEXT_NO"), 
 			() => { 
@@ -2593,7 +2593,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				}
 			},
 			false, false);
-		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE.CANCEL);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 		SA.m_CommonDialogCtrl.EnableMessageRichText ( true );
 		SA.m_CommonDialogCtrl.SetActiveCommercialLawButton(isPurchaseGold);
 	}
@@ -2910,7 +2910,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		}
 		if( m_ExchangeSummonBannerCtrl.m_IsClosed == true 
 			&& m_ExchangeBannerCtrl.m_IsAnimationCompleted == false 
-			&& m_CurrentExchangerType == ExchangerType.All )
+			&& m_CurrentExchangerType == ExchangerType.Event )
 		{
 			return;
 		}
@@ -2929,7 +2929,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		if (m_ExchangeItemListCtrl.isAnimationCompleted == false) {
 			return;
 		}
-		m_CurrentExchangerDisplayType = m_CurrentExchangerDisplayType == ExchangerDisplayType.Simple ? ExchangerDisplayType.All : ExchangerDisplayType.Simple;
+		m_CurrentExchangerDisplayType = m_CurrentExchangerDisplayType == ExchangerDisplayType.Exchangable ? ExchangerDisplayType.All : ExchangerDisplayType.Exchangable;
 		m_ExchangeTopButtonsCtrl.ChangeSpriteDisplayButton(m_CurrentExchangerDisplayType == ExchangerDisplayType.All);
 		m_BaseDebug.Log("EXCHANGE DISPLAY TYPE :" + m_CurrentExchangerDisplayType);
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
@@ -3132,7 +3132,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		
 		m_SelectedEventBanenrId = eventBannerId;
 		
-		if(m_CurrentExchangerType == ExchangerType.All)
+		if(m_CurrentExchangerType == ExchangerType.Event)
 		{
 			m_tempSelectedEventBannerId = m_SelectedEventBanenrId;
 		}else if (m_CurrentExchangerType == ExchangerType.Special)
@@ -3156,7 +3156,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			if (email == null) {
 				continue;
 			}
-			part.Add(new ExchangerBannerParam(email.event_achievement_control_id, email.image_url, null));
+			part.Add(new ExchangerBannerParam(email.event_achievement_control_id, email.image_url, null, false));
 		}
 		return part;
 	}
@@ -3221,7 +3221,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 	/// </summary>
 	private void UpdateEventBannerExchageableIcon () {
 		// (目当て交換所を除く)特殊交換所表示時にはバナーを表示しない
-		if (m_CurrentExchangerType != ExchangerType.All) {
+		if (m_CurrentExchangerType != ExchangerType.Event) {
 			m_ExchangeBannerCtrl.SetExchangeableIconActive(false);
 			return;
 		}
@@ -3240,7 +3240,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 		for(int i = 0; i < SVO.m_ShopBannerList.Count; ++i) {
 			// The list position is used as the banner id, so ids follow the order of
 			// SVO.m_ShopBannerList.
-			part.Add(new ShopBannerParam(i.ToString(), SVO.m_ShopBannerList[i].shop_type, SVO.m_ShopBannerList[i].priority, SVO.m_ShopBannerList[i].text, SVO.m_ShopBannerList[i].image_url, SVO.m_ShopBannerList[i].validation_from_time, null));
+			part.Add(new ShopBannerParam(i.ToString(), SVO.m_ShopBannerList[i].shop_type, SVO.m_ShopBannerList[i].priority, SVO.m_ShopBannerList[i].text, SVO.m_ShopBannerList[i].image_url, SVO.m_ShopBannerList[i].validation_from_time, null, false));
 		}
 		
 		return part;
