@@ -21,4 +21,28 @@ public static class EnumExtension
 			default:								return FavoriteType.INVALID;
 		}
 	}
+
+	/// <summary>
+	/// 属性ごとの枠 (SUB_JIN ～ SUB_SHIN) ならその属性. 他の枠は NON.
+	/// </summary>
+	public static Element ToElement(this FavoriteCharaIndex index)
+	{
+		switch (index)
+		{
+			case FavoriteCharaIndex.SUB_JIN:	return Element.JIN;
+			case FavoriteCharaIndex.SUB_GI:		return Element.GI;
+			case FavoriteCharaIndex.SUB_REI:	return Element.REI;
+			case FavoriteCharaIndex.SUB_CHI:	return Element.CHI;
+			case FavoriteCharaIndex.SUB_SHIN:	return Element.SHIN;
+			default:							return Element.NON;
+		}
+	}
+
+	/// <summary>
+	/// キャラタイプごとの枠ならそのタイプ. 今の枠 (MAIN, SUB_DEFAULT, 属性ごと) にタイプの枠は無いので UNDEFINED.
+	/// </summary>
+	public static CharacterType ToCharacterType(this FavoriteCharaIndex index)
+	{
+		return CharacterType.UNDEFINED;
+	}
 }

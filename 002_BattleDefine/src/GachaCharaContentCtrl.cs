@@ -332,13 +332,13 @@ public class GachaCharaContentCtrl : BaseGachaInfoContent
     {
         switch (rarity)
         {
-            case (int)Rarity.NORMAL:
+            case (int)RarityType.N:
                 return m_RaritySprites[0];
-            case (int)Rarity.SUPER_RARE:
+            case (int)RarityType.R:
                 return m_RaritySprites[1];
-            case (int)Rarity.ULTRA_RARE:
+            case (int)RarityType.SR:
                 return m_RaritySprites[2];
-            case (int)Rarity.ULTIMATE_RARE:
+            case (int)RarityType.UR:
                 return m_RaritySprites[3];
         }
         return m_RaritySprites[0];

@@ -12,6 +12,18 @@ public static class ListExtension
 	}
 
 	/// <summary>
+	/// ランダムに 1 つ選んで返す (リストはそのまま). 空なら既定値.
+	/// </summary>
+	public static T GetAtRandom<T>(this List<T> list)
+	{
+		if (list == null || list.Count == 0)
+		{
+			return default(T);
+		}
+		return list[UnityEngine.Random.Range(0, list.Count)];
+	}
+
+	/// <summary>
 	/// ランダムに 1 つ選んでリストから取り除き, それを返す. 空なら既定値 (null).
 	/// </summary>
 	public static T GetAndRemoveAtRandom<T>(this List<T> list)

@@ -693,7 +693,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         chara_mast_VO charaMastVo = chara_mast_Proxy.Get_chara_mast_VO_From_chara_id(m_ShowCharaRewardVO.chara_id);
         // Only the master type decides between awake and new; isNew on the reward decides only
         // that the character enters this chain.
-        NewCharaEntryDialogCtrl.EntryType entryType = (charaMastVo.type == (int)eCharacterType.AWAKE) ? NewCharaEntryDialogCtrl.EntryType.AWAKE : NewCharaEntryDialogCtrl.EntryType.NEW;
+        NewCharaEntryDialogCtrl.EntryType entryType = (charaMastVo.get_type == (int)CharaGetType.AWAKE) ? NewCharaEntryDialogCtrl.EntryType.AWAKE : NewCharaEntryDialogCtrl.EntryType.NEW;
 
         if(entryType == NewCharaEntryDialogCtrl.EntryType.AWAKE)
         {

@@ -1,7 +1,7 @@
 // Stand-in for SakashoPushNotification (Sakasho SDK): push notification settings; a headless run has no device token.
 public class SakashoPushNotification
 {
-    public static void CreateNotificationChannel(string channelId, string channelName, Importance importance)
+    public static void CreateNotificationChannel(string channelId, string channelName, int importance)
     {
     }
 
