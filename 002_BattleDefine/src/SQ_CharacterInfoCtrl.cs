@@ -316,11 +316,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                         break;
                     }
 
-<<<<<<< HEAD
-                    if (CharaProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                     if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_List.GetErrorCode());
                         // HandleError takes over the flow, and recoverMode is where the retry
@@ -361,11 +357,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-<<<<<<< HEAD
-                    if (ItemBoxProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                     if (ItemBoxProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                     {
                         m_CharacterInfo_Common.HandleError(ItemBoxProxy.m_List.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.GET_ITEMLIST_API_INIT;
@@ -406,11 +398,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         break;
                     }
-<<<<<<< HEAD
-                    if (CharaProxy.m_Visit.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                     if (CharaProxy.m_Visit.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                     {
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_Visit.GetErrorCode());
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.VISIT_API_INIT;
@@ -597,11 +585,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     // error.
                     SA.m_APILoadingCtrl.CloseRq();
 
-<<<<<<< HEAD
-                    if (CharaProxy.m_Gifting.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                     if (CharaProxy.m_Gifting.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                     {
                         // On failure the screen returns to input wait instead of retrying the
                         // gift.
@@ -641,11 +625,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
 
                     SA.m_APILoadingCtrl.CloseRq();
 
-<<<<<<< HEAD
-                    if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                     if (CharaProxy.m_MaxGiftCnt.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                     {
                         m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
                         m_CharacterInfo_Common.HandleError(CharaProxy.m_MaxGiftCnt.GetErrorCode());
@@ -1030,11 +1010,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                 if (!MemberProxy.m_TutorialProgress.m_callback_task_finish) return;
 
                 SA.m_APILoadingCtrl.CloseRq();
-<<<<<<< HEAD
-                if (MemberProxy.m_TutorialProgress.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error)
-=======
                 if (MemberProxy.m_TutorialProgress.GetStatusCode() == BaseProxy.STATUS_ERROR)
->>>>>>> main
                 {
                     m_CharacterInfo_Common.HandleError(MemberProxy.m_TutorialProgress.GetErrorCode());
                     m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.TUTORIAL_PROGRESS_API_INIT;
