@@ -22,6 +22,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+        // the components on this object and its parents, nearest first, skipping inactive objects
+        public T[] GetComponentsInParent<T>()
+        {
+            var list = new System.Collections.Generic.List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.activeInHierarchy) list.AddRange(Hierarchy.Collect<T>(t.gameObject, false, true, false));
+            return list.ToArray();
+        }
 
         public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
     }
