@@ -2659,7 +2659,7 @@ public class BattleEnemy : BattleCharacterBase
 		if(m_FormationCtrl != null && m_FormationCtrl.IsAliveAnyMember(this) && arg.AttackData != null)
 		{
 			//攻撃状態以外である、もしくは物理扱いの場合は作戦中断
-			if(arg.AttackData.DamageMode != BattleDamageUtili.DamageMode.SOUND || ! arg.AttackData.IsNoDamage)
+			if(arg.AttackData.DamageMode != BattleDefine.CHARA_MODE.NONE || ! arg.AttackData.IsNoDamage)
 			{
 				DestroyAllFakeClones();
 			}
