@@ -9,7 +9,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_OnEnableCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
@@ -25,9 +24,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.Invoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }
