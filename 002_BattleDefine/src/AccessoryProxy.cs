@@ -671,13 +671,13 @@ public class AccessoryProxy
 		work.m_SortOrderMode[ tabIndex ] = int.Parse( split[1] );
 
 		string[] filter = split[ 2 ].Split( ',' );
-		for( int i = 0; i < (int)OutGameSettingsManager.SkillSlotCategory.Max; i++ )
+		for( int i = 0; i < AccessoryEnvironmentVO.FILTER_KIND_COUNT; i++ )
 		{
 			if( i >= filter.Length )
 			{
 				// 新しいフィルターが追加された分は「全て」を表示
 				// ただし、SkillSlotCategory.Noneは初期状態から選択しておく
-				if( i == (int)OutGameSettingsManager.SkillSlotCategory.None )
+				if( i == AccessoryEnvironmentVO.FILTER_KIND_MU )
 				{
 					work.m_FilterKind[tabIndex][i] = false;
 				}
