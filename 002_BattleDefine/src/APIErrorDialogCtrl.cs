@@ -553,8 +553,7 @@ public class APIErrorDialogCtrl : BaseDialogCtrl
 		                                       {
 			                                       //リトライできないエラーなので、エラーダイアログを閉じる
 			                                       SA.m_CommonDialogCtrl.CloseRq ( ) ;
-			                                       SA.m_SoundManagerCtrl.PlayCommonSE ( SoundManagerCtrl.SoundCommon
-			                                                                                             .DIALOG_CLOSE ) ;
+			                                       SA.m_SoundManagerCtrl.PlayCommonSE ( SoundManagerCtrl.COMMON_SE_CLOSE ) ;
 			                                       callbackError ( ERROR_TYPE.SECURELIB ) ;
 		                                       }
 		                                       , false, string.Empty, null

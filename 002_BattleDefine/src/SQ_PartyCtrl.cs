@@ -232,7 +232,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.CHARA_LIST_API_LOOP:
 			if (CharaProxy.m_List.m_callback_task_finish)
 			{
-				if (CharaProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error ) {
+				if (CharaProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
 					HandleError(CharaProxy.m_List.GetErrorCode());
 				}
 				else {
@@ -254,7 +254,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_List.m_callback_task_finish )
 			{
-				if( PartyProxy.m_List.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error )	{
+				if( PartyProxy.m_List.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
 					HandleError( PartyProxy.m_List.GetErrorCode() );
 				}
 				else {
@@ -305,7 +305,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 
 			if( PartyProxy.m_SetParty.m_callback_task_finish )
 			{
-				if( PartyProxy.m_SetParty.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error )	{
+				if( PartyProxy.m_SetParty.GetStatusCode() == BaseProxy.STATUS_ERROR )	{
 					HandleError( PartyProxy.m_SetParty.GetErrorCode() );
 				}
 				else {
@@ -331,7 +331,7 @@ public class SQ_PartyCtrl : MonoBehaviour
 		case MODE.PARTY_SET_DEFAULT_API_LOOP:
 
 			if( PartyProxy.m_SetDefault.m_callback_task_finish ) {
-				if( PartyProxy.m_SetDefault.GetStatusCode() == (int)APIDefine.ApiDefine_Error_kindOf.error ) {
+				if( PartyProxy.m_SetDefault.GetStatusCode() == BaseProxy.STATUS_ERROR ) {
 					HandleError( PartyProxy.m_SetDefault.GetErrorCode() );
 				}
 				else {
@@ -618,18 +618,18 @@ public class SQ_PartyCtrl : MonoBehaviour
 					continue;
 				}
 				if( i == 0 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.leader_chara, m_QuestVO );
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.leader_chara, m_QuestVO, false );
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_CurrentPartyVO.leader_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 				else if( i == 1 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub1_chara, m_QuestVO );
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub1_chara, m_QuestVO, false );
 					// This uses m_PrevPartyVO while the leader branch uses m_CurrentPartyVO, so
 					// here the canvas-group flag follows whether the slot was occupied before the
 					// change.
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_PrevPartyVO.sub1_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 				else if( i == 2 ) {
-					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub2_chara, m_QuestVO ) ;
+					m_ChangedCharaList[i].MakeUpdate( m_CurrentPartyVO.sub2_chara, m_QuestVO, false ) ;
 					m_ChangedCharaList[i].SetIgnoreCanvasGroups( ! m_PrevPartyVO.sub2_chara_id.IsNullOrNullStringOrEmpty() );
 				}
 			}
