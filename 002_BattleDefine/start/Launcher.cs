@@ -18,12 +18,12 @@ namespace BattleDefineStart
         public const string FirstScene = "SQ_Intro";
 
         /// <summary>
-        /// The objects the first scene holds: the sound library's initializer and atom, then the resident managers
+        /// The objects the first scene holds: the event system, the sound library's initializer and atom, then the resident managers
         /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
         public static readonly string[] ResidentManagers =
         {
-            "CriWareInitializer", "CriAtom", "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
+            "UnityEngine.EventSystems.EventSystem", "CriWareInitializer", "CriAtom", "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
             "TipLoadingCtrl", "CommonDialogCtrl", "APIErrorDialogCtrl", "AssetBundleManager", "ServerResourceManager",
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
             "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "TutorialManager", "HadoopLogManager",
@@ -59,7 +59,8 @@ namespace BattleDefineStart
                     Console.WriteLine("[start] not in the build: " + name);
                     continue;
                 }
-                GameObject go = new GameObject(name);
+                // The managers sit on UI canvases in the real scene, so they carry a RectTransform.
+                GameObject go = new GameObject(type.Name, typeof(RectTransform));
                 go.transform.SetParent(resident.transform, false);
                 go.AddComponent(type);
             }
@@ -70,10 +71,10 @@ namespace BattleDefineStart
                 Engine.RegisterScene(scene, () =>
                 {
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
-                        new GameObject(ctrl.Name).AddComponent(ctrl);
+                        new GameObject(ctrl.Name, typeof(RectTransform)).AddComponent(ctrl);
                 });
             }
-            SceneManager.LoadScene(FirstScene);
+            SceneManager.LoadScene(FirstScene, LoadSceneMode.Single);
         }
 
         /// <summary>Every scene name in SQManager's list.</summary>
