@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -28,6 +29,37 @@ namespace BattleDefineStart
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
             "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "TutorialManager", "HadoopLogManager",
             "ShakePhysicsCtrl", "InputEffectCtrl", "GoogleLoginFlag", "ThreadManager", "WebViewCtrl",
+        };
+
+        /// <summary>
+        /// What else a resident object carries in the scene, where its own code looks it up with GetComponent(InChildren).
+        /// </summary>
+        static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
+        {
+            { "CommonDialogCtrl", new[] { "UnityEngine.Animator", "DialogAutoResizer" } },
+            { "HeaderCtrl", new[] { "UnityEngine.Animator" } },
+            { "APILoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
+            { "ChangeViewLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
+            { "TipLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
+        };
+
+        /// <summary>
+        /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
+        /// </summary>
+        static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
+        {
+            { "APILoadingCtrl", "m_CanvasGroupAlpha" },
+            { "ChangeViewLoadingCtrl", "m_CanvasGroupAlpha" },
+            { "TipLoadingCtrl", "m_CanvasGroupAlpha" },
+        };
+
+        /// <summary>
+        /// Object lists a resident's own code indexes, filled as the scene fills them: field name and how many blank objects.
+        /// </summary>
+        static readonly Dictionary<string, (string field, int count)> s_Lists = new Dictionary<string, (string, int)>
+        {
+            { "APILoadingCtrl", ("m_ObjectLoadCharas", 1) },
+            { "ChangeViewLoadingCtrl", ("m_ObjectLoadCharas", 1) },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -62,7 +94,21 @@ namespace BattleDefineStart
                 // The managers sit on UI canvases in the real scene, so they carry a RectTransform.
                 GameObject go = new GameObject(type.Name, typeof(RectTransform));
                 go.transform.SetParent(resident.transform, false);
-                go.AddComponent(type);
+                if (s_Parts.TryGetValue(name, out string[] parts))
+                    foreach (string part in parts)
+                        go.AddComponent(GameType(part));
+                // Awake waits while the object is inactive, so the lists are in place before it runs, as in a scene.
+                go.SetActive(false);
+                Component manager = go.AddComponent(type);
+                if (s_OwnParts.TryGetValue(name, out string own))
+                {
+                    FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                    field.SetValue(manager, go.GetComponent(field.FieldType));
+                }
+                if (s_Lists.TryGetValue(name, out var list))
+                    type.GetField(list.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                        .SetValue(manager, BlankChildren(go, list.field, list.count));
+                go.SetActive(true);
             }
 
             foreach (string scene in SceneNames())
@@ -75,6 +121,17 @@ namespace BattleDefineStart
                 });
             }
             SceneManager.LoadScene(FirstScene, LoadSceneMode.Single);
+        }
+
+        static GameObject[] BlankChildren(GameObject parent, string name, int count)
+        {
+            GameObject[] children = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                children[i] = new GameObject(name + i, typeof(RectTransform));
+                children[i].transform.SetParent(parent.transform, false);
+            }
+            return children;
         }
 
         /// <summary>Every scene name in SQManager's list.</summary>

@@ -81,6 +81,12 @@ namespace UnityEngine.StandIn
                     if (v == null) { v = New(ft); f.SetValue(target, v); }
                     Fill(v, host, nest + 1);
                 }
+                else if (ft.IsValueType && !ft.IsPrimitive && !ft.IsEnum && ft.IsSerializable && ft.Assembly != s_Own && nest < 4)
+                {
+                    // a [Serializable] struct of the game's: its references are filled in a boxed copy written back
+                    Fill(v, host, nest + 1);
+                    f.SetValue(target, v);
+                }
             }
         }
 

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using BattleDefineStart;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.Start
+{
+    // Tests that drive the Unity stand-in's frame loop share its static state, so they run one at a time.
+    [CollectionDefinition("Unity frame loop", DisableParallelization = true)]
+    public class UnityFrameLoopCollection { }
+
+    [Collection("Unity frame loop")]
+    public class StartTests
+    {
+        [Fact]
+        public void TheStartRunsFromSQ_IntroToSQ_GameStart()
+        {
+            // A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.
+            string data = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+
+            Launcher.Setup(data);
+            for (int i = 0; i < 3000 && Launcher.ActiveScene != "SQ_GameStart"; i++)
+            {
+                Engine.RunFrame();
+                // SQ_Logo asks about push notifications in a dialog; the player answers it.
+                if (i % 60 == 59 && Launcher.ActiveScene == "SQ_Logo")
+                    Launcher.Tap("button");
+            }
+            Assert.Equal("SQ_GameStart", Launcher.ActiveScene);
+            Directory.Delete(data, true);
+        }
+    }
+}
