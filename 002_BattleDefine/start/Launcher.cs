@@ -32,7 +32,7 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// What else a resident object carries in the scene, where its own code looks it up with GetComponent(InChildren).
+        /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren).
         /// </summary>
         static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
         {
@@ -41,6 +41,7 @@ namespace BattleDefineStart
             { "APILoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "ChangeViewLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "TipLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
+            { "LogoCtrl", new[] { "UnityEngine.CanvasGroup" } },
         };
 
         /// <summary>
@@ -91,24 +92,7 @@ namespace BattleDefineStart
                     Console.WriteLine("[start] not in the build: " + name);
                     continue;
                 }
-                // The managers sit on UI canvases in the real scene, so they carry a RectTransform.
-                GameObject go = new GameObject(type.Name, typeof(RectTransform));
-                go.transform.SetParent(resident.transform, false);
-                if (s_Parts.TryGetValue(name, out string[] parts))
-                    foreach (string part in parts)
-                        go.AddComponent(GameType(part));
-                // Awake waits while the object is inactive, so the lists are in place before it runs, as in a scene.
-                go.SetActive(false);
-                Component manager = go.AddComponent(type);
-                if (s_OwnParts.TryGetValue(name, out string own))
-                {
-                    FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                    field.SetValue(manager, go.GetComponent(field.FieldType));
-                }
-                if (s_Lists.TryGetValue(name, out var list))
-                    type.GetField(list.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                        .SetValue(manager, BlankChildren(go, list.field, list.count));
-                go.SetActive(true);
+                Build(type, resident.transform);
             }
 
             foreach (string scene in SceneNames())
@@ -117,10 +101,37 @@ namespace BattleDefineStart
                 Engine.RegisterScene(scene, () =>
                 {
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
-                        new GameObject(ctrl.Name, typeof(RectTransform)).AddComponent(ctrl);
+                        Build(ctrl, null);
                 });
             }
             SceneManager.LoadScene(FirstScene, LoadSceneMode.Single);
+        }
+
+        /// <summary>
+        /// One object of the scene with its script. It sits on a UI canvas in the real scene, so it carries a
+        /// RectTransform. It is built inactive, so that Awake runs only once the parts the scene gives it and the
+        /// placeholders below it are in place, as when a scene is read.
+        /// </summary>
+        static void Build(Type type, Transform parent)
+        {
+            GameObject go = new GameObject(type.Name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            go.SetActive(false);
+            Component script = go.AddComponent(type);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
+                    foreach (string part in parts)
+                        if (c.gameObject.GetComponent(GameType(part)) == null)
+                            c.gameObject.AddComponent(GameType(part));
+            if (s_OwnParts.TryGetValue(type.Name, out string own))
+            {
+                FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                field.SetValue(script, go.GetComponent(field.FieldType));
+            }
+            if (s_Lists.TryGetValue(type.Name, out var list))
+                type.GetField(list.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .SetValue(script, BlankChildren(go, list.field, list.count));
+            go.SetActive(true);
         }
 
         static GameObject[] BlankChildren(GameObject parent, string name, int count)

@@ -10,7 +10,7 @@ namespace UnityEngine.StandIn
     internal static class Serialized
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        const int MaxDepth = 2;
+        const int MaxDepth = 4;
         [ThreadStatic] static int s_Depth;
         internal static int CurrentDepth => s_Depth;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
