@@ -6,6 +6,6 @@ public class APIDefine
 	/// <summary>API の結果の種類 (BaseProxy.GetStatusCode の値).</summary>
 	public enum ApiDefine_Error_kindOf
 	{
-		error = 1,	// BaseProxy.STATUS_ERROR
+		error = BaseProxy.STATUS_ERROR,
 	}
 }

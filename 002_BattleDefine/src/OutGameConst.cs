@@ -16,13 +16,13 @@ public static class OutGameConst
 	/// <summary>共通ダイアログの左ボタン画像.</summary>
 	public enum TITLE_COMMON_DIALOG
 	{
-		REDBTN = 2,		// CommonDialogCtrl.BUTTON_TYPE_RED
+		REDBTN = CommonDialogCtrl.BUTTON_TYPE_RED,
 	}
 
 	/// <summary>共通 SE (SoundManagerCtrl.PlayCommonSE の番号).</summary>
 	public enum SE_COMMON
 	{
-		REQSTLIST_RECEIVE_2 = 0,	// SoundManagerCtrl.COMMON_SE_OK (ダイアログを閉じる OK)
+		REQSTLIST_RECEIVE_2 = SoundManagerCtrl.COMMON_SE_OK,
 	}
 
 	/// <summary>プロフィール背景の色 (属性・レアリティ別).</summary>
@@ -210,22 +210,22 @@ public static class OutGameConst
 	public const string se_ACCESSORY_SELL = "se_ACCESSORY_SELL";
 	public const string se_AccessoryItemLock = "se_AccessoryItemLock";
 	public const string se_AccessoryItemUnlock = "se_AccessoryItemUnlock";
-	public const int se_ACCOUNT_CANCEL = 1;	// SoundManagerCtrl.COMMON_SE_CANCEL
-	public const int se_ACCOUNT_OK = 0;	// SoundManagerCtrl.COMMON_SE_OK
-	public const int se_CHANGE_TAP = 8;	// SoundManagerCtrl.COMMON_SE_TAB_TAP
-	public const int SE_common_touch = 2;	// SoundManagerCtrl.COMMON_SE_DECIDE
-	public const int SE_common_touch_2 = 4;	// SoundManagerCtrl.COMMON_SE_SELECT
-	public const int SE_common_touch_back = 1;	// SoundManagerCtrl.COMMON_SE_CANCEL
-	public const int SE_common_touch_close = 6;	// SoundManagerCtrl.COMMON_SE_CLOSE
-	public const int SE_common_touch_ok = 0;	// SoundManagerCtrl.COMMON_SE_OK
+	public const int se_ACCOUNT_CANCEL = SoundManagerCtrl.COMMON_SE_CANCEL;
+	public const int se_ACCOUNT_OK = SoundManagerCtrl.COMMON_SE_OK;
+	public const int se_CHANGE_TAP = SoundManagerCtrl.COMMON_SE_TAB_TAP;
+	public const int SE_common_touch = SoundManagerCtrl.COMMON_SE_DECIDE;
+	public const int SE_common_touch_2 = SoundManagerCtrl.COMMON_SE_SELECT;
+	public const int SE_common_touch_back = SoundManagerCtrl.COMMON_SE_CANCEL;
+	public const int SE_common_touch_close = SoundManagerCtrl.COMMON_SE_CLOSE;
+	public const int SE_common_touch_ok = SoundManagerCtrl.COMMON_SE_OK;
 	public const string se_GachaCameraRun = "se_GachaCameraRun";
 	public const string se_GachaDoorOpen = "se_GachaDoorOpen";
 	public const string se_GachaNR = "se_GachaNR";
 	public const string se_GachaRenditionBGM = "se_GachaRenditionBGM";
 	public const string se_GachaSR = "se_GachaSR";
 	public const string se_GachaUR = "se_GachaUR";
-	public const int se_GO_TO_BACK_PAGE = 1;	// SoundManagerCtrl.COMMON_SE_CANCEL
-	public const int se_PAGE_CHANGE = 9;	// SoundManagerCtrl.COMMON_SE_PAGE_CHANGE
+	public const int se_GO_TO_BACK_PAGE = SoundManagerCtrl.COMMON_SE_CANCEL;
+	public const int se_PAGE_CHANGE = SoundManagerCtrl.COMMON_SE_PAGE_CHANGE;
 	public const string se_QuestClearMission = "se_QuestClearMission";
 	public const string se_QuestResultStatusUp = "se_QuestResultStatusUp";
 	public const string se_QuestResultUserLevelUp = "se_QuestResultUserLevelUp";
@@ -381,7 +381,7 @@ public static class OutGameConst
 	public const string bg_ExchangeName = "bg_ExchangeName";
 	public const string bg_ShopFrontName = "bg_ShopFrontName";
 	public const string bg_ShopName = "bg_ShopName";
-	public const int BUTTON_IMAGE_NORMAL = 0;	// CommonDialogCtrl.BUTTON_TYPE_BLUE
+	public const int BUTTON_IMAGE_NORMAL = CommonDialogCtrl.BUTTON_TYPE_BLUE;
 	public const int characterTrustStatusLike = 4;
 	public const int characterTrustStatusLove = 7;
 	public const string charaSoulID = "charaSoulID";
@@ -432,7 +432,7 @@ public static class OutGameConst
 	public const string mypageBackground_hiru = "mypageBackground_hiru";
 	public const string mypageBackground_yoru = "mypageBackground_yoru";
 	public const int mypageNewsOverlimitCount = 99;
-	public const int present_box_type_history = 5;	// PresentBoxUICtrl.VIEWTYPE_GETHISTORY
+	public const int present_box_type_history = PresentBoxUICtrl.VIEWTYPE_GETHISTORY;
 	public const bool present_page_move_back = false;
 	public const bool present_page_move_forward = true;
 	public static readonly string[] presentTutorialCharaIdList = new string[0];

@@ -8,14 +8,14 @@ public class cGetRewardUtil
 	/// </summary>
 	public enum RewardType
 	{
-		CHARA = 0,		// cItemIconController.TYPE_CHARA
-		SKILL = 1,		// cItemIconController.TYPE_ACCESSORY_SKILL
-		ACCESSORY = 2,		// cItemIconController.TYPE_ACCESSORY_EQUIP
-		ITEM = 3,		// cItemIconController.TYPE_ITEM_OTHER
-		GIFT = 4,		// cItemIconController.TYPE_ITEM_GIFT
-		COSTUME = 5,		// cItemIconController.TYPE_ITEM_COSTUME
-		BG = 6,		// cItemIconController.TYPE_ITEM_BG
-		RECOVERY = 7,		// cItemIconController.TYPE_ITEM_CONSUME
-		COIN = 8,		// cItemIconController.TYPE_CURRENCY
+		CHARA = cItemIconController.TYPE_CHARA,
+		SKILL = cItemIconController.TYPE_ACCESSORY_SKILL,
+		ACCESSORY = cItemIconController.TYPE_ACCESSORY_EQUIP,
+		ITEM = cItemIconController.TYPE_ITEM_OTHER,
+		GIFT = cItemIconController.TYPE_ITEM_GIFT,
+		COSTUME = cItemIconController.TYPE_ITEM_COSTUME,
+		BG = cItemIconController.TYPE_ITEM_BG,
+		RECOVERY = cItemIconController.TYPE_ITEM_CONSUME,
+		COIN = cItemIconController.TYPE_CURRENCY,
 	}
 }
