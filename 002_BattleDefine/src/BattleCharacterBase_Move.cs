@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.Serialization;
 
 public partial class BattleCharacterBase : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 
 public class accessory_resonance_mast_Proxy {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 
 public class attack_Proxy {

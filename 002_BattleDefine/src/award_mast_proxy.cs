@@ -1,6 +1,5 @@
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 
 public class award_mast_proxy : MonoBehaviour {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 
 public class battle_quest_chara_set_mast_Proxy {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 /// <summary>
 /// Container asset for the route table; Init and CheckAlteration visit each element in list order

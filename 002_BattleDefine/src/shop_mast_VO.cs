@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 	/// <summary>
 	/// Shop goods table with no Init or CheckAlteration, unlike the guarded tables beside it.

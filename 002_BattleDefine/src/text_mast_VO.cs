@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 /// <summary>
 /// Container asset for the text table; both loops delegate to each element in list order.

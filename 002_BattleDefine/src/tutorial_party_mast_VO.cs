@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
-using UnityEngine.Serialization;
 using GuardProperty;
 
 	public class tutorial_party_mast_VOs : ScriptableObject

@@ -1,4 +1,4 @@
-// Stand-in for Spine.AnimationState (Spine runtime): tracks of animations whose time moves on with Update; Apply raises Start, End, Complete and Event.
+// Stand-in for Spine.AnimationState (Spine runtime): tracks of animations whose time moves on with Update; Apply raises Complete and Event.
 using System;
 using System.Collections.Generic;
 
@@ -6,7 +6,6 @@ namespace Spine
 {
 	public class AnimationState
 	{
-		public delegate void StartEndDelegate(AnimationState state, int trackIndex);
 		public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
 		public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
@@ -17,8 +16,6 @@ namespace Spine
 		public AnimationStateData Data { get { return data; } }
 		public float TimeScale { get; set; }
 
-		public event StartEndDelegate Start;
-		public event StartEndDelegate End;
 		public event EventDelegate Event;
 		public event CompleteDelegate Complete;
 
@@ -58,7 +55,6 @@ namespace Spine
 				current.Animation.FireEvents(lastTime, time, loop, events);
 				for (int e = 0; e < events.Count; e++)
 				{
-					current.OnEvent(this, i, events[e]);
 					if (Event != null) Event(this, i, events[e]);
 				}
 
@@ -66,7 +62,6 @@ namespace Spine
 				if (loop ? (endTime > 0 && lastTime % endTime > time % endTime) : (lastTime < endTime && time >= endTime))
 				{
 					int count = endTime > 0 ? (int)(time / endTime) : 1;
-					current.OnComplete(this, i, count);
 					if (Complete != null) Complete(this, i, count);
 				}
 
@@ -78,31 +73,13 @@ namespace Spine
 		internal void ClearTrack(int trackIndex)
 		{
 			if (trackIndex >= tracks.Count) return;
-			TrackEntry current = tracks[trackIndex];
-			if (current == null) return;
-			current.OnEnd(this, trackIndex);
-			if (End != null) End(this, trackIndex);
 			tracks[trackIndex] = null;
-		}
-
-		TrackEntry ExpandToIndex(int index)
-		{
-			if (index < tracks.Count) return tracks[index];
-			while (index >= tracks.Count) tracks.Add(null);
-			return null;
 		}
 
 		void SetCurrent(int index, TrackEntry entry)
 		{
-			TrackEntry current = ExpandToIndex(index);
-			if (current != null)
-			{
-				current.OnEnd(this, index);
-				if (End != null) End(this, index);
-			}
+			while (index >= tracks.Count) tracks.Add(null);
 			tracks[index] = entry;
-			entry.OnStart(this, index);
-			if (Start != null) Start(this, index);
 		}
 
 		// An unknown name throws, as the real runtime does.

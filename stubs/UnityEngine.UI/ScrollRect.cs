@@ -8,8 +8,7 @@ namespace UnityEngine.UI
         public enum MovementType
         {
             Unrestricted,
-            Elastic,
-            Clamped
+            Elastic
         }
 
         private RectTransform m_Content;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, Slider and Scrollbar (Unity UI): interactable state, values that raise their events when changed, and the pointer handlers a tap runs.
+// Stand-in for UnityEngine.UI.Selectable, Button, Toggle, Slider and Scrollbar (Unity UI): values that raise their events when changed, and the pointer handlers a tap runs.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -7,14 +7,7 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler
     {
-        private bool m_Interactable = true;
         private Graphic m_TargetGraphic;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
 
         // The graphic the selectable tints; Unity takes the one on the same object when none is set.
         public Image image
@@ -27,11 +20,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool IsInteractable()
-        {
-            return m_Interactable;
-        }
-
         // Makes this the selected object, as the event system does.
         public virtual void Select()
         {
@@ -41,7 +29,7 @@ namespace UnityEngine.UI
         // A press selects the object.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive())
                 OnSelect(eventData);
         }
 
@@ -66,7 +54,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable())
+            if (!IsActive())
                 return;
             m_OnClick.Invoke();
         }
@@ -84,7 +72,7 @@ namespace UnityEngine.UI
         // A tap switches the toggle.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable())
+            if (!IsActive())
                 return;
             m_IsOn = !m_IsOn;
         }

@@ -19,13 +19,6 @@ namespace UnityEngine.Events
                 m_Listeners.Add(call);
         }
 
-        protected void RemoveDelegate(Delegate call)
-        {
-            int i = m_Listeners.IndexOf(call);
-            if (i >= 0)
-                m_Listeners.RemoveAt(i);
-        }
-
         // Listeners added or removed while the event runs take effect from the next Invoke, as in Unity.
         protected Delegate[] Listeners()
         {
@@ -42,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 
         public void Invoke()
         {
@@ -55,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -68,7 +59,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         {
             unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
         }
-        public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
         // a state lasts one second of animator time from where it is started

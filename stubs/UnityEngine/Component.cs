@@ -18,7 +18,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
@@ -30,8 +29,6 @@ namespace UnityEngine
                 if (t.gameObject.activeInHierarchy) list.AddRange(Hierarchy.Collect<T>(t.gameObject, false, true, false));
             return list.ToArray();
         }
-
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

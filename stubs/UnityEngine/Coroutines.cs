@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal object m_Wait;            // what the coroutine waits on
@@ -43,18 +42,14 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-        internal float m_Progress;
         internal Action m_OnDone;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
         internal void Finish()
         {
             if (m_Done) return;
-            m_Done = true; m_Progress = 1f;
+            m_Done = true;
             m_OnDone?.Invoke();
-            completed?.Invoke(this);
         }
     }
 }

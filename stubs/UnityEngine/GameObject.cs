@@ -44,7 +44,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
         public bool GetActive() => m_ActiveSelf;
 
         public void SetActive(bool value)
@@ -64,11 +63,6 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() => Hierarchy.Collect<T>(this, false, true, false).ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { var l = Hierarchy.Collect<T>(this, true, includeInactive, true); return l.Count > 0 ? l[0] : default; }
@@ -76,12 +70,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Collect<T>(this, true, includeInactive, false).ToArray();
         public T GetComponentInParent<T>() => (T)(object)Hierarchy.InParent(this, typeof(T));
 
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Messages.Send(this, methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in Hierarchy.Subtree(m_Transform)) if (t.gameObject.activeInHierarchy) Messages.Send(t.gameObject, methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject Find(string name) => Hierarchy.FindGameObject(name);
         public static GameObject CreatePrimitive(PrimitiveType type)

@@ -8,16 +8,11 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_OnEnableCalled;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return Scheduler.Start(this, (IEnumerator)m.Invoke(this, value != null ? new[] { value } : null), methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine);
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
-        public void StopCoroutine(string methodName) => Scheduler.Stop(this, methodName);
+        // stops only coroutines started by their method's name, and none is started so
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => Scheduler.StopAll(this);
 
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
         public void MovePosition(Vector3 position) => transform.position = position;
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
     }
@@ -17,7 +16,6 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 center { get; set; }
     }
 
     public class CapsuleCollider : Collider
@@ -55,7 +53,5 @@ namespace UnityEngine
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value { get; set; }
         public static int NameToLayer(string layerName) => System.Array.IndexOf(s_Names, layerName);
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int i) => new LayerMask { value = i };
     }
 }

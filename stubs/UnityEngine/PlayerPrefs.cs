@@ -34,7 +34,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { DeleteKey(key); S.Strings[key] = value ?? ""; }
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => S.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => S.Floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => S.Strings.TryGetValue(key, out string v) ? v : defaultValue;

@@ -41,7 +41,6 @@ namespace UnityEngine
 
         public struct Burst
         {
-            public float time { get; set; }
             public short minCount { get; set; }
             public short maxCount { get; set; }
         }
@@ -145,8 +144,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public void SetFloat(string n, float v) => m_Props[n] = v;
-        public float GetFloat(string n) => m_Props.TryGetValue(n, out object v) && v is float f ? f : 0f;
         public void SetColor(string n, Color v) { if (n == "_Color") color = v; else m_Props[n] = v; }
         public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
         public void SetTexture(string n, Texture v) { if (n == "_MainTex") mainTexture = v; else m_Props[n] = v; }
@@ -187,7 +184,8 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) => m_Width <= 0 || m_Height <= 0 ? Color.clear : (Color)Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public void Apply() { }
         public void ReadPixels(Rect source, int destX, int destY) { }
-        // The bytes are kept, the picture is not decoded: a PNG's size is read from its header.
+        // The picture is not decoded and its bytes are not kept: a PNG keeps its size from the header, a JPEG
+        // the size the texture had; other data is refused.
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24) return false;
@@ -196,8 +194,9 @@ namespace UnityEngine
                 m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
                 m_Pixels = null;
+                return true;
             }
-            return true;
+            return data[0] == 0xFF && data[1] == 0xD8;
         }
         public byte[] EncodeToPNG() => new byte[0];
         public byte[] EncodeToJPG(int quality) => new byte[0];
@@ -237,18 +236,14 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
     }
 
-    public class Mesh : Object { }
-
     public class Font : Object
     {
         public static event Action<Font> textureRebuilt;
-        internal static void RaiseTextureRebuilt(Font f) => textureRebuilt?.Invoke(f);
     }
 
     public sealed class Canvas : Behaviour
@@ -264,16 +259,8 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        Color m_Color = Color.white;
-        public void SetColor(Color color) => m_Color = color;
-        public void SetAlpha(float alpha) => m_Color.a = alpha;
     }
 
     public struct UIVertex
@@ -289,9 +276,6 @@ namespace UnityEngine
     {
         public RectOffset() { }
         public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
     }
 
     public static class QualitySettings
@@ -308,8 +292,6 @@ namespace UnityEngine
     public class GUIStyle
     {
         public TextAnchor alignment { get; set; }
-        public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
     }
 
     public class GUIStyleState

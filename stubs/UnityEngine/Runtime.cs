@@ -48,7 +48,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string dataPath => Engine.DataPath;
         public static string persistentDataPath => Engine.DataPath;
         public static string streamingAssetsPath => Path.Combine(Engine.DataPath, "StreamingAssets");
@@ -107,7 +106,21 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier => "standin-device";
+        static string s_DeviceId;
+        // made once for this machine and kept in DeviceId.txt in the data folder
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_DeviceId != null) return s_DeviceId;
+                string path = Path.Combine(Engine.DataPath, "DeviceId.txt");
+                if (File.Exists(path)) return s_DeviceId = File.ReadAllText(path).Trim();
+                s_DeviceId = Guid.NewGuid().ToString("N");
+                Directory.CreateDirectory(Engine.DataPath);
+                File.WriteAllText(path, s_DeviceId);
+                return s_DeviceId;
+            }
+        }
         public static string deviceModel => "Desktop";
         public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => Environment.OSVersion.ToString();

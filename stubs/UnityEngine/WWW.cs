@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public WWW(string url) { m_Url = url; Fetch(); }
         public WWW(string url, WWWForm form) { m_Url = url; Fetch(); }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { m_Url = url; Fetch(); }
 
         internal static string LocalPath(string url)
         {

@@ -1,7 +1,6 @@
 // Stand-in for iTween (iTween animation library): a tween is a component on its object that moves position, scale, rotation or a value over the frames and sends onupdate/oncomplete by name.
 using System;
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -193,18 +192,6 @@ public class iTween : MonoBehaviour
 		string methodName = m_args[nameKey] as string;
 		if (string.IsNullOrEmpty(methodName)) return;
 		GameObject target = m_args[targetKey] as GameObject;
-		if (target == null) target = gameObject;
-		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
-		{
-			for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-			{
-				MethodInfo method = null;
-				foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == methodName && m.GetParameters().Length <= 1) { method = m; break; }
-				if (method == null) continue;
-				method.Invoke(behaviour, method.GetParameters().Length == 1 ? new[] { value } : null);
-				break;
-			}
-		}
+		UnityEngine.StandIn.Messages.Send(target != null ? target : gameObject, methodName, value);
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.AI (Unity engine): NavMeshAgent holds values; there is no baked nav mesh, so an agent is never on one.
 namespace UnityEngine.AI
 {
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+    public enum ObstacleAvoidanceType { NoObstacleAvoidance, HighQualityObstacleAvoidance = 4 }
 
     public class NavMeshAgent : Behaviour
     {

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
         Engine.SceneData Data => Engine.Data(m_Handle);
         public string name => Data?.Name;
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override bool Equals(object o) => o is Scene s && s.m_Handle == m_Handle;
         public override int GetHashCode() => m_Handle;
     }

@@ -11,7 +11,7 @@ namespace UnityEngine.StandIn
         // ---- settings the start may set ----
 
         /// Length of one frame in seconds; Time advances by this step each frame (times Time.timeScale).
-        public static float FrameTime { get; set; } = 1f / 60f;
+        public static float FrameTime { get; } = 1f / 60f;
 
         static string s_DataPath;
         /// The data folder that Resources, AssetBundle, TextAsset and PlayerPrefs read from:
@@ -27,14 +27,12 @@ namespace UnityEngine.StandIn
 
         // ---- scene table ----
 
-        internal static readonly List<string> s_SceneNames = new List<string>();
         static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
 
         /// Registers a scene: its builder creates the scene's root objects (new GameObject, AddComponent, field values);
-        /// Awake/OnEnable run after the builder returns, as after a scene file is read. Build index = order of registration.
+        /// Awake/OnEnable run after the builder returns, as after a scene file is read.
         public static void RegisterScene(string name, Action builder)
         {
-            if (!s_Builders.ContainsKey(name)) s_SceneNames.Add(name);
             s_Builders[name] = builder;
         }
 
@@ -115,13 +113,13 @@ namespace UnityEngine.StandIn
 
         internal sealed class SceneData
         {
-            public int Handle; public string Name; public int BuildIndex; public bool Loaded = true;
+            public int Handle; public string Name; public bool Loaded = true;
             public readonly List<GameObject> Roots = new List<GameObject>();
         }
 
         static int s_NextHandle = 3;
-        static readonly SceneData s_Ddol = new SceneData { Handle = 1, Name = "DontDestroyOnLoad", BuildIndex = -1 };
-        internal static readonly List<SceneData> s_Scenes = new List<SceneData> { new SceneData { Handle = 2, Name = "", BuildIndex = -1 } };
+        static readonly SceneData s_Ddol = new SceneData { Handle = 1, Name = "DontDestroyOnLoad" };
+        internal static readonly List<SceneData> s_Scenes = new List<SceneData> { new SceneData { Handle = 2, Name = "" } };
         internal static SceneData s_Active = s_Scenes[0];
         static SceneData s_Building;
 
@@ -191,8 +189,6 @@ namespace UnityEngine.StandIn
         sealed class LoadRequest { public string Name; public LoadSceneMode Mode; public AsyncOperation Op; }
         static readonly List<LoadRequest> s_Loads = new List<LoadRequest>();
 
-        internal static string SceneName(int buildIndex) => buildIndex >= 0 && buildIndex < s_SceneNames.Count ? s_SceneNames[buildIndex] : null;
-
         internal static AsyncOperation QueueLoad(string name, LoadSceneMode mode)
         {
             if (name == null || !s_Builders.ContainsKey(name))
@@ -200,7 +196,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return null;
             }
-            var op = new AsyncOperation { m_Progress = 0.9f };
+            var op = new AsyncOperation();
             s_Loads.Add(new LoadRequest { Name = name, Mode = mode, Op = op });
             return op;
         }
@@ -223,7 +219,7 @@ namespace UnityEngine.StandIn
             {
                 foreach (SceneData s in s_Scenes.ToArray()) Unload(s, false);
             }
-            var data = new SceneData { Handle = s_NextHandle++, Name = r.Name, BuildIndex = s_SceneNames.IndexOf(r.Name) };
+            var data = new SceneData { Handle = s_NextHandle++, Name = r.Name };
             s_Scenes.Add(data);
             if (r.Mode == LoadSceneMode.Single || s_Active == null || !s_Scenes.Contains(s_Active)) s_Active = data;
             s_Building = data;
@@ -254,7 +250,7 @@ namespace UnityEngine.StandIn
             if (s_Active == null && keepOne)
             {
                 // Unity always has a scene; an empty one stands in until the next load
-                s_Active = new SceneData { Handle = s_NextHandle++, Name = "", BuildIndex = -1 };
+                s_Active = new SceneData { Handle = s_NextHandle++, Name = "" };
                 s_Scenes.Add(s_Active);
             }
         }

@@ -43,24 +43,20 @@ namespace UnityEngine.StandIn
             MethodInfo m = Find(b.GetType(), name, 0);
             if (m == null) return;
             object r = Call(b, m, null);
-            if (r is System.Collections.IEnumerator e && b) Scheduler.Start(b, e, null);
+            if (r is System.Collections.IEnumerator e && b) Scheduler.Start(b, e);
         }
 
         internal static bool Has(MonoBehaviour b, string name) => Find(b.GetType(), name, 0) != null;
 
-        internal static void Send(GameObject go, string name, object value, SendMessageOptions options)
+        // Calls the named method on every script of the object, as SendMessage does; none need receive it.
+        internal static void Send(GameObject go, string name, object value)
         {
-            bool received = false;
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (!(c is MonoBehaviour b) || c.m_Destroyed) continue;
                 MethodInfo m = Find(b.GetType(), name, -1);
-                if (m == null) continue;
-                received = true;
-                Call(b, m, m.GetParameters().Length == 1 ? new[] { value } : null);
+                if (m != null) Call(b, m, m.GetParameters().Length == 1 ? new[] { value } : null);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + name + " has no receiver!");
         }
     }
 }

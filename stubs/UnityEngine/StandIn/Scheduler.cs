@@ -12,7 +12,7 @@ namespace UnityEngine.StandIn
         sealed class Invocation { public MonoBehaviour Owner; public string Method; public float Due; public float Rate; public bool Dead; }
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner || !owner.gameObject.activeInHierarchy)
@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + (owner ? owner.name : "null") + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Step(c);
@@ -102,10 +102,6 @@ namespace UnityEngine.StandIn
         {
             foreach (Coroutine c in s_Coroutines.ToArray()) if (c.m_Owner == owner && c.m_Routine == routine) Kill(c);
         }
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in s_Coroutines.ToArray()) if (c.m_Owner == owner && c.m_MethodName == methodName) Kill(c);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_Coroutines.ToArray()) if (c.m_Owner == owner) Kill(c);
@@ -120,7 +116,6 @@ namespace UnityEngine.StandIn
             foreach (Invocation i in s_Invokes) if (i.Owner == owner && (method == null || i.Method == method)) i.Dead = true;
             s_Invokes.RemoveAll(i => i.Dead);
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => s_Invokes.Exists(i => !i.Dead && i.Owner == owner && (method == null || i.Method == method));
 
         internal static void RunInvokes()
         {
