@@ -27,7 +27,7 @@ namespace BattleDefineStart
             "UnityEngine.EventSystems.EventSystem", "CriWareInitializer", "CriAtom", "SQManager", "CommonCanvasCtrl", "HeaderCtrl", "CommonMenuCtrl", "APILoadingCtrl", "ChangeViewLoadingCtrl",
             "TipLoadingCtrl", "CommonDialogCtrl", "APIErrorDialogCtrl", "AssetBundleManager", "ServerResourceManager",
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
-            "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "TutorialManager", "HadoopLogManager",
+            "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "HadoopLogManager",
             "ShakePhysicsCtrl", "InputEffectCtrl", "GoogleLoginFlag", "ThreadManager", "WebViewCtrl",
         };
 
@@ -38,6 +38,8 @@ namespace BattleDefineStart
         {
             { "CommonDialogCtrl", new[] { "UnityEngine.Animator", "DialogAutoResizer" } },
             { "HeaderCtrl", new[] { "UnityEngine.Animator" } },
+            { "CommonMenuCtrl", new[] { "UnityEngine.Animator" } },
+            { "SQ_CharacterInfoCtrl", new[] { "SQ_CharacterInfo_Burnish", "SQ_CharacterInfo_SortableCharacterList" } },
             { "APILoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "ChangeViewLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "TipLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
@@ -52,6 +54,22 @@ namespace BattleDefineStart
             { "APILoadingCtrl", "m_CanvasGroupAlpha" },
             { "ChangeViewLoadingCtrl", "m_CanvasGroupAlpha" },
             { "TipLoadingCtrl", "m_CanvasGroupAlpha" },
+        };
+
+        /// <summary>
+        /// Values the scene sets on its object's fields: field name and value.
+        /// </summary>
+        static readonly Dictionary<string, (string field, string value)> s_Values = new Dictionary<string, (string, string)>
+        {
+            { "SQ_Debug_EmoteCtrl", ("m_Mode", "START") },
+        };
+
+        /// <summary>
+        /// Scenes whose class is not named scene + "Ctrl".
+        /// </summary>
+        static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
+        {
+            { "SQ_UserInfo", "SQ_UserInfoPageCtrl" },
         };
 
         /// <summary>
@@ -71,9 +89,9 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Names the data folder, builds the resident objects, hands the stand-in the scene table and loads the
-        /// first scene; the caller then runs frames.
+        /// first scene (SQ_Intro unless another is named); the caller then runs frames.
         /// </summary>
-        public static void Setup(string dataPath)
+        public static void Setup(string dataPath, string firstScene = FirstScene)
         {
             Engine.DataPath = dataPath;
             SceneManager.activeSceneChanged += (from, to) =>
@@ -97,14 +115,15 @@ namespace BattleDefineStart
 
             foreach (string scene in SceneNames())
             {
-                Type ctrl = GameType(scene + "Ctrl") ?? GameType(scene);
+                Type ctrl = GameType(s_SceneClasses.TryGetValue(scene, out string name) ? name : scene + "Ctrl") ?? GameType(scene);
                 Engine.RegisterScene(scene, () =>
                 {
+                    new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
                         Build(ctrl, null);
                 });
             }
-            SceneManager.LoadScene(FirstScene, LoadSceneMode.Single);
+            SceneManager.LoadScene(firstScene, LoadSceneMode.Single);
         }
 
         /// <summary>
@@ -127,6 +146,11 @@ namespace BattleDefineStart
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
                 field.SetValue(script, go.GetComponent(field.FieldType));
+            }
+            if (s_Values.TryGetValue(type.Name, out var value))
+            {
+                FieldInfo field = type.GetField(value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                field.SetValue(script, Enum.Parse(field.FieldType, value.value));
             }
             if (s_Lists.TryGetValue(type.Name, out var list))
                 type.GetField(list.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)

@@ -5,7 +5,7 @@ namespace BattleDefineStart
 {
     /// <summary>
     /// Launches the game on the Unity stand-in and reads commands from standard input:
-    /// tap NAME, frames N, quit. Option --data DIR names the data folder.
+    /// tap NAME, frames N, quit. Option --data DIR names the data folder; --scene NAME loads that scene first.
     /// </summary>
     public static class Program
     {
@@ -13,11 +13,12 @@ namespace BattleDefineStart
 
         public static int Main(string[] args)
         {
-            string data = Launcher.DefaultDataPath;
+            string data = Launcher.DefaultDataPath, scene = Launcher.FirstScene;
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--data") data = args[i + 1];
+                else if (args[i] == "--scene") scene = args[i + 1];
 
-            Launcher.Setup(data);
+            Launcher.Setup(data, scene);
             Engine.RunFrames(600);
             Console.WriteLine("[start] in " + Launcher.ActiveScene + "; commands: tap NAME, frames N, quit");
 

@@ -14,7 +14,7 @@ namespace Game.Tests.Start
     public class StartTests
     {
         [Fact]
-        public void TheStartRunsFromSQ_IntroToSQ_GameStart()
+        public void TheStartRunsFromSQ_IntroToSQ_GameStartAndItsTableBuildsLaterScenes()
         {
             // A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.
             string data = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
@@ -34,6 +34,11 @@ namespace Game.Tests.Start
                     Launcher.Tap("button");
             }
             Assert.Equal("SQ_GameStart", Launcher.ActiveScene);
+
+            // A scene whose class is not named after it, loaded additively as the user page is.
+            SA.m_SQManager.LoadAdditive(SQManager.SQ.USER_INFO);
+            Engine.RunFrame();
+            Assert.NotNull(SQ_UserInfoPageCtrl.Instance);
             Directory.Delete(data, true);
         }
     }
