@@ -9,7 +9,6 @@ public static class AssetBundleExtensions
 {
 	/// <summary>
 	/// path のアセットバンドルを開き終えるまで待って, callback に渡す. 開けなければ null を渡す.
-	/// ここでは復号しない (ファイルの鍵はこのプロジェクトに無い): 暗号化されていないバンドルだけが開ける.
 	/// </summary>
 	public static IEnumerator CoLoadFromEncryptoFileSync(string path, Action<AssetBundle> callback)
 	{

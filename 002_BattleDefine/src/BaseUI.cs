@@ -6,7 +6,6 @@ using UnityEngine;
 /// OpenRq/CloseRqで開閉を要求し、Updateで閉じ（開き）切るのを待ってから開閉して、
 /// 開き（閉じ）切ったらコールバックを呼ぶ。
 /// Animatorは"Open"/"Close"のトリガーで開閉し、"OpenLoop"/"CloseLoop"ステートで開き（閉じ）切ったとみなす。
-/// AnimatorControllerが無い場合は即座に開閉する。
 /// </summary>
 public class BaseUI : MonoBehaviour
 {
@@ -66,10 +65,7 @@ public class BaseUI : MonoBehaviour
 	public virtual void Open()
 	{
 		m_IsOpened = true;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Open");
-		}
+		m_Animator.SetTrigger("Open");
 	}
 
 	/// <summary>
@@ -78,10 +74,7 @@ public class BaseUI : MonoBehaviour
 	public virtual void Close()
 	{
 		m_IsOpened = false;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Close");
-		}
+		m_Animator.SetTrigger("Close");
 	}
 
 	/// <summary>
@@ -89,7 +82,6 @@ public class BaseUI : MonoBehaviour
 	/// </summary>
 	public bool IsOpen()
 	{
-		if (!IsUseAnimation()) return m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("OpenLoop");
 	}
@@ -99,7 +91,6 @@ public class BaseUI : MonoBehaviour
 	/// </summary>
 	public bool IsClose()
 	{
-		if (!IsUseAnimation()) return !m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("CloseLoop");
 	}
@@ -110,7 +101,7 @@ public class BaseUI : MonoBehaviour
 	public bool IsAnimate()
 	{
 		if (m_OpenRq || m_CloseRq) return true;
-		return IsUseAnimation() && m_Animator.IsInTransition(0);
+		return m_Animator.IsInTransition(0);
 	}
 
 	/// <summary>
@@ -169,13 +160,5 @@ public class BaseUI : MonoBehaviour
 				}
 			}
 		}
-	}
-
-	/// <summary>
-	/// 開閉アニメーションを使うか
-	/// </summary>
-	private bool IsUseAnimation()
-	{
-		return m_Animator != null && m_Animator.runtimeAnimatorController != null;
 	}
 }

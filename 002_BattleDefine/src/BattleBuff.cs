@@ -1049,8 +1049,8 @@ public class BattleBuff {
             battleSkill: null,
             hitPoint: m_Parent.transform.position + Vector3.up * m_Parent.BodyHeight / 2f,
             res: damageRes,
-            damageRate: 1.0f,
-            isCameraVib: true
+            knockRate: 1.0f,
+            slipDamage: true
             );
 
         // ダメージ計算も行い、行動不能ダメージ削減

@@ -22,7 +22,9 @@ public partial class BattleCharacterBase
 		/// <summary> カメラを揺らすか (多段ヒットの2回目以降は揺らさない) </summary>
 		public bool IsCameraVib { get; set; }
 
-		public DamageArg(BattleCharacterBase attacker, BattleAttackData attackData, BattleSkill battleSkill, Vector3 hitPoint, BattleDamageUtili.DamageResult res, float damageRate, bool isCameraVib)
+		/// <param name="knockRate">ダメージの倍率 (DamageRate)</param>
+		/// <param name="slipDamage">カメラを揺らすか (IsCameraVib)</param>
+		public DamageArg(BattleCharacterBase attacker, BattleAttackData attackData, BattleSkill battleSkill, Vector3 hitPoint, BattleDamageUtili.DamageResult res, float knockRate, bool slipDamage)
 		{
 			Attacker = attacker;
 			RootAttacker = attacker != null ? attacker.RootParent : null;
@@ -30,8 +32,8 @@ public partial class BattleCharacterBase
 			Skill = battleSkill;
 			HitPos = hitPoint;
 			DamageRes = res;
-			DamageRate = damageRate;
-			IsCameraVib = isCameraVib;
+			DamageRate = knockRate;
+			IsCameraVib = slipDamage;
 		}
 
 		/// <summary>

@@ -174,6 +174,28 @@ public class ButtonCtrl : MonoBehaviour, IPointerClickHandler, IPointerDownHandl
 	}
 
 	/// <summary>
+	/// 通常ボタンの色で、操作出来るかどうかを設定し、タイトルの縁取り色も変える
+	/// </summary>
+	public void SetInteractiveWithText( bool a_Interactive = true )
+	{
+		SetInteractiveWithText( 1, a_Interactive );
+	}
+
+	/// <param name="a_IsNormalButton">true:通常ボタン false:赤ボタン</param>
+	public void SetInteractiveWithText( bool a_IsNormalButton, bool a_Interactive )
+	{
+		SetInteractiveWithText( a_IsNormalButton ? 1 : 2, a_Interactive );
+	}
+
+	/// <summary>
+	/// 依頼結果の閉じるボタン (通常ボタンの色)
+	/// </summary>
+	public void SetInteractiveWithText( RequestResultButtonCtrl.CLOSE_BUTTON_IMAGE a_Image, bool a_Interactive )
+	{
+		SetInteractiveWithText( 1, a_Interactive );
+	}
+
+	/// <summary>
 	/// ボタン画像の差し替え
 	/// </summary>
 	public void SetImageSprite( Sprite a_Sprite )

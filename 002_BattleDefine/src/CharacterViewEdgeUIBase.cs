@@ -2,27 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// 画面端に置くキャラクター閲覧UIの移動・回転の共通部分.
-/// 基準解像度より広い画面では画面端に寄せ、システムボタン表示中はその分ずらす.
+/// システムボタン表示中はその分ずらす.
 /// </summary>
-public class CharacterViewEdgeUIBase : CharacterViewUIAnimationBase
+public class CharacterViewEdgeUIBase : CharacterViewEdgePositionBase
 {
-    /// <summary>
-    /// 初期化
-    /// </summary>
-    public override void Init()
-    {
-        m_HorizontalPosition = m_RectTransform.localPosition;
-        // 基準解像度より広い画面では、はみ出た幅の半分だけ画面端に寄せる
-        float offset = (m_MainCanvasRect.sizeDelta.x - m_CanvasScaler.referenceResolution.x) / 2;
-
-        m_RightVerticalPosition.x += offset;
-
-        m_FlippedHorizontalPosition.x -= offset;
-        m_FlippedHorizontalPosition.y = m_HorizontalPosition.y;
-
-        m_FlippedLeftVerticalPosition.x -= offset;
-    }
-
     /// <summary>
     /// システムボタン表示中は、その分ずらした座標
     /// </summary>

@@ -1,24 +1,6 @@
-using UnityEngine;
-
 /// <summary>
 /// UI非表示ボタンの移動・回転
 /// </summary>
-public class CharacterViewHideButtonCtrl : CharacterViewUIAnimationBase
+public class CharacterViewHideButtonCtrl : CharacterViewEdgePositionBase
 {
-    /// <summary>
-    /// 初期化
-    /// </summary>
-    public override void Init()
-    {
-        m_HorizontalPosition = m_RectTransform.localPosition;
-        // 基準解像度より広い画面では、はみ出た幅の半分だけ画面端に寄せる
-        float offset = (m_MainCanvasRect.sizeDelta.x - m_CanvasScaler.referenceResolution.x) / 2;
-
-        m_RightVerticalPosition.x += offset;
-
-        m_FlippedHorizontalPosition.x -= offset;
-        m_FlippedHorizontalPosition.y = m_HorizontalPosition.y;
-
-        m_FlippedLeftVerticalPosition.x -= offset;
-    }
 }

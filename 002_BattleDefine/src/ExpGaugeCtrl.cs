@@ -218,12 +218,10 @@ public class ExpGaugeCtrl : MonoBehaviour
 	/// </summary>
 	private float Ease(float t)
 	{
-		switch (m_EaseType.ToString())
+		switch (m_EaseType)
 		{
-			case "easeInQuad":		return t * t;
-			case "easeOutQuad":		return t * (2f - t);
-			case "easeInOutQuad":	return (t < 0.5f) ? 2f * t * t : -1f + (4f - 2f * t) * t;
-			default:				return t;
+			case TweenEaseType.easeInQuad:	return t * t;
+			default:						return t;
 		}
 	}
 }

@@ -150,19 +150,6 @@ public static class MemUtil
 		}
 	}
 
-	public static void SafeReleaseSprite(Dictionary<string, Sprite> sprites)
-	{
-		if (sprites == null)
-		{
-			return;
-		}
-		foreach (Sprite sprite in sprites.Values)
-		{
-			SafeReleaseSprite(sprite);
-		}
-		sprites.Clear();
-	}
-
 	//=========================================================================
 	//  回収.
 	//=========================================================================

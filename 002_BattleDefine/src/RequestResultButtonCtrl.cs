@@ -7,6 +7,14 @@ using UnityEngine.UI;
 /// </summary>
 public class RequestResultButtonCtrl : MonoBehaviour
 {
+	/// <summary>
+	/// 閉じるボタンの画像
+	/// </summary>
+	public enum CLOSE_BUTTON_IMAGE
+	{
+		CLOSE,
+	}
+
 	[SerializeField]
 	public ButtonCtrl m_OnceMoreButton;
 	[SerializeField]
@@ -36,7 +44,7 @@ public class RequestResultButtonCtrl : MonoBehaviour
 	{
 		m_Animator = GetComponent<Animator>();
 
-		m_CloseButton.SetInteractiveWithText(1, true);
+		m_CloseButton.SetInteractiveWithText();
 
 		// 失敗時は、もう1回挑戦するボタンは無効にする.
 		if(successDegree == "failure")
@@ -46,7 +54,7 @@ public class RequestResultButtonCtrl : MonoBehaviour
 		else
 		{
 			m_OnceMoreButton.SetImageSprite (m_NormalButtonSprite);
-			m_OnceMoreButton.SetInteractiveWithText (1, true);
+			m_OnceMoreButton.SetInteractiveWithText (true);
 		}
 	}
 
@@ -120,8 +128,8 @@ public class RequestResultButtonCtrl : MonoBehaviour
 	/// </summary>
 	public void SetInteractiveAllButton( bool active )
 	{
-		m_OnceMoreButton.SetInteractiveWithText( 1, active );
-		m_CloseButton.SetInteractiveWithText( 1, active );
+		m_OnceMoreButton.SetInteractiveWithText( true, active );
+		m_CloseButton.SetInteractiveWithText( true, active );
 	}
 
 	/// <summary>

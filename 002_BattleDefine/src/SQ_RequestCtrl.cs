@@ -2229,7 +2229,7 @@ public class SQ_RequestCtrl : MonoBehaviour
 
                     if (SVO.request_result.success_degree == "failure")
                     {
-                        m_RequestResultButtonCtrl.m_CloseButton.SetInteractiveWithText(1, true);
+                        m_RequestResultButtonCtrl.m_CloseButton.SetInteractiveWithText(RequestResultButtonCtrl.CLOSE_BUTTON_IMAGE.CLOSE, true);
                     }
                     else
                     {

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 /// ショップの購入結果ダイアログ
 /// アイテム購入、課金、課金アイテムの受け取り、月額上限エラー、所持枠拡張の結果を表示する。
 /// 開閉はAnimatorの"Open"/"Close"トリガーで行い、"OpenLoop"/"CloseLoop"ステートで開き（閉じ）切ったとみなす。
-/// AnimatorControllerが無い場合は即座に開閉する。
 /// </summary>
 public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 {
@@ -18,7 +17,6 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 
 	private cItemIconController	m_ItemIcon = null;
 	private Action				m_CallbackClose = null;
-	private bool				m_IsOpened = false;		// AnimatorControllerが無い時の開閉状態
 
 	/// <summary>
 	/// 初期化
@@ -112,11 +110,7 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public void CloseRq()
 	{
-		m_IsOpened = false;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Close");
-		}
+		m_Animator.SetTrigger("Close");
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 		// OpenRqで積んだものを降ろす
 		SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
@@ -127,7 +121,6 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public bool IsClose()
 	{
-		if (!IsUseAnimation()) return !m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("CloseLoop");
 	}
@@ -146,11 +139,7 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	private void OpenRq(Action callbackClose)
 	{
 		m_CallbackClose = callbackClose;
-		m_IsOpened = true;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Open");
-		}
+		m_Animator.SetTrigger("Open");
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(OnClickClose);
 	}
@@ -177,10 +166,5 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 		Action callback = m_CallbackClose;
 		m_CallbackClose = null;
 		callback();
-	}
-
-	private bool IsUseAnimation()
-	{
-		return m_Animator != null && m_Animator.runtimeAnimatorController != null;
 	}
 }

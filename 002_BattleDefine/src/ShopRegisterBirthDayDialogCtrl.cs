@@ -6,7 +6,6 @@ using UnityEngine.UI;
 /// 課金前の生年月の登録ダイアログ
 /// 登録（年・月の入力）と、入力内容の確認の2つの表示を持つ。
 /// 開閉はAnimatorの"Open"/"Close"トリガーで行い、"CloseLoop"ステートで閉じ切ったとみなす。
-/// AnimatorControllerが無い場合は即座に開閉する。
 /// </summary>
 public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 {
@@ -23,7 +22,6 @@ public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 	[SerializeField] private ButtonCtrl	m_ButtonCancel = null;		// キャンセル（いいえ）
 
 	private bool			m_IsPlaySe = true;
-	private bool			m_IsOpened = false;		// AnimatorControllerが無い時の開閉状態
 	private Action<bool>	m_CallbackDecide = null;	// 決定（引数は入力が正しくないか）
 	private Action			m_CallbackInputError = null;
 	private Action			m_CallbackCancel = null;
@@ -81,11 +79,7 @@ public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public void CloseRq()
 	{
-		m_IsOpened = false;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Close");
-		}
+		m_Animator.SetTrigger("Close");
 		if (m_IsPlaySe)
 		{
 			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
@@ -98,7 +92,6 @@ public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public bool IsClose()
 	{
-		if (!IsUseAnimation()) return !m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("CloseLoop");
 	}
@@ -126,11 +119,7 @@ public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 		m_CallbackDecide = callbackDecide;
 		m_CallbackInputError = callbackInputError;
 		m_CallbackCancel = callbackCancel;
-		m_IsOpened = true;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("Open");
-		}
+		m_Animator.SetTrigger("Open");
 		if (m_IsPlaySe)
 		{
 			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
@@ -184,10 +173,5 @@ public class ShopRegisterBirthDayDialogCtrl : BaseDialogCtrl
 		m_CallbackCancel = null;
 		m_CallbackDecide = null;
 		callbackCancel();
-	}
-
-	private bool IsUseAnimation()
-	{
-		return m_Animator != null && m_Animator.runtimeAnimatorController != null;
 	}
 }

@@ -6,7 +6,6 @@ using UnityEngine;
 /// ショップのトップメニュー（アイテム購入・課金の2つのボタン）
 /// 開閉はAnimatorの"FrameIn"/"FrameOut"トリガーで行い、
 /// "FrameInLoop"/"FrameOutLoop"ステートで開き（閉じ）切ったとみなす。
-/// AnimatorControllerが無い場合は即座に開閉する。
 /// </summary>
 public class ShopTopCtrl : MonoBehaviour
 {
@@ -16,8 +15,6 @@ public class ShopTopCtrl : MonoBehaviour
 	[SerializeField] private ButtonBalloonCtrl		m_ItemButtonBalloon = null;		// アイテム購入ボタンの吹き出し
 	[SerializeField] private ButtonBalloonCtrl		m_IapButtonBalloon = null;		// 課金ボタンの吹き出し
 	[SerializeField] private List<SlideContentCtrl>	m_SlideContentCtrls = new List<SlideContentCtrl>();	// スライドするボタン
-
-	private bool m_IsOpened = false;	// AnimatorControllerが無い時の開閉状態
 
 	public void SetCallbackItemButton(Action callback)
 	{
@@ -48,11 +45,7 @@ public class ShopTopCtrl : MonoBehaviour
 	/// </summary>
 	public void OpenRq()
 	{
-		m_IsOpened = true;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("FrameIn");
-		}
+		m_Animator.SetTrigger("FrameIn");
 		for (int i = 0; i < m_SlideContentCtrls.Count; i++)
 		{
 			m_SlideContentCtrls[i].SlideInSetUp(i);
@@ -65,11 +58,7 @@ public class ShopTopCtrl : MonoBehaviour
 	/// </summary>
 	public void CloseRq()
 	{
-		m_IsOpened = false;
-		if (IsUseAnimation())
-		{
-			m_Animator.SetTrigger("FrameOut");
-		}
+		m_Animator.SetTrigger("FrameOut");
 		for (int i = 0; i < m_SlideContentCtrls.Count; i++)
 		{
 			m_SlideContentCtrls[i].SlideOutSetUp(i);
@@ -79,14 +68,12 @@ public class ShopTopCtrl : MonoBehaviour
 
 	public bool IsOpen()
 	{
-		if (!IsUseAnimation()) return m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("FrameInLoop");
 	}
 
 	public bool IsClose()
 	{
-		if (!IsUseAnimation()) return !m_IsOpened;
 		if (m_Animator.IsInTransition(0)) return false;
 		return m_Animator.GetCurrentAnimatorStateInfo(0).IsName("FrameOutLoop");
 	}
@@ -123,10 +110,5 @@ public class ShopTopCtrl : MonoBehaviour
 		{
 			slideContent.OnStartSlide();
 		}
-	}
-
-	private bool IsUseAnimation()
-	{
-		return m_Animator != null && m_Animator.runtimeAnimatorController != null;
 	}
 }

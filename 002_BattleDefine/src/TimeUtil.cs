@@ -80,12 +80,12 @@ public static class TimeUtil
 	{
 		if (pastTime.TotalDays >= 1.0)
 		{
-			return string.Format("{0}日前", (int)pastTime.TotalDays);
+			return (int)pastTime.TotalDays + text_mast_Proxy.Get_string("HELPER_LAST_LOGIN_TIME_DAY");
 		}
 		if (pastTime.TotalHours >= 1.0)
 		{
-			return string.Format("{0}時間前", (int)pastTime.TotalHours);
+			return (int)pastTime.TotalHours + text_mast_Proxy.Get_string("HELPER_LAST_LOGIN_TIME_HOUR");
 		}
-		return string.Format("{0}分前", Math.Max((int)pastTime.TotalMinutes, 0));
+		return Math.Max((int)pastTime.TotalMinutes, 0) + text_mast_Proxy.Get_string("HELPER_LAST_LOGIN_TIME_MINUTES");
 	}
 }

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 /// タブで絞り込んだお知らせを1ページ分（SQ_NoticeCtrl.NOTICE_PER_PAGE件）並べる。
 /// 開閉はAnimatorの"FrameIn"/"RightIn"/"RightOut"トリガーで行い、
 /// "FrameInLoop"/"RightFrameOutLoop"ステートで開き（閉じ）切ったとみなす。
-/// AnimatorControllerが無い場合は即座に開閉する。
 /// </summary>
 public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 {
@@ -57,7 +56,6 @@ public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 	private bool							m_IsCreateList = false;
 	private Action<cNoticeContentCtrl>		m_OnStartButtonClickCallback = null;
 	private NoticeUIAnimationStatus			m_AnimationStatus = NoticeUIAnimationStatus.NONE;
-	private bool							m_IsOpened = false;		// AnimatorControllerが無い時の開閉状態
 	private List<SlideContentCtrl>			m_SlideContents = new List<SlideContentCtrl>();
 
 	public ButtonCtrl PreviousPageButton	{ get { return m_PreviousPageButton; } }
@@ -243,7 +241,6 @@ public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 	/// </summary>
 	public bool IsOpened()
 	{
-		if (!IsUseAnimation()) return m_IsOpened && m_AnimationStatus == NoticeUIAnimationStatus.NONE;
 		if (m_ThisAnimator.IsInTransition(0)) return false;
 		return m_ThisAnimator.GetCurrentAnimatorStateInfo(0).IsName("FrameInLoop");
 	}
@@ -253,7 +250,6 @@ public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 	/// </summary>
 	public bool IsRightSideClosed()
 	{
-		if (!IsUseAnimation()) return !m_IsOpened && m_AnimationStatus == NoticeUIAnimationStatus.NONE;
 		if (m_ThisAnimator.IsInTransition(0)) return false;
 		return m_ThisAnimator.GetCurrentAnimatorStateInfo(0).IsName("RightFrameOutLoop");
 	}
@@ -291,30 +287,22 @@ public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 			case NoticeUIAnimationStatus.OPEN:
 			case NoticeUIAnimationStatus.RIGHT_OPEN:
 				// 閉じ切ってから開く
-				if (IsUseAnimation() && m_ThisAnimator.IsInTransition(0))
+				if (m_ThisAnimator.IsInTransition(0))
 				{
 					break;
 				}
-				if (IsUseAnimation())
-				{
-					m_ThisAnimator.SetTrigger(m_AnimationStatus == NoticeUIAnimationStatus.OPEN ? "FrameIn" : "RightIn");
-				}
-				m_IsOpened = true;
+				m_ThisAnimator.SetTrigger(m_AnimationStatus == NoticeUIAnimationStatus.OPEN ? "FrameIn" : "RightIn");
 				m_AnimationStatus = NoticeUIAnimationStatus.NONE;
 				StartSlide();
 				break;
 
 			case NoticeUIAnimationStatus.RIGHT_CLOSE:
 				// 開き切ってから閉じる
-				if (IsUseAnimation() && !IsOpened())
+				if (!IsOpened())
 				{
 					break;
 				}
-				if (IsUseAnimation())
-				{
-					m_ThisAnimator.SetTrigger("RightOut");
-				}
-				m_IsOpened = false;
+				m_ThisAnimator.SetTrigger("RightOut");
 				m_AnimationStatus = NoticeUIAnimationStatus.NONE;
 				break;
 		}
@@ -370,10 +358,5 @@ public class cNoticePageUICtrl : MonoBehaviour, IInfiniteScrollSetup
 		{
 			m_SlideContents[i].OnStartSlide();
 		}
-	}
-
-	private bool IsUseAnimation()
-	{
-		return m_ThisAnimator != null && m_ThisAnimator.runtimeAnimatorController != null;
 	}
 }

@@ -1,5 +1,3 @@
-using System.Reflection;
-
 /// <summary>
 /// モーションアニメ置き換えマスター(motion_anim_mast)の保持クラス。
 /// キャラごとに1行で、列名がアニメ名、値が置き換え先のアニメ名。
@@ -41,9 +39,28 @@ public class motion_anim_mast_Proxy
 	public static float Get_anim_offset(string a_chara_id, string a_anim, float a_default_offset)
 	{
 		if (GetColumn(a_chara_id, a_anim) == null) { return a_default_offset; }
-		FieldInfo offset = typeof(motion_anim_mast_VO).GetField(a_anim + "_offset");
-		if (offset == null || offset.FieldType != typeof(float)) { return a_default_offset; }
-		return (float)offset.GetValue(Get_motion_anim_mast_VO(a_chara_id));
+		motion_anim_mast_VO vo = Get_motion_anim_mast_VO(a_chara_id);
+		switch (a_anim)
+		{
+			case "effect_attack1":	return vo.effect_attack1_offset;
+			case "effect_attack2":	return vo.effect_attack2_offset;
+			case "effect_attack3":	return vo.effect_attack3_offset;
+			case "effect_attack4":	return vo.effect_attack4_offset;
+			case "effect_attack5":	return vo.effect_attack5_offset;
+			case "effect_ex_attack1":	return vo.effect_ex_attack1_offset;
+			case "effect_ex_attack2":	return vo.effect_ex_attack2_offset;
+			case "effect_attack1_charge":	return vo.effect_attack1_charge_offset;
+			case "effect_attack3_charge":	return vo.effect_attack3_charge_offset;
+			case "effect_slash_down":	return vo.effect_slash_down_offset;
+			case "effect_thrust":	return vo.effect_thrust_offset;
+			case "effect_skill_attack":	return vo.effect_skill_attack_offset;
+			case "effect_dash_attack":	return vo.effect_dash_attack_offset;
+			case "effect_upper1":	return vo.effect_upper1_offset;
+			case "effect_skill_magic":	return vo.effect_skill_magic_offset;
+			case "effect_param1":	return vo.effect_param1_offset;
+			case "effect_param2":	return vo.effect_param2_offset;
+			default:	return a_default_offset;
+		}
 	}
 
 	/// <summary>
@@ -54,9 +71,67 @@ public class motion_anim_mast_Proxy
 		if (string.IsNullOrEmpty(a_anim)) { return null; }
 		motion_anim_mast_VO vo = Get_motion_anim_mast_VO(a_chara_id);
 		if (vo == null) { return null; }
-		FieldInfo column = typeof(motion_anim_mast_VO).GetField(a_anim);
-		if (column == null || column.FieldType != typeof(string)) { return null; }
-		string value = (string)column.GetValue(vo);
+		string value;
+		switch (a_anim)
+		{
+			case "move":	value = vo.move;	break;
+			case "attack1_1":	value = vo.attack1_1;	break;
+			case "attack1_2":	value = vo.attack1_2;	break;
+			case "effect_attack1":	value = vo.effect_attack1;	break;
+			case "attack2_1":	value = vo.attack2_1;	break;
+			case "attack2_2":	value = vo.attack2_2;	break;
+			case "effect_attack2":	value = vo.effect_attack2;	break;
+			case "attack3_1":	value = vo.attack3_1;	break;
+			case "attack3_2":	value = vo.attack3_2;	break;
+			case "effect_attack3":	value = vo.effect_attack3;	break;
+			case "attack4_1":	value = vo.attack4_1;	break;
+			case "attack4_2":	value = vo.attack4_2;	break;
+			case "effect_attack4":	value = vo.effect_attack4;	break;
+			case "attack5_1":	value = vo.attack5_1;	break;
+			case "attack5_2":	value = vo.attack5_2;	break;
+			case "effect_attack5":	value = vo.effect_attack5;	break;
+			case "ex_attack1_1":	value = vo.ex_attack1_1;	break;
+			case "ex_attack1_2":	value = vo.ex_attack1_2;	break;
+			case "effect_ex_attack1":	value = vo.effect_ex_attack1;	break;
+			case "ex_attack2_1":	value = vo.ex_attack2_1;	break;
+			case "ex_attack2_2":	value = vo.ex_attack2_2;	break;
+			case "effect_ex_attack2":	value = vo.effect_ex_attack2;	break;
+			case "attack1_charge":	value = vo.attack1_charge;	break;
+			case "attack1_charge_2":	value = vo.attack1_charge_2;	break;
+			case "effect_attack1_charge":	value = vo.effect_attack1_charge;	break;
+			case "attack3_charge":	value = vo.attack3_charge;	break;
+			case "attack3_charge_2":	value = vo.attack3_charge_2;	break;
+			case "effect_attack3_charge":	value = vo.effect_attack3_charge;	break;
+			case "slash_down_1":	value = vo.slash_down_1;	break;
+			case "slash_down_2":	value = vo.slash_down_2;	break;
+			case "effect_slash_down":	value = vo.effect_slash_down;	break;
+			case "thrust_1":	value = vo.thrust_1;	break;
+			case "thrust_2":	value = vo.thrust_2;	break;
+			case "effect_thrust":	value = vo.effect_thrust;	break;
+			case "skill_attack_1":	value = vo.skill_attack_1;	break;
+			case "skill_attack_2":	value = vo.skill_attack_2;	break;
+			case "effect_skill_attack":	value = vo.effect_skill_attack;	break;
+			case "dash_1":	value = vo.dash_1;	break;
+			case "dash_2":	value = vo.dash_2;	break;
+			case "dash_attack":	value = vo.dash_attack;	break;
+			case "effect_dash_attack":	value = vo.effect_dash_attack;	break;
+			case "upper1_1":	value = vo.upper1_1;	break;
+			case "upper1_2":	value = vo.upper1_2;	break;
+			case "effect_upper1":	value = vo.effect_upper1;	break;
+			case "skill_magic_1":	value = vo.skill_magic_1;	break;
+			case "skill_magic_2":	value = vo.skill_magic_2;	break;
+			case "effect_skill_magic":	value = vo.effect_skill_magic;	break;
+			case "special_attack":	value = vo.special_attack;	break;
+			case "thrust_3":	value = vo.thrust_3;	break;
+			case "guard":	value = vo.guard;	break;
+			case "param1_1":	value = vo.param1_1;	break;
+			case "param1_2":	value = vo.param1_2;	break;
+			case "effect_param1":	value = vo.effect_param1;	break;
+			case "param2_1":	value = vo.param2_1;	break;
+			case "param2_2":	value = vo.param2_2;	break;
+			case "effect_param2":	value = vo.effect_param2;	break;
+			default:	return null;
+		}
 		if (string.IsNullOrEmpty(value) || value == "null") { return null; }
 		return value;
 	}
