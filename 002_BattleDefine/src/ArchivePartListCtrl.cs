@@ -1,17 +1,17 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// メインストーリーの部の一覧. 部のバナーはプレハブが部番号の順に持つ (無い部は代替画像).
+/// メインストーリーの部の一覧. 部のバナーはWebから読み込む (読み込めない部は代替画像).
 /// </summary>
 public class ArchivePartListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
 {
     /// <summary>
-    /// 部のバナー (部番号1から順)
+    /// 部番号ごとのバナー
     /// </summary>
-    [SerializeField, Header("部のバナー")]
-    private Sprite[] m_PartSprites = new Sprite[0];
+    private Dictionary<string, Sprite> m_PartImageDictionary = new Dictionary<string, Sprite>();
 
     /// <summary> 読み込み完了::TRUE </summary>
     private bool m_IsLoadCompleted = false;
@@ -42,6 +42,7 @@ public class ArchivePartListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
     {
         m_PartList = partList;
         m_PartContentCallback = partCallback;
+        m_IsLoadCompleted = false;
         m_ErrorUrlList.Clear();
 
         // 部がない場合
@@ -59,6 +60,18 @@ public class ArchivePartListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
         }
         m_NotExistListText.SetActive(false);
         m_ScrollRect.gameObject.SetActive(true);
+        StartCoroutine(LoadPartImageForWeb());
+    }
+
+    /// <summary>
+    /// WEB上からの部のバナー読み込み (全部読み終えてからリストを作る)
+    /// </summary>
+    IEnumerator LoadPartImageForWeb()
+    {
+        for (int i = 0; i < m_PartList.Count; i++)
+        {
+            yield return StartCoroutine(SA.m_ServerResourceManager.DownloadBanner(m_PartList[i].part_no.ToString(), SVO.m_SakashoAssetBaseUrl + m_PartList[i].part_image_url, "Server_Asset/Event/NormalQuestPartButton", LoadEndCallback));
+        }
 
         // 初期化
         if (!m_InfiniteScroll.isInitListComplete)
@@ -67,6 +80,18 @@ public class ArchivePartListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
         }
         m_InfiniteScroll.UpdateList(this, m_ScrollRect.content, m_PartList.Count);
         m_IsLoadCompleted = true;
+    }
+
+    /// <summary>
+    /// 読み込み終了後 (読み込めなければ代替画像にしてエラーに残す)
+    /// </summary>
+    void LoadEndCallback(Sprite sprite, string id, string errorString)
+    {
+        m_PartImageDictionary[id] = sprite != null ? sprite : m_NonSprite;
+        if (errorString != string.Empty)
+        {
+            m_ErrorUrlList.Add(errorString);
+        }
     }
 
     #region IInfiniteScrollSetup
@@ -99,8 +124,11 @@ public class ArchivePartListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
         }
 
         // 部のバナー
-        int spriteIndex = m_PartList[itemIndex].part_no - 1;
-        Sprite partSprite = (spriteIndex >= 0 && spriteIndex < m_PartSprites.Length) ? m_PartSprites[spriteIndex] : m_NonSprite;
+        Sprite partSprite;
+        if (!m_PartImageDictionary.TryGetValue(m_PartList[itemIndex].part_no.ToString(), out partSprite))
+        {
+            partSprite = m_NonSprite;
+        }
 
         obj.SetActive(true);
         component.Set(itemIndex, partSprite, (index) =>

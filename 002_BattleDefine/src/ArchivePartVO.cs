@@ -6,5 +6,6 @@ using System.Collections.Generic;
 public class ArchivePartVO
 {
 	public int part_no;
+	public string part_image_url;
 	public List<ArchiveChapterVO> chapter_list = new List<ArchiveChapterVO>();
 }

@@ -12,6 +12,9 @@ public partial class BattleCharacterBase : MonoBehaviour
 	/// <summary> 向きを変える速度の横成分 (少し切り替えを鈍く) </summary>
 	private const float RETURN_SPEED_X_MIN = 0.125f;
 
+	/// <summary> 回転データのずらしで AnimParent の位置に足している量 </summary>
+	private Vector3 m_RotShift;
+
 	//================================================================
 	//		回転
 	//================================================================
@@ -24,6 +27,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		m_AnimParentRot = new BattleEventObjectRot();
 		m_AnimParentRot.Init(m_AnimParent);
 		m_BattleRotData = null;
+		m_RotShift = Vector3.zero;
 	}
 
 	/// <summary>
@@ -54,7 +58,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 回転の更新
+	/// 回転の更新 (速度・親のボーン・画面中央の向きは毎フレーム z を合わせる)
 	/// </summary>
 	private void UpdateRot(float deltTime)
 	{
@@ -62,15 +66,88 @@ public partial class BattleCharacterBase : MonoBehaviour
 		{
 			return;
 		}
-		if (m_BattleRotData != null && m_BattleRotData.IsSpeedAngle && m_Speed.sqrMagnitude > 0.0f && SQ_BattleCtrl.Instance.BattleCamera)
+		m_AnimParentRot.UpdateManual(deltTime);
+		float angleZ;
+		if (m_BattleRotData != null && GetRotDataAngleZ(m_BattleRotData, out angleZ))
+		{
+			Vector3 v = m_AnimParentRot.CurrentRot;
+			v.z = angleZ;
+			m_AnimParentRot.SetRotate(v);
+		}
+		UpdateRotShift();
+	}
+
+	/// <summary>
+	/// 向きを合わせる回転データの z の角度. 合わせる先が無い時は false
+	/// </summary>
+	private bool GetRotDataAngleZ(BattleRotData data, out float angleZ)
+	{
+		angleZ = 0.0f;
+		if (data.IsParentBoneAngle)
+		{
+			// 親 (掴んでいるキャラ) の追従しているボーンの向き
+			if (m_AttachParentBone == null)
+			{
+				return false;
+			}
+			angleZ = m_AttachParentBone.WorldRotationX;
+			return true;
+		}
+		if (!SQ_BattleCtrl.Instance.BattleCamera)
+		{
+			return false;
+		}
+		Vector3 target;
+		if (data.IsSpeedAngle && m_Speed.sqrMagnitude > 0.0f)
 		{
 			// 速度の向きに傾ける
-			Vector3 v = m_AnimParentRot.CurrentRot;
-			v.z = BattleUtili.GetScreenAngle(transform.position, transform.position + m_Speed.normalized, MoveSign, SPEED_TO_LOCK_ANGLE_MIN, false);
-			m_AnimParentRot.SetRotate(v);
-			return;
+			target = transform.position + m_Speed.normalized;
 		}
-		m_AnimParentRot.UpdateManual(deltTime);
+		else if (data.IsScreenCenterAngle)
+		{
+			// 画面中央 (キャラと同じ奥行き) に向ける
+			Camera camera = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera;
+			float depth = camera.WorldToScreenPoint(transform.position).z;
+			target = camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth * 0.5f, camera.pixelHeight * 0.5f, depth));
+		}
+		else
+		{
+			return false;
+		}
+		angleZ = BattleUtili.GetScreenAngle(transform.position, target, MoveSign, data.IsSpeedAngle ? SPEED_TO_LOCK_ANGLE_MIN : 180.0f, false);
+		return true;
+	}
+
+	/// <summary>
+	/// 回転データのずらし (Offset) を AnimParent の位置に足す. 回転データが終われば元に戻す
+	/// </summary>
+	private void UpdateRotShift()
+	{
+		Vector3 shift = Vector3.zero;
+		if (m_BattleRotData != null)
+		{
+			Quaternion rot = Quaternion.Euler(m_AnimParentRot.CurrentRot);
+			switch (m_BattleRotData.RotType)
+			{
+			case BattleRotData.ROT_TYPE.SHFT_ROT_SHIFT:
+				// 今の回転のまま、ずらす
+				shift = m_BattleRotData.Offset;
+				break;
+			case BattleRotData.ROT_TYPE.SHFT_ROT:
+				// ずらしも回転に合わせて回す
+				shift = rot * m_BattleRotData.Offset;
+				break;
+			case BattleRotData.ROT_TYPE.BODY_CENTER_SHFT_ROT:
+			{
+				// 足元でなく胸 (体の高さの半分) を中心に回す
+				Vector3 center = new Vector3(0.0f, BodyHeight / 2f, 0.0f);
+				shift = m_BattleRotData.Offset + center - rot * center;
+				break;
+			}
+			}
+		}
+		m_AnimParent.localPosition += shift - m_RotShift;
+		m_RotShift = shift;
 	}
 
 	//================================================================

@@ -24,13 +24,30 @@ public class BattleUIScreenCaptureEffect : MonoBehaviour
 	[SerializeField]
 	private GameObject[] m_ScreenEffects = new GameObject[0];
 
+	// 戦闘画面を写した絵
+	private RenderTexture m_CaptureTexture;
+
 	private Vector3[] m_FaceSpeeds = new Vector3[0];
 	private float m_Time;
 	private float m_DelayTime;
 
+	/// <summary>
+	/// 戦闘のカメラが写す先を面に貼る絵にする (写すのは割る・斬る時だけ)
+	/// </summary>
 	public void Init()
 	{
+		if (m_CaptureTexture == null)
+		{
+			m_CaptureTexture = new RenderTexture(Screen.width, Screen.height, 24);
+		}
+		Camera captureCamera = SQ_BattleCtrl.Instance.BattleCamera.ScreenCaptureCamera;
+		captureCamera.targetTexture = m_CaptureTexture;
+		captureCamera.enabled = false;
 		m_FaceSpeeds = new Vector3[m_Faces.Length];
+		for (int i = 0; i < m_Faces.Length; i++)
+		{
+			m_Faces[i].texture = m_CaptureTexture;
+		}
 		mfSetFaceCount(0);
 		m_Time = 0f;
 	}
@@ -136,6 +153,8 @@ public class BattleUIScreenCaptureEffect : MonoBehaviour
 
 	private void mfReset(int faceCount, float animeTime, float delayTime, float angle)
 	{
+		// 今の戦闘画面を写す
+		SQ_BattleCtrl.Instance.BattleCamera.ScreenCaptureCamera.Render();
 		for (int i = 0; i < m_FaceSpeeds.Length; i++)
 		{
 			m_FaceSpeeds[i] = Vector3.zero;

@@ -3,29 +3,36 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 画面全体の色のフェード.
-/// ColorToUpdate で指定した時間をかけて開始色から終了色に変え、合成方法は BattleDefine.BLEND ごとのマテリアルで切り替える.
+/// ColorToUpdate で指定した時間をかけて今の色から上端・下端の色 (グラデーション) に変え、合成方法は BattleDefine.BLEND ごとのマテリアルで切り替える.
 /// </summary>
 public class BattleUIScreenFade : MonoBehaviour
 {
 	[SerializeField]
 	private Image m_Image;
 
+	[SerializeField]
+	private UiVerticalGradation2D m_Gradation;
+
 	// 合成方法ごとのマテリアル (BattleDefine.BLEND の順)
 	[SerializeField]
 	private Material[] m_BlendMaterials = new Material[0];
 
-	private Color m_StartColor = Color.clear;
-	private Color m_EndColor = Color.clear;
+	private Color m_StartTop = Color.clear;
+	private Color m_StartBottom = Color.clear;
+	private Color m_EndTop = Color.clear;
+	private Color m_EndBottom = Color.clear;
 	private float m_Time;
 	private float m_TimeCount;
 
 	/// <summary>
-	/// 色を開始色から終了色に time 秒で変える (0 秒なら終了色にする)
+	/// 色を今の色から上端 top・下端 bottom の色に time 秒で変える (0 秒ならすぐその色にする)
 	/// </summary>
-	public void ColorToUpdate(Color start, Color end, float time)
+	public void ColorToUpdate(Color top, Color bottom, float time)
 	{
-		m_StartColor = start;
-		m_EndColor = end;
+		m_StartTop = m_Gradation.ColorTop;
+		m_StartBottom = m_Gradation.ColorBottom;
+		m_EndTop = top;
+		m_EndBottom = bottom;
 		m_Time = time;
 		m_TimeCount = 0f;
 		mfApplyColor();
@@ -59,8 +66,10 @@ public class BattleUIScreenFade : MonoBehaviour
 	private void mfApplyColor()
 	{
 		float rate = m_Time > 0f ? m_TimeCount / m_Time : 1f;
-		Color color = Color.Lerp(m_StartColor, m_EndColor, rate);
-		m_Image.color = color;
-		m_Image.enabled = color.a > 0f;
+		Color top = Color.Lerp(m_StartTop, m_EndTop, rate);
+		Color bottom = Color.Lerp(m_StartBottom, m_EndBottom, rate);
+		m_Gradation.ColorTop = top;
+		m_Gradation.ColorBottom = bottom;
+		m_Image.enabled = top.a > 0f || bottom.a > 0f;
 	}
 }

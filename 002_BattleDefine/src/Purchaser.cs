@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// 限定パッケージのストア購入.
-/// 商品番号で購入を頼み、支払いが済んだ時だけ金貨の数を渡してコールバックを呼ぶ.
-/// ストアにつながらないこの環境では支払いは済まないので、購入は常に未払いで終わりコールバックは呼ばれない.
+/// 商品番号でストアに購入を頼み、支払いが済んだらサーバーと同期して、付与された金貨の数を渡してコールバックを呼ぶ.
 /// </summary>
 public class Purchaser : MonoBehaviour
 {
@@ -17,7 +17,16 @@ public class Purchaser : MonoBehaviour
 	/// <param name="a_OnPurchased">支払いが済んだ時に付与された金貨の数を受け取る</param>
 	public void OnBtnPurchaseClicked(int a_ProductIndex, Action<int> a_OnPurchased)
 	{
-		// 未払い: 付与もボタンのロックもしない
-		m_BaseDebug.LogWarningFormat("購入は完了しませんでした (未払い) product:{0}", a_ProductIndex);
+		SakashoAPIProxy.InAppPurchase(a_ProductIndex, (Dictionary<string, object> response) =>
+		{
+			PurchaseProxy.Sync(a_ProductIndex.ToString(), () =>
+			{
+				a_OnPurchased(SVO.purchase_sync_response.gold_coin_after - SVO.purchase_sync_response.gold_coin_before);
+			});
+		}, (SakashoError error) =>
+		{
+			// 未払い: 付与もボタンのロックもしない
+			m_BaseDebug.LogWarningFormat("購入は完了しませんでした ({0}) product:{1}", error.ErrorCode, a_ProductIndex);
+		});
 	}
 }

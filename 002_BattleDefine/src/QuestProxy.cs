@@ -250,6 +250,7 @@ public class QuestProxy
 			{
 				ArchivePartVO partVO = new ArchivePartVO();
 				partVO.part_no = DictionaryUtil.GetInt(part, "part_no");
+				partVO.part_image_url = DictionaryUtil.GetString(part, "part_image_url");
 				partVO.chapter_list = DeserializeArchiveChapters(List(part, "chapter"));
 				parts.Add(partVO);
 			}

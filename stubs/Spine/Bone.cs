@@ -29,6 +29,8 @@ namespace Spine
 		public BoneData Data { get; private set; }
 		public float WorldX { get; private set; }
 		public float WorldY { get; private set; }
+		// the bone's x axis in the skeleton, in degrees
+		public float WorldRotationX => (float)(Math.Atan2(c, a) * 180 / Math.PI);
 
 		internal Bone(BoneData data, Bone parent)
 		{

@@ -108,6 +108,8 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
+        // draws nothing: the target texture keeps what it holds
+        public void Render() { }
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
