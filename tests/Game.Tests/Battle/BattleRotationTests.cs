@@ -35,8 +35,10 @@ namespace Game.Tests.Battle
 		public void ParentBoneRowTurnsWithTheHeldBoneAboutTheChestAndEndsBackUpright()
 		{
 			BattleEnemy chara = Character(Vector3.zero, out Transform animParent);
-			var bone = new Spine.Bone(new Spine.BoneData("arm", null, 0f, 0f, 30f, 1f, 1f), null);
-			bone.UpdateWorldTransform(0f, 0f);
+			// a bone turned 30 degrees, as a skeleton's pose leaves it
+			object data = System.Activator.CreateInstance(typeof(Spine.BoneData), Any, null, new object[] { "arm", null, 0f, 0f, 30f, 1f, 1f }, null);
+			var bone = (Spine.Bone)System.Activator.CreateInstance(typeof(Spine.Bone), Any, null, new object[] { data, null }, null);
+			typeof(Spine.Bone).GetMethod("UpdateWorldTransform", Any).Invoke(bone, new object[] { 0f, 0f });
 			Set(chara, "m_AttachParentBone", bone);
 
 			// type 32: the parent bone's angle (3x), turned about the chest (BODY_CENTER_SHFT_ROT)
