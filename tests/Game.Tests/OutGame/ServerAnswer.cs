@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// Hands a proxy the answer the game's server would send, at the point where it arrives (APIProxy.OnPostFinish),
+/// so the proxy's own reader and callbacks run as in the game.
+/// </summary>
+static class ServerAnswer
+{
+	/// <summary>Fresh player data, a fresh copy of the start's data folder (the API prefab) and the error dialog the proxies use.</summary>
+	public static void Setup()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "answer-test-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		Engine.DataPath = data;
+		SVO.SetDefault();
+		if (SA.m_APIErrorDialogCtrl == null)
+			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
+	}
+
+	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
+	public static void Send(BaseProxy proxy, string data)
+	{
+		proxy.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+	}
+}
