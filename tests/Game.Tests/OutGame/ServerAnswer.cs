@@ -26,6 +26,24 @@ static class ServerAnswer
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
 	}
 
+	/// <summary>
+	/// A master table (its rows as JSON) as the tutorial's bundled assets hold it, read by its proxy's own load.
+	/// A table is read once per test run (the bundle stays cached), so each table is given once.
+	/// </summary>
+	public static void Master(string name, string rows, Action load, Func<bool> isLoaded)
+	{
+		string dir = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/excelmaster");
+		string asset = Path.Combine(dir, name.ToLowerInvariant(), "Assets/ExternalResources/ExcelMaster", name + ".asset");
+		Directory.CreateDirectory(Path.GetDirectoryName(asset));
+		File.WriteAllText(Path.Combine(dir, name.ToLowerInvariant() + ".bytes"), string.Empty);
+		File.WriteAllText(asset, "{\"elements\":" + rows + "}");
+		if (SA.m_AssetBundleManager == null)
+			new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+		load();
+		for (int i = 0; i < 10 && !isLoaded(); i++)
+			Engine.RunFrame();
+	}
+
 	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
 	public static void Send(BaseProxy proxy, string data)
 	{
