@@ -10,8 +10,10 @@ using UnityEngine.StandIn;
 /// </summary>
 static class ServerAnswer
 {
-	/// <summary>Fresh player data, a fresh copy of the start's data folder (the API prefab) and the error dialog the proxies use.</summary>
-	public static void Setup()
+	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
+	static readonly string s_Data = CopyOfStartData();
+
+	static string CopyOfStartData()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "answer-test-" + Guid.NewGuid().ToString("N"));
 		foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
@@ -20,7 +22,13 @@ static class ServerAnswer
 			Directory.CreateDirectory(Path.GetDirectoryName(copy));
 			File.Copy(file, copy);
 		}
-		Engine.DataPath = data;
+		return data;
+	}
+
+	/// <summary>Fresh player data on that data folder, and the error dialog the proxies use.</summary>
+	public static void Setup()
+	{
+		Engine.DataPath = s_Data;
 		SVO.SetDefault();
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
