@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// Hands a proxy the answer the game's server would send, at the point where it arrives (APIProxy.OnPostFinish),
+/// so the proxy's own reader and callbacks run as in the game.
+/// </summary>
+static class ServerAnswer
+{
+	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
+	static readonly string s_Data = CopyOfStartData();
+
+	static string CopyOfStartData()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "answer-test-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		return data;
+	}
+
+	/// <summary>Fresh player data on that data folder, and the error dialog the proxies use.</summary>
+	public static void Setup()
+	{
+		Engine.DataPath = s_Data;
+		SVO.SetDefault();
+		if (SA.m_APIErrorDialogCtrl == null)
+			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
+	}
+
+	/// <summary>
+	/// A master table (its rows as JSON) as the tutorial's bundled assets hold it, read by its proxy's own load.
+	/// A table is read once per test run (the bundle stays cached), so each table is given once.
+	/// </summary>
+	public static void Master(string name, string rows, Action load, Func<bool> isLoaded)
+	{
+		string dir = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/excelmaster");
+		string asset = Path.Combine(dir, name.ToLowerInvariant(), "Assets/ExternalResources/ExcelMaster", name + ".asset");
+		Directory.CreateDirectory(Path.GetDirectoryName(asset));
+		File.WriteAllText(Path.Combine(dir, name.ToLowerInvariant() + ".bytes"), string.Empty);
+		File.WriteAllText(asset, "{\"elements\":" + rows + "}");
+		if (SA.m_AssetBundleManager == null)
+			new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+		load();
+		for (int i = 0; i < 10 && !isLoaded(); i++)
+			Engine.RunFrame();
+	}
+
+	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
+	public static void Send(BaseProxy proxy, string data)
+	{
+		proxy.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+	}
+}
