@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class UserInfoSettingTests
+	{
+		[Fact]
+		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
+		{
+			Start();
+			SceneManager.activeSceneChanged += FillSceneLists;
+			SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
+			RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
+			Engine.RunFrames(3);
+			Assert.True(Launcher.Tap("m_DownloadButton"));
+
+			RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
+			SceneManager.activeSceneChanged -= FillSceneLists;
+			Assert.Equal("SQ_DataLoad", Launcher.ActiveScene);
+			Assert.Equal(SQManager.SQ.SETTING, SA.m_SQManager.PreviousSQ);
+			Finish();
+		}
+
+		/// <summary>
+		/// The start, with a data folder holding an empty text master where the game reads it before its first download.
+		/// </summary>
+		static void Start()
+		{
+			string data = Path.Combine(Path.GetTempPath(), "outgame-test-" + Guid.NewGuid().ToString("N"));
+			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster/text_mast_vos");
+			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster"));
+			File.WriteAllText(bundle + ".bytes", "");
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster/text_mast_VOs.asset"), "{\"elements\":[]}");
+			Launcher.Setup(data);
+			text_mast_Proxy.mfLoadAsync();
+			RunUntil(text_mast_Proxy.mfIsLoadFinish);
+		}
+
+		/// <summary>
+		/// The start's resident objects go, so that the next test's start is the only one.
+		/// </summary>
+		static void Finish()
+		{
+			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			Engine.RunFrame();
+		}
+
+		static void RunUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 600 && !done(); i++)
+				Engine.RunFrame();
+		}
+
+		/// <summary>
+		/// The scene holds the entries of the panels' lists (three switches, three damage sizes); the stand-in leaves lists empty.
+		/// </summary>
+		static void FillSceneLists(Scene from, Scene to)
+		{
+			if (to.name != "SQ_Setting") return;
+			foreach (MonoBehaviour panel in UnityEngine.Object.FindObjectOfType<SQ_SettingCtrl>().GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (FieldInfo field in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+					if (field.GetValue(panel) is IList list && list.Count == 0 && field.FieldType.IsGenericType
+						&& typeof(Component).IsAssignableFrom(field.FieldType.GetGenericArguments()[0]))
+						for (int i = 0; i < 3; i++)
+							list.Add(new GameObject(field.Name + i, typeof(RectTransform)).AddComponent(field.FieldType.GetGenericArguments()[0]));
+		}
+	}
+}
