@@ -83,6 +83,8 @@ public class MemberProxy
 	public static BaseProxy m_GetMypage = new BaseProxy();
 	public static BaseProxy m_GetFriendData = new BaseProxy();
 	public static BaseProxy m_SetName = new BaseProxy();
+	public static BaseProxy m_SetProfile = new BaseProxy();
+	public static BaseProxy m_Record = new BaseProxy();
 	public static BaseProxy m_SNSLinkProxy = new BaseProxy();
 	public static BaseProxy m_TutorialProgress = new BaseProxy();
 	public static BaseProxy m_GetTutorialSkipReward = new BaseProxy();
@@ -187,6 +189,37 @@ public class MemberProxy
 		Call(m_SetName, "SetName", parameters, (response) =>
 		{
 			SVO.user_data.user_name = a_user_name;
+		});
+	}
+
+	/// <summary>
+	/// 自己紹介文を変える
+	/// </summary>
+	public static void SetProfile(string a_user_profile)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("user_profile", a_user_profile);
+		Call(m_SetProfile, "SetProfile", parameters, (response) =>
+		{
+			SVO.user_data.user_profile = a_user_profile;
+		});
+	}
+
+	/// <summary>
+	/// ユーザーの戦績を読んでa_successに渡す（答えの各欄はMemberRecordVOの同名の値）
+	/// </summary>
+	public static void Record(long a_user_id, Action<MemberRecordVO> a_success)
+	{
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		parameters.Add("user_id", a_user_id);
+		Call(m_Record, "Record", parameters, (response) =>
+		{
+			MemberRecordVO vo = new MemberRecordVO();
+			foreach (System.Reflection.PropertyInfo property in typeof(MemberRecordVO).GetProperties())
+			{
+				property.SetValue(vo, DictionaryUtil.GetInt(response, property.Name));
+			}
+			a_success(vo);
 		});
 	}
 

@@ -5,6 +5,7 @@ using System.Reflection;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -13,6 +14,24 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class UserInfoSettingTests
 	{
+		[Fact]
+		public void TheUserInfoPageReadsTheRecordAnswerIntoItsRecordWindow()
+		{
+			Start();
+			SVO.m_TargetUserId = SVO.user_data.user_id;
+			SQ_UserInfoPageCtrl page = new GameObject("SQ_UserInfoPageCtrl", typeof(RectTransform)).AddComponent<SQ_UserInfoPageCtrl>();
+			Engine.RunFrame();
+			// The record step, as the record button starts it (the profile itself needs the character masters).
+			page.ModeChange(SQ_UserInfoPageCtrl.MODE.RECORD_API_INIT);
+			Engine.RunFrame();
+			MemberProxy.m_Record.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":{\"play_days\":12,\"gift_cnt\":3}}");
+			Engine.RunFrame();
+
+			Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
+			Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
+			Finish();
+		}
+
 		[Fact]
 		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
 		{
@@ -31,16 +50,23 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
-		/// The start, with a data folder holding an empty text master where the game reads it before its first download.
+		/// The start, with a copy of the shipped data folder and an empty text master where the game reads it before its first download.
 		/// </summary>
 		static void Start()
 		{
 			string data = Path.Combine(Path.GetTempPath(), "outgame-test-" + Guid.NewGuid().ToString("N"));
+			foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
 			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster/text_mast_vos");
 			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster"));
 			File.WriteAllText(bundle + ".bytes", "");
 			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster/text_mast_VOs.asset"), "{\"elements\":[]}");
 			Launcher.Setup(data);
+			Engine.RunFrame();
 			text_mast_Proxy.mfLoadAsync();
 			RunUntil(text_mast_Proxy.mfIsLoadFinish);
 		}
