@@ -37,11 +37,21 @@ public class AdventureUI : MonoBehaviour
 
 	// メッセージ窓
 	[SerializeField]
-	public AdventureMessageWindowCtrl m_MessageWindowCtrl;
+	public AdventureMessageCtrl m_MessageCtrl;
+
+	// バックログの親とその1行分のプレハブ (AdventureBackLogNode を持つ)
+	[SerializeField]
+	public GameObject m_objBackLogBase;
+	[SerializeField]
+	public GameObject m_obj_BackLogNode;
 
 	// 選択肢
 	[SerializeField]
 	public AdventureSelectCtrl m_AdvSelectCtrl;
+
+	// 依頼の選択肢 (ui_type=request)
+	[SerializeField]
+	public AdventureSelectRequestCtrl m_AdvSelectRequestCtrl;
 
 	// フェード
 	[SerializeField]
@@ -62,16 +72,17 @@ public class AdventureUI : MonoBehaviour
 	/// </summary>
 	public void mfMessWindowAllReset()
 	{
-		m_MessageWindowCtrl.mfClearMessageAll();
+		m_MessageCtrl.mfReset();
 		m_AdvSelectCtrl.mfSelectClean();
+		m_AdvSelectRequestCtrl.mfSelectClean();
 	}
 
 	/// <summary>
-	/// UI消去 (true で消す)
+	/// UIの表示 (false で消す)
 	/// </summary>
-	public void mfSetEraseMode(bool tIsErase)
+	public void mfSetEraseMode(bool tIsVisible)
 	{
-		m_MessageWindowCtrl.gameObject.SetActive(!tIsErase);
+		m_MessageCtrl.gameObject.SetActive(tIsVisible);
 	}
 
 	public void mfSetCinemaClose(bool tIsClose)
@@ -101,15 +112,5 @@ public class AdventureUI : MonoBehaviour
 		}
 		m_CharImages[index].texture = tex;
 		m_CharImages[index].enabled = tex != null;
-	}
-
-	public void mfSetEmoteVisible(ScriptCommandConst.CharacterPosition ePos, bool tIsVisible)
-	{
-		int index = (int)ePos;
-		if (index >= m_CharEmoteBases.Length)
-		{
-			return;
-		}
-		m_CharEmoteBases[index].SetActive(tIsVisible);
 	}
 }

@@ -18,6 +18,7 @@ public class CharaProxy
 	public static BaseProxy m_List = new BaseProxy();
 	public static BaseProxy m_Burnish = new BaseProxy();
 	public static BaseProxy m_ChangeChara = new BaseProxy();
+	public static BaseProxy m_CsRead = new BaseProxy();
 	public static BaseProxy m_GetIdList = new BaseProxy();
 	public static BaseProxy m_Gifting = new BaseProxy();
 	public static BaseProxy m_MaxGiftCnt = new BaseProxy();
@@ -133,6 +134,14 @@ public class CharaProxy
 		{
 			ReplaceChara(response);
 		});
+	}
+
+	/// <summary>
+	/// キャラストーリーを読んだことを送る
+	/// </summary>
+	public static void CsRead(string a_scenario_id)
+	{
+		Call(m_CsRead, "CsRead", Params("scenario_id", a_scenario_id), (response) => { });
 	}
 
 	/// <summary>

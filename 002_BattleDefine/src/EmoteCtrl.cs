@@ -6,6 +6,7 @@ using UnityEngine;
 /// PSBはキャラ（衣装）ID + "psb" のファイル名でアセットバンドルから読み込む。
 /// 再生中の表情（メインタイムライン）と差分アニメーション（差分タイムライン）、
 /// 口パクなどの変数、色・位置・拡縮・外力を持つ。
+/// 読み込んだPSB・タイムライン・色・位置・拡縮・変数はエモートプレイヤーに渡す。
 /// </summary>
 public class EmoteCtrl : MonoBehaviour
 {
@@ -18,8 +19,6 @@ public class EmoteCtrl : MonoBehaviour
 	private const string DEFAULT_FACE = "face_default";
 	/// <summary>口パクの変数名</summary>
 	private const string TALK_VARIABLE = "face_talk";
-	/// <summary>ループしないアニメーションの再生時間（秒）</summary>
-	private const float ANIMATION_TIME = 1.0f;
 
 	// 特定の演出の差分タイムライン
 	private const string ANIM_SAD					= "sad";
@@ -32,6 +31,8 @@ public class EmoteCtrl : MonoBehaviour
 	#endregion
 
 	#region フィールド
+	[SerializeField]
+	private EmotePlayer		m_EmotePlayer			= null;		// エモートプレイヤー
 	private TextAsset		m_PsbData				= null;		// 読み込んだPSB
 	private bool			m_IsLoadedFile			= false;	// 読み込み完了
 	private string			m_CharaId				= string.Empty;	// 読み込んだキャラ（衣装）ID
@@ -40,7 +41,6 @@ public class EmoteCtrl : MonoBehaviour
 	private string			m_MainTimeline			= DEFAULT_FACE;			// 再生中の表情
 	private List<string>	m_DiffTimelines			= new List<string>();	// 再生中の差分アニメーション
 	private bool			m_IsLoop				= true;		// ループ再生か
-	private float			m_PlayTime				= 0f;		// 再生経過時間
 	private bool			m_IsResetOnComplete		= true;		// 再生終了時に標準に戻すか
 	private string			m_ReturnFaceName		= null;		// 再生終了時に戻す表情
 	private string			m_ReturnAnimation		= null;		// 再生終了時に戻すアニメーション
@@ -107,10 +107,21 @@ public class EmoteCtrl : MonoBehaviour
 			{
 				return;
 			}
-			m_PsbData = aTextAsset;
-			m_IsLoadedFile = true;
-			PlayDefaultAnimation();
+			LoadPSB(a_FileName, aTextAsset);
 		});
+	}
+
+	/// <summary>
+	/// 読み込んだPSBをプレイヤーに渡す
+	/// </summary>
+	public void LoadPSB(string a_FileName, TextAsset a_PsbData)
+	{
+		LastLoadedFileName = a_FileName;
+		m_CharaId = a_FileName.Replace(PSB_SUFFIX, string.Empty);
+		m_PsbData = a_PsbData;
+		m_EmotePlayer.LoadData(m_PsbData);
+		m_IsLoadedFile = true;
+		PlayDefaultAnimation();
 	}
 
 	/// <summary>
@@ -118,11 +129,7 @@ public class EmoteCtrl : MonoBehaviour
 	/// </summary>
 	public void LoadPSB_Local(string a_FileName)
 	{
-		LastLoadedFileName = a_FileName;
-		m_CharaId = a_FileName.Replace(PSB_SUFFIX, string.Empty);
-		m_PsbData = Resources.Load<TextAsset>(a_FileName);
-		m_IsLoadedFile = true;
-		PlayDefaultAnimation();
+		LoadPSB(a_FileName, Resources.Load<TextAsset>(a_FileName));
 	}
 
 	/// <summary>
@@ -204,10 +211,10 @@ public class EmoteCtrl : MonoBehaviour
 		m_MainTimeline = string.IsNullOrEmpty(a_MainLabel) ? DEFAULT_FACE : a_MainLabel;
 		m_DiffTimelines = (a_DiffLabels != null) ? new List<string>(a_DiffLabels) : new List<string>();
 		m_IsLoop = a_IsLoop;
-		m_PlayTime = 0f;
 		m_IsResetOnComplete = true;
 		m_ReturnFaceName = null;
 		m_ReturnAnimation = null;
+		PlayTimelines(a_AnimationFlag);
 	}
 
 	/// <summary>
@@ -260,7 +267,7 @@ public class EmoteCtrl : MonoBehaviour
 	/// </summary>
 	public bool IsPlayingAnimation()
 	{
-		return !m_IsLoop && m_PlayTime < ANIMATION_TIME;
+		return !m_IsLoop && m_DiffTimelines.Exists(label => m_EmotePlayer.IsTimelinePlaying(label));
 	}
 
 	public void PlaySadAnimation()						{ PlayAnimation(m_MainTimeline, ANIM_SAD, false); }
@@ -342,13 +349,14 @@ public class EmoteCtrl : MonoBehaviour
 	public void PlayerSetVariable(string a_Name, float a_Value, float a_Time, float a_Easing)
 	{
 		m_Variables[a_Name] = a_Value;
+		m_EmotePlayer.SetVariable(a_Name, a_Value);
 	}
 	#endregion
 
 	#region 表示
-	public void SetColor(Color a_Color)				{ m_Color = a_Color; }
-	public void SetPosition(Vector2 a_Position)		{ m_Position = a_Position; }
-	public void SetScale(float a_Scale)				{ m_Scale = a_Scale; }
+	public void SetColor(Color a_Color)				{ m_Color = a_Color; m_EmotePlayer.vertexColor = a_Color; }
+	public void SetPosition(Vector2 a_Position)		{ m_Position = a_Position; m_EmotePlayer.coord = a_Position; }
+	public void SetScale(float a_Scale)				{ m_Scale = a_Scale; m_EmotePlayer.scale = a_Scale; }
 	public void SetVisibleSword(bool a_IsVisible)	{ m_IsVisibleSword = a_IsVisible; }
 
 	/// <summary>
@@ -359,6 +367,7 @@ public class EmoteCtrl : MonoBehaviour
 		if (m_IsStepUpdate != a_IsStepUpdate || a_IsForce)
 		{
 			m_IsStepUpdate = a_IsStepUpdate;
+			m_EmotePlayer.stepUpdate = a_IsStepUpdate;
 		}
 	}
 
@@ -402,8 +411,7 @@ public class EmoteCtrl : MonoBehaviour
 		// ループしないアニメーションの終了
 		if (!m_IsLoop)
 		{
-			m_PlayTime += Time.deltaTime;
-			if (m_PlayTime >= ANIMATION_TIME)
+			if (!IsPlayingAnimation())
 			{
 				m_IsLoop = true;
 				if (m_ReturnFaceName != null)
@@ -426,5 +434,18 @@ public class EmoteCtrl : MonoBehaviour
 		m_MainTimeline = DEFAULT_FACE;
 		m_DiffTimelines.Clear();
 		m_IsLoop = true;
+		PlayTimelines(0);
+	}
+
+	/// <summary>
+	/// 表情をトラック0、差分アニメーションを続くトラックでプレイヤーに再生させる
+	/// </summary>
+	private void PlayTimelines(int a_AnimationFlag)
+	{
+		m_EmotePlayer.PlayTimeline(m_MainTimeline, 0, a_AnimationFlag);
+		for (int i = 0; i < m_DiffTimelines.Count; i++)
+		{
+			m_EmotePlayer.PlayTimeline(m_DiffTimelines[i], i + 1, a_AnimationFlag);
+		}
 	}
 }

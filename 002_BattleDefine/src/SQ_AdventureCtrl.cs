@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,8 +38,10 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private const string _STR_VAL_VAR = "VAR";
 	private const string _STR_VAL_SELECT = "SELECT";
 
-	/// <summary> 1フレームに送る文字数 </summary>
-	private const int MESSAGE_SEND_DEFAULT_SPEED = 1;
+	/// <summary> エモートのPSBファイル名の末尾 </summary>
+	private const string PSB_SUFFIX = "psb";
+	/// <summary> 口パクの口の大きさ </summary>
+	private const float TALK_MOUSE_SIZE = 5f;
 
 	[SerializeField]
 	private Canvas m_Canvas;
@@ -61,6 +64,26 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private bool m_tIsMessageWaitTap;
 	private ScriptCommandSELECTAction m_SelectAction;
 	private ScriptCommandConst.FadeType? m_WaitFade;
+	private ScriptCommandEmoteAction m_WaitEmote;
+
+	// 送り中の行
+	private List<TextAlphaSendCtrl> m_SendingTexts = new List<TextAlphaSendCtrl>();
+
+	// スクリプトが読み込んだ画像・ボイス・エモート
+	private List<AdventureCache_IMG> m_CacheIMG = new List<AdventureCache_IMG>();
+	private List<AdventureCache_Sound> m_CacheSound = new List<AdventureCache_Sound>();
+	private List<AdventureCache_Emote> m_CacheEmote = new List<AdventureCache_Emote>();
+
+	// 位置ごとのエモート (ScriptCommandConst.CharacterPosition の順)
+	private EmoteRenderImageCtrl[] m_EmoteImageCtrls = new EmoteRenderImageCtrl[3];
+	// 話し手のエモート (最後に出したもの)
+	private EmoteCtrl m_TalkEmoteCtrl;
+	// メッセージの切り替え点 (switch) で再生するエモート
+	private Dictionary<int, ScriptCommandEmoteAction> m_SwitchEmotes = new Dictionary<int, ScriptCommandEmoteAction>();
+
+	// 次のメッセージのバックログに付けるボイス
+	private string m_VoiceSourceName;
+	private string m_VoiceKey;
 
 	private bool m_tIsGoToNext;
 	private bool m_tIsOverlay;
@@ -71,6 +94,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 
 	private void Awake()
 	{
+		m_BaseDebug.on = true;
 		Instance = this;
 	}
 
@@ -198,10 +222,14 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		if (m_tIsMessageSending)
 		{
 			// 全部送ったらタップ待ち
-			if (m_AdventureUI.m_MessageWindowCtrl.TextSending(false))
+			if (!m_SendingTexts.Exists(text => text.IsSending()))
 			{
 				m_tIsMessageSending = false;
 				m_tIsMessageWaitTap = true;
+				if (m_TalkEmoteCtrl != null)
+				{
+					m_TalkEmoteCtrl.StopTalkAnimation();
+				}
 			}
 			return true;
 		}
@@ -217,6 +245,15 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				return true;
 			}
 			m_WaitFade = null;
+		}
+		if (m_WaitEmote != null)
+		{
+			EmoteCtrl emote = mfGetEmote(m_WaitEmote._eArg_Position);
+			if (emote != null && (!emote.IsLoadedFile() || emote.IsPlayingAnimation()))
+			{
+				return true;
+			}
+			m_WaitEmote = null;
 		}
 		return false;
 	}
@@ -270,12 +307,27 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		else if (action is ScriptCommandFadeAction)
 		{
 			ScriptCommandFadeAction fadeAction = (ScriptCommandFadeAction)action;
+			Color color;
+			if (!string.IsNullOrEmpty(fadeAction._sArg_Color) && ColorUtility.TryParseHtmlString(fadeAction._sArg_Color, out color))
+			{
+				m_AdventureUI.m_Fade2D.SetColor(color.r, color.g, color.b);
+			}
+			// time はフレーム数
+			float fPerSec = fadeAction._iArg_Time > 0 ? 1f / (fadeAction._iArg_Time * Time.deltaTime) : 0f;
 			if (fadeAction._Type == ScriptCommandConst.FadeType.FADE_IN)
 			{
+				if (fPerSec > 0f)
+				{
+					m_AdventureUI.m_Fade2D.SetFadeInPerSec(fPerSec);
+				}
 				m_AdventureUI.m_Fade2D.FadeIn();
 			}
 			else
 			{
+				if (fPerSec > 0f)
+				{
+					m_AdventureUI.m_Fade2D.SetFadeOutPerSec(fPerSec);
+				}
 				m_AdventureUI.m_Fade2D.FadeOut();
 			}
 			m_WaitFade = fadeAction._Type;
@@ -286,8 +338,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		}
 		else if (action is ScriptCommandEmoteAction)
 		{
-			ScriptCommandEmoteAction emoteAction = (ScriptCommandEmoteAction)action;
-			m_AdventureUI.mfSetEmoteVisible(emoteAction._eArg_Position, emoteAction._Type != ScriptCommandConst.EmoteType.EMOTE_CLEAR && emoteAction._Type != ScriptCommandConst.EmoteType.EMOTE_CLEAR_WAIT);
+			mfExecuteEmote((ScriptCommandEmoteAction)action);
 		}
 		else if (action is ScriptCommandSoundAction)
 		{
@@ -312,23 +363,125 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private void mfExecuteMessage(ScriptCommandMessageAction messageAction)
 	{
 		// 挿入ポイントにはキャラ名を入れる
-		messageAction.SetInsertMessage(SVO._AdventureCharaID);
-
-		AdventureMessageWindowCtrl window = m_AdventureUI.m_MessageWindowCtrl;
-		window.mfClearMessageAll();
-		window.mfSetTalkName(messageAction._eArg_Talker, messageAction._sArg_TalkName);
-		if (messageAction._TextLineList != null)
+		if (messageAction._HasInsert)
 		{
-			for (int i = 0; i < messageAction._TextLineList.Count; i++)
+			chara_mast_VO charaMast = chara_mast_Proxy.Get_chara_mast_VO_From_chara_id(SVO._AdventureCharaID);
+			if (charaMast != null)
 			{
-				ScriptCommandMessageAction.SubTextLine line = messageAction._TextLineList[i];
-				string sBase = mfJoinSubText(line._BaseList);
-				string sRuby = line._tIsRuby ? mfJoinSubText(line._RubyList) : string.Empty;
-				window.mfSetMessageActive(i, true, line._tIsRuby);
-				window.mfSetMessage(i, sBase, sRuby);
+				messageAction.SetInsertMessage(charaMast.chara_name);
 			}
 		}
-		window.mfSetSendSpeed(messageAction._iArg_DelayTime > 0 ? messageAction._iArg_DelayTime : MESSAGE_SEND_DEFAULT_SPEED);
+
+		ScriptCommandConst.Talker eTalker = messageAction._eArg_Talker;
+		string sTalkName = string.Empty;
+		if (eTalker == ScriptCommandConst.Talker.player)
+		{
+			sTalkName = SVO.user_data.user_name;
+		}
+		else if (eTalker == ScriptCommandConst.Talker.chara)
+		{
+			sTalkName = messageAction._sArg_TalkName;
+		}
+
+		// 行を組み立てる (3行目があれば3行、20文字を超える行があれば25文字の窓)
+		List<ScriptCommandMessageAction.SubTextLine> lines = messageAction._TextLineList ?? new List<ScriptCommandMessageAction.SubTextLine>();
+		string[] sBases = new string[lines.Count];
+		string[] sRubys = new string[lines.Count];
+		AdventureMessWindowSize.eMwinSize eSize = AdventureMessWindowSize.eMwinSize.eSize20;
+		for (int i = 0; i < lines.Count; i++)
+		{
+			sBases[i] = mfJoinSubText(lines[i]._BaseList);
+			sRubys[i] = lines[i]._tIsRuby ? mfJoinSubText(lines[i]._RubyList) : string.Empty;
+			if (sBases[i].Length > 20)
+			{
+				eSize = AdventureMessWindowSize.eMwinSize.eSize25;
+			}
+		}
+		AdventureMessWindowSize.eMwinIdt eIdt = lines.Count >= 3 ? AdventureMessWindowSize.eMwinIdt.eIdt3 : AdventureMessWindowSize.eMwinIdt.eIdt2;
+
+		AdventureMessageCtrl window = m_AdventureUI.m_MessageCtrl;
+		window.mfClearMessageAll();
+		window.mfSetTalkName(sTalkName, eIdt, eTalker == ScriptCommandConst.Talker.player);
+		if (eTalker == ScriptCommandConst.Talker.player)
+		{
+			window.mfSetWindowAside(ScriptCommandConst.WindowPosition.player, eSize, eIdt);
+			window.mfSetWindowEnable((int)AdventureMessageCtrl.eMwinType.eType02, eSize, eIdt, AdventureMessWindowSize.eMwinPos.ePosP);
+		}
+		else
+		{
+			window.mfSetWindowAside(ScriptCommandConst.WindowPosition.center, eSize, eIdt);
+			window.mfSetWindowEnable((int)AdventureMessageCtrl.eMwinType.eType01, eSize, eIdt, eTalker == ScriptCommandConst.Talker.monologue ? AdventureMessWindowSize.eMwinPos.ePosT : AdventureMessWindowSize.eMwinPos.ePosC);
+		}
+
+		// 行ごとにアルファ送り ([COLOR:...] の範囲は色を付ける)
+		m_SendingTexts.Clear();
+		for (int i = 0; i < lines.Count; i++)
+		{
+			window.mfSetMessageActive(i, true, lines[i]._tIsRuby);
+			window.mfSetMessage(i, sBases[i], sRubys[i]);
+			Text text = window._textMessLinesNorm[i];
+			if (messageAction._iArg_FontSize > 0)
+			{
+				text.fontSize = messageAction._iArg_FontSize;
+			}
+			TextAlphaSendCtrl sendCtrl = text.GetComponent<TextAlphaSendCtrl>();
+			if (sendCtrl == null)
+			{
+				continue;
+			}
+			sendCtrl.Initialize();
+			foreach (ScriptCommandMessageAction.SubText subText in lines[i]._BaseList)
+			{
+				if (subText != null && subText.TextColor != null)
+				{
+					sendCtrl.SetColor(subText.TextColor);
+				}
+			}
+			if (messageAction._iArg_DelayTime > 0)
+			{
+				sendCtrl.SetSendCharPerSec(messageAction._iArg_DelayTime);
+			}
+			sendCtrl.SetText(sBases[i]);
+			sendCtrl.StartSending();
+			m_SendingTexts.Add(sendCtrl);
+		}
+		window.mfOpenRq(eTalker == ScriptCommandConst.Talker.player ? AdventureMessageCtrl.OPENTYPE_RISE : AdventureMessageCtrl.OPENTYPE_FALL);
+		if (messageAction._iArg_ShakeTime > 0)
+		{
+			window.mfShakeRq(messageAction._iArg_ShakeTime);
+		}
+
+		// 話し手のエモートの表情と口パク
+		if (m_TalkEmoteCtrl != null && eTalker == ScriptCommandConst.Talker.chara)
+		{
+			if (messageAction._iArg_Face > 0)
+			{
+				m_TalkEmoteCtrl.PlayAnimationByMotionId(messageAction._iArg_Face);
+			}
+			if (messageAction._iArg_IsTalk == 1)
+			{
+				m_TalkEmoteCtrl.PlayTalkAnimation(TALK_MOUSE_SIZE, OutGameConst.InitialTalkSpan);
+			}
+		}
+		// 切り替え点のあるエモートを再生
+		foreach (ScriptCommandMessageAction.AnimSwitchPointInfo switchInfo in messageAction._animSwitchInfo)
+		{
+			ScriptCommandEmoteAction switchEmote;
+			if (m_SwitchEmotes.TryGetValue(switchInfo.index, out switchEmote))
+			{
+				m_SwitchEmotes.Remove(switchInfo.index);
+				mfPlayEmote(switchEmote);
+			}
+		}
+
+		// バックログ
+		GameObject obj = Instantiate(m_AdventureUI.m_obj_BackLogNode);
+		obj.transform.SetParent(m_AdventureUI.m_objBackLogBase.transform, false);
+		obj.SetActive(true);
+		obj.GetComponent<AdventureBackLogNode>().Init(eTalker, sTalkName, lines, m_VoiceSourceName, m_VoiceKey);
+		m_VoiceSourceName = null;
+		m_VoiceKey = null;
+
 		m_tIsMessageSending = true;
 	}
 
@@ -365,13 +518,26 @@ public class SQ_AdventureCtrl : MonoBehaviour
 			values[i] = cases[i]._sDisplayText;
 		}
 		m_SelectAction = selectAction;
-		m_AdventureUI.m_AdvSelectCtrl.mfSelectSetup(values, (int iSelectNo) =>
+		Action<int> onSelect = (int iSelectNo) =>
 		{
 			ScriptCommandSELECTAction.SELECTCase selected = cases[iSelectNo];
 			SVO._AdventureSelectorReturnValue = selected._iSelectID;
 			m_SelectAction = null;
 			mfJump(selected._sSelectLabel);
-		});
+		};
+		if (selectAction._uiType == ScriptCommandSELECTAction.UI_TYPE_REQUEST)
+		{
+			// 依頼提案の種類とクエスト名を出す
+			RequestSlotVO proposal = SVO.request_proposal;
+			request_type_mast_VO typeVo = request_type_mast_Proxy.Get_request_type_mast_VO(proposal.request_type_id);
+			request_mast_VO questVo = request_mast_Proxy.Get_request_mast_VO(proposal.request_type_id, proposal.request_id);
+			m_AdventureUI.m_AdvSelectRequestCtrl.Init();
+			m_AdventureUI.m_AdvSelectRequestCtrl.mfSelectSetup(typeVo.request_type_name, questVo.request_name, values, onSelect);
+		}
+		else
+		{
+			m_AdventureUI.m_AdvSelectCtrl.mfSelectSetup(values, onSelect);
+		}
 	}
 
 	private void mfExecuteFunction(ScriptCommandFunctionAction functionAction)
@@ -395,13 +561,13 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		switch (imageAction._Type)
 		{
 			case ScriptCommandConst.ImageType.BG:
-				ResourceUtil.LoadAdventureBg(imageAction._sArg_BackGround, (string sName, Texture2D tex) =>
+				mfLoadImage(imageAction._sArg_BackGround, ResourceUtil.LoadAdventureBg, (Texture2D tex) =>
 				{
 					m_AdventureUI.mfSetBg(tex);
 				});
 				break;
 			case ScriptCommandConst.ImageType.CHARA:
-				ResourceUtil.LoadAdventureChar(imageAction._sArg_ChangeCharacter, (string sName, Texture2D tex) =>
+				mfLoadImage(imageAction._sArg_ChangeCharacter, ResourceUtil.LoadAdventureChar, (Texture2D tex) =>
 				{
 					m_AdventureUI.mfSetChara(imageAction._eArg_Position, tex);
 				});
@@ -410,6 +576,24 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				m_AdventureUI.mfSetChara(imageAction._eArg_Position, null);
 				break;
 		}
+	}
+
+	/// <summary>
+	/// 画像を読み込む (読み込み済みならそれを使う).
+	/// </summary>
+	private void mfLoadImage(string sName, Action<string, Action<string, Texture2D>> load, Action<Texture2D> callback)
+	{
+		AdventureCache_IMG cache = m_CacheIMG.Find(img => img._filename == sName);
+		if (cache != null)
+		{
+			callback(cache._sTex2D);
+			return;
+		}
+		load(sName, (string sLoadName, Texture2D tex) =>
+		{
+			m_CacheIMG.Add(new AdventureCache_IMG { _filename = sLoadName, _sTex2D = tex });
+			callback(tex);
+		});
 	}
 
 	private void mfExecuteSound(ScriptCommandSoundAction soundAction)
@@ -426,8 +610,151 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				SA.m_SoundManagerCtrl.PlaySE(soundAction._s_Arg_ID, 1.0f, 1.0f);
 				break;
 			case ScriptCommandConst.SoundType.VOICE:
-				SA.m_SoundManagerCtrl.PlayVoice(soundAction._s_Arg_ID, 1.0f, 1.0f);
+				// キャラのボイスバンクを読み込んで鳴らす (バックログからも鳴らせる)
+				string sSourceName = soundAction._s_Arg_CharaID;
+				if (!m_CacheSound.Exists(sound => sound._filename == sSourceName))
+				{
+					SA.m_SoundManagerCtrl.LoadAsync(Adx2Const.CATEGORY.VOICE, sSourceName, string.Format(Adx2Const.OUTGAME_VOICE_ACB_FORMAT, sSourceName), string.Format(Adx2Const.OUTGAME_VOICE_AWB_FORMAT, sSourceName));
+					m_CacheSound.Add(new AdventureCache_Sound { _iType = (int)Adx2Const.CATEGORY.VOICE, _filename = sSourceName });
+				}
+				SA.m_SoundManagerCtrl.PlayVoice(sSourceName, soundAction._s_Arg_ID, 1.0f, 1.0f);
+				m_VoiceSourceName = sSourceName;
+				m_VoiceKey = soundAction._s_Arg_ID;
 				break;
+		}
+	}
+
+	//===============エモート==============
+
+	private EmoteCtrl mfGetEmote(ScriptCommandConst.CharacterPosition ePos)
+	{
+		EmoteRenderImageCtrl imageCtrl = m_EmoteImageCtrls[(int)ePos];
+		return imageCtrl != null ? imageCtrl.m_EmoteCtrl : null;
+	}
+
+	private void mfExecuteEmote(ScriptCommandEmoteAction emoteAction)
+	{
+		int index = (int)emoteAction._eArg_Position;
+		switch (emoteAction._Type)
+		{
+			case ScriptCommandConst.EmoteType.EMOTE_LOAD:
+			case ScriptCommandConst.EmoteType.EMOTE_LOAD_WAIT:
+			case ScriptCommandConst.EmoteType.EMOTE_RELOAD:
+			case ScriptCommandConst.EmoteType.EMOTE_RELOAD_WAIT:
+				if (m_EmoteImageCtrls[index] == null)
+				{
+					// 位置にエモートの表示を置く
+					GameObject obj = Instantiate(m_AdventureUI.m_obj_EmoteRenderImagePrefab01);
+					obj.transform.SetParent(m_AdventureUI.m_CharEmoteBases[index].transform, false);
+					EmoteRenderImageCtrl imageCtrl = obj.GetComponent<EmoteRenderImageCtrl>();
+					imageCtrl.Init();
+					imageCtrl.SetPosition(emoteAction._eArg_Position == ScriptCommandConst.CharacterPosition.left ? EmoteRenderImageCtrl.AT_LEFT_POSITION
+						: emoteAction._eArg_Position == ScriptCommandConst.CharacterPosition.right ? EmoteRenderImageCtrl.AT_RIGHT_POSITION : EmoteRenderImageCtrl.AT_CENTER_POSITION);
+					obj.transform.SetLocalScale(emoteAction._eArg_Direction == ScriptCommandConst.CharacterDirection.reverse ? -1 : 1, 1, 1);
+					imageCtrl.m_EmoteCtrl.Init(false);
+					m_EmoteImageCtrls[index] = imageCtrl;
+				}
+				mfLoadEmote(m_EmoteImageCtrls[index].m_EmoteCtrl, emoteAction);
+				break;
+			case ScriptCommandConst.EmoteType.EMOTE_SHOW:
+			case ScriptCommandConst.EmoteType.EMOTE_SHOW_WAIT:
+				m_EmoteImageCtrls[index].OpenRq();
+				m_TalkEmoteCtrl = m_EmoteImageCtrls[index].m_EmoteCtrl;
+				if (emoteAction._iArg_EmoteSwitch >= 0)
+				{
+					// 次のメッセージの切り替え点で再生する
+					m_SwitchEmotes[emoteAction._iArg_EmoteSwitch] = emoteAction;
+				}
+				else
+				{
+					mfPlayEmote(emoteAction);
+				}
+				break;
+			case ScriptCommandConst.EmoteType.EMOTE_CLEAR:
+			case ScriptCommandConst.EmoteType.EMOTE_CLEAR_WAIT:
+				m_EmoteImageCtrls[index].CloseRq();
+				m_AdventureUI.m_CharEffectBases[index].DestroyChildren();
+				if (m_TalkEmoteCtrl == m_EmoteImageCtrls[index].m_EmoteCtrl)
+				{
+					m_TalkEmoteCtrl = null;
+				}
+				break;
+		}
+		if (emoteAction.IsWaitCommand())
+		{
+			m_WaitEmote = emoteAction;
+		}
+	}
+
+	/// <summary>
+	/// エモートのPSBを読み込んで置く (読み込み済みのPSBはそれを使う).
+	/// </summary>
+	private void mfLoadEmote(EmoteCtrl emote, ScriptCommandEmoteAction emoteAction)
+	{
+		string sCharaId = emoteAction._sArg_ChangeCharacter;
+		string sFileName = sCharaId + PSB_SUFFIX;
+		Action<TextAsset> onLoad = (TextAsset psb) =>
+		{
+			emote.LoadPSB(sFileName, psb);
+			chara_image_position_mast_VO vo = chara_image_position_mast_Proxy.Get_chara_image_position_mast_VO_From_chara_id(sCharaId);
+			if (vo != null)
+			{
+				emote.SetPosition(new Vector2(vo.adv_emote_position[0], vo.adv_emote_position[1]));
+				emote.SetScale(vo.adv_emote_scale);
+			}
+			else
+			{
+				m_BaseDebug.LogError("座標データが見つかりません:" + sCharaId);
+				emote.SetPosition(Vector2.zero);
+				emote.SetScale(1.0f);
+			}
+			emote.SetColor(Color.white);
+			mfPlayEmote(emoteAction);
+		};
+		AdventureCache_Emote cache = m_CacheEmote.Find(psb => psb._filename == sFileName);
+		if (cache != null)
+		{
+			onLoad(cache._psb);
+			return;
+		}
+		emote.UnloadPSB();
+		ResourceUtil.LoadAdventurePSB(sFileName, (string sName, TextAsset psb) =>
+		{
+			m_CacheEmote.Add(new AdventureCache_Emote { _filename = sName, _psb = psb });
+			onLoad(psb);
+		});
+	}
+
+	/// <summary>
+	/// face (表情)・body (表情番号のアニメーション)・label (差分タイムライン)・flag と ef_* (エフェクト) を再生する.
+	/// </summary>
+	private void mfPlayEmote(ScriptCommandEmoteAction emoteAction)
+	{
+		int index = (int)emoteAction._eArg_Position;
+		EmoteCtrl emote = mfGetEmote(emoteAction._eArg_Position);
+		if (!string.IsNullOrEmpty(emoteAction._sArg_EmoteLabel))
+		{
+			chara_anime_mast_VO faceVo = chara_anime_mast_Proxy.Get_chara_anim_mast_VO(emoteAction._sArg_ChangeCharacter, emoteAction._iArg_Face);
+			emote.PlayAnimation(faceVo != null ? faceVo.face_name : null, new List<string> { emoteAction._sArg_EmoteLabel }, false, emoteAction._iArg_EmoteFlag);
+		}
+		else if (emoteAction._iArg_Body > 0)
+		{
+			chara_anime_mast_VO faceVo = chara_anime_mast_Proxy.Get_chara_anim_mast_VO(emoteAction._sArg_ChangeCharacter, emoteAction._iArg_Face);
+			emote.PlayAnimation(faceVo != null ? faceVo.face_name : null, emoteAction._iArg_Body, false);
+		}
+		else if (emoteAction._iArg_Face > 0)
+		{
+			emote.PlayAnimationByMotionId(emoteAction._iArg_Face);
+		}
+
+		if (emoteAction._iArg_EffectNo > 0)
+		{
+			GameObject effectBase = m_AdventureUI.m_CharEffectBases[index];
+			effectBase.DestroyChildren();
+			GameObject obj = Instantiate(m_AdventureUI.m_CharEffects[emoteAction._iArg_EffectNo]);
+			obj.transform.SetParent(effectBase.transform, false);
+			obj.transform.SetLocalPosition(emoteAction._iArg_EffectX, emoteAction._iArg_EffectY, 0);
+			obj.transform.SetLocalScale(emoteAction._fArg_EffectScl, emoteAction._fArg_EffectScl, 1);
 		}
 	}
 
@@ -488,7 +815,10 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		if (m_tIsMessageSending)
 		{
 			// 送り中なら全部出す
-			m_AdventureUI.m_MessageWindowCtrl.TextSending(true);
+			foreach (TextAlphaSendCtrl sendCtrl in m_SendingTexts)
+			{
+				sendCtrl.SendAll();
+			}
 			return;
 		}
 		m_tIsMessageWaitTap = false;
@@ -497,7 +827,24 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private void mfFinish()
 	{
 		m_Mode = MODE.FINISH;
-		m_AdventureUI.m_MessageWindowCtrl.mfClearMessageAll();
+		m_AdventureUI.m_MessageCtrl.mfCloseRq();
+		foreach (AdventureCache_Sound sound in m_CacheSound)
+		{
+			SA.m_SoundManagerCtrl.UnloadByCategoryAndName((Adx2Const.CATEGORY)sound._iType, sound._filename);
+		}
+		m_CacheSound.Clear();
+
+		// キャラストーリーを読んだことを送る
+		if (SVO._AdventureCallCsRead)
+		{
+			CharaProxy.CsRead(SVO._AdventureScenarioID);
+		}
+		// バトルのシナリオならステージのBGMに戻す
+		if (!string.IsNullOrEmpty(SVO._AdventureRestorerStageBgmID))
+		{
+			SA.m_SoundManagerCtrl.PlayBGM(SVO._AdventureRestorerStageBgmID);
+			SVO._AdventureRestorerStageBgmID = string.Empty;
+		}
 		if (m_tIsGoToNext)
 		{
 			SA.m_SQManager.Unload(SQManager.SQ.ADVENTURE);
@@ -603,10 +950,19 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	/// </summary>
 	private static Dictionary<string, string> mfParseLine(string sLine)
 	{
-		int iComment = sLine.IndexOf("//", StringComparison.Ordinal);
-		if (iComment >= 0 && sLine.IndexOf('"') < 0)
+		// 引用符の外の // から行末まではコメント
+		bool tIsQuote = false;
+		for (int i = 0; i + 1 < sLine.Length; i++)
 		{
-			sLine = sLine.Substring(0, iComment);
+			if (sLine[i] == '"')
+			{
+				tIsQuote = !tIsQuote;
+			}
+			else if (!tIsQuote && sLine[i] == '/' && sLine[i + 1] == '/')
+			{
+				sLine = sLine.Substring(0, i);
+				break;
+			}
 		}
 		sLine = sLine.Trim();
 		if (sLine.Length == 0)
@@ -650,6 +1006,11 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	/// </summary>
 	private static string mfReadToken(string sLine, ref int pos, char separator)
 	{
+		if (pos >= sLine.Length)
+		{
+			pos = sLine.Length;
+			return string.Empty;
+		}
 		int end = sLine.IndexOf(separator, pos);
 		if (end < 0)
 		{

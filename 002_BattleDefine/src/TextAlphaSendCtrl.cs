@@ -85,6 +85,32 @@ public class TextAlphaSendCtrl : MonoBehaviour
 		ApplyText();
 	}
 
+	/// <summary>
+	/// 1秒に送る文字数の設定
+	/// </summary>
+	public void SetSendCharPerSec( float a_CharPerSec )
+	{
+		m_SendCharPerSec = a_CharPerSec;
+	}
+
+	/// <summary>
+	/// 送り中か
+	/// </summary>
+	public bool IsSending()
+	{
+		return m_IsSending;
+	}
+
+	/// <summary>
+	/// 残りを全部表示して送りを終える
+	/// </summary>
+	public void SendAll()
+	{
+		m_SendCount	= m_Message.Length;
+		m_IsSending	= false;
+		ApplyText();
+	}
+
 	void Update()
 	{
 		if ( !m_IsSending )

@@ -1,5 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Adventure
@@ -28,7 +33,97 @@ namespace Game.Tests.Adventure
 			Assert.True(adventure.IsFinish());
 			Assert.Equal(2, SVO._AdventureSelectorReturnValue);
 			SVO._AdventureScriptParsed = null;
-			Object.Destroy(adventure.gameObject);
+			UnityEngine.Object.Destroy(adventure.gameObject);
+		}
+
+		[Fact]
+		public void AStoryLoadsAnEmoteWaitsForItsMotionShowsAColouredMessageInTheBackLogAndSelects()
+		{
+			// The character's motion data: its "wave" timeline lasts half a second.
+			string data = Path.Combine(Path.GetTempPath(), "adventure-test-" + Guid.NewGuid().ToString("N"));
+			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/character/c00001");
+			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image"));
+			File.WriteAllText(bundle + ".bytes", string.Empty);
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"wave\": 0.5}");
+			string savedData = Engine.DataPath;
+			Engine.DataPath = data;
+			if (SA.m_AssetBundleManager == null)
+				new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+			chara_anime_mast_Proxy.m_chara_anime_mast_VOs = ScriptableObject.CreateInstance<chara_anime_mast_VOs>();
+			chara_image_position_mast_Proxy.m_chara_image_position_mast_VOs = ScriptableObject.CreateInstance<chara_image_position_mast_VOs>();
+			SVO.on_view_chara = new CharaVO();
+			SVO.view_emote_by_render_rexture = true;
+
+			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
+				"EMOTE_LOAD_WAIT chara=c00001 pos=left\n" +
+				"EMOTE_SHOW_WAIT chara=c00001 pos=left label=wave\n" +
+				"MESSAGE name=Kiyo text=\"a[COLOR:BASE_red]bc[/COLOR]d\"\n" +
+				"SELECT\n" +
+				"CASE opt=1 label=YES text=\"yes\"\n" +
+				"CASE opt=2 label=NO text=\"no\"\n" +
+				"LABEL label=NO\nEND\nLABEL label=YES\nEND\n");
+			GameObject root = new GameObject("SQ_AdventureCtrl", typeof(RectTransform), typeof(Canvas));
+			SQ_AdventureCtrl adventure = root.AddComponent<SQ_AdventureCtrl>();
+			AdventureUI ui = root.GetComponentInChildren<AdventureUI>();
+			// What the adventure prefab holds: emote and effect bases, message lines, the parts of an emote, a back log line and a choice.
+			ui.m_CharEmoteBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
+			ui.m_CharEffectBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
+			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<Animator>();
+			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<EmoteRenderImageCtrl>();
+			AdventureMessageCtrl window = ui.m_MessageCtrl;
+			for (int i = 0; i < 3; i++)
+			{
+				window._textMessLinesNorm.Add(Child(window.gameObject).AddComponent<TextAlphaSendCtrl>().GetComponent<Text>());
+				window._objMessLinesNorm.Add(window._textMessLinesNorm[i].gameObject);
+				window._textMessLinesRuby.Add(Child(window.gameObject).AddComponent<Text>());
+				window._objMessLinesRuby.Add(window._textMessLinesRuby[i].gameObject);
+			}
+			window._objNameWindows.AddRange(new[] { Child(window.gameObject), Child(window.gameObject) });
+			AdventureBackLogNode logNode = ui.m_obj_BackLogNode.AddComponent<AdventureBackLogNode>();
+			foreach (string field in new[] { "m_MessageTexts", "m_RubyTexts" })
+				typeof(AdventureBackLogNode).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
+					.SetValue(logNode, Enumerable.Range(0, 3).Select(i => Child(ui.m_obj_BackLogNode).AddComponent<Text>()).ToArray());
+			ui.m_AdvSelectCtrl.transform.Find("m_obj_SelectCaseNode").gameObject.AddComponent<AdventureSelectNode>();
+
+			adventure.Run(false, true);
+			adventure.StartAdv(false);
+			EmotePlayer player = null;
+			for (int i = 0; i < 30 && (player == null || !player.IsTimelinePlaying("wave")); i++)
+			{
+				Engine.RunFrame();
+				player = ui.m_CharEmoteBases[0].GetComponentInChildren<EmotePlayer>();
+			}
+			// The motion plays for the length its data gives, and the message waits for it.
+			Assert.True(player.IsTimelinePlaying("wave"));
+			Assert.Equal(string.Empty, window._textMessLinesNorm[0].text);
+			Engine.RunFrames(40);
+			Assert.False(player.IsTimelinePlaying("wave"));
+			Assert.Equal("Kiyo", window._textNameWindow.text);
+			Assert.Equal("a<color=red>b</color><color=red>c</color>d", window._textMessLinesNorm[0].text);
+			Assert.Contains("abcd", ui.m_objBackLogBase.GetComponentInChildren<AdventureBackLogNode>().GetComponentsInChildren<Text>().Select(t => t.text));
+
+			root.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_BtnCtrlNext").OnPointerClick(null);
+			Engine.RunFrame();
+			AdventureSelectNode[] choices = ui.m_AdvSelectCtrl.GetComponentsInChildren<AdventureSelectNode>().Where(n => n.name != "m_obj_SelectCaseNode").ToArray();
+			Assert.Equal(new[] { "yes", "no" }, choices.Select(c => c._txtName.text));
+			choices[0].OnPointerClick(null);
+			for (int i = 0; i < 10 && !adventure.IsFinish(); i++)
+				Engine.RunFrame();
+			Assert.True(adventure.IsFinish());
+			Assert.Equal(1, SVO._AdventureSelectorReturnValue);
+
+			SVO._AdventureScriptParsed = null;
+			SVO.view_emote_by_render_rexture = false;
+			Engine.DataPath = savedData;
+			UnityEngine.Object.Destroy(root);
+			Directory.Delete(data, true);
+		}
+
+		private static GameObject Child(GameObject parent)
+		{
+			GameObject child = new GameObject("child", typeof(RectTransform));
+			child.transform.SetParent(parent.transform, false);
+			return child;
 		}
 	}
 }

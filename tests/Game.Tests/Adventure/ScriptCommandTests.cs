@@ -34,6 +34,17 @@ namespace Game.Tests.Adventure
 		}
 
 		[Fact]
+		public void ACommentIsStrippedOnlyOutsideQuotes()
+		{
+			clsParsedScript parsed = SQ_AdventureCtrl.mfParseScript("MESSAGE text=\"a // b\" speed=2 // note\nSE id=se01 //x");
+
+			var message = (ScriptCommandMessageAction)parsed.ScriptCommandActions[0];
+			Assert.Equal("a // b", message._TextLineList[0]._BaseList[0].Text);
+			Assert.Equal(2, message._iArg_DelayTime);
+			Assert.Equal("se01", ((ScriptCommandSoundAction)parsed.ScriptCommandActions[1])._s_Arg_ID);
+		}
+
+		[Fact]
 		public void UnknownCommandNameIsRejected()
 		{
 			var action = new ScriptCommandSystemAction();
