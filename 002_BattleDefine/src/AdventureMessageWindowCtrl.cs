@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// メッセージ窓 (話し手の名前と、行ごとの本文・ルビ).
-/// 本文は TextSending を呼ぶ毎に送り速度の文字数ずつ表示する.
+/// 本文は TextSending を呼ぶ毎に送り速度の文字数ずつ表示する (未表示の文字と色の範囲は TextAlphaSendCtrl と同じく色で付ける).
 /// </summary>
 public class AdventureMessageWindowCtrl : MonoBehaviour
 {
@@ -25,6 +25,8 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 	private Text[] m_RubyLines = new Text[0];
 
 	private string[] m_Messages = new string[0];
+	private List<TextAlphaSendCtrl.TextColorParameter>[] m_Colors = new List<TextAlphaSendCtrl.TextColorParameter>[0];
+	private System.Text.StringBuilder m_StringBuilder = new System.Text.StringBuilder();
 	private int m_SendCount;
 	private int m_SendSpeed = 1;
 
@@ -34,6 +36,7 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 	public void mfClearMessageAll()
 	{
 		m_Messages = new string[0];
+		m_Colors = new List<TextAlphaSendCtrl.TextColorParameter>[0];
 		for (int i = 0; i < m_RubyLines.Length; i++)
 		{
 			m_RubyLines[i].text = string.Empty;
@@ -72,15 +75,17 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 行の本文とルビを設定して送りをやり直す
+	/// 行の本文とルビと色の範囲を設定して送りをやり直す
 	/// </summary>
 	public void mfSetMessage(int iLine, string sMessage, string sRuby, List<TextAlphaSendCtrl.TextColorParameter> textColors = null)
 	{
 		if (iLine >= m_Messages.Length)
 		{
 			System.Array.Resize(ref m_Messages, iLine + 1);
+			System.Array.Resize(ref m_Colors, iLine + 1);
 		}
 		m_Messages[iLine] = sMessage ?? string.Empty;
+		m_Colors[iLine] = textColors != null ? new List<TextAlphaSendCtrl.TextColorParameter>(textColors) : new List<TextAlphaSendCtrl.TextColorParameter>();
 		if (iLine < m_RubyLines.Length)
 		{
 			m_RubyLines[iLine].text = sRuby ?? string.Empty;
@@ -119,7 +124,7 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 		{
 			string sMessage = i < m_Messages.Length && m_Messages[i] != null ? m_Messages[i] : string.Empty;
 			int count = Mathf.Min(rest, sMessage.Length);
-			m_MessageLines[i].text = sMessage.Substring(0, count);
+			m_MessageLines[i].text = TextAlphaSendCtrl.CreateText(sMessage, count, i < m_Colors.Length ? m_Colors[i] : new List<TextAlphaSendCtrl.TextColorParameter>(), m_StringBuilder);
 			rest -= count;
 		}
 	}

@@ -113,4 +113,20 @@ public class AdventureUI : MonoBehaviour
 		m_CharImages[index].texture = tex;
 		m_CharImages[index].enabled = tex != null;
 	}
+
+	/// <summary>
+	/// 立ち絵の色 (明るさ・不透明度を含む)
+	/// </summary>
+	public void mfSetCharaColor(ScriptCommandConst.CharacterPosition ePos, Color color)
+	{
+		m_CharImages[(int)ePos].color = color;
+	}
+
+	/// <summary>
+	/// 立ち絵の位置 (揺らす時に動かす)
+	/// </summary>
+	public RectTransform mfGetCharaTransform(ScriptCommandConst.CharacterPosition ePos)
+	{
+		return m_CharImages[(int)ePos].rectTransform;
+	}
 }

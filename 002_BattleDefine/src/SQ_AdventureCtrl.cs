@@ -11,7 +11,7 @@ using System.Globalization;
 /// スクリプトは1行1命令のテキスト:
 ///   命令名 キー=値 キー="空白を含む値" ...
 ///   CASE opt=1 label=LABEL text="表示"   … 直前の SELECT の選択肢
-///   // から行末まではコメント
+///   引用符の外の // から行末まではコメント
 /// LABEL label=名前 でラベルを定義し、JUMP / IF / SELECT はラベルから先を実行する.
 /// IF の val_L / val_R は {種類}{タグ}: {NUM}{数値}、{VAR}{変数名}、{SELECT}{} (選択結果).
 /// </summary>
@@ -81,6 +81,11 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	// メッセージの切り替え点 (switch) で再生するエモート
 	private Dictionary<int, ScriptCommandEmoteAction> m_SwitchEmotes = new Dictionary<int, ScriptCommandEmoteAction>();
 
+	// 揺らしている立ち絵
+	private ScriptCommandImageAction m_ShakeAction;
+	private Vector2 m_ShakeBasePosition;
+	private int m_ShakeFrame;
+
 	// 次のメッセージのバックログに付けるボイス
 	private string m_VoiceSourceName;
 	private string m_VoiceKey;
@@ -111,6 +116,10 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		if (m_Mode == MODE.RUN)
 		{
 			mfUpdateScript();
+		}
+		if (m_ShakeAction != null)
+		{
+			mfUpdateShake();
 		}
 	}
 
@@ -553,6 +562,9 @@ public class SQ_AdventureCtrl : MonoBehaviour
 			case ScriptCommandConst.FunctionType.RETURN_VALUE:
 				SVO._AdventureSelectorReturnValue = int.Parse(functionAction._sArg_ReturnValue, CultureInfo.InvariantCulture);
 				break;
+			case ScriptCommandConst.FunctionType.IS_EVENT_SPECIAL_CHARA:
+				m_Variables[functionAction._sArg_CopyTo] = event_special_effect_mast_Proxy.IsEventSpecialEffectMastExist(functionAction._sArg_EventID, functionAction._sArg_CharaTrustLv) ? 1 : 0;
+				break;
 		}
 	}
 
@@ -571,9 +583,31 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				{
 					m_AdventureUI.mfSetChara(imageAction._eArg_Position, tex);
 				});
+				Color color = Color.white;
+				if (imageAction._iArg_Color >= 0)
+				{
+					color = new Color((imageAction._iArg_Color >> 16 & 0xFF) / 255f, (imageAction._iArg_Color >> 8 & 0xFF) / 255f, (imageAction._iArg_Color & 0xFF) / 255f);
+				}
+				if (imageAction._iArg_Light > 0)
+				{
+					color *= imageAction._iArg_Light / 255f;
+				}
+				color.a = imageAction._iArg_Alpga / 255f;
+				m_AdventureUI.mfSetCharaColor(imageAction._eArg_Position, color);
 				break;
 			case ScriptCommandConst.ImageType.CHARA_CLEAR:
 				m_AdventureUI.mfSetChara(imageAction._eArg_Position, null);
+				break;
+			case ScriptCommandConst.ImageType.CHARA_EFFECT:
+				mfPlayEffect((int)imageAction._eArg_Position, imageAction._iArg_EffectId, 0, 0, 1.0f);
+				break;
+			case ScriptCommandConst.ImageType.CHARA_SHAKE:
+				if (m_ShakeAction == null)
+				{
+					m_ShakeBasePosition = m_AdventureUI.mfGetCharaTransform(imageAction._eArg_Position).anchoredPosition;
+				}
+				m_ShakeAction = imageAction;
+				m_ShakeFrame = 0;
 				break;
 		}
 	}
@@ -749,13 +783,38 @@ public class SQ_AdventureCtrl : MonoBehaviour
 
 		if (emoteAction._iArg_EffectNo > 0)
 		{
-			GameObject effectBase = m_AdventureUI.m_CharEffectBases[index];
-			effectBase.DestroyChildren();
-			GameObject obj = Instantiate(m_AdventureUI.m_CharEffects[emoteAction._iArg_EffectNo]);
-			obj.transform.SetParent(effectBase.transform, false);
-			obj.transform.SetLocalPosition(emoteAction._iArg_EffectX, emoteAction._iArg_EffectY, 0);
-			obj.transform.SetLocalScale(emoteAction._fArg_EffectScl, emoteAction._fArg_EffectScl, 1);
+			mfPlayEffect(index, emoteAction._iArg_EffectNo, emoteAction._iArg_EffectX, emoteAction._iArg_EffectY, emoteAction._fArg_EffectScl);
 		}
+	}
+
+	/// <summary>
+	/// 位置のエフェクトを入れ替える.
+	/// </summary>
+	private void mfPlayEffect(int index, int iEffectNo, int x, int y, float fScale)
+	{
+		GameObject effectBase = m_AdventureUI.m_CharEffectBases[index];
+		effectBase.DestroyChildren();
+		GameObject obj = Instantiate(m_AdventureUI.m_CharEffects[iEffectNo]);
+		obj.transform.SetParent(effectBase.transform, false);
+		obj.transform.SetLocalPosition(x, y, 0);
+		obj.transform.SetLocalScale(fScale, fScale, 1);
+	}
+
+	/// <summary>
+	/// 立ち絵を cycle 秒ごとに左右に振り、time フレームで元に戻す.
+	/// </summary>
+	private void mfUpdateShake()
+	{
+		RectTransform chara = m_AdventureUI.mfGetCharaTransform(m_ShakeAction._eArg_Position);
+		m_ShakeFrame++;
+		if (m_ShakeFrame >= m_ShakeAction._iArg_ShakeTime)
+		{
+			chara.anchoredPosition = m_ShakeBasePosition;
+			m_ShakeAction = null;
+			return;
+		}
+		int iSwing = (int)(m_ShakeFrame * Time.deltaTime / m_ShakeAction._iArg_ShakeCycle) % 2 == 0 ? 1 : -1;
+		chara.anchoredPosition = m_ShakeBasePosition + new Vector2(iSwing * m_ShakeAction._iArg_Shake, 0);
 	}
 
 	/// <summary>

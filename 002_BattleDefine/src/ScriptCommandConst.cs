@@ -44,6 +44,7 @@ public static class ScriptCommandConst
     {
         GET_TRUST_LV,		// chara_id のキャラの信頼度を to の変数に入れる
         RETURN_VALUE,		// return_value を選択結果として返す
+        IS_EVENT_SPECIAL_CHARA,	// chara_id のキャラが event_id のイベントの特効キャラなら 1、違えば 0 を to の変数に入れる
     }
 
     /// <summary> フェード </summary>
@@ -57,8 +58,10 @@ public static class ScriptCommandConst
     public enum ImageType
     {
         BG,					// 背景を bg の画像にする
-        CHARA,				// pos の位置に chara の立ち絵を出す
+        CHARA,				// pos の位置に chara の立ち絵を出す (color は 0xRRGGBB、light は明るさ、alpha は不透明度で 0～255)
         CHARA_CLEAR,		// pos の位置の立ち絵を消す
+        CHARA_EFFECT,		// pos の位置に effect 番号のエフェクトを出す
+        CHARA_SHAKE,		// pos の位置の立ち絵を time フレームの間、shake の幅で cycle 秒ごとに左右に揺らす
     }
 
     /// <summary> エモート (_WAIT は終わるまで次の命令に進まない) </summary>

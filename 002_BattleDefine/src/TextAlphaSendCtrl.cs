@@ -127,38 +127,42 @@ public class TextAlphaSendCtrl : MonoBehaviour
 		ApplyText();
 	}
 
+	private void ApplyText()
+	{
+		m_Text.text = CreateText( m_Message, (int)m_SendCount, m_Colors, m_StringBuilder );
+	}
+
 	/// <summary>
 	/// 送った文字数までを表示、残りを透明にしたテキストを作る
 	/// </summary>
-	private void ApplyText()
+	public static string CreateText( string a_Message, int a_SendCount, List<TextColorParameter> a_Colors, StringBuilder a_StringBuilder )
 	{
-		int sendCount = (int)m_SendCount;
-		m_StringBuilder.Length = 0;
-		for ( int i = 0; i < m_Message.Length; i++ )
+		a_StringBuilder.Length = 0;
+		for ( int i = 0; i < a_Message.Length; i++ )
 		{
-			string color = ( i < sendCount ) ? GetBaseColor( i + 1 ) : HIDE_COLOR;
+			string color = ( i < a_SendCount ) ? GetBaseColor( a_Colors, i + 1 ) : HIDE_COLOR;
 			if ( color != null )
 			{
-				m_StringBuilder.Append( "<color=" ).Append( color ).Append( ">" ).Append( m_Message[i] ).Append( "</color>" );
+				a_StringBuilder.Append( "<color=" ).Append( color ).Append( ">" ).Append( a_Message[i] ).Append( "</color>" );
 			}
 			else
 			{
-				m_StringBuilder.Append( m_Message[i] );
+				a_StringBuilder.Append( a_Message[i] );
 			}
 		}
-		m_Text.text = m_StringBuilder.ToString();
+		return a_StringBuilder.ToString();
 	}
 
 	/// <summary>
 	/// 文字（1始まり）の色指定
 	/// </summary>
-	private string GetBaseColor( int a_CharNo )
+	private static string GetBaseColor( List<TextColorParameter> a_Colors, int a_CharNo )
 	{
-		for ( int i = 0; i < m_Colors.Count; i++ )
+		for ( int i = 0; i < a_Colors.Count; i++ )
 		{
-			if ( m_Colors[i].StartIndex <= a_CharNo && a_CharNo <= m_Colors[i].EndIndex && !string.IsNullOrEmpty( m_Colors[i].BaseColor ) )
+			if ( a_Colors[i].StartIndex <= a_CharNo && a_CharNo <= a_Colors[i].EndIndex && !string.IsNullOrEmpty( a_Colors[i].BaseColor ) )
 			{
-				return m_Colors[i].BaseColor;
+				return a_Colors[i].BaseColor;
 			}
 		}
 		return null;
