@@ -73,12 +73,14 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Object lists a resident's own code indexes, filled as the scene fills them: field name and how many blank objects.
+        /// Object lists a scene object's own code indexes, filled as the scene fills them: field name and how many blank objects.
         /// </summary>
-        static readonly Dictionary<string, (string field, int count)> s_Lists = new Dictionary<string, (string, int)>
+        static readonly Dictionary<string, (string field, int count)[]> s_Lists = new Dictionary<string, (string, int)[]>
         {
-            { "APILoadingCtrl", ("m_ObjectLoadCharas", 1) },
-            { "ChangeViewLoadingCtrl", ("m_ObjectLoadCharas", 1) },
+            { "APILoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
+            { "ChangeViewLoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
+            { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
+            { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -138,10 +140,15 @@ namespace BattleDefineStart
             go.SetActive(false);
             Component script = go.AddComponent(type);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
+            {
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     foreach (string part in parts)
                         if (c.gameObject.GetComponent(GameType(part)) == null)
                             c.gameObject.AddComponent(GameType(part));
+                if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
+                    foreach (var list in lists)
+                        FillList(c, list.field, list.count);
+            }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -152,10 +159,24 @@ namespace BattleDefineStart
                 FieldInfo field = type.GetField(value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
                 field.SetValue(script, Enum.Parse(field.FieldType, value.value));
             }
-            if (s_Lists.TryGetValue(type.Name, out var list))
-                type.GetField(list.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                    .SetValue(script, BlankChildren(go, list.field, list.count));
             go.SetActive(true);
+        }
+
+        /// <summary>A GameObject array, or a list of a component that each blank object carries.</summary>
+        static void FillList(Component owner, string name, int count)
+        {
+            FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            GameObject[] children = BlankChildren(owner.gameObject, name, count);
+            if (field.FieldType.IsArray)
+            {
+                field.SetValue(owner, children);
+                return;
+            }
+            Type element = field.FieldType.GetGenericArguments()[0];
+            IList list = (IList)Activator.CreateInstance(field.FieldType);
+            foreach (GameObject child in children)
+                list.Add(child.AddComponent(element));
+            field.SetValue(owner, list);
         }
 
         static GameObject[] BlankChildren(GameObject parent, string name, int count)

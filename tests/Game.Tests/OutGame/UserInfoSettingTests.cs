@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -36,14 +34,12 @@ namespace Game.Tests.OutGame
 		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
 		{
 			Start();
-			SceneManager.activeSceneChanged += FillSceneLists;
 			SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
 			RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
 			Engine.RunFrames(3);
 			Assert.True(Launcher.Tap("m_DownloadButton"));
 
 			RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
-			SceneManager.activeSceneChanged -= FillSceneLists;
 			Assert.Equal("SQ_DataLoad", Launcher.ActiveScene);
 			Assert.Equal(SQManager.SQ.SETTING, SA.m_SQManager.PreviousSQ);
 			Finish();
@@ -84,20 +80,6 @@ namespace Game.Tests.OutGame
 		{
 			for (int i = 0; i < 600 && !done(); i++)
 				Engine.RunFrame();
-		}
-
-		/// <summary>
-		/// The scene holds the entries of the panels' lists (three switches, three damage sizes); the stand-in leaves lists empty.
-		/// </summary>
-		static void FillSceneLists(Scene from, Scene to)
-		{
-			if (to.name != "SQ_Setting") return;
-			foreach (MonoBehaviour panel in UnityEngine.Object.FindObjectOfType<SQ_SettingCtrl>().GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (FieldInfo field in panel.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-					if (field.GetValue(panel) is IList list && list.Count == 0 && field.FieldType.IsGenericType
-						&& typeof(Component).IsAssignableFrom(field.FieldType.GetGenericArguments()[0]))
-						for (int i = 0; i < 3; i++)
-							list.Add(new GameObject(field.Name + i, typeof(RectTransform)).AddComponent(field.FieldType.GetGenericArguments()[0]));
 		}
 	}
 }
