@@ -13,9 +13,10 @@ static class ServerAnswer
 	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
 	static readonly string s_Data = CopyOfStartData();
 
-	static string CopyOfStartData()
+	/// <summary>A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.</summary>
+	public static string CopyOfStartData()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "answer-test-" + Guid.NewGuid().ToString("N"));
+		string data = Path.Combine(Path.GetTempPath(), "start-data-" + Guid.NewGuid().ToString("N"));
 		foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
 		{
 			string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));

@@ -50,13 +50,7 @@ namespace Game.Tests.OutGame
 		/// </summary>
 		static void Start()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "outgame-test-" + Guid.NewGuid().ToString("N"));
-			foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
+			string data = ServerAnswer.CopyOfStartData();
 			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster/text_mast_vos");
 			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster"));
 			File.WriteAllText(bundle + ".bytes", "");

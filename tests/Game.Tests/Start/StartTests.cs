@@ -16,14 +16,7 @@ namespace Game.Tests.Start
         [Fact]
         public void TheStartRunsFromSQ_IntroToSQ_GameStartAndItsTableBuildsLaterScenes()
         {
-            // A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.
-            string data = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-            foreach (string file in Directory.GetFiles(Launcher.DefaultDataPath, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(Launcher.DefaultDataPath, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            string data = ServerAnswer.CopyOfStartData();
 
             Launcher.Setup(data);
             for (int i = 0; i < 3000 && Launcher.ActiveScene != "SQ_GameStart"; i++)
