@@ -9,11 +9,10 @@ using UnityEngine;
 public class CharaProxy
 {
 	private const string NEW_CHARA_IDS_KEY = "NewCharaIds";
-	private const string SPECIAL_SHEET_OPENED_KEY = "SpecialSheetOpendCharaIds";
-	private const string SPECIAL_CHARA_DIALOG_KEY = "SpecialCharaDialogCharaIds";
-	private const string USER_CHARA_IDS_KEY = "UserCharaIds";
-	private const string USER_COSTUME_IDS_KEY = "UserCharacterCostumeIds";
-	private const string CHARA_SORT_KEY = "CharaSortVO_";
+	private const string SPECIAL_SHEET_OPENED_KEY = OutGameConst.special_sheet_opened_charaIds_pprefs_key;
+	private const string SPECIAL_CHARA_DIALOG_KEY = OutGameConst.keySpecialCharaChangeHelpDialogOpend;
+	private const string USER_CHARA_IDS_KEY = OutGameConst.ownCharaIds;
+	private const string USER_COSTUME_IDS_KEY = OutGameConst.titleImageCostumeId;
 
 	public static BaseProxy m_List = new BaseProxy();
 	public static BaseProxy m_Burnish = new BaseProxy();
@@ -118,7 +117,7 @@ public class CharaProxy
 
 	public static void Burnish()
 	{
-		Call(m_Burnish, "CharaBurnish", Params("chara_id", SVO.on_view_chara.chara_id), (response) =>
+		Call(m_Burnish, "Burnish", Params("chara_id", SVO.on_view_chara.chara_id), (response) =>
 		{
 			ReplaceChara(response);
 		});
@@ -129,7 +128,7 @@ public class CharaProxy
 	/// </summary>
 	public static void ChangeChara(string a_chara_id, string a_chara_group_id)
 	{
-		Call(m_ChangeChara, "CharaChange", Params("chara_id", a_chara_id, "chara_group_id", a_chara_group_id), (response) =>
+		Call(m_ChangeChara, "ChangeChara", Params("chara_id", a_chara_id, "chara_group_id", a_chara_group_id), (response) =>
 		{
 			ReplaceChara(response);
 		});
@@ -140,7 +139,7 @@ public class CharaProxy
 	/// </summary>
 	public static void GetIdList(string a_chara_group_id, Action<List<string>> a_callback)
 	{
-		Call(m_GetIdList, "CharaIdList", Params("chara_group_id", a_chara_group_id), (response) =>
+		Call(m_GetIdList, "GetIdList", Params("chara_group_id", a_chara_group_id), (response) =>
 		{
 			if (a_callback != null)
 			{
@@ -150,11 +149,11 @@ public class CharaProxy
 	}
 
 	/// <summary>
-	/// 贈り物をする。結果はSVO.m_GiftingResponseVoに入る。
+	/// 贈り物をする。結果はSVO.m_GiftingResponseVoに入る(磨きが入る時はその後の分もafter_careに)。
 	/// </summary>
 	public static void Gifting(string a_chara_group_id, string a_item_id, int a_num)
 	{
-		Call(m_Gifting, "CharaGifting", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id, "num", a_num), (response) =>
+		Call(m_Gifting, "Gifting", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id, "num", a_num), (response) =>
 		{
 			SVO.m_GiftingResponseVo = new GiftingResponseVo(
 				DictionaryUtil.GetString(response, "success_degree"),
@@ -162,31 +161,35 @@ public class CharaProxy
 				DictionaryUtil.GetListDictionary(response, "chara_story_open"),
 				DictionaryUtil.GetListString(response, "reward_order"),
 				ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(response, "return_gift")),
-				ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(response, "reward_gift")));
+				ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(response, "reward_gift")),
+				ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(response, "reward_gift_after")),
+				DeserializeTrustGrowth(DictionaryUtil.GetDictionary(response, "chara_after_care")),
+				DictionaryUtil.GetListDictionary(response, "chara_story_open_after_care"));
 			ItemBoxProxy.SyncUserdataFromReward(response);
 		});
 	}
 
 	/// <summary>
-	/// 贈り物の後の会話の結果をSVO.m_GiftingResponseVoに足す
+	/// 磨きから贈り物に戻った時、贈り物の答えの磨きの後の分(after_care)をこの後の演出に使う
 	/// </summary>
 	public static void GiftingAfterCare()
 	{
-		Call(m_Gifting, "CharaGiftingAfterCare", Params("chara_group_id", SVO.on_view_chara.chara_group_id), (response) =>
-		{
-			SVO.m_GiftingResponseVo.chara_after_care = DeserializeTrustGrowth(DictionaryUtil.GetDictionary(response, "chara"));
-			SVO.m_GiftingResponseVo.chara_story_open_after_care = DictionaryUtil.GetListDictionary(response, "chara_story_open");
-			SVO.m_GiftingResponseVo.reward_gift_after = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(response, "reward_gift"));
-			ItemBoxProxy.SyncUserdataFromReward(response);
-		});
+		GiftingResponseVo vo = SVO.m_GiftingResponseVo;
+		vo.chara = vo.chara_after_care;
+		vo.chara_story_open = vo.chara_story_open_after_care;
+		vo.reward_gift = vo.reward_gift_after;
+		vo.chara_after_care = null;
 	}
 
 	/// <summary>
-	/// 贈れるかをサーバーに確かめる(一度に贈れる数はSVO.MaxGiftCntの決まった値)
+	/// 一度に贈れる数をSVO.MaxGiftCntに入れる
 	/// </summary>
 	public static void MaxGiftCnt(string a_chara_group_id, string a_item_id)
 	{
-		Call(m_MaxGiftCnt, "CharaMaxGiftCnt", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id), (response) => { });
+		Call(m_MaxGiftCnt, "MaxGiftCnt", Params("chara_group_id", a_chara_group_id, "item_id", a_item_id), (response) =>
+		{
+			SVO.MaxGiftCnt = DictionaryUtil.GetInt(response, "max_gift_cnt");
+		});
 	}
 
 	public static void RankUp(string a_chara_id, string a_soul_id)
@@ -226,7 +229,7 @@ public class CharaProxy
 
 	public static void SetBackground(string a_background_id)
 	{
-		Call(m_SetBackground, "CharaSetBackground", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "background_id", a_background_id), (response) =>
+		Call(m_SetBackground, "SetBackground", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "background_id", a_background_id), (response) =>
 		{
 			SVO.on_view_chara.background_id = a_background_id;
 		});
@@ -234,7 +237,7 @@ public class CharaProxy
 
 	public static void SetCostume(string a_costume_id)
 	{
-		Call(m_SetCostume, "CharaSetCostume", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "costume_id", a_costume_id), (response) =>
+		Call(m_SetCostume, "SetCostume", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "costume_id", a_costume_id), (response) =>
 		{
 			SVO.on_view_chara.costume_id = a_costume_id;
 		});
@@ -245,7 +248,7 @@ public class CharaProxy
 	/// </summary>
 	public static void SetFavorite(string a_chara_group_id, FavoriteCharaIndex a_index)
 	{
-		Call(m_SetFavorite, "CharaSetFavorite", Params("chara_group_id", a_chara_group_id, "favorite_index", (int)a_index), (response) =>
+		Call(m_SetFavorite, "SetFavorite", Params("chara_group_id", a_chara_group_id, "favorite_index", (int)a_index), (response) =>
 		{
 			CharaVO chara = SVO.chara_list.GetCharaVOByCharaGroupId(a_chara_group_id);
 			SVO.user_data.favorite.chara_array[(int)a_index] = chara;
@@ -266,7 +269,7 @@ public class CharaProxy
 		{
 			uqids.Add(a_accessory_uqids[i].HasValue ? (object)a_accessory_uqids[i].Value : null);
 		}
-		Call(m_SetSlot, "CharaSetSlot", Params("chara_id", SVO.on_view_chara.chara_id, "accessory_uqid", uqids, "auto", a_is_auto), (response) =>
+		Call(m_SetSlot, "SetSlot", Params("chara_id", SVO.on_view_chara.chara_id, "accessory_uqid", uqids, "auto", a_is_auto), (response) =>
 		{
 			ReplaceChara(response);
 			SVO.m_CallAccessoryProxyList = false;
@@ -278,7 +281,7 @@ public class CharaProxy
 	/// </summary>
 	public static void SetTrustState(string a_chara_group_id, int a_trust_state)
 	{
-		Call(m_SetTrustState, "CharaSetTrustState", Params("chara_group_id", a_chara_group_id, "trust_state", a_trust_state), (response) =>
+		Call(m_SetTrustState, "SetTrustState", Params("chara_group_id", a_chara_group_id, "trust_state", a_trust_state), (response) =>
 		{
 			CharaVO chara = SVO.chara_list.GetCharaVOByCharaGroupId(a_chara_group_id);
 			if (chara != null) { chara.user_trust_state = a_trust_state; }
@@ -290,7 +293,7 @@ public class CharaProxy
 	/// </summary>
 	public static void Visit()
 	{
-		Call(m_Visit, "CharaVisit", Params("chara_id", SVO.on_view_chara.chara_id), (response) =>
+		Call(m_Visit, "Visit", Params("chara_id", SVO.on_view_chara.chara_id), (response) =>
 		{
 			ReplaceChara(response);
 		});
@@ -439,14 +442,14 @@ public class CharaProxy
 	}
 
 	/// <summary>
-	/// 表示用のキャラ(マスターの初期値、ランクはa_rank)
+	/// 表示用のキャラ(マスターの初期値、数はa_count)
 	/// </summary>
-	public static CharaVO GetCharaVO(chara_mast_VO a_chara_mast_VO, int a_rank)
+	public static CharaVO GetCharaVO(chara_mast_VO a_chara_mast_VO, int a_count)
 	{
 		CharaVO vo = new CharaVO();
 		vo.chara_id = a_chara_mast_VO.chara_id;
 		vo.chara_group_id = a_chara_mast_VO.chara_group_id;
-		vo.chara_rank = a_rank;
+		vo.count = a_count;
 		vo.level = 1;
 		return vo;
 	}
@@ -507,16 +510,25 @@ public class CharaProxy
 	}
 
 	/// <summary>
-	/// 一覧の並び替え設定を読み、SVO.m_CharaSortVOに入れる(タイプ名はマスターから)
+	/// 並び替え設定の保存先(キャラ一覧・依頼は各々、ほかはパーティのもの)
+	/// </summary>
+	private static string GetCharaSortKey(SortableCharaListType a_type)
+	{
+		switch (a_type)
+		{
+			case SortableCharaListType.CHARAINFO:	return OutGameConst.charasortvo_info_pprefs_key;
+			case SortableCharaListType.REQUEST:		return OutGameConst.charasortvo_request_pprefs_key;
+			default:								return OutGameConst.charasortvo_party_pprefs_key;
+		}
+	}
+
+	/// <summary>
+	/// 一覧の並び替え設定を読み、SVO.m_CharaSortVOに入れる(タイプ名はマスターから)。
+	/// 保存は"種類;順;属性;レアリティ;タイプ"で、フラグは"1"/"0"を並べた文字列。
 	/// </summary>
 	public static void LoadCharaSortVO(SortableCharaListType a_type)
 	{
 		CharaSortVO vo = new CharaSortVO();
-		string key = CHARA_SORT_KEY + a_type.ToString();
-		vo.m_SortKind = PlayerPrefs.GetInt(key + "_kind", vo.m_SortKind);
-		vo.m_SortOrderMode = PlayerPrefs.GetInt(key + "_order", vo.m_SortOrderMode);
-		LoadFlags(key + "_element", vo.m_ElementFilter);
-		LoadFlags(key + "_rarity", vo.m_RarityFilter);
 		for (int i = 0; i < chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements.Count; i++)
 		{
 			string name = chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements[i].description;
@@ -526,7 +538,15 @@ public class CharaProxy
 				vo.m_TypeFilter.Add(false);
 			}
 		}
-		LoadFlags(key + "_type", vo.m_TypeFilter);
+		string[] stored = PlayerPrefs.GetString(GetCharaSortKey(a_type), string.Empty).Split(';');
+		if (stored.Length == 5)
+		{
+			int.TryParse(stored[0], out vo.m_SortKind);
+			int.TryParse(stored[1], out vo.m_SortOrderMode);
+			LoadFlags(stored[2], vo.m_ElementFilter);
+			LoadFlags(stored[3], vo.m_RarityFilter);
+			LoadFlags(stored[4], vo.m_TypeFilter);
+		}
 		SVO.m_CharaSortVO.Copy(vo);
 	}
 
@@ -535,33 +555,28 @@ public class CharaProxy
 	/// </summary>
 	public static void SaveCharaSortVO(SortableCharaListType a_type)
 	{
-		string key = CHARA_SORT_KEY + a_type.ToString();
-		PlayerPrefs.SetInt(key + "_kind", SVO.m_CharaSortVO.m_SortKind);
-		PlayerPrefs.SetInt(key + "_order", SVO.m_CharaSortVO.m_SortOrderMode);
-		SaveFlags(key + "_element", SVO.m_CharaSortVO.m_ElementFilter);
-		SaveFlags(key + "_rarity", SVO.m_CharaSortVO.m_RarityFilter);
-		SaveFlags(key + "_type", SVO.m_CharaSortVO.m_TypeFilter);
+		CharaSortVO vo = SVO.m_CharaSortVO;
+		PlayerPrefs.SetString(GetCharaSortKey(a_type), vo.m_SortKind + ";" + vo.m_SortOrderMode + ";" + SaveFlags(vo.m_ElementFilter) + ";" + SaveFlags(vo.m_RarityFilter) + ";" + SaveFlags(vo.m_TypeFilter));
 		PlayerPrefs.Save();
 	}
 
-	// フラグは"1"/"0"を並べた文字列で保存する。保存の方が短い時は残りをそのままにする。
-	private static void LoadFlags(string a_key, List<bool> a_flags)
+	// 保存の方が短い時は残りをそのままにする
+	private static void LoadFlags(string a_stored, List<bool> a_flags)
 	{
-		string stored = PlayerPrefs.GetString(a_key, string.Empty);
-		for (int i = 0; i < stored.Length && i < a_flags.Count; i++)
+		for (int i = 0; i < a_stored.Length && i < a_flags.Count; i++)
 		{
-			a_flags[i] = stored[i] == '1';
+			a_flags[i] = a_stored[i] == '1';
 		}
 	}
 
-	private static void SaveFlags(string a_key, List<bool> a_flags)
+	private static string SaveFlags(List<bool> a_flags)
 	{
 		StringBuilder builder = new StringBuilder();
 		for (int i = 0; i < a_flags.Count; i++)
 		{
 			builder.Append(a_flags[i] ? '1' : '0');
 		}
-		PlayerPrefs.SetString(a_key, builder.ToString());
+		return builder.ToString();
 	}
 
 	// IDの一覧は";"でつないで保存する

@@ -12,6 +12,8 @@ public class CharaRewardVO : RewardBase
 		got_method = DictionaryUtil.GetString(a_reward, "got_method");
 		chara_rank_before = DictionaryUtil.GetInt(a_reward, "chara_rank_before");
 		chara_rank_after = a_reward.ContainsKey("chara_rank_after") ? DictionaryUtil.GetInt(a_reward, "chara_rank_after") : chara_rank_before;
+		// 魂になったキャラはその数だけ魂を得る
+		m_Soul = isSoul ? (a_count ?? 1) : 0;
 	}
 
 	public string chara_id;

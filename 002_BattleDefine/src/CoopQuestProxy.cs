@@ -81,7 +81,7 @@ public class CoopQuestProxy
 		Call(m_CoopQuestStart, "CoopQuestStart", parameters, (response) =>
 		{
 			long questNo = DictionaryUtil.GetLong(response, "coop_quest_no");
-			SVO.m_QuestStartResponseVO = new QuestStartResponseVO(questNo, new List<DropVO>());
+			SVO.m_QuestStartResponseVO = new QuestStartResponseVO(questNo, QuestProxy.DeserializeDrops(response));
 			if (a_callback != null) { a_callback(questNo); }
 		});
 	}
@@ -114,44 +114,14 @@ public class CoopQuestProxy
 	}
 
 	/// <summary>
-	/// 協力クエストの戦闘結果を登録する。パーティの成長はSVO.m_QuestRegisterResponseVOに入る。
+	/// 協力クエストの戦闘結果を登録する。答えはソロと同じくSVO.m_QuestRegisterResponseVOに入る。
 	/// </summary>
 	public static void CoopQuestRegister()
 	{
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		parameters.Add("coop_quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.coop_quest_no : 0L);
-		parameters.Add("result", SVO.m_QuestRegisterBattleVO.m_QuestResult);
-		parameters.Add("mission_clear", SVO.m_QuestRegisterBattleVO.m_MissionClear);
-		Call(m_CoopQuestRegister, "CoopQuestRegister", parameters, (response) =>
+		Dictionary<string, object> parameters = QuestProxy.RegisterParams("coop_quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.coop_quest_no : 0L);
+		Call(m_CoopQuestRegister, "CoopQuestResult", parameters, (response) =>
 		{
-			List<CharaGrowthPatternResponseVO> party = new List<CharaGrowthPatternResponseVO>();
-			List<Dictionary<string, object>> charas = DictionaryUtil.GetListDictionary(response, "party") ?? new List<Dictionary<string, object>>();
-			for (int i = 0; i < charas.Count; i++)
-			{
-				party.Add(new CharaGrowthPatternResponseVO(
-					DictionaryUtil.GetString(charas[i], "chara_id"),
-					DictionaryUtil.GetString(charas[i], "chara_group_id"),
-					DictionaryUtil.GetInt(charas[i], "level_before"),
-					DictionaryUtil.GetInt(charas[i], "level_after"),
-					DictionaryUtil.GetLong(charas[i], "exp"),
-					DictionaryUtil.GetLong(charas[i], "exp_boost_effect"),
-					DictionaryUtil.GetLong(charas[i], "exp_buff"),
-					DictionaryUtil.GetLong(charas[i], "exp_buff_boost_effect"),
-					DictionaryUtil.GetLong(charas[i], "exp_before"),
-					DictionaryUtil.GetLong(charas[i], "exp_after"),
-					DictionaryUtil.GetListLong(charas[i], "exp_table"),
-					DictionaryUtil.GetInt(charas[i], "trust_level_before"),
-					DictionaryUtil.GetInt(charas[i], "trust_level_after"),
-					DictionaryUtil.GetLong(charas[i], "trust_exp_before"),
-					DictionaryUtil.GetLong(charas[i], "trust_exp_after"),
-					DictionaryUtil.GetListLong(charas[i], "trust_exp_table")));
-			}
-			ItemBoxProxy.SyncUserdataFromReward(response);
-			SVO.m_QuestRegisterResponseVO = new QuestRegisterResponseVO(
-				a_rank_before: DictionaryUtil.GetInt(response, "rank_before"),
-				a_rank_after: DictionaryUtil.GetInt(response, "rank_after"),
-				a_exp: DictionaryUtil.GetLong(response, "exp"),
-				a_party: party);
+			SVO.m_QuestRegisterResponseVO = QuestProxy.DeserializeQuestRegister(response);
 		});
 	}
 }

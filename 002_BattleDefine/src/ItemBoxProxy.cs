@@ -52,7 +52,7 @@ public class ItemBoxProxy
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("item_id", a_item_id);
 		parameters.Add("num", a_num);
-		m_QuestKeyRecovery.Call("QuestKeyRecovery", parameters,
+		m_QuestKeyRecovery.Call("ItemboxQuestkey", parameters,
 			(Dictionary<string, object> response) =>
 			{
 				SVO.user_data.quest_key = MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(response, "quest_key"));
@@ -156,7 +156,7 @@ public class ItemBoxProxy
 	//------------------------------------------------------------------------
 	/// <summary>
 	/// 報酬の一覧を読む。
-	/// a_ReadBoxRarity: 宝箱の見た目(box_rarity)も読む。a_SetNew: 初めての入手として印を付ける。
+	/// a_ReadBoxRarity: 宝箱の見た目(box_rarity)も読む。a_SetNew: 初めて手に入れたものに印を付ける。
 	/// a_PresentOnly: プレゼントボックスに送られたものだけ。a_ExceptPresent: プレゼントボックスに送られたものを除く。
 	/// </summary>
 	public static List<RewardBase> DeserializeRewardList(List<Dictionary<string, object>> a_rewards, bool a_ReadBoxRarity = false, bool a_SetNew = false, bool a_PresentOnly = false, bool a_ExceptPresent = false)
@@ -173,10 +173,25 @@ public class ItemBoxProxy
 			{
 				reward.box_rarity = DictionaryUtil.GetInt(a_rewards[i], "box_rarity");
 			}
-			reward.m_IsNew = a_SetNew;
+			reward.present = present;
+			reward.m_IsNew = a_SetNew && IsFirstGot(reward);
 			result.Add(reward);
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// 初めて手に入れたものか(キャラは答えのgot_method、装備とアイテムは今持っていないか)
+	/// </summary>
+	private static bool IsFirstGot(RewardBase a_reward)
+	{
+		switch (a_reward.m_RewardType)
+		{
+			case RewardType.CHARA:		return ((CharaRewardVO)a_reward).isNew;
+			case RewardType.ACCESSORY:	return !SVO.accessory_list.accessory.Exists(x => x.accessory_id == a_reward.m_RewardId);
+			case RewardType.ITEM:		return !IsSameItemIdInList(a_reward.m_RewardId);
+			default:					return false;
+		}
 	}
 
 	/// <summary>
@@ -195,7 +210,7 @@ public class ItemBoxProxy
 			case "accessory":	return new AccessoryRewardVO(a_reward, count);
 			case "item":		return new ItemRewardVO(a_reward, count);
 			case "award":		return new AwardRewardVO(a_reward);
-			default:			return new RewardBase(reward_type, string.Empty, count);
+			default:			return new RewardBase(reward_type, reward_type, count);
 		}
 	}
 

@@ -145,11 +145,67 @@ public class MemberProxy
 	/// </summary>
 	public static void GetMypageData()
 	{
-		Call(m_GetMypage, "GetMypageData", new Dictionary<string, object>(), (response) =>
+		Call(m_GetMypage, "Mypage", new Dictionary<string, object>(), (response) =>
 		{
-			SVO.mypageDataVo = new MypageDataVO();
+			MypageDataVO vo = new MypageDataVO();
+			foreach (Dictionary<string, object> banner in List(response, "banner"))
+			{
+				BannerData data = new BannerData();
+				data.banner_id = DictionaryUtil.GetInt(banner, "banner_id");
+				data.banner_type = DictionaryUtil.GetString(banner, "banner_type");
+				data.image_path = DictionaryUtil.GetString(banner, "image_path");
+				data.chapter_id = DictionaryUtil.GetString(banner, "chapter_id");
+				data.chapter_type = DictionaryUtil.GetString(banner, "chapter_type");
+				data.difficulty = DictionaryUtil.GetInt(banner, "difficulty");
+				data.gacha_control_id = DictionaryUtil.GetString(banner, "gacha_control_id");
+				data.url = DictionaryUtil.GetString(banner, "url");
+				data.priority = DictionaryUtil.GetInt(banner, "priority");
+				data.server_url = DictionaryUtil.GetString(banner, "server_url");
+				data.fileName = DictionaryUtil.GetString(banner, "file_name");
+				data.updateTime = DictionaryUtil.GetLong(banner, "update_time");
+				vo.bannerDatas.Add(data);
+			}
+			foreach (Dictionary<string, object> marquee in List(response, "marquee"))
+			{
+				MarqueeData data = new MarqueeData();
+				data.marquee_id = DictionaryUtil.GetInt(marquee, "marquee_id");
+				data.marqueetype = DictionaryUtil.GetString(marquee, "marquee_type");
+				data.message = DictionaryUtil.GetString(marquee, "message");
+				data.achievement_id = DictionaryUtil.GetString(marquee, "achievement_id");
+				data.priority = DictionaryUtil.GetInt(marquee, "priority");
+				vo.marqueeDatas.Add(data);
+			}
+			foreach (Dictionary<string, object> opening in List(response, "unread_opening_event"))
+			{
+				UnReadOpeningEventData data = new UnReadOpeningEventData();
+				data.event_id = DictionaryUtil.GetString(opening, "event_id");
+				data.opening_scenario_id = DictionaryUtil.GetString(opening, "opening_scenario_id");
+				vo.UnReadOpeningEventDatas.Add(data);
+			}
+			foreach (Dictionary<string, object> campaign in List(response, "campaign"))
+			{
+				CampaignData data = new CampaignData();
+				data.campaign_type = DictionaryUtil.GetInt(campaign, "campaign_type");
+				data.value = DictionaryUtil.GetDouble(campaign, "value");
+				vo.campaignData.Add(data);
+			}
+			SVO.mypageDataVo = vo;
+
+			SVO.m_ShopBannerList = new List<ShopBannerVO>();
+			foreach (Dictionary<string, object> banner in List(response, "shop_banner"))
+			{
+				SVO.m_ShopBannerList.Add(new ShopBannerVO(
+					DictionaryUtil.GetInt(banner, "shop_type"),
+					DictionaryUtil.GetInt(banner, "priority"),
+					DictionaryUtil.GetString(banner, "text"),
+					DictionaryUtil.GetString(banner, "image_url"),
+					DictionaryUtil.GetLong(banner, "validation_from_time")));
+			}
 			SVO.user_data.present_cnt = DictionaryUtil.GetInt(response, "present_cnt");
 			SVO.user_data.news_cnt = DictionaryUtil.GetInt(response, "news_cnt");
+			SVO.m_NewsCnt = SVO.user_data.news_cnt;
+			SVO.m_AchievementNotReceiveCnt = DictionaryUtil.GetInt(response, "achievement_not_receive_cnt");
+			SVO.m_AwakeNotificationFlag = DictionaryUtil.GetBool(response, "awake_notification_flag");
 		});
 	}
 
@@ -160,7 +216,7 @@ public class MemberProxy
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("user_id", a_user_id);
-		Call(m_GetFriendData, "GetPublicUserInfo", parameters, (response) =>
+		Call(m_GetFriendData, "GetFriendData", parameters, (response) =>
 		{
 			FriendDataVO vo = new FriendDataVO();
 			vo.user_id = DictionaryUtil.GetLong(response, "user_id");
@@ -168,11 +224,22 @@ public class MemberProxy
 			vo.user_name = DictionaryUtil.GetString(response, "user_name");
 			vo.user_profile = DictionaryUtil.GetString(response, "user_profile");
 			vo.user_base = DictionaryUtil.GetString(response, "user_base");
+			vo.last_play_time = DictionaryUtil.GetLong(response, "last_play_time");
+			vo.last_login_dt = DictionaryUtil.GetLong(response, "last_login_dt");
 			vo.rank = DictionaryUtil.GetInt(response, "rank");
+			vo.award_id = DictionaryUtil.GetString(response, "award_id");
 			vo.curr_chara_cnt = DictionaryUtil.GetInt(response, "curr_chara_cnt");
+			vo.curr_accessory_cnt = DictionaryUtil.GetInt(response, "curr_accessory_cnt");
+			vo.curr_skl_accessory_cnt = DictionaryUtil.GetInt(response, "curr_skl_accessory_cnt");
+			vo.max_skl_accessory_cnt_limit = DictionaryUtil.GetInt(response, "max_skl_accessory_cnt_limit");
+			vo.curr_equ_accessory_cnt = DictionaryUtil.GetInt(response, "curr_equ_accessory_cnt");
+			vo.max_equ_accessory_cnt_limit = DictionaryUtil.GetInt(response, "max_equ_accessory_cnt_limit");
 			vo.curr_follow_cnt = DictionaryUtil.GetInt(response, "curr_follow_cnt");
 			vo.max_follow_cnt = DictionaryUtil.GetInt(response, "max_follow_cnt");
 			vo.curr_follower_cnt = DictionaryUtil.GetInt(response, "curr_follower_cnt");
+			vo.relation = DictionaryUtil.GetInt(response, "relation");
+			vo.is_blacklisted_user = DictionaryUtil.GetBool(response, "is_blacklisted_user");
+			vo.favorite = DeserializeFavorite(response, true);
 			SVO.friend_data = vo;
 		});
 	}
@@ -249,6 +316,35 @@ public class MemberProxy
 			DictionaryUtil.GetLong(a_mandate, "first_recovery_time"));
 	}
 
+	private static List<Dictionary<string, object>> List(Dictionary<string, object> a_dictionary, string a_key)
+	{
+		return DictionaryUtil.GetListDictionary(a_dictionary, a_key) ?? new List<Dictionary<string, object>>();
+	}
+
+	/// <summary>
+	/// お気に入りのキャラ("favorite_chara"は枠の順のキャラ、空き枠はnull)。
+	/// a_GetClientMasterでなければIDだけ読み、残りはマスターの読み込み後に読む。
+	/// </summary>
+	private static FavoriteVO DeserializeFavorite(Dictionary<string, object> a_dictionary, bool a_GetClientMaster)
+	{
+		FavoriteVO vo = new FavoriteVO(new CharaVO());
+		System.Collections.IList charas = a_dictionary.ContainsKey("favorite_chara") ? a_dictionary["favorite_chara"] as System.Collections.IList : null;
+		for (int i = 0; charas != null && i < charas.Count && i < vo.chara_array.Length; i++)
+		{
+			Dictionary<string, object> chara = charas[i] as Dictionary<string, object>;
+			if (chara == null) { continue; }
+			if (a_GetClientMaster)
+			{
+				vo.chara_array[i] = CharaProxy.ListDeserialize_chara(chara, true);
+				continue;
+			}
+			vo.chara_array[i] = new CharaVO();
+			vo.chara_array[i].chara_id = DictionaryUtil.GetString(chara, "chara_id");
+			vo.chara_array[i].chara_group_id = DictionaryUtil.GetString(chara, "chara_group_id");
+		}
+		return vo;
+	}
+
 	private static UserDataVO DeserializeUserData(Dictionary<string, object> a_user)
 	{
 		UserDataVO vo = new UserDataVO();
@@ -284,6 +380,11 @@ public class MemberProxy
 		vo.news_cnt = DictionaryUtil.GetInt(a_user, "news_cnt");
 		vo.next_quest_id = DictionaryUtil.GetString(a_user, "next_quest_id");
 		vo.substitute_chara_id = DictionaryUtil.GetString(a_user, "substitute_chara_id");
+
+		// お気に入り。メインは答えのままSVO.favoriteCharaDictionaryにも残し、マスターの読み込み後に読む。
+		vo.favorite = DeserializeFavorite(a_user, SVO.isfavoriteCharaDeserialized);
+		System.Collections.IList favorites = a_user.ContainsKey("favorite_chara") ? a_user["favorite_chara"] as System.Collections.IList : null;
+		SVO.favoriteCharaDictionary = (favorites != null && favorites.Count > 0 ? favorites[0] as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
 
 		// チュートリアル: { "カテゴリ": 進行度 }
 		Dictionary<string, object> tutorial = DictionaryUtil.GetDictionary(a_user, "tutorial_progress");
@@ -327,8 +428,49 @@ public class MemberProxy
 		vo.loginBonusSheet.sheet_group_id = DictionaryUtil.GetString(a_bonus, "sheet_group_id");
 		vo.loginBonusSheet.progress = DictionaryUtil.GetString(a_bonus, "progress");
 		vo.loginBonusSheet.image_url = DictionaryUtil.GetString(a_bonus, "image_url");
-		vo.nextLoginBonusSheet.sheet_id = DictionaryUtil.GetString(a_bonus, "next_sheet_id");
+		vo.loginBonusSheet.text = DictionaryUtil.GetString(a_bonus, "text");
+		DeserializeLoginBonusDays(a_bonus, vo.loginBonusSheet);
+		Dictionary<string, object> next = DictionaryUtil.GetDictionary(a_bonus, "next_sheet");
+		if (next != null)
+		{
+			vo.nextLoginBonusSheet.sheet_id = DictionaryUtil.GetString(next, "sheet_id");
+			vo.nextLoginBonusSheet.sheet_group_id = DictionaryUtil.GetString(next, "sheet_group_id");
+			vo.nextLoginBonusSheet.image_url = DictionaryUtil.GetString(next, "image_url");
+			vo.nextLoginBonusSheet.text = DictionaryUtil.GetString(next, "text");
+			DeserializeLoginBonusDays(next, vo.nextLoginBonusSheet);
+		}
+		vo.loginBonusReward = DeserializeLoginBonusItems(List(a_bonus, "reward"));
+		vo.loginBonusAddReward = DeserializeLoginBonusItems(List(a_bonus, "add_reward"));
 		vo.comebackBonusReward = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_bonus, "comeback_bonus"));
 		return vo;
+	}
+
+	/// <summary>
+	/// シートの日ごとの報酬(item_info_day1～7)
+	/// </summary>
+	private static void DeserializeLoginBonusDays(Dictionary<string, object> a_sheet, LoginBonusSheetVO a_vo)
+	{
+		a_vo.item_info_day1 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day1"));
+		a_vo.item_info_day2 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day2"));
+		a_vo.item_info_day3 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day3"));
+		a_vo.item_info_day4 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day4"));
+		a_vo.item_info_day5 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day5"));
+		a_vo.item_info_day6 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day6"));
+		a_vo.item_info_day7 = DeserializeLoginBonusItems(List(a_sheet, "item_info_day7"));
+	}
+
+	private static List<loginBonusRewardItemVO> DeserializeLoginBonusItems(List<Dictionary<string, object>> a_items)
+	{
+		List<loginBonusRewardItemVO> result = new List<loginBonusRewardItemVO>();
+		foreach (Dictionary<string, object> item in a_items)
+		{
+			loginBonusRewardItemVO vo = new loginBonusRewardItemVO();
+			vo.reward_type = DictionaryUtil.GetString(item, "reward_type");
+			vo.id = DictionaryUtil.GetString(item, "id");
+			vo.type = DictionaryUtil.GetString(item, "type");
+			if (item.ContainsKey("cnt")) { vo.cnt = DictionaryUtil.GetInt(item, "cnt"); }
+			result.Add(vo);
+		}
+		return result;
 	}
 }

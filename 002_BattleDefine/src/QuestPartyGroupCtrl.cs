@@ -61,8 +61,45 @@ public class QuestPartyGroupCtrl : BaseUI
 		m_CallbackOrganization = a_CallbackOrganization;
 		m_CallbackChangeEquip = a_CallbackChangeEquip;
 		m_AllClearMark.SetActive(a_IsAllClear);
-		m_SortieExclamationMark.SetActive(false);
 		m_PartyRoot.Make(a_PartyVO, a_HelperVO, a_EventType, a_QuestVO, a_CallbackOrganization, a_CallbackChangeEquip);
+		SetLockedAccessoryMark(a_PartyVO);
+		m_PartyRoot.SetInteractiveOrganizationButtonWithColorChange(a_EventType, a_QuestVO != null && a_QuestVO.IsPrologueChapter(), true);
+	}
+
+	/// <summary>
+	/// 連戦で使えなくなった装備を付けたキャラと出撃ボタンに印を出す
+	/// </summary>
+	private void SetLockedAccessoryMark(PartyVO a_PartyVO)
+	{
+		CharaVO[] charas = { a_PartyVO.leader_chara, a_PartyVO.sub1_chara, a_PartyVO.sub2_chara };
+		bool isLocked = false;
+		for (int i = 0; i < charas.Length; i++)
+		{
+			bool locked = SVO.IsPlayingContinualBattle && SVO.continual_battle_room != null && charas[i] != null
+				&& charas[i].slot.Exists(x => SVO.continual_battle_room.IsLockedAccessory(x.accessory_uqid));
+			m_PartyRoot.SetActiveFromExclamationMark(i, locked);
+			isLocked |= locked;
+		}
+		m_SortieExclamationMark.SetActive(isLocked);
+	}
+
+	/// <summary>
+	/// 共闘任務の同行者に「出撃準備完了」「準備中」「編成中」のラベルを付ける
+	/// </summary>
+	private void SetCoopLabel(CoopPartyVO a_CoopPartyVO)
+	{
+		for (int i = 0; i < a_CoopPartyVO.sub_players.Count; i++)
+		{
+			int phase = a_CoopPartyVO.sub_players[i].phase;
+			if (phase == CoopPlayerVO.PHASE_MATCHING_READY)
+			{
+				m_PartyRoot.SetReadyToSortieLabel(i + 1);
+			}
+			else
+			{
+				m_PartyRoot.SetWaitOrOrganazingLabel(i + 1, phase == CoopPlayerVO.PHASE_MATCHING_ORGANAZING);
+			}
+		}
 	}
 
 	/// <summary>
@@ -75,6 +112,9 @@ public class QuestPartyGroupCtrl : BaseUI
 		m_AllClearMark.SetActive(false);
 		m_SortieExclamationMark.SetActive(false);
 		m_PartyRoot.Make(a_CoopPartyVO, a_QuestVO, a_CallbackOrganization, a_IsForceSortieCountDownRunning);
+		m_PartyRoot.SetActiveFromAllExclamationMark(false);
+		SetCoopLabel(a_CoopPartyVO);
+		m_PartyRoot.SetInteractiveOrganizationButtonWithColorChange("U", false, !a_IsForceSortieCountDownRunning);
 	}
 
 	/// <summary>
@@ -83,6 +123,7 @@ public class QuestPartyGroupCtrl : BaseUI
 	public void SetSlide(PartyVO a_PartyVO, HelperVO a_HelperVO, SLIDE_MODE a_SlideMode)
 	{
 		m_PartyRoot.Make(a_PartyVO, a_HelperVO, m_EventType, m_QuestVO, m_CallbackOrganization, m_CallbackChangeEquip);
+		SetLockedAccessoryMark(a_PartyVO);
 		m_PartyRoot.transform.localPosition = m_PartyRootPosition;
 	}
 
@@ -199,6 +240,8 @@ public class QuestPartyGroupCtrl : BaseUI
 			return false;
 		}
 		m_PartyRoot.Make(SVO.battle_coop_party, m_QuestVO, m_CallbackOrganization, a_IsForceSortieCountDownRunning);
+		SetCoopLabel(SVO.battle_coop_party);
+		m_PartyRoot.SetInteractiveOrganizationButtonWithColorChange("U", false, !a_IsForceSortieCountDownRunning);
 		return true;
 	}
 

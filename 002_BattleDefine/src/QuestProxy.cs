@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public class QuestProxy
 {
-	private const string HIERARCHY_KEY = "QuestPageHierarchy_";
-	private const string OPEN_EVENT_IDS_KEY = "QuestPageOpenEventIds";
+	private const string HIERARCHY_KEY = OutGameConst.key_SaveQuestPageHierarchy;
+	private const string OPEN_EVENT_IDS_KEY = OutGameConst.key_SaveQuestPageOpenEventIds;
 	private const string VIEWED_EVENT_IDS_KEY = "ViewedEventIds";
 
 	public static BaseProxy m_List = new BaseProxy();
@@ -53,13 +53,14 @@ public class QuestProxy
 	{
 		Call(m_List, "QuestList", new Dictionary<string, object>(), (response) =>
 		{
-			SVO.main_quests.Clear();
+			SVO.main_quests = new List<QuestPartVO>();
 			foreach (Dictionary<string, object> part in List(response, "main"))
 			{
 				QuestPartVO partVO = new QuestPartVO();
 				partVO.part_no = DictionaryUtil.GetInt(part, "part_no");
 				partVO.part_image_url = DictionaryUtil.GetString(part, "part_image_url");
 				partVO.data_update_time = DictionaryUtil.GetLong(part, "data_update_time");
+				partVO.data_last_update_time = DictionaryUtil.GetLong(part, "data_last_update_time");
 				foreach (Dictionary<string, object> chapter in List(part, "chapter"))
 				{
 					partVO.quests.Add(DeserializeChapter(chapter, partVO.part_no));
@@ -75,10 +76,20 @@ public class QuestProxy
 				eventVO.event_id = DictionaryUtil.GetString(eventChapter, "event_id");
 				eventVO.from_time = DictionaryUtil.GetLong(eventChapter, "from_time");
 				eventVO.to_time = DictionaryUtil.GetLong(eventChapter, "to_time");
+				eventVO.webview_url = DictionaryUtil.GetString(eventChapter, "webview_url");
 				eventVO.chapter_image_url = DictionaryUtil.GetString(eventChapter, "chapter_image_url");
 				eventVO.bg_image_url = DictionaryUtil.GetString(eventChapter, "bg_image_url");
+				List<string> helpImageUrls = DictionaryUtil.GetListString(eventChapter, "help_image_urls");
+				eventVO.help_image_urls = helpImageUrls == null ? null : helpImageUrls.ToArray();
 				eventVO.boss_image_url = DictionaryUtil.GetString(eventChapter, "boss_image_url");
+				eventVO.data_update_time = DictionaryUtil.GetLong(eventChapter, "data_update_time");
+				eventVO.chapter_data_last_update_time = DictionaryUtil.GetLong(eventChapter, "chapter_data_last_update_time");
+				eventVO.bg_data_last_update_time = DictionaryUtil.GetLong(eventChapter, "bg_data_last_update_time");
+				eventVO.help_data_last_update_time = DictionaryUtil.GetLong(eventChapter, "help_data_last_update_time");
+				eventVO.boss_data_last_update_time = DictionaryUtil.GetLong(eventChapter, "boss_data_last_update_time");
 				eventVO.total_event_point = DictionaryUtil.GetInt(eventChapter, "total_event_point");
+				eventVO.actPointCampaignVO = DeserializeCampaign(eventChapter);
+				eventVO.is_unlock_continual_battle_room_chapter = DictionaryUtil.GetBool(eventChapter, "is_unlock_continual_battle_room_chapter");
 				foreach (Dictionary<string, object> chapter in List(eventChapter, "chapter"))
 				{
 					QuestListVO chapterVO = DeserializeChapter(chapter, 0);
@@ -87,6 +98,7 @@ public class QuestProxy
 					eventVO.chapter.Add(chapterVO);
 				}
 				eventVO.event_point_rewards = DeserializeEventPointRewards(List(eventChapter, "event_point_reward"));
+				eventVO.GetClientMaster();
 				SVO.event_chapters.Add(eventVO);
 			}
 
@@ -161,7 +173,7 @@ public class QuestProxy
 	/// </summary>
 	public static void QuestRegister()
 	{
-		Call(m_QuestRegister, "QuestRegister", RegisterParams(), (response) =>
+		Call(m_QuestRegister, "QuestResult", RegisterParams("quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.quest_no : string.Empty), (response) =>
 		{
 			SVO.m_QuestRegisterResponseVO = DeserializeQuestRegister(response);
 		});
@@ -172,7 +184,7 @@ public class QuestProxy
 	/// </summary>
 	public static void TrialQuestRegister()
 	{
-		Call(m_TrialQuestRegister, "TrialQuestRegister", RegisterParams(), (response) =>
+		Call(m_TrialQuestRegister, "TrialQuestResult", RegisterParams("quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.quest_no : string.Empty), (response) =>
 		{
 			SVO.m_QuestRegisterResponseVO = DeserializeQuestRegister(response);
 		});
@@ -188,7 +200,7 @@ public class QuestProxy
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("event_id", a_event_id);
-		Call(m_EventRewardListCall, "EventRewardList", parameters, (response) =>
+		Call(m_EventRewardListCall, "QuestEventRewardList", parameters, (response) =>
 		{
 			EventChapterListVO eventVO = SVO.event_chapters.Find(x => x.event_id == a_event_id);
 			if (eventVO == null) { return; }
@@ -204,7 +216,7 @@ public class QuestProxy
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("event_id", a_event_id);
-		Call(m_ContinuousBattleStatus, "ContinuousBattleStatus", parameters, (response) =>
+		Call(m_ContinuousBattleStatus, "ContinuousBattleSortieHistory", parameters, (response) =>
 		{
 			SVO.continual_battle_room = DeserializeContinualBattleRoom(a_event_id, response);
 		});
@@ -232,7 +244,7 @@ public class QuestProxy
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters.Add("event_id", a_event_id);
 		parameters.Add("scenario_id", a_scenario_id);
-		Call(m_ScenarioReadCall, "ScenarioRead", parameters, (response) =>
+		Call(m_ScenarioReadCall, "QuestScenarioRead", parameters, (response) =>
 		{
 			if (a_callback != null) { a_callback(); }
 		}, a_error);
@@ -243,7 +255,7 @@ public class QuestProxy
 	/// </summary>
 	public static void ArchiveCleardScenarioQuestListCall(Action<List<ArchivePartVO>, List<ArchiveEventVO>> a_callback)
 	{
-		Call(m_ArchiveCleardScenarioQuestListProxy, "ArchiveClearedScenarioQuestList", new Dictionary<string, object>(), (response) =>
+		Call(m_ArchiveCleardScenarioQuestListProxy, "CleardScenarioQuestList", new Dictionary<string, object>(), (response) =>
 		{
 			List<ArchivePartVO> parts = new List<ArchivePartVO>();
 			foreach (Dictionary<string, object> part in List(response, "main"))
@@ -269,12 +281,12 @@ public class QuestProxy
 	//------------------------------------------------------------------------
 	// クエスト画面の位置(端末に保存)
 	//------------------------------------------------------------------------
+	/// <summary>
+	/// 位置を"カテゴリ;部;チャプター;難易度"で保存する
+	/// </summary>
 	public static void SaveQuestPageHierarchy()
 	{
-		PlayerPrefs.SetInt(HIERARCHY_KEY + "category", SVO.m_SelectChapterCategoryId);
-		PlayerPrefs.SetInt(HIERARCHY_KEY + "part", SVO.m_SelectQuestPartNo);
-		PlayerPrefs.SetInt(HIERARCHY_KEY + "chapter", SVO.m_SelectChapterNo);
-		PlayerPrefs.SetInt(HIERARCHY_KEY + "difficulty", SVO.m_QuestDifficulty);
+		PlayerPrefs.SetString(HIERARCHY_KEY, SVO.m_SelectChapterCategoryId + ";" + SVO.m_SelectQuestPartNo + ";" + SVO.m_SelectChapterNo + ";" + SVO.m_QuestDifficulty);
 		PlayerPrefs.Save();
 	}
 
@@ -283,10 +295,12 @@ public class QuestProxy
 	/// </summary>
 	public static void LoadQuestPageHierarchy()
 	{
-		SVO.m_SelectChapterCategoryId = PlayerPrefs.GetInt(HIERARCHY_KEY + "category", 0);
-		SVO.m_SelectQuestPartNo = PlayerPrefs.GetInt(HIERARCHY_KEY + "part", 0);
-		SVO.m_SelectChapterNo = PlayerPrefs.GetInt(HIERARCHY_KEY + "chapter", 0);
-		SVO.m_QuestDifficulty = PlayerPrefs.GetInt(HIERARCHY_KEY + "difficulty", OutGameConst.QUEST_DIFFICULTY_NONE);
+		string[] stored = PlayerPrefs.GetString(HIERARCHY_KEY, string.Empty).Split(';');
+		bool saved = stored.Length == 4;
+		SVO.m_SelectChapterCategoryId = saved ? int.Parse(stored[0]) : 0;
+		SVO.m_SelectQuestPartNo = saved ? int.Parse(stored[1]) : 0;
+		SVO.m_SelectChapterNo = saved ? int.Parse(stored[2]) : 0;
+		SVO.m_QuestDifficulty = saved ? int.Parse(stored[3]) : OutGameConst.QUEST_DIFFICULTY_NONE;
 	}
 
 	public static List<string> LoadQuestPageOpenEventIds()
@@ -342,19 +356,35 @@ public class QuestProxy
 		return parameters;
 	}
 
-	private static Dictionary<string, object> RegisterParams()
+	/// <summary>
+	/// 結果登録で送る、SVO.m_QuestRegisterBattleVOに戦闘が集めた値(クエスト番号はa_no_keyで送る)
+	/// </summary>
+	public static Dictionary<string, object> RegisterParams(string a_no_key, object a_no)
 	{
 		QuestRegisterBattleVO battle = SVO.m_QuestRegisterBattleVO;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		parameters.Add("quest_no", SVO.m_QuestStartResponseVO != null ? SVO.m_QuestStartResponseVO.quest_no : string.Empty);
+		parameters.Add(a_no_key, a_no);
 		parameters.Add("result", battle.m_QuestResult);
 		parameters.Add("continue", battle.m_QuestContinue);
 		parameters.Add("mission_clear", battle.m_MissionClear);
+		parameters.Add("enemy", battle.m_Enemy);
+		parameters.Add("party", battle.m_Party);
 		parameters.Add("mvp_chara_id", battle.m_MvpCharaId);
 		parameters.Add("clear_time", battle.m_ClearTime);
+		parameters.Add("clear_rank", battle.m_ClearRank);
 		parameters.Add("max_combo", battle.m_MaxCombo);
+		parameters.Add("total_damage_cnt", battle.m_TotalDamageCount);
+		parameters.Add("use_switch_button_cnt", battle.m_UseSwitchButtonCount);
 		parameters.Add("score", battle.m_Score);
 		parameters.Add("reach_wave", battle.m_ReachWaveNum);
+		parameters.Add("use_auto_mode", battle.m_IsUseAutoMode);
+		parameters.Add("current_auto_mode", battle.m_CurrentAutoMode);
+		parameters.Add("party_rest_hp", battle.m_PartyRestHP);
+		parameters.Add("party_max_hp", battle.m_PartyMaxHP);
+		parameters.Add("party_use_cnt", battle.m_PartyUseCount);
+		List<string> dropTokens = new List<string>();
+		foreach (DropVO drop in battle.m_Drop) { dropTokens.Add(drop.drop_token); }
+		parameters.Add("drop_token", dropTokens);
 		return parameters;
 	}
 
@@ -371,6 +401,7 @@ public class QuestProxy
 		vo.from_time = DictionaryUtil.GetLong(a_chapter, "from_time");
 		vo.to_time = DictionaryUtil.GetLong(a_chapter, "to_time");
 		vo.remain_quest = DictionaryUtil.GetInt(a_chapter, "remain_quest");
+		vo.actPointCampaignVO = DeserializeCampaign(a_chapter);
 		foreach (Dictionary<string, object> quest in List(a_chapter, "quest"))
 		{
 			QuestVO questVO = DeserializeQuest(quest, vo.chapter_id, vo.chapter_type, a_part_no);
@@ -381,7 +412,17 @@ public class QuestProxy
 			}
 			target[questVO.difficulty].Add(questVO);
 		}
+		vo.GetClientMaster();
 		return vo;
+	}
+
+	/// <summary>
+	/// 行動力キャンペーン(無ければnull)
+	/// </summary>
+	private static QuestCampaignVO DeserializeCampaign(Dictionary<string, object> a_dictionary)
+	{
+		Dictionary<string, object> campaign = DictionaryUtil.GetDictionary(a_dictionary, "act_point_campaign");
+		return campaign == null ? null : new QuestCampaignVO(campaign);
 	}
 
 	private static QuestVO DeserializeQuest(Dictionary<string, object> a_quest, string a_chapter_id, string a_chapter_type, int a_part_no)
@@ -449,7 +490,10 @@ public class QuestProxy
 		return result;
 	}
 
-	private static QuestStartResponseVO DeserializeQuestStart(Dictionary<string, object> a_response)
+	/// <summary>
+	/// 出撃の答えの先読みドロップ
+	/// </summary>
+	public static List<DropVO> DeserializeDrops(Dictionary<string, object> a_response)
 	{
 		List<DropVO> drops = new List<DropVO>();
 		foreach (Dictionary<string, object> drop in List(a_response, "drop"))
@@ -461,6 +505,12 @@ public class QuestProxy
 				DictionaryUtil.GetString(drop, "reward_id"),
 				DictionaryUtil.GetString(drop, "reward_type")));
 		}
+		return drops;
+	}
+
+	private static QuestStartResponseVO DeserializeQuestStart(Dictionary<string, object> a_response)
+	{
+		List<DropVO> drops = DeserializeDrops(a_response);
 		return new QuestStartResponseVO(
 			MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "exp_boost")),
 			MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "quest_key")),
@@ -469,7 +519,10 @@ public class QuestProxy
 			drops);
 	}
 
-	private static QuestRegisterResponseVO DeserializeQuestRegister(Dictionary<string, object> a_response)
+	/// <summary>
+	/// 結果登録の答え(協力クエストも同じ)。ドロップが新しいかはSVO.m_IsNewRewardItemsにも並べる。
+	/// </summary>
+	public static QuestRegisterResponseVO DeserializeQuestRegister(Dictionary<string, object> a_response)
 	{
 		List<CharaGrowthPatternResponseVO> party = new List<CharaGrowthPatternResponseVO>();
 		foreach (Dictionary<string, object> chara in List(a_response, "party"))
@@ -492,8 +545,21 @@ public class QuestProxy
 				DictionaryUtil.GetLong(chara, "trust_exp_after"),
 				DictionaryUtil.GetListLong(chara, "trust_exp_table")));
 		}
+		List<RewardBase> drops = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_response, "drop_reward"), true, true);
+		SVO.m_IsNewRewardItems = drops.ConvertAll(x => x.m_IsNew);
 		ItemBoxProxy.SyncUserdataFromReward(a_response);
 		return new QuestRegisterResponseVO(
+			a_fastest_clear_time_before: DictionaryUtil.GetLong(a_response, "fastest_clear_time_before"),
+			a_fastest_clear_time_after: DictionaryUtil.GetLong(a_response, "fastest_clear_time_after"),
+			a_highest_max_combo_before: DictionaryUtil.GetInt(a_response, "highest_max_combo_before"),
+			a_highest_max_combo_after: DictionaryUtil.GetInt(a_response, "highest_max_combo_after"),
+			a_highest_max_score_before: DictionaryUtil.GetLong(a_response, "highest_max_score_before"),
+			a_highest_max_score_after: DictionaryUtil.GetLong(a_response, "highest_max_score_after"),
+			a_helper_can_follow: DictionaryUtil.GetBool(a_response, "helper_can_follow"),
+			a_reward_order: DictionaryUtil.GetListString(a_response, "reward_order") ?? new List<string>(),
+			a_drop_reward: drops,
+			a_drop_copper_coin: DictionaryUtil.GetLong(a_response, "drop_copper_coin"),
+			a_drop_copper_coin_buff: DictionaryUtil.GetLong(a_response, "drop_copper_coin_buff"),
 			a_first_clear: DictionaryUtil.GetBool(a_response, "first_clear"),
 			a_first_clear_reward: ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_response, "first_clear_reward")),
 			a_mission_reward: ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_response, "mission_reward")),
@@ -504,15 +570,29 @@ public class QuestProxy
 			a_exp_before: DictionaryUtil.GetLong(a_response, "exp_before"),
 			a_exp_after: DictionaryUtil.GetLong(a_response, "exp_after"),
 			a_exp_table: DictionaryUtil.GetListLong(a_response, "exp_table"),
+			a_max_party_cnt_before: DictionaryUtil.GetInt(a_response, "max_party_cnt_before"),
+			a_max_party_cnt_after: DictionaryUtil.GetInt(a_response, "max_party_cnt_after"),
+			a_max_salvage_cnt_before: DictionaryUtil.GetInt(a_response, "max_salvage_cnt_before"),
+			a_max_salvage_cnt_after: DictionaryUtil.GetInt(a_response, "max_salvage_cnt_after"),
 			a_event_point_before: DictionaryUtil.GetInt(a_response, "event_point_before"),
 			a_event_point_after: DictionaryUtil.GetInt(a_response, "event_point_after"),
+			a_general_event_point: DictionaryUtil.GetInt(a_response, "general_event_point"),
+			a_special_effect_event_point: DictionaryUtil.GetInt(a_response, "special_effect_event_point"),
+			a_add_round_cnt: DictionaryUtil.GetInt(a_response, "add_round_cnt"),
+			a_curr_follow_cnt: DictionaryUtil.GetInt(a_response, "curr_follow_cnt"),
+			a_max_follow_cnt: DictionaryUtil.GetInt(a_response, "max_follow_cnt"),
 			a_exp_boost: MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "exp_boost")),
 			a_quest_key: MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "quest_key")),
+			a_event_key: MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "event_key")),
+			a_chara_burnish: MemberProxy.DeserializeMandateVO(DictionaryUtil.GetDictionary(a_response, "chara_burnish")),
 			a_next_quest_id: DictionaryUtil.GetString(a_response, "next_quest_id"),
 			a_party: party,
 			a_chara_story_open: DictionaryUtil.GetListDictionary(a_response, "chara_story_open"),
 			a_challenge_ticket_before: DictionaryUtil.GetInt(a_response, "challenge_ticket_before"),
-			a_challenge_ticket_after: DictionaryUtil.GetInt(a_response, "challenge_ticket_after"));
+			a_challenge_ticket_after: DictionaryUtil.GetInt(a_response, "challenge_ticket_after"),
+			a_consume_item: DictionaryUtil.GetDictionary(a_response, "consume_item"),
+			a_locked_chara: DictionaryUtil.GetListString(a_response, "locked_chara"),
+			a_locked_accessory: DictionaryUtil.GetListLong(a_response, "locked_accessory"));
 	}
 
 	private static ContinualBattleRoomVO DeserializeContinualBattleRoom(string a_event_id, Dictionary<string, object> a_response)

@@ -11,10 +11,10 @@ public class RewardBase
 	// サーバーの種類文字列.
 	public string reward_type;
 
-	// キャラ ID / 装備 ID / アイテム ID (通貨では空).
+	// キャラ ID / 装備 ID / アイテム ID (通貨と魂では種類文字列).
 	public string m_RewardId;
 
-	// 表示名.
+	// 表示名 (マスターの名前).
 	public string m_RewardTitle;
 
 	// 個数. 個数を持たない報酬は null.
@@ -32,18 +32,34 @@ public class RewardBase
 	// この報酬で得たソウルの数 (重複したキャラがソウルになった分など).
 	public int m_Soul;
 
-	public RewardBase()
-	{
-		reward_type = string.Empty;
-		m_RewardId = string.Empty;
-	}
-
 	public RewardBase(string a_RewardType, string a_RewardId, int? a_RewardCount)
 	{
 		reward_type = a_RewardType;
 		m_RewardType = ToRewardType(a_RewardType);
 		m_RewardId = a_RewardId;
 		m_RewardCount = a_RewardCount;
+		m_RewardTitle = GetTitle(m_RewardType, a_RewardId) ?? string.Empty;
+	}
+
+	/// <summary>
+	/// マスターにある表示名. キャラ・装備・称号はそれぞれのマスター、他はアイテムマスター.
+	/// </summary>
+	private static string GetTitle(RewardType a_RewardType, string a_RewardId)
+	{
+		switch (a_RewardType)
+		{
+			case RewardType.CHARA:
+				chara_mast_VO chara = chara_mast_Proxy.Get_chara_mast_VO_From_chara_id(a_RewardId);
+				return chara == null ? null : chara.chara_name;
+			case RewardType.ACCESSORY:
+				accessory_mast_VO accessory = accessory_mast_Proxy.Get_accessory_mast_VO_From_accessory_id(a_RewardId);
+				return accessory == null ? null : accessory.accessory_name;
+			case RewardType.AWARD:
+				award_mast_VO award = award_mast_proxy.Get_award_mast_VO_From_Id(a_RewardId);
+				return award == null ? null : award.award_name;
+			default:
+				return item_mast_Proxy.GetItemNameFromID(a_RewardId);
+		}
 	}
 
 	/// <summary>

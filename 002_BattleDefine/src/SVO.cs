@@ -114,7 +114,7 @@ public static class SVO
 	public static SkillExtensionResponseVO skill_extension_response;
 	public static EquipExtensionResponseVO equip_extension_response;
 
-	/// <summary>1 回に贈れるプレゼントの上限 (CharaMaxGiftCnt の答え. 受け取るまでは既定値).</summary>
+	/// <summary>1 回に贈れるプレゼントの上限 (MaxGiftCnt の答え. 受け取るまでは既定値).</summary>
 	public static int MaxGiftCnt = 99;
 
 	//=========================================================================

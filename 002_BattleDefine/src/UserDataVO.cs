@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public class UserDataVO
 {
-	private const string SOUL_ITEM_ID = "soul";
+	private const string SOUL_ITEM_ID = OutGameConst.charaSoulID;
 
 	public UserDataVO()
 	{

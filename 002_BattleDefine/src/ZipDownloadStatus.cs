@@ -7,23 +7,17 @@ public class ZipDownloadStatus : MonoBehaviour
 	/// </summary>
 	public const int STATUS_DOWNLOAD_ZIP_NONE = 0;
 
-	/// <summary>
-	/// ゲームの動作に必須なファイルすべてのダウンロードが終了していて、解凍も終わっている
-	/// ただし、総合DLは終わってないためシーンをまたいだDLがいる
-	/// ここは”途中終了”とみなす
-	/// </summary>
-	public const int STATUS_DOWNLOAD_ZIP_FILES = 1;
+	// 1 はダウンロードのやり直し (許可の確認から始める) に書く値
 
 	/// <summary>
-	/// 必須DLが終わって、バックグラウンドでDLしている状態
-	/// ただし解凍済みなので、ユーザーは"ゲームを遊べる状態"とみなす
+	/// ゲームの動作に必須なzipのダウンロードが終わっていて、まだ解凍していない
 	/// </summary>
-	public const int STATUS_DOWNLOAD_ZIP_EXTRACT = 2;
+	public const int STATUS_DOWNLOAD_ZIP_FILES = 2;
 
 	/// <summary>
-	/// zipのDLも終わってjsonなどの必要最低限のDLは終わっているものの、PCの場合git管理のファイルが解凍されていない状態
+	/// 必須のzipの解凍まで終わっていて、次はアセット情報の一覧を取る
 	/// </summary>
-	public const int STATUS_DOWNLOAD_JSON_ASSET_LIST = 3;
+	public const int STATUS_DOWNLOAD_ZIP_EXTRACT = 3;
 
 	/// <summary>
 	/// 総合ダウンロードは完了している
