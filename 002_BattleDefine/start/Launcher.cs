@@ -81,6 +81,7 @@ namespace BattleDefineStart
             { "ChangeViewLoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
             { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
+            { "NewCtrl", new[] { ("m_BackgroundSprites", 2) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -162,32 +163,29 @@ namespace BattleDefineStart
             go.SetActive(true);
         }
 
-        /// <summary>A GameObject array, or a list of a component that each blank object carries.</summary>
+        /// <summary>An array or list of blank entries: objects below the owner (or a component each carries), or blank sprites.</summary>
         static void FillList(Component owner, string name, int count)
         {
             FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            GameObject[] children = BlankChildren(owner.gameObject, name, count);
-            if (field.FieldType.IsArray)
+            bool array = field.FieldType.IsArray;
+            Type element = array ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+            IList list = array ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(field.FieldType);
+            for (int i = 0; i < count; i++)
             {
-                field.SetValue(owner, children);
-                return;
+                object entry = Blank(element, owner.gameObject, name + i);
+                if (array) list[i] = entry;
+                else list.Add(entry);
             }
-            Type element = field.FieldType.GetGenericArguments()[0];
-            IList list = (IList)Activator.CreateInstance(field.FieldType);
-            foreach (GameObject child in children)
-                list.Add(child.AddComponent(element));
             field.SetValue(owner, list);
         }
 
-        static GameObject[] BlankChildren(GameObject parent, string name, int count)
+        static object Blank(Type type, GameObject parent, string name)
         {
-            GameObject[] children = new GameObject[count];
-            for (int i = 0; i < count; i++)
-            {
-                children[i] = new GameObject(name + i, typeof(RectTransform));
-                children[i].transform.SetParent(parent.transform, false);
-            }
-            return children;
+            if (type == typeof(Sprite))
+                return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
         }
 
         /// <summary>Every scene name in SQManager's list.</summary>

@@ -16,7 +16,7 @@ namespace Game.Tests.Data
 	{
 		public static void Answer(BaseProxy proxy, Action call, Dictionary<string, object> data)
 		{
-			Engine.DataPath = Launcher.DefaultDataPath;
+			Engine.DataPath = ServerAnswer.DataPath;
 			if (SA.m_APIErrorDialogCtrl == null) { new GameObject("APIErrorDialog").AddComponent<APIErrorDialogCtrl>(); }
 			proxy.Reset();
 			call();

@@ -11,6 +11,8 @@ namespace Game.Tests.OutGame
 		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
 		{
 			ServerAnswer.Setup();
+			// a reward's title is read from the item master, loaded by then
+			Game.Tests.Data.ProxyAnswer.Master(typeof(item_mast_Proxy));
 			PresentListVO page = new PresentListVO();
 			PresentBoxProxy.GetPresentList_Call(page, 1, 0);
 			ServerAnswer.Send(PresentBoxProxy.m_GetPresentList, """

@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 static class ServerAnswer
 {
 	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
-	static readonly string s_Data = CopyOfStartData();
+	public static readonly string DataPath = CopyOfStartData();
 
 	/// <summary>A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.</summary>
 	public static string CopyOfStartData()
@@ -29,7 +29,7 @@ static class ServerAnswer
 	/// <summary>Fresh player data on that data folder, and the error dialog the proxies use.</summary>
 	public static void Setup()
 	{
-		Engine.DataPath = s_Data;
+		Engine.DataPath = DataPath;
 		SVO.SetDefault();
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
