@@ -269,7 +269,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
         // Normal-flow completion status, set after the per-asset info download when not coming
         // from settings.
         int status = m_ZipDownloadStatus.Get();
-        return status == ZipDownloadStatus.STATUS_DOWNLOAD_FINISHED;
+        return status == (int)ZipDownloadStatus.STATUS.DOWNLOAD_ASSET_ONE_INFO_SUCCESS;
     }
 
     /// <summary>
@@ -279,7 +279,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
     private bool IsFinishedZipDownloadFromTotalDownload()
     {
         int status = m_ZipDownloadStatus.Get();
-        return status == ZipDownloadStatus.STATUS_TOTAL_DOWNLOAD_FINISHED;
+        return status == (int)ZipDownloadStatus.STATUS.SETTING_DOWNLOAD_ASSET_ONE_INFO_SUCCESS;
     }
 
     /// <summary>
@@ -617,16 +617,16 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         // and any other status restarts at 1 from the permission check.
                         int status = m_ZipDownloadStatus.Get();
                         // 一括ダウンロード完了後の場合は、ステータスを戻さずに進める
-                        if (IsPreviousSQFromSetting() == true && status == ZipDownloadStatus.STATUS_DOWNLOAD_FINISHED)
+                        if (IsPreviousSQFromSetting() == true && status == (int)ZipDownloadStatus.STATUS.DOWNLOAD_ASSET_ONE_INFO_SUCCESS)
                         {
                         }
                         else
-                        if (status == ZipDownloadStatus.STATUS_DOWNLOAD_ZIP_FILES)
+                        if (status == (int)ZipDownloadStatus.STATUS.DOWNLOAD_SUCCESS)
                         {
                             ModeChange(MODE.ZIP_EXTRACT_INIT);
                             return;
                         }
-                        else if (status == ZipDownloadStatus.STATUS_DOWNLOAD_ZIP_EXTRACT)
+                        else if (status == (int)ZipDownloadStatus.STATUS.EXTRACT_SUCCESS)
                         {
                             ModeChange(MODE.JSON_DOWNLOAD_ASSET_INFO_LIST_INIT);
                             return;
@@ -783,7 +783,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                     if (string.IsNullOrEmpty(errorMessage))
                     {
                         // Saved before moving on, so a restart can resume at extraction.
-                        m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_DOWNLOAD_ZIP_FILES);
+                        m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.DOWNLOAD_SUCCESS);
                         ModeChange(MODE.ZIP_EXTRACT_INIT);
                     }
                     else
@@ -824,7 +824,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 {
                     if (string.IsNullOrEmpty(errorMessage))
                     {
-                        m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_DOWNLOAD_ZIP_EXTRACT);
+                        m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.EXTRACT_SUCCESS);
                         ModeChange(MODE.ASSETBUNDLEMANEGER_CHECK_LIST_INIT);
                     }
                     else
@@ -836,7 +836,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                             m_ZipTargetName = optionMessage;
                             m_ZipDownloader.ExcludeFileFromDownloadList(m_ZipTargetName);
                             SA.m_AssetBundleManager.mfClearAssetBundleZipListJsonToLocal();
-                            m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_DOWNLOAD_ZIP_NONE);
+                            m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.NOT_DOWNLOADED);
                             HandleErrorZipRetry(errorMessage, optionMessage);
                         }
                         else
@@ -912,11 +912,11 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         // completion checks depend on this choice.
                         if(IsPreviousSQFromSetting() == false)
                         {
-                            m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_DOWNLOAD_FINISHED);
+                            m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.DOWNLOAD_ASSET_ONE_INFO_SUCCESS);
                         }
                         else
                         {
-                            m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_TOTAL_DOWNLOAD_FINISHED);
+                            m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.SETTING_DOWNLOAD_ASSET_ONE_INFO_SUCCESS);
                         }
 
                         ModeChange(MODE.ASSETBUNDLEMANEGER_CHECK_LIST_INIT);
@@ -1747,7 +1747,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
         {
             // Declining from settings marks the normal download complete and returns to the
             // settings screen.
-            m_ZipDownloadStatus.Set(ZipDownloadStatus.STATUS_DOWNLOAD_FINISHED);
+            m_ZipDownloadStatus.Set((int)ZipDownloadStatus.STATUS.DOWNLOAD_ASSET_ONE_INFO_SUCCESS);
             PlayerPrefsEx.SetInt(OutGameConst.flag_IsDownloadAll, 1);
             PlayerPrefsEx.Save();
             m_NextSQ = SQManager.SQ.SETTING;

@@ -7,17 +7,23 @@ public class ZipDownloadStatus : MonoBehaviour
 	/// </summary>
 	public const int STATUS_DOWNLOAD_ZIP_NONE = 0;
 
-	// 1 はダウンロードのやり直し (許可の確認から始める) に書く値
+	/// <summary>
+	/// ゲームの動作に必須なファイルすべてのダウンロードが終了していて、解凍も終わっている
+	/// ただし、総合DLは終わってないためシーンをまたいだDLがいる
+	/// ここは”途中終了”とみなす
+	/// </summary>
+	public const int STATUS_DOWNLOAD_ZIP_FILES = 1;
 
 	/// <summary>
-	/// ゲームの動作に必須なzipのダウンロードが終わっていて、まだ解凍していない
+	/// 必須DLが終わって、バックグラウンドでDLしている状態
+	/// ただし解凍済みなので、ユーザーは"ゲームを遊べる状態"とみなす
 	/// </summary>
-	public const int STATUS_DOWNLOAD_ZIP_FILES = 2;
+	public const int STATUS_DOWNLOAD_ZIP_EXTRACT = 2;
 
 	/// <summary>
-	/// 必須のzipの解凍まで終わっていて、次はアセット情報の一覧を取る
+	/// zipのDLも終わってjsonなどの必要最低限のDLは終わっているものの、PCの場合git管理のファイルが解凍されていない状態
 	/// </summary>
-	public const int STATUS_DOWNLOAD_ZIP_EXTRACT = 3;
+	public const int STATUS_DOWNLOAD_JSON_ASSET_LIST = 3;
 
 	/// <summary>
 	/// 総合ダウンロードは完了している
@@ -37,6 +43,18 @@ public class ZipDownloadStatus : MonoBehaviour
 	public const int TYPE_ONLY_MAIN = 1;
 
 	public const int TYPE_ALL = 2;
+
+	/// <summary>
+	/// SQ_DataLoadで保存するダウンロードの進み具合 (1 はやり直し: 許可の確認から始める)
+	/// </summary>
+	public enum STATUS
+	{
+		NOT_DOWNLOADED = 0,
+		DOWNLOAD_SUCCESS = 2,						// 必須のzipのダウンロードが終わっていて、まだ解凍していない
+		EXTRACT_SUCCESS = 3,						// 解凍まで終わっていて、次はアセット情報の一覧を取る
+		DOWNLOAD_ASSET_ONE_INFO_SUCCESS = 4,		// 通常のダウンロードは完了している
+		SETTING_DOWNLOAD_ASSET_ONE_INFO_SUCCESS = 5,	// 設定からの一括ダウンロードまで完了している
+	}
 
 	public void Set(int status)
 	{
