@@ -80,6 +80,8 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private EmoteCtrl m_TalkEmoteCtrl;
 	// メッセージの切り替え点 (switch) で再生するエモート
 	private Dictionary<int, ScriptCommandEmoteAction> m_SwitchEmotes = new Dictionary<int, ScriptCommandEmoteAction>();
+	// 送り中のメッセージのまだ送っていない切り替え点
+	private List<ScriptCommandMessageAction.AnimSwitchPointInfo> m_SwitchPoints = new List<ScriptCommandMessageAction.AnimSwitchPointInfo>();
 
 	// 揺らしている立ち絵
 	private ScriptCommandImageAction m_ShakeAction;
@@ -230,8 +232,10 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		}
 		if (m_tIsMessageSending)
 		{
+			bool tIsSendEnd = !m_SendingTexts.Exists(text => text.IsSending());
+			mfPlaySwitchEmotes(tIsSendEnd);
 			// 全部送ったらタップ待ち
-			if (!m_SendingTexts.Exists(text => text.IsSending()))
+			if (tIsSendEnd)
 			{
 				m_tIsMessageSending = false;
 				m_tIsMessageWaitTap = true;
@@ -472,16 +476,9 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				m_TalkEmoteCtrl.PlayTalkAnimation(TALK_MOUSE_SIZE, OutGameConst.InitialTalkSpan);
 			}
 		}
-		// 切り替え点のあるエモートを再生
-		foreach (ScriptCommandMessageAction.AnimSwitchPointInfo switchInfo in messageAction._animSwitchInfo)
-		{
-			ScriptCommandEmoteAction switchEmote;
-			if (m_SwitchEmotes.TryGetValue(switchInfo.index, out switchEmote))
-			{
-				m_SwitchEmotes.Remove(switchInfo.index);
-				mfPlayEmote(switchEmote);
-			}
-		}
+		// 切り替え点のエモートは送りが届いた時に再生する
+		m_SwitchPoints.Clear();
+		m_SwitchPoints.AddRange(messageAction._animSwitchInfo);
 
 		// バックログ
 		GameObject obj = Instantiate(m_AdventureUI.m_obj_BackLogNode);
@@ -492,6 +489,34 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		m_VoiceKey = null;
 
 		m_tIsMessageSending = true;
+	}
+
+	/// <summary>
+	/// 送った文字数が切り替え点 (offset) に届いたエモートを再生する (tIsAll で残り全部).
+	/// </summary>
+	private void mfPlaySwitchEmotes(bool tIsAll)
+	{
+		int iSendCount = 0;
+		foreach (TextAlphaSendCtrl sendCtrl in m_SendingTexts)
+		{
+			iSendCount += sendCtrl.GetSendCount();
+		}
+		for (int i = 0; i < m_SwitchPoints.Count;)
+		{
+			ScriptCommandMessageAction.AnimSwitchPointInfo switchInfo = m_SwitchPoints[i];
+			if (!tIsAll && switchInfo.offset > iSendCount)
+			{
+				i++;
+				continue;
+			}
+			m_SwitchPoints.RemoveAt(i);
+			ScriptCommandEmoteAction switchEmote;
+			if (m_SwitchEmotes.TryGetValue(switchInfo.index, out switchEmote))
+			{
+				m_SwitchEmotes.Remove(switchInfo.index);
+				mfPlayEmote(switchEmote);
+			}
+		}
 	}
 
 	private string mfJoinSubText(List<ScriptCommandMessageAction.SubText> subTexts)

@@ -102,6 +102,14 @@ public class TextAlphaSendCtrl : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 送った文字数
+	/// </summary>
+	public int GetSendCount()
+	{
+		return (int)m_SendCount;
+	}
+
+	/// <summary>
 	/// 残りを全部表示して送りを終える
 	/// </summary>
 	public void SendAll()

@@ -39,12 +39,12 @@ namespace Game.Tests.Adventure
 		[Fact]
 		public void AStoryLoadsAnEmoteWaitsForItsMotionShowsAColouredMessageInTheBackLogAndSelects()
 		{
-			// The character's motion data: its "wave" timeline lasts half a second.
+			// The character's motion data: its "wave" and "nod" timelines last half a second.
 			string data = Path.Combine(Path.GetTempPath(), "adventure-test-" + Guid.NewGuid().ToString("N"));
 			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/character/c00001");
 			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image"));
 			File.WriteAllText(bundle + ".bytes", string.Empty);
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"wave\": 0.5}");
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"wave\": 0.5, \"nod\": 0.5}");
 			string savedData = Engine.DataPath;
 			Engine.DataPath = data;
 			if (SA.m_AssetBundleManager == null)
@@ -57,7 +57,8 @@ namespace Game.Tests.Adventure
 			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
 				"EMOTE_LOAD_WAIT chara=c00001 pos=left\n" +
 				"EMOTE_SHOW_WAIT chara=c00001 pos=left label=wave\n" +
-				"MESSAGE name=Kiyo text=\"a[COLOR:BASE_red]bc[/COLOR]d\"\n" +
+				"EMOTE_SHOW chara=c00001 pos=left label=nod switch=1\n" +
+				"MESSAGE name=Kiyo text=\"ab[switch1][COLOR:BASE_red]c[/COLOR]d\"\n" +
 				"SELECT\n" +
 				"CASE opt=1 label=YES text=\"yes\"\n" +
 				"CASE opt=2 label=NO text=\"no\"\n" +
@@ -96,10 +97,15 @@ namespace Game.Tests.Adventure
 			// The motion plays for the length its data gives, and the message waits for it.
 			Assert.True(player.IsTimelinePlaying("wave"));
 			Assert.Equal(string.Empty, window._textMessLinesNorm[0].text);
+			// The emote with switch=1 plays once the message has sent the two characters before [switch1].
+			for (int i = 0; i < 60 && !player.IsTimelinePlaying("nod"); i++)
+				Engine.RunFrame();
+			Assert.True(player.IsTimelinePlaying("nod"));
+			Assert.StartsWith("ab", window._textMessLinesNorm[0].text);
 			Engine.RunFrames(40);
 			Assert.False(player.IsTimelinePlaying("wave"));
 			Assert.Equal("Kiyo", window._textNameWindow.text);
-			Assert.Equal("a<color=red>b</color><color=red>c</color>d", window._textMessLinesNorm[0].text);
+			Assert.Equal("ab<color=red>c</color>d", window._textMessLinesNorm[0].text);
 			Assert.Contains("abcd", ui.m_objBackLogBase.GetComponentInChildren<AdventureBackLogNode>().GetComponentsInChildren<Text>().Select(t => t.text));
 
 			root.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_BtnCtrlNext").OnPointerClick(null);
