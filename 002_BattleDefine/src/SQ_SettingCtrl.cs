@@ -171,7 +171,6 @@ public class SQ_SettingCtrl : MonoBehaviour
 		SetOnOffText(m_PushNotificationConfigCtrl.onOffText, pushSwitch == (int)Merge_PushList.ON);
 		m_AccelerometerInputConfigCtrl.Init(SetOnOffText);
 		m_AdvEventConfigCtrl.Init(SetOnOffText);
-		m_EmoteAnimationConfigCtrl.InitAdventure();
 		m_EmoteAnimationConfigCtrl.Init();
 		// 立ち絵アニメーションを止めている間は加速度センサー入力をロックする
 		m_EmoteAnimationConfigCtrl.m_setAccelerometerLockCallback = m_AccelerometerInputConfigCtrl.LockSwitch;

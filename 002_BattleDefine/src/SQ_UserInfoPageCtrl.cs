@@ -55,7 +55,6 @@ public class SQ_UserInfoPageCtrl : MonoBehaviour
 	private BaseProxy					m_CallingProxy = null;		// 待っているAPI
 	private SQManager.SQ				m_JumpSQ = SQManager.SQ.MY_PAGE;
 	private MemberRecordVO				m_MemberRecordVO = null;
-	private BaseDebug					m_BaseDebug = new BaseDebug();
 
 	/// <summary>インスタンス</summary>
 	public static SQ_UserInfoPageCtrl Instance { get; private set; }
@@ -85,13 +84,10 @@ public class SQ_UserInfoPageCtrl : MonoBehaviour
 	void OnDestroy()
 	{
 		SA.m_AndroidBackKeyCtrl.CallbackCleanupByAdditiveSceneCount();
+		SA.m_HeaderCtrl.ResetParent();
 		if (m_IsAdditive)
 		{
 			SVO.m_IsSceneAdditive = false;
-		}
-		else
-		{
-			SA.m_HeaderCtrl.ResetParent();
 		}
 		if (Instance == this)
 		{
@@ -259,12 +255,15 @@ public class SQ_UserInfoPageCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// ヘッダー（単独のシーンの時だけ、加算シーンの時は呼び出し元が設定する）
+	/// ヘッダー（加算シーンの時も親と戻るはこの画面が持ち、閉じた後に呼び出し元が戻す）
 	/// </summary>
 	private void SetUpHeader()
 	{
 		if (SVO.m_IsSceneAdditive)
 		{
+			SA.m_HeaderCtrl.SetParent(m_UserInfoPageDialog.transform);
+			SA.m_HeaderCtrl.SetActiveCommonObject(false);
+			SA.m_HeaderCtrl.SetCallbackReturnButton(OnBackKey);
 			return;
 		}
 		// 称号一覧と同じくヘッダーをこの画面に付ける
