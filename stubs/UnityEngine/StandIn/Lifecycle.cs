@@ -135,19 +135,29 @@ namespace UnityEngine.StandIn
             c.m_GameObject?.m_Components.Remove(c);
         }
 
+        // Parents first; a parent's children are read after its OnDestroy has run.
+        static void SendOnDestroy(Transform t)
+        {
+            foreach (Component c in t.gameObject.m_Components.ToArray())
+                if (c is MonoBehaviour b)
+                {
+                    if (b.m_Awoken && !b.m_Destroyed) Messages.Message(b, "OnDestroy");
+                    Scheduler.Forget(b);
+                    s_Behaviours.Remove(b);
+                }
+            foreach (Transform child in t.m_Children.ToArray()) SendOnDestroy(child);
+        }
+
         internal static void DestroyGameObject(GameObject go)
         {
             if (go.m_Destroyed) return;
             if (go.activeInHierarchy) DeactivateTree(go);
+            var before = new List<Transform>(Hierarchy.Subtree(go.m_Transform));
+            SendOnDestroy(go.m_Transform);
             var all = new List<Transform>(Hierarchy.Subtree(go.m_Transform));
-            foreach (Transform t in all)
-                foreach (Component c in t.gameObject.m_Components.ToArray())
-                    if (c is MonoBehaviour b)
-                    {
-                        if (b.m_Awoken && !b.m_Destroyed) Messages.Message(b, "OnDestroy");
-                        Scheduler.Forget(b);
-                        s_Behaviours.Remove(b);
-                    }
+            // what an OnDestroy moved out of the tree (a page handing back a shared header) lives on
+            foreach (Transform t in before)
+                if (!all.Contains(t)) ActivateTree(t.gameObject);
             Transform tr = go.m_Transform;
             if (tr.m_Parent != null) tr.m_Parent.m_Children.Remove(tr); else Engine.RemoveRoot(go);
             foreach (Transform t in all)
