@@ -60,7 +60,6 @@ public class CriAtomExAcb
 	public bool GetCueInfo(string cueName, out CriAtomEx.CueInfo info)
 	{
 		info = new CriAtomEx.CueInfo();
-		info.name = cueName;
 		return true;
 	}
 }
@@ -69,10 +68,7 @@ public static class CriAtomEx
 {
 	static string s_acfPath;
 
-	public struct CueInfo
-	{
-		public string name;
-	}
+	public struct CueInfo { }
 
 	public static void RegisterAcf(CriFsBinder binder, string acfPath)
 	{

@@ -44,7 +44,6 @@ namespace UnityEngine
         internal bool m_Done;
         internal Action m_OnDone;
         public bool isDone => m_Done;
-        public bool allowSceneActivation { get; set; } = true;
         internal void Finish()
         {
             if (m_Done) return;

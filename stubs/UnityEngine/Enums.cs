@@ -13,7 +13,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
-    public enum Space { World, Self }
     public enum PrimitiveType { Cube = 3, Plane, Quad }
     public enum UserAuthorization { WebCam = 1 }
 }

@@ -64,8 +64,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() => Hierarchy.Collect<T>(this, false, true, false).ToArray();
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) { var l = Hierarchy.Collect<T>(this, true, includeInactive, true); return l.Count > 0 ? l[0] : default; }
+        public T GetComponentInChildren<T>() { var l = Hierarchy.Collect<T>(this, true, false, true); return l.Count > 0 ? l[0] : default; }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Collect<T>(this, true, includeInactive, false).ToArray();
         public T GetComponentInParent<T>() => (T)(object)Hierarchy.InParent(this, typeof(T));

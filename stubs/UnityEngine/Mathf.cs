@@ -44,8 +44,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Rand = new System.Random(0);
-        public static void InitState(int seed) { s_Rand = new System.Random(seed); }
-        public static int seed { set => InitState(value); }
         public static float value => (float)s_Rand.NextDouble();
         public static float Range(float min, float max) => min + (float)s_Rand.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : s_Rand.Next(min, max);

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
 
     }
 }

@@ -51,7 +51,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value { get; set; }
         public static int NameToLayer(string layerName) => System.Array.IndexOf(s_Names, layerName);
     }
 }

@@ -79,8 +79,7 @@ namespace UnityEngine
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.m_Playing = true; p.m_PlayStart = Time.time; } }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_Playing = false; }
+        public void Stop() { foreach (ParticleSystem p in Systems(true)) p.m_Playing = false; }
     }
 
     public class Camera : Behaviour
@@ -94,7 +93,7 @@ namespace UnityEngine
             get
             {
                 s_All.RemoveAll(c => c.m_Destroyed);
-                foreach (Camera c in s_All) if (c.gameObject != null && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                foreach (Camera c in s_All) if (c.gameObject != null && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -103,7 +102,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float depth { get; set; }
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
@@ -148,7 +146,6 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
         public void SetColor(string n, Color v) { if (n == "_Color") color = v; else m_Props[n] = v; }
         public Color GetColor(string n) => n == "_Color" ? color : m_Props.TryGetValue(n, out object v) && v is Color c ? c : Color.clear;
-        public void SetTexture(string n, Texture v) { if (n == "_MainTex") mainTexture = v; else m_Props[n] = v; }
     }
 
     public class Shader : Object
@@ -178,8 +175,7 @@ namespace UnityEngine
         Color32[] m_Pixels;
         internal Texture2D() { }
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
         static Texture2D s_White;
         public static Texture2D whiteTexture => s_White ??= new Texture2D(4, 4) { name = "white" };
         Color32[] Pixels => m_Pixels ??= new Color32[Math.Max(0, m_Width * m_Height)];
@@ -207,8 +203,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
-        public static RenderTexture active { get; set; }
-        public bool Create() => true;
         public void Release() { }
     }
 

@@ -11,15 +11,14 @@ namespace UnityEngine.Networking
         bool m_Aborted;
 
         public UnityWebRequest(string url) { m_Url = url; }
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
 
         public DownloadHandler downloadHandler { get; set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone => m_Op != null && m_Op.isDone;
 
-        public AsyncOperation Send() => SendWebRequest();
-        public AsyncOperation SendWebRequest()
+        public AsyncOperation Send()
         {
             m_Op = new AsyncOperation();
             string path = WWW.LocalPath(m_Url);
@@ -50,15 +49,7 @@ namespace UnityEngine.Networking
         protected internal virtual bool ReceiveData(byte[] data, int dataLength) => true;
         protected internal virtual void CompleteContent() { }
         protected internal virtual void ReceiveContentLength(int contentLength) { }
-        public virtual byte[] data => null;
         public virtual void Dispose() { }
-    }
-
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-        MemoryStream m_Data = new MemoryStream();
-        protected internal override bool ReceiveData(byte[] d, int dataLength) { m_Data.Write(d, 0, dataLength); return true; }
-        public override byte[] data => m_Data.ToArray();
     }
 
     public class DownloadHandlerScript : DownloadHandler

@@ -206,7 +206,6 @@ namespace UnityEngine.StandIn
             while (s_Loads.Count > 0)
             {
                 LoadRequest r = s_Loads[0];
-                if (!r.Op.allowSceneActivation) return;   // held at progress 0.9, as Unity does
                 s_Loads.RemoveAt(0);
                 Load(r);
             }
