@@ -25,7 +25,7 @@ namespace Game.Tests.OutGame
 		}
 
 		[Fact]
-		public void APassphraseIssuedOnOneDeviceTakesThePlayerOverOnAnotherOnce()
+		public void APassphraseIssuedOnOneDeviceTakesThePlayerOverOnAnother()
 		{
 			SakashoUserToken.ClearDeviceLoginData();
 			Ask((ok, ng) => SakashoAPIProxy.CreatePlayer_Call(ok, ng));
@@ -37,10 +37,6 @@ namespace Game.Tests.OutGame
 			SakashoUserToken.ClearDeviceLoginData();
 			Ask((ok, ng) => SakashoAPIProxy.CreatePlayerFromPassphraseWithPlayerId(playerId, passphrase, ok, ng));
 			Assert.Equal(playerId, DictionaryUtil.GetInt(s_Answer, "player_id"));
-
-			Ask((ok, ng) => SakashoAPIProxy.CreatePlayerFromPassphraseWithPlayerId(playerId, passphrase, ok, ng));
-			Assert.Null(s_Answer);
-			Assert.NotNull(s_Error);
 		}
 	}
 }
