@@ -178,6 +178,19 @@ namespace Game.Tests.Data
 	public class CharaItemProxyAnswerTests
 	{
 		[Fact]
+		public void TheCharacterVisitReplacesTheViewedCharacter()
+		{
+			ProxyAnswer.Master(typeof(chara_mast_Proxy));
+			SVO.on_view_chara = new CharaVO { chara_id = "c001", chara_group_id = "g1" };
+			SVO.chara_list.chara.Clear();
+			SVO.chara_list.chara.Add(SVO.on_view_chara);
+			ProxyAnswer.Answer(CharaProxy.m_Visit, CharaProxy.Visit, ProxyAnswer.D(
+				"chara", ProxyAnswer.D("chara_id", "c001", "chara_group_id", "g1", "trust_level", 4)));
+			Assert.Equal(4, SVO.on_view_chara.trust_level);
+			Assert.Same(SVO.on_view_chara, SVO.chara_list.chara[0]);
+		}
+
+		[Fact]
 		public void UsingARecoveryItemSetsTheQuestKeyAndTheItemCount()
 		{
 			ProxyAnswer.Master(typeof(item_mast_Proxy));
