@@ -356,7 +356,7 @@ public class MemberProxy
 
 	/// <summary>
 	/// お気に入りのキャラ("favorite_chara"は枠の順のキャラ、空き枠はnull)。
-	/// a_GetClientMasterでなければIDだけ読み、残りはマスターの読み込み後に読む。
+	/// a_GetClientMasterでなければIDと姿だけ読み、残りはマスターの読み込み後に読む。
 	/// </summary>
 	private static FavoriteVO DeserializeFavorite(Dictionary<string, object> a_dictionary, bool a_GetClientMaster)
 	{
@@ -374,6 +374,7 @@ public class MemberProxy
 			vo.chara_array[i] = new CharaVO();
 			vo.chara_array[i].chara_id = DictionaryUtil.GetString(chara, "chara_id");
 			vo.chara_array[i].chara_group_id = DictionaryUtil.GetString(chara, "chara_group_id");
+			vo.chara_array[i].costume_id = DictionaryUtil.GetString(chara, "costume_id");
 		}
 		return vo;
 	}

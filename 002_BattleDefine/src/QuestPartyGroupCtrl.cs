@@ -67,7 +67,7 @@ public class QuestPartyGroupCtrl : BaseUI
 	}
 
 	/// <summary>
-	/// 連戦で使えなくなった装備を付けたキャラと出撃ボタンに印を出す
+	/// 連戦で使えなくなった装備を付けたキャラと出撃ボタンに印を出す(全てクリアした後は出さない)
 	/// </summary>
 	private void SetLockedAccessoryMark(PartyVO a_PartyVO)
 	{
@@ -75,7 +75,7 @@ public class QuestPartyGroupCtrl : BaseUI
 		bool isLocked = false;
 		for (int i = 0; i < charas.Length; i++)
 		{
-			bool locked = SVO.IsPlayingContinualBattle && SVO.continual_battle_room != null && charas[i] != null
+			bool locked = SVO.IsPlayingContinualBattle && !SVO.IsPlayingContinualBattleAllQuestClear && SVO.continual_battle_room != null && charas[i] != null
 				&& charas[i].slot.Exists(x => SVO.continual_battle_room.IsLockedAccessory(x.accessory_uqid));
 			m_PartyRoot.SetActiveFromExclamationMark(i, locked);
 			isLocked |= locked;
