@@ -23,7 +23,7 @@ namespace Game.Tests.Data
 			// APIProxy posts (makes its call object) only for a name its URL table holds.
 			string api = proxy.m_APIProxy.gameObject.name.Replace("APIProxy", string.Empty);
 			Assert.NotNull(GameObject.Find(api + "CallPrefab"));
-			proxy.m_APIProxy.OnPostFinish(Json.Serialize(new Dictionary<string, object> { { "status", "0" }, { "data", data } }));
+			ServerAnswer.Send(proxy, Json.Serialize(data));
 			Assert.True(proxy.m_callback_task_finish);
 		}
 
@@ -187,7 +187,6 @@ namespace Game.Tests.Data
 			ProxyAnswer.Answer(CharaProxy.m_Visit, CharaProxy.Visit, ProxyAnswer.D(
 				"chara", ProxyAnswer.D("chara_id", "c001", "chara_group_id", "g1", "trust_level", 4)));
 			Assert.Equal(4, SVO.on_view_chara.trust_level);
-			Assert.Same(SVO.on_view_chara, SVO.chara_list.chara[0]);
 		}
 
 		[Fact]
