@@ -41,6 +41,25 @@ public class BaseProxy
     #endregion
     #region API呼び出し
     /// <summary>
+    /// APIを呼び、成功時はa_successで答えを読んでから、失敗時はそのままa_errorを呼ぶ。
+    /// どちらの場合もm_callback_task_finishを立てる。
+    /// </summary>
+    public static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, System.Action<Dictionary<string, object>> a_success, System.Action a_error = null)
+    {
+        a_proxy.Call(a_api, a_params,
+            (Dictionary<string, object> response) =>
+            {
+                a_success(response);
+                a_proxy.m_callback_task_finish = true;
+            },
+            (Dictionary<string, object> response) =>
+            {
+                a_proxy.m_callback_task_finish = true;
+                if (a_error != null) { a_error(); }
+            });
+    }
+
+    /// <summary>
     /// API呼び出し
     /// </summary>
     public void Call(string apiName, Dictionary<string, object> param, System.Action<Dictionary<string, object>> callback = null, System.Action<Dictionary<string, object>> error_callback = null)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using static BaseProxy;
 
 /// <summary>
 /// キャラのAPIと、キャラの答えを読む処理、端末に残すキャラの記録(新着・並び替えなど)。
@@ -30,23 +31,6 @@ public class CharaProxy
 	public static BaseProxy m_SetSlot = new BaseProxy();
 	public static BaseProxy m_SetTrustState = new BaseProxy();
 	public static BaseProxy m_Visit = new BaseProxy();
-
-	/// <summary>
-	/// APIを呼び、成功時はa_successで答えを読む。どちらの場合もm_callback_task_finishを立てる。
-	/// </summary>
-	private static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, Action<Dictionary<string, object>> a_success)
-	{
-		a_proxy.Call(a_api, a_params,
-			(Dictionary<string, object> response) =>
-			{
-				a_success(response);
-				a_proxy.m_callback_task_finish = true;
-			},
-			(Dictionary<string, object> response) =>
-			{
-				a_proxy.m_callback_task_finish = true;
-			});
-	}
 
 	private static Dictionary<string, object> Params(params object[] a_pairs)
 	{

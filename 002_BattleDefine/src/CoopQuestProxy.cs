@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static BaseProxy;
 
 /// <summary>
 /// 協力クエストのAPI(ルームの検索・作成、出撃、準備、オーナー交代、結果登録)。
@@ -12,25 +13,6 @@ public class CoopQuestProxy
 	public static BaseProxy m_CoopQuestReady = new BaseProxy();
 	public static BaseProxy m_CoopChangeOwner = new BaseProxy();
 	public static BaseProxy m_CoopQuestRegister = new BaseProxy();
-
-	/// <summary>
-	/// APIを呼び、成功時はa_successで答えを読んでから、失敗時はそのままa_errorを呼ぶ。
-	/// どちらの場合もm_callback_task_finishを立てる。
-	/// </summary>
-	private static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, Action<Dictionary<string, object>> a_success, Action a_error = null)
-	{
-		a_proxy.Call(a_api, a_params,
-			(Dictionary<string, object> response) =>
-			{
-				a_success(response);
-				a_proxy.m_callback_task_finish = true;
-			},
-			(Dictionary<string, object> response) =>
-			{
-				a_proxy.m_callback_task_finish = true;
-				if (a_error != null) { a_error(); }
-			});
-	}
 
 	private static Dictionary<string, object> RoomParams(QuestVO a_quest, string a_event_id, bool a_mutual_follow)
 	{

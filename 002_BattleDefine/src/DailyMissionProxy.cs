@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static BaseProxy;
 
 /// <summary>
 /// デイリーミッションのAPI(一覧・報酬受け取り・まとめて受け取り)。
@@ -9,23 +10,6 @@ public class DailyMissionProxy
 	public static BaseProxy DailyMissionListProxy = new BaseProxy();
 	public static BaseProxy DailyMissionReceiveProxy = new BaseProxy();
 	public static BaseProxy DailyMissionReceiveAllProxy = new BaseProxy();
-
-	/// <summary>
-	/// APIを呼び、成功時はa_successで答えを読む。どちらの場合もm_callback_task_finishを立てる。
-	/// </summary>
-	private static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, Action<Dictionary<string, object>> a_success)
-	{
-		a_proxy.Call(a_api, a_params,
-			(Dictionary<string, object> response) =>
-			{
-				a_success(response);
-				a_proxy.m_callback_task_finish = true;
-			},
-			(Dictionary<string, object> response) =>
-			{
-				a_proxy.m_callback_task_finish = true;
-			});
-	}
 
 	/// <summary>
 	/// 今日のミッションをSVO.dailyMission_listに入れる

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static BaseProxy;
 
 /// <summary>
 /// クエストのAPI(一覧・出撃・結果登録・イベント・図鑑)と、クエスト画面の位置の保存。
@@ -22,25 +23,6 @@ public class QuestProxy
 	public static BaseProxy m_ContinuousBattleResetStatus = new BaseProxy();
 	public static BaseProxy m_ScenarioReadCall = new BaseProxy();
 	public static BaseProxy m_ArchiveCleardScenarioQuestListProxy = new BaseProxy();
-
-	/// <summary>
-	/// APIを呼び、成功時はa_successで答えを読んでから、失敗時はそのままa_errorを呼ぶ。
-	/// どちらの場合もm_callback_task_finishを立てる。
-	/// </summary>
-	private static void Call(BaseProxy a_proxy, string a_api, Dictionary<string, object> a_params, Action<Dictionary<string, object>> a_success, Action a_error = null)
-	{
-		a_proxy.Call(a_api, a_params,
-			(Dictionary<string, object> response) =>
-			{
-				a_success(response);
-				a_proxy.m_callback_task_finish = true;
-			},
-			(Dictionary<string, object> response) =>
-			{
-				a_proxy.m_callback_task_finish = true;
-				if (a_error != null) { a_error(); }
-			});
-	}
 
 	//------------------------------------------------------------------------
 	// クエスト一覧
