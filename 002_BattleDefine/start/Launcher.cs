@@ -32,7 +32,8 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren).
+        /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren);
+        /// a key "Type.field" names what the object that field points at carries (a prefab's root, a child image).
         /// </summary>
         static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
         {
@@ -44,6 +45,12 @@ namespace BattleDefineStart
             { "ChangeViewLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "TipLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "LogoCtrl", new[] { "UnityEngine.CanvasGroup" } },
+            { "MyPageBGCtrl", new[] { "UnityEngine.CanvasGroup" } },
+            { "MyPageTickerCtrl", new[] { "UnityEngine.CanvasGroup" } },
+            { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
+            { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
+            { "Pager.PointerPrefab", new[] { "Pointer" } },
+            { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
         };
 
         /// <summary>
@@ -57,11 +64,12 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Values the scene sets on its object's fields: field name and value.
+        /// Values the scene sets on its object's fields: field name and value (a list's values separated by commas).
         /// </summary>
         static readonly Dictionary<string, (string field, string value)> s_Values = new Dictionary<string, (string, string)>
         {
             { "SQ_Debug_EmoteCtrl", ("m_Mode", "START") },
+            { "UserInfoFavoritePageCtrl", ("m_FavoriteIndexList", "SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
         };
 
         /// <summary>
@@ -73,7 +81,8 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Object lists a scene object's own code indexes, filled as the scene fills them: field name and how many blank objects.
+        /// Object lists a scene object's own code indexes, filled as the scene fills them: field name (or "field.field" in a
+        /// serialized class it holds) and how many blank entries.
         /// </summary>
         static readonly Dictionary<string, (string field, int count)[]> s_Lists = new Dictionary<string, (string, int)[]>
         {
@@ -82,6 +91,10 @@ namespace BattleDefineStart
             { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
             { "NewCtrl", new[] { ("m_BackgroundSprites", 2) } },
+            { "MyPageBGCtrl", new[] { ("m_BackImage", 3) } },
+            { "UserInfoFavoriteContentCtrl", new[] { ("m_BgSpriteArray", 2), ("m_RarityFrameSpriteArray", 2), ("m_RarityIconSpriteArray", 2),
+                ("m_ContentIcon.m_PositionArray", 4), ("m_ContentIcon.m_ElementSpriteArray", 5), ("m_ContentIcon.m_CharaTypeSpriteArray", 6),
+                ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -122,8 +135,10 @@ namespace BattleDefineStart
                 Engine.RegisterScene(scene, () =>
                 {
                     new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+                    // The scene's UI objects sit under its canvas.
+                    GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
-                        Build(ctrl, null);
+                        Build(ctrl, canvas.transform);
                 });
             }
             SceneManager.LoadScene(firstScene, LoadSceneMode.Single);
@@ -141,32 +156,57 @@ namespace BattleDefineStart
             go.SetActive(false);
             Component script = go.AddComponent(type);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
-            {
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
-                    foreach (string part in parts)
-                        if (c.gameObject.GetComponent(GameType(part)) == null)
-                            c.gameObject.AddComponent(GameType(part));
+                    AddParts(c.gameObject, parts);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (var entry in s_Parts)
+                    if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
+                    {
+                        object target = Field(c, entry.Key.Substring(c.GetType().Name.Length + 1)).GetValue(c);
+                        AddParts(target as GameObject ?? ((Component)target).gameObject, entry.Value);
+                    }
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
                     foreach (var list in lists)
                         FillList(c, list.field, list.count);
-            }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
                 field.SetValue(script, go.GetComponent(field.FieldType));
             }
-            if (s_Values.TryGetValue(type.Name, out var value))
-            {
-                FieldInfo field = type.GetField(value.field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                field.SetValue(script, Enum.Parse(field.FieldType, value.value));
-            }
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && s_Values.TryGetValue(c.GetType().Name, out var value))
+                {
+                    FieldInfo field = Field(c, value.field);
+                    if (field.FieldType.IsEnum)
+                        field.SetValue(c, Enum.Parse(field.FieldType, value.value));
+                    else
+                    {
+                        IList list = (IList)Activator.CreateInstance(field.FieldType);
+                        foreach (string entry in value.value.Split(','))
+                            list.Add(Enum.Parse(field.FieldType.GetGenericArguments()[0], entry));
+                        field.SetValue(c, list);
+                    }
+                }
             go.SetActive(true);
         }
 
-        /// <summary>An array or list of blank entries: objects below the owner (or a component each carries), or blank sprites.</summary>
+        static void AddParts(GameObject go, string[] parts)
+        {
+            foreach (string part in parts)
+                if (go.GetComponent(GameType(part)) == null)
+                    go.AddComponent(GameType(part));
+        }
+
+        static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        /// <summary>An array or list of blank entries: objects below the owner (or a component each carries), blank sprites or zero values.</summary>
         static void FillList(Component owner, string name, int count)
         {
-            FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            object holder = owner;
+            for (int dot; (dot = name.IndexOf('.')) >= 0; name = name.Substring(dot + 1))
+                holder = Field(holder, name.Substring(0, dot)).GetValue(holder);
+            FieldInfo field = Field(holder, name);
             bool array = field.FieldType.IsArray;
             Type element = array ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
             IList list = array ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(field.FieldType);
@@ -176,13 +216,15 @@ namespace BattleDefineStart
                 if (array) list[i] = entry;
                 else list.Add(entry);
             }
-            field.SetValue(owner, list);
+            field.SetValue(holder, list);
         }
 
         static object Blank(Type type, GameObject parent, string name)
         {
             if (type == typeof(Sprite))
                 return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            if (type.IsValueType)
+                return Activator.CreateInstance(type);
             GameObject child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent.transform, false);
             return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
