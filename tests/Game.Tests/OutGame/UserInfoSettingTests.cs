@@ -13,14 +13,37 @@ namespace Game.Tests.OutGame
 	public class UserInfoSettingTests
 	{
 		[Fact]
-		public void TheUserInfoPageReadsTheRecordAnswerIntoItsRecordWindow()
+		public void TheUserInfoPageOpensAFriendsProfileAndReadsTheRecordAnswerIntoItsRecordWindow()
 		{
 			Start();
-			SVO.m_TargetUserId = SVO.user_data.user_id;
-			SQ_UserInfoPageCtrl page = new GameObject("SQ_UserInfoPageCtrl", typeof(RectTransform)).AddComponent<SQ_UserInfoPageCtrl>();
-			Engine.RunFrame();
-			// The record step, as the record button starts it (the profile itself needs the character masters).
-			page.ModeChange(SQ_UserInfoPageCtrl.MODE.RECORD_API_INIT);
+			// The masters a favourite character's card reads.
+			ServerAnswer.Master("chara_mast_VOs", """
+				[{"chara_id":"c00001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","hp_growth_id":"g","attack_growth_id":"g",
+				  "defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
+				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_mast_VOs", "[{\"accessory_id\":\"a00001\"}]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_special_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\"}]", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+			// The friend's public data, which the screen that opens the page fetches first.
+			MemberProxy.GetFriendData(7);
+			ServerAnswer.Send(MemberProxy.m_GetFriendData, "{\"user_id\":7,\"user_name\":\"Kiyo\",\"favorite_chara\":[{\"chara_id\":\"c00001\"}]}");
+			SVO.m_TargetUserId = 7;
+			SA.m_SQManager.LoadAsync(SQManager.SQ.USER_INFO);
+			RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
+			Engine.RunFrames(3);
+			// Past OPEN_INIT: the favourite cards are made, then the friend's profile is shown.
+			Assert.Equal("Kiyo", GameObject.Find("m_UserNameText").GetComponent<CustomInputField>().text);
+
+			// The record step, as the record button starts it.
+			SQ_UserInfoPageCtrl.Instance.ModeChange(SQ_UserInfoPageCtrl.MODE.RECORD_API_INIT);
 			Engine.RunFrame();
 			MemberProxy.m_Record.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":{\"play_days\":12,\"gift_cnt\":3}}");
 			Engine.RunFrame();
