@@ -95,14 +95,6 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 1回で送る文字数
-	/// </summary>
-	public void mfSetSendSpeed(int iSpeed)
-	{
-		m_SendSpeed = iSpeed;
-	}
-
-	/// <summary>
 	/// 文字送り (isSkip で全部出す). 全部出したら true
 	/// </summary>
 	public bool TextSending(bool isSkip)
