@@ -5,8 +5,8 @@ using UnityEngine;
 /// キャラクターのエモート（PSB）を表示・アニメーションさせるコントロール
 /// PSBはキャラ（衣装）ID + "psb" のファイル名でアセットバンドルから読み込む。
 /// 再生中の表情（メインタイムライン）と差分アニメーション（差分タイムライン）、
-/// 口パクなどの変数、色・位置・拡縮・外力を持つ。
-/// 読み込んだPSB・タイムライン・色・位置・拡縮・変数はエモートプレイヤーに渡す。
+/// 口パクなどの変数を持つ。
+/// 読み込んだPSB・タイムライン・色・位置・拡縮・外力・剣の表示・変数はエモートプレイヤーに渡す。
 /// </summary>
 public class EmoteCtrl : MonoBehaviour
 {
@@ -52,12 +52,7 @@ public class EmoteCtrl : MonoBehaviour
 	private float			m_TalkSpan				= 0f;		// 口パクの間隔
 	private float			m_TalkTime				= 0f;		// 口パクの経過時間
 
-	private Color			m_Color					= Color.white;
-	private Vector2			m_Position				= Vector2.zero;
-	private float			m_Scale					= 1.0f;
-	private Vector2			m_OuterForce			= Vector2.zero;
 	private bool			m_IsStepUpdate			= false;	// コマ送り更新
-	private bool			m_IsVisibleSword		= true;		// 剣の表示
 	#endregion
 
 	#region プロパティ
@@ -301,23 +296,11 @@ public class EmoteCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 表示中のキャラのタイムライン名の一覧（0:表情 1:差分）
+	/// 読み込んだPSBのタイムライン名の一覧（0:メイン 1:差分）
 	/// </summary>
 	public List<string> GetTimelineLabels(int a_Type)
 	{
-		List<string> labels = new List<string>();
-		foreach (chara_anime_mast_VO vo in chara_anime_mast_Proxy.Get_chara_anim_mast_VOs(m_CharaId))
-		{
-			string[] names = (a_Type == 0) ? new string[] { vo.face_name } : new string[] { vo.action_name1, vo.action_name2, vo.action_name3, vo.action_name4, vo.action_name5 };
-			foreach (string name in names)
-			{
-				if (!string.IsNullOrEmpty(name) && !labels.Contains(name))
-				{
-					labels.Add(name);
-				}
-			}
-		}
-		return labels;
+		return new List<string>((a_Type == 0) ? m_EmotePlayer.mainTimelineLabels : m_EmotePlayer.diffTimelineLabels);
 	}
 	#endregion
 
@@ -354,10 +337,10 @@ public class EmoteCtrl : MonoBehaviour
 	#endregion
 
 	#region 表示
-	public void SetColor(Color a_Color)				{ m_Color = a_Color; m_EmotePlayer.vertexColor = a_Color; }
-	public void SetPosition(Vector2 a_Position)		{ m_Position = a_Position; m_EmotePlayer.coord = a_Position; }
-	public void SetScale(float a_Scale)				{ m_Scale = a_Scale; m_EmotePlayer.scale = a_Scale; }
-	public void SetVisibleSword(bool a_IsVisible)	{ m_IsVisibleSword = a_IsVisible; }
+	public void SetColor(Color a_Color)				{ m_EmotePlayer.vertexColor = a_Color; }
+	public void SetPosition(Vector2 a_Position)		{ m_EmotePlayer.coord = a_Position; }
+	public void SetScale(float a_Scale)				{ m_EmotePlayer.scale = a_Scale; }
+	public void SetVisibleSword(bool a_IsVisible)	{ m_EmotePlayer.visibleSword = a_IsVisible; }
 
 	/// <summary>
 	/// コマ送り更新の設定
@@ -376,7 +359,7 @@ public class EmoteCtrl : MonoBehaviour
 	/// </summary>
 	public void SetOuterForce(Vector2 a_Force)
 	{
-		m_OuterForce = a_Force;
+		m_EmotePlayer.outerForce = a_Force;
 	}
 
 	/// <summary>
@@ -384,7 +367,7 @@ public class EmoteCtrl : MonoBehaviour
 	/// </summary>
 	public void SetOuterForceDirectly(Vector2 a_Force)
 	{
-		m_OuterForce = a_Force;
+		m_EmotePlayer.outerForce = a_Force;
 	}
 	#endregion
 

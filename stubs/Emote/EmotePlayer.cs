@@ -10,6 +10,9 @@ public class EmotePlayer : MonoBehaviour
     private readonly Dictionary<string, float> m_Variables = new Dictionary<string, float>();
     private Dictionary<string, object> m_Lengths = new Dictionary<string, object>();
 
+    public string[] mainTimelineLabels { get; private set; } = new string[0];
+    public string[] diffTimelineLabels { get; private set; } = new string[0];
+
     public Vector2 coord { get; set; }
     public float scale { get; set; } = 1f;
     public Color vertexColor { get; set; } = Color.white;
@@ -21,11 +24,21 @@ public class EmotePlayer : MonoBehaviour
     public float hairScale { get; set; } = 1f;
     public float partsScale { get; set; } = 1f;
     public float windPowMax { get; set; } = 1f;
+    public Vector2 outerForce { get; set; }
+    public bool visibleSword { get; set; } = true;
 
-    // the data's text names each timeline's length in seconds ({"label": seconds}); a timeline it does not name has none
+    // the data's text names its main and diff timelines with their lengths in seconds ({"main": {"label": seconds}, "diff": {...}});
+    // a timeline it does not name has no length
     public void LoadData(TextAsset data)
     {
-        m_Lengths = (data == null ? null : MiniJSON.Json.Deserialize(data.text) as Dictionary<string, object>) ?? new Dictionary<string, object>();
+        Dictionary<string, object> json = (data == null ? null : MiniJSON.Json.Deserialize(data.text) as Dictionary<string, object>) ?? new Dictionary<string, object>();
+        Dictionary<string, object> main = (json.TryGetValue("main", out object m) ? m as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
+        Dictionary<string, object> diff = (json.TryGetValue("diff", out object d) ? d as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
+        mainTimelineLabels = new List<string>(main.Keys).ToArray();
+        diffTimelineLabels = new List<string>(diff.Keys).ToArray();
+        m_Lengths = new Dictionary<string, object>(main);
+        foreach (KeyValuePair<string, object> timeline in diff)
+            m_Lengths[timeline.Key] = timeline.Value;
         m_Timelines.Clear();
         m_TimelineStarts.Clear();
     }

@@ -44,7 +44,7 @@ namespace Game.Tests.Adventure
 			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/character/c00001");
 			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image"));
 			File.WriteAllText(bundle + ".bytes", string.Empty);
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"wave\": 0.5, \"nod\": 0.5}");
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"diff\": {\"wave\": 0.5, \"nod\": 0.5}}");
 			string savedData = Engine.DataPath;
 			Engine.DataPath = data;
 			if (SA.m_AssetBundleManager == null)
