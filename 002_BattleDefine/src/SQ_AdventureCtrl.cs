@@ -45,7 +45,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 
 	[SerializeField]
 	private Canvas m_Canvas;
-	[SerializeField]
+	// 読み込んだ画面 (m_Canvas の下に置く)
 	private AdventureUI m_AdventureUI;
 
 	[SerializeField]
@@ -88,12 +88,15 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private Vector2 m_ShakeBasePosition;
 	private int m_ShakeFrame;
 
+	// 揺らしているエモート
+	private ScriptCommandEmoteAction m_EmoteShakeAction;
+	private int m_EmoteShakeFrame;
+
 	// 次のメッセージのバックログに付けるボイス
 	private string m_VoiceSourceName;
 	private string m_VoiceKey;
 
 	private bool m_tIsGoToNext;
-	private bool m_tIsOverlay;
 
 	private BaseDebug m_BaseDebug = new BaseDebug();
 
@@ -123,12 +126,16 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		{
 			mfUpdateShake();
 		}
+		if (m_EmoteShakeAction != null)
+		{
+			mfUpdateEmoteShake();
+		}
 	}
 
 	//===============呼び出し側から==============
 
 	/// <summary>
-	/// スクリプトの読み込みを開始する.
+	/// 画面とスクリプトの読み込みを開始する (両方読み込んだら READY).
 	/// </summary>
 	/// <param name="tIsCinemaCloseStart">シネマの帯を閉じた状態で始めるか</param>
 	/// <param name="tIsNotGoToNext">終了時にシーンを閉じない (呼び出し側が閉じる)</param>
@@ -136,17 +143,24 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	public void Run(bool tIsCinemaCloseStart, bool tIsNotGoToNext, bool tIsOverlay = false)
 	{
 		m_tIsGoToNext = !tIsNotGoToNext;
-		m_tIsOverlay = tIsOverlay;
-		m_AdventureUI.mfMessWindowAllReset();
-		m_AdventureUI.mfSetCinemaClose(tIsCinemaCloseStart);
-		m_AdventureUI.mfSetBgVisible(!tIsOverlay);
 		m_Mode = MODE.LOAD_WAIT;
+
+		ResourceUtil.LoadAdventurePrefab("AdventureUI", (string sName, GameObject prefab) =>
+		{
+			GameObject obj = Instantiate(prefab);
+			obj.transform.SetParent(m_Canvas.transform, false);
+			m_AdventureUI = obj.GetComponent<AdventureUI>();
+			m_AdventureUI.mfMessWindowAllReset();
+			m_AdventureUI.mfSetCinemaClose(tIsCinemaCloseStart);
+			m_AdventureUI.mfSetBgVisible(!tIsOverlay);
+			mfSetReadyIfLoaded();
+		});
 
 		// 解析済みならそのまま使う
 		if (SVO._AdventureScriptParsed != null)
 		{
 			m_ParsedScript = (clsParsedScript)SVO._AdventureScriptParsed;
-			m_Mode = MODE.READY;
+			mfSetReadyIfLoaded();
 			return;
 		}
 
@@ -162,8 +176,16 @@ public class SQ_AdventureCtrl : MonoBehaviour
 				m_ParsedScript = mfParseScript(textAsset.text);
 			}
 			SVO._AdventureScriptParsed = m_ParsedScript;
-			m_Mode = MODE.READY;
+			mfSetReadyIfLoaded();
 		});
+	}
+
+	private void mfSetReadyIfLoaded()
+	{
+		if (m_AdventureUI != null && m_ParsedScript != null)
+		{
+			m_Mode = MODE.READY;
+		}
 	}
 
 	public bool IsLoadFinish()
@@ -415,14 +437,13 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		AdventureMessageCtrl window = m_AdventureUI.m_MessageCtrl;
 		window.mfClearMessageAll();
 		window.mfSetTalkName(sTalkName, eIdt, eTalker == ScriptCommandConst.Talker.player);
+		window.mfSetWindowAside(ScriptCommandConst.WindowPosition.center, eSize, eIdt);
 		if (eTalker == ScriptCommandConst.Talker.player)
 		{
-			window.mfSetWindowAside(ScriptCommandConst.WindowPosition.player, eSize, eIdt);
 			window.mfSetWindowEnable((int)AdventureMessageCtrl.eMwinType.eType02, eSize, eIdt, AdventureMessWindowSize.eMwinPos.ePosP);
 		}
 		else
 		{
-			window.mfSetWindowAside(ScriptCommandConst.WindowPosition.center, eSize, eIdt);
 			window.mfSetWindowEnable((int)AdventureMessageCtrl.eMwinType.eType01, eSize, eIdt, eTalker == ScriptCommandConst.Talker.monologue ? AdventureMessWindowSize.eMwinPos.ePosT : AdventureMessWindowSize.eMwinPos.ePosC);
 		}
 
@@ -738,6 +759,14 @@ public class SQ_AdventureCtrl : MonoBehaviour
 					m_TalkEmoteCtrl = null;
 				}
 				break;
+			case ScriptCommandConst.EmoteType.EMOTE_SHAKE:
+				if (m_EmoteShakeAction != null)
+				{
+					mfGetEmote(m_EmoteShakeAction._eArg_Position).SetOuterForce(Vector2.zero);
+				}
+				m_EmoteShakeAction = emoteAction;
+				m_EmoteShakeFrame = 0;
+				break;
 		}
 		if (emoteAction.IsWaitCommand())
 		{
@@ -840,6 +869,23 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		}
 		int iSwing = (int)(m_ShakeFrame * Time.deltaTime / m_ShakeAction._iArg_ShakeCycle) % 2 == 0 ? 1 : -1;
 		chara.anchoredPosition = m_ShakeBasePosition + new Vector2(iSwing * m_ShakeAction._iArg_Shake, 0);
+	}
+
+	/// <summary>
+	/// エモートに cycle 秒ごとに左右の外力を掛け、time フレームで外力を無くす.
+	/// </summary>
+	private void mfUpdateEmoteShake()
+	{
+		EmoteCtrl emote = mfGetEmote(m_EmoteShakeAction._eArg_Position);
+		m_EmoteShakeFrame++;
+		if (m_EmoteShakeFrame >= m_EmoteShakeAction._iArg_ShakeTime)
+		{
+			emote.SetOuterForce(Vector2.zero);
+			m_EmoteShakeAction = null;
+			return;
+		}
+		int iSwing = (int)(m_EmoteShakeFrame * Time.deltaTime / m_EmoteShakeAction._iArg_ShakeCycle) % 2 == 0 ? 1 : -1;
+		emote.SetOuterForce(new Vector2(iSwing, 0));
 	}
 
 	/// <summary>

@@ -75,6 +75,7 @@ public static class ScriptCommandConst
         EMOTE_SHOW_WAIT,
         EMOTE_CLEAR,
         EMOTE_CLEAR_WAIT,
+        EMOTE_SHAKE,		// pos の位置のエモートを time フレームの間、cycle 秒ごとに左右に揺らす (外力)
     }
 
     /// <summary> サウンド </summary>

@@ -46,11 +46,39 @@ public class TextAlphaSendCtrl : MonoBehaviour
 	private bool						m_IsSending		= false;
 	private StringBuilder				m_StringBuilder	= new StringBuilder();
 
+	// Textに付いている縁取り・グラデーションと、その元の色（色指定の縁取り色・グラデーション色を付ける）
+	private UiOutline2D					m_Outline		= null;
+	private UiGradation2D				m_Gradation		= null;
+	private Color32						m_OutlineColor;
+	private Color32[]					m_GradationColors;
+
 	/// <summary>
 	/// 初期化（文字と色指定を消す）
 	/// </summary>
 	public void Initialize()
 	{
+		if ( m_Text == null )
+		{
+			m_Outline	= GetComponent<UiOutline2D>();
+			m_Gradation	= GetComponent<UiGradation2D>();
+			if ( m_Outline != null )
+			{
+				m_OutlineColor = m_Outline.Color;
+			}
+			if ( m_Gradation != null )
+			{
+				m_GradationColors = new Color32[] { m_Gradation.ColorLeft, m_Gradation.ColorRight };
+			}
+		}
+		if ( m_Outline != null )
+		{
+			m_Outline.Color = m_OutlineColor;
+		}
+		if ( m_Gradation != null )
+		{
+			m_Gradation.ColorLeft	= m_GradationColors[0];
+			m_Gradation.ColorRight	= m_GradationColors[1];
+		}
 		m_Text		= GetComponent<Text>();
 		m_Message	= string.Empty;
 		m_Colors.Clear();
@@ -60,11 +88,25 @@ public class TextAlphaSendCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 文字範囲の色指定を追加
+	/// 文字範囲の色指定を追加（縁取り色・グラデーション色はTextの縁取り・グラデーションに付ける）
 	/// </summary>
 	public void SetColor( TextColorParameter a_Color )
 	{
 		m_Colors.Add( a_Color );
+		Color color;
+		if ( m_Outline != null && ColorUtility.TryParseHtmlString( a_Color.OutLineColor, out color ) )
+		{
+			m_Outline.Color = color;
+		}
+		if ( m_Gradation != null && ColorUtility.TryParseHtmlString( a_Color.GradationColor, out color ) )
+		{
+			Color baseColor;
+			if ( ColorUtility.TryParseHtmlString( a_Color.BaseColor, out baseColor ) )
+			{
+				m_Gradation.ColorLeft = baseColor;
+			}
+			m_Gradation.ColorRight = color;
+		}
 	}
 
 	/// <summary>

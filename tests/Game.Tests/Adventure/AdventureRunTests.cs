@@ -22,6 +22,7 @@ namespace Game.Tests.Adventure
 				"LABEL label=B\n" +
 				"RETURN_VALUE return_value=2\n" +
 				"END\n");
+			GiveAdventureUI();
 			SQ_AdventureCtrl adventure = new GameObject("SQ_AdventureCtrl", typeof(RectTransform)).AddComponent<SQ_AdventureCtrl>();
 
 			adventure.Run(false, true);
@@ -39,6 +40,7 @@ namespace Game.Tests.Adventure
 		[Fact]
 		public void AStoryLoadsAnEmoteWaitsForItsMotionShowsAColouredMessageInTheBackLogAndSelects()
 		{
+			GiveAdventureUI();
 			// The character's motion data: its "wave" and "nod" timelines last half a second.
 			string data = Path.Combine(Path.GetTempPath(), "adventure-test-" + Guid.NewGuid().ToString("N"));
 			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/character/c00001");
@@ -57,37 +59,21 @@ namespace Game.Tests.Adventure
 			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
 				"EMOTE_LOAD_WAIT chara=c00001 pos=left\n" +
 				"EMOTE_SHOW_WAIT chara=c00001 pos=left label=wave\n" +
+				"EMOTE_SHAKE chara=c00001 pos=left time=20 cycle=0.05\n" +
 				"EMOTE_SHOW chara=c00001 pos=left label=nod switch=1\n" +
-				"MESSAGE name=Kiyo text=\"ab[switch1][COLOR:BASE_red]c[/COLOR]d\"\n" +
+				"MESSAGE name=Kiyo text=\"ab[switch1][COLOR:BASE_red:OUTLINE_black:GRAD_yellow]c[/COLOR]d\"\n" +
+				"MESSAGE talker=player text=\"twenty-one characters\"\n" +
 				"SELECT\n" +
 				"CASE opt=1 label=YES text=\"yes\"\n" +
 				"CASE opt=2 label=NO text=\"no\"\n" +
 				"LABEL label=NO\nEND\nLABEL label=YES\nEND\n");
 			GameObject root = new GameObject("SQ_AdventureCtrl", typeof(RectTransform), typeof(Canvas));
 			SQ_AdventureCtrl adventure = root.AddComponent<SQ_AdventureCtrl>();
-			AdventureUI ui = root.GetComponentInChildren<AdventureUI>();
-			// What the adventure prefab holds: emote and effect bases, message lines, the parts of an emote, a back log line and a choice.
-			ui.m_CharEmoteBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
-			ui.m_CharEffectBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
-			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<Animator>();
-			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<EmoteRenderImageCtrl>();
-			AdventureMessageCtrl window = ui.m_MessageCtrl;
-			for (int i = 0; i < 3; i++)
-			{
-				window._textMessLinesNorm.Add(Child(window.gameObject).AddComponent<TextAlphaSendCtrl>().GetComponent<Text>());
-				window._objMessLinesNorm.Add(window._textMessLinesNorm[i].gameObject);
-				window._textMessLinesRuby.Add(Child(window.gameObject).AddComponent<Text>());
-				window._objMessLinesRuby.Add(window._textMessLinesRuby[i].gameObject);
-			}
-			window._objNameWindows.AddRange(new[] { Child(window.gameObject), Child(window.gameObject) });
-			AdventureBackLogNode logNode = ui.m_obj_BackLogNode.AddComponent<AdventureBackLogNode>();
-			foreach (string field in new[] { "m_MessageTexts", "m_RubyTexts" })
-				typeof(AdventureBackLogNode).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
-					.SetValue(logNode, Enumerable.Range(0, 3).Select(i => Child(ui.m_obj_BackLogNode).AddComponent<Text>()).ToArray());
-			ui.m_AdvSelectCtrl.transform.Find("m_obj_SelectCaseNode").gameObject.AddComponent<AdventureSelectNode>();
 
 			adventure.Run(false, true);
 			adventure.StartAdv(false);
+			AdventureUI ui = root.GetComponentInChildren<AdventureUI>();
+			AdventureMessageCtrl window = ui.m_MessageCtrl;
 			EmotePlayer player = null;
 			for (int i = 0; i < 30 && (player == null || !player.IsTimelinePlaying("wave")); i++)
 			{
@@ -97,6 +83,10 @@ namespace Game.Tests.Adventure
 			// The motion plays for the length its data gives, and the message waits for it.
 			Assert.True(player.IsTimelinePlaying("wave"));
 			Assert.Equal(string.Empty, window._textMessLinesNorm[0].text);
+			// The shake pushes the emote to and fro for its 20 frames.
+			for (int i = 0; i < 30 && player.outerForce == Vector2.zero; i++)
+				Engine.RunFrame();
+			Assert.NotEqual(Vector2.zero, player.outerForce);
 			// The emote with switch=1 plays once the message has sent the two characters before [switch1].
 			for (int i = 0; i < 60 && !player.IsTimelinePlaying("nod"); i++)
 				Engine.RunFrame();
@@ -105,10 +95,20 @@ namespace Game.Tests.Adventure
 			Engine.RunFrames(40);
 			Assert.False(player.IsTimelinePlaying("wave"));
 			Assert.Equal("Kiyo", window._textNameWindow.text);
+			Assert.Equal(Vector2.zero, player.outerForce);
 			Assert.Equal("ab<color=red>c</color>d", window._textMessLinesNorm[0].text);
+			Assert.Equal(Color.black, (Color)window._textMessLinesNorm[0].GetComponent<UiOutline2D>().Color);
+			Assert.Equal(Color.yellow, (Color)window._textMessLinesNorm[0].GetComponent<UiGradation2D>().ColorRight);
 			Assert.Contains("abcd", ui.m_objBackLogBase.GetComponentInChildren<AdventureBackLogNode>().GetComponentsInChildren<Text>().Select(t => t.text));
 
-			root.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_BtnCtrlNext").OnPointerClick(null);
+			// The player's line of more than 20 characters takes the wider window.
+			ButtonCtrl next = root.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_BtnCtrlNext");
+			next.OnPointerClick(null);
+			Engine.RunFrame();
+			Assert.Equal(AdventureMessWindowSize._SIZE_WINDOW[1], window._rectWinAndMess.sizeDelta);
+			next.OnPointerClick(null);
+			Engine.RunFrame();
+			next.OnPointerClick(null);
 			Engine.RunFrame();
 			AdventureSelectNode[] choices = ui.m_AdvSelectCtrl.GetComponentsInChildren<AdventureSelectNode>().Where(n => n.name != "m_obj_SelectCaseNode").ToArray();
 			Assert.Equal(new[] { "yes", "no" }, choices.Select(c => c._txtName.text));
@@ -123,6 +123,53 @@ namespace Game.Tests.Adventure
 			Engine.DataPath = savedData;
 			UnityEngine.Object.Destroy(root);
 			Directory.Delete(data, true);
+		}
+
+		/// <summary>
+		/// The adventure screen as SQ_DataLoad leaves it: resident_resource_mast names it (type 3) and ResidentResourceManager
+		/// loads it from the Adventure bundle into its cache. The prefab, loaded once a run, holds the emote and effect bases,
+		/// message lines (with outline and gradation), the parts of an emote, a back log line and a choice.
+		/// </summary>
+		private static void GiveAdventureUI()
+		{
+			if (SA.m_ResidentResourceManager != null && SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI") != null)
+				return;
+			string savedData = Engine.DataPath;
+			Engine.DataPath = ServerAnswer.DataPath;
+			string bundle = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/scene_ui/adventure");
+			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab"));
+			File.WriteAllText(bundle + ".bytes", string.Empty);
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab"), "{\"components\": [\"UnityEngine.RectTransform\", \"AdventureUI\"]}");
+			ServerAnswer.Master("resident_resource_mast_VOs", "[{\"type\": 3, \"key\": \"AdventureUI\", \"level\": 0}]",
+				resident_resource_mast_Proxy.mfLoadAsync, resident_resource_mast_Proxy.mfIsLoadFinish);
+			if (SA.m_ResidentResourceManager == null)
+				new GameObject("ResidentResourceManager").AddComponent<ResidentResourceManager>();
+			SA.m_ResidentResourceManager.StartCoroutine(SA.m_ResidentResourceManager.LoadAll());
+			for (int i = 0; i < 10 && SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI") == null; i++)
+				Engine.RunFrame();
+			Engine.DataPath = savedData;
+
+			AdventureUI ui = SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI").GetComponent<AdventureUI>();
+			ui.m_CharEmoteBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
+			ui.m_CharEffectBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
+			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<Animator>();
+			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<EmoteRenderImageCtrl>();
+			AdventureMessageCtrl window = ui.m_MessageCtrl;
+			for (int i = 0; i < 3; i++)
+			{
+				window._textMessLinesNorm.Add(Child(window.gameObject).AddComponent<TextAlphaSendCtrl>().GetComponent<Text>());
+				window._textMessLinesNorm[i].gameObject.AddComponent<UiOutline2D>();
+				window._textMessLinesNorm[i].gameObject.AddComponent<UiGradation2D>();
+				window._objMessLinesNorm.Add(window._textMessLinesNorm[i].gameObject);
+				window._textMessLinesRuby.Add(Child(window.gameObject).AddComponent<Text>());
+				window._objMessLinesRuby.Add(window._textMessLinesRuby[i].gameObject);
+			}
+			window._objNameWindows.AddRange(new[] { Child(window.gameObject), Child(window.gameObject) });
+			AdventureBackLogNode logNode = ui.m_obj_BackLogNode.AddComponent<AdventureBackLogNode>();
+			foreach (string field in new[] { "m_MessageTexts", "m_RubyTexts" })
+				typeof(AdventureBackLogNode).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
+					.SetValue(logNode, Enumerable.Range(0, 3).Select(i => Child(ui.m_obj_BackLogNode).AddComponent<Text>()).ToArray());
+			ui.m_AdvSelectCtrl.transform.Find("m_obj_SelectCaseNode").gameObject.AddComponent<AdventureSelectNode>();
 		}
 
 		private static GameObject Child(GameObject parent)
