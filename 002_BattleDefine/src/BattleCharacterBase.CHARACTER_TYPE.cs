@@ -7,7 +7,6 @@ public partial class BattleCharacterBase
 	{
 		UNKNOWN = 0,
 		PLAYER,				// 操作キャラ
-		PARTY,				// パーティーの控え
 		NPC,				// NPC
 		SHADOW_AVATER,		// 分身
 		ENEMY,				// 敵
@@ -24,5 +23,7 @@ public partial class BattleCharacterBase
 		/// <summary> 操作キャラの別名 (ボイス・追加 UI の判定で使う) </summary>
 		HUNTER = PLAYER,
 		NORMAL = PLAYER,
+		/// <summary> パーティー (操作キャラとして作られ、リザルトの集計で数える) </summary>
+		PARTY = PLAYER,
 	}
 }
