@@ -365,6 +365,7 @@ public class QuestProxy
 		parameters.Add("party_rest_hp", battle.m_PartyRestHP);
 		parameters.Add("party_max_hp", battle.m_PartyMaxHP);
 		parameters.Add("party_use_cnt", battle.m_PartyUseCount);
+		parameters.Add("party_chara_form", battle.m_PartyCharaForm);
 		List<string> dropTokens = new List<string>();
 		foreach (DropVO drop in battle.m_Drop) { dropTokens.Add(drop.drop_token); }
 		parameters.Add("drop_token", dropTokens);
