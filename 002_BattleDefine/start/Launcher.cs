@@ -29,10 +29,12 @@ namespace BattleDefineStart
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
             "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "HadoopLogManager",
             "ShakePhysicsCtrl", "InputEffectCtrl", "GoogleLoginFlag", "ThreadManager", "WebViewCtrl",
+            "MiniCharaManagerCtrl",
         };
 
         /// <summary>
-        /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren).
+        /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren);
+        /// "Class.field" names the object a field of that class points at.
         /// </summary>
         static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
         {
@@ -44,6 +46,7 @@ namespace BattleDefineStart
             { "ChangeViewLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "TipLoadingCtrl", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
             { "LogoCtrl", new[] { "UnityEngine.CanvasGroup" } },
+            { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
         };
 
         /// <summary>
@@ -70,6 +73,14 @@ namespace BattleDefineStart
         static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
         {
             { "SQ_UserInfo", "SQ_UserInfoPageCtrl" },
+        };
+
+        /// <summary>
+        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance.
+        /// </summary>
+        static readonly Dictionary<string, string[]> s_SceneObjects = new Dictionary<string, string[]>
+        {
+            { "SQ_GachaRendition", new[] { "GachaRenditionResultCtrl" } },
         };
 
         /// <summary>
@@ -124,6 +135,9 @@ namespace BattleDefineStart
                     new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
                         Build(ctrl, null);
+                    if (s_SceneObjects.TryGetValue(scene, out string[] others))
+                        foreach (string other in others)
+                            Build(GameType(other), null);
                 });
             }
             SceneManager.LoadScene(firstScene, LoadSceneMode.Single);
@@ -150,6 +164,10 @@ namespace BattleDefineStart
                     foreach (var list in lists)
                         FillList(c, list.field, list.count);
             }
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (s_Parts.TryGetValue(type.Name + "." + field.Name, out string[] parts) && field.GetValue(script) is GameObject target)
+                    foreach (string part in parts)
+                        target.AddComponent(GameType(part));
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
