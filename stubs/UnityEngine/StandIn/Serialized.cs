@@ -94,6 +94,10 @@ namespace UnityEngine.StandIn
         static Object Placeholder(Type type, string name, Component host)
         {
             if (type.IsAbstract || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
+            // a reference back to a game component carried by an object above (a scene object's controller) points at it
+            if (typeof(Component).IsAssignableFrom(type) && type.Assembly != s_Own)
+                for (Transform up = host.transform.m_Parent; up != null; up = up.m_Parent)
+                    if (up.gameObject.GetComponent(type) is Component above) return above;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 bool rect = host.transform is RectTransform || type == typeof(RectTransform);
