@@ -29,6 +29,7 @@ namespace BattleDefineStart
             "ResidentResourceManager", "SoundManagerCtrl", "Adx2Manager", "Adx2Installer", "PhotonNetworkCtrl",
             "cItemIconPoolManager", "FontManager", "AndroidBackKeyCtrl", "HadoopLogManager",
             "ShakePhysicsCtrl", "InputEffectCtrl", "GoogleLoginFlag", "ThreadManager", "WebViewCtrl",
+            "MiniCharaManagerCtrl",
         };
 
         /// <summary>
@@ -51,6 +52,7 @@ namespace BattleDefineStart
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
+            { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
         };
 
         /// <summary>
@@ -78,6 +80,14 @@ namespace BattleDefineStart
         static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
         {
             { "SQ_UserInfo", "SQ_UserInfoPageCtrl" },
+        };
+
+        /// <summary>
+        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance.
+        /// </summary>
+        static readonly Dictionary<string, string[]> s_SceneObjects = new Dictionary<string, string[]>
+        {
+            { "SQ_GachaRendition", new[] { "GachaRenditionResultCtrl" } },
         };
 
         /// <summary>
@@ -139,6 +149,9 @@ namespace BattleDefineStart
                     GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
                     if (ctrl != null && typeof(Component).IsAssignableFrom(ctrl))
                         Build(ctrl, canvas.transform);
+                    if (s_SceneObjects.TryGetValue(scene, out string[] others))
+                        foreach (string other in others)
+                            Build(GameType(other), canvas.transform);
                 });
             }
             SceneManager.LoadScene(firstScene, LoadSceneMode.Single);
