@@ -282,10 +282,27 @@ public class MemberProxy
 		Call(m_Record, "Record", parameters, (response) =>
 		{
 			MemberRecordVO vo = new MemberRecordVO();
-			foreach (System.Reflection.PropertyInfo property in typeof(MemberRecordVO).GetProperties())
-			{
-				property.SetValue(vo, DictionaryUtil.GetInt(response, property.Name));
-			}
+			vo.play_days = DictionaryUtil.GetInt(response, "play_days");
+			vo.max_continuous_login_days = DictionaryUtil.GetInt(response, "max_continuous_login_days");
+			vo.battle_clear_cnt_normal = DictionaryUtil.GetInt(response, "battle_clear_cnt_normal");
+			vo.battle_clear_cnt_event = DictionaryUtil.GetInt(response, "battle_clear_cnt_event");
+			vo.coop_owner_cnt = DictionaryUtil.GetInt(response, "coop_owner_cnt");
+			vo.coop_play_cnt = DictionaryUtil.GetInt(response, "coop_play_cnt");
+			vo.battle_help_cnt = DictionaryUtil.GetInt(response, "battle_help_cnt");
+			vo.request_clear_cnt = DictionaryUtil.GetInt(response, "request_clear_cnt");
+			vo.chara_total_level = DictionaryUtil.GetInt(response, "chara_total_level");
+			vo.chara_total_trust_level = DictionaryUtil.GetInt(response, "chara_total_trust_level");
+			vo.gift_cnt = DictionaryUtil.GetInt(response, "gift_cnt");
+			vo.gift_return_cnt = DictionaryUtil.GetInt(response, "gift_return_cnt");
+			vo.burnish_cnt = DictionaryUtil.GetInt(response, "burnish_cnt");
+			vo.skill_powerup_cnt = DictionaryUtil.GetInt(response, "skill_powerup_cnt");
+			vo.skill_limitover_cnt = DictionaryUtil.GetInt(response, "skill_limitover_cnt");
+			vo.equip_powerup_cnt = DictionaryUtil.GetInt(response, "equip_powerup_cnt");
+			vo.equip_limitover_cnt = DictionaryUtil.GetInt(response, "equip_limitover_cnt");
+			vo.chara_cnt = DictionaryUtil.GetInt(response, "chara_cnt");
+			vo.skill_total_num = DictionaryUtil.GetInt(response, "skill_total_num");
+			vo.equip_total_num = DictionaryUtil.GetInt(response, "equip_total_num");
+			vo.chara_story_open_cnt = DictionaryUtil.GetInt(response, "chara_story_open_cnt");
 			a_success(vo);
 		});
 	}
