@@ -111,7 +111,9 @@ public class QuestProxy
 				vo.last_login_dt = DictionaryUtil.GetLong(helper, "last_login_dt");
 				vo.rank = DictionaryUtil.GetInt(helper, "rank");
 				vo.award_id = DictionaryUtil.GetString(helper, "award_id");
-				vo.favorite = new FavoriteVO(CharaProxy.ListDeserialize_chara(DictionaryUtil.GetDictionary(helper, "favorite_chara"), true));
+				Dictionary<string, object> favorite = DictionaryUtil.GetDictionary(helper, "favorite_chara");
+				vo.favorite = new FavoriteVO(CharaProxy.ListDeserialize_chara(favorite, true));
+				vo.favorite.chara_array[0].total_power = DictionaryUtil.GetInt(favorite, "total_power");
 				SVO.helper_list.Add(vo);
 			}
 			if (a_callback != null) { a_callback(); }
