@@ -181,15 +181,15 @@ public class ItemBoxProxy
 	}
 
 	/// <summary>
-	/// 初めて手に入れたものか(キャラは答えのgot_method、装備とアイテムは今持っていないか)
+	/// 初めて手に入れたものか(キャラは答えのgot_method、装備とアイテムは入手済み報酬のリストに無いか)
 	/// </summary>
 	private static bool IsFirstGot(RewardBase a_reward)
 	{
 		switch (a_reward.m_RewardType)
 		{
 			case RewardType.CHARA:		return ((CharaRewardVO)a_reward).isNew;
-			case RewardType.ACCESSORY:	return !SVO.accessory_list.accessory.Exists(x => x.accessory_id == a_reward.m_RewardId);
-			case RewardType.ITEM:		return !IsSameItemIdInList(a_reward.m_RewardId);
+			case RewardType.ACCESSORY:
+			case RewardType.ITEM:		return !LocalDataManager.IsGotUserReward(a_reward.m_RewardId);
 			default:					return false;
 		}
 	}

@@ -13,13 +13,21 @@ public static class LocalDataManager
 	/// </summary>
 	public static void SaveGotUserRewardList(string a_RewardId)
 	{
-		string saved = PlayerPrefs.GetString(OutGameConst.key_GotRewardListDatas, string.Empty);
-		string[] ids = saved.Split(SEPARATOR);
-		if (System.Array.IndexOf(ids, a_RewardId) >= 0)
+		if (IsGotUserReward(a_RewardId))
 		{
 			return;
 		}
+		string saved = PlayerPrefs.GetString(OutGameConst.key_GotRewardListDatas, string.Empty);
 		PlayerPrefs.SetString(OutGameConst.key_GotRewardListDatas, string.IsNullOrEmpty(saved) ? a_RewardId : saved + SEPARATOR + a_RewardId);
 		PlayerPrefs.Save();
+	}
+
+	/// <summary>
+	/// 入手済み報酬のリストに報酬IDがあるか
+	/// </summary>
+	public static bool IsGotUserReward(string a_RewardId)
+	{
+		string saved = PlayerPrefs.GetString(OutGameConst.key_GotRewardListDatas, string.Empty);
+		return System.Array.IndexOf(saved.Split(SEPARATOR), a_RewardId) >= 0;
 	}
 }
