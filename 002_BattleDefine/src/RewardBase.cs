@@ -42,7 +42,7 @@ public class RewardBase
 	}
 
 	/// <summary>
-	/// マスターにある表示名. キャラ・装備・称号はそれぞれのマスター、他はアイテムマスター.
+	/// マスターにある表示名. キャラ・装備・称号はそれぞれのマスター、通貨はテキストマスター、他はアイテムマスター.
 	/// </summary>
 	private static string GetTitle(RewardType a_RewardType, string a_RewardId)
 	{
@@ -57,6 +57,12 @@ public class RewardBase
 			case RewardType.AWARD:
 				award_mast_VO award = award_mast_proxy.Get_award_mast_VO_From_Id(a_RewardId);
 				return award == null ? null : award.award_name;
+			case RewardType.GOLD_COIN:
+				return text_mast_Proxy.Get_string("CURRENCY_GOLD_NAME");
+			case RewardType.SILVER_COIN:
+				return text_mast_Proxy.Get_string("CURRENCY_SILVER_NAME");
+			case RewardType.COPPER_COIN:
+				return text_mast_Proxy.Get_string("CURRENCY_COPPER_NAME");
 			default:
 				return item_mast_Proxy.GetItemNameFromID(a_RewardId);
 		}

@@ -55,6 +55,7 @@ namespace Game.Tests.Data
 	{
 		public QuestProxyAnswerTests()
 		{
+			ServerAnswer.Setup();
 			ProxyAnswer.Master(typeof(battle_chapter_mast_Proxy));
 			ProxyAnswer.Master(typeof(event_control_mast_Proxy));
 			ProxyAnswer.Master(typeof(item_mast_Proxy), new item_mast_VO { item_id = "i01", name = "Key" });
@@ -89,7 +90,7 @@ namespace Game.Tests.Data
 				"drop_copper_coin", 120, "helper_can_follow", true, "exp_after", 90));
 
 			QuestRegisterResponseVO result = SVO.m_QuestRegisterResponseVO;
-			Assert.Equal(new[] { "Key", string.Empty }, result.drop_reward.Select(x => x.m_RewardTitle));
+			Assert.Equal(new[] { "Key", "Copper" }, result.drop_reward.Select(x => x.m_RewardTitle));
 			Assert.Equal("copper_coin", result.drop_reward[1].m_RewardId);
 			Assert.Equal(3, result.drop_reward[0].box_rarity);
 			Assert.Equal(new[] { true, false }, SVO.m_IsNewRewardItems);

@@ -9,8 +9,6 @@ namespace Game.Tests.OutGame
 		public void TheListOffersOnlyClearedUnreceivedMissionsAndAReceiveKeepsItsRewards()
 		{
 			ServerAnswer.Setup();
-			// a reward's title is read from the item master, loaded by then
-			Game.Tests.Data.ProxyAnswer.Master(typeof(item_mast_Proxy));
 			DailyMissionProxy.DailyMissionListCall();
 			ServerAnswer.Send(DailyMissionProxy.DailyMissionListProxy, """
 				{"to_time":1700000000,"daily_mission":[

@@ -11,8 +11,6 @@ namespace Game.Tests.OutGame
 		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
 		{
 			ServerAnswer.Setup();
-			// a reward's title is read from the item master, loaded by then
-			Game.Tests.Data.ProxyAnswer.Master(typeof(item_mast_Proxy));
 			PresentListVO page = new PresentListVO();
 			PresentBoxProxy.GetPresentList_Call(page, 1, 0);
 			ServerAnswer.Send(PresentBoxProxy.m_GetPresentList, """
@@ -22,6 +20,8 @@ namespace Game.Tests.OutGame
 				""");
 
 			Assert.Equal(new long[] { 501, 502 }, page.presents.ConvertAll(p => p.present_id));
+			// a coin's title is its name in the text master (Setup's names the gold coin "Gold")
+			Assert.Equal("Gold", page.presents[0].present[0].m_RewardTitle);
 			Assert.Equal(12, page.total_count);
 			Assert.Equal(12, SVO.user_data.present_cnt);
 

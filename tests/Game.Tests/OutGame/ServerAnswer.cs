@@ -26,13 +26,20 @@ static class ServerAnswer
 		return data;
 	}
 
-	/// <summary>Fresh player data on that data folder, and the error dialog the proxies use.</summary>
+	/// <summary>
+	/// Fresh player data on that data folder, the error dialog the proxies use, and the text master
+	/// (which names the coins: Gold, Silver, Copper).
+	/// </summary>
 	public static void Setup()
 	{
 		Engine.DataPath = DataPath;
 		SVO.SetDefault();
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
+		Master("text_mast_VOs", """
+			[{"id":"CURRENCY_GOLD_NAME","text_ja":"Gold"},{"id":"CURRENCY_SILVER_NAME","text_ja":"Silver"},
+			{"id":"CURRENCY_COPPER_NAME","text_ja":"Copper"}]
+			""", text_mast_Proxy.mfLoadAsync, text_mast_Proxy.mfIsLoadFinish);
 	}
 
 	/// <summary>
