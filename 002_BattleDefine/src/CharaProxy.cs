@@ -406,9 +406,27 @@ public class CharaProxy
 				soul.soul_group_id = DictionaryUtil.GetString(souls[j], "soul_group_id");
 				soul.soul_id = DictionaryUtil.GetString(souls[j], "soul_id");
 				soul.release = DictionaryUtil.GetBool(souls[j], "release");
+				soul.release_order = DictionaryUtil.GetInt(souls[j], "release_order");
+				// 種類・解放条件・素材は魂のマスターから(マスターに無い魂は答えの分だけ)
+				chara_soul_release_mast_VO soul_mast = chara_soul_release_mast_Proxy.Get_chara_soul_release_mast_VO_From_soul_id(soul.soul_id);
+				if (soul_mast != null)
+				{
+					soul.soul_type = soul_mast.soul_type;
+					soul.release_rank = (int)soul_mast.release_rank;
+					soul.release_level = (int)soul_mast.release_level;
+					soul.item_info = soul_mast.item_info;
+				}
 				sheet.soul_release.Add(soul);
 			}
 			sheet.GetClientMaster(a_chara_id);
+			if (sheet.m_chara_soul_sheet_mast_VO != null)
+			{
+				sheet.release_sheet_rank_soul_point = (int)sheet.m_chara_soul_sheet_mast_VO.release_sheet_rank_soul_point;
+			}
+			// コンプリート報酬(アイコンの種類・ID・数)は答えから
+			sheet.comp_item_id = DictionaryUtil.GetString(a_sheets[i], "comp_item_id");
+			sheet.comp_item_type = DictionaryUtil.GetInt(a_sheets[i], "comp_item_type");
+			sheet.comp_item_count = DictionaryUtil.GetInt(a_sheets[i], "comp_item_count");
 			result.Add(sheet);
 		}
 		return result;
