@@ -14,8 +14,8 @@ namespace Game.Tests.Battle
 		{
 			Launcher.Setup(ServerAnswer.CopyOfStartData(), "SQ_GachaRendition");
 			Engine.RunFrame();
-			// A reward's title is read from the item master.
-			ServerAnswer.Master("item_mast_VOs", "[]", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+			// A coin's title is read from the text master.
+			ServerAnswer.Setup();
 			// As SQ_GachaCtrl's draw does: the answer goes to the rendition scene, which it starts after the fade.
 			GachaProxy.GachaSpin(new GachaSpinStruct("p1721", "1", 12, "copper_coin", null, false, false, false), vo =>
 			{
