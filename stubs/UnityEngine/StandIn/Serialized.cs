@@ -91,7 +91,7 @@ namespace UnityEngine.StandIn
         }
 
         // A blank object standing where Unity's scene or prefab would have put one, named after the field.
-        static Object Placeholder(Type type, string name, Component host)
+        internal static Object Placeholder(Type type, string name, Component host)
         {
             if (type.IsAbstract || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
             // a reference back to a game component carried by an object above (a scene object's controller) points at it
