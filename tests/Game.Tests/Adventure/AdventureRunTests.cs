@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -48,13 +47,13 @@ namespace Game.Tests.Adventure
 			File.WriteAllText(bundle + ".bytes", string.Empty);
 			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"diff\": {\"wave\": 0.5, \"nod\": 0.5}}");
 			string savedData = Engine.DataPath;
+			Engine.DataPath = ServerAnswer.DataPath;
+			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 			Engine.DataPath = data;
 			if (SA.m_AssetBundleManager == null)
 				new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
-			chara_anime_mast_Proxy.m_chara_anime_mast_VOs = ScriptableObject.CreateInstance<chara_anime_mast_VOs>();
-			chara_image_position_mast_Proxy.m_chara_image_position_mast_VOs = ScriptableObject.CreateInstance<chara_image_position_mast_VOs>();
 			SVO.on_view_chara = new CharaVO();
-			SVO.view_emote_by_render_rexture = true;
 
 			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
 				"EMOTE_LOAD_WAIT chara=c00001 pos=left\n" +
@@ -67,7 +66,7 @@ namespace Game.Tests.Adventure
 				"CASE opt=1 label=YES text=\"yes\"\n" +
 				"CASE opt=2 label=NO text=\"no\"\n" +
 				"LABEL label=NO\nEND\nLABEL label=YES\nEND\n");
-			GameObject root = new GameObject("SQ_AdventureCtrl", typeof(RectTransform), typeof(Canvas));
+			GameObject root = new GameObject("SQ_AdventureCtrl", typeof(RectTransform));
 			SQ_AdventureCtrl adventure = root.AddComponent<SQ_AdventureCtrl>();
 
 			adventure.Run(false, true);
@@ -119,7 +118,6 @@ namespace Game.Tests.Adventure
 			Assert.Equal(1, SVO._AdventureSelectorReturnValue);
 
 			SVO._AdventureScriptParsed = null;
-			SVO.view_emote_by_render_rexture = false;
 			Engine.DataPath = savedData;
 			UnityEngine.Object.Destroy(root);
 			Directory.Delete(data, true);
@@ -139,7 +137,18 @@ namespace Game.Tests.Adventure
 			string bundle = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/scene_ui/adventure");
 			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab"));
 			File.WriteAllText(bundle + ".bytes", string.Empty);
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab"), "{\"components\": [\"UnityEngine.RectTransform\", \"AdventureUI\"]}");
+			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab"), """
+				{"components": ["UnityEngine.RectTransform", "AdventureUI"],
+				 "lists": {"m_CharEmoteBases": 3, "m_CharEffectBases": 3,
+					"m_MessageCtrl._objMessLinesNorm": 3, "m_MessageCtrl._textMessLinesNorm": 3,
+					"m_MessageCtrl._objMessLinesRuby": 3, "m_MessageCtrl._textMessLinesRuby": 3, "m_MessageCtrl._objNameWindows": 2,
+					"m_obj_BackLogNode.m_MessageTexts": 3, "m_obj_BackLogNode.m_RubyTexts": 3},
+				 "children": {"m_MessageCtrl._textMessLinesNorm[]": ["TextAlphaSendCtrl", "UiOutline2D", "UiGradation2D"],
+					"m_obj_EmoteRenderImagePrefab01": ["UnityEngine.Animator", "EmoteRenderImageCtrl"],
+					"m_obj_EmoteRenderImagePrefab01.m_ImageRectTransform": ["UnityEngine.UI.RawImage"],
+					"m_obj_BackLogNode": ["AdventureBackLogNode"],
+					"m_AdvSelectCtrl.m_obj_SelectCaseNode": ["AdventureSelectNode"]}}
+				""");
 			ServerAnswer.Master("resident_resource_mast_VOs", "[{\"type\": 3, \"key\": \"AdventureUI\", \"level\": 0}]",
 				resident_resource_mast_Proxy.mfLoadAsync, resident_resource_mast_Proxy.mfIsLoadFinish);
 			if (SA.m_ResidentResourceManager == null)
@@ -148,35 +157,6 @@ namespace Game.Tests.Adventure
 			for (int i = 0; i < 10 && SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI") == null; i++)
 				Engine.RunFrame();
 			Engine.DataPath = savedData;
-
-			AdventureUI ui = SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI").GetComponent<AdventureUI>();
-			ui.m_CharEmoteBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
-			ui.m_CharEffectBases = new[] { Child(ui.gameObject), Child(ui.gameObject), Child(ui.gameObject) };
-			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<Animator>();
-			ui.m_obj_EmoteRenderImagePrefab01.AddComponent<EmoteRenderImageCtrl>();
-			AdventureMessageCtrl window = ui.m_MessageCtrl;
-			for (int i = 0; i < 3; i++)
-			{
-				window._textMessLinesNorm.Add(Child(window.gameObject).AddComponent<TextAlphaSendCtrl>().GetComponent<Text>());
-				window._textMessLinesNorm[i].gameObject.AddComponent<UiOutline2D>();
-				window._textMessLinesNorm[i].gameObject.AddComponent<UiGradation2D>();
-				window._objMessLinesNorm.Add(window._textMessLinesNorm[i].gameObject);
-				window._textMessLinesRuby.Add(Child(window.gameObject).AddComponent<Text>());
-				window._objMessLinesRuby.Add(window._textMessLinesRuby[i].gameObject);
-			}
-			window._objNameWindows.AddRange(new[] { Child(window.gameObject), Child(window.gameObject) });
-			AdventureBackLogNode logNode = ui.m_obj_BackLogNode.AddComponent<AdventureBackLogNode>();
-			foreach (string field in new[] { "m_MessageTexts", "m_RubyTexts" })
-				typeof(AdventureBackLogNode).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
-					.SetValue(logNode, Enumerable.Range(0, 3).Select(i => Child(ui.m_obj_BackLogNode).AddComponent<Text>()).ToArray());
-			ui.m_AdvSelectCtrl.transform.Find("m_obj_SelectCaseNode").gameObject.AddComponent<AdventureSelectNode>();
-		}
-
-		private static GameObject Child(GameObject parent)
-		{
-			GameObject child = new GameObject("child", typeof(RectTransform));
-			child.transform.SetParent(parent.transform, false);
-			return child;
 		}
 	}
 }
