@@ -52,6 +52,7 @@ namespace BattleDefineStart
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
+            { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
         };
 
