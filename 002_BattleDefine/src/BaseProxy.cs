@@ -60,6 +60,14 @@ public class BaseProxy
     }
 
     /// <summary>
+    /// 答えのリスト(無い時は空)
+    /// </summary>
+    public static List<Dictionary<string, object>> List(Dictionary<string, object> a_dictionary, string a_key)
+    {
+        return DictionaryUtil.GetListDictionary(a_dictionary, a_key) ?? new List<Dictionary<string, object>>();
+    }
+
+    /// <summary>
     /// API呼び出し
     /// </summary>
     public void Call(string apiName, Dictionary<string, object> param, System.Action<Dictionary<string, object>> callback = null, System.Action<Dictionary<string, object>> error_callback = null)

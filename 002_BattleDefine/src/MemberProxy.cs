@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static BaseProxy;
 
 /// <summary>
 /// ユーザー(メンバー)のAPIと、ログインボーナスマスター(login_bonus_mast)。
@@ -347,11 +348,6 @@ public class MemberProxy
 			DictionaryUtil.GetInt(a_mandate, "max"),
 			DictionaryUtil.GetInt(a_mandate, "recovery_speed"),
 			DictionaryUtil.GetLong(a_mandate, "first_recovery_time"));
-	}
-
-	private static List<Dictionary<string, object>> List(Dictionary<string, object> a_dictionary, string a_key)
-	{
-		return DictionaryUtil.GetListDictionary(a_dictionary, a_key) ?? new List<Dictionary<string, object>>();
 	}
 
 	/// <summary>

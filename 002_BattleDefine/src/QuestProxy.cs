@@ -36,14 +36,14 @@ public class QuestProxy
 		Call(m_List, "QuestList", new Dictionary<string, object>(), (response) =>
 		{
 			SVO.main_quests = new List<QuestPartVO>();
-			foreach (Dictionary<string, object> part in List(response, "main"))
+			foreach (Dictionary<string, object> part in BaseProxy.List(response, "main"))
 			{
 				QuestPartVO partVO = new QuestPartVO();
 				partVO.part_no = DictionaryUtil.GetInt(part, "part_no");
 				partVO.part_image_url = DictionaryUtil.GetString(part, "part_image_url");
 				partVO.data_update_time = DictionaryUtil.GetLong(part, "data_update_time");
 				partVO.data_last_update_time = DictionaryUtil.GetLong(part, "data_last_update_time");
-				foreach (Dictionary<string, object> chapter in List(part, "chapter"))
+				foreach (Dictionary<string, object> chapter in BaseProxy.List(part, "chapter"))
 				{
 					partVO.quests.Add(DeserializeChapter(chapter, partVO.part_no));
 				}
@@ -51,7 +51,7 @@ public class QuestProxy
 			}
 
 			SVO.event_chapters.Clear();
-			foreach (Dictionary<string, object> eventChapter in List(response, "event"))
+			foreach (Dictionary<string, object> eventChapter in BaseProxy.List(response, "event"))
 			{
 				EventChapterListVO eventVO = new EventChapterListVO();
 				eventVO.event_type = DictionaryUtil.GetString(eventChapter, "event_type");
@@ -72,14 +72,14 @@ public class QuestProxy
 				eventVO.total_event_point = DictionaryUtil.GetInt(eventChapter, "total_event_point");
 				eventVO.actPointCampaignVO = DeserializeCampaign(eventChapter);
 				eventVO.is_unlock_continual_battle_room_chapter = DictionaryUtil.GetBool(eventChapter, "is_unlock_continual_battle_room_chapter");
-				foreach (Dictionary<string, object> chapter in List(eventChapter, "chapter"))
+				foreach (Dictionary<string, object> chapter in BaseProxy.List(eventChapter, "chapter"))
 				{
 					QuestListVO chapterVO = DeserializeChapter(chapter, 0);
 					chapterVO.event_type = eventVO.event_type;
 					chapterVO.event_id = eventVO.event_id;
 					eventVO.chapter.Add(chapterVO);
 				}
-				eventVO.event_point_rewards = DeserializeEventPointRewards(List(eventChapter, "event_point_reward"));
+				eventVO.event_point_rewards = DeserializeEventPointRewards(BaseProxy.List(eventChapter, "event_point_reward"));
 				eventVO.GetClientMaster();
 				SVO.event_chapters.Add(eventVO);
 			}
@@ -99,7 +99,7 @@ public class QuestProxy
 		Call(m_Helper, "QuestHelper", new Dictionary<string, object>(), (response) =>
 		{
 			SVO.helper_list.Clear();
-			foreach (Dictionary<string, object> helper in List(response, "helper"))
+			foreach (Dictionary<string, object> helper in BaseProxy.List(response, "helper"))
 			{
 				HelperVO vo = new HelperVO();
 				vo.helper_token = DictionaryUtil.GetString(helper, "helper_token");
@@ -187,7 +187,7 @@ public class QuestProxy
 			EventChapterListVO eventVO = SVO.event_chapters.Find(x => x.event_id == a_event_id);
 			if (eventVO == null) { return; }
 			eventVO.total_event_point = DictionaryUtil.GetInt(response, "total_event_point");
-			eventVO.event_point_rewards = DeserializeEventPointRewards(List(response, "event_point_reward"));
+			eventVO.event_point_rewards = DeserializeEventPointRewards(BaseProxy.List(response, "event_point_reward"));
 		});
 	}
 
@@ -240,21 +240,21 @@ public class QuestProxy
 		Call(m_ArchiveCleardScenarioQuestListProxy, "CleardScenarioQuestList", new Dictionary<string, object>(), (response) =>
 		{
 			List<ArchivePartVO> parts = new List<ArchivePartVO>();
-			foreach (Dictionary<string, object> part in List(response, "main"))
+			foreach (Dictionary<string, object> part in BaseProxy.List(response, "main"))
 			{
 				ArchivePartVO partVO = new ArchivePartVO();
 				partVO.part_no = DictionaryUtil.GetInt(part, "part_no");
 				partVO.part_image_url = DictionaryUtil.GetString(part, "part_image_url");
-				partVO.chapter_list = DeserializeArchiveChapters(List(part, "chapter"));
+				partVO.chapter_list = DeserializeArchiveChapters(BaseProxy.List(part, "chapter"));
 				parts.Add(partVO);
 			}
 			List<ArchiveEventVO> events = new List<ArchiveEventVO>();
-			foreach (Dictionary<string, object> eventChapter in List(response, "event"))
+			foreach (Dictionary<string, object> eventChapter in BaseProxy.List(response, "event"))
 			{
 				ArchiveEventVO eventVO = new ArchiveEventVO();
 				eventVO.event_id = DictionaryUtil.GetString(eventChapter, "event_id");
 				eventVO.image_url = DictionaryUtil.GetString(eventChapter, "image_url");
-				eventVO.chapter_list = DeserializeArchiveChapters(List(eventChapter, "chapter"));
+				eventVO.chapter_list = DeserializeArchiveChapters(BaseProxy.List(eventChapter, "chapter"));
 				events.Add(eventVO);
 			}
 			if (a_callback != null) { a_callback(parts, events); }
@@ -324,11 +324,6 @@ public class QuestProxy
 	//------------------------------------------------------------------------
 	// 答えの読み出し
 	//------------------------------------------------------------------------
-	private static List<Dictionary<string, object>> List(Dictionary<string, object> a_dictionary, string a_key)
-	{
-		return DictionaryUtil.GetListDictionary(a_dictionary, a_key) ?? new List<Dictionary<string, object>>();
-	}
-
 	private static Dictionary<string, object> QuestParams(QuestVO a_quest, string a_event_id)
 	{
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -385,7 +380,7 @@ public class QuestProxy
 		vo.to_time = DictionaryUtil.GetLong(a_chapter, "to_time");
 		vo.remain_quest = DictionaryUtil.GetInt(a_chapter, "remain_quest");
 		vo.actPointCampaignVO = DeserializeCampaign(a_chapter);
-		foreach (Dictionary<string, object> quest in List(a_chapter, "quest"))
+		foreach (Dictionary<string, object> quest in BaseProxy.List(a_chapter, "quest"))
 		{
 			QuestVO questVO = DeserializeQuest(quest, vo.chapter_id, vo.chapter_type, a_part_no);
 			Dictionary<int, List<QuestVO>> target = questVO.IsFreeBossQuest() ? vo.free_quest : vo.quest;
@@ -460,7 +455,7 @@ public class QuestProxy
 		{
 			ArchiveChapterVO chapterVO = new ArchiveChapterVO();
 			chapterVO.chapter_id = DictionaryUtil.GetString(chapter, "chapter_id");
-			foreach (Dictionary<string, object> quest in List(chapter, "quest"))
+			foreach (Dictionary<string, object> quest in BaseProxy.List(chapter, "quest"))
 			{
 				ArchiveQuestVO questVO = new ArchiveQuestVO();
 				questVO.chapter_id = chapterVO.chapter_id;
@@ -479,7 +474,7 @@ public class QuestProxy
 	public static List<DropVO> DeserializeDrops(Dictionary<string, object> a_response)
 	{
 		List<DropVO> drops = new List<DropVO>();
-		foreach (Dictionary<string, object> drop in List(a_response, "drop"))
+		foreach (Dictionary<string, object> drop in BaseProxy.List(a_response, "drop"))
 		{
 			drops.Add(new DropVO(
 				(BoxRarity)DictionaryUtil.GetInt(drop, "box_rarity"),
@@ -508,7 +503,7 @@ public class QuestProxy
 	public static QuestRegisterResponseVO DeserializeQuestRegister(Dictionary<string, object> a_response)
 	{
 		List<CharaGrowthPatternResponseVO> party = new List<CharaGrowthPatternResponseVO>();
-		foreach (Dictionary<string, object> chara in List(a_response, "party"))
+		foreach (Dictionary<string, object> chara in BaseProxy.List(a_response, "party"))
 		{
 			party.Add(new CharaGrowthPatternResponseVO(
 				DictionaryUtil.GetString(chara, "chara_id"),
