@@ -82,6 +82,8 @@ namespace BattleDefineStart
             { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
             { "NewCtrl", new[] { ("m_BackgroundSprites", 2) } },
+            { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
+            { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

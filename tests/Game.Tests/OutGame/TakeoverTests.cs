@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -7,36 +11,63 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class TakeoverTests
 	{
-		static Dictionary<string, object> s_Answer;
-		static SakashoError s_Error;
-
-		static void Wait()
-		{
-			for (int i = 0; i < 10 && s_Answer == null && s_Error == null; i++)
-				Engine.RunFrame();
-		}
-
-		static void Ask(System.Action<System.Action<Dictionary<string, object>>, System.Action<SakashoError>> call)
-		{
-			s_Answer = null;
-			s_Error = null;
-			call(a => s_Answer = a, e => s_Error = e);
-			Wait();
-		}
-
 		[Fact]
-		public void APassphraseIssuedOnOneDeviceTakesThePlayerOverOnAnother()
+		public void APassphraseTakesThePlayerOverOnANewDeviceThroughTheTakeoverScreen()
 		{
+			// The old device: a player and the passphrase it was given.
+			Launcher.Setup(ServerAnswer.CopyOfStartData(), "SQ_Takeover");
+			ExcelMasterUtil.mfLoadInternalAll();
 			SakashoUserToken.ClearDeviceLoginData();
-			Ask((ok, ng) => SakashoAPIProxy.CreatePlayer_Call(ok, ng));
-			int playerId = DictionaryUtil.GetInt(s_Answer, "player_id");
-			Ask(SakashoAPIProxy.GetPassphrase);
-			string passphrase = DictionaryUtil.GetString(s_Answer, "passphrase");
+			Dictionary<string, object> player = null, passphrase = null;
+			SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
+			RunUntil(() => player != null);
+			SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
+			RunUntil(() => passphrase != null);
+			int playerId = DictionaryUtil.GetInt(player, "player_id");
 
-			// The new device has no player of its own; the passphrase brings the old one back.
+			// The new device opens the take-over screen for a login, as the game start does.
 			SakashoUserToken.ClearDeviceLoginData();
-			Ask((ok, ng) => SakashoAPIProxy.CreatePlayerFromPassphraseWithPlayerId(playerId, passphrase, ok, ng));
-			Assert.Equal(playerId, DictionaryUtil.GetInt(s_Answer, "player_id"));
+			AuthProxy.m_ActivateDevice.Reset();
+			bool loggedIn = false;
+			// The stand-in's animators run no controller: the dialogs are put in the rest state theirs reaches.
+			SA.m_CommonDialogCtrl.GetComponent<Animator>().Play("CloseLoop");
+			SQ_Takeover.Instance.StartLogin();
+			SQ_Takeover.Instance.SetCallbackLoginSuccess(() => loggedIn = true);
+			Engine.RunFrames(30);
+			Assert.True(Launcher.Tap("m_ButtonPassphrase"));
+			Engine.RunFrame();
+			SQ_Takeover.Instance.GetComponentInChildren<TakeoverInputPassphraseDialog>().GetComponentInChildren<Animator>().Play("OpenLoop");
+			Engine.RunFrames(30);
+			GameObject.Find("m_InputUserId").GetComponent<InputField>().text = playerId.ToString();
+			GameObject.Find("m_InputPassphrase").GetComponent<InputField>().text = DictionaryUtil.GetString(passphrase, "passphrase");
+			Assert.True(Launcher.Tap("m_ButtonDecide"));
+			Engine.RunFrames(30);
+			TapDialogButton("yes");
+			RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
+
+			// The device holds the old player; the game's server activates it, and the success dialog ends the login.
+			Assert.Equal(playerId, SVO.user_id);
+			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
+			Engine.RunFrames(30);
+			TapDialogButton("close");
+			Engine.RunFrames(30);
+			Assert.True(loggedIn);
+			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
+			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			Engine.RunFrame();
+		}
+
+		/// <summary>The common dialog's last shown button: "yes" of no/yes, or the lone "close".</summary>
+		static void TapDialogButton(string which)
+		{
+			ButtonCtrl[] shown = SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>();
+			Assert.True(StandInInput.Tap(shown[shown.Length - 1].gameObject), which);
+		}
+
+		static void RunUntil(System.Func<bool> done)
+		{
+			for (int i = 0; i < 120 && !done(); i++)
+				Engine.RunFrame();
 		}
 	}
 }
