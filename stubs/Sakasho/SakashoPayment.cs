@@ -8,9 +8,14 @@ public class SakashoPayment
         return SakashoCallQueue.Success(onSuccess, onError, SakashoServer.Json(new JsonObject { ["products"] = new JsonArray() }));
     }
 
+    // Set only by a test's own call: the store takes the payment.
+    public static bool Paid;
+
     // Unpaid: the store takes no payment, which the caller sees as a store error.
     public static SakashoAPICallContext Purchase(int productId, int quantity, int storeType, SakashoSystemCallback.OnSuccess onSuccess, SakashoSystemCallback.OnError onError)
     {
+        if (Paid)
+            return SakashoCallQueue.Success(onSuccess, onError, SakashoServer.Json(new JsonObject()));
         return SakashoCallQueue.Fail(onSuccess, onError, new SakashoError("STORE_SERVER_ERROR", 0));
     }
 
