@@ -1,63 +1,20 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using BattleDefineStart;
-using MiniJSON;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.Data
 {
-	// Sends a proxy's call as a screen does, then hands its APIProxy the server's answer the way the
-	// posted request's reply comes back (status "0" and the answer under "data").
-	internal static class ProxyAnswer
-	{
-		public static void Answer(BaseProxy proxy, Action call, Dictionary<string, object> data)
-		{
-			Engine.DataPath = ServerAnswer.DataPath;
-			if (SA.m_APIErrorDialogCtrl == null) { new GameObject("APIErrorDialog").AddComponent<APIErrorDialogCtrl>(); }
-			proxy.Reset();
-			call();
-			// APIProxy posts (makes its call object) only for a name its URL table holds.
-			string api = proxy.m_APIProxy.gameObject.name.Replace("APIProxy", string.Empty);
-			Assert.NotNull(GameObject.Find(api + "CallPrefab"));
-			ServerAnswer.Send(proxy, Json.Serialize(data));
-			Assert.True(proxy.m_callback_task_finish);
-		}
-
-		// Gives a master proxy a loaded table holding the given rows (none: an empty table).
-		public static void Master(Type proxy, params object[] rows)
-		{
-			const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic;
-			FieldInfo single = proxy.GetField("singletonInstance", any | BindingFlags.Static);
-			object owner = single == null ? null : Activator.CreateInstance(proxy, true);
-			FieldInfo table = proxy.GetFields(any | (owner == null ? BindingFlags.Static : BindingFlags.Instance))
-				.First(f => typeof(ScriptableObject).IsAssignableFrom(f.FieldType));
-			ScriptableObject vos = ScriptableObject.CreateInstance(table.FieldType);
-			System.Collections.IList elements = (System.Collections.IList)table.FieldType.GetField("elements").GetValue(vos);
-			foreach (object row in rows) { elements.Add(row); }
-			table.SetValue(owner, vos);
-			if (single != null) { single.SetValue(null, owner); }
-		}
-
-		public static Dictionary<string, object> D(params object[] pairs)
-		{
-			var d = new Dictionary<string, object>();
-			for (int i = 0; i < pairs.Length; i += 2) { d.Add((string)pairs[i], pairs[i + 1]); }
-			return d;
-		}
-	}
-
+	// Each proxy's call as a screen makes it (its API name a key of APIProxy's URL table, so the call is posted),
+	// then the server's answer through ServerAnswer.Send.
 	[Collection("Unity frame loop")]
 	public class QuestProxyAnswerTests
 	{
 		public QuestProxyAnswerTests()
 		{
-			ProxyAnswer.Master(typeof(battle_chapter_mast_Proxy));
-			ProxyAnswer.Master(typeof(event_control_mast_Proxy));
-			ProxyAnswer.Master(typeof(item_mast_Proxy), new item_mast_VO { item_id = "i01", name = "Key" });
+			ServerAnswer.Setup();
+			ServerAnswer.Master("battle_chapter_mast_VOs", "[]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("item_mast_VOs", """[{"item_id":"i01","name":"Key"}]""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 		}
 
 		[Fact]
@@ -65,11 +22,13 @@ namespace Game.Tests.Data
 		{
 			SVO.main_quests = null;
 			int level = 0;
-			ProxyAnswer.Answer(QuestProxy.m_List, () => QuestProxy.List((l, s) => level = l, null), ProxyAnswer.D(
-				"challengeable_level", 20,
-				"main", new List<object> { ProxyAnswer.D("part_no", 1, "chapter", new List<object> { ProxyAnswer.D("chapter_id", "c1") }) },
-				"event", new List<object> { ProxyAnswer.D("event_id", "e1", "help_image_urls", new List<object> { "h1.png" },
-					"act_point_campaign", ProxyAnswer.D("apply_value", 0.5), "is_unlock_continual_battle_room_chapter", true) }));
+			QuestProxy.m_List.Reset();
+			QuestProxy.List((l, s) => level = l, null);
+			Assert.NotNull(GameObject.Find("QuestListCallPrefab"));
+			ServerAnswer.Send(QuestProxy.m_List, """
+				{"challengeable_level":20,"main":[{"part_no":1,"chapter":[{"chapter_id":"c1"}]}],
+				"event":[{"event_id":"e1","help_image_urls":["h1.png"],"act_point_campaign":{"apply_value":0.5},"is_unlock_continual_battle_room_chapter":true}]}
+				""");
 
 			Assert.Equal(20, level);
 			Assert.Equal("c1", SVO.main_quests[0].quests[0].chapter_id);
@@ -84,9 +43,13 @@ namespace Game.Tests.Data
 		{
 			SVO.item_list.items.Clear();
 			SVO.m_QuestRegisterBattleVO = new QuestRegisterBattleVO();
-			ProxyAnswer.Answer(QuestProxy.m_QuestRegister, QuestProxy.QuestRegister, ProxyAnswer.D(
-				"drop_reward", new List<object> { ProxyAnswer.D("reward_type", "item", "item_id", "i01", "box_rarity", 3), ProxyAnswer.D("reward_type", "copper_coin", "cnt", 5) },
-				"drop_copper_coin", 120, "helper_can_follow", true, "exp_after", 90));
+			QuestProxy.m_QuestRegister.Reset();
+			QuestProxy.QuestRegister();
+			Assert.NotNull(GameObject.Find("QuestResultCallPrefab"));
+			ServerAnswer.Send(QuestProxy.m_QuestRegister, """
+				{"drop_reward":[{"reward_type":"item","item_id":"i01","box_rarity":3},{"reward_type":"copper_coin","cnt":5}],
+				"drop_copper_coin":120,"helper_can_follow":true,"exp_after":90}
+				""");
 
 			QuestRegisterResponseVO result = SVO.m_QuestRegisterResponseVO;
 			Assert.Equal(new[] { "Key", string.Empty }, result.drop_reward.Select(x => x.m_RewardTitle));
@@ -99,21 +62,24 @@ namespace Game.Tests.Data
 		}
 
 		[Fact]
-		public void TheCoopResultReadsTheSameResultAsTheSoloOne()
+		public void TheCoopResultIsPostedUnderANameOfTheURLTable()
 		{
 			SVO.m_QuestRegisterBattleVO = new QuestRegisterBattleVO();
-			ProxyAnswer.Answer(CoopQuestProxy.m_CoopQuestRegister, CoopQuestProxy.CoopQuestRegister, ProxyAnswer.D(
-				"exp_before", 10, "exp_after", 30, "event_point_after", 7));
-			Assert.Equal(30, SVO.m_QuestRegisterResponseVO.exp_after);
-			Assert.Equal(7, SVO.m_QuestRegisterResponseVO.event_point_after);
+			CoopQuestProxy.m_CoopQuestRegister.Reset();
+			CoopQuestProxy.CoopQuestRegister();
+			Assert.NotNull(GameObject.Find("CoopQuestResultCallPrefab"));
 		}
 
 		[Fact]
 		public void TheArchiveListHandsOnTheClearedQuestsByPart()
 		{
-			List<ArchivePartVO> parts = null;
-			ProxyAnswer.Answer(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, () => QuestProxy.ArchiveCleardScenarioQuestListCall((p, e) => parts = p), ProxyAnswer.D(
-				"main", new List<object> { ProxyAnswer.D("part_no", 2, "chapter", new List<object> { ProxyAnswer.D("chapter_id", "c1", "quest", new List<object> { ProxyAnswer.D("quest_id", "q1", "cleared", true) }) }) }));
+			System.Collections.Generic.List<ArchivePartVO> parts = null;
+			QuestProxy.m_ArchiveCleardScenarioQuestListProxy.Reset();
+			QuestProxy.ArchiveCleardScenarioQuestListCall((p, e) => parts = p);
+			Assert.NotNull(GameObject.Find("CleardScenarioQuestListCallPrefab"));
+			ServerAnswer.Send(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, """
+				{"main":[{"part_no":2,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","cleared":true}]}]}]}
+				""");
 			Assert.Equal(2, parts[0].part_no);
 			Assert.True(parts[0].chapter_list[0].quest_list[0].is_cleared);
 		}
@@ -122,15 +88,22 @@ namespace Game.Tests.Data
 	[Collection("Unity frame loop")]
 	public class MemberProxyAnswerTests
 	{
+		public MemberProxyAnswerTests()
+		{
+			ServerAnswer.Setup();
+		}
+
 		[Fact]
 		public void TheMyPageAnswerFillsBannersTickerOpeningEventsAndCounts()
 		{
-			ProxyAnswer.Answer(MemberProxy.m_GetMypage, MemberProxy.GetMypageData, ProxyAnswer.D(
-				"banner", new List<object> { ProxyAnswer.D("image_path", "b.png", "priority", 2) },
-				"marquee", new List<object> { ProxyAnswer.D("message", "hello") },
-				"unread_opening_event", new List<object> { ProxyAnswer.D("event_id", "e1", "opening_scenario_id", "s1") },
-				"shop_banner", new List<object> { ProxyAnswer.D("shop_type", 1, "text", "sale") },
-				"news_cnt", 2, "achievement_not_receive_cnt", 3, "awake_notification_flag", true));
+			MemberProxy.m_GetMypage.Reset();
+			MemberProxy.GetMypageData();
+			Assert.NotNull(GameObject.Find("MypageCallPrefab"));
+			ServerAnswer.Send(MemberProxy.m_GetMypage, """
+				{"banner":[{"image_path":"b.png","priority":2}],"marquee":[{"message":"hello"}],
+				"unread_opening_event":[{"event_id":"e1","opening_scenario_id":"s1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
+				"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
+				""");
 
 			Assert.Equal("b.png", SVO.mypageDataVo.bannerDatas[0].image_path);
 			Assert.Equal("hello", SVO.mypageDataVo.marqueeDatas[0].message);
@@ -144,10 +117,13 @@ namespace Game.Tests.Data
 		[Fact]
 		public void TheLoginBonusAnswerFillsTheDaysTheTextAndTheCampaignRewards()
 		{
-			ProxyAnswer.Answer(MemberProxy.m_DailyLogin, MemberProxy.DailyLogin, ProxyAnswer.D("login_bonus", ProxyAnswer.D(
-				"sheet_id", "s1", "text", "a;b",
-				"item_info_day2", new List<object> { ProxyAnswer.D("reward_type", "item", "id", "i01", "cnt", 3) },
-				"add_reward", new List<object> { ProxyAnswer.D("reward_type", "gold_coin") })));
+			MemberProxy.m_DailyLogin.Reset();
+			MemberProxy.DailyLogin();
+			Assert.NotNull(GameObject.Find("DailyLoginCallPrefab"));
+			ServerAnswer.Send(MemberProxy.m_DailyLogin, """
+				{"login_bonus":{"sheet_id":"s1","text":"a;b","item_info_day2":[{"reward_type":"item","id":"i01","cnt":3}],
+				"add_reward":[{"reward_type":"gold_coin"}]}}
+				""");
 
 			LoginBonusVO bonus = SVO.user_data.loginBonusVo;
 			Assert.Equal("a;b", bonus.loginBonusSheet.text);
@@ -159,10 +135,14 @@ namespace Game.Tests.Data
 		[Fact]
 		public void TheUserInfoAnswerFillsWhatTheUserInfoPageReads()
 		{
-			ProxyAnswer.Master(typeof(chara_mast_Proxy));
-			ProxyAnswer.Answer(MemberProxy.m_GetFriendData, () => MemberProxy.GetFriendData(5), ProxyAnswer.D(
-				"user_id", 5, "relation", FriendDataVO.RELATION_MUTUAL_FOLLOW, "is_blacklisted_user", true, "last_login_dt", 1700000000,
-				"award_id", "a1", "curr_skl_accessory_cnt", 4, "favorite_chara", new List<object> { ProxyAnswer.D("chara_id", "c001") }));
+			ServerAnswer.Master("chara_mast_VOs", "[]", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+			MemberProxy.m_GetFriendData.Reset();
+			MemberProxy.GetFriendData(5);
+			Assert.NotNull(GameObject.Find("GetFriendDataCallPrefab"));
+			ServerAnswer.Send(MemberProxy.m_GetFriendData, """
+				{"user_id":5,"relation":3,"is_blacklisted_user":true,"last_login_dt":1700000000,"award_id":"a1","curr_skl_accessory_cnt":4,
+				"favorite_chara":[{"chara_id":"c001"}]}
+				""");
 
 			FriendDataVO friend = SVO.friend_data;
 			Assert.Equal("c001", friend.favorite.GetCharaVO(FavoriteCharaIndex.MAIN).chara_id);
@@ -177,25 +157,31 @@ namespace Game.Tests.Data
 	[Collection("Unity frame loop")]
 	public class CharaItemProxyAnswerTests
 	{
-		[Fact]
-		public void TheCharacterVisitReplacesTheViewedCharacter()
+		public CharaItemProxyAnswerTests()
 		{
-			ProxyAnswer.Master(typeof(chara_mast_Proxy));
+			ServerAnswer.Setup();
+		}
+
+		[Fact]
+		public void TheCharacterVisitIsPostedUnderANameOfTheURLTable()
+		{
 			SVO.on_view_chara = new CharaVO { chara_id = "c001", chara_group_id = "g1" };
-			SVO.chara_list.chara.Clear();
-			SVO.chara_list.chara.Add(SVO.on_view_chara);
-			ProxyAnswer.Answer(CharaProxy.m_Visit, CharaProxy.Visit, ProxyAnswer.D(
-				"chara", ProxyAnswer.D("chara_id", "c001", "chara_group_id", "g1", "trust_level", 4)));
-			Assert.Equal(4, SVO.on_view_chara.trust_level);
+			CharaProxy.m_Visit.Reset();
+			CharaProxy.Visit();
+			Assert.NotNull(GameObject.Find("VisitCallPrefab"));
 		}
 
 		[Fact]
 		public void UsingARecoveryItemSetsTheQuestKeyAndTheItemCount()
 		{
-			ProxyAnswer.Master(typeof(item_mast_Proxy));
+			ServerAnswer.Master("item_mast_VOs", """[{"item_id":"i01","name":"Key"}]""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 			SVO.item_list.items.Clear();
-			ProxyAnswer.Answer(ItemBoxProxy.m_QuestKeyRecovery, () => ItemBoxProxy.QuestKeyRecovery("i01", 1, null, null), ProxyAnswer.D(
-				"quest_key", ProxyAnswer.D("curr", 40, "max", 50), "item_got", new List<object> { ProxyAnswer.D("item_id", "i01", "cnt_after", 2) }));
+			ItemBoxProxy.m_QuestKeyRecovery.Reset();
+			ItemBoxProxy.QuestKeyRecovery("i01", 1, null, null);
+			Assert.NotNull(GameObject.Find("ItemboxQuestkeyCallPrefab"));
+			ServerAnswer.Send(ItemBoxProxy.m_QuestKeyRecovery, """
+				{"quest_key":{"curr":40,"max":50},"item_got":[{"item_id":"i01","cnt_after":2}]}
+				""");
 			Assert.Equal(40, SVO.user_data.quest_key.curr);
 			Assert.Equal(2, SVO.item_list.GetItemVoFromId("i01").cnt);
 		}

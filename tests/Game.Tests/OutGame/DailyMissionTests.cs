@@ -10,7 +10,7 @@ namespace Game.Tests.OutGame
 		{
 			ServerAnswer.Setup();
 			// a reward's title is read from the item master, loaded by then
-			Game.Tests.Data.ProxyAnswer.Master(typeof(item_mast_Proxy));
+			ServerAnswer.Master("item_mast_VOs", """[{"item_id":"i01","name":"Key"}]""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 			DailyMissionProxy.DailyMissionListCall();
 			ServerAnswer.Send(DailyMissionProxy.DailyMissionListProxy, """
 				{"to_time":1700000000,"daily_mission":[

@@ -12,7 +12,7 @@ namespace Game.Tests.OutGame
 		{
 			ServerAnswer.Setup();
 			// a reward's title is read from the item master, loaded by then
-			Game.Tests.Data.ProxyAnswer.Master(typeof(item_mast_Proxy));
+			ServerAnswer.Master("item_mast_VOs", """[{"item_id":"i01","name":"Key"}]""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 			PresentListVO page = new PresentListVO();
 			PresentBoxProxy.GetPresentList_Call(page, 1, 0);
 			ServerAnswer.Send(PresentBoxProxy.m_GetPresentList, """
