@@ -22,7 +22,7 @@ namespace Game.Tests.OutGame
 			// The record step, as the record button starts it (the profile itself needs the character masters).
 			page.ModeChange(SQ_UserInfoPageCtrl.MODE.RECORD_API_INIT);
 			Engine.RunFrame();
-			MemberProxy.m_Record.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":{\"play_days\":12,\"gift_cnt\":3}}");
+			ServerAnswer.Send(MemberProxy.m_Record, "{\"play_days\":12,\"gift_cnt\":3}");
 			Engine.RunFrame();
 
 			Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
