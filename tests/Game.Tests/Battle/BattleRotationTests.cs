@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.Battle
@@ -34,12 +35,20 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ParentBoneRowTurnsWithTheHeldBoneAboutTheChestAndEndsBackUpright()
 		{
+			ServerAnswer.Setup();
 			BattleEnemy chara = Character(Vector3.zero, out Transform animParent);
-			// a bone turned 30 degrees, as a skeleton's pose leaves it
-			object data = System.Activator.CreateInstance(typeof(Spine.BoneData), Any, null, new object[] { "arm", null, 0f, 0f, 30f, 1f, 1f }, null);
-			var bone = (Spine.Bone)System.Activator.CreateInstance(typeof(Spine.Bone), Any, null, new object[] { data, null }, null);
-			typeof(Spine.Bone).GetMethod("UpdateWorldTransform", Any).Invoke(bone, new object[] { 0f, 0f });
-			Set(chara, "m_AttachParentBone", bone);
+			// a bone turned 30 degrees, taken from a skeleton read from its JSON, as BattleBoneTrace takes one
+			string json = System.IO.Path.Combine(Engine.DataPath, "Resources/BattleRotationTests/skeleton.json");
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(json));
+			System.IO.File.WriteAllText(json, """{"bones":[{"name":"root"},{"name":"arm","parent":"root","rotation":30}]}""");
+			SkeletonDataAsset asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+			asset.skeletonJSON = Resources.Load<TextAsset>("BattleRotationTests/skeleton");
+			GameObject parent = new GameObject("Parent");
+			parent.SetActive(false);
+			SkeletonAnimation anim = parent.AddComponent<SkeletonAnimation>();
+			anim.skeletonDataAsset = asset;
+			parent.SetActive(true);
+			Set(chara, "m_AttachParentBone", anim.Skeleton.Bones.Find(x => x.Data.name == "arm"));
 
 			// type 32: the parent bone's angle (3x), turned about the chest (BODY_CENTER_SHFT_ROT)
 			var row = new BattleRotData(new rot_VO { type = 32, end_time = -1 });
