@@ -1,11 +1,10 @@
-// Stand-in for CriAtom, CriAtomEx, CriAtomCueSheet and CriAtomExAcb (CRIWARE ADX2 sound): holds the ACF, cue sheets and category volumes; nothing sounds.
+// Stand-in for CriAtom, CriAtomEx, CriAtomCueSheet and CriAtomExAcb (CRIWARE ADX2 sound): takes the ACF and cue sheets, holds category volumes; nothing sounds.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
 public class CriAtom : MonoBehaviour
 {
-	static readonly Dictionary<string, CriAtomCueSheet> s_cueSheets = new Dictionary<string, CriAtomCueSheet>();
 	static readonly Dictionary<int, float> s_categoryVolumes = new Dictionary<int, float>();
 
 	// A relative path is read against the streaming assets folder, as the plugin does.
@@ -13,21 +12,16 @@ public class CriAtom : MonoBehaviour
 	{
 		string path = acbFile;
 		if (!string.IsNullOrEmpty(path) && !Path.IsPathRooted(path)) path = Path.Combine(CriWare.streamingAssetsPath, path);
-		CriAtomCueSheet cueSheet = new CriAtomCueSheet(name, !string.IsNullOrEmpty(path) && File.Exists(path) ? new CriAtomExAcb() : null);
-		s_cueSheets[name] = cueSheet;
-		return cueSheet;
+		return new CriAtomCueSheet(name, !string.IsNullOrEmpty(path) && File.Exists(path) ? new CriAtomExAcb() : null);
 	}
 
 	public static CriAtomCueSheet AddCueSheet(string name, byte[] acbData, string awbFile, CriFsBinder awbBinder)
 	{
-		CriAtomCueSheet cueSheet = new CriAtomCueSheet(name, acbData != null ? new CriAtomExAcb() : null);
-		s_cueSheets[name] = cueSheet;
-		return cueSheet;
+		return new CriAtomCueSheet(name, acbData != null ? new CriAtomExAcb() : null);
 	}
 
 	public static void RemoveCueSheet(string name)
 	{
-		s_cueSheets.Remove(name);
 	}
 
 	public static void SetCategoryVolume(int id, float volume)
@@ -66,12 +60,9 @@ public class CriAtomExAcb
 
 public static class CriAtomEx
 {
-	static string s_acfPath;
-
 	public struct CueInfo { }
 
 	public static void RegisterAcf(CriFsBinder binder, string acfPath)
 	{
-		s_acfPath = acfPath;
 	}
 }

@@ -75,30 +75,23 @@ public class CriAtomExPlayer
 		this.owner = owner;
 	}
 
-	bool m_loop;
-	bool m_fader;
-	int m_fadeOutMs;
 	readonly System.Collections.Generic.List<CriAtomExPlayback.Voice> m_voices = new System.Collections.Generic.List<CriAtomExPlayback.Voice>();
 
 	public void AttachFader()
 	{
-		m_fader = true;
 	}
 
 	public void SetFadeOutTime(int ms)
 	{
-		m_fadeOutMs = ms;
 	}
 
 	public void Loop(bool sw)
 	{
-		m_loop = sw;
 		foreach (CriAtomExPlayback.Voice voice in m_voices) voice.loop = sw;
 	}
 
 	internal CriAtomExPlayback Start(string cueSheet, string cueName, bool loop)
 	{
-		m_loop = loop;
 		m_voices.RemoveAll(v => new CriAtomExPlayback(v).GetStatus() == CriAtomExPlayback.Status.Removed);
 		CriAtomExPlayback.Voice voice = new CriAtomExPlayback.Voice(cueSheet, cueName, loop);
 		voice.paused = m_paused;

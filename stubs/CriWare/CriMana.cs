@@ -15,7 +15,6 @@ namespace CriMana
 		}
 
 		string m_path;
-		float m_volume = 1f;
 		Status m_status = Status.Stop;
 		int m_playFrame;
 		bool m_paused;
@@ -49,7 +48,6 @@ namespace CriMana
 
 		public void SetVolume(float volume)
 		{
-			m_volume = volume;
 		}
 
 		internal void Start()

@@ -1,15 +1,10 @@
-// Stand-in for Firebase.Auth.Credential and GoogleAuthProvider (Firebase Unity SDK): holds the tokens of a Google sign-in.
+// Stand-in for Firebase.Auth.Credential and GoogleAuthProvider (Firebase Unity SDK): a Google sign-in's credential, made from its tokens.
 namespace Firebase.Auth
 {
 	public class Credential
 	{
-		internal readonly string IdToken;
-		internal readonly string AccessToken;
-
 		internal Credential(string idToken, string accessToken)
 		{
-			IdToken = idToken;
-			AccessToken = accessToken;
 		}
 	}
 

@@ -1,6 +1,4 @@
-// Stand-in for Firebase.Analytics.FirebaseAnalytics (Firebase Unity SDK): keeps the events it is given; nothing is sent.
-using System.Collections.Generic;
-
+// Stand-in for Firebase.Analytics.FirebaseAnalytics (Firebase Unity SDK): takes the events it is given; nothing is sent.
 namespace Firebase.Analytics
 {
 	public static class FirebaseAnalytics
@@ -10,11 +8,8 @@ namespace Firebase.Analytics
 		public const string EventTutorialBegin = "tutorial_begin";
 		public const string EventTutorialComplete = "tutorial_complete";
 
-		static readonly List<string> s_events = new List<string>();
-
 		public static void LogEvent(string name)
 		{
-			s_events.Add(name);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for PhotonMessageInfo and PhotonStream (Photon Unity Networking): who sent an RPC or instantiation, and the stream of synced values.
-using System.Collections.Generic;
-
 public struct PhotonMessageInfo
 {
 	public readonly PhotonPlayer sender;
@@ -11,26 +9,17 @@ public struct PhotonMessageInfo
 	}
 }
 
-// Values written by the owner, read back in the same order by the others.
+// Nothing here makes a stream: no values are synced.
 public class PhotonStream
 {
-	readonly bool m_write;
-	readonly Queue<object> m_data = new Queue<object>();
-
-	public bool isWriting { get { return m_write; } }
-
-	internal PhotonStream(bool write)
-	{
-		m_write = write;
-	}
+	public bool isWriting { get { return false; } }
 
 	public void SendNext(object obj)
 	{
-		m_data.Enqueue(obj);
 	}
 
 	public object ReceiveNext()
 	{
-		return m_data.Dequeue();
+		return null;
 	}
 }

@@ -7,7 +7,7 @@ public class PhotonPlayer
 
 	public int ID { get; internal set; }
 	public string NickName { get; set; }
-	public string UserId { get; internal set; }
+	public string UserId { get; }
 	public bool IsLocal { get; private set; }
 	public bool IsMasterClient { get { return PhotonNetwork.room != null && PhotonNetwork.room.masterClientId == ID; } }
 	public Hashtable CustomProperties { get { return m_customProperties; } }

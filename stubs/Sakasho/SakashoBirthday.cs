@@ -1,4 +1,4 @@
-// Stand-in for SakashoBirthday (Sakasho SDK): keeps the birth year and month given for the device's player.
+// Stand-in for SakashoBirthday (Sakasho SDK): takes the birth year and month for the device's player (which must exist).
 public class SakashoBirthday
 {
     public static SakashoAPICallContext SetBirthday(int year, int month, SakashoSystemCallback.OnSuccess onSuccess, SakashoSystemCallback.OnError onError)
@@ -8,8 +8,6 @@ public class SakashoBirthday
         {
             return SakashoCallQueue.Fail(onSuccess, onError, SakashoServer.PlayerNotFound());
         }
-        player.BirthYear = year;
-        player.BirthMonth = month;
         return SakashoCallQueue.Success(onSuccess, onError, "{}");
     }
 }

@@ -1,10 +1,7 @@
-// Stand-in for SakashoProductCriteria (Sakasho SDK): which store's products a product query asks for.
+// Stand-in for SakashoProductCriteria (Sakasho SDK): the store a product query names (the query answers no products).
 public class SakashoProductCriteria
 {
-    private readonly int m_StoreType;
-
     public SakashoProductCriteria(int storeType)
     {
-        m_StoreType = storeType;
     }
 }

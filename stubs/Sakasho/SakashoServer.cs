@@ -12,8 +12,6 @@ internal static class SakashoServer
         public Dictionary<string, JsonNode> Data = new Dictionary<string, JsonNode>();
         public string CdrfToken;
         public string Passphrase;
-        public int BirthYear;
-        public int BirthMonth;
     }
 
     private static readonly Dictionary<int, Player> s_Players = new Dictionary<int, Player>();

@@ -11,7 +11,7 @@ namespace Spine
 		public float endTime;
 
 		public float Time { get; set; }
-		public float EndTime { get { return endTime; } set { endTime = value; } }
+		public float EndTime { get { return endTime; } }
 
 		internal TrackEntry(Animation animation, bool loop)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.VertexHelper (Unity UI): a graphic's mesh as plain lists of vertices and triangle indices.
+// Stand-in for UnityEngine.UI.VertexHelper (Unity UI): a graphic's mesh as a plain list of vertices (triangles are taken, not kept).
 using System.Collections.Generic;
 
 namespace UnityEngine.UI
@@ -6,7 +6,6 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         private readonly List<UIVertex> m_Verts = new List<UIVertex>();
-        private readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount
         {
@@ -16,7 +15,6 @@ namespace UnityEngine.UI
         public void Clear()
         {
             m_Verts.Clear();
-            m_Indices.Clear();
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
@@ -36,9 +34,6 @@ namespace UnityEngine.UI
 
         public void AddTriangle(int idx0, int idx1, int idx2)
         {
-            m_Indices.Add(idx0);
-            m_Indices.Add(idx1);
-            m_Indices.Add(idx2);
         }
 
         // Four corners in order make two triangles: 0-1-2 and 2-3-0.

@@ -1,22 +1,22 @@
-// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): hold the state and parameters set on them, animate nothing.
+// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): hold the state played on them; parameters drive nothing, nothing is animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         readonly Dictionary<int, (int state, float start)> m_Layers = new Dictionary<int, (int, float)>();
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
-        public void ResetTrigger(string name) => m_Params.Remove(StringToHash(name));
-        public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
-        public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => m_Params[id] = value;
+        // parameters drive no controller here
+        public void SetTrigger(string name) { }
+        public void ResetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
+        public void SetInteger(string name, int value) { }
+        public void SetInteger(int id, int value) { }
         public static int StringToHash(string name)
         {
             unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }

@@ -9,9 +9,9 @@ namespace UnityEngine
         Material[] m_Materials = { new Material((Shader)null) { name = "Default-Material" } };
         public bool enabled { get; set; } = true;
         public Material material { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
-        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public Material sharedMaterial => material;
+        public Material[] materials => m_Materials;
+        public Material[] sharedMaterials => m_Materials;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
     }
@@ -164,8 +164,8 @@ namespace UnityEngine
     {
         internal int m_Width = 2, m_Height = 2;
         internal Texture() { }
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
+        public virtual int width => m_Width;
+        public virtual int height => m_Height;
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
     }

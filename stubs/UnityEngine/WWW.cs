@@ -52,7 +52,6 @@ namespace UnityEngine
 
     public class WWWForm
     {
-        readonly Dictionary<string, string> m_Fields = new Dictionary<string, string>();
-        public void AddField(string fieldName, string value) => m_Fields[fieldName] = value;
+        public void AddField(string fieldName, string value) { }
     }
 }
