@@ -106,6 +106,8 @@ namespace BattleDefineStart
             { "UserInfoFavoriteContentCtrl", new[] { ("m_BgSpriteArray", 2), ("m_RarityFrameSpriteArray", 2), ("m_RarityIconSpriteArray", 2),
                 ("m_ContentIcon.m_PositionArray", 4), ("m_ContentIcon.m_ElementSpriteArray", 5), ("m_ContentIcon.m_CharaTypeSpriteArray", 6),
                 ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
+            { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
+            { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
