@@ -124,8 +124,8 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
 		bool isFirstLoad = false;
 		// Game time is held at zero under the system pause layer while loading, so nothing in the
-		// battle advances.
-		GameTimeScaleCtrl.SetAndAllClear(BattleTimeScaleCtrl.TIME_SCALE_LAYER.SYSTEM_PAUSE, 0.0f);
+		// battle advances; the loading path only stores it, as no unit exists yet.
+		GameTimeScaleCtrl.SetAndAllClear(BattleTimeScaleCtrl.TIME_SCALE_LAYER.SYSTEM_PAUSE, 0.0f, isLoading: true);
 
 		if (m_BattleUI == null)
 		{
