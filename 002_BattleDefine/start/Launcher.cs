@@ -184,7 +184,7 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
                     foreach (var list in lists)
-                        FillList(c, list.field, list.count);
+                        Engine.FillList(c, list.field, list.count);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -215,36 +215,6 @@ namespace BattleDefineStart
         }
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-
-        /// <summary>An array or list of blank entries: objects below the owner (or a component each carries), blank sprites or zero values.</summary>
-        static void FillList(Component owner, string name, int count)
-        {
-            object holder = owner;
-            for (int dot; (dot = name.IndexOf('.')) >= 0; name = name.Substring(dot + 1))
-                holder = Field(holder, name.Substring(0, dot)).GetValue(holder);
-            FieldInfo field = Field(holder, name);
-            bool array = field.FieldType.IsArray;
-            Type element = array ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
-            IList list = array ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(field.FieldType);
-            for (int i = 0; i < count; i++)
-            {
-                object entry = Blank(element, owner.gameObject, name + i);
-                if (array) list[i] = entry;
-                else list.Add(entry);
-            }
-            field.SetValue(holder, list);
-        }
-
-        static object Blank(Type type, GameObject parent, string name)
-        {
-            if (type == typeof(Sprite))
-                return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-            if (type.IsValueType)
-                return Activator.CreateInstance(type);
-            GameObject child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent.transform, false);
-            return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
-        }
 
         /// <summary>Every scene name in SQManager's list.</summary>
         static IEnumerable SceneNames()

@@ -36,6 +36,14 @@ namespace UnityEngine.StandIn
             s_Builders[name] = builder;
         }
 
+        /// Fills the array or list field at PATH (field names joined by '.', from <paramref name="owner"/>) with N blank
+        /// entries, as a prefab file's "lists" does: the scene's own lists, which the start gives its scene objects.
+        public static void FillList(Component owner, string path, int count)
+        {
+            if (!AssetFiles.Apply(new[] { owner }, path, count, default, owner.name))
+                Debug.LogError(owner.name + ": no field at " + path);
+        }
+
         // ---- frame loop ----
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
