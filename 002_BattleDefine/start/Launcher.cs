@@ -34,7 +34,8 @@ namespace BattleDefineStart
 
         /// <summary>
         /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren);
-        /// a key "Type.field" names what the object that field points at carries (a prefab's root, a child image).
+        /// a key "Type.field" names what the object that field points at carries (a prefab's root, a child image; for a field
+        /// typed as an abstract component, such as a Collider, the concrete one named first is made there).
         /// </summary>
         static readonly Dictionary<string, string[]> s_Parts = new Dictionary<string, string[]>
         {
@@ -54,6 +55,7 @@ namespace BattleDefineStart
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
+            { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
         };
 
         /// <summary>
@@ -177,10 +179,7 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Parts)
                     if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
-                    {
-                        object target = Field(c, entry.Key.Substring(c.GetType().Name.Length + 1)).GetValue(c);
-                        AddParts(target as GameObject ?? ((Component)target).gameObject, entry.Value);
-                    }
+                        Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
                     foreach (var list in lists)

@@ -7,7 +7,8 @@ namespace UnityEngine
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
     }
 
-    public class Collider : Component
+    // abstract, as Unity's: a scene or prefab holds one of the concrete colliders
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }

@@ -44,6 +44,15 @@ namespace UnityEngine.StandIn
                 Debug.LogError(owner.name + ": no field at " + path);
         }
 
+        /// Adds the components named to the object the field at PATH points at, as a prefab file's "children" does (a field
+        /// typed as an abstract component gets a blank of the concrete one named): the parts the start gives its scene objects.
+        public static void AddParts(Component owner, string path, string[] components)
+        {
+            using var json = System.Text.Json.JsonDocument.Parse(System.Text.Json.JsonSerializer.Serialize(components));
+            if (!AssetFiles.Apply(new[] { owner }, path, 0, json.RootElement, owner.name))
+                Debug.LogError(owner.name + ": no object at " + path);
+        }
+
         // ---- frame loop ----
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }

@@ -114,6 +114,20 @@ namespace UnityEngine.StandIn
             return o;
         }
 
+        // A field typed as an abstract component (Collider), which no placeholder can stand for, gets a blank of the first
+        // concrete component that the scene or prefab names for it; null if none fits.
+        internal static Object Concrete(FieldInfo field, object holder, Component host, IEnumerable<Type> named)
+        {
+            foreach (Type t in named)
+                if (field.FieldType.IsAbstract && t != null && !t.IsAbstract && field.FieldType.IsAssignableFrom(t))
+                {
+                    Object p = Placeholder(t, field.Name, host);
+                    field.SetValue(holder, p);
+                    return p;
+                }
+            return null;
+        }
+
         // ---- copies for Instantiate ----
 
         // Copies the serialized state of one component onto its clone; references into the copied tree are remapped.
