@@ -116,6 +116,8 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
+			// The stage's enemies' group AIs (the map has no enemy).
+			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
 			// One map: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
@@ -125,6 +127,21 @@ namespace Game.Tests.Battle
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
 		static void GiveBundles(string data)
 		{
+			// The quest's one stage (map_file st001, stage 1): one map with one wave that holds no enemy, and its field.
+			string archive = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive");
+			GiveBundle(archive, "battle_map/st001_00001", "Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
+				"""{"components": ["BattleStageParam", "BattleMapParam", "BattleWave"]}""");
+			GiveBundle(archive, "battle_field/field00000", "Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
+				"""{"components": ["BattleFieldParam"]}""");
+		}
+
+		/// <summary>One asset bundle in the data folder's layout: the bundle's file and, in the folder of its name, its asset.</summary>
+		static void GiveBundle(string archive, string bundle, string asset, string text)
+		{
+			string dir = Path.Combine(archive, bundle);
+			Directory.CreateDirectory(Path.Combine(dir, Path.GetDirectoryName(asset)));
+			File.WriteAllText(dir + ".bytes", string.Empty);
+			File.WriteAllText(Path.Combine(dir, asset), text);
 		}
 	}
 }
