@@ -69,6 +69,15 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Fields ("Type.field") that point at a prefab the code instantiates, not at an object of the scene: the start keeps
+        /// that object inactive, so that it does not run as a scene object (its copies are made as from the prefab).
+        /// </summary>
+        static readonly string[] s_Prefabs =
+        {
+            "BattleMap.m_BattleEnemyPrefab",
+        };
+
+        /// <summary>
         /// Values the scene sets on its object's fields: field name and value (a list's values separated by commas).
         /// </summary>
         static readonly Dictionary<string, (string field, string value)> s_Values = new Dictionary<string, (string, string)>
@@ -184,6 +193,10 @@ namespace BattleDefineStart
                 if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
                     foreach (var list in lists)
                         Engine.FillList(c, list.field, list.count);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (string prefab in s_Prefabs)
+                    if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Field(c, prefab.Substring(c.GetType().Name.Length + 1)).GetValue(c) is Component p)
+                        p.gameObject.SetActive(false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
