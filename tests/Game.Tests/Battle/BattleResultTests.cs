@@ -133,6 +133,7 @@ namespace Game.Tests.Battle
 				"""{"components": ["BattleStageParam", "BattleMapParam", "BattleWave"]}""");
 			GiveBundle(archive, "battle_field/field00000", "Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
 				"""{"components": ["BattleFieldParam"]}""");
+			GiveEffectBundles(archive);
 		}
 
 		/// <summary>One asset bundle in the data folder's layout: the bundle's file and, in the folder of its name, its asset.</summary>
@@ -142,6 +143,15 @@ namespace Game.Tests.Battle
 			Directory.CreateDirectory(Path.Combine(dir, Path.GetDirectoryName(asset)));
 			File.WriteAllText(dir + ".bytes", string.Empty);
 			File.WriteAllText(Path.Combine(dir, asset), text);
+		}
+
+		/// <summary>The common effects the battle's load reads (BattleEffectManager.LoadOne), each in its own bundle.</summary>
+		static void GiveEffectBundles(string archive)
+		{
+			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"),
+				("SpineGuard", "BattleEffectBase"), ("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
+				GiveBundle(archive, "battle_effect/" + effect.ToLowerInvariant(), "Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
+					"{\"components\": [\"" + component + "\"]}");
 		}
 	}
 }
