@@ -11,7 +11,7 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleResultTests
 	{
-		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins; the failure message lists where it stops")]
+		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it waits in BattleMap.LoadEnemy or after); the failure message lists the exceptions logged")]
 		public void ASoloQuestWithAPartyOfTwoIsClearedAndItsPartyRecorded()
 		{
 			string data = ServerAnswer.CopyOfStartData();
@@ -80,20 +80,29 @@ namespace Game.Tests.Battle
 		static void GiveMasters()
 		{
 			ServerAnswer.Master("chara_mast_VOs", """
-				[{"chara_id":"c00001","chara_group_id":"g001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001",
+				[{"chara_id":"c00001","chara_group_id":"g001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
 				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
-				 {"chara_id":"c00002","chara_group_id":"g002","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002",
+				 {"chara_id":"c00002","chara_group_id":"g002","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
 				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
 				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("accessory_mast_VOs", "[{\"accessory_id\":\"a00001\"}]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
+				growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
+			// The charas' own skill, each value growing by the one table.
+			ServerAnswer.Master("accessory_mast_VOs", """
+				[{"accessory_id":"a00001","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
+				""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_special_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\"},{\"chara_id\":\"c00002\"}]", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_special_skill_level_mast_VOs", """
+				[{"chara_id":"c00001","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100},
+				 {"chara_id":"c00002","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}]
+				""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"chara_rank\":0,\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"chara_rank\":0,\"buff_id\":\"b001\"}]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
 			// The battle's constants (a missing one reads as 0).
@@ -107,6 +116,21 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("enemy_mast_VOs", "[]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
+			// The battle's own tables (motions, attacks, effects ...), none of which this party needs rows of.
+			ServerAnswer.Master("motion_VOs", "[]", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chain_VOs", "[]", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("move_VOs", "[]", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("attack_VOs", "[]", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("effect_VOs", "[]", effect_Proxy.mfLoadAsync, effect_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("color_VOs", "[]", color_Proxy.mfLoadAsync, color_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("rot_VOs", "[]", rot_Proxy.mfLoadAsync, rot_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("voice_group_VOs", "[]", voice_group_Proxy.mfLoadAsync, voice_group_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_ai_VOs", "[]", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_resist_mast_VOs", "[]", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
@@ -125,6 +149,44 @@ namespace Game.Tests.Battle
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
 		static void GiveBundles(string data)
 		{
+			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
+			Bundle(data, "battle_map/st001_00001", new[] { ("battle_map/st001_00001/Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
+				"{\"components\":[\"BattleStageParam\"],\"children\":{\"/Map1\":[\"BattleMapParam\"],\"/Map1./Wave1\":[\"BattleWave\"]}}") });
+			// Its field (the stage's field id 0), with one start point.
+			Bundle(data, "battle_field/field00000", new[] { ("battle_field/field00000/Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
+				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":1}}") });
+			// The charas' own skill's battle icon.
+			Bundle(data, "accessory/a00001", new[] { ("accessory/a00001/Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty) });
+			foreach (string chara in new[] { "c00001", "c00002" })
+			{
+				// The character bundle: its mini chara (Spine skeleton with the motions the battle plays), cut-in and cut-in picture.
+				string assets = "character/" + chara + "/Assets/ExternalResources/character/" + chara + "/";
+				Bundle(data, "character/" + chara, new (string, string)[]
+				{
+					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
+						+ "\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
+					(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
+					(assets + "MiniChar/" + chara + ".json", """
+						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},
+						 "animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"win":{},"start":{}}}
+						"""),
+					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
+					(assets + "Cutin/" + chara + ".png", string.Empty),
+				});
+			}
+		}
+
+		/// <summary>A bundle in the new user's archive: its marker file and the assets under its folder.</summary>
+		static void Bundle(string data, string name, (string path, string text)[] assets)
+		{
+			string archive = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive");
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(archive, name)));
+			File.WriteAllText(Path.Combine(archive, name + ".bytes"), string.Empty);
+			foreach (var asset in assets)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(archive, asset.path)));
+				File.WriteAllText(Path.Combine(archive, asset.path), asset.text);
+			}
 		}
 	}
 }
