@@ -11,7 +11,7 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleResultTests
 	{
-		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it waits in BattleMap.LoadEnemy or after); the failure message lists the exceptions logged")]
+		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it stops in BattleUI.Init, BattleUICharacterFace.ResetName); the failure message lists the exceptions logged")]
 		public void ASoloQuestWithAPartyOfTwoIsClearedAndItsPartyRecorded()
 		{
 			string data = ServerAnswer.CopyOfStartData();
@@ -151,10 +151,15 @@ namespace Game.Tests.Battle
 		{
 			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
 			Bundle(data, "battle_map/st001_00001", new[] { ("battle_map/st001_00001/Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
-				"{\"components\":[\"BattleStageParam\"],\"children\":{\"/Map1\":[\"BattleMapParam\"],\"/Map1./Wave1\":[\"BattleWave\"]}}") });
+				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}") });
 			// Its field (the stage's field id 0), with one start point.
 			Bundle(data, "battle_field/field00000", new[] { ("battle_field/field00000/Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
 				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":1}}") });
+			// The effects every battle loads (BattleEffectManager.LoadOne).
+			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
+				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
+				Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), new[] { ("battle_effect/" + effect.ToLowerInvariant() + "/Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
+					"{\"components\":[\"" + component + "\"]}") });
 			// The charas' own skill's battle icon.
 			Bundle(data, "accessory/a00001", new[] { ("accessory/a00001/Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty) });
 			foreach (string chara in new[] { "c00001", "c00002" })
