@@ -11,7 +11,7 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleResultTests
 	{
-		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it stops in BattleUI.Init, BattleUICharacterFace.ResetName); the failure message lists the exceptions logged")]
+		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it stops in BattleUI.Init, BattleUICharacterSwitchButton.Init); the failure message lists the exceptions logged")]
 		public void ASoloQuestWithAPartyOfTwoIsClearedAndItsPartyRecorded()
 		{
 			string data = ServerAnswer.CopyOfStartData();
@@ -25,8 +25,8 @@ namespace Game.Tests.Battle
 			// What the quest page has read before its start button: the player's charas, parties and quests.
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, """
-				{"chara":[{"chara_id":"c00001","chara_group_id":"g001","level":10,"max_level":50},
-					{"chara_id":"c00002","chara_group_id":"g002","level":10,"max_level":50}]}
+				{"chara":[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","level":10,"max_level":50},
+					{"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","level":10,"max_level":50}]}
 				""");
 			PartyProxy.List();
 			ServerAnswer.Send(PartyProxy.m_List, """
@@ -80,9 +80,9 @@ namespace Game.Tests.Battle
 		static void GiveMasters()
 		{
 			ServerAnswer.Master("chara_mast_VOs", """
-				[{"chara_id":"c00001","chara_group_id":"g001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
+				[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
 				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
-				 {"chara_id":"c00002","chara_group_id":"g002","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
+				 {"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
 				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
 				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
