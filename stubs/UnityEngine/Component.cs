@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         internal GameObject m_GameObject;
         internal int m_PlaceholderDepth;   // how deep in a chain of placeholders this component was made
+        internal System.Collections.Generic.HashSet<string> m_Empty;   // reference fields its prefab leaves empty (no placeholder)
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
