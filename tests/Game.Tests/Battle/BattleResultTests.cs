@@ -11,7 +11,7 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleResultTests
 	{
-		[Fact(Skip = "issue 23: the battle's load does not yet run through on the stand-ins (it stops in BattleUI.Init, BattleUICharacterSwitchButton.Init); the failure message lists the exceptions logged")]
+		[Fact]
 		public void ASoloQuestWithAPartyOfTwoIsClearedAndItsPartyRecorded()
 		{
 			string data = ServerAnswer.CopyOfStartData();
@@ -109,7 +109,8 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("game_const_mast_VOs", """
 				[{"id":"PARAM_TECH_UNIT","param":"100"},{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
 				 {"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
-				 {"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"}]
+				 {"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
+				 {"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}]
 				""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\",\"type\":0}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
