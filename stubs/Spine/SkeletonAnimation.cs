@@ -5,6 +5,8 @@ using UnityEngine;
 
 public delegate void SkeletonRendererDelegate(SkeletonAnimation skeletonRenderer);
 
+// The skeleton's materials sit on the renderer beside it (BattleEventObjectShader takes them from there).
+[RequireComponent(typeof(MeshRenderer))]
 public class SkeletonAnimation : MonoBehaviour
 {
 	// Where the skeleton's data comes from, as the prefab sets it.
