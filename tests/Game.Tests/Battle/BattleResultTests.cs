@@ -67,6 +67,7 @@ namespace Game.Tests.Battle
 
 			Assert.True(SVO.m_QuestRegisterBattleVO?.m_QuestResult == QuestRegisterBattleVO.RESULT_CLEAR,
 				"mode " + (SQ_BattleCtrl.Instance != null ? SQ_BattleCtrl.Instance.m_Mode.ToString() : "no battle") + "; errors:\n" + error);
+			Assert.True(error.Length == 0, error);
 			Assert.Equal(new[] { "c00001", "c00002" }, SVO.m_QuestRegisterBattleVO.m_PartyRestHP.Keys.OrderBy(k => k));
 			Assert.Equal(new[] { "c00001", "c00002" }, SVO.m_QuestRegisterBattleVO.m_PartyMaxHP.Keys.OrderBy(k => k));
 			Assert.True(SVO.m_QuestRegisterBattleVO.m_Score > 0);
