@@ -42,10 +42,7 @@ namespace Game.Tests.Adventure
 			GiveAdventureUI();
 			// The character's motion data: its "wave" and "nod" timelines last half a second.
 			string data = Path.Combine(Path.GetTempPath(), "adventure-test-" + Guid.NewGuid().ToString("N"));
-			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/character/c00001");
-			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image"));
-			File.WriteAllText(bundle + ".bytes", string.Empty);
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes"), "{\"diff\": {\"wave\": 0.5, \"nod\": 0.5}}");
+			ServerAnswer.Bundle(data, "character/c00001", ("Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes", "{\"diff\": {\"wave\": 0.5, \"nod\": 0.5}}"));
 			string savedData = Engine.DataPath;
 			Engine.DataPath = ServerAnswer.DataPath;
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
@@ -134,10 +131,7 @@ namespace Game.Tests.Adventure
 				return;
 			string savedData = Engine.DataPath;
 			Engine.DataPath = ServerAnswer.DataPath;
-			string bundle = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/scene_ui/adventure");
-			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab"));
-			File.WriteAllText(bundle + ".bytes", string.Empty);
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab"), """
+			ServerAnswer.Bundle(Engine.DataPath, "scene_ui/adventure", ("Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab", """
 				{"components": ["UnityEngine.RectTransform", "AdventureUI"],
 				 "lists": {"m_CharEmoteBases": 3, "m_CharEffectBases": 3,
 					"m_MessageCtrl._objMessLinesNorm": 3, "m_MessageCtrl._textMessLinesNorm": 3,
@@ -148,7 +142,7 @@ namespace Game.Tests.Adventure
 					"m_obj_EmoteRenderImagePrefab01.m_ImageRectTransform": ["UnityEngine.UI.RawImage"],
 					"m_obj_BackLogNode": ["AdventureBackLogNode"],
 					"m_AdvSelectCtrl.m_obj_SelectCaseNode": ["AdventureSelectNode"]}}
-				""");
+				"""));
 			ServerAnswer.Master("resident_resource_mast_VOs", "[{\"type\": 3, \"key\": \"AdventureUI\", \"level\": 0}]",
 				resident_resource_mast_Proxy.mfLoadAsync, resident_resource_mast_Proxy.mfIsLoadFinish);
 			if (SA.m_ResidentResourceManager == null)

@@ -152,23 +152,23 @@ namespace Game.Tests.Battle
 		static void GiveBundles(string data)
 		{
 			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
-			Bundle(data, "battle_map/st001_00001", new[] { ("battle_map/st001_00001/Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
-				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}") });
+			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
+				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}"));
 			// Its field (the stage's field id 0), with one start point.
-			Bundle(data, "battle_field/field00000", new[] { ("battle_field/field00000/Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
-				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":1}}") });
+			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
+				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":1}}"));
 			// The effects every battle loads (BattleEffectManager.LoadOne).
 			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
 				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
-				Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), new[] { ("battle_effect/" + effect.ToLowerInvariant() + "/Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
-					"{\"components\":[\"" + component + "\"]}") });
+				ServerAnswer.Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), ("Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
+					"{\"components\":[\"" + component + "\"]}"));
 			// The charas' own skill's battle icon.
-			Bundle(data, "accessory/a00001", new[] { ("accessory/a00001/Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty) });
+			ServerAnswer.Bundle(data, "accessory/a00001", ("Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty));
 			foreach (string chara in new[] { "c00001", "c00002" })
 			{
 				// The character bundle: its mini chara (Spine skeleton with the motions the battle plays), cut-in and cut-in picture.
-				string assets = "character/" + chara + "/Assets/ExternalResources/character/" + chara + "/";
-				Bundle(data, "character/" + chara, new (string, string)[]
+				string assets = "Assets/ExternalResources/character/" + chara + "/";
+				ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
 				{
 					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
 						+ "\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
@@ -180,19 +180,6 @@ namespace Game.Tests.Battle
 					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
 					(assets + "Cutin/" + chara + ".png", string.Empty),
 				});
-			}
-		}
-
-		/// <summary>A bundle in the new user's archive: its marker file and the assets under its folder.</summary>
-		static void Bundle(string data, string name, (string path, string text)[] assets)
-		{
-			string archive = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive");
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(archive, name)));
-			File.WriteAllText(Path.Combine(archive, name + ".bytes"), string.Empty);
-			foreach (var asset in assets)
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(archive, asset.path)));
-				File.WriteAllText(Path.Combine(archive, asset.path), asset.text);
 			}
 		}
 	}

@@ -48,16 +48,26 @@ static class ServerAnswer
 	/// </summary>
 	public static void Master(string name, string rows, Action load, Func<bool> isLoaded)
 	{
-		string dir = Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/excelmaster");
-		string asset = Path.Combine(dir, name.ToLowerInvariant(), "Assets/ExternalResources/ExcelMaster", name + ".asset");
-		Directory.CreateDirectory(Path.GetDirectoryName(asset));
-		File.WriteAllText(Path.Combine(dir, name.ToLowerInvariant() + ".bytes"), string.Empty);
-		File.WriteAllText(asset, "{\"elements\":" + rows + "}");
+		Bundle(Engine.DataPath, "excelmaster/" + name.ToLowerInvariant(), ("Assets/ExternalResources/ExcelMaster/" + name + ".asset", "{\"elements\":" + rows + "}"));
 		if (SA.m_AssetBundleManager == null)
 			new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
 		load();
 		for (int i = 0; i < 10 && !isLoaded(); i++)
 			Engine.RunFrame();
+	}
+
+	/// <summary>A bundle the server serves, in data folder <paramref name="data"/> as the new user's archive holds it: its
+	/// marker file and its assets (paths inside the bundle's folder).</summary>
+	public static void Bundle(string data, string name, params (string path, string text)[] assets)
+	{
+		string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive", name);
+		Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+		File.WriteAllText(bundle + ".bytes", string.Empty);
+		foreach (var asset in assets)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(bundle, asset.path)));
+			File.WriteAllText(Path.Combine(bundle, asset.path), asset.text);
+		}
 	}
 
 	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>

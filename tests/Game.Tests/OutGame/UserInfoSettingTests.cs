@@ -74,10 +74,7 @@ namespace Game.Tests.OutGame
 		static void Start()
 		{
 			string data = ServerAnswer.CopyOfStartData();
-			string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster/text_mast_vos");
-			Directory.CreateDirectory(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster"));
-			File.WriteAllText(bundle + ".bytes", "");
-			File.WriteAllText(Path.Combine(bundle, "Assets/ExternalResources/ExcelMaster/text_mast_VOs.asset"), "{\"elements\":[]}");
+			ServerAnswer.Bundle(data, "excelmaster/text_mast_vos", ("Assets/ExternalResources/ExcelMaster/text_mast_VOs.asset", "{\"elements\":[]}"));
 			Launcher.Setup(data);
 			Engine.RunFrame();
 			text_mast_Proxy.mfLoadAsync();
