@@ -19,6 +19,12 @@ namespace BattleDefineStart
         public const string FirstScene = "SQ_Intro";
 
         /// <summary>
+        /// The controller file of the data folder that every Animator plays unless its prefab names another: the states the
+        /// code's common triggers start and the loop states that follow them.
+        /// </summary>
+        public const string AnimatorController = "Common.controller";
+
+        /// <summary>
         /// The objects the first scene holds: the event system, the sound library's initializer and atom, then the resident managers
         /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
@@ -134,6 +140,7 @@ namespace BattleDefineStart
         public static void Setup(string dataPath, string firstScene = FirstScene)
         {
             Engine.DataPath = dataPath;
+            Engine.AnimatorController = AnimatorController;
             SceneManager.activeSceneChanged += (from, to) =>
             {
                 ActiveScene = to.name;

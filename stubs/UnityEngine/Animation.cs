@@ -1,18 +1,30 @@
-// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): hold the state played on them; parameters drive nothing, nothing is animated.
+// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): an Animator follows its controller file (trigger → state → next state); other parameters drive nothing, nothing is animated.
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
         readonly Dictionary<int, (int state, float start)> m_Layers = new Dictionary<int, (int, float)>();
+        // the controller a prefab file names ("assets": {"m_Animator.m_Controller": "X.controller"}), else the one the start gives every Animator
+        internal RuntimeAnimatorController m_Controller = Engine.AnimatorController == null ? null
+            : AssetFiles.Load(Engine.DataPath, Engine.AnimatorController, typeof(RuntimeAnimatorController)) as RuntimeAnimatorController;
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Controller;
+            set { m_Controller = value; m_Layers.Clear(); }
+        }
 
-        // parameters drive no controller here
-        public void SetTrigger(string name) { }
+        // a trigger starts the state its controller names for it; without a controller, or one that does not name it, nothing
+        public void SetTrigger(string name)
+        {
+            if (m_Controller != null && m_Controller.m_Triggers.TryGetValue(name, out string state)) Play(state);
+        }
+        // other parameters drive nothing here
         public void ResetTrigger(string name) { }
         public void SetBool(string name, bool value) { }
         public void SetInteger(string name, int value) { }
@@ -23,7 +35,7 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        // a state lasts one second of animator time from where it is started
+        // a state lasts one second of animator time from where it is started; then the state its controller names next follows
         public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
         public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
         public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -33,7 +45,15 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (!m_Layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo(0, 0f);
+            if (!m_Layers.TryGetValue(layerIndex, out var s))
+            {
+                // before any state is played, the first layer is in the controller's entry state
+                if (layerIndex != 0 || m_Controller?.m_Entry == null) return new AnimatorStateInfo(0, 0f);
+                s = (StringToHash(m_Controller.m_Entry), Time.time);
+            }
+            while (m_Controller != null && m_Controller.m_Next.TryGetValue(s.state, out int next) && (Time.time - s.start) * speed >= 1f)
+                s = (next, s.start + 1f / speed);
+            m_Layers[layerIndex] = s;
             return new AnimatorStateInfo(s.state, (Time.time - s.start) * speed);
         }
     }
@@ -49,5 +69,24 @@ namespace UnityEngine
         public int fullPathHash => m_Hash;
     }
 
-    public class RuntimeAnimatorController : Object { }
+    // A controller file is JSON: the state the first layer is in before any is played, the state each trigger starts, and
+    // the state that follows each state when it ends: {"entry": "CloseLoop", "triggers": {"Open": "Open"}, "next": {"Open": "OpenLoop"}}.
+    public class RuntimeAnimatorController : Object
+    {
+        internal string m_Entry;
+        internal readonly Dictionary<string, string> m_Triggers = new Dictionary<string, string>();
+        internal readonly Dictionary<int, int> m_Next = new Dictionary<int, int>();
+
+        internal static RuntimeAnimatorController Read(string text)
+        {
+            var c = new RuntimeAnimatorController();
+            using var json = System.Text.Json.JsonDocument.Parse(text);
+            if (json.RootElement.TryGetProperty("entry", out var entry)) c.m_Entry = entry.GetString();
+            if (json.RootElement.TryGetProperty("triggers", out var triggers))
+                foreach (var t in triggers.EnumerateObject()) c.m_Triggers[t.Name] = t.Value.GetString();
+            if (json.RootElement.TryGetProperty("next", out var next))
+                foreach (var n in next.EnumerateObject()) c.m_Next[Animator.StringToHash(n.Name)] = Animator.StringToHash(n.Value.GetString());
+            return c;
+        }
+    }
 }

@@ -22,6 +22,10 @@ namespace UnityEngine.StandIn
             set => s_DataPath = value == null ? null : Path.GetFullPath(value);
         }
 
+        /// The animator controller file (a path in the data folder) that an Animator gets when it is made, unless its
+        /// prefab file names another; null gives none.
+        public static string AnimatorController { get; set; }
+
         /// Set when the game called Application.Quit.
         public static bool QuitRequested { get; internal set; }
 
