@@ -76,7 +76,7 @@ public class CharaProxy
 		Call(m_List, "CharaList", new Dictionary<string, object>(), (response) =>
 		{
 			SVO.chara_list.chara.Clear();
-			List<Dictionary<string, object>> charas = DictionaryUtil.GetListDictionary(response, "chara") ?? new List<Dictionary<string, object>>();
+			List<Dictionary<string, object>> charas = BaseProxy.List(response, "chara");
 			for (int i = 0; i < charas.Count; i++)
 			{
 				SVO.chara_list.chara.Add(ListDeserialize_chara(charas[i], true));
@@ -341,7 +341,7 @@ public class CharaProxy
 
 		// スロット
 		a_chara.slot = new List<CharaSlotVO>();
-		List<Dictionary<string, object>> slots = DictionaryUtil.GetListDictionary(a_dictionary, "slot") ?? new List<Dictionary<string, object>>();
+		List<Dictionary<string, object>> slots = BaseProxy.List(a_dictionary, "slot");
 		for (int i = 0; i < slots.Count; i++)
 		{
 			CharaSlotVO slot = new CharaSlotVO();
@@ -359,7 +359,7 @@ public class CharaProxy
 
 		// ストーリー
 		a_chara.chara_story = new CharaStoryListVO();
-		List<Dictionary<string, object>> stories = DictionaryUtil.GetListDictionary(a_dictionary, "chara_story") ?? new List<Dictionary<string, object>>();
+		List<Dictionary<string, object>> stories = BaseProxy.List(a_dictionary, "chara_story");
 		for (int i = 0; i < stories.Count; i++)
 		{
 			CharaStoryVO story = ListDeserialize_CharaStory(stories[i], DictionaryUtil.GetBool(stories[i], "open"));
@@ -399,7 +399,7 @@ public class CharaProxy
 			sheet.sheet_type = DictionaryUtil.GetString(a_sheets[i], "sheet_type");
 			sheet.open = DictionaryUtil.GetBool(a_sheets[i], "open");
 			sheet.soul_release = new List<SoulSheetVO.SoulRelease>();
-			List<Dictionary<string, object>> souls = DictionaryUtil.GetListDictionary(a_sheets[i], "soul_release") ?? new List<Dictionary<string, object>>();
+			List<Dictionary<string, object>> souls = BaseProxy.List(a_sheets[i], "soul_release");
 			for (int j = 0; j < souls.Count; j++)
 			{
 				SoulSheetVO.SoulRelease soul = new SoulSheetVO.SoulRelease();

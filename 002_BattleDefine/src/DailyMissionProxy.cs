@@ -23,7 +23,7 @@ public class DailyMissionProxy
 			list.banner_image_url = DictionaryUtil.GetString(response, "banner_image_url");
 			list.moddt = DictionaryUtil.GetLong(response, "moddt");
 			list.last_moddt = SVO.dailyMission_list != null ? SVO.dailyMission_list.moddt : 0;
-			List<Dictionary<string, object>> missions = DictionaryUtil.GetListDictionary(response, "daily_mission") ?? new List<Dictionary<string, object>>();
+			List<Dictionary<string, object>> missions = BaseProxy.List(response, "daily_mission");
 			for (int i = 0; i < missions.Count; i++)
 			{
 				List<Dictionary<string, object>> rewards = DictionaryUtil.GetListDictionary(missions[i], "reward");
@@ -69,7 +69,7 @@ public class DailyMissionProxy
 	private static DailyMissionRewardVO DeserializeReward(Dictionary<string, object> a_response)
 	{
 		ItemBoxProxy.SyncUserdataFromReward(a_response);
-		List<Dictionary<string, object>> rewards = DictionaryUtil.GetListDictionary(a_response, "reward") ?? new List<Dictionary<string, object>>();
+		List<Dictionary<string, object>> rewards = BaseProxy.List(a_response, "reward");
 		return new DailyMissionRewardVO(
 			DictionaryUtil.GetListString(a_response, "reward_order"),
 			rewards.Count > 0 ? ItemBoxProxy.DeserializeReward(rewards[0], rewards.Count) : null,

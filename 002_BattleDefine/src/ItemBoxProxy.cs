@@ -25,7 +25,7 @@ public class ItemBoxProxy
 			(Dictionary<string, object> response) =>
 			{
 				SVO.item_list.items.Clear();
-				List<Dictionary<string, object>> items = DictionaryUtil.GetListDictionary(response, "item") ?? new List<Dictionary<string, object>>();
+				List<Dictionary<string, object>> items = BaseProxy.List(response, "item");
 				for (int i = 0; i < items.Count; i++)
 				{
 					SVO.item_list.items.Add(DeserializeItem(items[i], "cnt"));
