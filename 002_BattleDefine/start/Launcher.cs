@@ -184,7 +184,7 @@ namespace BattleDefineStart
             Component script = go.AddComponent(type);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
-                    AddParts(c.gameObject, parts);
+                    Engine.AddParts(c, parts);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Parts)
                     if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
@@ -199,7 +199,7 @@ namespace BattleDefineStart
                         p.gameObject.SetActive(false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
-                FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                FieldInfo field = Field(script, own);
                 field.SetValue(script, go.GetComponent(field.FieldType));
             }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
@@ -217,13 +217,6 @@ namespace BattleDefineStart
                     }
                 }
             go.SetActive(true);
-        }
-
-        static void AddParts(GameObject go, string[] parts)
-        {
-            foreach (string part in parts)
-                if (go.GetComponent(GameType(part)) == null)
-                    go.AddComponent(GameType(part));
         }
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

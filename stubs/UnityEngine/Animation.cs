@@ -11,7 +11,6 @@ namespace UnityEngine
         public AnimatorUpdateMode updateMode { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        // parameters drive no controller here
         public void SetTrigger(string name) { }
         public void ResetTrigger(string name) { }
         public void SetBool(string name, bool value) { }

@@ -44,12 +44,18 @@ namespace UnityEngine.StandIn
                 Debug.LogError(owner.name + ": no field at " + path);
         }
 
+        /// Adds the components named to the owner's object, as a prefab file's "components" does: the parts the start gives
+        /// its scene objects.
+        public static void AddParts(Component owner, string[] components)
+        {
+            AssetFiles.AddComponents(owner.gameObject, System.Text.Json.JsonSerializer.SerializeToElement(components), owner.name);
+        }
+
         /// Adds the components named to the object the field at PATH points at, as a prefab file's "children" does (a field
-        /// typed as an abstract component gets a blank of the concrete one named): the parts the start gives its scene objects.
+        /// typed as an abstract component gets a blank of the concrete one named).
         public static void AddParts(Component owner, string path, string[] components)
         {
-            using var json = System.Text.Json.JsonDocument.Parse(System.Text.Json.JsonSerializer.Serialize(components));
-            if (!AssetFiles.Apply(new[] { owner }, path, 0, json.RootElement, owner.name))
+            if (!AssetFiles.Apply(new[] { owner }, path, 0, System.Text.Json.JsonSerializer.SerializeToElement(components), owner.name))
                 Debug.LogError(owner.name + ": no object at " + path);
         }
 

@@ -75,7 +75,14 @@ namespace UnityEngine.StandIn
                 if (ft == typeof(string)) { if (v == null) f.SetValue(target, ""); }
                 else if (ft.IsArray) { if (v == null) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); }
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(target, Activator.CreateInstance(ft)); }
-                else if (typeof(Object).IsAssignableFrom(ft)) { if ((!(v is Object o) || !o) && !(target == host && host.m_Empty != null && host.m_Empty.Contains(f.Name))) { Object p = Placeholder(ft, f.Name, host); if (p != null) f.SetValue(target, p); } }
+                else if (typeof(Object).IsAssignableFrom(ft))
+                {
+                    if ((!(v is Object o) || !o) && !(target == host && host.m_Empty != null && host.m_Empty.Contains(f.Name)))
+                    {
+                        Object p = Placeholder(ft, f.Name, host);
+                        if (p != null) f.SetValue(target, p);
+                    }
+                }
                 else if (!ft.IsValueType && IsPlainSerializable(ft) && nest < 4)
                 {
                     if (v == null) { v = New(ft); f.SetValue(target, v); }
