@@ -28,7 +28,6 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 	private List<TextAlphaSendCtrl.TextColorParameter>[] m_Colors = new List<TextAlphaSendCtrl.TextColorParameter>[0];
 	private System.Text.StringBuilder m_StringBuilder = new System.Text.StringBuilder();
 	private int m_SendCount;
-	private int m_SendSpeed = 1;
 
 	/// <summary>
 	/// 全ての行を空にする
@@ -104,7 +103,7 @@ public class AdventureMessageWindowCtrl : MonoBehaviour
 		{
 			total += m_Messages[i] != null ? m_Messages[i].Length : 0;
 		}
-		m_SendCount = isSkip ? total : Mathf.Min(m_SendCount + m_SendSpeed, total);
+		m_SendCount = isSkip ? total : Mathf.Min(m_SendCount + 1, total);
 		mfUpdateLines();
 		return m_SendCount >= total;
 	}

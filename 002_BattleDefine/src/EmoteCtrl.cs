@@ -33,7 +33,6 @@ public class EmoteCtrl : MonoBehaviour
 	#region フィールド
 	[SerializeField]
 	private EmotePlayer		m_EmotePlayer			= null;		// エモートプレイヤー
-	private TextAsset		m_PsbData				= null;		// 読み込んだPSB
 	private bool			m_IsLoadedFile			= false;	// 読み込み完了
 	private string			m_CharaId				= string.Empty;	// 読み込んだキャラ（衣装）ID
 	private bool			m_IsCheckTrust			= true;		// 標準の表情を信頼度で変えるか
@@ -113,8 +112,7 @@ public class EmoteCtrl : MonoBehaviour
 	{
 		LastLoadedFileName = a_FileName;
 		m_CharaId = a_FileName.Replace(PSB_SUFFIX, string.Empty);
-		m_PsbData = a_PsbData;
-		m_EmotePlayer.LoadData(m_PsbData);
+		m_EmotePlayer.LoadData(a_PsbData);
 		m_IsLoadedFile = true;
 		PlayDefaultAnimation();
 	}
@@ -132,7 +130,6 @@ public class EmoteCtrl : MonoBehaviour
 	/// </summary>
 	public void UnloadPSB()
 	{
-		m_PsbData = null;
 		m_IsLoadedFile = false;
 		LastLoadedFileName = null;
 	}

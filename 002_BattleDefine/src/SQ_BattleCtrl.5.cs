@@ -124,7 +124,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
 		bool isFirstLoad = false;
 		// Game time is held at zero under the system pause layer while loading, so nothing in the
-		// battle advances; the loading path only stores it, as no unit exists yet.
+		// battle advances.
 		GameTimeScaleCtrl.SetAndAllClear(BattleTimeScaleCtrl.TIME_SCALE_LAYER.SYSTEM_PAUSE, 0.0f, isLoading: true);
 
 		if (m_BattleUI == null)

@@ -57,6 +57,7 @@ public class TextAlphaSendCtrl : MonoBehaviour
 	/// </summary>
 	public void Initialize()
 	{
+		// 初回の呼び出し（元の縁取り色・グラデーション色をここで覚えておく）
 		if ( m_Text == null )
 		{
 			m_Outline	= GetComponent<UiOutline2D>();
