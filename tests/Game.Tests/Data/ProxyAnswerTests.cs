@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -73,7 +74,7 @@ namespace Game.Tests.Data
 		[Fact]
 		public void TheArchiveListHandsOnTheClearedQuestsByPart()
 		{
-			System.Collections.Generic.List<ArchivePartVO> parts = null;
+			List<ArchivePartVO> parts = null;
 			QuestProxy.m_ArchiveCleardScenarioQuestListProxy.Reset();
 			QuestProxy.ArchiveCleardScenarioQuestListCall((p, e) => parts = p);
 			Assert.NotNull(GameObject.Find("CleardScenarioQuestListCallPrefab"));
