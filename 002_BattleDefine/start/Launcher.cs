@@ -56,12 +56,45 @@ namespace BattleDefineStart
             { "MyPageBGCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "MyPageTickerCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
+            { "PartySetCtrl", new[] { "UnityEngine.Animator" } },
+            { "PartyCharaGroupCtrl", new[] { "UnityEngine.Animator" } },
+            { "PartyCharaGroupStatusCtrl", new[] { "UnityEngine.Animator" } },
+            { "EmoteRenderImageCtrl", new[] { "UnityEngine.RectTransform", "UnityEngine.Animator" } },
+            { "CharacterInfoBoardCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterInfoBGCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterInfoDialogParent", new[] { "UnityEngine.Animator" } },
+            { "CharacterReviseSheetDialogCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterReviseCarouselScroll", new[] { "UnityEngine.Animator" } },
+            { "CharacterReviseNumCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterReviseCarouselScroll.m_ContantPrefab", new[] { "UnityEngine.Animator", "CharacterReviseSheetCtrl" } },
+            { "CharacterReviseCarouselScroll.m_ContantPrefab.m_CharacterReviseIconPrefab", new[] { "CharacterReviseIconCtrl" } },
+            { "CharacterReviseCarouselScroll.m_PagerPrefab", new[] { "Pager" } },
+            { "CharacterReviseCarouselScroll.m_PagerPrefab.PointerPrefab", new[] { "Pointer" } },
+            { "CharacterReviseEffectCtrl", new[] { "UnityEngine.MeshRenderer", "SkeletonAnimation" } },
+            { "CharacterReviseGuideEffectCtrl", new[] { "UnityEngine.MeshRenderer", "SkeletonAnimation" } },
+            { "CharacterInfoSubMenuCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterInfoSubMenuCtrl.m_BurnishButton", new[] { "UnityEngine.UI.Image" } },
+            { "CharacterInfoSubMenuCtrl.m_SoulReviceButton", new[] { "UnityEngine.UI.Image" } },
+            { "PartyCharaStatusCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
+            { "PartyCharaStatusCtrl.m_CharaTypePrefab", new[] { "CharaTypeIconCtrl" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
+            { "cItemIconPoolManager.m_PrefabGO", new[] { "cItemIconController" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
-            { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
+            { "CharacterBurnishTextCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterBurnishWipeCtrl", new[] { "UnityEngine.Animator" } },
+            { "DustingItemCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "UnityEngine.Animator", "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
+        };
+
+        /// <summary>
+        /// Objects whose Animator plays another controller file of the data folder than the common one (a closed state of another name).
+        /// </summary>
+        static readonly Dictionary<string, string> s_Controllers = new Dictionary<string, string>
+        {
+            { "CharacterReviseCarouselScroll", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -81,6 +114,11 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
+            "cItemIconPoolManager.m_PrefabGO",
+            "CharacterReviseCarouselScroll.m_ContantPrefab",
+            "CharacterReviseCarouselScroll.m_PagerPrefab",
+            "PartyCharaStatusCtrl.m_ElementIconPrefab",
+            "PartyCharaStatusCtrl.m_CharaTypePrefab",
         };
 
         /// <summary>
@@ -124,6 +162,17 @@ namespace BattleDefineStart
                 ("m_ContentIcon.m_PositionArray", 4), ("m_ContentIcon.m_ElementSpriteArray", 5), ("m_ContentIcon.m_CharaTypeSpriteArray", 6),
                 ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
             { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
+            { "PartyCharaRootCtrl", new[] { ("m_PartyCharaOneCtrl", 3) } },
+            { "PartyCharaStatusCtrl", new[] { ("m_CharaStatusAccessoryCtrls", 2) } },
+            { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
+            { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
+            { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2) } },
+            { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2) } },
+            { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6) } },
+            { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3) } },
+            { "CharacterEquipChangeDialogCtrl", new[] { ("m_NoEquipTexts", 2), ("m_HP_TitleTexts", 2), ("m_Attack_TitleTexts", 2), ("m_Defense_TitleTexts", 2),
+                ("m_Tech_TitleTexts", 2), ("m_Luck_TitleTexts", 2), ("m_Speed_TitleTexts", 2), ("m_Power_TitleTexts", 2), ("m_EffectiveTime_TitleTexts", 2),
+                ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
         };
 
@@ -192,14 +241,17 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     Engine.AddParts(c, parts);
+            // Lists first, so that a part reaches the objects of a list (a party slot's status); then the lists of the parts.
+            HashSet<Component> filled = new HashSet<Component>();
+            FillLists(go, filled);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Parts)
                     if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
                         Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
+            FillLists(go, filled);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists))
-                    foreach (var list in lists)
-                        Engine.FillList(c, list.field, list.count);
+                if (c != null && s_Controllers.TryGetValue(c.GetType().Name, out string controller))
+                    Engine.SetAnimatorController(c, controller);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Field(c, prefab.Substring(c.GetType().Name.Length + 1)).GetValue(c) is Component p)
@@ -224,6 +276,14 @@ namespace BattleDefineStart
                     }
                 }
             go.SetActive(true);
+        }
+
+        static void FillLists(GameObject go, HashSet<Component> filled)
+        {
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && s_Lists.TryGetValue(c.GetType().Name, out var lists) && filled.Add(c))
+                    foreach (var list in lists)
+                        Engine.FillList(c, list.field, list.count);
         }
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

@@ -63,6 +63,13 @@ namespace UnityEngine.StandIn
                 Debug.LogError(owner.name + ": no object at " + path);
         }
 
+        /// Gives the Animator on the object of <paramref name="owner"/> the controller file (a path in the data folder), as a
+        /// prefab file's "assets" names one: a scene object whose Animator plays another controller than the common one.
+        public static void SetAnimatorController(Component owner, string file)
+        {
+            owner.GetComponent<Animator>().runtimeAnimatorController = (RuntimeAnimatorController)AssetFiles.Load(DataPath, file, typeof(RuntimeAnimatorController));
+        }
+
         // ---- frame loop ----
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
