@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -12,7 +13,7 @@ namespace Game.Tests.Battle
 	public class BattleResultTests
 	{
 		[Fact]
-		public void ASoloQuestWithAPartyOfTwoIsClearedAndItsPartyRecorded()
+		public void ASoloQuestWithAPartyOfTwoIsClearedAndRegisteredWithItsParty()
 		{
 			string data = ServerAnswer.CopyOfStartData();
 			Launcher.Setup(data, "Empty");
@@ -48,36 +49,43 @@ namespace Game.Tests.Battle
 			ServerAnswer.Send(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}""");
 			SA.m_SQManager.LoadAsync(SQManager.SQ.BATTLE);
 
+			// The battle runs to its result, and SQ_QuestResult registers it (QuestProxy.QuestRegister, API QuestResult).
 			TextWriter console = Console.Out;
 			StringWriter log = new StringWriter();
 			Console.SetOut(log);
 			try
 			{
-				for (int i = 0; i < 3000 && !(SQ_BattleCtrl.Instance != null && SVO.m_QuestRegisterBattleVO?.m_QuestResult == QuestRegisterBattleVO.RESULT_CLEAR); i++)
+				for (int i = 0; i < 3000 && !log.ToString().Contains("/api/quest/register"); i++)
 					Engine.RunFrame();
 			}
 			finally
 			{
 				Console.SetOut(console);
 			}
-			// Each exception the run logged, once, with the frame that threw it.
-			string[] lines = log.ToString().Split('\n');
-			string error = string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
-				.GroupBy(l => lines[l.i].Trim() + lines[l.i + 1].Trim()).Select(g => string.Join(" ", lines.Skip(g.First().i).Take(4).Select(t => t.Trim()))));
+			string run = log.ToString();
+			int finish = run.IndexOf("\nFINISH\n"), result = run.IndexOf("[scene] SQ_QuestResult"), post = run.IndexOf("/api/quest/register");
+			// Each distinct exception logged, with the line after it (where it was thrown): the battle's run up to its FINISH,
+			// and the result screen up to its post (which then stops at KendamaCrypt's placeholder key, as expected).
+			string[] lines = (finish < 0 ? run : run.Substring(0, finish) + (result < 0 ? "" : run.Substring(result, Math.Max(post, result) - result))).Split('\n');
+			string error = string.Join("\n", lines.Zip(lines.Skip(1).Append(string.Empty), (line, next) => line.StartsWith("Exception:") ? line.Trim() + " " + next.Trim() : null)
+				.Where(e => e != null).Distinct());
 
-			Assert.True(SVO.m_QuestRegisterBattleVO?.m_QuestResult == QuestRegisterBattleVO.RESULT_CLEAR,
-				"mode " + (SQ_BattleCtrl.Instance != null ? SQ_BattleCtrl.Instance.m_Mode.ToString() : "no battle") + "; errors:\n" + error);
+			Assert.True(post >= 0, "mode " + (SQ_BattleCtrl.Instance != null ? SQ_BattleCtrl.Instance.m_Mode.ToString() : "no battle") + ", scene " + Launcher.ActiveScene + "; errors:\n" + error);
 			Assert.True(error.Length == 0, error);
-			Assert.Equal(new[] { "c00001", "c00002" }, SVO.m_QuestRegisterBattleVO.m_PartyRestHP.Keys.OrderBy(k => k));
-			Assert.Equal(new[] { "c00001", "c00002" }, SVO.m_QuestRegisterBattleVO.m_PartyMaxHP.Keys.OrderBy(k => k));
-			Assert.True(SVO.m_QuestRegisterBattleVO.m_Score > 0);
+			string posted = run.Substring(post).Split('\n')[1];
+			using JsonDocument json = JsonDocument.Parse(posted.Substring(posted.IndexOf("{\"data\"")));
+			JsonElement register = json.RootElement.GetProperty("data");
+			Assert.Equal("clear", register.GetProperty("result").GetString());
+			foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
+				Assert.Equal(new[] { "c00001", "c00002" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
+			Assert.True(register.GetProperty("score").GetInt32() > 0);
 
 			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
 			Engine.RunFrame();
 			Directory.Delete(data, true);
 		}
 
-		/// <summary>The master tables the quest page and the battle's load read, as the bundled assets hold them.</summary>
+		/// <summary>The master tables the quest page, the battle's load and the result screen read, as the bundled assets hold them.</summary>
 		static void GiveMasters()
 		{
 			ServerAnswer.Master("chara_mast_VOs", """
@@ -135,6 +143,7 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal"}]
@@ -170,7 +179,7 @@ namespace Game.Tests.Battle
 				string assets = "Assets/ExternalResources/character/" + chara + "/";
 				ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
 				{
-					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
+					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
 						+ "\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
 					(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
 					(assets + "MiniChar/" + chara + ".json", """
