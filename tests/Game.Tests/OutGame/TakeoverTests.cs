@@ -29,28 +29,24 @@ namespace Game.Tests.OutGame
 			SakashoUserToken.ClearDeviceLoginData();
 			AuthProxy.m_ActivateDevice.Reset();
 			bool loggedIn = false;
-			// The stand-in's animators run no controller: the dialogs are put in the rest state theirs reaches.
-			SA.m_CommonDialogCtrl.GetComponent<Animator>().Play("CloseLoop");
 			SQ_Takeover.Instance.StartLogin();
 			SQ_Takeover.Instance.SetCallbackLoginSuccess(() => loggedIn = true);
-			Engine.RunFrames(30);
+			Engine.RunFrames(90);
 			Assert.True(Launcher.Tap("m_ButtonPassphrase"));
-			Engine.RunFrame();
-			SQ_Takeover.Instance.GetComponentInChildren<TakeoverInputPassphraseDialog>().GetComponentInChildren<Animator>().Play("OpenLoop");
-			Engine.RunFrames(30);
+			Engine.RunFrames(90);
 			GameObject.Find("m_InputUserId").GetComponent<InputField>().text = playerId.ToString();
 			GameObject.Find("m_InputPassphrase").GetComponent<InputField>().text = DictionaryUtil.GetString(passphrase, "passphrase");
 			Assert.True(Launcher.Tap("m_ButtonDecide"));
-			Engine.RunFrames(30);
-			TapDialogButton("yes");
+			Engine.RunFrames(90);
+			TapDialogButton();
 			RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
 
 			// The device holds the old player; the game's server activates it, and the success dialog ends the login.
 			Assert.Equal(playerId, SVO.user_id);
 			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
-			Engine.RunFrames(30);
-			TapDialogButton("close");
-			Engine.RunFrames(30);
+			Engine.RunFrames(90);
+			TapDialogButton();
+			Engine.RunFrames(90);
 			Assert.True(loggedIn);
 			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
 			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
@@ -58,10 +54,10 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>The common dialog's last shown button: "yes" of no/yes, or the lone "close".</summary>
-		static void TapDialogButton(string which)
+		static void TapDialogButton()
 		{
 			ButtonCtrl[] shown = SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>();
-			Assert.True(StandInInput.Tap(shown[shown.Length - 1].gameObject), which);
+			Assert.True(StandInInput.Tap(shown[shown.Length - 1].gameObject));
 		}
 
 		static void RunUntil(System.Func<bool> done)
