@@ -275,6 +275,8 @@ public static class SVO
 		party_list = new PartyListVO();
 		accessory_list = new AccessoryListVO();
 		item_list = new ItemListVO();
+		// The lists are empty again, so their next List call asks the server.
+		OutGameUtility.OffIncrementalCallApi();
 		on_view_chara = new CharaVO();
 		battle_quest = null;
 		battle_party = null;

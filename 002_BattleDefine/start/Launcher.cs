@@ -114,11 +114,6 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
-            "cItemIconPoolManager.m_PrefabGO",
-            "CharacterReviseCarouselScroll.m_ContantPrefab",
-            "CharacterReviseCarouselScroll.m_PagerPrefab",
-            "PartyCharaStatusCtrl.m_ElementIconPrefab",
-            "PartyCharaStatusCtrl.m_CharaTypePrefab",
         };
 
         /// <summary>

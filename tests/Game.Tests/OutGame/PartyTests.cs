@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -6,21 +8,34 @@ namespace Game.Tests.OutGame
 	public class PartyTests
 	{
 		[Fact]
-		public void APartyChangeMovesTheLeaderAndTheBusyFlags()
+		public void ThePartyScreenShowsTheDefaultPartyAndItsChangeMovesTheLeaderAndTheBusyFlags()
 		{
-			ServerAnswer.Setup();
-			SVO.chara_list.chara.Add(new CharaVO { chara_id = "c00001" });
-			SVO.chara_list.chara.Add(new CharaVO { chara_id = "c00019" });
-			SVO.party_list.party.Add(new PartyVO { party_no = 1, leader_chara_id = "c00001" });
-			SVO.party_list.SetReference();
+			string data = ScreenRun.Start();
+			ScreenRun.Player(data);
 
-			PartyVO changed = new PartyVO { party_no = 1, leader_chara_id = "c00019" };
-			PartyProxy.SetParty(changed);
+			ScreenRun.Open(SQManager.SQ.PARTY);
+			SQ_PartyCtrl party = null;
+			ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
+				(CharaProxy.m_List, """
+					{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50},
+						{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50}]}
+					"""),
+				(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
+			string error = ScreenRun.Errors();
+
+			// Its input loop: the three slots made, the leader's showing Kiyo.
+			Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			PartyCharaOneCtrl leader = Object.FindObjectsOfType(typeof(PartyCharaOneCtrl)).Cast<PartyCharaOneCtrl>().Single(one => one.m_IsLeader);
+			Assert.Equal("c00001", leader.m_CharaVO.chara_id);
+
+			// The save of a change (the list's own rows are not made here): Jin leads, and the busy flags follow.
+			PartyProxy.SetParty(new PartyVO { party_no = 1, leader_chara_id = "c00002" });
 			ServerAnswer.Send(PartyProxy.m_SetParty, "{}");
-
 			Assert.Same(SVO.chara_list.chara[1], SVO.party_list.party[0].leader_chara);
 			Assert.False(SVO.chara_list.chara[0].is_busy);
 			Assert.True(SVO.chara_list.chara[1].is_busy);
+			ScreenRun.Finish(data);
 		}
 	}
 }

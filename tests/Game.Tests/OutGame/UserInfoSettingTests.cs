@@ -13,7 +13,7 @@ namespace Game.Tests.OutGame
 	public class UserInfoSettingTests
 	{
 		[Fact]
-		public void TheUserInfoPageOpensAFriendsProfileAndReadsTheRecordAnswerIntoItsRecordWindow()
+		public void TheUserInfoPageOpensAFriendsProfileAndItsRecordButtonReadsTheRecordAnswerIntoItsRecordWindow()
 		{
 			Start();
 			// The masters a favourite character's card reads.
@@ -36,18 +36,17 @@ namespace Game.Tests.OutGame
 			MemberProxy.GetFriendData(7);
 			ServerAnswer.Send(MemberProxy.m_GetFriendData, "{\"user_id\":7,\"user_name\":\"Kiyo\",\"favorite_chara\":[{\"chara_id\":\"c00001\"}]}");
 			SVO.m_TargetUserId = 7;
-			SA.m_SQManager.LoadAsync(SQManager.SQ.USER_INFO);
-			RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
-			Engine.RunFrames(3);
-			// Past OPEN_INIT: the favourite cards are made, then the friend's profile is shown.
+			ScreenRun.Open(SQManager.SQ.USER_INFO);
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
+			// Past OPEN_INIT: the favourite cards are made, then the friend's profile is shown; its input loop takes the record
+			// button, which asks for the friend's record.
+			ScreenRun.RunUntil(() => Launcher.Tap("m_RecordButton") && MemberProxy.m_Record.m_call);
 			Assert.Equal("Kiyo", GameObject.Find("m_UserNameText").GetComponent<CustomInputField>().text);
-
-			// The record step, as the record button starts it.
-			SQ_UserInfoPageCtrl.Instance.ModeChange(SQ_UserInfoPageCtrl.MODE.RECORD_API_INIT);
-			Engine.RunFrame();
 			ServerAnswer.Send(MemberProxy.m_Record, "{\"play_days\":12,\"gift_cnt\":3}");
 			Engine.RunFrame();
+			string error = ScreenRun.Errors();
 
+			Assert.True(error.Length == 0, error);
 			Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
 			Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
 			Finish();

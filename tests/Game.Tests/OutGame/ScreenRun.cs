@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine.StandIn;
+
+/// <summary>
+/// A menu screen opened through the start as the game opens it after the title screen, its run's log kept: the exceptions
+/// it logged are read back (but the post's end at KendamaCrypt's placeholder key).
+/// </summary>
+static class ScreenRun
+{
+	static TextWriter s_Console;
+	static StringWriter s_Log;
+
+	/// <summary>
+	/// The start on a fresh copy of the data folder: the title screen's Awake sets up the sprite pool, then the empty scene
+	/// takes over (the title's server login is not stood in).
+	/// </summary>
+	public static string Start()
+	{
+		string data = ServerAnswer.CopyOfStartData();
+		Launcher.Setup(data, "SQ_GameStart");
+		Engine.RunFrame();
+		SA.m_SQManager.LoadAsync(SQManager.SQ.EMPTY);
+		RunUntil(() => Launcher.ActiveScene == "Empty");
+		ServerAnswer.Setup();
+		Engine.DataPath = data;
+		return data;
+	}
+
+	/// <summary>
+	/// The player as SQ_DataLoad has read them: tutorials finished, Kiyo (c00001) and Jin (c00002) with the masters their
+	/// data reads (their voices and revise souls as given), and the bundles their screens load (mini chara, E-mote motion,
+	/// profile pictures; the background bg001).
+	/// </summary>
+	public static void Player(string data, string voices = "[]", string souls = "[]")
+	{
+		MemberProxy.GetUserData();
+		ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"user_name":"Me","tutorial_progress":{"4001":99,"5001":99,"10001":99}}}""");
+		ServerAnswer.Master("chara_mast_VOs", """
+			[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001",
+			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
+			 {"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002",
+			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
+			""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
+			growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("accessory_mast_VOs", """
+			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
+			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
+			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
+			""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_special_skill_level_mast_VOs", """
+			[{"chara_id":"c00001","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"},
+			 {"chara_id":"c00002","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"}]
+			""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"buff_id\":\"b001\"}]",
+			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Bundle(data, "bg/bg001", ("Assets/ExternalResources/bg/bg001/Adventure/bg001.png", string.Empty));
+		foreach (string chara in new[] { "c00001", "c00002" })
+		{
+			string assets = "Assets/ExternalResources/character/" + chara + "/";
+			ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
+			{
+				(assets + "MiniChar/" + chara + "l.prefab", "{\"components\":[\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
+				(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
+				(assets + "MiniChar/" + chara + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{\"stand\":{}}}"),
+				(assets + "motion_image/" + chara + "psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
+				(assets + "profile_image/c_profile_" + chara + ".png", string.Empty),
+				(assets + "profile_image/c_banner_text_" + chara + ".png", string.Empty),
+			});
+		}
+	}
+
+	/// <summary>
+	/// Covers the view as the screen before does (the change-view loading, which the screen closes once it is shown) and
+	/// loads the screen; its log is kept from here until <see cref="Errors"/>.
+	/// </summary>
+	public static void Open(SQManager.SQ sq)
+	{
+		SA.m_ChangeViewLoadingCtrl.OpenRq();
+		RunUntil(SA.m_ChangeViewLoadingCtrl.IsOpen);
+		s_Console = Console.Out;
+		s_Log = new StringWriter();
+		Console.SetOut(s_Log);
+		SA.m_SQManager.LoadAsync(sq);
+	}
+
+	/// <summary>Runs frames until <paramref name="done"/>, answering each call of the proxies given as the server would.</summary>
+	public static void RunUntil(Func<bool> done, params (BaseProxy proxy, string data)[] answers)
+	{
+		for (int i = 0; i < 1200 && !done(); i++)
+		{
+			Engine.RunFrame();
+			foreach (var answer in answers)
+				if (answer.proxy.m_call)
+					ServerAnswer.Send(answer.proxy, answer.data);
+		}
+	}
+
+	/// <summary>Each exception the run logged since <see cref="Open"/>, once; the log goes back to the console.</summary>
+	public static string Errors()
+	{
+		Console.SetOut(s_Console);
+		string[] lines = s_Log.ToString().Split('\n');
+		return string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
+			.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Where(e => !e.Contains("KendamaCrypt.DecryptKey")).Distinct());
+	}
+
+	/// <summary>The start's resident objects go, so that the next test's start is the only one.</summary>
+	public static void Finish(string data)
+	{
+		UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+		Engine.RunFrame();
+		Directory.Delete(data, true);
+	}
+}
