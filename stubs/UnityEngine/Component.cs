@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_GameObject;
-        internal int m_PlaceholderDepth;   // how deep in a chain of placeholders this component was made
         internal System.Collections.Generic.HashSet<string> m_Empty;   // reference fields its prefab leaves empty (no placeholder)
 
         public GameObject gameObject => m_GameObject;

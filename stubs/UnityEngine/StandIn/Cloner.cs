@@ -55,7 +55,6 @@ namespace UnityEngine.StandIn
             {
                 if (c is Transform || c.m_Destroyed) continue;
                 var nc = (Component)Serialized.New(c.GetType());
-                nc.m_PlaceholderDepth = c.m_PlaceholderDepth;
                 nc.m_Empty = c.m_Empty;
                 Lifecycle.Attach(go, nc);
                 if (c is Behaviour b) ((Behaviour)nc).m_Enabled = b.m_Enabled;

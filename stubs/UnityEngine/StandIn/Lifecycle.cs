@@ -32,7 +32,6 @@ namespace UnityEngine.StandIn
                 return go.m_Transform;
             }
             var c = (Component)Activator.CreateInstance(type, true);
-            c.m_PlaceholderDepth = Serialized.CurrentDepth;
             Attach(go, c);
             Serialized.FillPlaceholders(c);
             if (s_Suspended == 0 && go.m_Scene != 0 && go.activeInHierarchy && c is MonoBehaviour b) Activate(b);

@@ -10,9 +10,6 @@ namespace UnityEngine.StandIn
     internal static class Serialized
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        const int MaxDepth = 4;
-        [ThreadStatic] static int s_Depth;
-        internal static int CurrentDepth => s_Depth;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Assembly s_Own = typeof(Object).Assembly;
 
@@ -55,15 +52,14 @@ namespace UnityEngine.StandIn
 
         // ---- placeholders ----
 
+        // Placeholders are made as deep as the references reach: each one's own fields are filled in turn. A chain ends
+        // where a field's game component is carried by an object above, which the field then points at (see Placeholder),
+        // so no type is made twice along one chain and a cycle of references closes on the objects already made.
         internal static void FillPlaceholders(Component c)
         {
-            int depth = Math.Max(s_Depth, c == null ? 0 : c.m_PlaceholderDepth);
-            if (c == null || c.m_Destroyed || depth >= MaxDepth) return;
-            int saved = s_Depth;
-            s_Depth = depth + 1;
+            if (c == null || c.m_Destroyed) return;
             try { Fill(c, c, 0); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { s_Depth = saved; }
         }
 
         static void Fill(object target, Component host, int nest)
