@@ -62,6 +62,13 @@ namespace BattleDefineStart
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
+            { "GachaBannerHorizontalScroller.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
+            { "GachaContent.m_GachaButtonPrefab", new[] { "GachaButtonCtrl" } },
+            { "GachaContent.m_TimesFreeGachaButtonPrefab", new[] { "GachaButtonCtrl" } },
+            { "GachaRenditionResultCtrl.m_ItemIconPrefab", new[] { "GachaRenditionResultItemIconCtrl" } },
+            { "GachaRenditionResultCtrl.m_CharaIconPrefab", new[] { "GachaRenditionResultCharaIconCtrl" } },
+            { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
+            { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
         };
 
         /// <summary>
@@ -75,12 +82,33 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Fields ("Type.field") that point at a prefab the code instantiates, not at an object of the scene: the start keeps
-        /// that object inactive, so that it does not run as a scene object (its copies are made as from the prefab).
+        /// Fields ("Type.field", or a path of fields) that point at a prefab the code instantiates, not at an object of the
+        /// scene: the start takes that object out of the scene, so that it does not run as a scene object (its copies are made,
+        /// and run, as from the prefab).
         /// </summary>
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
+            "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
+            "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
+            "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
+        };
+
+        /// <summary>
+        /// References ("Type.field") the scene leaves empty, where the object's own code loads what it takes (no placeholder).
+        /// </summary>
+        static readonly string[] s_Empty =
+        {
+            "cItemIconPoolManager.m_PrefabGO",
+        };
+
+        /// <summary>
+        /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
+        /// to it): from the scene's object, the field's path and the path of the object it shares.
+        /// </summary>
+        static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
+        {
+            { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll") } },
         };
 
         /// <summary>
@@ -125,6 +153,12 @@ namespace BattleDefineStart
                 ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
             { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
+            { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
+            { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
+            { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },
+            { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
+            { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
+            { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -189,6 +223,19 @@ namespace BattleDefineStart
             go.transform.SetParent(parent, false);
             go.SetActive(false);
             Component script = go.AddComponent(type);
+            if (s_Shared.TryGetValue(type.Name, out var shares))
+                foreach (var share in shares)
+                {
+                    int dot = share.field.LastIndexOf('.');
+                    object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
+                    FieldInfo field = Field(holder, share.field.Substring(dot + 1));
+                    // the blank the field was given goes, unwoken
+                    GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
+                    field.SetValue(holder, Reach(script, share.shared));
+                    blank.SetActive(false);
+                    blank.transform.SetParent(null, false);
+                    UnityEngine.Object.Destroy(blank);
+                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     Engine.AddParts(c, parts);
@@ -202,8 +249,12 @@ namespace BattleDefineStart
                         Engine.FillList(c, list.field, list.count);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
-                    if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Field(c, prefab.Substring(c.GetType().Name.Length + 1)).GetValue(c) is Component p)
-                        p.gameObject.SetActive(false);
+                    if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Reach(c, prefab.Substring(c.GetType().Name.Length + 1)) is UnityEngine.Object p && p)
+                        Engine.MakeAsset(p as GameObject ?? ((Component)p).gameObject);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (string empty in s_Empty)
+                    if (c != null && empty.StartsWith(c.GetType().Name + "."))
+                        Engine.LeaveEmpty(c, empty.Substring(c.GetType().Name.Length + 1));
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);
@@ -224,6 +275,13 @@ namespace BattleDefineStart
                     }
                 }
             go.SetActive(true);
+        }
+
+        static object Reach(object owner, string path)
+        {
+            foreach (string name in path.Split('.'))
+                owner = Field(owner, name).GetValue(owner);
+            return owner;
         }
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

@@ -63,6 +63,24 @@ namespace UnityEngine.StandIn
                 Debug.LogError(owner.name + ": no object at " + path);
         }
 
+        /// Leaves the reference at PATH empty, as a prefab file's "values" null does (no placeholder fills it, there or in
+        /// its copies): a reference the scene leaves for the object's own code to fill.
+        public static void LeaveEmpty(Component owner, string path)
+        {
+            if (!AssetFiles.Apply(new[] { owner }, path, 0, System.Text.Json.JsonSerializer.SerializeToElement<object>(null), owner.name))
+                Debug.LogError(owner.name + ": no field at " + path);
+        }
+
+        /// Takes the object out of its scene, as a prefab asset that a scene object's field refers to is in none: it runs no
+        /// lifecycle of its own, and its copies are made (and run) as from the prefab.
+        public static void MakeAsset(GameObject go)
+        {
+            Transform t = go.transform;
+            if (t.m_Parent != null) { t.m_Parent.m_Children.Remove(t); t.m_Parent = null; }
+            else RemoveRoot(go);
+            SetScene(t, 0);
+        }
+
         // ---- frame loop ----
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }

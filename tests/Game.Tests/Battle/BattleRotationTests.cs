@@ -48,6 +48,7 @@ namespace Game.Tests.Battle
 
 		static void CloseBattle()
 		{
+			SA.m_SQManager.Unload(SQManager.SQ.BATTLE);
 			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
 			Engine.RunFrame();
 		}

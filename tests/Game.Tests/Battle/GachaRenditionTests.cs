@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -9,28 +14,136 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class GachaRenditionTests
 	{
-		[Fact]
-		public void ADrawAnswerReachesTheRenditionsResultScreen()
+		/// <summary>
+		/// SQ_Gacha opened through SQManager with its masters, its draw button and confirm dialog tapped, the draw answered:
+		/// the rendition loaded beside it is skipped to its result list, which shows each reward of the answer, in two grids
+		/// (up to eleven) or in the scrolling list (more).
+		/// </summary>
+		[Theory]
+		[InlineData(10)]
+		[InlineData(12)]
+		public void ADrawsRewardsReachTheResultList(int rewards)
 		{
-			Launcher.Setup(ServerAnswer.CopyOfStartData(), "SQ_GachaRendition");
+			string data = ServerAnswer.CopyOfStartData();
+			Launcher.Setup(data, "Empty");
 			Engine.RunFrame();
-			// A coin's title is read from the text master.
-			ServerAnswer.Setup();
-			// As SQ_GachaCtrl's draw does: the answer goes to the rendition scene, which it starts after the fade.
-			GachaProxy.GachaSpin(new GachaSpinStruct("p1721", "1", 12, "copper_coin", null, false, false, false), vo =>
-			{
-				SQ_GachaRenditionCtrl.Instance.Init(null, vo, GachaButtonType.UNDEFIND);
-				SQ_GachaRenditionCtrl.Instance.Run();
-			});
-			string twelve = string.Join(",", Enumerable.Repeat("{\"reward_type\":\"copper_coin\",\"copper_coin\":\"100\"}", 12));
-			ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":[" + twelve + "]}");
-			SA.m_CommonCanvasCtrl.Fade2DIn();
-			Engine.RunFrames(60);
+			SVO.SetDefault();
+			// The icon sprite pool that SQ_GameStart's Awake makes for every screen after it.
+			SA.poolDictionaryCtrl.Init();
+			GiveMasters();
+			GiveBundles(data);
+			// The player: on the platform (as SQ_Intro creates it) and the game's server's user data.
+			SakashoUserToken.ClearDeviceLoginData();
+			Dictionary<string, object> player = null;
+			SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
+			RunUntil(() => player != null);
+			MemberProxy.GetUserData();
+			ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
 
-			// The result screen made its list from the draw: twelve rewards take the scrolling list.
-			Assert.True(GachaRenditionResultCtrl.Instance.IsUseScrollList);
-			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			SQ_GachaCtrl gacha = null;
+			try
+			{
+				SA.m_SQManager.LoadAsync(SQManager.SQ.GACHA);
+				RunUntil(() => GachaProxy.m_GachaList.m_call);
+				ServerAnswer.Send(GachaProxy.m_GachaList, """
+					{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
+						"publish_fromdt":1499687799000,"publish_todt":4102444800000,
+						"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+					""");
+				RunUntil(() => ItemBoxProxy.m_List.m_call);
+				ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
+				gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
+				RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+
+				// The draw button, then the confirm dialog's yes once it is open.
+				Assert.True(Launcher.Tap("m_GachaButtonPrefab"));
+				RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				GachaConfirmDialogCtrl confirm = UnityEngine.Object.FindObjectOfType<GachaConfirmDialogCtrl>();
+				Assert.True(StandInInput.Tap(confirm.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_DecisionButton").gameObject));
+				RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+				ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
+					+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
+
+				// The rendition: its start, then its skip, as a player taps them.
+				RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+				GachaRenditionCtrl rendition = UnityEngine.Object.FindObjectOfType<GachaRenditionCtrl>();
+				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
+				RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+				RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			// Each exception the run logged (but the post's expected end at KendamaCrypt's placeholder key) and each part the
+			// start could not give.
+			string[] lines = log.ToString().Split('\n');
+			string errors = string.Join("\n", lines.Select((line, i) => (line, i))
+				.Where(l => (l.line.StartsWith("Exception:") && !lines.Skip(l.i + 1).Take(4).Any(at => at.Contains("KendamaCrypt"))) || l.line.Contains(": no object at ") || l.line.Contains(": no field at "))
+				.GroupBy(l => l.line.Trim() + lines[l.i + 1].Trim()).Select(g => string.Join(" ", lines.Skip(g.First().i).Take(4).Select(t => t.Trim()))));
+
+			Assert.True(errors.Length == 0, errors);
+			Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "mode " + gacha.m_Mode + ", rendition " + SQ_GachaRenditionCtrl.Instance?.m_Mode);
+			Assert.Equal(rewards > 11, GachaRenditionResultCtrl.Instance.IsUseScrollList);
+			// The item icons shown, in the list's order, each with its reward's count.
+			Assert.Equal(Enumerable.Range(101, rewards).Select(n => "x" + n),
+				GachaRenditionResultCtrl.Instance.GetComponentsInChildren<Text>().Where(t => t.name == "m_ItemCount").Select(t => t.text));
+
+			// The gacha's scenes and the start's resident objects go, so that the next test's start is the only one.
+			SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
+			SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
 			Engine.RunFrame();
+		}
+
+		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
+		static void GiveMasters()
+		{
+			ServerAnswer.Master("text_mast_VOs", """[{"id":"ITEM_ICON_COUNT","text_ja":"x{0}"}]""", text_mast_Proxy.mfLoadAsync, text_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("game_const_mast_VOs", """
+				[{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"},{"id":"GACHA_SILVER_DEFAULT_CONSUME","param":"25"},{"id":"GACHA_GOLD_DEFAULT_CONSUME","param":"300"}]
+				""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("gacha_step_mast_VOs", """[{"gacha_control_id":"p1721","step_no":1,"image_id":"","rate_type":0,"step_disp":0}]""",
+				gacha_step_mast_Proxy.mfLoadAsync, gacha_step_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("gacha_control_mast_VOs", """[{"gacha_control_id":"p1721","name":"Copper draw","gacha_group_id":"g1"}]""",
+				gacha_control_mast_Proxy.mfLoadAsync, gacha_control_mast_Proxy.mfIsLoadFinish);
+		}
+
+		/// <summary>The bundles the server serves: the copper coin's icon, the rendition's copper field with its images and effects,
+		/// its door and its circle.</summary>
+		static void GiveBundles(string data)
+		{
+			ServerAnswer.Bundle(data, "item_icon/copper_coin", ("Assets/ExternalResources/item_icon/copper_coin/copper_coin.png", ""));
+			const string field = "Assets/ExternalResources/gacha/field/";
+			const string particles = "{\"components\":[\"UnityEngine.ParticleSystem\"]}";
+			ServerAnswer.Bundle(data, "gacha/field", (field + "GachaField.prefab", "{\"components\":[\"GachaField\"]}"),
+				(field + "copper/bg1.png", ""), (field + "copper/bg6.png", ""), (field + "copper/texture_01.png", ""), (field + "copper/tourou_texture.png", ""),
+				(field + "effect/CopperParticles.prefab", particles), (field + "effect/mahojin_Tornado_NR.prefab", particles), (field + "effect/sakura.prefab", particles));
+			foreach (var (bundle, prefab, animations) in new[]
+			{
+				("gacha_tobira", "GachaTobiraPrefab", new[] { "tobira_C_df", "tobira_C", "tobira_CH" }),
+				("gacha_mahojin", "GachaMahojinPrefab", new[] { "mahojin_stop", "mahojin_start", "mahojin_default", "mahojin_back_NR", "mahojin_change_NR", "mahojin_keep_NR" }),
+			})
+			{
+				// A Spine object: its skeleton data with the animations the rendition plays.
+				string dir = "Assets/ExternalResources/gacha/" + bundle + "/";
+				ServerAnswer.Bundle(data, "gacha/" + bundle,
+					(dir + prefab + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + prefab + "_SkeletonData.asset\"}}"),
+					(dir + prefab + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + prefab + ".json\"}"),
+					(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{"
+						+ string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"));
+			}
+		}
+
+		static void RunUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 600 && !done(); i++)
+				Engine.RunFrame();
 		}
 	}
 }
