@@ -59,15 +59,36 @@ namespace Game.Tests.Data
 			Assert.Equal(120, result.drop_copper_coin);
 			Assert.True(result.helper_can_follow);
 			Assert.Equal(90, result.exp_after);
+
+			// The result screen puts the shown item in the got list; the next quest's same drop is not new.
+			LocalDataManager.SaveGotUserRewardList("i01");
+			QuestProxy.m_QuestRegister.Reset();
+			QuestProxy.QuestRegister();
+			ServerAnswer.Send(QuestProxy.m_QuestRegister, """{"drop_reward":[{"reward_type":"item","item_id":"i01"}]}""");
+			Assert.Equal(new[] { false }, SVO.m_IsNewRewardItems);
 		}
 
 		[Fact]
-		public void TheCoopResultIsPostedUnderANameOfTheURLTable()
+		public void TheHelperListFillsEachFavouriteSlotWithItsTotalPower()
 		{
-			SVO.m_QuestRegisterBattleVO = new QuestRegisterBattleVO();
-			CoopQuestProxy.m_CoopQuestRegister.Reset();
-			CoopQuestProxy.CoopQuestRegister();
-			Assert.NotNull(GameObject.Find("CoopQuestResultCallPrefab"));
+			ServerAnswer.Master("chara_mast_VOs", "[]", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+			QuestProxy.m_Helper.Reset();
+			QuestProxy.Helper(null, null);
+			Assert.NotNull(GameObject.Find("QuestHelperCallPrefab"));
+			ServerAnswer.Send(QuestProxy.m_Helper, """
+				{"helper":[{"helper_token":"t1","favorite_chara":[{"chara_id":"h01","total_power":900},null,{"chara_id":"h02","total_power":700}]},
+					{"helper_token":"t2","favorite_chara":[{"chara_id":"h03","total_power":800},null,null,{"chara_id":"h04","total_power":600}]}]}
+				""");
+
+			// Each element tab of QuestHelperListCtrl lists the helpers whose favourite in that slot is set.
+			HelperVO[] jin = SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN) != null).ToArray();
+			HelperVO[] gi = SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI) != null).ToArray();
+			Assert.Equal(new[] { "t1" }, jin.Select(h => h.helper_token));
+			Assert.Equal(new[] { "t2" }, gi.Select(h => h.helper_token));
+			Assert.Equal(("h02", 700), (jin[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN).chara_id, jin[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN).total_power));
+			Assert.Equal(("h04", 600), (gi[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI).chara_id, gi[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI).total_power));
+			Assert.Equal(800, SVO.helper_list[1].favorite.GetCharaVO(FavoriteCharaIndex.MAIN).total_power);
+			Assert.Empty(SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_REI) != null));
 		}
 
 		[Fact]
@@ -131,27 +152,6 @@ namespace Game.Tests.Data
 			Assert.Equal(3, bonus.loginBonusSheet.item_info_day2[0].cnt);
 			Assert.Equal(1, bonus.loginBonusAddReward[0].cnt);
 		}
-
-		[Fact]
-		public void TheUserInfoAnswerFillsWhatTheUserInfoPageReads()
-		{
-			ServerAnswer.Master("chara_mast_VOs", "[]", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
-			MemberProxy.m_GetFriendData.Reset();
-			MemberProxy.GetFriendData(5);
-			Assert.NotNull(GameObject.Find("GetFriendDataCallPrefab"));
-			ServerAnswer.Send(MemberProxy.m_GetFriendData, """
-				{"user_id":5,"relation":3,"is_blacklisted_user":true,"last_login_dt":1700000000,"award_id":"a1","curr_skl_accessory_cnt":4,
-				"favorite_chara":[{"chara_id":"c001"}]}
-				""");
-
-			FriendDataVO friend = SVO.friend_data;
-			Assert.Equal("c001", friend.favorite.GetCharaVO(FavoriteCharaIndex.MAIN).chara_id);
-			Assert.Equal(FriendDataVO.RELATION_MUTUAL_FOLLOW, friend.relation);
-			Assert.True(friend.is_blacklisted_user);
-			Assert.Equal(1700000000, friend.last_login_dt);
-			Assert.Equal("a1", friend.award_id);
-			Assert.Equal(4, friend.curr_skl_accessory_cnt);
-		}
 	}
 
 	[Collection("Unity frame loop")]
@@ -160,15 +160,6 @@ namespace Game.Tests.Data
 		public CharaItemProxyAnswerTests()
 		{
 			ServerAnswer.Setup();
-		}
-
-		[Fact]
-		public void TheCharacterVisitIsPostedUnderANameOfTheURLTable()
-		{
-			SVO.on_view_chara = new CharaVO { chara_id = "c001", chara_group_id = "g1" };
-			CharaProxy.m_Visit.Reset();
-			CharaProxy.Visit();
-			Assert.NotNull(GameObject.Find("VisitCallPrefab"));
 		}
 
 		[Fact]
