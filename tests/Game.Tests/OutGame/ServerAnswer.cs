@@ -73,6 +73,12 @@ static class ServerAnswer
 	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
 	public static void Send(BaseProxy proxy, string data)
 	{
-		proxy.m_APIProxy.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+		Send(proxy.m_APIProxy, data);
+	}
+
+	/// <summary>The same for a call whose proxy the caller does not keep (found by its object, "NameAPIProxy").</summary>
+	public static void Send(APIProxy call, string data)
+	{
+		call.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
 	}
 }

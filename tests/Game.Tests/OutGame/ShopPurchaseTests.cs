@@ -10,6 +10,7 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void PackageAnsweredUnpaidByTheStoreGrantsNothingAndAPaidOneIsSynced()
 		{
+			ServerAnswer.Setup();
 			Purchaser purchaser = new GameObject("Purchaser").AddComponent<Purchaser>();
 			bool granted = false;
 			purchaser.OnBtnPurchaseClicked(7, coin => granted = true);
@@ -31,7 +32,15 @@ namespace Game.Tests.OutGame
 			}
 			GameObject sync = GameObject.Find("PurchaseSyncAPIProxy");
 			Assert.NotNull(sync);
-			Object.Destroy(sync);
+
+			// the server's sync answer: the bought package (product 7, the half-month boost) is recorded, and no other
+			HalfMonthBoostProxy.m_Insert.Reset();
+			ServerAnswer.Send(sync.GetComponent<APIProxy>(), """{"gold_coin":{"gold_coin_before":10,"gold_coin_after":40},"item_got":[]}""");
+			Assert.True(granted);
+			Assert.NotNull(GameObject.Find("HalfMonthBoostInsertCallPrefab"));
+			foreach (string other in new[] { "MonthLimitProduct", "OnceLimitProduct", "Mitama", "OnceGoldLimit", "StartPackage" })
+				Assert.Null(GameObject.Find(other + "InsertCallPrefab"));
+			Object.Destroy(GameObject.Find("HalfMonthBoostInsertCallPrefab"));
 			Object.Destroy(purchaser.gameObject);
 		}
 	}
