@@ -6,7 +6,8 @@ using System.Globalization;
 
 /// <summary>
 /// アドベンチャー(シナリオ)シーンの制御.
-/// 呼び出し側は SVO._Adventure* にシナリオを設定してシーンを追加ロードし、Run → IsLoadFinish → StartAdv → IsFinish の順に呼ぶ.
+/// 呼び出し側は SVO._Adventure* にシナリオを設定してシーンを追加ロードし、Run → IsLoadFinish → StartAdv → IsFinish の順に呼ぶ
+/// (Run の第2引数が false なら読み込み後にそのまま始める). 終わったシーンは呼び出し側が閉じる.
 ///
 /// スクリプトは1行1命令のテキスト:
 ///   命令名 キー=値 キー="空白を含む値" ...
@@ -96,6 +97,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	private string m_VoiceSourceName;
 	private string m_VoiceKey;
 
+	// 読み込んだらそのまま始める
 	private bool m_tIsGoToNext;
 
 	private BaseDebug m_BaseDebug = new BaseDebug();
@@ -138,7 +140,7 @@ public class SQ_AdventureCtrl : MonoBehaviour
 	/// 画面とスクリプトの読み込みを開始する (両方読み込んだら READY).
 	/// </summary>
 	/// <param name="tIsCinemaCloseStart">シネマの帯を閉じた状態で始めるか</param>
-	/// <param name="tIsNotGoToNext">終了時にシーンを閉じない (呼び出し側が閉じる)</param>
+	/// <param name="tIsNotGoToNext">読み込んだら待つ (呼び出し側が StartAdv を呼ぶ)。false なら読み込み後にそのまま始める</param>
 	/// <param name="tIsOverlay">バトル画面の上に重ねる (背景を出さない)</param>
 	public void Run(bool tIsCinemaCloseStart, bool tIsNotGoToNext, bool tIsOverlay = false)
 	{
@@ -185,6 +187,10 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		if (m_AdventureUI != null && m_ParsedScript != null)
 		{
 			m_Mode = MODE.READY;
+			if (m_tIsGoToNext)
+			{
+				StartAdv();
+			}
 		}
 	}
 
@@ -384,12 +390,11 @@ public class SQ_AdventureCtrl : MonoBehaviour
 			ScriptCommandBattleAction battleAction = (ScriptCommandBattleAction)action;
 			if (SQ_BattleCtrl.Instance != null && battleAction._eArg_Mode != BattleDefine.CHARA_MODE.NONE)
 			{
-				foreach (BattlePlayer player in SQ_BattleCtrl.Instance.AllPlayer)
+				// 味方も敵もユニットIDで引く
+				BattleCharacterBase unit = SQ_BattleCtrl.Instance.GetCharacterByUnitId((short)battleAction._iArg_ID);
+				if (unit != null)
 				{
-					if (player.UnitId == battleAction._iArg_ID)
-					{
-						player.ModeChange(battleAction._eArg_Mode);
-					}
+					unit.ModeChange(battleAction._eArg_Mode);
 				}
 			}
 		}
@@ -974,10 +979,6 @@ public class SQ_AdventureCtrl : MonoBehaviour
 		{
 			SA.m_SoundManagerCtrl.PlayBGM(SVO._AdventureRestorerStageBgmID);
 			SVO._AdventureRestorerStageBgmID = string.Empty;
-		}
-		if (m_tIsGoToNext)
-		{
-			SA.m_SQManager.Unload(SQManager.SQ.ADVENTURE);
 		}
 	}
 

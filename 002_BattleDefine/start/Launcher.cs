@@ -50,6 +50,7 @@ namespace BattleDefineStart
             { "MyPageBGCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "MyPageTickerCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
