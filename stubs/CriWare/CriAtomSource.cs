@@ -45,7 +45,7 @@ public class CriAtomSource : MonoBehaviour
 
 	public CriAtomExPlayback Play(string cueName)
 	{
-		m_lastPlayback = player.Start(cueSheet, cueName, loop);
+		m_lastPlayback = player.Start(loop);
 		return m_lastPlayback;
 	}
 
@@ -90,10 +90,10 @@ public class CriAtomExPlayer
 		foreach (CriAtomExPlayback.Voice voice in m_voices) voice.loop = sw;
 	}
 
-	internal CriAtomExPlayback Start(string cueSheet, string cueName, bool loop)
+	internal CriAtomExPlayback Start(bool loop)
 	{
 		m_voices.RemoveAll(v => new CriAtomExPlayback(v).GetStatus() == CriAtomExPlayback.Status.Removed);
-		CriAtomExPlayback.Voice voice = new CriAtomExPlayback.Voice(cueSheet, cueName, loop);
+		CriAtomExPlayback.Voice voice = new CriAtomExPlayback.Voice(loop);
 		voice.paused = m_paused;
 		m_voices.Add(voice);
 		return new CriAtomExPlayback(voice);
@@ -136,17 +136,13 @@ public struct CriAtomExPlayback
 	// One started cue. Cue lengths are not known, so a cue that does not loop ends at the frame after it started.
 	internal class Voice
 	{
-		internal readonly string cueSheet;
-		internal readonly string cueName;
 		internal int startFrame;
 		internal bool loop;
 		internal bool stopped;
 		internal bool paused;
 
-		internal Voice(string cueSheet, string cueName, bool loop)
+		internal Voice(bool loop)
 		{
-			this.cueSheet = cueSheet;
-			this.cueName = cueName;
 			this.loop = loop;
 			startFrame = Time.frameCount;
 		}

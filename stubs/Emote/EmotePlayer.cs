@@ -7,7 +7,6 @@ public class EmotePlayer : MonoBehaviour
 {
     private readonly Dictionary<int, string> m_Timelines = new Dictionary<int, string>();
     private readonly Dictionary<int, float> m_TimelineStarts = new Dictionary<int, float>();
-    private readonly Dictionary<string, float> m_Variables = new Dictionary<string, float>();
     private Dictionary<string, object> m_Lengths = new Dictionary<string, object>();
 
     public string[] mainTimelineLabels { get; private set; } = new string[0];
@@ -64,6 +63,5 @@ public class EmotePlayer : MonoBehaviour
 
     public void SetVariable(string name, float value)
     {
-        m_Variables[name] = value;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for SakashoNgWords (Sakasho SDK): NG-word validation against the short word list the stand-in keeps.
+// Stand-in for SakashoNgWords (Sakasho SDK): NG-word validation against the word list the data folder gives (Sakasho/NgWords.json).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 

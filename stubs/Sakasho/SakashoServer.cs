@@ -23,8 +23,13 @@ internal static class SakashoServer
 
     internal static bool Initialized;
 
-    // The words NG-word checks look for (case is ignored).
-    private static readonly string[] s_NgWords = { "ngword", "badword", "forbidden" };
+    // The words NG-word checks look for (case is ignored), as the platform serves them: the JSON list in the data folder's
+    // Sakasho/NgWords.json; none when there is no such file.
+    private static string[] NgWords()
+    {
+        string path = System.IO.Path.Combine(UnityEngine.StandIn.Engine.DataPath, "Sakasho", "NgWords.json");
+        return System.IO.File.Exists(path) ? JsonSerializer.Deserialize<string[]>(System.IO.File.ReadAllText(path)) : new string[0];
+    }
 
     private static readonly JsonSerializerOptions s_JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -56,7 +61,7 @@ internal static class SakashoServer
         {
             return false;
         }
-        foreach (string word in s_NgWords)
+        foreach (string word in NgWords())
         {
             if (text.IndexOf(word, System.StringComparison.OrdinalIgnoreCase) >= 0)
             {

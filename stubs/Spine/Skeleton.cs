@@ -1,4 +1,4 @@
-// Stand-in for Spine.Skeleton (Spine runtime): bones, current skin and tint of one skeleton instance.
+// Stand-in for Spine.Skeleton (Spine runtime): bones and alpha of one skeleton instance; a skin is checked, not kept.
 using System;
 using System.Collections.Generic;
 
@@ -8,9 +8,8 @@ namespace Spine
 	{
 		readonly SkeletonData data;
 		readonly List<Bone> bones = new List<Bone>();
-		Skin skin;
 
-		public float R = 1, G = 1, B = 1, A = 1;
+		public float A = 1;
 		public List<Bone> Bones { get { return bones; } }
 
 		internal Skeleton(SkeletonData data)
@@ -32,9 +31,7 @@ namespace Spine
 		// An unknown name throws, as the real runtime does.
 		public void SetSkin(string skinName)
 		{
-			Skin newSkin = data.FindSkin(skinName);
-			if (newSkin == null) throw new ArgumentException("Skin not found: " + skinName);
-			skin = newSkin;
+			if (data.FindSkin(skinName) == null) throw new ArgumentException("Skin not found: " + skinName);
 		}
 	}
 }

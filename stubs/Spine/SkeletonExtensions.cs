@@ -1,4 +1,4 @@
-// Stand-in for SkeletonExtensions.SetColor (spine-unity runtime): tints a whole skeleton with a Unity colour.
+// Stand-in for SkeletonExtensions.SetColor (spine-unity runtime): sets a whole skeleton's alpha from a Unity colour (nothing is drawn, so the tint is not kept).
 using Spine;
 using UnityEngine;
 
@@ -7,8 +7,5 @@ public static class SkeletonExtensions
 	public static void SetColor(this Skeleton skeleton, Color color)
 	{
 		skeleton.A = color.a;
-		skeleton.R = color.r;
-		skeleton.G = color.g;
-		skeleton.B = color.b;
 	}
 }

@@ -7,10 +7,10 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public int pointerId { get; set; }
+        public int pointerId { get; }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
+        public Vector2 scrollDelta { get; }
 
         // What the pointer is over; EventSystem.RaycastAll answers with it.
         internal GameObject m_Target;

@@ -15,7 +15,7 @@ namespace UnityEngine
     public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }

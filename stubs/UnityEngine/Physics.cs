@@ -16,13 +16,13 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 size { get; } = Vector3.one;
     }
 
     public class CapsuleCollider : Collider
     {
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
+        public float radius { get; } = 0.5f;
+        public float height { get; } = 2f;
     }
 
     public class Joint : Component
@@ -45,8 +45,8 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider { get; set; }
-        public Vector3 point { get; set; }
+        public Collider collider { get; }
+        public Vector3 point { get; }
     }
 
     public struct LayerMask

@@ -98,10 +98,10 @@ namespace UnityEngine
             }
         }
         public float fieldOfView { get; set; } = 60f;
-        public float aspect { get; set; } = (float)Screen.width / Screen.height;
+        public float aspect { get; } = (float)Screen.width / Screen.height;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
@@ -209,7 +209,6 @@ namespace UnityEngine
     public class WebCamTexture : Texture
     {
         bool m_Playing;
-        public WebCamTexture() { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) { m_Width = requestedWidth; m_Height = requestedHeight; }
         public static WebCamDevice[] devices => new WebCamDevice[0];   // no camera here
         public bool isPlaying => m_Playing;
@@ -221,7 +220,7 @@ namespace UnityEngine
 
     public struct WebCamDevice
     {
-        public string name { get; set; }
+        public string name { get; }
         public bool isFrontFacing { get; set; }
     }
 
@@ -230,11 +229,8 @@ namespace UnityEngine
         internal Sprite() { }
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+            => new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
     }
 
     public class Font : Object
@@ -244,7 +240,7 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
+        public RenderMode renderMode { get; }
         public Camera worldCamera { get; set; }
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
@@ -262,10 +258,9 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
         public Color32 color;
         public Vector2 uv0;
-        public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255), normal = new Vector3(0f, 0f, -1f) };
+        public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255) };
     }
 
     public class RectOffset

@@ -41,7 +41,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup => s_Unscaled;
         public static int frameCount => s_Frame;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
     }
 
@@ -84,8 +84,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
     // No keyboard, mouse or touch screen is read: nothing is pressed or touched.
