@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -12,47 +14,35 @@ namespace Game.Tests.Adventure
 	public class AdventureRunTests
 	{
 		[Fact]
-		public void TheControllerRunsAParsedScriptThroughItsJumpsToTheEnd()
+		public void TheControllerRunsAServedScriptThroughItsJumpsToTheEnd()
 		{
-			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
+			string data = Start();
+			SQ_AdventureCtrl adventure = Open(data,
 				"JUMP label=B\n" +
 				"RETURN_VALUE return_value=5\n" +
 				"END\n" +
 				"LABEL label=B\n" +
 				"RETURN_VALUE return_value=2\n" +
 				"END\n");
-			GiveAdventureUI();
-			SQ_AdventureCtrl adventure = new GameObject("SQ_AdventureCtrl", typeof(RectTransform)).AddComponent<SQ_AdventureCtrl>();
-
-			adventure.Run(false, true);
-			Assert.True(adventure.IsLoadFinish());
-			adventure.StartAdv(false);
 			for (int i = 0; i < 60 && !adventure.IsFinish(); i++)
 				Engine.RunFrame();
 
 			Assert.True(adventure.IsFinish());
 			Assert.Equal(2, SVO._AdventureSelectorReturnValue);
-			SVO._AdventureScriptParsed = null;
-			UnityEngine.Object.Destroy(adventure.gameObject);
+			Close(data);
 		}
 
 		[Fact]
 		public void AStoryLoadsAnEmoteWaitsForItsMotionShowsAColouredMessageInTheBackLogAndSelects()
 		{
-			GiveAdventureUI();
+			string data = Start();
 			// The character's motion data: its "wave" and "nod" timelines last half a second.
-			string data = Path.Combine(Path.GetTempPath(), "adventure-test-" + Guid.NewGuid().ToString("N"));
 			ServerAnswer.Bundle(data, "character/c00001", ("Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes", "{\"diff\": {\"wave\": 0.5, \"nod\": 0.5}}"));
-			string savedData = Engine.DataPath;
-			Engine.DataPath = ServerAnswer.DataPath;
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
-			Engine.DataPath = data;
-			if (SA.m_AssetBundleManager == null)
-				new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
 			SVO.on_view_chara = new CharaVO();
 
-			SVO._AdventureScriptParsed = SQ_AdventureCtrl.mfParseScript(
+			SQ_AdventureCtrl adventure = Open(data,
 				"EMOTE_LOAD_WAIT chara=c00001 pos=left\n" +
 				"EMOTE_SHOW_WAIT chara=c00001 pos=left label=wave\n" +
 				"EMOTE_SHAKE chara=c00001 pos=left time=20 cycle=0.05\n" +
@@ -63,11 +53,7 @@ namespace Game.Tests.Adventure
 				"CASE opt=1 label=YES text=\"yes\"\n" +
 				"CASE opt=2 label=NO text=\"no\"\n" +
 				"LABEL label=NO\nEND\nLABEL label=YES\nEND\n");
-			GameObject root = new GameObject("SQ_AdventureCtrl", typeof(RectTransform));
-			SQ_AdventureCtrl adventure = root.AddComponent<SQ_AdventureCtrl>();
-
-			adventure.Run(false, true);
-			adventure.StartAdv(false);
+			GameObject root = adventure.gameObject;
 			AdventureUI ui = root.GetComponentInChildren<AdventureUI>();
 			AdventureMessageCtrl window = ui.m_MessageCtrl;
 			EmotePlayer player = null;
@@ -79,10 +65,20 @@ namespace Game.Tests.Adventure
 			// The motion plays for the length its data gives, and the message waits for it.
 			Assert.True(player.IsTimelinePlaying("wave"));
 			Assert.Equal(string.Empty, window._textMessLinesNorm[0].text);
-			// The shake pushes the emote to and fro for its 20 frames.
+			// The shake pushes the emote to and fro for its 20 frames, turning each cycle (0.05 s, three frames).
 			for (int i = 0; i < 30 && player.outerForce == Vector2.zero; i++)
 				Engine.RunFrame();
-			Assert.NotEqual(Vector2.zero, player.outerForce);
+			List<float> sway = new List<float>();
+			for (int i = 0; i < 30 && player.outerForce != Vector2.zero; i++)
+			{
+				sway.Add(player.outerForce.x);
+				Engine.RunFrame();
+			}
+			// Runs of one sign: none outlasts a cycle.
+			List<int> runs = new List<int> { 1 };
+			for (int i = 1; i < sway.Count; i++)
+				if (Math.Sign(sway[i]) == Math.Sign(sway[i - 1])) runs[runs.Count - 1]++; else runs.Add(1);
+			Assert.True(sway.Count >= 18 && runs.Count >= 5 && runs.All(r => r <= 4), string.Join(",", sway));
 			// The emote with switch=1 plays once the message has sent the two characters before [switch1].
 			for (int i = 0; i < 60 && !player.IsTimelinePlaying("nod"); i++)
 				Engine.RunFrame();
@@ -113,25 +109,58 @@ namespace Game.Tests.Adventure
 				Engine.RunFrame();
 			Assert.True(adventure.IsFinish());
 			Assert.Equal(1, SVO._AdventureSelectorReturnValue);
+			Close(data);
+		}
 
+		/// <summary>The start's resident managers on a copy of the data folder, with the adventure screen cached.</summary>
+		private static string Start()
+		{
+			string data = ServerAnswer.CopyOfStartData();
+			Launcher.Setup(data, "Empty");
+			Engine.RunFrame();
+			ServerAnswer.Setup();
+			Engine.DataPath = data;
+			GiveAdventureUI(data);
+			return data;
+		}
+
+		/// <summary>
+		/// The story as the game's callers open it: the script served in the main scenario bundle, SVO naming it (no parsed
+		/// script), ADVENTURE loaded additively, Run once loaded and StartAdv once its load is finished.
+		/// </summary>
+		private static SQ_AdventureCtrl Open(string data, string script)
+		{
+			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", script));
 			SVO._AdventureScriptParsed = null;
-			Engine.DataPath = savedData;
-			UnityEngine.Object.Destroy(root);
+			SVO._AdventureIsReady = true;
+			SVO._AdventureCharaID = string.Empty;
+			SVO._AdventureScenarioID = "m0001";
+			SVO._AdventureCallCsRead = false;
+			SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.ADVENTURE, () => SQ_AdventureCtrl.Instance.Run(false, true, false));
+			for (int i = 0; i < 30 && !(SQ_AdventureCtrl.Instance != null && SQ_AdventureCtrl.Instance.IsLoadFinish()); i++)
+				Engine.RunFrame();
+			Assert.True(SQ_AdventureCtrl.Instance.IsLoadFinish());
+			SQ_AdventureCtrl.Instance.StartAdv(false);
+			return SQ_AdventureCtrl.Instance;
+		}
+
+		/// <summary>The caller unloads the finished story; the start's objects and the data folder go.</summary>
+		private static void Close(string data)
+		{
+			SA.m_SQManager.Unload(SQManager.SQ.ADVENTURE);
+			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			Engine.RunFrame();
 			Directory.Delete(data, true);
 		}
 
 		/// <summary>
 		/// The adventure screen as SQ_DataLoad leaves it: resident_resource_mast names it (type 3) and ResidentResourceManager
-		/// loads it from the Adventure bundle into its cache. The prefab, loaded once a run, holds the emote and effect bases,
-		/// message lines (with outline and gradation), the parts of an emote, a back log line and a choice.
+		/// loads it from the Adventure bundle (in data folder <paramref name="data"/>) into its cache. The prefab holds the emote
+		/// and effect bases, message lines (with outline and gradation), the parts of an emote, a back log line and a choice.
 		/// </summary>
-		private static void GiveAdventureUI()
+		internal static void GiveAdventureUI(string data)
 		{
-			if (SA.m_ResidentResourceManager != null && SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI") != null)
-				return;
-			string savedData = Engine.DataPath;
-			Engine.DataPath = ServerAnswer.DataPath;
-			ServerAnswer.Bundle(Engine.DataPath, "scene_ui/adventure", ("Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab", """
+			ServerAnswer.Bundle(data, "scene_ui/adventure", ("Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab", """
 				{"components": ["UnityEngine.RectTransform", "AdventureUI"],
 				 "lists": {"m_CharEmoteBases": 3, "m_CharEffectBases": 3,
 					"m_MessageCtrl._objMessLinesNorm": 3, "m_MessageCtrl._textMessLinesNorm": 3,
@@ -145,12 +174,9 @@ namespace Game.Tests.Adventure
 				"""));
 			ServerAnswer.Master("resident_resource_mast_VOs", "[{\"type\": 3, \"key\": \"AdventureUI\", \"level\": 0}]",
 				resident_resource_mast_Proxy.mfLoadAsync, resident_resource_mast_Proxy.mfIsLoadFinish);
-			if (SA.m_ResidentResourceManager == null)
-				new GameObject("ResidentResourceManager").AddComponent<ResidentResourceManager>();
 			SA.m_ResidentResourceManager.StartCoroutine(SA.m_ResidentResourceManager.LoadAll());
 			for (int i = 0; i < 10 && SA.m_ResidentResourceManager.FindAdventureUI("AdventureUI") == null; i++)
 				Engine.RunFrame();
-			Engine.DataPath = savedData;
 		}
 	}
 }
