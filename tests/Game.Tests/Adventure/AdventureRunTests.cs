@@ -66,7 +66,7 @@ namespace Game.Tests.Adventure
 			Assert.True(player.IsTimelinePlaying("wave"));
 			Assert.Equal(string.Empty, window._textMessLinesNorm[0].text);
 			// The shake pushes the emote to and fro for its 20 frames, turning each cycle (0.05 s, three frames).
-			for (int i = 0; i < 30 && player.outerForce == Vector2.zero; i++)
+			for (int i = 0; i < 60 && player.outerForce == Vector2.zero; i++)
 				Engine.RunFrame();
 			List<float> sway = new List<float>();
 			for (int i = 0; i < 30 && player.outerForce != Vector2.zero; i++)

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.Adventure
+{
+	[Collection("Unity frame loop")]
+	public class EmoteViewerTests
+	{
+		[Fact]
+		public void TheEmoteViewerLoadsAChosenCharacterAndWaitsForInputAgain()
+		{
+			string data = ServerAnswer.CopyOfStartData();
+			Launcher.Setup(data, "Empty");
+			Engine.RunFrame();
+			ServerAnswer.Setup();
+			Engine.DataPath = data;
+			AdventureRunTests.GiveAdventureUI(data);
+			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+
+			// A character this device has downloaded: the server's lists of the character bundles, the same lists as downloaded,
+			// and the bundle in the archive folder (its motion data: "wave" and "nod" timelines). The viewer names a file by its
+			// listed asset less "assets/externalresources/character/", so the entry reads as the name its load takes.
+			string jsons = LocalFileManager.getFilePath("Archive/jsons");
+			Directory.CreateDirectory(jsons);
+			string dirs = """{"_sAssetVersionName":"v1","_sDate":"2026-01-01","_lAssetBundleDirLists":[{"_sDirName":"character","_sHashCode":"h1"}]}""";
+			string files = """
+				{"_sHashCode":"h1","_sName":"character","_lAssetBundleFileLists":[{"_sName":"c00009.bytes","_sPath":"character/c00009.bytes","_sHashCode":"f1",
+					"_lsInAssets":["assets/externalresources/character/c00009psb"]}]}
+				""";
+			File.WriteAllText(Path.Combine(jsons, "new_BaseAssetList.json"), dirs);
+			File.WriteAllText(Path.Combine(jsons, "new_character.json"), files);
+			File.WriteAllText(Path.Combine(jsons, "BaseAssetList.json"), dirs);
+			File.WriteAllText(Path.Combine(jsons, "character.json"), files);
+			string bundle = LocalFileManager.getFilePath("Archive/character/c00009");
+			Directory.CreateDirectory(bundle + "/Assets/ExternalResources/character/c00009/motion_image");
+			File.WriteAllText(bundle + ".bytes", string.Empty);
+			File.WriteAllText(bundle + "/Assets/ExternalResources/character/c00009/motion_image/c00009psb.bytes", "{\"main\": {\"wave\": 0.5}, \"diff\": {\"nod\": 0.5}}");
+			// The server's answers: the player has finished the battle tutorial (so bundles are no longer taken from the
+			// tutorial's archive), and the list version; the asset bundle manager takes the lists.
+			SVO.user_data.tutorial_progress[(int)TutorialManager.CATEGORY.BATTLE] = (int)TutorialManager.PROGRESS.FINISHED;
+			SVO.fileListName = "v1";
+			SA.m_AssetBundleManager.mfUpdateAssetVersion();
+			for (int i = 0; i < 10 && !SA.m_AssetBundleManager.mfIsStandby(); i++)
+				Engine.RunFrame();
+
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			SQ_Debug_EmoteCtrl viewer;
+			try
+			{
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DEBUG_EMOTE);
+				for (int i = 0; i < 60 && !(UnityEngine.Object.FindObjectOfType<SQ_Debug_EmoteCtrl>() is SQ_Debug_EmoteCtrl v && v.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT); i++)
+					Engine.RunFrame();
+				viewer = UnityEngine.Object.FindObjectOfType<SQ_Debug_EmoteCtrl>();
+				// The character menu lists the downloaded character; it is chosen and loaded.
+				Assert.True(Launcher.Tap("m_CharaSelectButton"));
+				ButtonCtrl[] listed = viewer.GetComponentsInChildren<ButtonCtrl>().Where(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == "c00009psb").ToArray();
+				Assert.Single(listed);
+				Assert.True(StandInInput.Tap(listed[0].gameObject));
+				Assert.True(Launcher.Tap("m_LoadButton"));
+				for (int i = 0; i < 30 && viewer.m_Mode != SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT; i++)
+					Engine.RunFrame();
+				Assert.True(viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT, viewer.m_Mode + "\n" + log);
+				Assert.Equal(new[] { "wave" }, viewer.GetComponentInChildren<AdventureUI>().m_CharEmoteBases[0].GetComponentInChildren<EmotePlayer>().mainTimelineLabels);
+				// Back in the main menu, the input is switched off and on again.
+				Assert.True(Launcher.Tap("m_CloseButton"));
+				Assert.True(Launcher.Tap("m_SetInputEnableButton"));
+				Assert.True(Launcher.Tap("m_SetInputEnableButton"));
+				Engine.RunFrames(5);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.True(viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT, viewer.m_Mode + "\n" + log);
+			Assert.DoesNotContain("Exception:", log.ToString());
+
+			SVO.fileListName = string.Empty;
+			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			Engine.RunFrame();
+			Directory.Delete(data, true);
+		}
+	}
+}
