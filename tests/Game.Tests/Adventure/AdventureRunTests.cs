@@ -112,6 +112,32 @@ namespace Game.Tests.Adventure
 			Close(data);
 		}
 
+		[Fact]
+		public void AStoryRunToStartOnLoadRunsAndWaitsForItsCallerToCloseItAsTheScriptViewerDoesTwice()
+		{
+			string data = Start();
+			foreach (int value in new[] { 7, 8 })
+			{
+				// ScriptViewer.OnClickScriptStartButtonEx: Run(.., false), no StartAdv; once IsFinish, it unloads ADVENTURE itself.
+				ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m000" + value + ".txt", "RETURN_VALUE return_value=" + value + "\nEND\n"));
+				SVO._AdventureScriptParsed = null;
+				SVO._AdventureScenarioID = "m000" + value;
+				SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.ADVENTURE, () => SQ_AdventureCtrl.Instance.Run(false, false, false));
+				for (int i = 0; i < 60 && !(SQ_AdventureCtrl.Instance != null && SQ_AdventureCtrl.Instance.IsFinish()); i++)
+					Engine.RunFrame();
+				Assert.True(SQ_AdventureCtrl.Instance != null && SQ_AdventureCtrl.Instance.IsFinish());
+				Assert.Equal(value, SVO._AdventureSelectorReturnValue);
+				Engine.RunFrames(3);
+				Assert.True(SQ_AdventureCtrl.Instance != null && SQ_AdventureCtrl.Instance.IsFinish());
+				if (value == 7)
+				{
+					SA.m_SQManager.Unload(SQManager.SQ.ADVENTURE);
+					Engine.RunFrame();
+				}
+			}
+			Close(data);
+		}
+
 		/// <summary>The start's resident managers on a copy of the data folder, with the adventure screen cached.</summary>
 		private static string Start()
 		{
