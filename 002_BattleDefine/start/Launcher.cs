@@ -59,7 +59,7 @@ namespace BattleDefineStart
             { "PartySetCtrl", new[] { "UnityEngine.Animator" } },
             { "PartyCharaGroupCtrl", new[] { "UnityEngine.Animator" } },
             { "PartyCharaGroupStatusCtrl", new[] { "UnityEngine.Animator" } },
-            { "EmoteRenderImageCtrl", new[] { "UnityEngine.RectTransform", "UnityEngine.Animator" } },
+            { "EmoteRenderImageCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterInfoBoardCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterInfoBGCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterInfoDialogParent", new[] { "UnityEngine.Animator" } },
