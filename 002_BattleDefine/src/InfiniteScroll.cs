@@ -206,7 +206,7 @@ public class InfiniteScroll : MonoBehaviour
 		SetContentSize(_max);
 
 		// 生成しているアイテムを先頭のコンテンツ番号から並べ直す
-		for (int i = 0; i < m_instantateItemCount; i++)
+		for (int i = 0; i < m_ItemList.Count; i++)
 		{
 			RectTransform item = m_ItemList[i];
 			item.anchoredPosition = GetItemPosition(m_CurrentItemNo + i);

@@ -121,13 +121,24 @@ public static class SVO
 	//  装備.
 	//=========================================================================
 
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_List = new AccessoryEnvironmentVO();
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_PowerUp = new AccessoryEnvironmentVO();
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_PowerUpMaterial = new AccessoryEnvironmentVO();
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOver = new AccessoryEnvironmentVO();
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOverMaterial = new AccessoryEnvironmentVO();
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Sell = new AccessoryEnvironmentVO();
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_List = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_LIST);
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_PowerUp = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_POWER_UP);
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_PowerUpMaterial = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_MATERIAL_POWER_UP);
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOver = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_LIMIT_OVER);
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOverMaterial = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_MATERIAL_LIMIT_OVER);
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Sell = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_SELL);
 	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Equip = new AccessoryEnvironmentVO();
+
+	/// <summary>
+	/// 一覧モードで初期化した装備の並び・絞り込み設定.
+	/// </summary>
+	private static AccessoryEnvironmentVO NewAccessoryEnvironmentVO(int listMode)
+	{
+		AccessoryEnvironmentVO env = new AccessoryEnvironmentVO();
+		env.Init(listMode);
+		return env;
+	}
+
 	public static AccessoryPowerUpResponseVO m_AccessoryPowerUpResponseVO = new AccessoryPowerUpResponseVO();
 	public static AccessoryLimitOverResponseVO m_AccessoryLimitOverResponseVO = new AccessoryLimitOverResponseVO();
 	public static AccessorySaleResponseVO m_AccessorySaleResponseVO = new AccessorySaleResponseVO();

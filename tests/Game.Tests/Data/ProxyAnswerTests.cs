@@ -116,27 +116,6 @@ namespace Game.Tests.Data
 		}
 
 		[Fact]
-		public void TheMyPageAnswerFillsBannersTickerOpeningEventsAndCounts()
-		{
-			MemberProxy.m_GetMypage.Reset();
-			MemberProxy.GetMypageData();
-			Assert.NotNull(GameObject.Find("MypageCallPrefab"));
-			ServerAnswer.Send(MemberProxy.m_GetMypage, """
-				{"banner":[{"image_path":"b.png","priority":2}],"marquee":[{"message":"hello"}],
-				"unread_opening_event":[{"event_id":"e1","opening_scenario_id":"s1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
-				"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
-				""");
-
-			Assert.Equal("b.png", SVO.mypageDataVo.bannerDatas[0].image_path);
-			Assert.Equal("hello", SVO.mypageDataVo.marqueeDatas[0].message);
-			Assert.Equal("s1", SVO.mypageDataVo.UnReadOpeningEventDatas[0].opening_scenario_id);
-			Assert.Equal("sale", SVO.m_ShopBannerList[0].text);
-			Assert.Equal(2, SVO.m_NewsCnt);
-			Assert.Equal(3, SVO.m_AchievementNotReceiveCnt);
-			Assert.True(SVO.m_AwakeNotificationFlag);
-		}
-
-		[Fact]
 		public void TheLoginBonusAnswerFillsTheDaysTheTextAndTheCampaignRewards()
 		{
 			MemberProxy.m_DailyLogin.Reset();

@@ -22,14 +22,14 @@ namespace Game.Tests.OutGame
 				{"accessory_uqid":2,"accessory_id":"s002","level":1},{"accessory_uqid":3,"accessory_id":"s001","level":3}]}
 				""");
 
-			// The player's choice (level, ascending, ★3 hidden) is saved and read back on the next visit.
-			AccessoryEnvironmentVO env = SVO.m_AccessoryEnvironmentVO_List = new AccessoryEnvironmentVO();
-			env.Init(AccessoryEnvironmentVO.LIST_MODE_LIST);
+			// The player's choice (level, ascending, ★3 hidden) is saved and read back on the next visit, over the list's settings
+			// as they were changed since.
+			AccessoryEnvironmentVO env = SVO.m_AccessoryEnvironmentVO_List;
 			env.SetSortOrderMode(AccessoryEnvironmentVO.SORT_ORDER_MODE_ASCENDING);
 			env.m_FilterKind[0][AccessoryEnvironmentVO.FILTER_KIND_SR] = false;
 			AccessoryProxy.SaveAccessorySortInfo(0, AccessoryEnvironmentVO.TAB_MODE_SKILL);
-			env = SVO.m_AccessoryEnvironmentVO_List = new AccessoryEnvironmentVO();
-			env.Init(AccessoryEnvironmentVO.LIST_MODE_LIST);
+			env.SetSortOrderMode(AccessoryEnvironmentVO.SORT_ORDER_MODE_DESCENDING);
+			env.m_FilterKind[0][AccessoryEnvironmentVO.FILTER_KIND_SR] = true;
 			AccessoryProxy.LoadAccessorySortInfo(0, AccessoryEnvironmentVO.TAB_MODE_SKILL);
 
 			List<AccessoryData> list = SVO.accessory_list.accessory.ConvertAll(vo => { AccessoryData d = new AccessoryData(); d.Setup(vo); return d; });

@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -10,31 +10,43 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
 		{
-			ServerAnswer.Setup();
-			PresentListVO page = new PresentListVO();
-			PresentBoxProxy.GetPresentList_Call(page, 1, 0);
-			ServerAnswer.Send(PresentBoxProxy.m_GetPresentList, """
-				{"total_count":12,"present":[
-				{"present_id":501,"message":"login","receive_time":1700000000,"present":[{"reward_type":"gold_coin","cnt":100}]},
-				{"present_id":502,"message":"event","receive_time":1700000100}]}
-				""");
+			string data = ServerAnswer.StartPastTitle();
+			MyPageTests.GiveMasters("[]");
+			MyPageTests.GiveUser();
+			CharaProxy.List();
+			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
 
-			Assert.Equal(new long[] { 501, 502 }, page.presents.ConvertAll(p => p.present_id));
+			// Leaving my page for the present box: the loading view covers the change.
+			SA.m_ChangeViewLoadingCtrl.OpenRq();
+			SA.m_SQManager.LoadAsync(SQManager.SQ.PRESENT_BOX);
+			string error = ServerAnswer.Run(() => Object.FindObjectOfType<SQ_PresentBoxCtrl>()?.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, 600,
+				("GetPresentList", """
+					{"total_count":12,"present":[
+					{"present_id":501,"message":"login","receive_time":1700000000,"present":[{"reward_type":"gold_coin","cnt":100}]},
+					{"present_id":502,"message":"event","receive_time":1700000100,"present":[{"reward_type":"silver_coin","cnt":5}]}]}
+					"""));
+
+			SQ_PresentBoxCtrl box = Object.FindObjectOfType<SQ_PresentBoxCtrl>();
+			Assert.True(box?.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box?.m_Mode + "; errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			PresentBoxUICtrl ui = Object.FindObjectOfType<PresentBoxUICtrl>();
+			Assert.Equal(new long[] { 501, 502 }, ui.presentList.presents.ConvertAll(p => p.present_id));
 			// a coin's title is its name in the text master (Setup's names the gold coin "Gold")
-			Assert.Equal("Gold", page.presents[0].present[0].m_RewardTitle);
-			Assert.Equal(12, page.total_count);
+			Assert.Equal("Gold", ui.presentList.presents[0].present[0].m_RewardTitle);
+			Assert.Equal(12, ui.presentList.total_count);
 			Assert.Equal(12, SVO.user_data.present_cnt);
 
-			PresentBoxUICtrl ui = new GameObject("PresentBoxUI", typeof(RectTransform)).AddComponent<PresentBoxUICtrl>();
-			PresentBoxProxy.ReceivePresent_Call(new List<long> { 501, 502 }, ui);
-			ServerAnswer.Send(PresentBoxProxy.m_ReceivePresent, """
+			// Receive all: the server names what it gave.
+			StandInInput.Tap(ui.receiveAllButton.gameObject);
+			error = ServerAnswer.Run(() => ui.success_present_id != null, 60, ("ReceivePresent", """
 				{"success_present_id":[501],"fail_present_id":[502],"present":[{"reward_type":"gold_coin","cnt":100}],
 				"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
-				""");
+				"""));
 
+			Assert.True(error.Length == 0, error);
 			Assert.Equal(new long[] { 501 }, ui.success_present_id);
 			Assert.Equal(new long[] { 502 }, ui.fail_present_id);
-			Object.Destroy(ui.gameObject);
+			ServerAnswer.End(data);
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -80,5 +82,65 @@ static class ServerAnswer
 	public static void Send(APIProxy call, string data)
 	{
 		call.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+	}
+
+	/// <summary>
+	/// The start as the game has it once the title (SQ_GameStart, which sets up the shared sprite pool and resets the player
+	/// data) has begun: on a fresh copy of the data folder, which it returns, with the text master of <see cref="Setup"/>.
+	/// </summary>
+	public static string StartPastTitle()
+	{
+		string data = CopyOfStartData();
+		Launcher.Setup(data, "SQ_GameStart");
+		for (int i = 0; i < 10 && GameObject.Find("GetStaticDataAPIProxy") == null; i++)
+			Engine.RunFrame();
+		Setup();
+		Engine.DataPath = data;
+		return data;
+	}
+
+	/// <summary>
+	/// Runs frames until <paramref name="reached"/> (at most <paramref name="frames"/>), answering each call posted under an
+	/// API name of <paramref name="answers"/> with its data, and returns each exception the run logged, once, with the
+	/// lines that threw it; a post ending at KendamaCrypt's placeholder key, as every post does, is none of them.
+	/// </summary>
+	public static string Run(Func<bool> reached, int frames, params (string api, string data)[] answers)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		HashSet<GameObject> answered = new HashSet<GameObject>();
+		try
+		{
+			for (int i = 0; i < frames && !reached(); i++)
+			{
+				Engine.RunFrame();
+				foreach (var answer in answers)
+				{
+					GameObject call = GameObject.Find(answer.api + "APIProxy");
+					if (call != null && answered.Add(call))
+						Send(call.GetComponent<APIProxy>(), answer.data);
+				}
+			}
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		string[] lines = log.ToString().Split('\n');
+		return string.Join("\n", lines.Select((line, i) => (line, i))
+			.Where(l => l.line.StartsWith("Exception:") && !lines.Skip(l.i).Take(6).Any(t => t.Contains("KendamaCrypt.")))
+			.GroupBy(l => lines[l.i].Trim() + lines[l.i + 1].Trim()).Select(g => string.Join(" ", lines.Skip(g.First().i).Take(4).Select(t => t.Trim()))));
+	}
+
+	/// <summary>Ends a run of <see cref="StartPastTitle"/>: the screen is left for the empty scene, then the resident objects and
+	/// the data folder go.</summary>
+	public static void End(string data)
+	{
+		SA.m_SQManager.Load(SQManager.SQ.EMPTY);
+		Engine.RunFrame();
+		UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+		Engine.RunFrame();
+		Directory.Delete(data, true);
 	}
 }
