@@ -68,7 +68,6 @@ namespace BattleDefineStart
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
-            { "cItemIconPoolManager.m_PrefabGO", new[] { "cItemIconController" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
