@@ -33,6 +33,12 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Resident managers that keep themselves across scenes (their Awake calls DontDestroyOnLoad on themselves), so each
+        /// is a root object of its own, as "Resident" is.
+        /// </summary>
+        static readonly string[] s_OwnRoots = { "ServerResourceManager" };
+
+        /// <summary>
         /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren);
         /// a key "Type.field" names what the object that field points at carries (a prefab's root, a child image; for a field
         /// typed as an abstract component, such as a Collider, the concrete one named first is made there).
@@ -50,6 +56,19 @@ namespace BattleDefineStart
             { "MyPageBGCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "MyPageTickerCtrl", new[] { "UnityEngine.CanvasGroup" } },
             { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
+            { "DataLoadProcessBarCtrl", new[] { "UnityEngine.Animator" } },
+            { "PictureBookCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestPartListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestChapterListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestEventFooterMenuCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestEventRewardListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestPartListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestPartCtrl" } },
+            { "QuestListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestLineCtrl" } },
+            { "QuestLineCtrl.m_TimeLimit./Text", new[] { "UnityEngine.UI.Text" } },
+            { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
+            { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
+            { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
@@ -119,6 +138,7 @@ namespace BattleDefineStart
                 ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
             { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
+            { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -150,7 +170,7 @@ namespace BattleDefineStart
                     Console.WriteLine("[start] not in the build: " + name);
                     continue;
                 }
-                Build(type, resident.transform);
+                Build(type, Array.IndexOf(s_OwnRoots, name) < 0 ? resident.transform : null);
             }
 
             foreach (string scene in SceneNames())
@@ -185,8 +205,9 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     AddParts(c.gameObject, parts);
-            foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                foreach (var entry in s_Parts)
+            // Entry by entry, so that a part given by one entry (a list's row component) is found by a later one.
+            foreach (var entry in s_Parts)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
                         Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
