@@ -19,6 +19,12 @@ namespace BattleDefineStart
         public const string FirstScene = "SQ_Intro";
 
         /// <summary>
+        /// The controller file of the data folder that every Animator plays unless its prefab names another: the states the
+        /// code's common triggers start and the loop states that follow them.
+        /// </summary>
+        public const string AnimatorController = "Common.controller";
+
+        /// <summary>
         /// The objects the first scene holds: the event system, the sound library's initializer and atom, then the resident managers
         /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
@@ -154,6 +160,7 @@ namespace BattleDefineStart
         public static void Setup(string dataPath, string firstScene = FirstScene)
         {
             Engine.DataPath = dataPath;
+            Engine.AnimatorController = AnimatorController;
             SceneManager.activeSceneChanged += (from, to) =>
             {
                 ActiveScene = to.name;
@@ -204,7 +211,7 @@ namespace BattleDefineStart
             Component script = go.AddComponent(type);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
-                    AddParts(c.gameObject, parts);
+                    Engine.AddParts(c, parts);
             // Entry by entry, so that a part given by one entry (a list's row component) is found by a later one.
             foreach (var entry in s_Parts)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
@@ -220,7 +227,7 @@ namespace BattleDefineStart
                         p.gameObject.SetActive(false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
-                FieldInfo field = type.GetField(own, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                FieldInfo field = Field(script, own);
                 field.SetValue(script, go.GetComponent(field.FieldType));
             }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
@@ -238,13 +245,6 @@ namespace BattleDefineStart
                     }
                 }
             go.SetActive(true);
-        }
-
-        static void AddParts(GameObject go, string[] parts)
-        {
-            foreach (string part in parts)
-                if (go.GetComponent(GameType(part)) == null)
-                    go.AddComponent(GameType(part));
         }
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
