@@ -70,6 +70,13 @@ static class ServerAnswer
 		}
 	}
 
+	/// <summary>A master table the app itself ships (Resources/InternalExcelMaster), in data folder <paramref name="data"/>:
+	/// its rows as JSON, read by ExcelMasterUtil.mfLoadInternalAll as SQ_Intro reads them.</summary>
+	public static void InternalMaster(string data, string name, string rows)
+	{
+		File.WriteAllText(Path.Combine(data, "Resources/InternalExcelMaster", name + ".json"), "{\"elements\":" + rows + "}");
+	}
+
 	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
 	public static void Send(BaseProxy proxy, string data)
 	{

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class TutorialNavigatorTests
+	{
+		[Fact]
+		public void TheNavigatorOpensItsFirstMessageAndClosesOnATapAsTheNewPlayerScreenDrivesIt()
+		{
+			string data = ServerAnswer.CopyOfStartData();
+			Launcher.Setup(data, "Empty");
+			Engine.RunFrame();
+			ServerAnswer.Setup();
+			Engine.DataPath = data;
+			ExcelMasterUtil.mfLoadInternalAll();
+			SA.poolDictionaryCtrl.Init();	// as SQ_GameStart does
+			GiveMasters();
+			// The navigator's chara (c00570): its E-mote motion data, and its background bg010500.
+			ServerAnswer.Bundle(data, "character/c00570", ("Assets/ExternalResources/character/c00570/motion_image/c00570psb.bytes", """{"main": {"idle": 1}, "diff": {}}"""));
+			ServerAnswer.Bundle(data, "bg/bg010500", ("Assets/ExternalResources/bg/bg010500/Adventure/bg010500.png", string.Empty));
+
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			bool opened = false, closed = false;
+			try
+			{
+				// SQ_NewPlayer's TUTORIAL_NAVI modes: the tutorial manager and the navigator scene loaded beside it, then the
+				// introduction opened, its message shown, and the navigator closed on the tap after the last message.
+				ResourceUtil.LoadUIPrefab("Tutorial/TutorialManager", prefab => PrefabHolder.InstantiatePrefabTo<TutorialManager>(prefab, SA.m_SQManager.transform));
+				SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.TUTORIAL_NAVIGATOR, null);
+				RunUntil(() => SA.m_TutorialManager != null && SQ_TutorialNavigatorCtrl.Instance != null && SQ_TutorialNavigatorCtrl.Instance.IsSetupComplete);
+				SQ_TutorialNavigatorCtrl navi = SQ_TutorialNavigatorCtrl.Instance;
+				navi.MessageSetup(SQ_TutorialNavigatorCtrl.MESSAGE_TYPE.INTRODUCTION);
+				navi.SetOnTouchScreenCallback(() =>
+				{
+					if (navi.IsExistNextMessage()) navi.NextMessage();
+					else navi.UICloseRq();
+				});
+				navi.UIOpenRq();
+				RunUntil(() => !navi.IsUIOpenRq());
+				opened = !navi.IsUIOpenRq();
+				navi.NextMessage();
+				Engine.RunFrames(30);
+				Launcher.Tap("m_TouchScreen");
+				RunUntil(() => !navi.IsUICloseRq());
+				closed = navi.IsSetupComplete && !navi.IsUICloseRq() && !navi.IsMessageOpen();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			// Each exception the run logged, once.
+			string[] lines = log.ToString().Split('\n');
+			string error = string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
+				.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Distinct());
+
+			Assert.True(opened, "not opened; errors:\n" + error);
+			Assert.True(closed, "not closed; errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+
+			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
+			Engine.RunFrame();
+			Directory.Delete(data, true);
+		}
+
+		static void RunUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 300 && !done(); i++)
+				Engine.RunFrame();
+		}
+
+		/// <summary>The navigator chara's tables, which CharaVO.GetClientMaster and its E-mote read.</summary>
+		static void GiveMasters()
+		{
+			ServerAnswer.Master("chara_mast_VOs", """
+				[{"chara_id":"c00570","chara_group_id":"g570","chara_name":"Navi","rarity":4,"accessory_default_id":"a00570","costume_id":"c00570"}]
+				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_mast_VOs", """[{"accessory_id":"a00570"}]""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_special_skill_level_mast_VOs", """[{"chara_id":"c00570"}]""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
+		}
+	}
+}
