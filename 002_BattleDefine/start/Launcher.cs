@@ -75,9 +75,11 @@ namespace BattleDefineStart
             { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "EmoteRenderImageCtrl", new[] { "UnityEngine.Animator" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
+            { "cItemIconPoolManager.m_PrefabGO", new[] { "cItemIconController" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
@@ -100,6 +102,7 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
+            "cItemIconPoolManager.m_PrefabGO",
         };
 
         /// <summary>
@@ -145,6 +148,7 @@ namespace BattleDefineStart
             { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
+            { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
