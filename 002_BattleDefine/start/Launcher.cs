@@ -75,6 +75,18 @@ namespace BattleDefineStart
             { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestTypeListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestQuestListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestQuestInfoCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestTimeReductionDialogCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultHeadCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultTextCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultInfoCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
             { "EmoteRenderImageCtrl", new[] { "UnityEngine.Animator" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
@@ -103,6 +115,7 @@ namespace BattleDefineStart
         {
             "BattleMap.m_BattleEnemyPrefab",
             "cItemIconPoolManager.m_PrefabGO",
+            "RequestPageLayerCtrl.m_RequestStartRenditionPrefab",
         };
 
         /// <summary>
