@@ -75,6 +75,8 @@ namespace BattleDefineStart
             { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
+            { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },
@@ -91,7 +93,6 @@ namespace BattleDefineStart
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
-            { "cItemIconPoolManager.m_PrefabGO", new[] { "cItemIconController" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "DustingPowderCtrl" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
@@ -114,7 +115,6 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
-            "cItemIconPoolManager.m_PrefabGO",
             "RequestPageLayerCtrl.m_RequestStartRenditionPrefab",
         };
 
