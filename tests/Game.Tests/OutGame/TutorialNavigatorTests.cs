@@ -29,7 +29,7 @@ namespace Game.Tests.OutGame
 			TextWriter console = Console.Out;
 			StringWriter log = new StringWriter();
 			Console.SetOut(log);
-			bool opened = false, closed = false;
+			bool opened = false, tapped = false, closed = false;
 			try
 			{
 				// SQ_NewPlayer's TUTORIAL_NAVI modes: the tutorial manager and the navigator scene loaded beside it, then the
@@ -49,9 +49,10 @@ namespace Game.Tests.OutGame
 				opened = !navi.IsUIOpenRq();
 				navi.NextMessage();
 				Engine.RunFrames(30);
-				Launcher.Tap("m_TouchScreen");
+				tapped = Launcher.Tap("m_TouchScreen");
 				RunUntil(() => !navi.IsUICloseRq());
-				closed = navi.IsSetupComplete && !navi.IsUICloseRq() && !navi.IsMessageOpen();
+				// Closed: the message, shadow and touch screen are put away.
+				closed = !navi.IsUICloseRq() && !navi.IsMessageOpen() && GameObject.Find("m_TouchScreen") == null;
 			}
 			finally
 			{
@@ -63,6 +64,7 @@ namespace Game.Tests.OutGame
 				.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Distinct());
 
 			Assert.True(opened, "not opened; errors:\n" + error);
+			Assert.True(tapped, "no touch screen to tap; errors:\n" + error);
 			Assert.True(closed, "not closed; errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 
