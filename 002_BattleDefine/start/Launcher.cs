@@ -90,6 +90,7 @@ namespace BattleDefineStart
             { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
             { "EmoteRenderImageCtrl", new[] { "UnityEngine.Animator" } },
+            { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
             { "UserInfoFavoritePageCtrl.m_ContentPrefab", new[] { "UserInfoFavoriteContentCtrl" } },
