@@ -39,6 +39,12 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Resident managers that keep themselves across scenes (their Awake calls DontDestroyOnLoad on themselves), so each
+        /// is a root object of its own, as "Resident" is.
+        /// </summary>
+        static readonly string[] s_OwnRoots = { "ServerResourceManager" };
+
+        /// <summary>
         /// What else an object of the scene carries, where its own code looks it up with GetComponent(InChildren);
         /// a key "Type.field" names what the object that field points at carries (a prefab's root, a child image; for a field
         /// typed as an abstract component, such as a Collider, the concrete one named first is made there).
@@ -89,6 +95,33 @@ namespace BattleDefineStart
             { "CharacterInfoSubMenuCtrl.m_SoulReviceButton", new[] { "UnityEngine.UI.Image" } },
             { "PartyCharaStatusCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "PartyCharaStatusCtrl.m_CharaTypePrefab", new[] { "CharaTypeIconCtrl" } },
+            { "DataLoadProcessBarCtrl", new[] { "UnityEngine.Animator" } },
+            { "PictureBookCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestPartListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestChapterListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestEventFooterMenuCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestEventRewardListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestPartListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestPartCtrl" } },
+            { "QuestListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestLineCtrl" } },
+            { "QuestLineCtrl.m_TimeLimit./Text", new[] { "UnityEngine.UI.Text" } },
+            { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
+            { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
+            { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
+            { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
+            { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestTypeListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestQuestListCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestQuestInfoCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestTimeReductionDialogCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultHeadCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultTextCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultInfoCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
+            { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
@@ -134,6 +167,7 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
+            "RequestPageLayerCtrl.m_RequestStartRenditionPrefab",
             "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
@@ -215,6 +249,8 @@ namespace BattleDefineStart
                 ("m_Tech_TitleTexts", 2), ("m_Luck_TitleTexts", 2), ("m_Speed_TitleTexts", 2), ("m_Power_TitleTexts", 2), ("m_EffectiveTime_TitleTexts", 2),
                 ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
+            { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
+            { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
             { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
             { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },
@@ -253,7 +289,7 @@ namespace BattleDefineStart
                     Console.WriteLine("[start] not in the build: " + name);
                     continue;
                 }
-                Build(type, resident.transform);
+                Build(type, Array.IndexOf(s_OwnRoots, name) < 0 ? resident.transform : null);
             }
 
             foreach (string scene in SceneNames())
@@ -302,10 +338,11 @@ namespace BattleDefineStart
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     Engine.AddParts(c, parts);
             // Lists first, so that a part reaches the objects of a list (a party slot's status); then the lists of the parts.
+            // Entry by entry, so that a part given by one entry (a list's row component) is found by a later one.
             HashSet<Component> filled = new HashSet<Component>();
             FillLists(go, filled);
-            foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                foreach (var entry in s_Parts)
+            foreach (var entry in s_Parts)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
                         Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
             FillLists(go, filled);
