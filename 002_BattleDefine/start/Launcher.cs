@@ -142,11 +142,20 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Objects whose Animator plays another controller file of the data folder than the common one (a closed state of another name).
+        /// Objects whose Animator plays another controller file of the data folder than the common one (a closed state of another name);
+        /// a key "Type.field" names the Animator that field points at.
         /// </summary>
         static readonly Dictionary<string, string> s_Controllers = new Dictionary<string, string>
         {
             { "CharacterReviseCarouselScroll", "FrameOut.controller" },
+            { "QuestPartListCtrl", "FrameOut.controller" },
+            { "QuestListCtrl", "FrameOut.controller" },
+            { "QuestChapterListCtrl", "FrameOut.controller" },
+            { "QuestEventRewardListCtrl", "FrameOut.controller" },
+            { "QuestHelperListCtrl.m_Animator", "FrameOut.controller" },
+            { "RequestSlotListCtrl", "FrameOut.controller" },
+            { "RequestTypeListCtrl", "FrameOut.controller" },
+            { "RequestQuestListCtrl", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -347,8 +356,11 @@ namespace BattleDefineStart
                         Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
             FillLists(go, filled);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                if (c != null && s_Controllers.TryGetValue(c.GetType().Name, out string controller))
-                    Engine.SetAnimatorController(c, controller);
+                foreach (var entry in s_Controllers)
+                    if (c != null && entry.Key == c.GetType().Name)
+                        Engine.SetAnimatorController(c, entry.Value);
+                    else if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
+                        Engine.SetAnimatorController((Component)Reach(c, entry.Key.Substring(c.GetType().Name.Length + 1)), entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Reach(c, prefab.Substring(c.GetType().Name.Length + 1)) is UnityEngine.Object p && p)
