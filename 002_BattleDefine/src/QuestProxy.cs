@@ -384,6 +384,7 @@ public class QuestProxy
 		QuestListVO vo = new QuestListVO();
 		vo.chapter_id = DictionaryUtil.GetString(a_chapter, "chapter_id");
 		vo.chapter_type = DictionaryUtil.GetString(a_chapter, "chapter_type");
+		vo.event_id = DictionaryUtil.GetString(a_chapter, "event_id");
 		vo.chapter_no = DictionaryUtil.GetInt(a_chapter, "chapter_no");
 		vo.flag = DictionaryUtil.GetString(a_chapter, "flag");
 		vo.from_time = DictionaryUtil.GetLong(a_chapter, "from_time");
