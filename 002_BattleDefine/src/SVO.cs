@@ -127,7 +127,7 @@ public static class SVO
 	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOver = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_LIMIT_OVER);
 	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_LimitOverMaterial = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_MATERIAL_LIMIT_OVER);
 	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Sell = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_SELL);
-	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Equip = new AccessoryEnvironmentVO();
+	public static AccessoryEnvironmentVO m_AccessoryEnvironmentVO_Equip = NewAccessoryEnvironmentVO(AccessoryEnvironmentVO.LIST_MODE_CHARACTER_INFO);
 
 	/// <summary>
 	/// 一覧モードで初期化した装備の並び・絞り込み設定.
