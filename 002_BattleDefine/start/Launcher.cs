@@ -122,6 +122,7 @@ namespace BattleDefineStart
             { "RequestResultInfoCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
+            { "RequestSlotListCtrl.m_RequestSlotObject", new[] { "RequestSlotCtrl" } },
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
@@ -176,7 +177,7 @@ namespace BattleDefineStart
         static readonly string[] s_Prefabs =
         {
             "BattleMap.m_BattleEnemyPrefab",
-            "RequestPageLayerCtrl.m_RequestStartRenditionPrefab",
+            "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", "RequestSlotListCtrl.m_RequestSlotObject",
             "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
@@ -260,6 +261,7 @@ namespace BattleDefineStart
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
+            { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
             { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
             { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },
