@@ -9,7 +9,7 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void AfterTheDailyLoginMyPageReadsItsAnswerAndWaitsForATap()
 		{
-			string data = ServerAnswer.StartPastTitle();
+			string data = ScreenRun.Start();
 			GiveMasters("[]");
 			// The background by day and by night, and the favourite's motion data.
 			ServerAnswer.Bundle(data, "bg/mypagebackground_hiru", ("Assets/ExternalResources/bg/mypageBackground_hiru/Adventure/mypageBackground_hiru.png", string.Empty));
@@ -18,8 +18,8 @@ namespace Game.Tests.OutGame
 			GiveUser();
 
 			// The first visit of the day goes through SQ_LoginBonus (no sheet today), which then opens my page.
-			SA.m_SQManager.LoadAsync(SQManager.SQ.MY_PAGE);
-			string error = ServerAnswer.Run(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, 1200,
+			ScreenRun.Open(SQManager.SQ.MY_PAGE);
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
 				("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
 				("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
 				("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"),
@@ -30,7 +30,8 @@ namespace Game.Tests.OutGame
 					"unread_opening_event":[{"event_id":"e1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
 					"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
 					"""),
-				("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}"));
+				("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
+			string error = ScreenRun.Errors();
 
 			SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
 			Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
@@ -42,7 +43,7 @@ namespace Game.Tests.OutGame
 			Assert.Equal(2, SVO.m_NewsCnt);
 			Assert.Equal(3, SVO.m_AchievementNotReceiveCnt);
 			Assert.True(SVO.m_AwakeNotificationFlag);
-			ServerAnswer.End(data);
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>What SQ_DataLoad has read: a player past every tutorial, whose favourite is c00001.</summary>

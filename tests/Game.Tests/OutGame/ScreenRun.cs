@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BattleDefineStart;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 /// <summary>
@@ -93,21 +95,53 @@ static class ScreenRun
 	{
 		SA.m_ChangeViewLoadingCtrl.OpenRq();
 		RunUntil(SA.m_ChangeViewLoadingCtrl.IsOpen);
+		KeepLog();
+		SA.m_SQManager.LoadAsync(sq);
+	}
+
+	/// <summary>The log is kept from here until <see cref="Errors"/> (as <see cref="Open"/> keeps it).</summary>
+	public static void KeepLog()
+	{
 		s_Console = Console.Out;
 		s_Log = new StringWriter();
 		Console.SetOut(s_Log);
-		SA.m_SQManager.LoadAsync(sq);
 	}
 
 	/// <summary>Runs frames until <paramref name="done"/>, answering each call of the proxies given as the server would.</summary>
 	public static void RunUntil(Func<bool> done, params (BaseProxy proxy, string data)[] answers)
 	{
-		for (int i = 0; i < 1200 && !done(); i++)
+		RunUntil(done, () =>
 		{
-			Engine.RunFrame();
 			foreach (var answer in answers)
 				if (answer.proxy.m_call)
 					ServerAnswer.Send(answer.proxy, answer.data);
+		});
+	}
+
+	/// <summary>
+	/// The same for calls whose proxy is made per call: each call posted under an API name of <paramref name="answers"/> is
+	/// answered once.
+	/// </summary>
+	public static void RunUntil(Func<bool> done, (string api, string data)[] answers)
+	{
+		HashSet<GameObject> answered = new HashSet<GameObject>();
+		RunUntil(done, () =>
+		{
+			foreach (var answer in answers)
+			{
+				GameObject call = GameObject.Find(answer.api + "APIProxy");
+				if (call != null && answered.Add(call))
+					ServerAnswer.Send(call.GetComponent<APIProxy>(), answer.data);
+			}
+		});
+	}
+
+	static void RunUntil(Func<bool> done, Action answer)
+	{
+		for (int i = 0; i < 1200 && !done(); i++)
+		{
+			Engine.RunFrame();
+			answer();
 		}
 	}
 

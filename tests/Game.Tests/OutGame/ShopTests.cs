@@ -9,7 +9,7 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void TheShopReadsItsListsShowsItsNavigatorAndWaitsForATap()
 		{
-			string data = ServerAnswer.StartPastTitle();
+			string data = ScreenRun.Start();
 			MyPageTests.GiveMasters("""[{"id":"NAVI_CHARA_ID","param":"c00001"}]""");
 			// The shop's back and front backgrounds, and the navigator's motion data.
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
@@ -20,11 +20,11 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
 
 			// Leaving my page for the shop: the loading view covers the change.
-			SA.m_ChangeViewLoadingCtrl.OpenRq();
-			SA.m_SQManager.LoadAsync(SQManager.SQ.SHOP);
-			string error = ServerAnswer.Run(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, 600,
+			ScreenRun.Open(SQManager.SQ.SHOP);
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, new[] {
 				("ShopList", """{"shop":[]}"""),
-				("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}"""));
+				("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}""") });
+			string error = ScreenRun.Errors();
 
 			SQ_ShopCtrl shop = Object.FindObjectOfType<SQ_ShopCtrl>();
 			Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, "mode " + shop?.m_Mode + "; errors:\n" + error);
@@ -32,7 +32,7 @@ namespace Game.Tests.OutGame
 			Assert.Empty(SVO.shop_item_list.List);
 			Assert.Equal(10, SVO.gold_shop.gold_shop_list[0].gold_coin);
 			Assert.Equal("c00001", SVO.on_view_chara.chara_id);
-			ServerAnswer.End(data);
+			ScreenRun.Finish(data);
 		}
 	}
 }

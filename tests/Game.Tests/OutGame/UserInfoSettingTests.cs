@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
@@ -15,7 +12,7 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void TheUserInfoPageOpensAFriendsProfileAndItsRecordButtonReadsTheRecordAnswerIntoItsRecordWindow()
 		{
-			Start();
+			string data = ScreenRun.Start();
 			// The masters a favourite character's card reads.
 			ServerAnswer.Master("chara_mast_VOs", """
 				[{"chara_id":"c00001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","hp_growth_id":"g","attack_growth_id":"g",
@@ -49,50 +46,22 @@ namespace Game.Tests.OutGame
 			Assert.True(error.Length == 0, error);
 			Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
 			Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
-			Finish();
+			ScreenRun.Finish(data);
 		}
 
 		[Fact]
 		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
 		{
-			Start();
+			string data = ScreenRun.Start();
 			SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
-			RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
 			Engine.RunFrames(3);
 			Assert.True(Launcher.Tap("m_DownloadButton"));
 
-			RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
 			Assert.Equal("SQ_DataLoad", Launcher.ActiveScene);
 			Assert.Equal(SQManager.SQ.SETTING, SA.m_SQManager.PreviousSQ);
-			Finish();
-		}
-
-		/// <summary>
-		/// The start, with a copy of the shipped data folder and an empty text master where the game reads it before its first download.
-		/// </summary>
-		static void Start()
-		{
-			string data = ServerAnswer.CopyOfStartData();
-			ServerAnswer.Bundle(data, "excelmaster/text_mast_vos", ("Assets/ExternalResources/ExcelMaster/text_mast_VOs.asset", "{\"elements\":[]}"));
-			Launcher.Setup(data);
-			Engine.RunFrame();
-			text_mast_Proxy.mfLoadAsync();
-			RunUntil(text_mast_Proxy.mfIsLoadFinish);
-		}
-
-		/// <summary>
-		/// The start's resident objects go, so that the next test's start is the only one.
-		/// </summary>
-		static void Finish()
-		{
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-		}
-
-		static void RunUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 600 && !done(); i++)
-				Engine.RunFrame();
+			ScreenRun.Finish(data);
 		}
 	}
 }
