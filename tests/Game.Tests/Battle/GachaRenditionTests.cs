@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
@@ -24,67 +22,47 @@ namespace Game.Tests.Battle
 		[InlineData(12)]
 		public void ADrawsRewardsReachTheResultList(int rewards)
 		{
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			SVO.SetDefault();
-			// The icon sprite pool that SQ_GameStart's Awake makes for every screen after it.
-			SA.poolDictionaryCtrl.Init();
+			string data = ScreenRun.Start();
 			GiveMasters();
 			GiveBundles(data);
 			// The player: on the platform (as SQ_Intro creates it) and the game's server's user data.
 			SakashoUserToken.ClearDeviceLoginData();
 			Dictionary<string, object> player = null;
 			SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
-			RunUntil(() => player != null);
+			ScreenRun.RunUntil(() => player != null);
 			MemberProxy.GetUserData();
 			ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
+			ScreenRun.Open(SQManager.SQ.GACHA);
 			SQ_GachaCtrl gacha = null;
-			try
-			{
-				SA.m_SQManager.LoadAsync(SQManager.SQ.GACHA);
-				RunUntil(() => GachaProxy.m_GachaList.m_call);
-				ServerAnswer.Send(GachaProxy.m_GachaList, """
-					{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
-						"publish_fromdt":1499687799000,"publish_todt":4102444800000,
-						"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
-					""");
-				RunUntil(() => ItemBoxProxy.m_List.m_call);
-				ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
-				gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
-				RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+			ScreenRun.RunUntil(() => GachaProxy.m_GachaList.m_call);
+			ServerAnswer.Send(GachaProxy.m_GachaList, """
+				{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
+					"publish_fromdt":1499687799000,"publish_todt":4102444800000,
+					"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+				""");
+			ScreenRun.RunUntil(() => ItemBoxProxy.m_List.m_call);
+			ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
+			gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
+			ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
 
-				// The draw button, then the confirm dialog's yes once it is open.
-				Assert.True(Launcher.Tap("m_GachaButtonPrefab"));
-				RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
-				GachaConfirmDialogCtrl confirm = UnityEngine.Object.FindObjectOfType<GachaConfirmDialogCtrl>();
-				Assert.True(StandInInput.Tap(confirm.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_DecisionButton").gameObject));
-				RunUntil(() => GachaProxy.m_GachaSpin.m_call);
-				ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
-					+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
+			// The draw button, then the confirm dialog's yes once it is open.
+			Assert.True(Launcher.Tap("m_GachaButtonPrefab"));
+			ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+			GachaConfirmDialogCtrl confirm = UnityEngine.Object.FindObjectOfType<GachaConfirmDialogCtrl>();
+			Assert.True(StandInInput.Tap(confirm.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_DecisionButton").gameObject));
+			ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+			ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
+				+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
 
-				// The rendition: its start, then its skip, as a player taps them.
-				RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
-				GachaRenditionCtrl rendition = UnityEngine.Object.FindObjectOfType<GachaRenditionCtrl>();
-				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
-				RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
-				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
-				RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			// Each exception the run logged (but the post's expected end at KendamaCrypt's placeholder key) and each part the
-			// start could not give.
-			string[] lines = log.ToString().Split('\n');
-			string errors = string.Join("\n", lines.Select((line, i) => (line, i))
-				.Where(l => (l.line.StartsWith("Exception:") && !lines.Skip(l.i + 1).Take(4).Any(at => at.Contains("KendamaCrypt"))) || l.line.Contains(": no object at ") || l.line.Contains(": no field at "))
-				.GroupBy(l => l.line.Trim() + lines[l.i + 1].Trim()).Select(g => string.Join(" ", lines.Skip(g.First().i).Take(4).Select(t => t.Trim()))));
+			// The rendition: its start, then its skip, as a player taps them.
+			ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+			GachaRenditionCtrl rendition = UnityEngine.Object.FindObjectOfType<GachaRenditionCtrl>();
+			Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
+			ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+			Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+			ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+			string errors = ScreenRun.Errors();
 
 			Assert.True(errors.Length == 0, errors);
 			Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "mode " + gacha.m_Mode + ", rendition " + SQ_GachaRenditionCtrl.Instance?.m_Mode);
@@ -96,14 +74,12 @@ namespace Game.Tests.Battle
 			// The gacha's scenes and the start's resident objects go, so that the next test's start is the only one.
 			SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
 			SA.m_SQManager.Unload(SQManager.SQ.GACHA);
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
 		static void GiveMasters()
 		{
-			ServerAnswer.Master("text_mast_VOs", """[{"id":"ITEM_ICON_COUNT","text_ja":"x{0}"}]""", text_mast_Proxy.mfLoadAsync, text_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("game_const_mast_VOs", """
 				[{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"},{"id":"GACHA_SILVER_DEFAULT_CONSUME","param":"25"},{"id":"GACHA_GOLD_DEFAULT_CONSUME","param":"300"}]
 				""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
@@ -138,12 +114,6 @@ namespace Game.Tests.Battle
 					(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{"
 						+ string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"));
 			}
-		}
-
-		static void RunUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 600 && !done(); i++)
-				Engine.RunFrame();
 		}
 	}
 }

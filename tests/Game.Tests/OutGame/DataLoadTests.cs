@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using BattleDefineStart;
@@ -15,43 +14,27 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void ANewUserPastTheFirstBattleReachesTheZipDownloadWhoseListEndsInTheNetworkErrorDialog()
 		{
-			string data = ServerAnswer.CopyOfStartData();
+			string data = ScreenRun.Start();
 			// What the app ships itself: the loading screen's picture book (one story of one page) and the texts of the
 			// asset server's network error.
 			ServerAnswer.InternalMaster(data, "load_main_mast_VOs", """[{"id":"s1","title":"First","character":"Kiyo","img":"load/s1.png"}]""");
 			ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"}]""");
 			ServerAnswer.InternalMaster(data, "app_error_text_mast_VOs", """[{"id":"errors.assetbundle.network","discrimination_code":"A01","text_ja":"No connection"}]""");
 			ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"ERROR_MESSAGE_FORMAT","text_ja":"{0} ({1})"},{"id":"TEXT_RETRY","text_ja":"Retry"}]""");
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			Engine.DataPath = data;
 			ExcelMasterUtil.mfLoadInternalAll();
 			// The player SQ_GameStart has read: the battle tutorial at its 26th step, so SQ_GameStart loads SQ_DataLoad.
 			MemberProxy.GetUserData();
 			ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"tutorial_progress":{"8001":26}}}""");
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
+			ScreenRun.KeepLog();
 			Text message = null;
-			try
-			{
-				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
-				// Before the first battle's end the screen records step 27, then opens its bar and picture book and asks the
-				// asset server for the zip list; that server is not reached (https), and the error dialog offers a retry.
-				RunUntil(() => MemberProxy.m_TutorialProgress.m_call);
-				ServerAnswer.Send(MemberProxy.m_TutorialProgress, "{}");
-				RunUntil(() => (message = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.Contains("No connection"))) != null);
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			// Each exception the run logged, once, but for the post's end at KendamaCrypt's placeholder key.
-			string[] lines = log.ToString().Split('\n');
-			string error = string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
-				.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Where(e => !e.Contains("KendamaCrypt.DecryptKey")).Distinct());
+			SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+			// Before the first battle's end the screen records step 27, then opens its bar and picture book and asks the
+			// asset server for the zip list; that server is not reached (https), and the error dialog offers a retry.
+			ScreenRun.RunUntil(() => MemberProxy.m_TutorialProgress.m_call);
+			ServerAnswer.Send(MemberProxy.m_TutorialProgress, "{}");
+			ScreenRun.RunUntil(() => (message = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.Contains("No connection"))) != null);
+			string error = ScreenRun.Errors();
 
 			Assert.Equal(27, SVO.user_data.tutorial_progress[8001]);
 			Assert.True(message != null, "no network error dialog; errors:\n" + error);
@@ -59,15 +42,7 @@ namespace Game.Tests.OutGame
 			Assert.Contains(SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>(), t => t.text == "Retry");
 			Assert.True(error.Length == 0, error);
 
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-			Directory.Delete(data, true);
-		}
-
-		static void RunUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 600 && !done(); i++)
-				Engine.RunFrame();
+			ScreenRun.Finish(data);
 		}
 
 		[Fact]

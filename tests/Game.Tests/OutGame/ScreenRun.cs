@@ -145,12 +145,15 @@ static class ScreenRun
 		}
 	}
 
-	/// <summary>Each exception the run logged since <see cref="Open"/>, once; the log goes back to the console.</summary>
+	/// <summary>
+	/// Each exception the run logged since <see cref="Open"/>, once, and each part the start could not give; the log goes back
+	/// to the console.
+	/// </summary>
 	public static string Errors()
 	{
 		Console.SetOut(s_Console);
 		string[] lines = s_Log.ToString().Split('\n');
-		return string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
+		return string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:") || l.line.Contains(": no object at ") || l.line.Contains(": no field at "))
 			.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Where(e => !e.Contains("KendamaCrypt.DecryptKey")).Distinct());
 	}
 

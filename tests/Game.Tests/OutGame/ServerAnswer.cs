@@ -30,7 +30,7 @@ static class ServerAnswer
 
 	/// <summary>
 	/// Fresh player data on that data folder, the error dialog the proxies use, and the text master
-	/// (which names the coins: Gold, Silver, Copper).
+	/// (which names the coins: Gold, Silver, Copper, and writes an item icon's count "x{0}").
 	/// </summary>
 	public static void Setup()
 	{
@@ -40,7 +40,7 @@ static class ServerAnswer
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
 		Master("text_mast_VOs", """
 			[{"id":"CURRENCY_GOLD_NAME","text_ja":"Gold"},{"id":"CURRENCY_SILVER_NAME","text_ja":"Silver"},
-			{"id":"CURRENCY_COPPER_NAME","text_ja":"Copper"}]
+			{"id":"CURRENCY_COPPER_NAME","text_ja":"Copper"},{"id":"ITEM_ICON_COUNT","text_ja":"x{0}"}]
 			""", text_mast_Proxy.mfLoadAsync, text_mast_Proxy.mfIsLoadFinish);
 	}
 

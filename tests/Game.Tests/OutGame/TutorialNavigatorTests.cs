@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -14,69 +11,43 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void TheNavigatorOpensItsFirstMessageAndClosesOnATapAsTheNewPlayerScreenDrivesIt()
 		{
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			Engine.DataPath = data;
+			string data = ScreenRun.Start();
 			ExcelMasterUtil.mfLoadInternalAll();
-			SA.poolDictionaryCtrl.Init();	// as SQ_GameStart does
 			GiveMasters();
 			// The navigator's chara (c00570): its E-mote motion data, and its background bg010500.
 			ServerAnswer.Bundle(data, "character/c00570", ("Assets/ExternalResources/character/c00570/motion_image/c00570psb.bytes", """{"main": {"idle": 1}, "diff": {}}"""));
 			ServerAnswer.Bundle(data, "bg/bg010500", ("Assets/ExternalResources/bg/bg010500/Adventure/bg010500.png", string.Empty));
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			bool opened = false, tapped = false, closed = false;
-			try
+			ScreenRun.KeepLog();
+			// SQ_NewPlayer's TUTORIAL_NAVI modes: the tutorial manager and the navigator scene loaded beside it, then the
+			// introduction opened, its message shown, and the navigator closed on the tap after the last message.
+			ResourceUtil.LoadUIPrefab("Tutorial/TutorialManager", prefab => PrefabHolder.InstantiatePrefabTo<TutorialManager>(prefab, SA.m_SQManager.transform));
+			SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.TUTORIAL_NAVIGATOR, null);
+			ScreenRun.RunUntil(() => SA.m_TutorialManager != null && SQ_TutorialNavigatorCtrl.Instance != null && SQ_TutorialNavigatorCtrl.Instance.IsSetupComplete);
+			SQ_TutorialNavigatorCtrl navi = SQ_TutorialNavigatorCtrl.Instance;
+			navi.MessageSetup(SQ_TutorialNavigatorCtrl.MESSAGE_TYPE.INTRODUCTION);
+			navi.SetOnTouchScreenCallback(() =>
 			{
-				// SQ_NewPlayer's TUTORIAL_NAVI modes: the tutorial manager and the navigator scene loaded beside it, then the
-				// introduction opened, its message shown, and the navigator closed on the tap after the last message.
-				ResourceUtil.LoadUIPrefab("Tutorial/TutorialManager", prefab => PrefabHolder.InstantiatePrefabTo<TutorialManager>(prefab, SA.m_SQManager.transform));
-				SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.TUTORIAL_NAVIGATOR, null);
-				RunUntil(() => SA.m_TutorialManager != null && SQ_TutorialNavigatorCtrl.Instance != null && SQ_TutorialNavigatorCtrl.Instance.IsSetupComplete);
-				SQ_TutorialNavigatorCtrl navi = SQ_TutorialNavigatorCtrl.Instance;
-				navi.MessageSetup(SQ_TutorialNavigatorCtrl.MESSAGE_TYPE.INTRODUCTION);
-				navi.SetOnTouchScreenCallback(() =>
-				{
-					if (navi.IsExistNextMessage()) navi.NextMessage();
-					else navi.UICloseRq();
-				});
-				navi.UIOpenRq();
-				RunUntil(() => !navi.IsUIOpenRq());
-				opened = !navi.IsUIOpenRq();
-				navi.NextMessage();
-				Engine.RunFrames(30);
-				tapped = Launcher.Tap("m_TouchScreen");
-				RunUntil(() => !navi.IsUICloseRq());
-				// Closed: the message, shadow and touch screen are put away.
-				closed = !navi.IsUICloseRq() && !navi.IsMessageOpen() && GameObject.Find("m_TouchScreen") == null;
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			// Each exception the run logged, once.
-			string[] lines = log.ToString().Split('\n');
-			string error = string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
-				.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Distinct());
+				if (navi.IsExistNextMessage()) navi.NextMessage();
+				else navi.UICloseRq();
+			});
+			navi.UIOpenRq();
+			ScreenRun.RunUntil(() => !navi.IsUIOpenRq());
+			bool opened = !navi.IsUIOpenRq();
+			navi.NextMessage();
+			Engine.RunFrames(30);
+			bool tapped = Launcher.Tap("m_TouchScreen");
+			ScreenRun.RunUntil(() => !navi.IsUICloseRq());
+			// Closed: the message, shadow and touch screen are put away.
+			bool closed = !navi.IsUICloseRq() && !navi.IsMessageOpen() && GameObject.Find("m_TouchScreen") == null;
+			string error = ScreenRun.Errors();
 
 			Assert.True(opened, "not opened; errors:\n" + error);
 			Assert.True(tapped, "no touch screen to tap; errors:\n" + error);
 			Assert.True(closed, "not closed; errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-			Directory.Delete(data, true);
-		}
-
-		static void RunUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 300 && !done(); i++)
-				Engine.RunFrame();
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>The navigator chara's tables, which CharaVO.GetClientMaster and its E-mote read.</summary>
