@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -141,11 +139,7 @@ namespace Game.Tests.Adventure
 		/// <summary>The start's resident managers on a copy of the data folder, with the adventure screen cached.</summary>
 		private static string Start()
 		{
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			Engine.DataPath = data;
+			string data = ScreenRun.Start();
 			GiveAdventureUI(data);
 			return data;
 		}
@@ -174,9 +168,7 @@ namespace Game.Tests.Adventure
 		private static void Close(string data)
 		{
 			SA.m_SQManager.Unload(SQManager.SQ.ADVENTURE);
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-			Directory.Delete(data, true);
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>

@@ -15,11 +15,7 @@ namespace Game.Tests.Adventure
 		[Fact]
 		public void TheEmoteViewerLoadsAChosenCharacterAndWaitsForInputAgain()
 		{
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			Engine.DataPath = data;
+			string data = ScreenRun.Start();
 			AdventureRunTests.GiveAdventureUI(data);
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
@@ -84,9 +80,7 @@ namespace Game.Tests.Adventure
 			Assert.DoesNotContain("Exception:", log.ToString());
 
 			SVO.fileListName = string.Empty;
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-			Directory.Delete(data, true);
+			ScreenRun.Finish(data);
 		}
 	}
 }

@@ -15,11 +15,7 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ASoloQuestWithAPartyOfTwoIsClearedAndRegisteredWithItsParty()
 		{
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			Engine.DataPath = data;
+			string data = ScreenRun.Start();
 			GiveMasters();
 			GiveBundles(data);
 
@@ -80,9 +76,7 @@ namespace Game.Tests.Battle
 				Assert.Equal(new[] { "c00001", "c00002" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 			Assert.True(register.GetProperty("score").GetInt32() > 0);
 
-			UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-			Directory.Delete(data, true);
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>The master tables the quest page, the battle's load and the result screen read, as the bundled assets hold them.</summary>
