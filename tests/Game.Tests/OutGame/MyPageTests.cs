@@ -77,12 +77,8 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Master("game_const_mast_VOs", gameConsts, game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.EmptyCharaMasters();
 			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 		}
 	}

@@ -62,11 +62,7 @@ static class ScreenRun
 		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.EmptyCharaMasters();
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);

@@ -58,6 +58,17 @@ static class ServerAnswer
 			Engine.RunFrame();
 	}
 
+	/// <summary>The tables a chara's client master reads that no run here gives rows of (its picture's position, touch and zoom
+	/// rects, its attack rates and bgm), empty.</summary>
+	public static void EmptyCharaMasters()
+	{
+		Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+		Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
+		Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
+		Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
+		Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+	}
+
 	/// <summary>A bundle the server serves, in data folder <paramref name="data"/> as the new user's archive holds it: its
 	/// marker file and its assets (paths inside the bundle's folder).</summary>
 	public static void Bundle(string data, string name, params (string path, string text)[] assets)
