@@ -118,22 +118,12 @@ public class CriFsWebInstaller : IDisposable
 			m_info.receivedSize = m_info.contentsSize;
 			m_info.status = Status.Complete;
 		}
-		catch (FileNotFoundException)
+		catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
 		{
 			m_info.status = Status.Error;
 			m_info.error = Error.HTTP;
 		}
-		catch (DirectoryNotFoundException)
-		{
-			m_info.status = Status.Error;
-			m_info.error = Error.HTTP;
-		}
-		catch (IOException)
-		{
-			m_info.status = Status.Error;
-			m_info.error = Error.LocalFs;
-		}
-		catch (UnauthorizedAccessException)
+		catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
 		{
 			m_info.status = Status.Error;
 			m_info.error = Error.LocalFs;
