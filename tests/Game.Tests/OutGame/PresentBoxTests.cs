@@ -11,8 +11,7 @@ namespace Game.Tests.OutGame
 		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
 		{
 			string data = ScreenRun.Start();
-			MyPageTests.GiveMasters("[]");
-			MyPageTests.GiveUser();
+			ScreenRun.Player(data);
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
 

@@ -32,14 +32,17 @@ static class ScreenRun
 	}
 
 	/// <summary>
-	/// The player as SQ_DataLoad has read them: tutorials finished, Kiyo (c00001) and Jin (c00002) with the masters their
-	/// data reads (their voices and revise souls as given), and the bundles their screens load (mini chara, E-mote motion,
-	/// profile pictures; the background bg001).
+	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001) their favourite, Kiyo and Jin (c00002)
+	/// with the masters their data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT,
+	/// rows as JSON), and the bundles their screens load (mini chara, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
 	{
 		MemberProxy.GetUserData();
-		ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"user_name":"Me","tutorial_progress":{"4001":99,"5001":99,"10001":99}}}""");
+		ServerAnswer.Send(MemberProxy.m_GetUserData, """
+			{"user":{"user_id":1,"user_name":"Me","rank":10,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
+			""");
 		ServerAnswer.Master("chara_mast_VOs", """
 			[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
@@ -60,7 +63,7 @@ static class ScreenRun
 		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"buff_id\":\"b001\"}]",
 			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}" + (consts.Length == 0 ? "" : "," + consts) + "]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.EmptyCharaMasters();
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);

@@ -10,12 +10,10 @@ namespace Game.Tests.OutGame
 		public void TheShopReadsItsListsShowsItsNavigatorAndWaitsForATap()
 		{
 			string data = ScreenRun.Start();
-			MyPageTests.GiveMasters("""[{"id":"NAVI_CHARA_ID","param":"c00001"}]""");
-			// The shop's back and front backgrounds, and the navigator's motion data.
+			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""");
+			// The shop's back and front backgrounds.
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
-			ServerAnswer.Bundle(data, "character/c00001", ("Assets/ExternalResources/character/c00001/motion_image/c00001psb.bytes", "{\"main\": {}, \"diff\": {}}"));
-			MyPageTests.GiveUser();
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
 
