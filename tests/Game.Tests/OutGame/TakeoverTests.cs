@@ -15,14 +15,15 @@ namespace Game.Tests.OutGame
 		public void APassphraseTakesThePlayerOverOnANewDeviceThroughTheTakeoverScreen()
 		{
 			// The old device: a player and the passphrase it was given.
-			Launcher.Setup(ServerAnswer.CopyOfStartData(), "SQ_Takeover");
+			string data = ServerAnswer.CopyOfStartData();
+			Launcher.Setup(data, "SQ_Takeover");
 			ExcelMasterUtil.mfLoadInternalAll();
 			SakashoUserToken.ClearDeviceLoginData();
 			Dictionary<string, object> player = null, passphrase = null;
 			SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
-			RunUntil(() => player != null);
+			ScreenRun.RunUntil(() => player != null);
 			SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
-			RunUntil(() => passphrase != null);
+			ScreenRun.RunUntil(() => passphrase != null);
 			int playerId = DictionaryUtil.GetInt(player, "player_id");
 
 			// The new device opens the take-over screen for a login, as the game start does.
@@ -39,7 +40,7 @@ namespace Game.Tests.OutGame
 			Assert.True(Launcher.Tap("m_ButtonDecide"));
 			Engine.RunFrames(90);
 			TapDialogButton();
-			RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
+			ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
 
 			// The device holds the old player; the game's server activates it, and the success dialog ends the login.
 			Assert.Equal(playerId, SVO.user_id);
@@ -49,8 +50,7 @@ namespace Game.Tests.OutGame
 			Engine.RunFrames(90);
 			Assert.True(loggedIn);
 			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
-			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
+			ScreenRun.Finish(data);
 		}
 
 		/// <summary>The common dialog's last shown button: "yes" of no/yes, or the lone "close".</summary>
@@ -58,12 +58,6 @@ namespace Game.Tests.OutGame
 		{
 			ButtonCtrl[] shown = SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>();
 			Assert.True(StandInInput.Tap(shown[shown.Length - 1].gameObject));
-		}
-
-		static void RunUntil(System.Func<bool> done)
-		{
-			for (int i = 0; i < 120 && !done(); i++)
-				Engine.RunFrame();
 		}
 	}
 }
