@@ -15,7 +15,6 @@ namespace Game.Tests.OutGame
 		{
 			string data = ScreenRun.Start();
 			ScreenRun.Player(data);
-			MyPageTests.GiveUser();
 			// The masters the main chapter c1 and its quest q1 read.
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"c1\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);

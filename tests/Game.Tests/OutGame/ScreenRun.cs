@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BattleDefineStart;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 /// <summary>
@@ -30,14 +32,17 @@ static class ScreenRun
 	}
 
 	/// <summary>
-	/// The player as SQ_DataLoad has read them: tutorials finished, Kiyo (c00001) and Jin (c00002) with the masters their
-	/// data reads (their voices and revise souls as given), and the bundles their screens load (mini chara, E-mote motion,
-	/// profile pictures; the background bg001).
+	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001) their favourite, Kiyo and Jin (c00002)
+	/// with the masters their data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT,
+	/// rows as JSON), and the bundles their screens load (mini chara, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
 	{
 		MemberProxy.GetUserData();
-		ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"user_name":"Me","tutorial_progress":{"4001":99,"5001":99,"10001":99}}}""");
+		ServerAnswer.Send(MemberProxy.m_GetUserData, """
+			{"user":{"user_id":1,"user_name":"Me","rank":10,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
+			""");
 		ServerAnswer.Master("chara_mast_VOs", """
 			[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
@@ -58,13 +63,9 @@ static class ScreenRun
 		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"buff_id\":\"b001\"}]",
 			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}" + (consts.Length == 0 ? "" : "," + consts) + "]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.EmptyCharaMasters();
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
@@ -93,30 +94,65 @@ static class ScreenRun
 	{
 		SA.m_ChangeViewLoadingCtrl.OpenRq();
 		RunUntil(SA.m_ChangeViewLoadingCtrl.IsOpen);
+		KeepLog();
+		SA.m_SQManager.LoadAsync(sq);
+	}
+
+	/// <summary>The log is kept from here until <see cref="Errors"/> (as <see cref="Open"/> keeps it).</summary>
+	public static void KeepLog()
+	{
 		s_Console = Console.Out;
 		s_Log = new StringWriter();
 		Console.SetOut(s_Log);
-		SA.m_SQManager.LoadAsync(sq);
 	}
 
 	/// <summary>Runs frames until <paramref name="done"/>, answering each call of the proxies given as the server would.</summary>
 	public static void RunUntil(Func<bool> done, params (BaseProxy proxy, string data)[] answers)
 	{
-		for (int i = 0; i < 1200 && !done(); i++)
+		RunUntil(done, () =>
 		{
-			Engine.RunFrame();
 			foreach (var answer in answers)
 				if (answer.proxy.m_call)
 					ServerAnswer.Send(answer.proxy, answer.data);
+		});
+	}
+
+	/// <summary>
+	/// The same for calls whose proxy is made per call: each call posted under an API name of <paramref name="answers"/> is
+	/// answered once.
+	/// </summary>
+	public static void RunUntil(Func<bool> done, (string api, string data)[] answers)
+	{
+		HashSet<GameObject> answered = new HashSet<GameObject>();
+		RunUntil(done, () =>
+		{
+			foreach (var answer in answers)
+			{
+				GameObject call = GameObject.Find(answer.api + "APIProxy");
+				if (call != null && answered.Add(call))
+					ServerAnswer.Send(call.GetComponent<APIProxy>(), answer.data);
+			}
+		});
+	}
+
+	static void RunUntil(Func<bool> done, Action answer)
+	{
+		for (int i = 0; i < 1200 && !done(); i++)
+		{
+			Engine.RunFrame();
+			answer();
 		}
 	}
 
-	/// <summary>Each exception the run logged since <see cref="Open"/>, once; the log goes back to the console.</summary>
+	/// <summary>
+	/// Each exception the run logged since <see cref="Open"/>, once, and each part the start could not give; the log goes back
+	/// to the console.
+	/// </summary>
 	public static string Errors()
 	{
 		Console.SetOut(s_Console);
 		string[] lines = s_Log.ToString().Split('\n');
-		return string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:"))
+		return string.Join("\n", lines.Select((line, i) => (line, i)).Where(l => l.line.StartsWith("Exception:") || l.line.Contains(": no object at ") || l.line.Contains(": no field at "))
 			.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Where(e => !e.Contains("KendamaCrypt.DecryptKey")).Distinct());
 	}
 
