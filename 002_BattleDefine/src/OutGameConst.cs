@@ -141,7 +141,7 @@ public static class OutGameConst
 	public const string requestNaviAllSlotFreeVoiceKey = "requestNaviAllSlotFreeVoiceKey";
 	public const string requestNaviCheerEventVoiceKey = "requestNaviCheerEventVoiceKey";
 	public const string requestNaviCompletedSlotVoiceKey = "requestNaviCompletedSlotVoiceKey";
-	public static readonly string[] requestNaviNormalVoiceKeys = new string[] { "requestNaviNormalVoiceKeys_1", "requestNaviNormalVoiceKeys_2" };
+	public static readonly string[] requestNaviNormalVoiceKeys = new string[] { "requestNaviNormalVoiceKeys_1", "requestNaviNormalVoiceKeys_2", "requestNaviNormalVoiceKeys_3" };
 	public const string requestStartVoiceKey = "requestStartVoiceKey";
 	public const float RequestSuccessVoiceDelayTime = 0.5f;
 	public const string requestSuccessVoiceKey = "requestSuccessVoiceKey";
