@@ -354,23 +354,23 @@ namespace BattleDefineStart
             FillLists(go, filled);
             foreach (var entry in s_Parts)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                    if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
-                        Engine.AddParts(c, entry.Key.Substring(c.GetType().Name.Length + 1), entry.Value);
+                    if (FieldPath(c, entry.Key) is string path)
+                        Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Controllers)
                     if (c != null && entry.Key == c.GetType().Name)
                         Engine.SetAnimatorController(c, entry.Value);
-                    else if (c != null && entry.Key.StartsWith(c.GetType().Name + "."))
-                        Engine.SetAnimatorController((Component)Reach(c, entry.Key.Substring(c.GetType().Name.Length + 1)), entry.Value);
+                    else if (FieldPath(c, entry.Key) is string path)
+                        Engine.SetAnimatorController((Component)Reach(c, path), entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
-                    if (c != null && prefab.StartsWith(c.GetType().Name + ".") && Reach(c, prefab.Substring(c.GetType().Name.Length + 1)) is UnityEngine.Object p && p)
+                    if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)
                         Engine.MakeAsset(p as GameObject ?? ((Component)p).gameObject);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string empty in s_Empty)
-                    if (c != null && empty.StartsWith(c.GetType().Name + "."))
-                        Engine.LeaveEmpty(c, empty.Substring(c.GetType().Name.Length + 1));
+                    if (FieldPath(c, empty) is string path)
+                        Engine.LeaveEmpty(c, path);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);
@@ -400,6 +400,10 @@ namespace BattleDefineStart
                     foreach (var list in lists)
                         Engine.FillList(c, list.field, list.count);
         }
+
+        /// <summary>The field path a table's "Type.field" key names from component <paramref name="c"/>, or null when the key is for another type.</summary>
+        static string FieldPath(Component c, string key) =>
+            c != null && key.StartsWith(c.GetType().Name + ".") ? key.Substring(c.GetType().Name.Length + 1) : null;
 
         static object Reach(object owner, string path)
         {
