@@ -26,6 +26,7 @@ static class ScreenRun
 		Engine.RunFrame();
 		SA.m_SQManager.LoadAsync(SQManager.SQ.EMPTY);
 		RunUntil(() => Launcher.ActiveScene == "Empty");
+		Engine.RunFrame();
 		ServerAnswer.Setup();
 		Engine.DataPath = data;
 		return data;
@@ -104,6 +105,16 @@ static class ScreenRun
 		s_Console = Console.Out;
 		s_Log = new StringWriter();
 		Console.SetOut(s_Log);
+	}
+
+	/// <summary>
+	/// Taps the active object of that name a frame after the screen reached its input loop (its click lock opens the next
+	/// frame, so a tap in the same frame is dropped).
+	/// </summary>
+	public static bool Tap(string name)
+	{
+		Engine.RunFrame();
+		return Launcher.Tap(name);
 	}
 
 	/// <summary>Runs frames until <paramref name="done"/>, answering each call of the proxies given as the server would.</summary>
