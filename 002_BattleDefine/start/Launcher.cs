@@ -131,6 +131,7 @@ namespace BattleDefineStart
             { "CharacterBurnishWipeCtrl", new[] { "UnityEngine.Animator" } },
             { "DustingItemCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "UnityEngine.Animator", "DustingPowderCtrl" } },
+            { "RewardPrefabCtrl.m_BoxObject", new[] { "SkeletonAnimation" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
             { "GachaBannerHorizontalScroller.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
@@ -160,6 +161,16 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Assets ("Type.field", a path of fields) a scene object refers to, by their file in the data folder: the reward box's
+        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Assets = new Dictionary<string, string>
+        {
+            { "DropItemCtrl.m_BoxAnim.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+            { "RewardPrefabCtrl.m_BoxObject.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+        };
+
+        /// <summary>
         /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
         /// </summary>
         static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
@@ -184,6 +195,7 @@ namespace BattleDefineStart
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
+            "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
         };
 
         /// <summary>
@@ -363,6 +375,10 @@ namespace BattleDefineStart
                         Engine.SetAnimatorController(c, entry.Value);
                     else if (FieldPath(c, entry.Key) is string path)
                         Engine.SetAnimatorController((Component)Reach(c, path), entry.Value);
+            foreach (var entry in s_Assets)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, entry.Key) is string path)
+                        Engine.SetAsset(c, path, entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)

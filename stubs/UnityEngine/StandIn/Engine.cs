@@ -70,6 +70,14 @@ namespace UnityEngine.StandIn
             owner.GetComponent<Animator>().runtimeAnimatorController = (RuntimeAnimatorController)AssetFiles.Load(DataPath, file, typeof(RuntimeAnimatorController));
         }
 
+        /// Gives the field at PATH the asset file (a path in the data folder), as a prefab file's "assets" does: a scene
+        /// object's reference to an asset, such as a Spine skeleton's data.
+        public static void SetAsset(Component owner, string path, string file)
+        {
+            if (!AssetFiles.Apply(new[] { owner }, path, 0, System.Text.Json.JsonSerializer.SerializeToElement(file), owner.name, DataPath))
+                Debug.LogError(owner.name + ": no field at " + path);
+        }
+
         /// Leaves the reference at PATH empty, as a prefab file's "values" null does (no placeholder fills it, there or in
         /// its copies): a reference the scene leaves for the object's own code to fill.
         public static void LeaveEmpty(Component owner, string path)
