@@ -61,6 +61,10 @@ public class InfiniteScroll : MonoBehaviour
 	/// <summary>初期化済みか (InitForLimitedでアイテムを作り終えたか)</summary>
 	public bool isInitListComplete { get { return m_IsInitialized; } }
 
+	/// <summary>非表示の間に来たリストの更新（表示されてから行う）</summary>
+	private IInfiniteScrollSetup m_PendingSetup = null;
+	private int m_PendingMax = 0;
+
 	private RectTransform m_RectTransform = null;
 
 	/// <summary>
@@ -203,6 +207,14 @@ public class InfiniteScroll : MonoBehaviour
 	/// </summary>
 	protected virtual void _updateListItems(IInfiniteScrollSetup _iInfiniteScroll, int _max)
 	{
+		// 非表示のリストの下のアイテムはまだAwakeしていないので、表示されてからUpdateで更新する
+		if (!gameObject.activeInHierarchy)
+		{
+			m_PendingSetup = _iInfiniteScroll;
+			m_PendingMax = _max;
+			return;
+		}
+		m_PendingSetup = null;
 		SetContentSize(_max);
 
 		// 生成しているアイテムを先頭のコンテンツ番号から並べ直す
@@ -265,6 +277,10 @@ public class InfiniteScroll : MonoBehaviour
 		if (!m_IsInitialized)
 		{
 			return;
+		}
+		if (m_PendingSetup != null)
+		{
+			_updateListItems(m_PendingSetup, m_PendingMax);
 		}
 		_updateItems();
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -95,6 +96,8 @@ namespace BattleDefineStart
             { "CharacterInfoSubMenuCtrl.m_SoulReviceButton", new[] { "UnityEngine.UI.Image" } },
             { "PartyCharaStatusCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "PartyCharaStatusCtrl.m_CharaTypePrefab", new[] { "CharaTypeIconCtrl" } },
+            { "QuestPartyCharaCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
+            { "QuestPartyCharaCtrl.m_CharaTypePrefab", new[] { "CharaTypeIconCtrl" } },
             { "DataLoadProcessBarCtrl", new[] { "UnityEngine.Animator" } },
             { "PictureBookCtrl", new[] { "UnityEngine.Animator" } },
             { "QuestPartListCtrl", new[] { "UnityEngine.Animator" } },
@@ -102,11 +105,13 @@ namespace BattleDefineStart
             { "QuestChapterListCtrl", new[] { "UnityEngine.Animator" } },
             { "QuestEventFooterMenuCtrl", new[] { "UnityEngine.Animator" } },
             { "QuestEventRewardListCtrl", new[] { "UnityEngine.Animator" } },
+            { "QuestPartyGroupCtrl", new[] { "UnityEngine.Animator" } },
             { "QuestPartListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestPartCtrl" } },
             { "QuestListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestLineCtrl" } },
             { "QuestLineCtrl.m_TimeLimit./Text", new[] { "UnityEngine.UI.Text" } },
             { "QuestChapterListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestChapterCtrl" } },
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
+            { "QuestHelperCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
@@ -145,7 +150,7 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Objects whose Animator plays another controller file of the data folder than the common one (a closed state of another name);
-        /// a key "Type.field" names the Animator that field points at.
+        /// a key "Type.field" names the Animator that field points at, "Type.field[]" each Animator of that list.
         /// </summary>
         static readonly Dictionary<string, string> s_Controllers = new Dictionary<string, string>
         {
@@ -158,6 +163,7 @@ namespace BattleDefineStart
             { "RequestSlotListCtrl", "FrameOut.controller" },
             { "RequestTypeListCtrl", "FrameOut.controller" },
             { "RequestQuestListCtrl", "FrameOut.controller" },
+            { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -193,6 +199,7 @@ namespace BattleDefineStart
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
+            "QuestHelperCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_CharaTypePrefab",
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
@@ -213,15 +220,18 @@ namespace BattleDefineStart
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
             { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll") } },
+            { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
         };
 
         /// <summary>
-        /// Values the scene sets on its object's fields: field name and value (a list's values separated by commas).
+        /// Values the scene sets on its object's fields: field name and value (a list's values separated by commas); a key
+        /// "Type.field[]" sets that field of each entry of the list, to the values in turn.
         /// </summary>
         static readonly Dictionary<string, (string field, string value)> s_Values = new Dictionary<string, (string, string)>
         {
             { "SQ_Debug_EmoteCtrl", ("m_Mode", "START") },
             { "UserInfoFavoritePageCtrl", ("m_FavoriteIndexList", "SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
+            { "QuestHelperTabCtrl.m_ContentArray[]", ("m_ContentID", "MAIN,SUB_DEFAULT,SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
         };
 
         /// <summary>
@@ -272,6 +282,11 @@ namespace BattleDefineStart
                 ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
+            { "QuestHelperCtrl", new[] { ("m_FollowIconSpritArry", 4) } },
+            { "QuestHelperTabCtrl", new[] { ("m_ContentArray", 7) } },
+            { "QuestResultScreenCtrl", new[] { ("m_Records", 5), ("m_Characters", 3), ("m_Effects", 3), ("m_Contents", 2) } },
+            { "QuestPartyRootCtrl", new[] { ("m_QuestPartyCharaCtrl", 4) } },
+            { "QuestLineCtrl", new[] { ("m_Star", 3), ("m_QuestRewardPrefabCtrlList", 4), ("m_SpriteTypeIcons", 4), ("m_DefendingCharaIconParents", 3) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
@@ -374,7 +389,8 @@ namespace BattleDefineStart
                     if (c != null && entry.Key == c.GetType().Name)
                         Engine.SetAnimatorController(c, entry.Value);
                     else if (FieldPath(c, entry.Key) is string path)
-                        Engine.SetAnimatorController((Component)Reach(c, path), entry.Value);
+                        foreach (Component animator in Entries(c, path))
+                            Engine.SetAnimatorController(animator, entry.Value);
             foreach (var entry in s_Assets)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, entry.Key) is string path)
@@ -393,20 +409,29 @@ namespace BattleDefineStart
                 field.SetValue(script, go.GetComponent(field.FieldType));
             }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                if (c != null && s_Values.TryGetValue(c.GetType().Name, out var value))
-                {
-                    FieldInfo field = Field(c, value.field);
-                    if (field.FieldType.IsEnum)
-                        field.SetValue(c, Enum.Parse(field.FieldType, value.value));
-                    else
-                    {
-                        IList list = (IList)Activator.CreateInstance(field.FieldType);
-                        foreach (string entry in value.value.Split(','))
-                            list.Add(Enum.Parse(field.FieldType.GetGenericArguments()[0], entry));
-                        field.SetValue(c, list);
-                    }
-                }
+                foreach (var value in s_Values)
+                    if (c != null && value.Key == c.GetType().Name)
+                        SetValue(c, value.Value.field, value.Value.value);
+                    else if (FieldPath(c, value.Key) is string path)
+                        // each entry of the list takes the next of the values
+                        foreach (var (entry, one) in Entries(c, path).Zip(value.Value.value.Split(',')))
+                            SetValue(entry, value.Value.field, one);
             go.SetActive(true);
+        }
+
+        /// <summary>An enum field takes the value named, a list of enums the values separated by commas.</summary>
+        static void SetValue(Component c, string name, string value)
+        {
+            FieldInfo field = Field(c, name);
+            if (field.FieldType.IsEnum)
+                field.SetValue(c, Enum.Parse(field.FieldType, value));
+            else
+            {
+                IList list = (IList)Activator.CreateInstance(field.FieldType);
+                foreach (string entry in value.Split(','))
+                    list.Add(Enum.Parse(field.FieldType.GetGenericArguments()[0], entry));
+                field.SetValue(c, list);
+            }
         }
 
         static void FillLists(GameObject go, HashSet<Component> filled)
@@ -427,6 +452,10 @@ namespace BattleDefineStart
                 owner = Field(owner, name).GetValue(owner);
             return owner;
         }
+
+        /// <summary>The component the field at <paramref name="path"/> points at, or each entry of the list that a path ending in "[]" names.</summary>
+        static IEnumerable<Component> Entries(object owner, string path) =>
+            path.EndsWith("[]") ? ((IEnumerable)Reach(owner, path.Substring(0, path.Length - 2))).Cast<Component>() : new[] { (Component)Reach(owner, path) };
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 

@@ -1,10 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Battle
@@ -12,106 +13,153 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleResultTests
 	{
+		/// <summary>
+		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
+		/// each helper whose favourite for that slot is set, with its total power) and the sortie. QuestStart is posted with the
+		/// quest, the party and the helper's token; the story before the battle plays, the battle (a map with no enemy) is
+		/// cleared, SQ_QuestResult posts QuestResult with the party's HP maps and forms, shows the exp, the leader's level-up
+		/// and the drop (its box opened) and plays the story after; Next brings the page back with the chapter's quests open.
+		/// </summary>
 		[Fact]
-		public void ASoloQuestWithAPartyOfTwoIsClearedAndRegisteredWithItsParty()
+		public void AQuestPickedOnThePageWithAHelperIsClearedRegisteredAndThePageComesBack()
 		{
 			string data = ScreenRun.Start();
-			GiveMasters();
-			GiveBundles(data);
-
-			// What the quest page has read before its start button: the player's charas, parties and quests.
-			CharaProxy.List();
-			ServerAnswer.Send(CharaProxy.m_List, """
-				{"chara":[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","level":10,"max_level":50},
-					{"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","level":10,"max_level":50}]}
-				""");
-			PartyProxy.List();
-			ServerAnswer.Send(PartyProxy.m_List, """
-				{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001",
-					"sub1_chara_id":"c00002","sub1_chara_group_id":"g002"}]}
-				""");
-			QuestProxy.List(null, null);
-			ServerAnswer.Send(QuestProxy.m_List, """
-				{"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","chapter_type":"N","flag":"new",
-					"quest":[{"quest_id":"q001","difficulty":1,"rarity":1,"flag":"new"}]}]}]}
-				""");
-
-			// The start button (SQ_QuestPageCtrl.OnSortieButtonClickCallback): the selected quest, party and no helper,
-			// then QuestStart, and once the header is closed the battle scene.
-			SVO.battle_quest = SVO.main_quests[0].quests[0].quest[1][0];
-			SVO.battle_party = SVO.party_list.party[0];
-			SVO.battle_helper = null;
-			QuestProxy.QuestStart(false, string.Empty, null);
-			ServerAnswer.Send(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}""");
-			SA.m_SQManager.LoadAsync(SQManager.SQ.BATTLE);
-
-			// The battle runs to its result, and SQ_QuestResult registers it (QuestProxy.QuestRegister, API QuestResult).
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
 			try
 			{
-				for (int i = 0; i < 3000 && !log.ToString().Contains("/api/quest/register"); i++)
-					Engine.RunFrame();
+				ScreenRun.Player(data, consts: BattleConstants);
+				GiveMasters();
+				GiveBundles(data);
+				// The stories before and after q001's battle: each leaves its own return value.
+				Adventure.AdventureRunTests.GiveAdventureUI(data);
+				ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
+					("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
+
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				SQ_QuestPageCtrl page = null;
+				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				// The first tab (the main favourite) lists all three helpers, the tab of Jin's slot only t1's favourite there.
+				Assert.Equal(new[] { "900", "800", "500" }, HelperPowers());
+				TapTab(FavoriteCharaIndex.SUB_JIN);
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.Equal(new[] { "700" }, HelperPowers());
+				TapTab(FavoriteCharaIndex.MAIN);
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+
+				// The battle runs to its FINISH, which asks for the result scene; its teardown that frame (its players gone while
+				// its UI still updates) is left out of the errors.
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
+				Assert.Equal(1, SVO._AdventureSelectorReturnValue);
+				JsonElement start = JsonSerializer.SerializeToElement(QuestProxy.m_QuestStart.m_APIProxy.m_param);
+				Assert.Equal(("ch001", "q001", 1, "t2"), (start.GetProperty("chapter_id").GetString(), start.GetProperty("quest_id").GetString(),
+					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
+				ScreenRun.Errors();
+
+				// The result registers the battle and shows it; the level-up dialog opens for the leader.
+				ScreenRun.KeepLog();
+				CharaLevelUpDialogCtrl levelUp = null;
+				ScreenRun.RunUntil(() => (levelUp = UnityEngine.Object.FindObjectOfType<CharaLevelUpDialogCtrl>()) != null, s_Answers);
+				Assert.Equal("c00001", levelUp?.character_Id);
+				ScreenRun.RunUntil(() => GameObject.Find("nextButton") != null, s_Answers);
+				JsonElement register = JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param);
+				Assert.Equal("clear", register.GetProperty("result").GetString());
+				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
+					Assert.Equal(new[] { "c00001", "c00002" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
+				Assert.True(register.GetProperty("score").GetInt32() > 0);
+				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
+				DropItemCtrl drop = UnityEngine.Object.FindObjectOfType<DropItemCtrl>();
+				Assert.True(drop.IsOpen() && drop.DisplayRewardBase.reward_type == "gold_coin");
+
+				Assert.True(ScreenRun.Tap("nextButton"));
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				error += ScreenRun.Errors();
+				Assert.True(page != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP, "page " + page?.m_Mode + ", scene " + Launcher.ActiveScene + "; errors:\n" + error);
+				Assert.Equal(2, SVO._AdventureSelectorReturnValue);
+				Assert.Equal(new[] { "0", "1" }, Active<QuestLineCtrl>().Select(l => l.name));
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
-				Console.SetOut(console);
+				ScreenRun.Finish(data);
 			}
-			string run = log.ToString();
-			int finish = run.IndexOf("\nFINISH\n"), result = run.IndexOf("[scene] SQ_QuestResult"), post = run.IndexOf("/api/quest/register");
-			// Each distinct exception logged, with the line after it (where it was thrown): the battle's run up to its FINISH,
-			// and the result screen up to its post (which then stops at KendamaCrypt's placeholder key, as expected).
-			string[] lines = (finish < 0 ? run : run.Substring(0, finish) + (result < 0 ? "" : run.Substring(result, Math.Max(post, result) - result))).Split('\n');
-			string error = string.Join("\n", lines.Zip(lines.Skip(1).Append(string.Empty), (line, next) => line.StartsWith("Exception:") ? line.Trim() + " " + next.Trim() : null)
-				.Where(e => e != null).Distinct());
-
-			Assert.True(post >= 0, "mode " + (SQ_BattleCtrl.Instance != null ? SQ_BattleCtrl.Instance.m_Mode.ToString() : "no battle") + ", scene " + Launcher.ActiveScene + "; errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			string posted = run.Substring(post).Split('\n')[1];
-			using JsonDocument json = JsonDocument.Parse(posted.Substring(posted.IndexOf("{\"data\"")));
-			JsonElement register = json.RootElement.GetProperty("data");
-			Assert.Equal("clear", register.GetProperty("result").GetString());
-			foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
-				Assert.Equal(new[] { "c00001", "c00002" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
-			Assert.True(register.GetProperty("score").GetInt32() > 0);
-
-			ScreenRun.Finish(data);
 		}
 
-		/// <summary>The master tables the quest page, the battle's load and the result screen read, as the bundled assets hold them.</summary>
-		static void GiveMasters()
+		/// <summary>The battle's constants beside the player's (a missing one reads as 0).</summary>
+		const string BattleConstants = """
+			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
+			{"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
+			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
+			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
+			""";
+
+		/// <summary>
+		/// The server's answers on the way: chapter ch001's two quests, the player's charas, three helpers (favourites by slot:
+		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
+		/// level-up, a gold drop).
+		/// </summary>
+		static readonly (BaseProxy, string)[] s_Answers =
 		{
-			ServerAnswer.Master("chara_mast_VOs", """
-				[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
-				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
-				 {"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002","hp_default":1000,"hp_max":2000,"attack_default":100,"attack_max":200,
-				  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
-				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
-				growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
-			// The charas' own skill, each value growing by the one table.
-			ServerAnswer.Master("accessory_mast_VOs", """
-				[{"accessory_id":"a00001","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
-				""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_special_skill_level_mast_VOs", """
-				[{"chara_id":"c00001","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100},
-				 {"chara_id":"c00002","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}]
-				""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"chara_rank\":0,\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"chara_rank\":0,\"buff_id\":\"b001\"}]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.EmptyCharaMasters();
-			ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
+			(QuestProxy.m_List, """
+				{"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
+				"""),
+			(CharaProxy.m_List, """
+				{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50},
+					{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50}]}
+				"""),
+			(QuestProxy.m_Helper, """
+				{"helper":[{"helper_token":"t1","user_name":"A","relation":1,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":900},
+						null,{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":20,"total_power":700}]},
+					{"helper_token":"t2","user_name":"B","relation":2,"favorite_chara":[{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":20,"total_power":800},
+						null,null,{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":600}]},
+					{"helper_token":"t3","user_name":"C","relation":3,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":500}]}]}
+				"""),
+			(PartyProxy.m_List, """
+				{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001",
+					"sub1_chara_id":"c00002","sub1_chara_group_id":"g002"}]}
+				"""),
+			(ItemBoxProxy.m_List, """{"item":[]}"""),
+			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}"""),
+			(QuestProxy.m_QuestRegister, """
+				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
+				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
+					{"chara_id":"c00002","chara_group_id":"g002","level_before":10,"level_after":10,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
+				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
+				"""),
+		};
+
+		/// <summary>The list's active rows of that kind (a row is named by its index).</summary>
+		static T[] Active<T>() where T : Component =>
+			UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(r => r.name).ToArray();
+
+		/// <summary>Taps the button of the list's row <paramref name="row"/>.</summary>
+		static void Tap<T>(string row) where T : Component =>
+			Assert.True(StandInInput.Tap(Active<T>().First(r => r.name == row).transform.Find("m_ButtonCtrl").gameObject));
+
+		static void TapTab(FavoriteCharaIndex tab) =>
+			Assert.True(StandInInput.Tap(Active<QuestHelperTabContentCtrl>().First(t => t.ContentID == tab).transform.Find("m_ButtonCtrl").gameObject));
+
+		/// <summary>The total power each helper row of the list shows.</summary>
+		static string[] HelperPowers() =>
+			Active<QuestHelperCtrl>().Select(h => h.transform.Find("m_TextTotlaPowerValue").GetComponent<Text>().text).ToArray();
+
+		/// <summary>
+		/// The master tables the quest page, the battle's load and the result screen read beside the player's (ScreenRun.Player),
+		/// as the bundled assets hold them.
+		/// </summary>
+		internal static void GiveMasters()
+		{
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
-			// The battle's constants (a missing one reads as 0).
-			ServerAnswer.Master("game_const_mast_VOs", """
-				[{"id":"PARAM_TECH_UNIT","param":"100"},{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
-				 {"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
-				 {"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
-				 {"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}]
-				""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\",\"type\":0}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
@@ -131,31 +179,35 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("enemy_resist_mast_VOs", "[]", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
+			// Chapter ch001's two quests; q001 takes a helper and has a story before and after its battle (scenario_id by the
+			// scenario's AdventureConst.enBattleScenario: 0 before, 8 after).
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal"}]
+				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
+				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"}]
 				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","dificality":1}]
+				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
-			// One map: the battle is cleared when that map's waves are over.
+			// One map each: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
+				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
+				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
 				""", battle_quest_rarity_mast_Proxy.mfLoadAsync, battle_quest_rarity_mast_Proxy.mfIsLoadFinish);
 		}
 
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
-		static void GiveBundles(string data)
+		internal static void GiveBundles(string data)
 		{
 			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
 			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
 				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}"));
-			// Its field (the stage's field id 0), with one start point.
+			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
 			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
-				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":1}}"));
+				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":3}}"));
 			// The effects every battle loads (BattleEffectManager.LoadOne).
 			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
 				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
@@ -165,7 +217,8 @@ namespace Game.Tests.Battle
 			ServerAnswer.Bundle(data, "accessory/a00001", ("Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty));
 			foreach (string chara in new[] { "c00001", "c00002" })
 			{
-				// The character bundle: its mini chara (Spine skeleton with the motions the battle plays), cut-in and cut-in picture.
+				// The character bundle: its mini chara (Spine skeleton with the motions the battle and the result play), cut-in, cut-in
+				// picture and bust-up picture (the level-up dialog's).
 				string assets = "Assets/ExternalResources/character/" + chara + "/";
 				ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
 				{
@@ -174,10 +227,11 @@ namespace Game.Tests.Battle
 					(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
 					(assets + "MiniChar/" + chara + ".json", """
 						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},
-						 "animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"win":{},"start":{}}}
+						 "animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"win":{},"start":{},"stand":{},"ui_clear":{}}}
 						"""),
 					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
 					(assets + "Cutin/" + chara + ".png", string.Empty),
+					(assets + "Bustup/" + chara + ".png", string.Empty),
 				});
 			}
 		}

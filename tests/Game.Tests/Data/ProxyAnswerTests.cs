@@ -70,29 +70,6 @@ namespace Game.Tests.Data
 		}
 
 		[Fact]
-		public void TheHelperListFillsEachFavouriteSlotWithItsTotalPower()
-		{
-			ServerAnswer.Master("chara_mast_VOs", "[]", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
-			QuestProxy.m_Helper.Reset();
-			QuestProxy.Helper(null, null);
-			Assert.NotNull(GameObject.Find("QuestHelperCallPrefab"));
-			ServerAnswer.Send(QuestProxy.m_Helper, """
-				{"helper":[{"helper_token":"t1","favorite_chara":[{"chara_id":"h01","total_power":900},null,{"chara_id":"h02","total_power":700}]},
-					{"helper_token":"t2","favorite_chara":[{"chara_id":"h03","total_power":800},null,null,{"chara_id":"h04","total_power":600}]}]}
-				""");
-
-			// Each element tab of QuestHelperListCtrl lists the helpers whose favourite in that slot is set.
-			HelperVO[] jin = SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN) != null).ToArray();
-			HelperVO[] gi = SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI) != null).ToArray();
-			Assert.Equal(new[] { "t1" }, jin.Select(h => h.helper_token));
-			Assert.Equal(new[] { "t2" }, gi.Select(h => h.helper_token));
-			Assert.Equal(("h02", 700), (jin[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN).chara_id, jin[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_JIN).total_power));
-			Assert.Equal(("h04", 600), (gi[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI).chara_id, gi[0].favorite.GetCharaVO(FavoriteCharaIndex.SUB_GI).total_power));
-			Assert.Equal(800, SVO.helper_list[1].favorite.GetCharaVO(FavoriteCharaIndex.MAIN).total_power);
-			Assert.Empty(SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_REI) != null));
-		}
-
-		[Fact]
 		public void TheArchiveListHandsOnTheClearedQuestsByPart()
 		{
 			List<ArchivePartVO> parts = null;

@@ -53,7 +53,7 @@ static class ScreenRun
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
 			growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_mast_VOs", """
-			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
+			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
 			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
 			""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
