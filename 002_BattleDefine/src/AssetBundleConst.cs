@@ -17,8 +17,8 @@ public static class AssetBundleConst
 	public const char _CHAR_PATH_SEPARATOR = '/';
 	public const char _CHAR_URL_SEPARATOR = '/';
 
-	/// <summary>アセットの置き場所 (サーバー).</summary>
-	public const string _URL_S3BASE_PATH = "https://asset.game-server.example";
+	/// <summary>アセットの置き場所 (サーバー). 起動時に別の置き場所を与えられることがある.</summary>
+	public static string _URL_S3BASE_PATH = "https://asset.game-server.example";
 
 	// 本体とは別に取り込むサブ一覧のフォルダ.
 	private static readonly string[] SUB_LIST_DIRS = { Adx2Const.EXTERNAL_SOUND_FOLDER_NAME + "/" };

@@ -25,6 +25,12 @@ namespace BattleDefineStart
         public const string AnimatorController = "Common.controller";
 
         /// <summary>
+        /// The folder of the data folder that stands in for the asset server: the game's asset base (AssetBundleConst's
+        /// https address) points at it through file://, so the zip list, the asset lists and the bundles are read from it.
+        /// </summary>
+        public const string AssetServer = "AssetServer";
+
+        /// <summary>
         /// The objects the first scene holds: the event system, the sound library's initializer and atom, then the resident managers
         /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
@@ -283,6 +289,7 @@ namespace BattleDefineStart
         public static void Setup(string dataPath, string firstScene = FirstScene)
         {
             Engine.DataPath = dataPath;
+            AssetBundleConst._URL_S3BASE_PATH = new Uri(Path.GetFullPath(Path.Combine(dataPath, AssetServer))).AbsoluteUri;
             Engine.AnimatorController = AnimatorController;
             SceneManager.activeSceneChanged += (from, to) =>
             {

@@ -1,7 +1,9 @@
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -12,37 +14,50 @@ namespace Game.Tests.OutGame
 	public class DataLoadTests
 	{
 		[Fact]
-		public void ANewUserPastTheFirstBattleReachesTheZipDownloadWhoseListEndsInTheNetworkErrorDialog()
+		public void AReturningPlayersDataLoadReadsTheAssetFolderAndUnpacksItsZip()
 		{
 			string data = ScreenRun.Start();
-			// What the app ships itself: the loading screen's picture book (one story of one page) and the texts of the
-			// asset server's network error.
-			ServerAnswer.InternalMaster(data, "load_main_mast_VOs", """[{"id":"s1","title":"First","character":"Kiyo","img":"load/s1.png"}]""");
-			ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"}]""");
-			ServerAnswer.InternalMaster(data, "app_error_text_mast_VOs", """[{"id":"errors.assetbundle.network","discrimination_code":"A01","text_ja":"No connection"}]""");
-			ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"ERROR_MESSAGE_FORMAT","text_ja":"{0} ({1})"},{"id":"TEXT_RETRY","text_ja":"Retry"}]""");
-			ExcelMasterUtil.mfLoadInternalAll();
-			// The player SQ_GameStart has read: the battle tutorial at its 26th step, so SQ_GameStart loads SQ_DataLoad.
-			MemberProxy.GetUserData();
-			ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"tutorial_progress":{"8001":26}}}""");
+			try
+			{
+				// What the app ships itself: the loading screen's picture book (one story of one page) and the first download's
+				// question; the player past every tutorial, and the static data the title has read.
+				ServerAnswer.InternalMaster(data, "load_main_mast_VOs", """[{"id":"s1","title":"First","character":"Kiyo","img":"load/s1.png"}]""");
+				ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"}]""");
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				ScreenRun.Player(data);
+				CommonProxy.GetStaticData();
+				ServerAnswer.Send(CommonProxy.m_GetStaticData, """{"opening_movie_file_name":"tenhyaku_OP_1280x720.usm","signature":[],"title_events":[]}""");
+				// The asset folder's zip list names one zip, which holds one bundle (its marker and its picture).
+				string zips = Path.Combine(data, Launcher.AssetServer, "Zip/Android");
+				File.WriteAllText(Path.Combine(zips, "ziplist.json"), """[{"fileName":"base","hash":"h1","fileSize":"2048"}]""");
+				using (ZipArchive zip = ZipFile.Open(Path.Combine(zips, "base.zip"), ZipArchiveMode.Create))
+				{
+					zip.CreateEntry("bg/bg002.bytes");
+					zip.CreateEntry("bg/bg002/Assets/ExternalResources/bg/bg002/Adventure/bg002.png");
+				}
 
-			ScreenRun.KeepLog();
-			Text message = null;
-			SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
-			// Before the first battle's end the screen records step 27, then opens its bar and picture book and asks the
-			// asset server for the zip list; that server is not reached (https), and the error dialog offers a retry.
-			ScreenRun.RunUntil(() => MemberProxy.m_TutorialProgress.m_call);
-			ServerAnswer.Send(MemberProxy.m_TutorialProgress, "{}");
-			ScreenRun.RunUntil(() => (message = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.Contains("No connection"))) != null);
-			string error = ScreenRun.Errors();
+				ScreenRun.KeepLog();
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+				// The zip list asks for 2.0KB; the player agrees (the dialog's last button, "yes"). The zip is downloaded, unpacked and recorded, the asset lists
+				// read, and the loading screen's comic list asked for.
+				Text question = null;
+				ScreenRun.RunUntil(() => (question = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.StartsWith("Download"))) != null);
+				Assert.Equal("Download 2.0KB?", question?.text);
+				Assert.True(StandInInput.Tap(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Last().gameObject));
+				ScreenRun.RunUntil(() => ResourceProxy.m_LoadingImageList.m_call);
+				string error = ScreenRun.Errors();
 
-			Assert.Equal(27, SVO.user_data.tutorial_progress[8001]);
-			Assert.True(message != null, "no network error dialog; errors:\n" + error);
-			Assert.Equal("No connection (A01)", message.text);
-			Assert.Contains(SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>(), t => t.text == "Retry");
-			Assert.True(error.Length == 0, error);
-
-			ScreenRun.Finish(data);
+				Assert.True(ResourceProxy.m_LoadingImageList.m_call, "no comic list asked for; errors:\n" + error);
+				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/bg/bg002/Assets/ExternalResources/bg/bg002/Adventure/bg002.png")));
+				Assert.False(File.Exists(LocalFileManager.getFilePath("Archive/base.zip")));
+				Assert.Contains("\"h1\"", File.ReadAllText(LocalFileManager.getFilePath("Archive/jsons/BaseAssetZipList.json")));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		[Fact]
