@@ -14,50 +14,102 @@ namespace Game.Tests.OutGame
 	public class DataLoadTests
 	{
 		[Fact]
-		public void AReturningPlayersDataLoadReadsTheAssetFolderAndUnpacksItsZip()
+		public void AReturningPlayersDataLoadUnpacksTheAssetFolderAndGoesOnToMyPage()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
 				// What the app ships itself: the loading screen's picture book (one story of one page) and the first download's
-				// question; the player past every tutorial, and the static data the title has read.
+				// question; the player past every tutorial, the static data the title has read (the opening movie's name), my
+				// page's greetings and backgrounds and every master the data load reads (those the player's screens do not give,
+				// empty), all served from the asset folder.
 				ServerAnswer.InternalMaster(data, "load_main_mast_VOs", """[{"id":"s1","title":"First","character":"Kiyo","img":"load/s1.png"}]""");
 				ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"}]""");
 				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"}]""");
 				ExcelMasterUtil.mfLoadInternalAll();
-				ScreenRun.Player(data);
+				ScreenRun.Player(data, voices: "[" + string.Join(",", new[] { "Gozen", "Gogo", "Yoru", "Shinya" }
+					.Select(t => "{\"chara_id\":\"c00001\",\"voice_id\":\"myPage" + t + "VoiceKey\",\"message\":\"Hello\"}")) + "]");
 				CommonProxy.GetStaticData();
 				ServerAnswer.Send(CommonProxy.m_GetStaticData, """{"opening_movie_file_name":"tenhyaku_OP_1280x720.usm","signature":[],"title_events":[]}""");
-				// The asset folder's zip list names one zip, which holds one bundle (its marker and its picture).
-				string zips = Path.Combine(data, Launcher.AssetServer, "Zip/Android");
-				File.WriteAllText(Path.Combine(zips, "ziplist.json"), """[{"fileName":"base","hash":"h1","fileSize":"2048"}]""");
-				using (ZipArchive zip = ZipFile.Open(Path.Combine(zips, "base.zip"), ZipArchiveMode.Create))
-				{
-					zip.CreateEntry("bg/bg002.bytes");
-					zip.CreateEntry("bg/bg002/Assets/ExternalResources/bg/bg002/Adventure/bg002.png");
-				}
+				foreach (string time in new[] { "hiru", "yoru" })
+					ServerAnswer.Bundle(data, "bg/mypagebackground_" + time, ("Assets/ExternalResources/bg/mypageBackground_" + time + "/Adventure/mypageBackground_" + time + ".png", string.Empty));
+				foreach (string name in Masters.Split(' '))
+					if (!File.Exists(Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster", name.ToLowerInvariant() + "_vos.bytes")))
+						ServerAnswer.Bundle(data, "excelmaster/" + name.ToLowerInvariant() + "_vos", ("Assets/ExternalResources/ExcelMaster/" + name + "_VOs.asset", "{\"elements\":[]}"));
+				long size = AssetFolder(data);
 
 				ScreenRun.KeepLog();
 				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
-				// The zip list asks for 2.0KB; the player agrees (the dialog's last button, "yes"). The zip is downloaded, unpacked and recorded, the asset lists
-				// read, and the loading screen's comic list asked for.
+				// The zip list asks for the zip's size; the player agrees (the dialog's last button, "yes"). The zip is downloaded,
+				// recorded for a resume and unpacked (on a thread of its own, for as many frames as that takes), then deleted.
 				Text question = null;
 				ScreenRun.RunUntil(() => (question = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.StartsWith("Download"))) != null);
-				Assert.Equal("Download 2.0KB?", question?.text);
+				Assert.Equal("Download " + StorageUtil.GetStringConvert(size) + "?", question?.text);
 				Assert.True(StandInInput.Tap(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Last().gameObject));
-				ScreenRun.RunUntil(() => ResourceProxy.m_LoadingImageList.m_call);
+				string zip = LocalFileManager.getFilePath("Archive/base.zip"), unpacked = LocalFileManager.getFilePath("Archive/bg/mypagebackground_hiru.bytes");
+				for (int i = 0; i < 100000 && (File.Exists(zip) || !File.Exists(unpacked)); i++)
+					Engine.RunFrame();
+				Assert.True(File.Exists(unpacked) && !File.Exists(zip));
+				Assert.Contains("\"h1\"", File.ReadAllText(LocalFileManager.getFilePath("Archive/jsons/BaseAssetZipList.json")));
+				// The asset lists are read, the comic list asked for and the masters read from the unpacked bundles; a tap then
+				// starts the game, which goes through SQ_LoginBonus to my page.
+				ScreenRun.RunUntil(() => GameObject.Find("m_TapToStart")?.GetComponent<ButtonCtrlColorManager>().enable == true, new[] { ("LoadingImageList", """{"loading_resource":[]}""") });
+				Assert.True(StandInInput.Tap(GameObject.Find("m_TapToStart").GetComponentInChildren<ButtonCtrl>().gameObject));
+				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
+					("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
+					("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
+					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", MyPageTests.Charas),
+					("Mypage", """{"banner":[],"marquee":[],"unread_opening_event":[],"shop_banner":[]}"""), ("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
 				string error = ScreenRun.Errors();
 
-				Assert.True(ResourceProxy.m_LoadingImageList.m_call, "no comic list asked for; errors:\n" + error);
-				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/bg/bg002/Assets/ExternalResources/bg/bg002/Adventure/bg002.png")));
-				Assert.False(File.Exists(LocalFileManager.getFilePath("Archive/base.zip")));
-				Assert.Contains("\"h1\"", File.ReadAllText(LocalFileManager.getFilePath("Archive/jsons/BaseAssetZipList.json")));
+				SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
+				Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>The masters the data load reads (ExcelMasterUtil.mfLoadAll), by their names without "_VOs".</summary>
+		const string Masters = "accessory_mast accessory_rebirth_cost_mast accessory_resonance_mast achievement_mast attack award_mast battle_buff_mast "
+			+ "battle_chapter_mast battle_quest_chara_set_mast battle_quest_dificality_mast battle_quest_mast battle_quest_mission_mast "
+			+ "battle_quest_mission_reward_mast battle_quest_rarity_mast buff_cap_mast chain chara_anime_mast chara_attack_rate_mast chara_bgm_mast "
+			+ "chara_effect_mast chara_emote_mast chara_gift_mast chara_image_position_mast chara_leader_skill_level_mast chara_mast chara_sort_mast "
+			+ "chara_soul_mast chara_soul_release_mast chara_soul_sheet_mast chara_special_skill_level_mast chara_story_condition_mast "
+			+ "chara_touch_rect_mast chara_trust_level_mast chara_voice_mast chara_zoom_rect_mast color compatibility_mast daily_mission_mast effect "
+			+ "enemy_ai enemy_coop_trigger_motion_mast enemy_group_ai enemy_mast enemy_resist_mast event_control_mast event_special_effect_mast "
+			+ "exchange_mast exchange_ticket_mast gacha_control_mast gacha_group_mast gacha_mast gacha_step_mast game_const_mast growth_mast item_mast "
+			+ "login_bonus_mast member_rank_mast motion motion_anim_mast move recommended_force_mast request_mast request_type_mast "
+			+ "resident_resource_mast rot se shop_mast text_mast tutorial_battle_mast tutorial_outgame_mast tutorial_party_mast voice_group";
+
+		/// <summary>
+		/// The bundles given so far (the tutorial archive of data folder <paramref name="data"/>) as the asset server serves them:
+		/// packed in one zip that the zip list names, and named in the asset lists, one a bundle folder and the root list of those
+		/// folders, that the server holds (ArcList) and that the zip's asset info brings (Zip). Returns the zip's size.
+		/// </summary>
+		static long AssetFolder(string data)
+		{
+			string bundles = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive");
+			string server = Path.Combine(data, Launcher.AssetServer, "ArcList/Android"), zips = Path.Combine(data, Launcher.AssetServer, "Zip/Android");
+			string zip = Path.Combine(zips, "base.zip");
+			ZipFile.CreateFromDirectory(bundles, zip);
+			long size = new FileInfo(zip).Length;
+			File.WriteAllText(Path.Combine(zips, "ziplist.json"), "[{\"fileName\":\"base\",\"hash\":\"h1\",\"fileSize\":\"" + size + "\"}]");
+			string[] dirs = Directory.GetDirectories(bundles).Select(Path.GetFileName).ToArray();
+			foreach (string dir in dirs)
+			{
+				string files = string.Join(",", Directory.GetFiles(Path.Combine(bundles, dir), "*.bytes").Select(Path.GetFileName)
+					.Select(f => "{\"_sName\":\"" + f + "\",\"_sPath\":\"" + dir + "/" + f + "\",\"_sHashCode\":\"h1\"}"));
+				foreach (string folder in new[] { server, zips })
+					File.WriteAllText(Path.Combine(folder, dir + ".json"), "{\"_sHashCode\":\"h1\",\"_lAssetBundleFileLists\":[" + files + "]}");
+			}
+			string root = "{\"_sDate\":\"19700101\",\"_lAssetBundleDirLists\":[" + string.Join(",", dirs.Select(d => "{\"_sDirName\":\"" + d + "\",\"_sHashCode\":\"h1\"}")) + "]}";
+			File.WriteAllText(Path.Combine(server, "Android.json"), root);
+			File.WriteAllText(Path.Combine(zips, "Android.json"), root);
+			File.WriteAllText(Path.Combine(zips, "zipAssetlist.json"), "[\"Android\"," + string.Join(",", dirs.Select(d => "\"" + d + "\"")) + "]");
+			return size;
 		}
 
 		[Fact]
