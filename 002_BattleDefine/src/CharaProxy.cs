@@ -540,15 +540,6 @@ public class CharaProxy
 	public static void LoadCharaSortVO(SortableCharaListType a_type)
 	{
 		CharaSortVO vo = new CharaSortVO();
-		for (int i = 0; i < chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements.Count; i++)
-		{
-			string name = chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements[i].description;
-			if (!vo.m_CharaFilterType.Contains(name))
-			{
-				vo.m_CharaFilterType.Add(name);
-				vo.m_TypeFilter.Add(false);
-			}
-		}
 		string[] stored = PlayerPrefs.GetString(GetCharaSortKey(a_type), string.Empty).Split(';');
 		if (stored.Length == 5)
 		{

@@ -17,9 +17,9 @@ public class CharaSortVO
 	public const int SORT_KIND_RARITY_INDEX = 8;
 	public const int SORT_KIND_COUNT = 9;
 
-	// 並び順(昇順ボタンが1、降順ボタンが0を入れる)
-	public const int SORT_ORDER_DESCENDING_INDEX = 0;
-	public const int SORT_ORDER_ASCENDING_INDEX = 1;
+	// 並び順(昇順ボタンが1、降順ボタンが0を入れる。表示中のボタンは今の並び順を示し、押すともう一方になる)
+	public const int SORT_ORDER_ASCENDING_INDEX = 0;
+	public const int SORT_ORDER_DESCENDING_INDEX = 1;
 
 	/// <summary>
 	/// 属性フィルターの並び(m_ElementFilterの添字)
@@ -55,15 +55,28 @@ public class CharaSortVO
 	public List<bool> m_TypeFilter = new List<bool>();
 	public FixedSortFilter m_FixedSortFilter = new FixedSortFilter();
 
+	/// <summary>
+	/// 絞り込みはすべてON(一覧はどれかONの種類のキャラだけを出す)。タイプはマスターのもの(読込前は無し)。
+	/// </summary>
 	public CharaSortVO()
 	{
 		for (int i = 0; i <= (int)eCharaSortElement.FILTER_ELEMENT_SHIN; i++)
 		{
-			m_ElementFilter.Add(false);
+			m_ElementFilter.Add(true);
 		}
 		for (int i = 0; i < RARITY_FILTER_COUNT; i++)
 		{
-			m_RarityFilter.Add(false);
+			m_RarityFilter.Add(true);
+		}
+		if (!chara_sort_mast_Proxy.mfIsLoadFinish()) { return; }
+		for (int i = 0; i < chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements.Count; i++)
+		{
+			string name = chara_sort_mast_Proxy.m_chara_sort_mast_VOs.elements[i].description;
+			if (!m_CharaFilterType.Contains(name))
+			{
+				m_CharaFilterType.Add(name);
+				m_TypeFilter.Add(true);
+			}
 		}
 	}
 

@@ -464,8 +464,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 								OnSortDialogOpenButtonCallback,
 								OnCharaIconOfCharaListClickCallback, null);
 
-							m_SortableCharaListCtrl.AscendingSwitchButton.SetOnPointerClickCallback(() => { OnSwicthSortOrderButtonCallback(CharaSortVO.SORT_ORDER_ASCENDING_INDEX); }, null);
-							m_SortableCharaListCtrl.DescendingSwitchButton.SetOnPointerClickCallback(() => { OnSwicthSortOrderButtonCallback(CharaSortVO.SORT_ORDER_DESCENDING_INDEX); }, null);
+							m_SortableCharaListCtrl.AscendingSwitchButton.SetOnPointerClickCallback(() => { OnSwicthSortOrderButtonCallback(PlayerPrefsKey.SortOrder.ASC); }, null);
+							m_SortableCharaListCtrl.DescendingSwitchButton.SetOnPointerClickCallback(() => { OnSwicthSortOrderButtonCallback(PlayerPrefsKey.SortOrder.DESC); }, null);
 
 							m_SortableCharaListCtrl.Sort();
 							m_SortableCharaListCtrl.gameObject.SetActive(false);

@@ -251,7 +251,7 @@ namespace BattleDefineStart
             { "PartyCharaStatusCtrl", new[] { ("m_CharaStatusAccessoryCtrls", 2) } },
             { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
             { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
-            { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2) } },
+            { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2), ("m_RaritySprites", 4) } },
             { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2) } },
             { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6) } },
             { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3) } },

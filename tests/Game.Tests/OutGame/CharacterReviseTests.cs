@@ -20,7 +20,6 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", """
 				[{"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":30,"soul_id":"s1"}]
 				""", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("item_mast_VOs", "[]", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 			// The revise icons' pictures.
 			ServerAnswer.Bundle(data, "chara_revise/icon", ("Assets/ExternalResources/chara_revise/icon/sta001.png", string.Empty));
 			// Kiyo, picked on the character list.

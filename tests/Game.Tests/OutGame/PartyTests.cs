@@ -16,10 +16,7 @@ namespace Game.Tests.OutGame
 			ScreenRun.Open(SQManager.SQ.PARTY);
 			SQ_PartyCtrl party = null;
 			ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
-				(CharaProxy.m_List, """
-					{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50},
-						{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50}]}
-					"""),
+				(CharaProxy.m_List, ScreenRun.Charas),
 				(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
 			string error = ScreenRun.Errors();
 
@@ -30,7 +27,7 @@ namespace Game.Tests.OutGame
 			Assert.Equal("c00001", leader.m_CharaVO.chara_id);
 
 			// The save of a change (the list's own rows are not made here): Jin leads, and the busy flags follow.
-			PartyProxy.SetParty(new PartyVO { party_no = 1, leader_chara_id = "c00002" });
+			PartyProxy.SetParty(new PartyVO { party_no = 1, leader_chara_id = "c00011" });
 			ServerAnswer.Send(PartyProxy.m_SetParty, "{}");
 			Assert.Same(SVO.chara_list.chara[1], SVO.party_list.party[0].leader_chara);
 			Assert.False(SVO.chara_list.chara[0].is_busy);

@@ -29,10 +29,7 @@ namespace Game.Tests.OutGame
 			SQ_QuestPageCtrl page = null;
 			ScreenRun.RunUntil(() => (page = Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP,
 				(QuestProxy.m_List, """{"main":[{"part_no":1,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","difficulty":1,"rarity":1}]}]}]}"""),
-				(CharaProxy.m_List, """
-					{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50},
-						{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50}]}
-					"""),
+				(CharaProxy.m_List, ScreenRun.Charas),
 				(QuestProxy.m_Helper, """{"helper":[]}"""),
 				(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""),
 				(ItemBoxProxy.m_List, """{"item":[]}"""));

@@ -33,9 +33,10 @@ static class ScreenRun
 	}
 
 	/// <summary>
-	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001) their favourite, Kiyo and Jin (c00002)
-	/// with the masters their data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT,
-	/// rows as JSON), and the bundles their screens load (mini chara, E-mote motion, profile pictures; the background bg001).
+	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
+	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
+	/// data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
+	/// types; their pictures' positions; no items), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
 	{
@@ -44,12 +45,11 @@ static class ScreenRun
 			{"user":{"user_id":1,"user_name":"Me","rank":10,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
 			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
-		ServerAnswer.Master("chara_mast_VOs", """
-			[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","minichara_filename_normal":"c00001",
-			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"},
-			 {"chara_id":"c00002","chara_group_id":"g002","chara_name":"Jin","chara_desc":"","rarity":4,"accessory_default_id":"a00001","costume_id":"c00002","minichara_filename_normal":"c00002",
-			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
-			""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
+			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
+			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",
+			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
+			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
 			growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_mast_VOs", """
@@ -57,22 +57,24 @@ static class ScreenRun
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
 			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
 			""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_special_skill_level_mast_VOs", """
-			[{"chara_id":"c00001","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"},
-			 {"chara_id":"c00002","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"}]
-			""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\",\"buff_id\":\"b001\"},{\"chara_id\":\"c00002\",\"buff_id\":\"b001\"}]",
+		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"}"""),
+			chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),
 			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}" + (consts.Length == 0 ? "" : "," + consts) + "]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.EmptyCharaMasters();
+		ServerAnswer.EmptyCharaMasters(Rows(c => $$"""
+			{"chara_id":"{{c.id}}","emote_position":[0,0],"emote_scale":1,"face_position_pacentage":[0.5,0.5],"adv_emote_position":[0,0],"adv_emote_scale":1,
+			 "battle_cutin_position":[0,0],"stare_position":[0,0],"favorite_position":[0,0]}
+			"""));
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("item_mast_VOs", "[]", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("chara_sort_mast_VOs", """[{"chara_sort_id":"CH01","chara_type":"t1","description":"Normal"},{"chara_sort_id":"CH03","chara_type":"t3","description":"Speed"}]""", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Bundle(data, "bg/bg001", ("Assets/ExternalResources/bg/bg001/Adventure/bg001.png", string.Empty));
-		foreach (string chara in new[] { "c00001", "c00002" })
+		foreach (string chara in s_Charas.Select(c => c.id))
 		{
 			string assets = "Assets/ExternalResources/character/" + chara + "/";
 			ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
@@ -81,11 +83,24 @@ static class ScreenRun
 				(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
 				(assets + "MiniChar/" + chara + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{\"stand\":{}}}"),
 				(assets + "motion_image/" + chara + "psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
+				(assets + "icon/" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_profile_" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_banner_text_" + chara + ".png", string.Empty),
 			});
 		}
 	}
+
+	record Chara(string id, string group, string name, int rarity, int element, string type, int level);
+
+	static readonly Chara[] s_Charas = { new("c00001", "g001", "Kiyo", 40, 1, "t1", 10), new("c00011", "g002", "Jin", 30, 2, "t3", 30), new("c00021", "g003", "Rei", 40, 3, "t1", 20) };
+
+	/// <summary>One JSON row a chara, as a list.</summary>
+	static string Rows(Func<Chara, string> row) => "[" + string.Join(",", s_Charas.Select(row)) + "]";
+
+	/// <summary>The chara list's answer (CharaList) for <see cref="Player"/>'s three charas: levels 10, 30 and 20, background bg001.</summary>
+	public static readonly string Charas = "{\"chara\":" + Rows(c => $$"""
+		{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","costume_id":"{{c.id}}","background_id":"bg001","level":{{c.level}},"max_level":50,"exp_table":[0,100]}
+		""") + "}";
 
 	/// <summary>
 	/// Covers the view as the screen before does (the change-view loading, which the screen closes once it is shown) and

@@ -57,11 +57,11 @@ static class ServerAnswer
 			Engine.RunFrame();
 	}
 
-	/// <summary>The tables a chara's client master reads that no run here gives rows of (its picture's position, touch and zoom
-	/// rects, its attack rates and bgm), empty.</summary>
-	public static void EmptyCharaMasters()
+	/// <summary>The tables a chara's client master reads that no run here gives rows of (its picture's position, but where
+	/// <paramref name="positions"/> gives them, touch and zoom rects, its attack rates and bgm), empty.</summary>
+	public static void EmptyCharaMasters(string positions = "[]")
 	{
-		Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+		Master("chara_image_position_mast_VOs", positions, chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 		Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
 		Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
 		Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
