@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,11 +21,11 @@ namespace Game.Tests.OutGame
 				string error = ScreenRun.Errors();
 				Assert.True(list.m_ClickLock == false, "no input loop (" + list.CurrentMode + "); errors:\n" + error);
 				Assert.True(error.Length == 0, error);
-				Assert.Equal(new[] { "c00011", "c00021", "c00001" }, Rows());
+				Assert.Equal(new[] { "c00011", "c00021", "c00001" }, ScreenRun.ListRows());
 
 				ScreenRun.KeepLog();
 				Assert.True(ScreenRun.Tap("m_DescendingSwitchButton"));
-				Assert.Equal(new[] { "c00001", "c00021", "c00011" }, Rows());
+				Assert.Equal(new[] { "c00001", "c00021", "c00011" }, ScreenRun.ListRows());
 
 				// The sort dialog: SR off, decided.
 				Assert.True(ScreenRun.Tap("m_SortButton"));
@@ -34,10 +33,10 @@ namespace Game.Tests.OutGame
 				Assert.True(ScreenRun.Tap("m_RarityButton"));
 				Assert.True(ScreenRun.Tap("m_DecisionButton"));
 				ScreenRun.RunUntil(() => list.CurrentMode == SQ_CharacterListCtrl.MODE.INPUT_WAIT_LOOP);
-				Assert.Equal(new[] { "c00001", "c00021" }, Rows());
+				Assert.Equal(new[] { "c00001", "c00021" }, ScreenRun.ListRows());
 
 				// Rei's row opens her info.
-				Assert.True(UnityEngine.EventSystems.StandInInput.Tap(Row("c00021")));
+				Assert.True(ScreenRun.TapListRow("c00021"));
 				SQ_CharacterInfoCtrl info = null;
 				ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
 					(ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, """{"chara":{"chara_id":"c00021","chara_group_id":"g003","costume_id":"c00021","background_id":"bg001","level":20,"exp_table":[0,100]}}"""),
@@ -51,7 +50,7 @@ namespace Game.Tests.OutGame
 				list = Open();
 				error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
-				Assert.Equal(new[] { "c00001", "c00021" }, Rows());
+				Assert.Equal(new[] { "c00001", "c00021" }, ScreenRun.ListRows());
 			}
 			finally
 			{
@@ -67,13 +66,5 @@ namespace Game.Tests.OutGame
 				(CharaProxy.m_List, ScreenRun.Charas));
 			return list;
 		}
-
-		/// <summary>The ids of the rows shown, in the list's order (not the row that tells of those filtered out).</summary>
-		static string[] Rows() => Object.FindObjectsOfType(typeof(cCharaIconCtrl)).Cast<cCharaIconCtrl>().Where(row => row.gameObject.activeInHierarchy && !row.IsShowingNoDisp())
-			.OrderBy(row => row.ThisIndex).Select(row => row.CharaVO.chara_id).ToArray();
-
-		/// <summary>The select button of the row shown for <paramref name="id"/>.</summary>
-		static GameObject Row(string id) => Object.FindObjectsOfType(typeof(cCharaIconCtrl)).Cast<cCharaIconCtrl>()
-			.Single(row => row.gameObject.activeInHierarchy && row.CharaVO.chara_id == id).GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_SelectButton").gameObject;
 	}
 }

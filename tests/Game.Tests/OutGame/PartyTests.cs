@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,32 +8,68 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class PartyTests
 	{
+		/// <summary>
+		/// SQ_Party opened through the start with Kiyo leading alone: a slot's tap opens the chara list, a row's tap posts
+		/// the changed party (Jin leads, then Rei is the first sub), and the leader picked for an empty sub slot is refused.
+		/// </summary>
 		[Fact]
-		public void ThePartyScreenShowsTheDefaultPartyAndItsChangeMovesTheLeaderAndTheBusyFlags()
+		public void ThePartyIsChangedThroughItsSlotsAndTheCharaList()
 		{
 			string data = ScreenRun.Start();
-			ScreenRun.Player(data);
+			try
+			{
+				ScreenRun.Player(data);
+				ScreenRun.Open(SQManager.SQ.PARTY);
+				SQ_PartyCtrl party = null;
+				ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
+					(CharaProxy.m_List, ScreenRun.Charas),
+					(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
+				string error = ScreenRun.Errors();
+				Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
 
-			ScreenRun.Open(SQManager.SQ.PARTY);
-			SQ_PartyCtrl party = null;
-			ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
-				(CharaProxy.m_List, ScreenRun.Charas),
-				(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
-			string error = ScreenRun.Errors();
+				// The leader's slot lists the others; Jin takes the lead.
+				ScreenRun.KeepLog();
+				Assert.Equal(new[] { "c00011", "c00021" }, Change(party, 0, "c00011"));
+				Assert.Equal(new Dictionary<string, object> { ["party_no"] = 1, ["leader_chara_group_id"] = "g002", ["sub1_chara_group_id"] = "", ["sub2_chara_group_id"] = "", ["strength"] = 9999 },
+					PartyProxy.m_SetParty.m_APIProxy.m_param);
+				Assert.Equal("c00011", Slot(0).m_CharaVO.chara_id);
+				Assert.True(SVO.chara_list.GetCharaVOByCharaId("c00011").is_busy);
+				Assert.False(SVO.chara_list.GetCharaVOByCharaId("c00001").is_busy);
 
-			// Its input loop: the three slots made, the leader's showing Kiyo.
-			Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			PartyCharaOneCtrl leader = Object.FindObjectsOfType(typeof(PartyCharaOneCtrl)).Cast<PartyCharaOneCtrl>().Single(one => one.m_IsLeader);
-			Assert.Equal("c00001", leader.m_CharaVO.chara_id);
+				// The first sub slot lists all three (the leader among them); Rei joins.
+				Assert.Equal(new[] { "c00011", "c00021", "c00001" }, Change(party, 1, "c00021"));
+				Assert.Equal("g002", PartyProxy.m_SetParty.m_APIProxy.m_param["leader_chara_group_id"]);
+				Assert.Equal("g003", PartyProxy.m_SetParty.m_APIProxy.m_param["sub1_chara_group_id"]);
+				Assert.Equal("c00021", Slot(1).m_CharaVO.chara_id);
 
-			// The save of a change (the list's own rows are not made here): Jin leads, and the busy flags follow.
-			PartyProxy.SetParty(new PartyVO { party_no = 1, leader_chara_id = "c00011" });
-			ServerAnswer.Send(PartyProxy.m_SetParty, "{}");
-			Assert.Same(SVO.chara_list.chara[1], SVO.party_list.party[0].leader_chara);
-			Assert.False(SVO.chara_list.chara[0].is_busy);
-			Assert.True(SVO.chara_list.chara[1].is_busy);
-			ScreenRun.Finish(data);
+				// The leader picked for the empty second sub slot: the refusal dialog, and nothing is posted.
+				APIProxy posted = PartyProxy.m_SetParty.m_APIProxy;
+				Change(party, 2, "c00011");
+				error = ScreenRun.Errors();
+				Assert.True(SA.m_CommonDialogCtrl.IsOpen(), "no refusal; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.Same(posted, PartyProxy.m_SetParty.m_APIProxy);
+				Assert.Equal("c00011", SVO.party_list.party[0].leader_chara_id);
+				Assert.Null(SVO.party_list.party[0].sub2_chara);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		static PartyCharaOneCtrl Slot(int index) => Object.FindObjectsOfType(typeof(PartyCharaOneCtrl)).Cast<PartyCharaOneCtrl>().Single(one => one.m_Index == index);
+
+		/// <summary>Taps slot <paramref name="slot"/>, then the list's row of <paramref name="chara"/>, answering the save: the rows listed.</summary>
+		static string[] Change(SQ_PartyCtrl party, int slot, string chara)
+		{
+			Assert.True(ScreenRun.Tap(Slot(slot), "m_ButtonChangeChara"));
+			ScreenRun.RunUntil(() => !party.m_ClickLock);
+			string[] rows = ScreenRun.ListRows();
+			Assert.True(ScreenRun.TapListRow(chara));
+			ScreenRun.RunUntil(() => !party.m_ClickLock || SA.m_CommonDialogCtrl.IsOpen(), (PartyProxy.m_SetParty, "{}"));
+			return rows;
 		}
 	}
 }

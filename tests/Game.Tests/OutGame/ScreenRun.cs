@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 
 /// <summary>
@@ -131,6 +132,22 @@ static class ScreenRun
 		Engine.RunFrame();
 		return Launcher.Tap(name);
 	}
+
+	/// <summary>Taps the object of that name below <paramref name="owner"/> a frame later, as <see cref="Tap"/> does.</summary>
+	public static bool Tap(Component owner, string name)
+	{
+		Engine.RunFrame();
+		return StandInInput.Tap(owner.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject);
+	}
+
+	/// <summary>The ids of the chara list's rows shown, in its order (not a blank row, nor the one that tells of the charas filtered out).</summary>
+	public static string[] ListRows() => Shown().OrderBy(row => row.ThisIndex).Select(row => row.CharaVO.chara_id).ToArray();
+
+	/// <summary>Taps the chara list's row shown for <paramref name="id"/>.</summary>
+	public static bool TapListRow(string id) => Tap(Shown().Single(row => row.CharaVO.chara_id == id), "m_SelectButton");
+
+	static IEnumerable<cCharaIconCtrl> Shown() => UnityEngine.Object.FindObjectsOfType(typeof(cCharaIconCtrl)).Cast<cCharaIconCtrl>()
+		.Where(row => row.gameObject.activeInHierarchy && row.CharaVO != null && !row.IsShowingNoDisp());
 
 	/// <summary>Runs frames until <paramref name="done"/>, answering each call of the proxies given as the server would.</summary>
 	public static void RunUntil(Func<bool> done, params (BaseProxy proxy, string data)[] answers)
