@@ -64,7 +64,7 @@ public class ResourceProxy
     {
         Dictionary<string, object> body = new Dictionary<string, object>();
 
-        m_LoadingImageList.Call("ArchiveContentsList", body,
+        m_ArchiveContentsList.Call("ArchiveContentsList", body,
         // 成功時
         (response) =>
         {
