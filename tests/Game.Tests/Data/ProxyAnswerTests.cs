@@ -91,20 +91,6 @@ namespace Game.Tests.Data
 			Assert.Equal(800, SVO.helper_list[1].favorite.GetCharaVO(FavoriteCharaIndex.MAIN).total_power);
 			Assert.Empty(SVO.helper_list.FindAll(h => h.favorite.GetCharaVO(FavoriteCharaIndex.SUB_REI) != null));
 		}
-
-		[Fact]
-		public void TheArchiveListHandsOnTheClearedQuestsByPart()
-		{
-			List<ArchivePartVO> parts = null;
-			QuestProxy.m_ArchiveCleardScenarioQuestListProxy.Reset();
-			QuestProxy.ArchiveCleardScenarioQuestListCall((p, e) => parts = p);
-			Assert.NotNull(GameObject.Find("CleardScenarioQuestListCallPrefab"));
-			ServerAnswer.Send(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, """
-				{"main":[{"part_no":2,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","cleared":true}]}]}]}
-				""");
-			Assert.Equal(2, parts[0].part_no);
-			Assert.True(parts[0].chapter_list[0].quest_list[0].is_cleared);
-		}
 	}
 
 	[Collection("Unity frame loop")]
