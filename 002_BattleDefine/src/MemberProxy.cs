@@ -368,10 +368,10 @@ public class MemberProxy
 	}
 
 	/// <summary>
-	/// お気に入りのキャラ("favorite_chara"は枠の順のキャラ、空き枠はnull)。
+	/// お気に入りのキャラ("favorite_chara"は枠の順のキャラ、空き枠はnull)。助っ人の答えのキャラには総戦力もある。
 	/// a_GetClientMasterでなければIDと姿だけ読み、残りはマスターの読み込み後に読む。
 	/// </summary>
-	private static FavoriteVO DeserializeFavorite(Dictionary<string, object> a_dictionary, bool a_GetClientMaster)
+	public static FavoriteVO DeserializeFavorite(Dictionary<string, object> a_dictionary, bool a_GetClientMaster)
 	{
 		FavoriteVO vo = new FavoriteVO(new CharaVO());
 		System.Collections.IList charas = a_dictionary.ContainsKey("favorite_chara") ? a_dictionary["favorite_chara"] as System.Collections.IList : null;
@@ -382,6 +382,7 @@ public class MemberProxy
 			if (a_GetClientMaster)
 			{
 				vo.chara_array[i] = CharaProxy.ListDeserialize_chara(chara, true);
+				vo.chara_array[i].total_power = DictionaryUtil.GetInt(chara, "total_power");
 				continue;
 			}
 			vo.chara_array[i] = new CharaVO();

@@ -111,16 +111,7 @@ public class QuestProxy
 				vo.last_login_dt = DictionaryUtil.GetLong(helper, "last_login_dt");
 				vo.rank = DictionaryUtil.GetInt(helper, "rank");
 				vo.award_id = DictionaryUtil.GetString(helper, "award_id");
-				// "favorite_chara"は枠の順のキャラ(空き枠はnull)、それぞれに総戦力
-				vo.favorite = new FavoriteVO();
-				System.Collections.IList favorites = helper.ContainsKey("favorite_chara") ? helper["favorite_chara"] as System.Collections.IList : null;
-				for (int i = 0; favorites != null && i < favorites.Count && i < vo.favorite.chara_array.Length; i++)
-				{
-					Dictionary<string, object> favorite = favorites[i] as Dictionary<string, object>;
-					if (favorite == null) { continue; }
-					vo.favorite.chara_array[i] = CharaProxy.ListDeserialize_chara(favorite, true);
-					vo.favorite.chara_array[i].total_power = DictionaryUtil.GetInt(favorite, "total_power");
-				}
+				vo.favorite = MemberProxy.DeserializeFavorite(helper, true);
 				SVO.helper_list.Add(vo);
 			}
 			if (a_callback != null) { a_callback(); }
