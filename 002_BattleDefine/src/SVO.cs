@@ -286,7 +286,7 @@ public static class SVO
 		party_list = new PartyListVO();
 		accessory_list = new AccessoryListVO();
 		item_list = new ItemListVO();
-		// The lists are empty again, so their next List call asks the server.
+		// 一覧が空に戻ったので, 次の List 呼び出しはサーバーに問い合わせる.
 		OutGameUtility.OffIncrementalCallApi();
 		on_view_chara = new CharaVO();
 		battle_quest = null;
