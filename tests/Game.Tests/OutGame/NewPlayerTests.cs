@@ -1,5 +1,6 @@
+using System.Collections.Generic;
+using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -8,26 +9,83 @@ namespace Game.Tests.OutGame
 	public class NewPlayerTests
 	{
 		[Fact]
-		public void AResumeAfterTheBattleIntroductionMovesOnToTheQuestPage()
+		public void ANewPlayerIsIntroducedByTheNavigatorNamedToldOfTheBattleAndMovesOnToTheQuestPage()
 		{
-			ServerAnswer.Setup();
-			SVO.user_data.tutorial_progress[8001] = 24;
-			GameObject[] residents =
+			string data = ScreenRun.Start();
+			try
 			{
-				new GameObject("SQManager", typeof(RectTransform), typeof(SQManager)),
-				new GameObject("ChangeViewLoadingCtrl", typeof(RectTransform), typeof(ChangeViewLoadingCtrl)),
-				new GameObject("TipLoadingCtrl", typeof(RectTransform), typeof(TipLoadingCtrl)),
-			};
-			residents[2].SetActive(true);	// the tip screen hides itself on Awake; its view fades in under it
-			GameObject newPlayer = new GameObject("SQ_NewPlayerCtrl", typeof(RectTransform), typeof(SQ_NewPlayerCtrl));
+				GiveMasters(data);
+				// SQ_Intro's player on the Sakasho stand-in, whose data the name is saved to.
+				Dictionary<string, object> player = null;
+				SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
+				ScreenRun.RunUntil(() => player != null);
+				// SQ_GameStart asks for its static data (the post ends at KendamaCrypt's placeholder key); given a new player's
+				// data (tutorial step 0), it loads SQ_NewPlayer, which then loads every master and the navigator.
+				SA.m_SQManager.LoadAsync(SQManager.SQ.GAME_START);
+				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_GameStartCtrl>()?.m_Mode == SQ_GameStartCtrl.MODE.FIRST_GET_STATIC_DATA_API_LOOP);
+				MemberProxy.GetUserData();
+				ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"tutorial_progress":{"8001":0}}}""");
+				ScreenRun.Open(SQManager.SQ.NEW_PLAYER);
+				SQ_NewPlayerCtrl screen = null;
+				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_NewPlayerCtrl>()) != null && screen.m_Mode == SQ_NewPlayerCtrl.MODE.TERMS_OF_SERVICE_CONFIRM_LOOP);
 
-			for (int i = 0; i < 120 && SA.m_SQManager.CurrectSQ != SQManager.SQ.QUEST_PAGE; i++)
-				Engine.RunFrame();
+				// The terms agreed (step 21 posted), the navigator's introduction opens and a tap after its message closes it.
+				bool agreed = ScreenRun.Tap("m_ButtonAgree");
+				bool introduced = TapNavigator(screen);
+				ScreenRun.RunUntil(() => screen.m_Mode == SQ_NewPlayerCtrl.MODE.INPUT_USER_NAME_LOOP);
+				bool askedName = screen.m_Mode == SQ_NewPlayerCtrl.MODE.INPUT_USER_NAME_LOOP;
+				// The name is saved and posted (step 23 posted), the navigator tells of the battle, and its tap leads to the
+				// quest page.
+				if (GameObject.Find("m_InputUserName") is GameObject name)
+					name.GetComponent<CustomInputField>().text = "Me";
+				bool registered = ScreenRun.Tap("m_ButtonRegister");
+				bool told = TapNavigator(screen, (MemberProxy.m_SetName, "{}"));
+				ScreenRun.RunUntil(() => SA.m_SQManager.CurrectSQ == SQManager.SQ.QUEST_PAGE);
+				string error = ScreenRun.Errors();
 
-			Assert.Equal(SQManager.SQ.QUEST_PAGE, SA.m_SQManager.CurrectSQ);
-			Object.Destroy(newPlayer);
-			foreach (GameObject resident in residents)
-				Object.Destroy(resident);
+				Assert.True(agreed && introduced && askedName, "not introduced; errors:\n" + error);
+				Assert.True(registered && told, "not told of the battle; errors:\n" + error);
+				Assert.Equal(("Me", 23), (SVO.user_data.user_name, SVO.user_data.tutorial_progress[8001]));
+				Assert.Equal(SQManager.SQ.QUEST_PAGE, SA.m_SQManager.CurrectSQ);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Answers the screen's posts until the navigator's message waits for a tap, and taps its touch screen.</summary>
+		static bool TapNavigator(SQ_NewPlayerCtrl screen, params (BaseProxy proxy, string data)[] answers)
+		{
+			ScreenRun.RunUntil(() => screen.m_Mode == SQ_NewPlayerCtrl.MODE.TUTORIAL_NAVI_LOOP, [(MemberProxy.m_TutorialProgress, "{}"), .. answers]);
+			return ScreenRun.Tap("m_TouchScreen");
+		}
+
+		/// <summary>
+		/// The masters the tutorial's archive holds for SQ_NewPlayer's load of them all: the navigator chara's (c00570) tables,
+		/// which CharaVO.GetClientMaster and its E-mote read, the others empty; its E-mote motion data and background bg010500.
+		/// </summary>
+		static void GiveMasters(string data)
+		{
+			foreach (string table in ("chara_sort_mast login_bonus_mast exchange_mast accessory_rebirth_cost_mast attack battle_chapter_mast battle_quest_mast "
+				+ "battle_quest_dificality_mast battle_quest_rarity_mast battle_quest_mission_mast battle_quest_mission_reward_mast battle_quest_chara_set_mast "
+				+ "request_mast request_type_mast battle_buff_mast buff_cap_mast growth_mast chain chara_soul_release_mast chara_soul_sheet_mast "
+				+ "chara_story_condition_mast chara_gift_mast chara_effect_mast chara_trust_level_mast chara_emote_mast daily_mission_mast achievement_mast color "
+				+ "rot effect enemy_ai enemy_group_ai enemy_mast enemy_resist_mast enemy_coop_trigger_motion_mast event_control_mast event_special_effect_mast "
+				+ "gacha_group_mast gacha_mast gacha_control_mast gacha_step_mast item_mast motion move se member_rank_mast voice_group resident_resource_mast "
+				+ "game_const_mast motion_anim_mast shop_mast tutorial_party_mast tutorial_battle_mast tutorial_outgame_mast compatibility_mast "
+				+ "recommended_force_mast award_mast exchange_ticket_mast chara_leader_skill_level_mast chara_voice_mast chara_soul_mast chara_anime_mast").Split(' '))
+				ServerAnswer.Master(table + "_VOs", "[]", () => { }, () => true);
+			ServerAnswer.EmptyCharaMasters();
+			ServerAnswer.Master("chara_mast_VOs", """
+				[{"chara_id":"c00570","chara_group_id":"g570","chara_name":"Navi","rarity":4,"accessory_default_id":"a00570","costume_id":"c00570"}]
+				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_mast_VOs", """[{"accessory_id":"a00570"}]""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chara_special_skill_level_mast_VOs", """[{"chara_id":"c00570"}]""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Bundle(data, "character/c00570", ("Assets/ExternalResources/character/c00570/motion_image/c00570psb.bytes", """{"main": {"idle": 1}, "diff": {}}"""));
+			ServerAnswer.Bundle(data, "bg/bg010500", ("Assets/ExternalResources/bg/bg010500/Adventure/bg010500.png", string.Empty));
 		}
 	}
 }
