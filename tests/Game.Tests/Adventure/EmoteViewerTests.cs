@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using BattleDefineStart;
@@ -43,44 +42,35 @@ namespace Game.Tests.Adventure
 			SVO.user_data.tutorial_progress[(int)TutorialManager.CATEGORY.BATTLE] = (int)TutorialManager.PROGRESS.FINISHED;
 			SVO.fileListName = "v1";
 			SA.m_AssetBundleManager.mfUpdateAssetVersion();
-			for (int i = 0; i < 10 && !SA.m_AssetBundleManager.mfIsStandby(); i++)
-				Engine.RunFrame();
+			ScreenRun.RunUntil(SA.m_AssetBundleManager.mfIsStandby);
 
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			SQ_Debug_EmoteCtrl viewer;
+			ScreenRun.KeepLog();
 			try
 			{
 				SA.m_SQManager.LoadAsync(SQManager.SQ.DEBUG_EMOTE);
-				for (int i = 0; i < 60 && !(UnityEngine.Object.FindObjectOfType<SQ_Debug_EmoteCtrl>() is SQ_Debug_EmoteCtrl v && v.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT); i++)
-					Engine.RunFrame();
-				viewer = UnityEngine.Object.FindObjectOfType<SQ_Debug_EmoteCtrl>();
+				SQ_Debug_EmoteCtrl viewer = null;
+				ScreenRun.RunUntil(() => (viewer = UnityEngine.Object.FindObjectOfType<SQ_Debug_EmoteCtrl>()) != null && viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT);
 				// The character menu lists the downloaded character; it is chosen and loaded.
-				Assert.True(Launcher.Tap("m_CharaSelectButton"));
+				bool menu = Launcher.Tap("m_CharaSelectButton");
 				ButtonCtrl[] listed = viewer.GetComponentsInChildren<ButtonCtrl>().Where(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == "c00009psb").ToArray();
-				Assert.Single(listed);
-				Assert.True(StandInInput.Tap(listed[0].gameObject));
-				Assert.True(Launcher.Tap("m_LoadButton"));
-				for (int i = 0; i < 30 && viewer.m_Mode != SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT; i++)
-					Engine.RunFrame();
-				Assert.True(viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT, viewer.m_Mode + "\n" + log);
-				Assert.Equal(new[] { "wave" }, viewer.GetComponentInChildren<AdventureUI>().m_CharEmoteBases[0].GetComponentInChildren<EmotePlayer>().mainTimelineLabels);
+				bool loaded = listed.Length == 1 && StandInInput.Tap(listed[0].gameObject) && Launcher.Tap("m_LoadButton");
+				ScreenRun.RunUntil(() => viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT);
+				string[] labels = viewer.GetComponentInChildren<AdventureUI>().m_CharEmoteBases[0].GetComponentInChildren<EmotePlayer>()?.mainTimelineLabels;
 				// Back in the main menu, the input is switched off and on again.
-				Assert.True(Launcher.Tap("m_CloseButton"));
-				Assert.True(Launcher.Tap("m_SetInputEnableButton"));
-				Assert.True(Launcher.Tap("m_SetInputEnableButton"));
+				bool back = Launcher.Tap("m_CloseButton") && Launcher.Tap("m_SetInputEnableButton") && Launcher.Tap("m_SetInputEnableButton");
 				Engine.RunFrames(5);
+				string error = ScreenRun.Errors();
+
+				Assert.True(menu && loaded, "not listed or loaded; errors:\n" + error);
+				Assert.Equal(new[] { "wave" }, labels);
+				Assert.True(back && viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT, viewer.m_Mode + "\n" + error);
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
-				Console.SetOut(console);
+				SVO.fileListName = string.Empty;
+				ScreenRun.Finish(data);
 			}
-			Assert.True(viewer.m_Mode == SQ_Debug_EmoteCtrl.MODE.INPUT_WAIT, viewer.m_Mode + "\n" + log);
-			Assert.DoesNotContain("Exception:", log.ToString());
-
-			SVO.fileListName = string.Empty;
-			ScreenRun.Finish(data);
 		}
 	}
 }

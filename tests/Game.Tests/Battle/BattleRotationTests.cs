@@ -1,5 +1,4 @@
 using System.IO;
-using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -10,20 +9,17 @@ namespace Game.Tests.Battle
 	[Collection("Unity frame loop")]
 	public class BattleRotationTests
 	{
-		static bool s_MastersGiven;
-
-		/// <summary>The battle scene as the game opens it (its controller runs on its first frame), with the motion tables.</summary>
-		static void OpenBattle()
+		/// <summary>
+		/// The battle scene as the game opens it (its controller runs on its first frame), with the motion tables; its own start,
+		/// which reads the quest's masters, is not given them.
+		/// </summary>
+		static string OpenBattle()
 		{
-			Launcher.Setup(ServerAnswer.DataPath, "Empty");
-			Engine.RunFrame();
-			ServerAnswer.Setup();
-			if (!s_MastersGiven)
-				GiveMasters();
-			s_MastersGiven = true;
+			string data = ScreenRun.Start();
+			GiveMasters();
 			SA.m_SQManager.LoadAsync(SQManager.SQ.BATTLE);
-			for (int i = 0; i < 100 && SQ_BattleCtrl.Instance == null; i++)
-				Engine.RunFrame();
+			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance != null);
+			return data;
 		}
 
 		/// <summary>
@@ -46,13 +42,6 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
 		}
 
-		static void CloseBattle()
-		{
-			SA.m_SQManager.Unload(SQManager.SQ.BATTLE);
-			Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
-			Engine.RunFrame();
-		}
-
 		/// <summary>A copy of the map's enemy prefab, set up from its motion tables.</summary>
 		static BattleEnemy Enemy(string id, GameObject animPrefab, Vector3 position)
 		{
@@ -71,49 +60,61 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void ScreenCentreRowFacesTheCentreShiftsByTheOffsetAndEndsBackUpright()
 		{
-			OpenBattle();
-			// straight above the centre of the battle camera, which looks down +z
-			Vector3 camera = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
-			BattleEnemy chara = Enemy("r001", null, camera + new Vector3(0f, 1f, 10f));
-			chara.ModeChange((BattleDefine.CHARA_MODE)1);
-			Engine.RunFrame();
-
-			Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.z, -90f), 3);
-			Assert.Equal(new Vector3(0.5f, 0f, 0f), chara.AnimParent.localPosition);
-			// the row ends at 0.05 s: upright and back in place
-			for (int i = 0; i < 5; i++)
+			string data = OpenBattle();
+			try
+			{
+				// straight above the centre of the battle camera, which looks down +z
+				Vector3 camera = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
+				BattleEnemy chara = Enemy("r001", null, camera + new Vector3(0f, 1f, 10f));
+				chara.ModeChange((BattleDefine.CHARA_MODE)1);
 				Engine.RunFrame();
-			Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.y, 0f), 3);
-			Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.z, 0f), 3);
-			Assert.Equal(Vector3.zero, chara.AnimParent.localPosition);
-			CloseBattle();
+
+				Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.z, -90f), 3);
+				Assert.Equal(new Vector3(0.5f, 0f, 0f), chara.AnimParent.localPosition);
+				// the row ends at 0.05 s: upright and back in place
+				for (int i = 0; i < 5; i++)
+					Engine.RunFrame();
+				Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.y, 0f), 3);
+				Assert.Equal(0f, Mathf.DeltaAngle(chara.AnimParent.localEulerAngles.z, 0f), 3);
+				Assert.Equal(Vector3.zero, chara.AnimParent.localPosition);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		[Fact]
 		public void HeldCharacterTurnsWithItsParentsBoneAboutTheChest()
 		{
-			OpenBattle();
-			// the holder's skeleton: its bone "arm" turned 30 degrees
-			string dir = Path.Combine(Engine.DataPath, "Resources/BattleRotationTests");
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "r003_Skeleton.json"), """{"bones":[{"name":"root"},{"name":"arm","parent":"root","rotation":30}]}""");
-			File.WriteAllText(Path.Combine(dir, "r003_SkeletonData.asset"), """{"skeletonJSON":"r003_Skeleton.json"}""");
-			File.WriteAllText(Path.Combine(dir, "r003.prefab"), """{"components":["SkeletonAnimation"],"assets":{"skeletonDataAsset":"r003_SkeletonData.asset"}}""");
-			BattleEnemy holder = Enemy("r003", Resources.Load<GameObject>("BattleRotationTests/r003"), Vector3.zero);
-			BattleEnemy held = Enemy("r002", null, Vector3.zero);
-			// held as a grab holds it: under the holder's transform
-			held.transform.SetParent(holder.transform, false);
-			held.ModeChange((BattleDefine.CHARA_MODE)1);
-			// the first frame's move finds the bone, the next frame's rotation reads it
-			Engine.RunFrame();
-			Engine.RunFrame();
+			string data = OpenBattle();
+			try
+			{
+				// the holder's skeleton: its bone "arm" turned 30 degrees
+				string dir = Path.Combine(Engine.DataPath, "Resources/BattleRotationTests");
+				Directory.CreateDirectory(dir);
+				File.WriteAllText(Path.Combine(dir, "r003_Skeleton.json"), """{"bones":[{"name":"root"},{"name":"arm","parent":"root","rotation":30}]}""");
+				File.WriteAllText(Path.Combine(dir, "r003_SkeletonData.asset"), """{"skeletonJSON":"r003_Skeleton.json"}""");
+				File.WriteAllText(Path.Combine(dir, "r003.prefab"), """{"components":["SkeletonAnimation"],"assets":{"skeletonDataAsset":"r003_SkeletonData.asset"}}""");
+				BattleEnemy holder = Enemy("r003", Resources.Load<GameObject>("BattleRotationTests/r003"), Vector3.zero);
+				BattleEnemy held = Enemy("r002", null, Vector3.zero);
+				// held as a grab holds it: under the holder's transform
+				held.transform.SetParent(holder.transform, false);
+				held.ModeChange((BattleDefine.CHARA_MODE)1);
+				// the first frame's move finds the bone, the next frame's rotation reads it
+				Engine.RunFrame();
+				Engine.RunFrame();
 
-			Assert.Equal(30f, held.AnimParent.localEulerAngles.z, 3);
-			// the chest (half the body height) stays where it was: the feet move out from under it
-			float half = held.BodyHeight / 2f;
-			Assert.Equal(half * Mathf.Sin(30f * Mathf.Deg2Rad), held.AnimParent.localPosition.x, 3);
-			Assert.Equal(half - half * Mathf.Cos(30f * Mathf.Deg2Rad), held.AnimParent.localPosition.y, 3);
-			CloseBattle();
+				Assert.Equal(30f, held.AnimParent.localEulerAngles.z, 3);
+				// the chest (half the body height) stays where it was: the feet move out from under it
+				float half = held.BodyHeight / 2f;
+				Assert.Equal(half * Mathf.Sin(30f * Mathf.Deg2Rad), held.AnimParent.localPosition.x, 3);
+				Assert.Equal(half - half * Mathf.Cos(30f * Mathf.Deg2Rad), held.AnimParent.localPosition.y, 3);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }
