@@ -10,7 +10,10 @@ using UnityEngine.StandIn;
 /// </summary>
 static class ServerAnswer
 {
-	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
+	/// <summary>
+	/// One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one; it goes when
+	/// the run's frame loop tests end (<see cref="DataCopy"/>).
+	/// </summary>
 	public static readonly string DataPath = CopyOfStartData();
 
 	/// <summary>A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.</summary>
@@ -99,5 +102,14 @@ static class ServerAnswer
 	public static void Send(APIProxy call, string data)
 	{
 		call.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+	}
+}
+
+/// <summary>Deletes the run's copy of the data folder (<see cref="ServerAnswer.DataPath"/>) once the frame loop tests have run.</summary>
+public sealed class DataCopy : IDisposable
+{
+	public void Dispose()
+	{
+		Directory.Delete(ServerAnswer.DataPath, true);
 	}
 }

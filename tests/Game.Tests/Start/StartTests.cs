@@ -6,9 +6,10 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // Tests that drive the Unity stand-in's frame loop share its static state, so they run one at a time.
+    // Tests that drive the Unity stand-in's frame loop share its static state, so they run one at a time; the run's copy of the
+    // data folder goes when they have run.
     [CollectionDefinition("Unity frame loop", DisableParallelization = true)]
-    public class UnityFrameLoopCollection { }
+    public class UnityFrameLoopCollection : ICollectionFixture<DataCopy> { }
 
     [Collection("Unity frame loop")]
     public class StartTests
