@@ -75,7 +75,7 @@ namespace Game.Tests.Battle
 				JsonElement register = JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param);
 				Assert.Equal("clear", register.GetProperty("result").GetString());
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
-					Assert.Equal(new[] { "c00001", "c00002" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
+					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
 				DropItemCtrl drop = UnityEngine.Object.FindObjectOfType<DropItemCtrl>();
@@ -104,7 +104,8 @@ namespace Game.Tests.Battle
 			""";
 
 		/// <summary>
-		/// The server's answers on the way: chapter ch001's two quests, the player's charas, three helpers (favourites by slot:
+		/// The server's answers on the way: chapter ch001's two quests, the player's charas (Kiyo c00001 and Jin c00011 in the
+		/// party), three helpers (favourites by slot:
 		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
 		/// level-up, a gold drop).
 		/// </summary>
@@ -113,27 +114,24 @@ namespace Game.Tests.Battle
 			(QuestProxy.m_List, """
 				{"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
 				"""),
-			(CharaProxy.m_List, """
-				{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50},
-					{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50}]}
-				"""),
+			(CharaProxy.m_List, ScreenRun.Charas),
 			(QuestProxy.m_Helper, """
 				{"helper":[{"helper_token":"t1","user_name":"A","relation":1,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":900},
-						null,{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":20,"total_power":700}]},
-					{"helper_token":"t2","user_name":"B","relation":2,"favorite_chara":[{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":20,"total_power":800},
+						null,{"chara_id":"c00011","chara_group_id":"g002","costume_id":"c00011","level":20,"total_power":700}]},
+					{"helper_token":"t2","user_name":"B","relation":2,"favorite_chara":[{"chara_id":"c00011","chara_group_id":"g002","costume_id":"c00011","level":20,"total_power":800},
 						null,null,{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":600}]},
 					{"helper_token":"t3","user_name":"C","relation":3,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":20,"total_power":500}]}]}
 				"""),
 			(PartyProxy.m_List, """
 				{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001",
-					"sub1_chara_id":"c00002","sub1_chara_group_id":"g002"}]}
+					"sub1_chara_id":"c00011","sub1_chara_group_id":"g002"}]}
 				"""),
 			(ItemBoxProxy.m_List, """{"item":[]}"""),
 			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}"""),
 			(QuestProxy.m_QuestRegister, """
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
-					{"chara_id":"c00002","chara_group_id":"g002","level_before":10,"level_after":10,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
+					{"chara_id":"c00011","chara_group_id":"g002","level_before":30,"level_after":30,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
 				"""),
 		};
@@ -215,7 +213,7 @@ namespace Game.Tests.Battle
 					"{\"components\":[\"" + component + "\"]}"));
 			// The charas' own skill's battle icon.
 			ServerAnswer.Bundle(data, "accessory/a00001", ("Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty));
-			foreach (string chara in new[] { "c00001", "c00002" })
+			foreach (string chara in new[] { "c00001", "c00011" })
 			{
 				// The character bundle: its mini chara (Spine skeleton with the motions the battle and the result play), cut-in, cut-in
 				// picture and bust-up picture (the level-up dialog's).

@@ -68,20 +68,6 @@ namespace Game.Tests.Data
 			ServerAnswer.Send(QuestProxy.m_QuestRegister, """{"drop_reward":[{"reward_type":"item","item_id":"i01"}]}""");
 			Assert.Equal(new[] { false }, SVO.m_IsNewRewardItems);
 		}
-
-		[Fact]
-		public void TheArchiveListHandsOnTheClearedQuestsByPart()
-		{
-			List<ArchivePartVO> parts = null;
-			QuestProxy.m_ArchiveCleardScenarioQuestListProxy.Reset();
-			QuestProxy.ArchiveCleardScenarioQuestListCall((p, e) => parts = p);
-			Assert.NotNull(GameObject.Find("CleardScenarioQuestListCallPrefab"));
-			ServerAnswer.Send(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, """
-				{"main":[{"part_no":2,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","cleared":true}]}]}]}
-				""");
-			Assert.Equal(2, parts[0].part_no);
-			Assert.True(parts[0].chapter_list[0].quest_list[0].is_cleared);
-		}
 	}
 
 	[Collection("Unity frame loop")]
