@@ -263,6 +263,7 @@ namespace BattleDefineStart
         static readonly Dictionary<string, (string field, int count)[]> s_Lists = new Dictionary<string, (string, int)[]>
         {
             { "APILoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
+            { "TipLoadingCtrl", new[] { ("m_CoopPlayerViewList", 2) } },
             { "ChangeViewLoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
             { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json;
 using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -26,14 +25,7 @@ namespace Game.Tests.Battle
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: BattleConstants);
-				GiveMasters();
-				GiveBundles(data);
-				// The stories before and after q001's battle: each leaves its own return value.
-				Adventure.AdventureRunTests.GiveAdventureUI(data);
-				ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
-					("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
-
+				Give(data);
 				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
 				SQ_QuestPageCtrl page = null;
 				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
@@ -95,6 +87,21 @@ namespace Game.Tests.Battle
 			}
 		}
 
+		/// <summary>
+		/// What the quest page, the battle and the result read: the player (ScreenRun.Player) with the battle's constants, the
+		/// masters and bundles below, the adventure screen and q001's stories before and after its battle (each leaves its own
+		/// return value).
+		/// </summary>
+		internal static void Give(string data)
+		{
+			ScreenRun.Player(data, consts: BattleConstants);
+			GiveMasters();
+			GiveBundles(data);
+			Adventure.AdventureRunTests.GiveAdventureUI(data);
+			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
+				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
+		}
+
 		/// <summary>The battle's constants beside the player's (a missing one reads as 0).</summary>
 		const string BattleConstants = """
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
@@ -104,15 +111,16 @@ namespace Game.Tests.Battle
 			""";
 
 		/// <summary>
-		/// The server's answers on the way: chapter ch001's two quests, the player's charas (Kiyo c00001 and Jin c00011 in the
-		/// party), three helpers (favourites by slot:
+		/// The server's answers on the way: chapter ch001's two quests (q002 also the co-op event ev1's, open now from rank 1),
+		/// the player's charas (Kiyo c00001 and Jin c00011 in the party), three helpers (favourites by slot:
 		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
-		/// level-up, a gold drop).
+		/// level-up, a gold drop), and for co-op no room found, room 7 made, co-op quest 9 started and ready.
 		/// </summary>
-		static readonly (BaseProxy, string)[] s_Answers =
+		internal static readonly (BaseProxy, string)[] s_Answers =
 		{
 			(QuestProxy.m_List, """
-				{"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
+				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
+				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
 			(QuestProxy.m_Helper, """
@@ -128,6 +136,10 @@ namespace Game.Tests.Battle
 				"""),
 			(ItemBoxProxy.m_List, """{"item":[]}"""),
 			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}"""),
+			(CoopQuestProxy.m_SearchRoomList, """{"room_name":[]}"""),
+			(CoopQuestProxy.m_CreateRoom, """{"room_no":7}"""),
+			(CoopQuestProxy.m_CoopQuestStart, """{"coop_quest_no":9,"drop":[]}"""),
+			(CoopQuestProxy.m_CoopQuestReady, "{}"),
 			(QuestProxy.m_QuestRegister, """
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
@@ -141,11 +153,11 @@ namespace Game.Tests.Battle
 			UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(r => r.name).ToArray();
 
 		/// <summary>Taps the button of the list's row <paramref name="row"/>.</summary>
-		static void Tap<T>(string row) where T : Component =>
-			Assert.True(StandInInput.Tap(Active<T>().First(r => r.name == row).transform.Find("m_ButtonCtrl").gameObject));
+		internal static void Tap<T>(string row) where T : Component =>
+			Assert.True(ScreenRun.Tap(Active<T>().First(r => r.name == row), "m_ButtonCtrl"));
 
 		static void TapTab(FavoriteCharaIndex tab) =>
-			Assert.True(StandInInput.Tap(Active<QuestHelperTabContentCtrl>().First(t => t.ContentID == tab).transform.Find("m_ButtonCtrl").gameObject));
+			Assert.True(ScreenRun.Tap(Active<QuestHelperTabContentCtrl>().First(t => t.ContentID == tab), "m_ButtonCtrl"));
 
 		/// <summary>The total power each helper row of the list shows.</summary>
 		static string[] HelperPowers() =>
@@ -155,7 +167,7 @@ namespace Game.Tests.Battle
 		/// The master tables the quest page, the battle's load and the result screen read beside the player's (ScreenRun.Player),
 		/// as the bundled assets hold them.
 		/// </summary>
-		internal static void GiveMasters()
+		static void GiveMasters()
 		{
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
@@ -198,7 +210,7 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
-		internal static void GiveBundles(string data)
+		static void GiveBundles(string data)
 		{
 			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
 			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using Game.Tests.Battle;
 using UnityEngine;
 using Xunit;
 
@@ -7,37 +10,48 @@ namespace Game.Tests.OutGame
 	public class QuestPageTests
 	{
 		/// <summary>
-		/// SQ_QuestPage opened through SQManager for a player past the tutorials: it reads the quest, chara, helper, party and
-		/// item lists, opens its lists (whose Animators start slid out) and shows the main chapter, and waits for a click.
+		/// A co-op quest from the quest page's co-op category, by taps only: the category, the chara to take (Kiyo), the co-op
+		/// event's quest and the sortie, started alone. The page finds no room, makes one through the Photon stand-in, posts
+		/// CoopQuestStart for it and CoopQuestReady for the quest started, and the co-op battle loads (its tip loading with
+		/// the other players' two slots) to its battle loop.
 		/// </summary>
 		[Fact]
-		public void TheQuestPageListsTheMainChapterAndWaitsForAClick()
+		public void ACoopQuestFromItsCategoryReachesItsBattleThroughPhoton()
 		{
 			string data = ScreenRun.Start();
-			ScreenRun.Player(data);
-			// The masters the main chapter c1 and its quest q1 read.
-			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"c1\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("battle_quest_mast_VOs", """[{"chapter_id":"c1","quest_id":"q1","quest_name":"Field","battle_type":"normal"}]""",
-				battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """[{"chapter_id":"c1","quest_id":"q1","dificality":1}]""",
-				battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """[{"chapter_id":"c1","quest_id":"q1","dificality":1,"rarity":1}]""",
-				battle_quest_rarity_mast_Proxy.mfLoadAsync, battle_quest_rarity_mast_Proxy.mfIsLoadFinish);
+			try
+			{
+				BattleResultTests.Give(data);
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				SQ_QuestPageCtrl page = null;
+				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
+				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
+				Transform coop = UnityEngine.Object.FindObjectOfType<QuestCategoryButtonListCtrl>().transform.Cast<Transform>()
+					.Where(t => t.name == "m_CategoryButtons").ElementAt((int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP);
+				Assert.True(ScreenRun.Tap(coop, coop.name));
+				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
+				Assert.True(ScreenRun.TapListRow("c00001"));
+				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
+				BattleResultTests.Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				// Alone in the room: the dialog asks whether to start anyway (its second button, yes).
+				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
+				Transform yes = SA.m_CommonDialogCtrl.GetComponentsInChildren<Transform>().Where(t => t.name == "button").ElementAt(1);
+				Assert.True(ScreenRun.Tap(yes, yes.name));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, BattleResultTests.s_Answers);
+				string error = ScreenRun.Errors();
 
-			ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-			SQ_QuestPageCtrl page = null;
-			ScreenRun.RunUntil(() => (page = Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP,
-				(QuestProxy.m_List, """{"main":[{"part_no":1,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","difficulty":1,"rarity":1}]}]}]}"""),
-				(CharaProxy.m_List, ScreenRun.Charas),
-				(QuestProxy.m_Helper, """{"helper":[]}"""),
-				(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""),
-				(ItemBoxProxy.m_List, """{"item":[]}"""));
-			string error = ScreenRun.Errors();
-
-			Assert.True(page != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP, "no input loop (" + page?.m_Mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			ScreenRun.Finish(data);
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP && SQ_BattleCtrl.Instance.IsCoop,
+					"battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
+				Assert.Equal(7L, Convert.ToInt64(CoopQuestProxy.m_CoopQuestStart.m_APIProxy.m_param["room_no"]));
+				Assert.Equal(9L, Convert.ToInt64(CoopQuestProxy.m_CoopQuestReady.m_APIProxy.m_param["coop_quest_no"]));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }
