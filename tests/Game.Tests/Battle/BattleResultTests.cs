@@ -45,8 +45,9 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
 
-				// The battle runs to its FINISH, which asks for the result scene; its teardown that frame (its players gone while
-				// its UI still updates) is left out of the errors.
+				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71),
+				// whose teardown leaves its UI and players, still updating that frame, without the battle: those null references
+				// are left out of the errors.
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
 				string error = ScreenRun.Errors();
 				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
