@@ -296,6 +296,10 @@ public static class SVO
 		m_JumpInfoToScene = null;
 		m_IsVisitMyPageOnce = false;
 		m_IsSceneAdditive = false;
+		request_slots = new List<RequestSlotVO>();
+		request_types = new List<RequestTypeVO>();
+		request_proposal = null;
+		request_result = null;
 
 		// ホーム演出のスキップ設定 (未設定は 1 = 再生).
 		m_IsPlaySetting_HomeCompletedReq = PlayerPrefs.GetInt(OutGameConst.settingPerformancePrefsKeys[0], 1);

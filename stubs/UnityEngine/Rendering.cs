@@ -104,7 +104,9 @@ namespace UnityEngine
         public float nearClipPlane { get; } = 0.3f;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture { get; set; }
+        // a prefab file names its camera's texture under "assets" by this field, as Unity serializes it
+        RenderTexture m_TargetTexture;
+        public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
         // draws nothing: the target texture keeps what it holds
         public void Render() { }
         public int pixelWidth => Screen.width;
