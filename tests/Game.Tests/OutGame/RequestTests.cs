@@ -33,17 +33,17 @@ namespace Game.Tests.OutGame
 					 {"request_type_id":"rt02","request_id":"r3","request_name":"Fish","duration_minute":90}]
 					""", request_mast_Proxy.mfLoadAsync, request_mast_Proxy.mfIsLoadFinish);
 				// Each type's pictures, the charas' full mini charas in the poses a slot and the start rendition play, their
-				// bust-ups and icons, and the rewards' icons.
+				// bust-ups, and the rewards' icons.
 				foreach (string image in new[] { "slot_type_image", "quest_type_image" })
 					ServerAnswer.Bundle(data, "request/" + image, ("Assets/ExternalResources/request/" + image + "/rt01.png", string.Empty),
 						("Assets/ExternalResources/request/" + image + "/rt02.png", string.Empty));
-				foreach (string chara in new[] { "c00001", "c00002" })
+				foreach (string chara in new[] { "c00001", "c00011" })
 				{
 					string assets = "Assets/ExternalResources/character/" + chara + "/";
 					ServerAnswer.Bundle(data, "character/" + chara,
 						(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
 						(assets + "MiniChar/" + chara + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{\"stand\":{},\"move\":{},\"ui_clear\":{},\"skill_magic\":{}}}"),
-						(assets + "Bustup/" + chara + ".png", string.Empty), (assets + "icon/" + chara + ".png", string.Empty));
+						(assets + "Bustup/" + chara + ".png", string.Empty));
 				}
 				foreach (string coin in new[] { "gold_coin", "silver_coin" })
 					ServerAnswer.Bundle(data, "item_icon/" + coin, ("Assets/ExternalResources/item_icon/" + coin + "/" + coin + ".png", string.Empty));
@@ -53,10 +53,10 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => (request = Object.FindObjectOfType<SQ_RequestCtrl>()) != null && request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP,
 					(CharaProxy.m_List, """
 						{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50,"is_salvage":true},
-							{"chara_id":"c00002","chara_group_id":"g002","costume_id":"c00002","level":10,"max_level":50,"is_salvage":true}]}
+							{"chara_id":"c00011","chara_group_id":"g002","costume_id":"c00011","level":10,"max_level":50,"is_salvage":true}]}
 						"""),
 					(RequestProxy.m_List, """
-						{"slots":[{"slot_no":1,"status":"completed","request_no":7,"request_type_id":"rt02","request_id":"r3","chara":{"chara_id":"c00002","chara_group_id":"g002"},"to_time":1700000000},
+						{"slots":[{"slot_no":1,"status":"completed","request_no":7,"request_type_id":"rt02","request_id":"r3","chara":{"chara_id":"c00011","chara_group_id":"g002"},"to_time":1700000000},
 						{"slot_no":2,"status":"requesting","request_no":8,"request_type_id":"rt01","request_id":"r1","chara":{"chara_id":"c00001","chara_group_id":"g001"},
 						 "to_time":4102444800000,"return_fee":{"G":5,"S":300}},
 						{"slot_no":3,"status":"empty"},{"slot_no":4,"status":"unreleased","release_rank":20}],
@@ -69,14 +69,14 @@ namespace Game.Tests.OutGame
 				RequestSlotCtrl[] slots = request.GetComponentsInChildren<RequestSlotCtrl>();
 				StandInInput.Tap(slots[0].transform.Find("m_UnlockedSlotButton").gameObject);
 				Assert.Equal(7L, Posted(RequestProxy.m_Pickup, """
-					{"chara":{"chara_id":"c00002","chara_group_id":"g002","trust_level_before":1,"trust_level_after":1,"trust_exp_before":10,"trust_exp_after":40,"trust_exp_table":[0,100]},
+					{"chara":{"chara_id":"c00011","chara_group_id":"g002","trust_level_before":1,"trust_level_after":1,"trust_exp_before":10,"trust_exp_after":40,"trust_exp_table":[0,100]},
 					"success_degree":"success","reward_order":["pickup_reward"],"silver_coin_after":300,
 					"pickup_reward":[{"reward_type":"gold_coin","present":false,"box_rarity":1,"cnt":10},{"reward_type":"silver_coin","present":false,"box_rarity":3,"cnt":300}],
 					"chara_got":[],"accessory_got":[],"item_got":[],"chara_story_open":[]}
 					""")["request_no"]);
 				ToTheResultButtons(request);
 				Assert.Equal(300, SVO.user_data.silver_coin);
-				Assert.False(SVO.chara_list.GetCharaVOByCharaId("c00002").is_salvage);
+				Assert.False(SVO.chara_list.GetCharaVOByCharaId("c00011").is_salvage);
 				Tap(request, request.GetComponentInChildren<RequestResultButtonCtrl>().m_CloseButton.gameObject, (RequestProxy.m_List, """
 					{"slots":[{"slot_no":1,"status":"empty"}],"ready_list":[{"request_type_id":"rt01","request_id":"r1","flag":"cleared"},
 					{"request_type_id":"rt01","request_id":"r2","flag":"new"},{"request_type_id":"rt02","request_id":"r3","flag":"cleared"}]}
