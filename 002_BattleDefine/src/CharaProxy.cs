@@ -322,6 +322,7 @@ public class CharaProxy
 		a_chara.chara_rank_exp = DictionaryUtil.GetLong(a_dictionary, "chara_rank_exp");
 		a_chara.chara_rank_exp_table = DictionaryUtil.GetListLong(a_dictionary, "chara_rank_exp_table") ?? new List<long>();
 		a_chara.is_busy = DictionaryUtil.GetBool(a_dictionary, "is_busy");
+		a_chara.is_salvage = DictionaryUtil.GetBool(a_dictionary, "is_salvage");
 		a_chara.get_time = DictionaryUtil.GetLong(a_dictionary, "get_time");
 		a_chara.level = DictionaryUtil.GetInt(a_dictionary, "level");
 		a_chara.max_level = DictionaryUtil.GetInt(a_dictionary, "max_level");

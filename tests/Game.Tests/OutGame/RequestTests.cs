@@ -9,9 +9,10 @@ namespace Game.Tests.OutGame
 	public class RequestTests
 	{
 		/// <summary>
-		/// SQ_Request opened from my page with a finished request, a running one and an empty slot: the finished one is received
-		/// (its result tapped through to its buttons), the running one shortened (gold refused by the server for want of
-		/// coins, which the screen answers with its shop question, then silver), and a chara sent on a request of a type.
+		/// SQ_Request opened from my page with a finished request, two running ones and an empty slot: the finished one is
+		/// received (its result tapped through to its buttons), a running one shortened (gold refused by the server for want of
+		/// coins, which the screen answers with its shop question, then silver), and a chara sent on a request of a type (a
+		/// chara still out on a request is not taken).
 		/// </summary>
 		[Fact]
 		public void AFinishedRequestIsReceivedARunningOneShortenedAndACharaSent()
@@ -26,6 +27,9 @@ namespace Game.Tests.OutGame
 					 {"chara_id":"c00001","voice_id":"requestNaviNormalVoiceKeys_1","message":"Hi"},{"chara_id":"c00001","voice_id":"requestNaviNormalVoiceKeys_2","message":"Hello"},
 					 {"chara_id":"c00001","voice_id":"requestNaviNormalVoiceKeys_3","message":"Hey"}]
 					""");
+				// The app's own text for the local notice of a request's end, read as SQ_Intro reads the app's masters.
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"LOCAL_PUSH_REQUEST_MESSAGE","text_ja":"{0} is back"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
 				ServerAnswer.Master("request_type_mast_VOs", """[{"request_type_id":"rt01","request_type_name":"Forest"},{"request_type_id":"rt02","request_type_name":"Sea"}]""",
 					request_type_mast_Proxy.mfLoadAsync, request_type_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("request_mast_VOs", """
@@ -37,7 +41,7 @@ namespace Game.Tests.OutGame
 				foreach (string image in new[] { "slot_type_image", "quest_type_image" })
 					ServerAnswer.Bundle(data, "request/" + image, ("Assets/ExternalResources/request/" + image + "/rt01.png", string.Empty),
 						("Assets/ExternalResources/request/" + image + "/rt02.png", string.Empty));
-				foreach (string chara in new[] { "c00001", "c00011" })
+				foreach (string chara in new[] { "c00001", "c00011", "c00021" })
 				{
 					string assets = "Assets/ExternalResources/character/" + chara + "/";
 					ServerAnswer.Bundle(data, "character/" + chara,
@@ -51,15 +55,13 @@ namespace Game.Tests.OutGame
 				ScreenRun.Open(SQManager.SQ.REQUEST);
 				SQ_RequestCtrl request = null;
 				ScreenRun.RunUntil(() => (request = Object.FindObjectOfType<SQ_RequestCtrl>()) != null && request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP,
-					(CharaProxy.m_List, """
-						{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"max_level":50,"is_salvage":true},
-							{"chara_id":"c00011","chara_group_id":"g002","costume_id":"c00011","level":10,"max_level":50,"is_salvage":true}]}
-						"""),
+					(CharaProxy.m_List, ScreenRun.Charas.Replace("\"max_level\"", "\"is_salvage\":true,\"max_level\"")),
 					(RequestProxy.m_List, """
 						{"slots":[{"slot_no":1,"status":"completed","request_no":7,"request_type_id":"rt02","request_id":"r3","chara":{"chara_id":"c00011","chara_group_id":"g002"},"to_time":1700000000},
 						{"slot_no":2,"status":"requesting","request_no":8,"request_type_id":"rt01","request_id":"r1","chara":{"chara_id":"c00001","chara_group_id":"g001"},
 						 "to_time":4102444800000,"return_fee":{"G":5,"S":300}},
-						{"slot_no":3,"status":"empty"},{"slot_no":4,"status":"unreleased","release_rank":20}],
+						{"slot_no":3,"status":"requesting","request_no":6,"request_type_id":"rt02","request_id":"r3","chara":{"chara_id":"c00021","chara_group_id":"g003"},"to_time":4102444800000},
+						{"slot_no":4,"status":"empty"},{"slot_no":5,"status":"unreleased","release_rank":20}],
 						"ready_list":[{"request_type_id":"rt01","request_id":"r1","flag":"cleared"},{"request_type_id":"rt01","request_id":"r2","flag":"new"},{"request_type_id":"rt02","request_id":"r3"}]}
 						"""));
 				if (request?.m_Mode != SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP)
@@ -110,16 +112,31 @@ namespace Game.Tests.OutGame
 					{"request_type_id":"rt01","request_id":"r2","flag":"new"},{"request_type_id":"rt02","request_id":"r3","flag":"cleared"}]}
 					"""));
 
-				// Send: an empty slot, the Forest type, its second request (Wood), a chara.
+				// Send: an empty slot, the Forest type, its second request (Wood), then a chara: Rei, still out on a request, is
+				// not taken; Jin is, and departs.
 				slots = request.GetComponentsInChildren<RequestSlotCtrl>();
-				Tap(request, slots[0].transform.Find("m_UnlockedSlotButton").gameObject);
+				Tap(request, slots[1].transform.Find("m_UnlockedSlotButton").gameObject);
 				RequestTypeCtrl[] types = request.GetComponentsInChildren<RequestTypeCtrl>();
 				Assert.Equal(new[] { "rt01", "rt02" }, System.Array.ConvertAll(types, type => type.m_TypeId));
 				Tap(request, types[0].transform.Find("m_TypeButton").gameObject);
 				RequestQuestCtrl[] quests = request.GetComponentsInChildren<RequestQuestCtrl>();
 				Assert.Equal(2, quests.Length);
 				Tap(request, quests[1].transform.Find("m_QuestButton").gameObject);
-
+				Assert.Equal(new[] { "c00011", "c00021", "c00001" }, ScreenRun.ListRows());
+				Assert.True(ScreenRun.TapListRow("c00021"));
+				Assert.Equal(SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP, request.m_Mode);
+				Assert.True(ScreenRun.TapListRow("c00011"));
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
+				StandInInput.Tap(request.GetComponentInChildren<RequestQuestInfoCtrl>().m_SortieButton.gameObject);
+				Assert.Equal(new Dictionary<string, object> { ["slot_no"] = 1, ["request_type_id"] = "rt01", ["request_id"] = "r2", ["chara_group_id"] = "g002" },
+					Posted(RequestProxy.m_Start, """
+					{"slot":{"slot_no":1,"status":"requesting","request_no":9,"request_type_id":"rt01","request_id":"r2","chara":{"chara_id":"c00011","chara_group_id":"g002"},
+					 "to_time":4102444800000,"return_fee":{"G":5,"S":300}}}
+					"""));
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(SVO.chara_list.GetCharaVOByCharaId("c00011").is_salvage);
+				Assert.Equal(new[] { (1, "requesting"), (3, "requesting"), (2, "empty"), (4, "empty"), (5, "unreleased") },
+					SVO.request_slots.ConvertAll(slot => (slot.slot_no, slot.status)));
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}
