@@ -3,8 +3,8 @@
 /// </summary>
 public enum eDailyMissionContentClearState
 {
-	UN_ATTAIN = 0,	// 未設定
-	NOATTAIN,		// 未達成
+	UN_ATTAIN = 0,	// 未達成
+	NOATTAIN = UN_ATTAIN,
 	ATTAINED,		// 達成 (未受け取り)
 	RECEIVED,		// 受け取り済み
 }

@@ -3,8 +3,8 @@
 /// </summary>
 public enum eDailyMission_TabCategory
 {
-	NONE = 0,
-	DAILY_MISSION,
+	DAILY_MISSION = 0,
 	ACHIEVEMENT,
 	EVENT_MISSION,
+	NONE,
 }

@@ -123,6 +123,9 @@ namespace BattleDefineStart
             { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
             { "RequestSlotListCtrl.m_RequestSlotObject", new[] { "RequestSlotCtrl" } },
+            { "AwardUICtrl.m_AwardScrollPrefab", new[] { "AwardScrollCtrl" } },
+            { "AwardUICtrl.m_AwardScrollPrefab.m_TwoAxisInfiniteScroll.m_ItemBase", new[] { "AwardScrollContent" } },
+            { "AwardUICtrl.m_AwardScrollPrefab.m_AwardPrefab", new[] { "UnityEngine.RectTransform", "AwardContentCtrl" } },
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
@@ -157,6 +160,7 @@ namespace BattleDefineStart
             { "RequestSlotListCtrl", "FrameOut.controller" },
             { "RequestTypeListCtrl", "FrameOut.controller" },
             { "RequestQuestListCtrl", "FrameOut.controller" },
+            { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -178,6 +182,7 @@ namespace BattleDefineStart
         {
             "BattleMap.m_BattleEnemyPrefab",
             "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", "RequestSlotListCtrl.m_RequestSlotObject",
+            "AwardUICtrl.m_AwardScrollPrefab",
             "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
@@ -262,6 +267,7 @@ namespace BattleDefineStart
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
+            { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
             { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
             { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },

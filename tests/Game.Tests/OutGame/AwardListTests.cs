@@ -1,4 +1,7 @@
-using System.Collections.Generic;
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -6,24 +9,49 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class AwardListTests
 	{
+		/// <summary>
+		/// The award list opened from the player's own page lists their awards; an award's icon opens its info, whose attach
+		/// button posts it and makes it the player's.
+		/// </summary>
 		[Fact]
-		public void TheAwardListIsReadAndAnAttachedAwardBecomesThePlayers()
+		public void AnAwardOpenedFromTheListIsAttached()
 		{
-			ServerAnswer.Setup();
-			List<AwardVO> awards = null;
-			AwardProxy.AwardList(list => awards = list);
-			ServerAnswer.Send(AwardProxy.m_List, """
-				{"award":[{"award_id":"aw01","rarity":2,"category":1,"get_time":1700000000,"is_set":false},
-				{"award_id":"aw02","rarity":0,"category":3,"get_time":1700000100,"is_set":true}]}
-				""");
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ServerAnswer.Master("award_mast_VOs", """
+					[{"award_id":"aw01","award_name":"Slayer","rarity":2,"award_category":0,"description":""},
+					 {"award_id":"aw02","award_name":"Traveller","rarity":0,"award_category":0,"description":""}]
+					""", award_mast_proxy.mfLoadAsync, award_mast_proxy.mfIsLoadFinish);
+				ScreenRun.Open(SQManager.SQ.USER_INFO);
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_AwardList" || Launcher.Tap("m_AwardListButtonCtrl") && false);
+				SQ_AwardList list = null;
+				ScreenRun.RunUntil(() => (list = Object.FindObjectOfType<SQ_AwardList>())?.m_Mode == SQ_AwardList.MODE.INPUT_WAIT_LOOP, (AwardProxy.m_List, """
+					{"award":[{"award_id":"aw01","rarity":2,"category":0,"get_time":1700000000,"is_set":false},
+					{"award_id":"aw02","rarity":0,"category":0,"get_time":1700000100,"is_set":true}]}
+					"""));
+				string error = ScreenRun.Errors();
+				Assert.True(list?.m_Mode == SQ_AwardList.MODE.INPUT_WAIT_LOOP, "mode " + list?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				AwardContentCtrl[] awards = Object.FindObjectsOfType(typeof(AwardContentCtrl)).Cast<AwardContentCtrl>().Where(a => a.m_AwardVo != null).ToArray();
+				Assert.Equal(new[] { "aw01", "aw02" }, awards.Select(a => a.m_AwardVo.award_id).OrderBy(id => id));
 
-			Assert.Equal(new[] { "aw01", "aw02" }, awards.ConvertAll(a => a.award_id));
-			Assert.Equal((int)AwardVO.CATEGORY.ENEMY, awards[0].category);
-			Assert.True(awards[1].is_set);
-
-			AwardProxy.AwardAttach("aw01");
-			ServerAnswer.Send(AwardProxy.m_Attach, "{}");
-			Assert.Equal("aw01", SVO.user_data.award_id);
+				ScreenRun.KeepLog();
+				Assert.True(StandInInput.Tap(awards.First(a => a.m_AwardVo.award_id == "aw01").transform.Find("m_ButtonCtrl").gameObject));
+				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP);
+				Assert.True(ScreenRun.Tap("m_AttachOrRemoveButtonCtrl"));
+				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP && AwardProxy.m_Attach.m_callback_task_finish, (AwardProxy.m_Attach, "{}"));
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal("aw01", AwardProxy.m_Attach.m_APIProxy.m_param["award_id"]);
+				Assert.Equal("aw01", SVO.user_data.award_id);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }

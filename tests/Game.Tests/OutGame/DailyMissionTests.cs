@@ -1,3 +1,7 @@
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -5,28 +9,60 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class DailyMissionTests
 	{
+		/// <summary>
+		/// The daily missions opened from the menu list the day's missions; a cleared one's button posts its receive and the
+		/// row shows it received; a mission not yet cleared leads to the screen where it is played (main: the quest page).
+		/// </summary>
 		[Fact]
-		public void TheListOffersOnlyClearedUnreceivedMissionsAndAReceiveKeepsItsRewards()
+		public void AClearedMissionIsReceivedAndOneNotYetClearedLeadsToItsScreen()
 		{
-			ServerAnswer.Setup();
-			DailyMissionProxy.DailyMissionListCall();
-			ServerAnswer.Send(DailyMissionProxy.DailyMissionListProxy, """
-				{"to_time":1700000000,"daily_mission":[
-				{"daily_mission_id":"dm1","daily_mission_type":"main","target_times":3,"clear_times":3,"receive_time":0},
-				{"daily_mission_id":"dm2","daily_mission_type":"coop","target_times":2,"clear_times":1,"receive_time":0},
-				{"daily_mission_id":"dm3","daily_mission_type":"gft","target_times":1,"clear_times":1,"receive_time":1699990000}]}
-				""");
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ServerAnswer.Master("daily_mission_mast_VOs", """
+					[{"daily_mission_id":"dm1","daily_mission_type":"gft","mission_name":"Gift","complete_cinditon":"Give a gift","times":1,"clear_item_info":"I:i01:1"},
+					 {"daily_mission_id":"dm2","daily_mission_type":"main","mission_name":"Quest","complete_cinditon":"Clear 3 quests","times":3,"clear_item_info":"I:i01:1"}]
+					""", daily_mission_mast_proxy.mfLoadAsync, daily_mission_mast_proxy.mfIsLoadFinish);
+				ScreenRun.Open(SQManager.SQ.DAILY_MISSION);
+				// Past its input loop's click lock, the cleared mission's button posts its receive.
+				cDailyMissionContentCtrl[] rows = null;
+				ScreenRun.RunUntil(() => (rows = Rows()).Length == 2 && StandInInput.Tap(rows[0].transform.Find("m_ButtonCtrl").gameObject) && DailyMissionProxy.DailyMissionReceiveProxy.m_call,
+					(DailyMissionProxy.DailyMissionListProxy, """
+						{"to_time":4102444800,"daily_mission":[
+						{"daily_mission_id":"dm1","daily_mission_type":"gft","target_times":1,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"gold_coin","cnt":50}]},
+						{"daily_mission_id":"dm2","daily_mission_type":"main","target_times":3,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"silver_coin","cnt":5}]}]}
+						"""),
+					(AchievementProxy.AchievementListProxy, """{"achievement":[]}"""),
+					(AchievementProxy.EventAchievementListProxy, """{"event_achievement":[]}"""));
+				string error = ScreenRun.Errors();
+				Assert.True(DailyMissionProxy.DailyMissionReceiveProxy.m_call, "no receive posted; rows " + rows?.Length + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new[] { "dm1", "dm2" }, rows.Select(r => r.ThisMissionVO.daily_mission_id));
+				Assert.Equal("dm1", DailyMissionProxy.DailyMissionReceiveProxy.m_APIProxy.m_param["daily_mission_id"]);
 
-			Assert.Equal(new[] { "dm1" }, SVO.dailyMission_list.GetCleardMissionIdList());
-			Assert.Equal(eDailyMissionContentClearState.RECEIVED, SVO.dailyMission_list.mission_list[2].clear_state);
-
-			DailyMissionProxy.DailyMissionReceiveRewardCall("dm1");
-			ServerAnswer.Send(DailyMissionProxy.DailyMissionReceiveProxy, """
-				{"reward_order":["gold_coin"],"reward":[{"reward_type":"gold_coin","cnt":50}]}
-				""");
-
-			Assert.Equal(new[] { "gold_coin" }, SVO.dailyMission_reward.reward_order);
-			Assert.Single(SVO.dailyMission_reward.reward_List);
+				// The reward dialog's close button shows the row received; then the mission not yet cleared leads to the quest page.
+				ScreenRun.KeepLog();
+				ServerAnswer.Send(DailyMissionProxy.DailyMissionReceiveProxy, """{"reward_order":["gold_coin"],"reward":[{"reward_type":"gold_coin","cnt":50}]}""");
+				ScreenRun.RunUntil(() => StandInInput.Tap(Object.FindObjectOfType<cDailyMissionRewardDialogCtrl>().transform.Find("m_CancellButton").gameObject) && rows[0].ThisMissionVO.clear_state == eDailyMissionContentClearState.RECEIVED);
+				Assert.Equal(eDailyMissionContentClearState.RECEIVED, rows[0].ThisMissionVO.clear_state);
+				ScreenRun.RunUntil(() =>
+				{
+					if (rows[1] != null)
+						StandInInput.Tap(rows[1].transform.Find("m_ButtonCtrl").gameObject);
+					return Launcher.ActiveScene == "SQ_QuestPage";
+				});
+				error = ScreenRun.Errors();
+				Assert.Equal("SQ_QuestPage", Launcher.ActiveScene);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
+
+		static cDailyMissionContentCtrl[] Rows() =>
+			Object.FindObjectsOfType(typeof(cDailyMissionContentCtrl)).Cast<cDailyMissionContentCtrl>().Where(r => !string.IsNullOrEmpty(r.ThisMissionVO?.daily_mission_id)).OrderBy(r => r.ThisMissionVO.daily_mission_id).ToArray();
 	}
 }
