@@ -236,7 +236,7 @@ public static class SVO
 	public static FollowlistVO m_Followerlist;
 	public static FollowlistVO m_Blocklist;
 	public static FollowlistVO m_FollowUserSearch;
-	public static FollowVO m_FollowReleaseResultCount;
+	public static FollowVO m_FollowReleaseResultCount = new FollowVO();
 	public static int m_FollowBy;
 	public static long m_TargetUserId;
 	public static string m_JumpFollowUserId = string.Empty;

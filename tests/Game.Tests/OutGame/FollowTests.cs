@@ -1,0 +1,77 @@
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class FollowTests
+	{
+		/// <summary>
+		/// The follow list opened from the menu lists the players followed; a search for an unknown user id says nothing was
+		/// found, a search for a known one lists them, and their profile's follow button posts the follow.
+		/// </summary>
+		[Fact]
+		public void ASearchedUserIsFollowedAndAnUnknownIdFindsNoOne()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"SAKASHO_GET_PLAYER_DATA_MAX_COUNT","param":"10"}""");
+				ScreenRun.Open(SQManager.SQ.FOLLOW);
+				SQ_FollowCtrl follow = null;
+				ScreenRun.RunUntil(() => (follow = Object.FindObjectOfType<SQ_FollowCtrl>())?.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP, (FollowProxy.m_FollowList, """
+					{"max_follow_cnt":30,"curr_follow_cnt":2,"follow_list":[
+					{"user_id":21,"user_name":"Ann","rank":12,"last_login_dt":1700000000,"follow_dt":1690000000},
+					{"user_id":22,"user_name":"Ben","rank":30,"last_login_dt":1700000100,"follow_dt":1690000100}]}
+					"""));
+				string error = ScreenRun.Errors();
+				Assert.True(follow?.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP, "mode " + follow?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new long[] { 21, 22 }, SVO.m_Followlist.follow_list.Select(f => f.user_id).OrderBy(id => id));
+
+				// The search window, on its user id tab.
+				ScreenRun.KeepLog();
+				FollowUICtrl ui = follow.followUICtrl;
+				Assert.True(StandInInput.Tap(ui.searchButton.gameObject));
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
+				Search(follow, "99999", "[]");
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen());
+				Assert.Equal("99999", FollowProxy.m_Search.m_APIProxy.m_param["user_uqid"]);
+				// Its close button goes back to the search window, where a known id is found; the row opens their profile, loaded
+				// beside the list, whose follow button posts the follow.
+				ScreenRun.RunUntil(() => !SA.m_CommonDialogCtrl.IsOpen() || Launcher.Tap("button") && false);
+				Assert.Equal(SQ_FollowCtrl.ViewState.SearchWindow, follow.viewState);
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
+				Search(follow, "12345", """[{"user_id":31,"user_name":"Cid","rank":40,"last_login_dt":1700000200,"relation":0}]""");
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && ui.ContentUpdateComplete);
+				Assert.Equal(SQ_FollowCtrl.ViewState.SearchResult, follow.viewState);
+				ScreenRun.RunUntil(() => SQ_UserInfoPageCtrl.Instance != null || StandInInput.Tap(ui.contentList[0].transform.Find("m_Button").gameObject) && false,
+					(MemberProxy.m_GetFriendData, """{"user_id":31,"user_name":"Cid","rank":40,"favorite_chara":[{"chara_id":"c00002"}]}"""));
+				ScreenRun.RunUntil(() => FollowProxy.m_Follow.m_call || Launcher.Tap("m_FollowButton") && false);
+				Assert.Equal(31L, FollowProxy.m_Follow.m_APIProxy.m_param["user_id"]);
+				ServerAnswer.Send(FollowProxy.m_Follow, """{"curr_follow_cnt_before":2,"curr_follow_cnt_after":3}""");
+				Engine.RunFrames(3);
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(3, SVO.user_data.curr_follow_cnt);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Types the id into the search window and taps its search button, answering the search.</summary>
+		static void Search(SQ_FollowCtrl follow, string id, string result)
+		{
+			follow.followUICtrl.searchWindowInput.text = id;
+			Assert.True(StandInInput.Tap(follow.followUICtrl.conditionwSearchButton.gameObject));
+			ScreenRun.RunUntil(() => FollowProxy.m_Search.m_call);
+			ServerAnswer.Send(FollowProxy.m_Search, "{\"result\":" + result + "}");
+		}
+	}
+}
