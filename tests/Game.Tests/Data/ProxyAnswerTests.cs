@@ -133,28 +133,4 @@ namespace Game.Tests.Data
 			Assert.Equal(1, bonus.loginBonusAddReward[0].cnt);
 		}
 	}
-
-	[Collection("Unity frame loop")]
-	public class CharaItemProxyAnswerTests
-	{
-		public CharaItemProxyAnswerTests()
-		{
-			ServerAnswer.Setup();
-		}
-
-		[Fact]
-		public void UsingARecoveryItemSetsTheQuestKeyAndTheItemCount()
-		{
-			ServerAnswer.Master("item_mast_VOs", """[{"item_id":"i01","name":"Key"}]""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
-			SVO.item_list.items.Clear();
-			ItemBoxProxy.m_QuestKeyRecovery.Reset();
-			ItemBoxProxy.QuestKeyRecovery("i01", 1, null, null);
-			Assert.NotNull(GameObject.Find("ItemboxQuestkeyCallPrefab"));
-			ServerAnswer.Send(ItemBoxProxy.m_QuestKeyRecovery, """
-				{"quest_key":{"curr":40,"max":50},"item_got":[{"item_id":"i01","cnt_after":2}]}
-				""");
-			Assert.Equal(40, SVO.user_data.quest_key.curr);
-			Assert.Equal(2, SVO.item_list.GetItemVoFromId("i01").cnt);
-		}
-	}
 }

@@ -1,3 +1,7 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -5,22 +9,48 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class NoticeTests
 	{
+		/// <summary>
+		/// The notices opened from the menu list the player's news; a notice tapped is marked read and its text fetched, and
+		/// its detail dialog opens.
+		/// </summary>
 		[Fact]
-		public void TheNewsListIsReadWithEachNoticesCategory()
+		public void ANoticeTappedIsReadAndItsDetailOpens()
 		{
-			ServerAnswer.Setup();
-			NewsboxProxy.NoticeListCall();
-			ServerAnswer.Send(NewsboxProxy.NoticeListProxy, """
-				{"total_count":2,"news":[
-				{"news_id":11,"news_info":"FG:g001","receive_time":1700000000,"read_time":0},
-				{"news_id":12,"news_info":"CO","receive_time":1700000100,"read_time":1700000200}]}
-				""");
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ScreenRun.Open(SQManager.SQ.NOTICE);
+				SQ_NoticeCtrl notice = null;
+				ScreenRun.RunUntil(() => (notice = Object.FindObjectOfType<SQ_NoticeCtrl>())?.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP, (NewsboxProxy.NoticeListProxy, """
+					{"total_count":2,"news":[
+					{"news_id":11,"news_info":"NC","title":"Maintenance","receive_time":1700000000,"read_time":0},
+					{"news_id":12,"news_info":"NC","title":"Campaign","receive_time":1700000100,"read_time":0}]}
+					"""));
+				string error = ScreenRun.Errors();
+				Assert.True(notice?.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP, "mode " + notice?.CurrentMode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				cNoticeContentCtrl[] rows = Object.FindObjectsOfType(typeof(cNoticeContentCtrl)).Cast<cNoticeContentCtrl>().Where(r => r.ThisNoticeVO != null).ToArray();
+				Assert.Equal(new long[] { 11, 12 }, rows.Select(r => r.ThisNoticeVO.notice_id).OrderBy(id => id));
 
-			Assert.Equal(2, SVO.m_NewsVO.notice_list.Count);
-			Assert.Equal(eNoticeCategory.GACHA, SVO.m_NewsVO.notice_list[0].NoticeCategory);
-			Assert.Equal("g001", SVO.m_NewsVO.notice_list[0].notice_info[1]);
-			Assert.Equal(eNoticeCategory.COOP, SVO.m_NewsVO.notice_list[1].NoticeCategory);
-			Assert.Equal(1700000200, SVO.m_NewsVO.notice_list[1].read_time);
+				ScreenRun.KeepLog();
+				cNoticeContentCtrl second = rows.First(r => r.ThisNoticeVO.notice_id == 12);
+				Engine.RunFrame();
+				Assert.True(StandInInput.Tap(second.transform.Find("m_ButtonCtrl").gameObject));
+				cNoticeDetailDialogCtrl detail = Object.FindObjectOfType<cNoticeDetailDialogCtrl>();
+				ScreenRun.RunUntil(() => notice.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP && detail.IsOpen(),
+					(NewsboxProxy.NoticeReadProxy, "{}"), (NewsboxProxy.NoticeDetailProxy, """{"message":"Back at noon.","read_time":1700000300}"""));
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new long[] { 12 }, (long[])NewsboxProxy.NoticeReadProxy.m_APIProxy.m_param["news_id"]);
+				Assert.Equal(12L, NewsboxProxy.NoticeDetailProxy.m_APIProxy.m_param["news_id"]);
+				Assert.Equal("Back at noon.", second.ThisNoticeVO.message);
+				Assert.True(detail.IsOpen());
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }

@@ -1,0 +1,56 @@
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class ItemBoxTests
+	{
+		/// <summary>
+		/// The item box opened from the menu lists the player's items; an item's icon opens its dialog, whose recover button
+		/// uses one: the post names it and one, and the item's count is the server's.
+		/// </summary>
+		[Fact]
+		public void AKeyItemIsUsedFromTheItemBox()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
+				ServerAnswer.Master("item_mast_VOs", """
+					[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
+					 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
+					""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
+				SQ_ItemBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, """
+					{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
+					"""));
+				string error = ScreenRun.Errors();
+				Assert.True(box?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				cItemBoxIconCtrl[] icons = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().Where(i => i.ItemVO != null).ToArray();
+Assert.Equal(new[] { "i01", "i02" }, icons.Select(i => i.ItemID).OrderBy(id => id));
+
+				ScreenRun.KeepLog();
+				Engine.RunFrame();
+				Assert.True(StandInInput.Tap(icons.First(i => i.ItemID == "i01").transform.Find("m_ButtonCtrl").gameObject));
+				ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call || Launcher.Tap("m_RightButton") && false);
+				Assert.Equal(("i01", 1), ((string)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["item_id"], (int)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["num"]));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP && ItemBoxProxy.m_QuestKeyRecovery.m_callback_task_finish,
+					(ItemBoxProxy.m_QuestKeyRecovery, """{"quest_key":{"curr":40,"max":50},"item_got":[{"item_id":"i01","cnt_after":2}]}"""));
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(2, SVO.item_list.GetItemVoFromId("i01").cnt);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+	}
+}
