@@ -18,17 +18,11 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
-				ServerAnswer.Master("item_mast_VOs", """
-					[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
-					 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
-					""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+				ItemBoxTests.KeyItems(data);
 				ScreenRun.KeepLog();
 				bool loaded = false;
 				SA.m_SQManager.LoadAsyncAdditive(SQManager.SQ.ACT_POINT_RECOVER, () => loaded = true);
-				ScreenRun.RunUntil(() => SQ_ActPointRecoverCtrl.Instance?.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_LIST_LOOP, (ItemBoxProxy.m_List, """
-					{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
-					"""));
+				ScreenRun.RunUntil(() => SQ_ActPointRecoverCtrl.Instance?.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_LIST_LOOP, (ItemBoxProxy.m_List, ItemBoxTests.Items));
 				string error = ScreenRun.Errors();
 				SQ_ActPointRecoverCtrl recover = SQ_ActPointRecoverCtrl.Instance;
 				Assert.True(loaded && recover?.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_LIST_LOOP, "mode " + recover?.m_Mode + "; errors:\n" + error);

@@ -10,6 +10,21 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class ItemBoxTests
 	{
+		/// <summary>The item list answer: two key items (quest keys), three of i01 and one of i02.</summary>
+		internal const string Items = """
+			{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
+			""";
+
+		/// <summary>The player, the key items' masters and the constant that names their type.</summary>
+		internal static void KeyItems(string data)
+		{
+			ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
+			ServerAnswer.Master("item_mast_VOs", """
+				[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
+				 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
+				""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+		}
+
 		/// <summary>
 		/// The item box opened from the menu lists the player's items; an item's icon opens its dialog, whose recover button
 		/// uses one: the post names it and one, and the item's count is the server's.
@@ -20,16 +35,10 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
-				ServerAnswer.Master("item_mast_VOs", """
-					[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
-					 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
-					""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+				KeyItems(data);
 				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
 				SQ_ItemBoxCtrl box = null;
-				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, """
-					{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
-					"""));
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, Items));
 				string error = ScreenRun.Errors();
 				Assert.True(box?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
