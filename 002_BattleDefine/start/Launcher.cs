@@ -25,6 +25,12 @@ namespace BattleDefineStart
         public const string AnimatorController = "Common.controller";
 
         /// <summary>
+        /// The folder of the data folder that stands in for the asset server: the game's asset base (AssetBundleConst's
+        /// https address) points at it through file://, so the zip list, the asset lists and the bundles are read from it.
+        /// </summary>
+        public const string AssetServer = "AssetServer";
+
+        /// <summary>
         /// The objects the first scene holds: the event system, the sound library's initializer and atom, then the resident managers
         /// that register themselves in SA in their Awake, kept across scenes.
         /// </summary>
@@ -135,6 +141,7 @@ namespace BattleDefineStart
             { "CharacterBurnishWipeCtrl", new[] { "UnityEngine.Animator" } },
             { "DustingItemCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterBurnishLayerCtrl.m_DustingPowderPrefab", new[] { "UnityEngine.Animator", "DustingPowderCtrl" } },
+            { "RewardPrefabCtrl.m_BoxObject", new[] { "SkeletonAnimation" } },
             { "SQ_BattleCtrl.m_BgCanvas", new[] { "UnityEngine.Canvas" } },
             { "BattlePlayer.m_BodyCollider", new[] { "UnityEngine.CapsuleCollider" } },
             { "GachaBannerHorizontalScroller.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
@@ -165,6 +172,16 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Assets ("Type.field", a path of fields) a scene object refers to, by their file in the data folder: the reward box's
+        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Assets = new Dictionary<string, string>
+        {
+            { "DropItemCtrl.m_BoxAnim.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+            { "RewardPrefabCtrl.m_BoxObject.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+        };
+
+        /// <summary>
         /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
         /// </summary>
         static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
@@ -190,6 +207,7 @@ namespace BattleDefineStart
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
+            "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
         };
 
         /// <summary>
@@ -257,7 +275,7 @@ namespace BattleDefineStart
             { "PartyCharaStatusCtrl", new[] { ("m_CharaStatusAccessoryCtrls", 2) } },
             { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
             { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
-            { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2) } },
+            { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2), ("m_RaritySprites", 4) } },
             { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2) } },
             { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6) } },
             { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3) } },
@@ -292,6 +310,7 @@ namespace BattleDefineStart
         public static void Setup(string dataPath, string firstScene = FirstScene)
         {
             Engine.DataPath = dataPath;
+            AssetBundleConst._URL_S3BASE_PATH = new Uri(Path.GetFullPath(Path.Combine(dataPath, AssetServer))).AbsoluteUri;
             Engine.AnimatorController = AnimatorController;
             SceneManager.activeSceneChanged += (from, to) =>
             {
@@ -372,6 +391,10 @@ namespace BattleDefineStart
                         Engine.SetAnimatorController(c, entry.Value);
                     else if (FieldPath(c, entry.Key) is string path)
                         Engine.SetAnimatorController((Component)Reach(c, path), entry.Value);
+            foreach (var entry in s_Assets)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, entry.Key) is string path)
+                        Engine.SetAsset(c, path, entry.Value);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)

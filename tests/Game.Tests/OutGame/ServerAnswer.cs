@@ -10,7 +10,10 @@ using UnityEngine.StandIn;
 /// </summary>
 static class ServerAnswer
 {
-	/// <summary>One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one.</summary>
+	/// <summary>
+	/// One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one; it goes when
+	/// the run's frame loop tests end (<see cref="DataCopy"/>).
+	/// </summary>
 	public static readonly string DataPath = CopyOfStartData();
 
 	/// <summary>A fresh copy of the shipped data folder, so no PlayerPrefs of an earlier run answer for the player.</summary>
@@ -57,11 +60,11 @@ static class ServerAnswer
 			Engine.RunFrame();
 	}
 
-	/// <summary>The tables a chara's client master reads that no run here gives rows of (its picture's position, touch and zoom
-	/// rects, its attack rates and bgm), empty.</summary>
-	public static void EmptyCharaMasters()
+	/// <summary>The tables a chara's client master reads that no run here gives rows of (its picture's position, but where
+	/// <paramref name="positions"/> gives them, touch and zoom rects, its attack rates and bgm), empty.</summary>
+	public static void EmptyCharaMasters(string positions = "[]")
 	{
-		Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
+		Master("chara_image_position_mast_VOs", positions, chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 		Master("chara_touch_rect_mast_VOs", "[]", chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
 		Master("chara_zoom_rect_mast_VOs", "[]", chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
 		Master("chara_attack_rate_mast_VOs", "[]", chara_attack_rate_mast_Proxy.mfLoadAsync, chara_attack_rate_mast_Proxy.mfIsLoadFinish);
@@ -99,5 +102,14 @@ static class ServerAnswer
 	public static void Send(APIProxy call, string data)
 	{
 		call.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+	}
+}
+
+/// <summary>Deletes the run's copy of the data folder (<see cref="ServerAnswer.DataPath"/>) once the frame loop tests have run.</summary>
+public sealed class DataCopy : IDisposable
+{
+	public void Dispose()
+	{
+		Directory.Delete(ServerAnswer.DataPath, true);
 	}
 }
