@@ -24,6 +24,8 @@ namespace Game.Tests.OutGame
 					[{"award_id":"aw01","award_name":"Slayer","rarity":2,"award_category":0,"description":""},
 					 {"award_id":"aw02","award_name":"Traveller","rarity":0,"award_category":0,"description":""}]
 					""", award_mast_proxy.mfLoadAsync, award_mast_proxy.mfIsLoadFinish);
+				// The common menu's user info button names the player's own page.
+				SVO.m_TargetUserId = SVO.user_data.user_id;
 				ScreenRun.Open(SQManager.SQ.USER_INFO);
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_AwardList" || Launcher.Tap("m_AwardListButtonCtrl") && false);

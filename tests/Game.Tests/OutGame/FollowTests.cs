@@ -50,7 +50,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && ui.ContentUpdateComplete);
 				Assert.Equal(SQ_FollowCtrl.ViewState.SearchResult, follow.viewState);
 				ScreenRun.RunUntil(() => SQ_UserInfoPageCtrl.Instance != null || StandInInput.Tap(ui.contentList[0].transform.Find("m_Button").gameObject) && false,
-					(MemberProxy.m_GetFriendData, """{"user_id":31,"user_name":"Cid","rank":40,"favorite_chara":[{"chara_id":"c00002"}]}"""));
+					(MemberProxy.m_GetFriendData, """{"user_id":31,"user_name":"Cid","rank":40,"favorite_chara":[{"chara_id":"c00011"}]}"""));
 				ScreenRun.RunUntil(() => FollowProxy.m_Follow.m_call || Launcher.Tap("m_FollowButton") && false);
 				Assert.Equal(31L, FollowProxy.m_Follow.m_APIProxy.m_param["user_id"]);
 				ServerAnswer.Send(FollowProxy.m_Follow, """{"curr_follow_cnt_before":2,"curr_follow_cnt_after":3}""");

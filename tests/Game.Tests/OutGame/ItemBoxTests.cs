@@ -15,14 +15,17 @@ namespace Game.Tests.OutGame
 			{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
 			""";
 
-		/// <summary>The player, the key items' masters and the constant that names their type.</summary>
+		/// <summary>
+		/// The key items' masters, then the player and the constant that names the items' type (the item table given first is the
+		/// one read, so the player's empty one is not).
+		/// </summary>
 		internal static void KeyItems(string data)
 		{
-			ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
 			ServerAnswer.Master("item_mast_VOs", """
 				[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
 				 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
 				""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+			ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
 		}
 
 		/// <summary>
