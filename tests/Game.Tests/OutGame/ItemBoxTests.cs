@@ -1,8 +1,6 @@
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -49,8 +47,7 @@ namespace Game.Tests.OutGame
 Assert.Equal(new[] { "i01", "i02" }, icons.Select(i => i.ItemID).OrderBy(id => id));
 
 				ScreenRun.KeepLog();
-				Engine.RunFrame();
-				Assert.True(StandInInput.Tap(icons.First(i => i.ItemID == "i01").transform.Find("m_ButtonCtrl").gameObject));
+				Assert.True(ScreenRun.Tap(icons.First(i => i.ItemID == "i01"), "m_ButtonCtrl"));
 				ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call || Launcher.Tap("m_RightButton") && false);
 				Assert.Equal(("i01", 1), ((string)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["item_id"], (int)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["num"]));
 				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP && ItemBoxProxy.m_QuestKeyRecovery.m_callback_task_finish,

@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -35,8 +33,7 @@ namespace Game.Tests.OutGame
 
 				ScreenRun.KeepLog();
 				cNoticeContentCtrl second = rows.First(r => r.ThisNoticeVO.notice_id == 12);
-				Engine.RunFrame();
-				Assert.True(StandInInput.Tap(second.transform.Find("m_ButtonCtrl").gameObject));
+				Assert.True(ScreenRun.Tap(second, "m_ButtonCtrl"));
 				cNoticeDetailDialogCtrl detail = Object.FindObjectOfType<cNoticeDetailDialogCtrl>();
 				ScreenRun.RunUntil(() => notice.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP && detail.IsOpen(),
 					(NewsboxProxy.NoticeReadProxy, "{}"), (NewsboxProxy.NoticeDetailProxy, """{"message":"Back at noon.","read_time":1700000300}"""));
