@@ -134,6 +134,13 @@ namespace BattleDefineStart
             { "RequestResultButtonCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", new[] { "UnityEngine.Animator", "RequestStartEndRenditionCtrl" } },
             { "RequestSlotListCtrl.m_RequestSlotObject", new[] { "RequestSlotCtrl" } },
+            { "RequestTypeListCtrl.m_RequestTypeObject", new[] { "RequestTypeCtrl" } },
+            { "RequestQuestListCtrl.m_RequestQuestObject", new[] { "RequestQuestCtrl" } },
+            { "SQ_RequestCtrl.m_RequestResultHeaderBG", new[] { "UnityEngine.CanvasGroup", "CanvasGroupTweenAlpha" } },
+            { "AwardUICtrl.m_AwardScrollPrefab", new[] { "AwardScrollCtrl" } },
+            { "AwardUICtrl.m_AwardScrollPrefab.m_TwoAxisInfiniteScroll.m_ItemBase", new[] { "AwardScrollContent" } },
+            { "AwardUICtrl.m_AwardScrollPrefab.m_AwardPrefab", new[] { "UnityEngine.RectTransform", "AwardContentCtrl" } },
+            { "FollowUICtrl.m_ContentPrefab", new[] { "FollowContentCtrl" } },
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },
@@ -170,6 +177,7 @@ namespace BattleDefineStart
             { "RequestTypeListCtrl", "FrameOut.controller" },
             { "RequestQuestListCtrl", "FrameOut.controller" },
             { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
+            { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -201,6 +209,8 @@ namespace BattleDefineStart
         {
             "BattleMap.m_BattleEnemyPrefab",
             "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", "RequestSlotListCtrl.m_RequestSlotObject",
+            "RequestTypeListCtrl.m_RequestTypeObject", "RequestQuestListCtrl.m_RequestQuestObject",
+            "AwardUICtrl.m_AwardScrollPrefab", "FollowUICtrl.m_ContentPrefab",
             "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
@@ -296,6 +306,10 @@ namespace BattleDefineStart
             { "QuestLineCtrl", new[] { ("m_Star", 3), ("m_QuestRewardPrefabCtrlList", 4), ("m_SpriteTypeIcons", 4), ("m_DefendingCharaIconParents", 3) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
+            { "RequestQuestCtrl", new[] { ("m_StatusImages", 3) } },
+            { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7) } },
+            { "FollowUICtrl", new[] { ("m_TabButtons", 6), ("m_TabButtonsOutlines", 6) } },
+            { "FollowSortDialogCtrl", new[] { ("m_SortCheckBoxButtons", 4), ("m_SortCheckBoxButtonTexts", 4), ("m_SwitchViewCheckBoxButtons", 1), ("m_SwitchViewCheckBoxButtonTexts", 1) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
             { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
             { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },
