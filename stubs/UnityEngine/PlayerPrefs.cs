@@ -16,13 +16,16 @@ namespace UnityEngine
         }
 
         static Store s_Store;
+        static string s_StorePath;
         static string FilePath => Path.Combine(Engine.DataPath, "PlayerPrefs.json");
 
         static Store S
         {
             get
             {
-                if (s_Store != null) return s_Store;
+                if (s_Store != null && s_StorePath == FilePath) return s_Store;
+                s_Store = null;
+                s_StorePath = FilePath;
                 try { s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : null; }
                 catch (JsonException e) { Debug.LogWarning("PlayerPrefs file unreadable: " + e.Message); }
                 return s_Store ??= new Store();

@@ -46,8 +46,8 @@ namespace Game.Tests.Battle
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
 
 				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71),
-				// whose teardown leaves its UI and players, still updating that frame, without the battle: those null references
-				// are left out of the errors.
+				// whose teardown leaves its UI and players, still updating that frame, without the battle: null references in an
+				// Update are the only errors let through until the result scene is in.
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
 				string error = ScreenRun.Errors();
 				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
@@ -57,7 +57,7 @@ namespace Game.Tests.Battle
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
 				ScreenRun.KeepLog();
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
-				ScreenRun.Errors();
+				Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
 
 				// The result registers the battle and shows it; the level-up dialog opens for the leader.
 				ScreenRun.KeepLog();

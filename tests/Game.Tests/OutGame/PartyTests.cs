@@ -39,8 +39,8 @@ namespace Game.Tests.OutGame
 
 				// The first sub slot lists all three (the leader among them); Rei joins.
 				Assert.Equal(new[] { "c00011", "c00021", "c00001" }, Change(party, 1, "c00021"));
-				Assert.Equal("g002", PartyProxy.m_SetParty.m_APIProxy.m_param["leader_chara_group_id"]);
-				Assert.Equal("g003", PartyProxy.m_SetParty.m_APIProxy.m_param["sub1_chara_group_id"]);
+				Assert.Equal(new Dictionary<string, object> { ["party_no"] = 1, ["leader_chara_group_id"] = "g002", ["sub1_chara_group_id"] = "g003", ["sub2_chara_group_id"] = "", ["strength"] = 9999 },
+					PartyProxy.m_SetParty.m_APIProxy.m_param);
 				Assert.Equal("c00021", Slot(1).m_CharaVO.chara_id);
 
 				// The leader picked for the empty second sub slot: the refusal dialog, and nothing is posted.

@@ -10,7 +10,7 @@ namespace Game.Tests.OutGame
 	public class QuestPageTests
 	{
 		/// <summary>
-		/// A co-op quest from the quest page's co-op category, by taps only: the category, the chara to take (Kiyo), the co-op
+		/// A co-op quest from the quest page's co-op category, by taps only: the category, the chara list's order switch, the chara to take (Kiyo), the co-op
 		/// event's quest and the sortie, started alone. The page finds no room, makes one through the Photon stand-in, posts
 		/// CoopQuestStart for it and CoopQuestReady for the quest started, and the co-op battle loads (its tip loading with
 		/// the other players' two slots) to its battle loop.
@@ -30,6 +30,10 @@ namespace Game.Tests.OutGame
 					.Where(t => t.name == "m_CategoryButtons").ElementAt((int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.COOP);
 				Assert.True(ScreenRun.Tap(coop, coop.name));
 				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
+				// The list's order switch reverses it, as on the other chara lists.
+				string[] rows = ScreenRun.ListRows();
+				Assert.True(ScreenRun.Tap("m_DescendingSwitchButton"));
+				Assert.Equal(rows.Reverse(), ScreenRun.ListRows());
 				Assert.True(ScreenRun.TapListRow("c00001"));
 				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
 				BattleResultTests.Tap<QuestLineCtrl>("0");
