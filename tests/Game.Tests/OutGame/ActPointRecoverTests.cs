@@ -10,7 +10,8 @@ namespace Game.Tests.OutGame
 	{
 		/// <summary>
 		/// The act point recovery, loaded beside the screen below as the quest page loads it, lists the player's key items; the
-		/// one tapped and confirmed is used (the post names it), the result's close unloads the recovery.
+		/// one tapped and confirmed is used (the post names it; refused by the server, the list is back), the result's close
+		/// unloads the recovery.
 		/// </summary>
 		[Fact]
 		public void AKeyItemChosenAndConfirmedIsUsed()
@@ -30,15 +31,21 @@ namespace Game.Tests.OutGame
 				ButtonCtrl[] items = Object.FindObjectOfType<ActPointRecoverDialogCtrl>().GetComponentsInChildren<ButtonCtrl>().Where(b => b.transform.parent.name == "m_ListParent").ToArray();
 				Assert.Equal(2, items.Length);
 
-				// The second item; the confirm dialog's right button (yes) uses it.
+				// The second item, confirmed (the confirm dialog's yes) but refused by the server (the act points full): the error
+				// dialog (of the app's own texts, read as SQ_Intro reads them) goes back to the list, the item kept. Then it is
+				// used, and the result's close unloads the recovery.
+				ExcelMasterUtil.mfLoadInternalAll();
 				ScreenRun.KeepLog();
-				Assert.True(StandInInput.Tap(items[1].gameObject));
-				ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call || DialogButtons().Length > 1 && StandInInput.Tap(DialogButtons().Last()) && false);
-				Assert.Equal("i02", ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["item_id"]);
-				ScreenRun.RunUntil(() => recover.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_USE_RESULT_LOOP,
-					(ItemBoxProxy.m_QuestKeyRecovery, """{"quest_key":{"curr":60,"max":50},"item_got":[{"item_id":"i02","cnt_after":0}]}"""));
+				Use(items[1], "errors.questkey.full");
+				ScreenRun.RunUntil(() => recover.m_Mode == SQ_ActPointRecoverCtrl.MODE.ERROR_DIALOG);
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => recover.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_LIST_LOOP);
+				Assert.Equal((SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_LIST_LOOP, 1), (recover.m_Mode, SVO.item_list.GetItemVoFromId("i02").cnt));
+				Use(items[1], """{"quest_key":{"curr":60,"max":50},"item_got":[{"item_id":"i02","cnt_after":0}]}""");
+				ScreenRun.RunUntil(() => recover.m_Mode == SQ_ActPointRecoverCtrl.MODE.ACT_ITEM_USE_RESULT_LOOP);
 				Assert.Equal(0, SVO.item_list.GetItemVoFromId("i02").cnt);
-				ScreenRun.RunUntil(() => SQ_ActPointRecoverCtrl.Instance == null || StandInInput.Tap(DialogButtons().Last()) && false);
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => SQ_ActPointRecoverCtrl.Instance == null);
 				error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 				Assert.Null(SQ_ActPointRecoverCtrl.Instance);
@@ -49,8 +56,17 @@ namespace Game.Tests.OutGame
 			}
 		}
 
-		/// <summary>The common dialog's shown buttons, left to right.</summary>
-		static GameObject[] DialogButtons() =>
-			SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Where(b => b.name == "button").Select(b => b.gameObject).ToArray();
+		/// <summary>
+		/// Taps the item in the list and the confirm dialog's yes; the post (the item i02) is answered with
+		/// <paramref name="answer"/>.
+		/// </summary>
+		static void Use(ButtonCtrl item, string answer)
+		{
+			Assert.True(StandInInput.Tap(item.gameObject));
+			Assert.True(ScreenRun.DialogButton(yes: true));
+			ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call);
+			Assert.Equal((true, "i02"), (ItemBoxProxy.m_QuestKeyRecovery.m_call, (string)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["item_id"]));
+			ServerAnswer.Send(ItemBoxProxy.m_QuestKeyRecovery, answer);
+		}
 	}
 }

@@ -1,7 +1,5 @@
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -11,7 +9,7 @@ namespace Game.Tests.OutGame
 	{
 		/// <summary>
 		/// The award list opened from the player's own page lists their awards; an award's icon opens its info, whose attach
-		/// button posts it and makes it the player's.
+		/// button posts it and makes it the player's, and, the award attached, removes it.
 		/// </summary>
 		[Fact]
 		public void AnAwardOpenedFromTheListIsAttached()
@@ -27,8 +25,8 @@ namespace Game.Tests.OutGame
 				// The common menu's user info button names the player's own page.
 				SVO.m_TargetUserId = SVO.user_data.user_id;
 				ScreenRun.Open(SQManager.SQ.USER_INFO);
-				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
-				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_AwardList" || Launcher.Tap("m_AwardListButtonCtrl") && false);
+				ScreenRun.UserInfoOpen();
+				Assert.True(ScreenRun.Tap("m_AwardListButtonCtrl"));
 				SQ_AwardList list = null;
 				ScreenRun.RunUntil(() => (list = Object.FindObjectOfType<SQ_AwardList>())?.m_Mode == SQ_AwardList.MODE.INPUT_WAIT_LOOP, (AwardProxy.m_List, """
 					{"award":[{"award_id":"aw01","rarity":2,"category":0,"get_time":1700000000,"is_set":false},
@@ -41,19 +39,33 @@ namespace Game.Tests.OutGame
 				Assert.Equal(new[] { "aw01", "aw02" }, awards.Select(a => a.m_AwardVo.award_id).OrderBy(id => id));
 
 				ScreenRun.KeepLog();
-				Assert.True(StandInInput.Tap(awards.First(a => a.m_AwardVo.award_id == "aw01").transform.Find("m_ButtonCtrl").gameObject));
-				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP);
-				Assert.True(ScreenRun.Tap("m_AttachOrRemoveButtonCtrl"));
+				AwardContentCtrl slayer = awards.First(a => a.m_AwardVo.award_id == "aw01");
+				TapAttachOrRemove(list, slayer);
 				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP && AwardProxy.m_Attach.m_callback_task_finish, (AwardProxy.m_Attach, "{}"));
-				error = ScreenRun.Errors();
-				Assert.True(error.Length == 0, error);
 				Assert.Equal("aw01", AwardProxy.m_Attach.m_APIProxy.m_param["award_id"]);
 				Assert.Equal("aw01", SVO.user_data.award_id);
+				// Once attached (its message closed), the same button removes it.
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.INPUT_WAIT_LOOP);
+				TapAttachOrRemove(list, slayer);
+				ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP && AwardProxy.m_Remove.m_callback_task_finish, (AwardProxy.m_Remove, "{}"));
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(string.Empty, SVO.user_data.award_id);
 			}
 			finally
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>Taps the award's icon in the list's input loop and, once its info is open, its attach (or remove) button.</summary>
+		static void TapAttachOrRemove(SQ_AwardList list, AwardContentCtrl award)
+		{
+			Assert.Equal(SQ_AwardList.MODE.INPUT_WAIT_LOOP, list.m_Mode);
+			Assert.True(ScreenRun.Tap(award, "m_ButtonCtrl"));
+			ScreenRun.RunUntil(() => list.m_Mode == SQ_AwardList.MODE.DIALOG_LOOP);
+			Assert.True(ScreenRun.Tap("m_AttachOrRemoveButtonCtrl"));
 		}
 	}
 }

@@ -33,9 +33,7 @@ namespace Game.Tests.OutGame
 				ServerAnswer.Send(CommonProxy.m_GetStaticData, """{"opening_movie_file_name":"tenhyaku_OP_1280x720.usm","signature":[],"title_events":[]}""");
 				foreach (string time in new[] { "hiru", "yoru" })
 					ServerAnswer.Bundle(data, "bg/mypagebackground_" + time, ("Assets/ExternalResources/bg/mypageBackground_" + time + "/Adventure/mypageBackground_" + time + ".png", string.Empty));
-				foreach (string name in Masters.Split(' '))
-					if (!File.Exists(Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/excelmaster", name.ToLowerInvariant() + "_vos.bytes")))
-						ServerAnswer.Bundle(data, "excelmaster/" + name.ToLowerInvariant() + "_vos", ("Assets/ExternalResources/ExcelMaster/" + name + "_VOs.asset", "{\"elements\":[]}"));
+				ServerAnswer.EmptyMasters(data);
 				long size = AssetFolder(data);
 
 				ScreenRun.KeepLog();
@@ -71,18 +69,6 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
-
-		/// <summary>The masters the data load reads (ExcelMasterUtil.mfLoadAll), by their names without "_VOs".</summary>
-		const string Masters = "accessory_mast accessory_rebirth_cost_mast accessory_resonance_mast achievement_mast attack award_mast battle_buff_mast "
-			+ "battle_chapter_mast battle_quest_chara_set_mast battle_quest_dificality_mast battle_quest_mast battle_quest_mission_mast "
-			+ "battle_quest_mission_reward_mast battle_quest_rarity_mast buff_cap_mast chain chara_anime_mast chara_attack_rate_mast chara_bgm_mast "
-			+ "chara_effect_mast chara_emote_mast chara_gift_mast chara_image_position_mast chara_leader_skill_level_mast chara_mast chara_sort_mast "
-			+ "chara_soul_mast chara_soul_release_mast chara_soul_sheet_mast chara_special_skill_level_mast chara_story_condition_mast "
-			+ "chara_touch_rect_mast chara_trust_level_mast chara_voice_mast chara_zoom_rect_mast color compatibility_mast daily_mission_mast effect "
-			+ "enemy_ai enemy_coop_trigger_motion_mast enemy_group_ai enemy_mast enemy_resist_mast event_control_mast event_special_effect_mast "
-			+ "exchange_mast exchange_ticket_mast gacha_control_mast gacha_group_mast gacha_mast gacha_step_mast game_const_mast growth_mast item_mast "
-			+ "login_bonus_mast member_rank_mast motion motion_anim_mast move recommended_force_mast request_mast request_type_mast "
-			+ "resident_resource_mast rot se shop_mast text_mast tutorial_battle_mast tutorial_outgame_mast tutorial_party_mast voice_group";
 
 		/// <summary>
 		/// The bundles given so far (the tutorial archive of data folder <paramref name="data"/>) as the asset server serves them:

@@ -1,5 +1,4 @@
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -39,19 +38,19 @@ namespace Game.Tests.OutGame
 				Assert.True(StandInInput.Tap(ui.searchButton.gameObject));
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
 				Search(follow, "99999", "[]");
-				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen());
 				Assert.Equal("99999", FollowProxy.m_Search.m_APIProxy.m_param["user_uqid"]);
 				// Its close button goes back to the search window, where a known id is found; the row opens their profile, loaded
 				// beside the list, whose follow button posts the follow.
-				ScreenRun.RunUntil(() => !SA.m_CommonDialogCtrl.IsOpen() || Launcher.Tap("button") && false);
-				Assert.Equal(SQ_FollowCtrl.ViewState.SearchWindow, follow.viewState);
+				Assert.True(ScreenRun.DialogButton());
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
+				Assert.Equal(SQ_FollowCtrl.ViewState.SearchWindow, follow.viewState);
 				Search(follow, "12345", """[{"user_id":31,"user_name":"Cid","rank":40,"last_login_dt":1700000200,"relation":0}]""");
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && ui.ContentUpdateComplete);
 				Assert.Equal(SQ_FollowCtrl.ViewState.SearchResult, follow.viewState);
-				ScreenRun.RunUntil(() => SQ_UserInfoPageCtrl.Instance != null || StandInInput.Tap(ui.contentList[0].transform.Find("m_Button").gameObject) && false,
-					(MemberProxy.m_GetFriendData, """{"user_id":31,"user_name":"Cid","rank":40,"favorite_chara":[{"chara_id":"c00011"}]}"""));
-				ScreenRun.RunUntil(() => FollowProxy.m_Follow.m_call || Launcher.Tap("m_FollowButton") && false);
+				Assert.True(ScreenRun.Tap(ui.contentList[0], "m_Button"));
+				ScreenRun.UserInfoOpen((MemberProxy.m_GetFriendData, """{"user_id":31,"user_name":"Cid","rank":40,"favorite_chara":[{"chara_id":"c00011"}]}"""));
+				Assert.True(ScreenRun.Tap("m_FollowButton"));
+				ScreenRun.RunUntil(() => FollowProxy.m_Follow.m_call);
 				Assert.Equal(31L, FollowProxy.m_Follow.m_APIProxy.m_param["user_id"]);
 				ServerAnswer.Send(FollowProxy.m_Follow, """{"curr_follow_cnt_before":2,"curr_follow_cnt_after":3}""");
 				Engine.RunFrames(3);

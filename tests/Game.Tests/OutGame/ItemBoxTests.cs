@@ -1,6 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -28,7 +29,7 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The item box opened from the menu lists the player's items; an item's icon opens its dialog, whose recover button
-		/// uses one: the post names it and one, and the item's count is the server's.
+		/// uses one: the post names it and one, and the item's count is the server's (or kept, when the server refuses).
 		/// </summary>
 		[Fact]
 		public void AKeyItemIsUsedFromTheItemBox()
@@ -44,14 +45,19 @@ namespace Game.Tests.OutGame
 				Assert.True(box?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 				cItemBoxIconCtrl[] icons = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().Where(i => i.ItemVO != null).ToArray();
-Assert.Equal(new[] { "i01", "i02" }, icons.Select(i => i.ItemID).OrderBy(id => id));
+				Assert.Equal(new[] { "i01", "i02" }, icons.Select(i => i.ItemID).OrderBy(id => id));
 
+				// Refused by the server (the act points full), the item's dialog closes and the refusal's text is shown, the count
+				// kept; then the item is used.
+				ServerAnswer.InternalMaster(data, "app_error_text_mast_VOs", """[{"id":"errors.questkey.full","discrimination_code":"Q1","text_ja":"Full"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
 				ScreenRun.KeepLog();
-				Assert.True(ScreenRun.Tap(icons.First(i => i.ItemID == "i01"), "m_ButtonCtrl"));
-				ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call || Launcher.Tap("m_RightButton") && false);
-				Assert.Equal(("i01", 1), ((string)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["item_id"], (int)ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param["num"]));
-				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP && ItemBoxProxy.m_QuestKeyRecovery.m_callback_task_finish,
-					(ItemBoxProxy.m_QuestKeyRecovery, """{"quest_key":{"curr":40,"max":50},"item_got":[{"item_id":"i01","cnt_after":2}]}"""));
+				Use(icons, "errors.questkey.full");
+				Assert.True(ScreenRun.DialogButton());
+				Assert.Contains(SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>(), t => t.text == "Full");
+				Assert.Equal(3, SVO.item_list.GetItemVoFromId("i01").cnt);
+				Use(icons, """{"quest_key":{"curr":40,"max":50},"item_got":[{"item_id":"i01","cnt_after":2}]}""");
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP);
 				error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 				Assert.Equal(2, SVO.item_list.GetItemVoFromId("i01").cnt);
@@ -60,6 +66,22 @@ Assert.Equal(new[] { "i01", "i02" }, icons.Select(i => i.ItemID).OrderBy(id => i
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// Taps i01's icon and, once its dialog is open, its recover button; the post (i01, one) is answered with
+		/// <paramref name="answer"/>.
+		/// </summary>
+		static void Use(cItemBoxIconCtrl[] icons, string answer)
+		{
+			Assert.True(ScreenRun.Tap(icons.First(i => i.ItemID == "i01"), "m_ButtonCtrl"));
+			ItemBoxDialog dialog = Object.FindObjectOfType<ItemBoxDialog>();
+			ScreenRun.RunUntil(dialog.IsOpen);
+			Assert.True(dialog.IsOpen() && ScreenRun.Tap("m_RightButton"));
+			ScreenRun.RunUntil(() => ItemBoxProxy.m_QuestKeyRecovery.m_call);
+			Dictionary<string, object> posted = ItemBoxProxy.m_QuestKeyRecovery.m_APIProxy.m_param;
+			Assert.Equal((true, "i01", 1), (ItemBoxProxy.m_QuestKeyRecovery.m_call, (string)posted["item_id"], (int)posted["num"]));
+			ServerAnswer.Send(ItemBoxProxy.m_QuestKeyRecovery, answer);
 		}
 	}
 }

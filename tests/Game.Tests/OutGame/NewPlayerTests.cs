@@ -70,15 +70,6 @@ namespace Game.Tests.OutGame
 		/// </summary>
 		static void GiveMasters(string data)
 		{
-			foreach (string table in ("chara_sort_mast login_bonus_mast exchange_mast accessory_rebirth_cost_mast attack battle_chapter_mast battle_quest_mast "
-				+ "battle_quest_dificality_mast battle_quest_rarity_mast battle_quest_mission_mast battle_quest_mission_reward_mast battle_quest_chara_set_mast "
-				+ "request_mast request_type_mast battle_buff_mast buff_cap_mast growth_mast chain chara_soul_release_mast chara_soul_sheet_mast "
-				+ "chara_story_condition_mast chara_gift_mast chara_effect_mast chara_trust_level_mast chara_emote_mast daily_mission_mast achievement_mast color "
-				+ "rot effect enemy_ai enemy_group_ai enemy_mast enemy_resist_mast enemy_coop_trigger_motion_mast event_control_mast event_special_effect_mast "
-				+ "gacha_group_mast gacha_mast gacha_control_mast gacha_step_mast item_mast motion move se member_rank_mast voice_group resident_resource_mast "
-				+ "game_const_mast motion_anim_mast shop_mast tutorial_party_mast tutorial_battle_mast tutorial_outgame_mast compatibility_mast "
-				+ "recommended_force_mast award_mast exchange_ticket_mast chara_leader_skill_level_mast chara_voice_mast chara_soul_mast chara_anime_mast").Split(' '))
-				ServerAnswer.Master(table + "_VOs", "[]", () => { }, () => true);
 			ServerAnswer.EmptyCharaMasters();
 			ServerAnswer.Master("chara_mast_VOs", """
 				[{"chara_id":"c00570","chara_group_id":"g570","chara_name":"Navi","rarity":4,"accessory_default_id":"a00570","costume_id":"c00570"}]
@@ -86,6 +77,7 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Master("accessory_mast_VOs", """[{"accessory_id":"a00570"}]""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_special_skill_level_mast_VOs", """[{"chara_id":"c00570"}]""", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.EmptyMasters(data);
 			ServerAnswer.Bundle(data, "character/c00570", ("Assets/ExternalResources/character/c00570/motion_image/c00570psb.bytes", """{"main": {"idle": 1}, "diff": {}}"""));
 			ServerAnswer.Bundle(data, "bg/bg010500", ("Assets/ExternalResources/bg/bg010500/Adventure/bg010500.png", string.Empty));
 		}

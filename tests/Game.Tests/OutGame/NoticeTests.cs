@@ -9,7 +9,7 @@ namespace Game.Tests.OutGame
 	{
 		/// <summary>
 		/// The notices opened from the menu list the player's news; a notice tapped is marked read and its text fetched, and
-		/// its detail dialog opens.
+		/// its detail dialog opens (refused, the list is back).
 		/// </summary>
 		[Fact]
 		public void ANoticeTappedIsReadAndItsDetailOpens()
@@ -31,10 +31,18 @@ namespace Game.Tests.OutGame
 				cNoticeContentCtrl[] rows = Object.FindObjectsOfType(typeof(cNoticeContentCtrl)).Cast<cNoticeContentCtrl>().Where(r => r.ThisNoticeVO != null).ToArray();
 				Assert.Equal(new long[] { 11, 12 }, rows.Select(r => r.ThisNoticeVO.notice_id).OrderBy(id => id));
 
+				// Its detail refused by the server (the notice gone), the error dialog (of the app's own texts, read as SQ_Intro
+				// reads them) goes back to the list, no detail open; a second tap opens it.
+				ExcelMasterUtil.mfLoadInternalAll();
 				ScreenRun.KeepLog();
 				cNoticeContentCtrl second = rows.First(r => r.ThisNoticeVO.notice_id == 12);
 				Assert.True(ScreenRun.Tap(second, "m_ButtonCtrl"));
+				ScreenRun.RunUntil(() => notice.CurrentMode == SQ_NoticeCtrl.MODE.ERROR_DIALOG_WAIT, (NewsboxProxy.NoticeReadProxy, "{}"), (NewsboxProxy.NoticeDetailProxy, "errors.news.deleted"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => notice.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP);
 				cNoticeDetailDialogCtrl detail = Object.FindObjectOfType<cNoticeDetailDialogCtrl>();
+				Assert.False(detail.IsOpen());
+				Assert.True(ScreenRun.Tap(second, "m_ButtonCtrl"));
 				ScreenRun.RunUntil(() => notice.CurrentMode == SQ_NoticeCtrl.MODE.CLICK_LOOP && detail.IsOpen(),
 					(NewsboxProxy.NoticeReadProxy, "{}"), (NewsboxProxy.NoticeDetailProxy, """{"message":"Back at noon.","read_time":1700000300}"""));
 				error = ScreenRun.Errors();

@@ -89,16 +89,16 @@ namespace Game.Tests.OutGame
 				Tap(request, slots[0].m_TimeRedctionButton.gameObject);
 				RequestTimeReductionDialogCtrl reduction = request.GetComponentInChildren<RequestTimeReductionDialogCtrl>();
 				StandInInput.Tap(reduction.RunTimeRedctionByGoldButton.gameObject);
-				DialogButton(yes: true);
-				Assert.Equal("G", Posted(RequestProxy.m_TimeReduction, null)["currency"]);
+				Assert.True(ScreenRun.DialogButton(yes: true));
+				Assert.Equal("G", Posted(RequestProxy.m_TimeReduction, "errors.member.shortgoldcoin")["currency"]);
 				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.SHOP_DIALOG_LOOP);
 				Assert.Equal(SQ_RequestCtrl.MODE.SHOP_DIALOG_LOOP, request.m_Mode);
-				DialogButton(yes: false);
+				Assert.True(ScreenRun.DialogButton(yes: false));
 				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
 				// Then with silver, which the result coins paid for.
 				Tap(request, slots[0].m_TimeRedctionButton.gameObject);
 				StandInInput.Tap(reduction.RunTimeRedctionBySilverButton.gameObject);
-				DialogButton(yes: true);
+				Assert.True(ScreenRun.DialogButton(yes: true));
 				Dictionary<string, object> posted = Posted(RequestProxy.m_TimeReduction, """
 					{"chara":{"chara_id":"c00001","chara_group_id":"g001","trust_level_before":1,"trust_level_after":1,"trust_exp_before":0,"trust_exp_after":0,"trust_exp_table":[0,100]},
 					"success_degree":"excellent","reward_order":["pickup_reward"],"silver_coin_after":0,
@@ -146,28 +146,14 @@ namespace Game.Tests.OutGame
 			}
 		}
 
-		/// <summary>
-		/// Runs the screen until it makes the call, answers it (with an error status when <paramref name="answer"/> is null:
-		/// too few gold coins) and gives what it posted.
-		/// </summary>
+		/// <summary>Runs the screen until it makes the call, answers it (or refuses it, ServerAnswer.Send) and gives what it posted.</summary>
 		static Dictionary<string, object> Posted(BaseProxy call, string answer)
 		{
 			ScreenRun.RunUntil(() => call.m_call);
 			Assert.True(call.m_call, "no call");
 			Dictionary<string, object> posted = call.m_APIProxy.m_param;
-			if (answer != null)
-				ServerAnswer.Send(call, answer);
-			else
-				call.m_APIProxy.OnPostFinish("{\"status\":\"errors.member.shortgoldcoin\"}");
+			ServerAnswer.Send(call, answer);
 			return posted;
-		}
-
-		/// <summary>Waits for the common dialog to open and taps its right (yes) or left (no) button (not the law notice's).</summary>
-		static void DialogButton(bool yes)
-		{
-			ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
-			ButtonCtrl[] shown = System.Array.FindAll(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>(), button => button.name == "button");
-			Assert.True(StandInInput.Tap((yes ? shown[shown.Length - 1] : shown[0]).gameObject));
 		}
 
 		/// <summary>

@@ -140,6 +140,31 @@ static class ScreenRun
 		return StandInInput.Tap(owner.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject);
 	}
 
+	/// <summary>
+	/// Waits for the common dialog asked for to be open (not one still closing), taps its right (yes) or left (no)
+	/// button (not the law notice's; of one button, that one) and waits for it to close: whether it did.
+	/// </summary>
+	public static bool DialogButton(bool yes = true)
+	{
+		RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
+		ButtonCtrl[] shown = Array.FindAll(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>(), button => button.name == "button");
+		if (!SA.m_CommonDialogCtrl.IsOpen() || !StandInInput.Tap((yes ? shown[shown.Length - 1] : shown[0]).gameObject))
+			return false;
+		RunUntil(SA.m_CommonDialogCtrl.IsClose);
+		return SA.m_CommonDialogCtrl.IsClose();
+	}
+
+	/// <summary>
+	/// Runs until a player's page (SQ_UserInfo) has opened and shown its award, answering as <see cref="RunUntil"/> does,
+	/// and a frame more, in which its open loop sees that (its input loop then opens the click lock, as <see cref="Tap"/>
+	/// waits for).
+	/// </summary>
+	public static void UserInfoOpen(params (BaseProxy proxy, string data)[] answers)
+	{
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<UserInfoPageDialog>() is { IsAnimation: false, IsFinishAwardIconLoad: true }, answers);
+		Engine.RunFrame();
+	}
+
 	/// <summary>The ids of the chara list's rows shown, in its order (not a blank row, nor the one that tells of the charas filtered out).</summary>
 	public static string[] ListRows() => Shown().OrderBy(row => row.ThisIndex).Select(row => row.CharaVO.chara_id).ToArray();
 

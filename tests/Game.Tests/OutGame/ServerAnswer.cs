@@ -10,6 +10,9 @@ using UnityEngine.StandIn;
 /// </summary>
 static class ServerAnswer
 {
+	/// <summary>Where in the data folder the bundles of a new user's archive lie.</summary>
+	const string Archive = "StreamingAssets/Android/Tutorial/Archive";
+
 	/// <summary>
 	/// One copy of the start's data folder (the API prefab) a test run, so PlayerPrefs stay out of the shipped one; it goes when
 	/// the run's frame loop tests end (<see cref="DataCopy"/>).
@@ -71,11 +74,34 @@ static class ServerAnswer
 		Master("chara_bgm_mast_VOs", "[]", chara_bgm_mast_Proxy.mfLoadAsync, chara_bgm_mast_Proxy.mfIsLoadFinish);
 	}
 
+	/// <summary>
+	/// The masters the data load reads (<see cref="Masters"/>, as SQ_DataLoad and SQ_NewPlayer load them) that data folder
+	/// <paramref name="data"/> holds none of yet, empty.
+	/// </summary>
+	public static void EmptyMasters(string data)
+	{
+		foreach (string name in Masters.Split(' '))
+			if (!File.Exists(Path.Combine(data, Archive, "excelmaster", name + "_vos.bytes")))
+				Bundle(data, "excelmaster/" + name + "_vos", ("Assets/ExternalResources/ExcelMaster/" + name + "_VOs.asset", "{\"elements\":[]}"));
+	}
+
+	/// <summary>The masters the data load reads (ExcelMasterUtil.mfLoadAll), by their names without "_VOs".</summary>
+	const string Masters = "accessory_mast accessory_rebirth_cost_mast accessory_resonance_mast achievement_mast attack award_mast battle_buff_mast "
+		+ "battle_chapter_mast battle_quest_chara_set_mast battle_quest_dificality_mast battle_quest_mast battle_quest_mission_mast "
+		+ "battle_quest_mission_reward_mast battle_quest_rarity_mast buff_cap_mast chain chara_anime_mast chara_attack_rate_mast chara_bgm_mast "
+		+ "chara_effect_mast chara_emote_mast chara_gift_mast chara_image_position_mast chara_leader_skill_level_mast chara_mast chara_sort_mast "
+		+ "chara_soul_mast chara_soul_release_mast chara_soul_sheet_mast chara_special_skill_level_mast chara_story_condition_mast "
+		+ "chara_touch_rect_mast chara_trust_level_mast chara_voice_mast chara_zoom_rect_mast color compatibility_mast daily_mission_mast effect "
+		+ "enemy_ai enemy_coop_trigger_motion_mast enemy_group_ai enemy_mast enemy_resist_mast event_control_mast event_special_effect_mast "
+		+ "exchange_mast exchange_ticket_mast gacha_control_mast gacha_group_mast gacha_mast gacha_step_mast game_const_mast growth_mast item_mast "
+		+ "login_bonus_mast member_rank_mast motion motion_anim_mast move recommended_force_mast request_mast request_type_mast "
+		+ "resident_resource_mast rot se shop_mast text_mast tutorial_battle_mast tutorial_outgame_mast tutorial_party_mast voice_group";
+
 	/// <summary>A bundle the server serves, in data folder <paramref name="data"/> as the new user's archive holds it: its
 	/// marker file and its assets (paths inside the bundle's folder).</summary>
 	public static void Bundle(string data, string name, params (string path, string text)[] assets)
 	{
-		string bundle = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive", name);
+		string bundle = Path.Combine(data, Archive, name);
 		Directory.CreateDirectory(Path.GetDirectoryName(bundle));
 		File.WriteAllText(bundle + ".bytes", string.Empty);
 		foreach (var asset in assets)
@@ -92,7 +118,10 @@ static class ServerAnswer
 		File.WriteAllText(Path.Combine(data, "Resources/InternalExcelMaster", name + ".json"), "{\"elements\":" + rows + "}");
 	}
 
-	/// <summary>A successful answer carrying <paramref name="data"/> for the call the proxy has just made.</summary>
+	/// <summary>
+	/// A successful answer carrying <paramref name="data"/> for the call the proxy has just made, or, for an error code
+	/// ("errors.…"), the server's refusal with that status.
+	/// </summary>
 	public static void Send(BaseProxy proxy, string data)
 	{
 		Send(proxy.m_APIProxy, data);
@@ -101,7 +130,7 @@ static class ServerAnswer
 	/// <summary>The same for a call whose proxy the caller does not keep (found by its object, "NameAPIProxy").</summary>
 	public static void Send(APIProxy call, string data)
 	{
-		call.OnPostFinish("{\"status\":\"0\",\"data\":" + data + "}");
+		call.OnPostFinish(data.StartsWith("errors.") ? "{\"status\":\"" + data + "\"}" : "{\"status\":\"0\",\"data\":" + data + "}");
 	}
 }
 
