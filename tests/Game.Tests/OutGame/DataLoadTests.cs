@@ -43,7 +43,7 @@ namespace Game.Tests.OutGame
 				Text question = null;
 				ScreenRun.RunUntil(() => (question = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text.StartsWith("Download"))) != null);
 				Assert.Equal("Download " + StorageUtil.GetStringConvert(size) + "?", question?.text);
-				Assert.True(StandInInput.Tap(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Last().gameObject));
+				Assert.True(ScreenRun.DialogButton());
 				string zip = LocalFileManager.getFilePath("Archive/base.zip"), unpacked = LocalFileManager.getFilePath("Archive/bg/mypagebackground_hiru.bytes");
 				for (int i = 0; i < 100000 && (File.Exists(zip) || !File.Exists(unpacked)); i++)
 					Engine.RunFrame();

@@ -39,10 +39,8 @@ namespace Game.Tests.OutGame
 				BattleResultTests.Tap<QuestLineCtrl>("0");
 				ScreenRun.RunUntil(clickLoop, BattleResultTests.s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
-				// Alone in the room: the dialog asks whether to start anyway (its second button, yes).
-				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
-				Transform yes = SA.m_CommonDialogCtrl.GetComponentsInChildren<Transform>().Where(t => t.name == "button").ElementAt(1);
-				Assert.True(ScreenRun.Tap(yes, yes.name));
+				// Alone in the room: the dialog asks whether to start anyway (its yes).
+				Assert.True(ScreenRun.DialogButton());
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, BattleResultTests.s_Answers);
 				string error = ScreenRun.Errors();
 

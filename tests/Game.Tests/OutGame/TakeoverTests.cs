@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BattleDefineStart;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
@@ -39,25 +38,18 @@ namespace Game.Tests.OutGame
 			GameObject.Find("m_InputPassphrase").GetComponent<InputField>().text = DictionaryUtil.GetString(passphrase, "passphrase");
 			Assert.True(Launcher.Tap("m_ButtonDecide"));
 			Engine.RunFrames(90);
-			TapDialogButton();
+			Assert.True(ScreenRun.DialogButton());
 			ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
 
 			// The device holds the old player; the game's server activates it, and the success dialog ends the login.
 			Assert.Equal(playerId, SVO.user_id);
 			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
 			Engine.RunFrames(90);
-			TapDialogButton();
+			Assert.True(ScreenRun.DialogButton());
 			Engine.RunFrames(90);
 			Assert.True(loggedIn);
 			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
 			ScreenRun.Finish(data);
-		}
-
-		/// <summary>The common dialog's last shown button: "yes" of no/yes, or the lone "close".</summary>
-		static void TapDialogButton()
-		{
-			ButtonCtrl[] shown = SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>();
-			Assert.True(StandInInput.Tap(shown[shown.Length - 1].gameObject));
 		}
 	}
 }
