@@ -51,8 +51,6 @@ namespace Game.Tests.OutGame
 			}
 			finally
 			{
-				// SQ_GameStart's Sakasho start named the asset server (https, not reached); the runs after this one have none.
-				SVO.m_SakashoAssetBaseUrl = string.Empty;
 				ScreenRun.Finish(data);
 			}
 		}

@@ -33,7 +33,8 @@ static class ServerAnswer
 	}
 
 	/// <summary>
-	/// Fresh player data on that data folder, the error dialog the proxies use, and the text master
+	/// Fresh player data on that data folder (and no Sakasho asset server yet: an earlier run's Sakasho start named the https
+	/// one, which is not reached), the error dialog the proxies use, and the text master
 	/// (which names the coins: Gold, Silver, Copper, writes an item icon's count "x{0}", and holds the co-op radio chat's
 	/// stock message count, none).
 	/// </summary>
@@ -41,6 +42,7 @@ static class ServerAnswer
 	{
 		Engine.DataPath = DataPath;
 		SVO.SetDefault();
+		SVO.m_SakashoAssetBaseUrl = string.Empty;
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
 		Master("text_mast_VOs", """
