@@ -230,6 +230,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Objects ("Type.field", a path of fields) the scene holds switched off, as a prefab file's "inactive" names them.
+        /// </summary>
+        static readonly string[] s_Inactive =
+        {
+        };
+
+        /// <summary>
         /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
         /// to it): from the scene's object, the field's path and the path of the object it shares.
         /// </summary>
@@ -425,6 +432,10 @@ namespace BattleDefineStart
                 foreach (string empty in s_Empty)
                     if (FieldPath(c, empty) is string path)
                         Engine.LeaveEmpty(c, path);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (string off in s_Inactive)
+                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
+                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);
