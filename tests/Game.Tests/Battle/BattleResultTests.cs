@@ -44,6 +44,15 @@ namespace Game.Tests.Battle
 				Tap<QuestHelperCtrl>("1");
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				// The wave's two enemies stand at their places with the HP of their levels (Goblin at 1 its hp_default, Orc at 50 its
+				// hp_max); each tap of the attack button hits the nearest for the leader's attack (100, power 1, no defence).
+				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
+				Assert.Equal(new[] { (300f, 1f), (600f, 2f) }, enemies.Select(e => (e.MaxHp, e.transform.position.x)));
+				Assert.True(ScreenRun.Tap("m_AttackButton"));
+				ScreenRun.RunUntil(() => enemies[0].Hp < 300);
+				Assert.Equal(new[] { 200f, 600f }, enemies.Select(e => e.Hp));
+				Attack(() => enemies.All(e => e.IsDead));
 
 				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71),
 				// whose teardown leaves its UI and players, still updating that frame, without the battle: null references in an
@@ -52,6 +61,8 @@ namespace Game.Tests.Battle
 				string error = ScreenRun.Errors();
 				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
 				Assert.Equal(1, SVO._AdventureSelectorReturnValue);
+				// The Goblin carried the drop: its box flew into the UI's count.
+				Assert.Equal("01", GameObject.Find("m_NomalDropNum").GetComponent<Text>().text);
 				JsonElement start = JsonSerializer.SerializeToElement(QuestProxy.m_QuestStart.m_APIProxy.m_param);
 				Assert.Equal(("ch001", "q001", 1, "t2"), (start.GetProperty("chapter_id").GetString(), start.GetProperty("quest_id").GetString(),
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
@@ -70,6 +81,8 @@ namespace Game.Tests.Battle
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
 					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
+				Assert.Equal("""[{"enemy_id":"e00101","kill_cnt":1},{"enemy_id":"e00102","kill_cnt":1}]""", register.GetProperty("enemy").GetRawText());
+				Assert.Equal("""["d1"]""", register.GetProperty("drop_token").GetRawText());
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
 				DropItemCtrl drop = UnityEngine.Object.FindObjectOfType<DropItemCtrl>();
 				Assert.True(drop.IsOpen() && drop.DisplayRewardBase.reward_type == "gold_coin");
@@ -95,7 +108,7 @@ namespace Game.Tests.Battle
 		/// </summary>
 		internal static void Give(string data)
 		{
-			ScreenRun.Player(data, consts: BattleConstants);
+			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,");
 			GiveMasters();
 			GiveBundles(data);
 			Adventure.AdventureRunTests.GiveAdventureUI(data);
@@ -108,7 +121,8 @@ namespace Game.Tests.Battle
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
 			{"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
 			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
-			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
+			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
+			{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
 			""";
 
 		/// <summary>
@@ -136,7 +150,7 @@ namespace Game.Tests.Battle
 					"sub1_chara_id":"c00011","sub1_chara_group_id":"g002"}]}
 				"""),
 			(ItemBoxProxy.m_List, """{"item":[]}"""),
-			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}"""),
+			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[{"box_rarity":1,"drop_token":"d1","reward_id":"","reward_type":"gold_coin"}]}"""),
 			(CoopQuestProxy.m_SearchRoomList, """{"room_name":[]}"""),
 			(CoopQuestProxy.m_CreateRoom, """{"room_no":7}"""),
 			(CoopQuestProxy.m_CoopQuestStart, """{"coop_quest_no":9,"drop":[]}"""),
@@ -148,6 +162,17 @@ namespace Game.Tests.Battle
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
 				"""),
 		};
+
+		/// <summary>Taps the attack button, as often as the leader takes it, until <paramref name="done"/>.</summary>
+		static void Attack(Func<bool> done)
+		{
+			for (int i = 0; i < 100 && !done(); i++)
+			{
+				Assert.True(ScreenRun.Tap("m_AttackButton"));
+				Engine.RunFrames(10);
+			}
+			Assert.True(done());
+		}
 
 		/// <summary>The list's active rows of that kind (a row is named by its index).</summary>
 		static T[] Active<T>() where T : Component =>
@@ -174,20 +199,39 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_mast_VOs", "[]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_mast_VOs", """
+				[{"enemy_id":"e00101","enemy_name":"Goblin","anime_id":"e00101","skin_name":"normal","hp_default":300,"hp_max":3000,"attack_default":10,"attack_max":100,
+				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100},
+				 {"enemy_id":"e00102","enemy_name":"Orc","anime_id":"e00102","skin_name":"normal","hp_default":300,"hp_max":600,"attack_default":10,"attack_max":100,
+				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}]
+				""", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
 			// The battle's own tables (motions, attacks, effects ...), none of which this party needs rows of.
-			ServerAnswer.Master("motion_VOs", "[]", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chain_VOs", "[]", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("move_VOs", "[]", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("attack_VOs", "[]", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("motion_VOs", """
+				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
+				 {"chara_id":"player","id":20010,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"chain_id":20010},
+				 {"chara_id":"player","id":20015,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"move_id":20015},
+				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1},
+				 {"chara_id":"enemy","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
+				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010}]
+				""", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chain_VOs", """
+				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
+				 {"chara_id":"player","id":20010,"end_time":0.4},{"chara_id":"player","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020}]
+				""", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("attack_VOs", """
+				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
+				""", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("effect_VOs", "[]", effect_Proxy.mfLoadAsync, effect_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("color_VOs", "[]", color_Proxy.mfLoadAsync, color_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("rot_VOs", "[]", rot_Proxy.mfLoadAsync, rot_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("voice_group_VOs", "[]", voice_group_Proxy.mfLoadAsync, voice_group_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_ai_VOs", "[]", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_ai_VOs", """[{"enemy_id":"enemy","ai":1}]""", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_resist_mast_VOs", "[]", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
@@ -213,17 +257,40 @@ namespace Game.Tests.Battle
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
 		static void GiveBundles(string data)
 		{
-			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
-			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
-				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}"));
+			// The stage (rarity master's map_file, map 1): one map whose one wave holds two enemies (BattleMapEnemyParam children:
+			// Goblin e00101 at level 1 beside the party, carrying the drop, Orc e00102 at level 50 a step away).
+			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab", """
+				{"components":["BattleStageParam","BattleMapParam","BattleWave"],"children":{"/e1":["BattleMapEnemyParam"],"/e2":["BattleMapEnemyParam"]},
+				 "values":{"/e1.m_EnemyId":"e00101","/e1.m_Lv":1,"/e1.m_WallChain":null,"/e1.m_LocalPosition":{"x":1,"y":0,"z":0},
+				  "/e2.m_EnemyId":"e00102","/e2.m_Lv":50,"/e2.m_WallChain":null,"/e2.m_DropRarity":2,"/e2.m_LocalPosition":{"x":2,"y":0,"z":0}}}
+				"""));
+			foreach (string enemy in new[] { "e00101", "e00102" })
+			{
+				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
+				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";
+				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, new (string, string)[]
+				{
+					(assets + "Image/" + enemy + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"BattleEnemyImageParam\"],"
+						+ "\"assets\":{\"skeletonDataAsset\":\"" + enemy + "_SkeletonData.asset\"}}"),
+					(assets + "Image/" + enemy + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + enemy + ".json\"}"),
+					(assets + "Image/" + enemy + ".json", """
+						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},"animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"stand":{},"attack":{}}}
+						"""),
+					(assets + "Icon/" + enemy + ".png", string.Empty),
+				});
+			}
 			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
 			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
 				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":3}}"));
-			// The effects every battle loads (BattleEffectManager.LoadOne).
+			// The effects every battle loads (BattleEffectManager.LoadOne); the drop's with its Spine box (its drop and still poses).
 			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
 				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
 				ServerAnswer.Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), ("Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
-					"{\"components\":[\"" + component + "\"]}"));
+					"{\"components\":[\"" + component + "\"]" + (effect == "Drop" ? ",\"assets\":{\"m_Spine.skeletonDataAsset\":\"Drop_SkeletonData.asset\"}}" : "}")),
+					("Assets/ExternalResources/battle_Effect/Drop_SkeletonData.asset", "{\"skeletonJSON\":\"Drop.json\"}"),
+					("Assets/ExternalResources/battle_Effect/Drop.json", """
+						{"bones":[{"name":"root"}],"skins":{"default":{}},"animations":{"drop_normal":{},"drop_gold":{},"still_normal":{},"still_gold":{}}}
+						"""));
 			// The charas' own skill's battle icon.
 			ServerAnswer.Bundle(data, "accessory/a00001", ("Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty));
 			foreach (string chara in new[] { "c00001", "c00011" })

@@ -37,9 +37,9 @@ static class ScreenRun
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
 	/// data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
-	/// types; their pictures' positions; no items), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
+	/// types; their pictures' positions; no items; <paramref name="stats"/> the stat columns of each, as JSON members), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string stats = "")
 	{
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, """
@@ -48,7 +48,7 @@ static class ScreenRun
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
-			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",
+			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",{{stats}}
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
 			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
