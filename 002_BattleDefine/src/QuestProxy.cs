@@ -431,7 +431,9 @@ public class QuestProxy
 			foreach (object mission in missions) { vo.mission_clear.Add(Convert.ToBoolean(mission)); }
 		}
 		vo.m_RewardList = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_quest, "reward"));
-		vo.m_FirstClearList = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_quest, "first_clear_reward"));
+		// 初回クリア報酬がなければ null (QuestInfoDialogCtrl が「なし」と読む)
+		List<RewardBase> firstClear = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_quest, "first_clear_reward"));
+		vo.m_FirstClearList = firstClear.Count > 0 ? firstClear : null;
 		vo.GetClientMaster();
 		return vo;
 	}

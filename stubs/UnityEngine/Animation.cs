@@ -12,7 +12,21 @@ namespace UnityEngine
             : AssetFiles.Load(Engine.DataPath, Engine.AnimatorController, typeof(RuntimeAnimatorController)) as RuntimeAnimatorController;
 
         public float speed { get; set; } = 1f;
-        public AnimatorUpdateMode updateMode { get; set; }
+        // UnscaledTime plays on the clock the time scale does not slow (a prefab sets it as "m_UpdateMode": 2); a state
+        // played keeps the time it has run when the mode changes
+        internal AnimatorUpdateMode m_UpdateMode;
+        public AnimatorUpdateMode updateMode
+        {
+            get => m_UpdateMode;
+            set
+            {
+                float before = Now;
+                m_UpdateMode = value;
+                foreach (int layer in new List<int>(m_Layers.Keys))
+                    m_Layers[layer] = (m_Layers[layer].state, m_Layers[layer].start + Now - before);
+            }
+        }
+        float Now => m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.realtimeSinceStartup : Time.time;
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get => m_Controller;
@@ -40,7 +54,7 @@ namespace UnityEngine
         public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            m_Layers[layer < 0 ? 0 : layer] = (stateNameHash, Time.time - normalizedTime / (speed == 0f ? 1f : speed));
+            m_Layers[layer < 0 ? 0 : layer] = (stateNameHash, Now - normalizedTime / (speed == 0f ? 1f : speed));
         }
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -49,12 +63,12 @@ namespace UnityEngine
             {
                 // before any state is played, the first layer is in the controller's entry state
                 if (layerIndex != 0 || m_Controller?.m_Entry == null) return new AnimatorStateInfo(0, 0f);
-                s = (StringToHash(m_Controller.m_Entry), Time.time);
+                s = (StringToHash(m_Controller.m_Entry), Now);
             }
-            while (m_Controller != null && m_Controller.m_Next.TryGetValue(s.state, out int next) && (Time.time - s.start) * speed >= 1f)
+            while (m_Controller != null && m_Controller.m_Next.TryGetValue(s.state, out int next) && (Now - s.start) * speed >= 1f)
                 s = (next, s.start + 1f / speed);
             m_Layers[layerIndex] = s;
-            return new AnimatorStateInfo(s.state, (Time.time - s.start) * speed);
+            return new AnimatorStateInfo(s.state, (Now - s.start) * speed);
         }
     }
 

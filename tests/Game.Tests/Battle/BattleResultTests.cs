@@ -68,7 +68,7 @@ namespace Game.Tests.Battle
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
 				ScreenRun.KeepLog();
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
-				Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
+				TeardownErrorsOnly();
 
 				// The result registers the battle and shows it; the level-up dialog opens for the leader.
 				ScreenRun.KeepLog();
@@ -102,15 +102,79 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A lost battle: the Ogre's hits (its attack 600 against the party's 1000 HP) bring the leader down and the sub chara
+		/// switches in; when it falls too, the continue dialog (the gold shop's prices, GoldShopList) refuses a gold continue for
+		/// want of gold (its shop question answered no) and posts a silver one (GoldShopContinueGame); the revived party falls
+		/// again, the quest's one continue spent, and after the mission-failed notice QuestResult posts the failure.
+		/// </summary>
+		[Fact]
+		public void APartyThatFallsSwitchesInItsNextCharaContinuesForSilverAndFailsTheQuest()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, Stage(("e00103", 1, 1f)));
+				Sortie();
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				ScreenRun.RunUntil(() => leader.Hp < 1000);
+				Assert.Equal(400f, leader.Hp);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader && SQ_BattleCtrl.Instance.Player.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.Equal(("c00011", 0f), (SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id, leader.Hp));
+
+				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}"""),
+					("GoldShopContinueGame", """{"gold_coin_after":5,"silver_coin_after":200}""") };
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Assert.True(ScreenRun.Tap("m_GameOverContinueGold"));
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Assert.True(ScreenRun.Tap("m_GameOverContinueSilver"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GameObject.Find("GoldShopContinueGameAPIProxy") != null);
+				Assert.Equal("silver_coin", JsonSerializer.SerializeToElement(GameObject.Find("GoldShopContinueGameAPIProxy").GetComponent<APIProxy>().m_param).GetProperty("coin_type").GetString());
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.CONTINUE_LOOP, shop);
+				Assert.Equal((1000f, 1000f, 200), (leader.Hp, SQ_BattleCtrl.Instance.BackGroundPlayers.Single(p => p != null).Hp, SVO.user_data.silver_coin));
+
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT, shop);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
+				Assert.Equal("failure", JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString());
+				TeardownErrorsOnly();
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The quest page as the game opens it: the chapter, its first quest, the second helper and the sortie, to the battle's loop.</summary>
+		static void Sortie()
+		{
+			ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+			Func<bool> clickLoop = () => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
+			ScreenRun.RunUntil(clickLoop, s_Answers);
+			Assert.True(ScreenRun.Tap("m_ChapterButton"));
+			ScreenRun.RunUntil(clickLoop, s_Answers);
+			Tap<QuestLineCtrl>("0");
+			ScreenRun.RunUntil(clickLoop, s_Answers);
+			Tap<QuestHelperCtrl>("1");
+			ScreenRun.RunUntil(clickLoop, s_Answers);
+			Assert.True(ScreenRun.Tap("m_SortieButton"));
+			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+		}
+
+		/// <summary>
 		/// What the quest page, the battle and the result read: the player (ScreenRun.Player) with the battle's constants, the
 		/// masters and bundles below, the adventure screen and q001's stories before and after its battle (each leaves its own
 		/// return value).
 		/// </summary>
-		internal static void Give(string data)
+		internal static void Give(string data, string stage = null)
 		{
-			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,");
+			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,");
 			GiveMasters();
-			GiveBundles(data);
+			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.GiveAdventureUI(data);
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
 				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
@@ -134,7 +198,7 @@ namespace Game.Tests.Battle
 		internal static readonly (BaseProxy, string)[] s_Answers =
 		{
 			(QuestProxy.m_List, """
-				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
+				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1,"continue_limit":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
 				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
@@ -162,6 +226,25 @@ namespace Game.Tests.Battle
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
 				"""),
 		};
+
+		/// <summary>
+		/// The stage's prefab: a map whose one wave holds these enemies (BattleMapEnemyParam children: enemy id, level, place on
+		/// the x axis); the first carries the quest's drop (a bronze box), the others only silver ones.
+		/// </summary>
+		static string Stage(params (string id, int lv, float x)[] enemies) =>
+			"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"],\"children\":{"
+			+ string.Join(",", enemies.Select((e, i) => $"\"/e{i}\":[\"BattleMapEnemyParam\"]")) + "},\"values\":{"
+			+ string.Join(",", enemies.Select((e, i) => $$"""
+				"/e{{i}}.m_EnemyId":"{{e.id}}","/e{{i}}.m_Lv":{{e.lv}},"/e{{i}}.m_WallChain":null,"/e{{i}}.m_LocalPosition":{"x":{{e.x}},"y":0,"z":0},"/e{{i}}.m_DropRarity":{{(i == 0 ? 1 : 2)}}
+				""")) + "}}";
+
+		/// <summary>
+		/// The battle's change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71), whose teardown leaves its UI and players,
+		/// still updating that frame, without the battle: null references in an Update are the only errors let through since the
+		/// log was kept.
+		/// </summary>
+		static void TeardownErrorsOnly() =>
+			Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
 
 		/// <summary>Taps the attack button, as often as the leader takes it, until <paramref name="done"/>.</summary>
 		static void Attack(Func<bool> done)
@@ -202,6 +285,8 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("enemy_mast_VOs", """
 				[{"enemy_id":"e00101","enemy_name":"Goblin","anime_id":"e00101","skin_name":"normal","hp_default":300,"hp_max":3000,"attack_default":10,"attack_max":100,
 				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100},
+				 {"enemy_id":"e00103","enemy_name":"Ogre","anime_id":"e00103","skin_name":"normal","hp_default":3000,"hp_max":3000,"attack_default":600,"attack_max":600,
+				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100},
 				 {"enemy_id":"e00102","enemy_name":"Orc","anime_id":"e00102","skin_name":"normal","hp_default":300,"hp_max":600,"attack_default":10,"attack_max":100,
 				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}]
 				""", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
@@ -210,28 +295,41 @@ namespace Game.Tests.Battle
 				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
 				 {"chara_id":"player","id":20010,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"chain_id":20010},
 				 {"chara_id":"player","id":20015,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"move_id":20015},
-				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1},
+				 {"chara_id":"player","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
+				 {"chara_id":"player","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010},
+				 {"chara_id":"player","id":19040,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19040},
+				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
+				 {"chara_id":"enemy","id":20010,"end_time":0.5,"anime_id":"attack","anime_speed":1,"attack_id":20010,"chain_id":20010},
 				 {"chara_id":"enemy","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
 				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010}]
 				""", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chain_VOs", """
 				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
 				 {"chara_id":"player","id":20010,"end_time":0.4},{"chara_id":"player","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"player","id":10010,"end_time":0.4},{"chara_id":"player","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"player","id":19010,"end_time":0.4},{"chara_id":"player","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020},
+				 {"chara_id":"player","id":19040,"end_time":0.4},{"chara_id":"player","id":19040,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19050},
+				 {"chara_id":"enemy","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
+				 {"chara_id":"enemy","id":20010,"end_time":0.4},{"chara_id":"enemy","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020}]
 				""", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("attack_VOs", """
-				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
+				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"},
+				 {"chara_id":"enemy","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":1,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
 				""", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("effect_VOs", "[]", effect_Proxy.mfLoadAsync, effect_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("color_VOs", "[]", color_Proxy.mfLoadAsync, color_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("rot_VOs", "[]", rot_Proxy.mfLoadAsync, rot_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("voice_group_VOs", "[]", voice_group_Proxy.mfLoadAsync, voice_group_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_ai_VOs", """[{"enemy_id":"enemy","ai":1}]""", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_ai_VOs", """
+				[{"enemy_id":"enemy","ai":1},{"enemy_id":"e00103","ai":1,"cond_1":11,"next_ai_1":11,"weight_1":1},
+				 {"enemy_id":"e00103","ai":11,"move":100,"end_time":1,"cond_1":11,"next_ai_1":11,"weight_1":1}]
+				""", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
@@ -255,16 +353,11 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
-		static void GiveBundles(string data)
+		static void GiveBundles(string data, string stage)
 		{
-			// The stage (rarity master's map_file, map 1): one map whose one wave holds two enemies (BattleMapEnemyParam children:
-			// Goblin e00101 at level 1 beside the party, carrying the drop, Orc e00102 at level 50 a step away).
-			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab", """
-				{"components":["BattleStageParam","BattleMapParam","BattleWave"],"children":{"/e1":["BattleMapEnemyParam"],"/e2":["BattleMapEnemyParam"]},
-				 "values":{"/e1.m_EnemyId":"e00101","/e1.m_Lv":1,"/e1.m_WallChain":null,"/e1.m_LocalPosition":{"x":1,"y":0,"z":0},
-				  "/e2.m_EnemyId":"e00102","/e2.m_Lv":50,"/e2.m_WallChain":null,"/e2.m_DropRarity":2,"/e2.m_LocalPosition":{"x":2,"y":0,"z":0}}}
-				"""));
-			foreach (string enemy in new[] { "e00101", "e00102" })
+			// The stage (rarity master's map_file, map 1): one map whose one wave holds the enemies given.
+			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab", stage));
+			foreach (string enemy in new[] { "e00101", "e00102", "e00103" })
 			{
 				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
 				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";

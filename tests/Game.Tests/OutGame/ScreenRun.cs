@@ -37,13 +37,13 @@ static class ScreenRun
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
 	/// data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
-	/// types; their pictures' positions; no items; <paramref name="stats"/> the stat columns of each, as JSON members), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
+	/// types; their pictures' positions; no items; <paramref name="stats"/> the stat columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string stats = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string stats = "", string user = "")
 	{
 		MemberProxy.GetUserData();
-		ServerAnswer.Send(MemberProxy.m_GetUserData, """
-			{"user":{"user_id":1,"user_name":"Me","rank":10,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
+			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
 			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
