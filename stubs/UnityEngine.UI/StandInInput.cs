@@ -1,4 +1,4 @@
-// Stand-in API (not Unity's) for the start's input: a tap on a UI object runs its pointer handlers as a touch does through Unity's EventSystem.
+// Stand-in API (not Unity's) for the start's input: a tap or a drag on a UI object runs its pointer handlers as a touch does through Unity's EventSystem.
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +36,43 @@ namespace UnityEngine.EventSystems
             if (pressed == GetEventHandler<IPointerClickHandler>(go))
                 handled |= Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
             return handled;
+        }
+
+        // The finger a drag holds down: its data and the objects that took the press and the drag.
+        private static PointerEventData s_Held;
+        private static GameObject s_Pressed, s_Dragged;
+
+        // Presses the pointer on the object and moves it by the given screen distance, as a finger drags: pointer-down goes
+        // as a tap's does, begin-drag and drag to the nearest object at or above it that handles a drag. The finger stays
+        // down over the frames that follow until Release. Returns whether a drag handler ran.
+        public static bool Drag(GameObject go, Vector2 move)
+        {
+            if (go == null || !go.activeInHierarchy || !BlocksRaycasts(go))
+                return false;
+
+            Vector2 screen = go.transform.position;
+            s_Held = new PointerEventData();
+            s_Held.position = screen;
+            s_Held.pressPosition = screen;
+            s_Held.m_Target = go;
+            s_Pressed = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(s_Held));
+            s_Dragged = GetEventHandler<IDragHandler>(go);
+            if (s_Dragged == null)
+                return false;
+            Execute<IBeginDragHandler>(s_Dragged, h => h.OnBeginDrag(s_Held));
+            s_Held.position = screen + move;
+            return Execute<IDragHandler>(s_Dragged, h => h.OnDrag(s_Held));
+        }
+
+        // Lifts the finger a drag holds down: end-drag to the dragged object, pointer-up to the pressed one (no click).
+        public static void Release()
+        {
+            if (s_Dragged != null)
+                Execute<IEndDragHandler>(s_Dragged, h => h.OnEndDrag(s_Held));
+            if (s_Pressed != null)
+                Execute<IPointerUpHandler>(s_Pressed, h => h.OnPointerUp(s_Held));
+            s_Held = null;
+            s_Pressed = s_Dragged = null;
         }
 
         // A CanvasGroup with blocksRaycasts off lets touches through to what lies behind; groups above

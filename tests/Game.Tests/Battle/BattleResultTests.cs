@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -149,6 +150,67 @@ namespace Game.Tests.Battle
 			}
 		}
 
+		/// <summary>
+		/// The battle's own buttons, with a Goblin placed away from the party: the stick dragged runs the leader towards it; the
+		/// special skill's button is refused with an empty gauge and, two hits later (50 each), fires; the switch button brings
+		/// the sub chara in; the pause menu (the quest's info dialog) retires: No goes back to it, Yes ends the battle and, after
+		/// the mission-failed notice, QuestResult posts the abort.
+		/// </summary>
+		[Fact]
+		public void TheBattlesOwnButtonsMoveTheLeaderFireItsSpecialSkillSwitchItAndRetire()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, Stage(("e00101", 1, 6f)));
+				Sortie();
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				float x = leader.transform.position.x;
+				Assert.True(StandInInput.Drag(GameObject.Find("m_StickController"), new Vector2(100f, 0f)));
+				Engine.RunFrames(30);
+				Assert.Equal(BattleDefine.CHARA_MODE.RUN, leader.Mode);
+				StandInInput.Release();
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.InRange(leader.transform.position.x, x + 1f, 6f);
+
+				Assert.True(ScreenRun.Tap("m_SuperSkilllButton"));
+				Engine.RunFrames(5);
+				Assert.Equal(BattleDefine.CHARA_MODE.WAIT, leader.Mode);
+				Attack(() => leader.SuperSkillGaugeRate >= 1f);
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.True(ScreenRun.Tap("m_SuperSkilllButton"));
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.SUPER_SKILL);
+				Assert.Equal(0f, leader.SuperSkillGaugeRate);
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+
+				Assert.True(StandInInput.Tap(BattleUI.Instance.CharacterSwitchButtons[0].gameObject));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader);
+				Assert.Equal("c00011", SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id);
+
+				Func<bool> paused = () => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP && UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>().IsOpen();
+				Assert.True(ScreenRun.Tap("m_PauseButton"));
+				ScreenRun.RunUntil(paused);
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(paused);
+				Assert.True(paused());
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
+				Assert.Equal("abort", JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString());
+				TeardownErrorsOnly();
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>The quest page as the game opens it: the chapter, its first quest, the second helper and the sortie, to the battle's loop.</summary>
 		static void Sortie()
 		{
@@ -185,7 +247,7 @@ namespace Game.Tests.Battle
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
 			{"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
 			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
-			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
+			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"SUPER_SKILL_ADD_GAUGE_ATTACK_HIT","param":"50"},{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
 			{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
 			""";
 
@@ -293,6 +355,9 @@ namespace Game.Tests.Battle
 			// The battle's own tables (motions, attacks, effects ...), none of which this party needs rows of.
 			ServerAnswer.Master("motion_VOs", """
 				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
+				 {"chara_id":"player","id":40100,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40100},
+				 {"chara_id":"player","id":40900,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40900},
+				 {"chara_id":"player","id":200,"end_time":-1,"anime_id":"run","anime_speed":1,"anime_loop":1,"chain_id":200,"move_id":200},
 				 {"chara_id":"player","id":20010,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"chain_id":20010},
 				 {"chara_id":"player","id":20015,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"move_id":20015},
 				 {"chara_id":"player","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
@@ -304,7 +369,10 @@ namespace Game.Tests.Battle
 				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010}]
 				""", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chain_VOs", """
-				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
+				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010,"next_condition_type_2":10,"next_motion_id_2":200,"next_condition_type_3":60,"next_motion_id_3":40100},
+				 {"chara_id":"player","id":200,"end_time":-1,"next_condition_type_1":11,"next_motion_id_1":100},
+				 {"chara_id":"player","id":40100,"end_time":0.4},{"chara_id":"player","id":40100,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":40900},
+				 {"chara_id":"player","id":40900,"end_time":0.4},{"chara_id":"player","id":40900,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"player","id":20010,"end_time":0.4},{"chara_id":"player","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"player","id":10010,"end_time":0.4},{"chara_id":"player","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"player","id":19010,"end_time":0.4},{"chara_id":"player","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020},
@@ -314,7 +382,7 @@ namespace Game.Tests.Battle
 				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020}]
 				""", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1},{"chara_id":"player","id":200,"end_time":-1,"type":0,"x":3,"return_type":3}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("attack_VOs", """
 				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"},
 				 {"chara_id":"enemy","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":1,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
