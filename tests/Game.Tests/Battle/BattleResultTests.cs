@@ -16,8 +16,9 @@ namespace Game.Tests.Battle
 		/// <summary>
 		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
 		/// each helper whose favourite for that slot is set, with its total power) and the sortie. QuestStart is posted with the
-		/// quest, the party and the helper's token; the story before the battle plays, the battle (a map with no enemy) is
-		/// cleared, SQ_QuestResult posts QuestResult with the party's HP maps and forms, shows the exp, the leader's level-up
+		/// quest, the party and the helper's token; the story before the battle plays, the attack button's taps bring the wave's
+		/// two enemies down (Goblin at level 1, Orc at 50, Kiyo's attack 100 a hit) and the battle is cleared, SQ_QuestResult
+		/// posts QuestResult with the party's HP maps and forms, the kill counts and the Goblin's drop, shows the exp, the leader's level-up
 		/// and the drop (its box opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
@@ -111,11 +112,8 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void APartyThatFallsSwitchesInItsNextCharaContinuesForSilverAndFailsTheQuest()
 		{
-			string data = ScreenRun.Start();
-			try
+			Battle(Stage(("e00103", 1, 1f)), () =>
 			{
-				Give(data, Stage(("e00103", 1, 1f)));
-				Sortie();
 				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
 				ScreenRun.RunUntil(() => leader.Hp < 1000);
 				Assert.Equal(400f, leader.Hp);
@@ -125,7 +123,10 @@ namespace Game.Tests.Battle
 				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}"""),
 					("GoldShopContinueGame", """{"gold_coin_after":5,"silver_coin_after":200}""") };
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				// Gold (5) short of the price (10): the shop's question, not the continue's.
 				Assert.True(ScreenRun.Tap("m_GameOverContinueGold"));
+				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
+				Assert.Equal(SQ_BattleCtrl.DIALOG_MODE.SHOP_DIALOG_LOOP, SQ_BattleCtrl.Instance.m_Dmode);
 				Assert.True(ScreenRun.DialogButton(false));
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
 				Assert.True(ScreenRun.Tap("m_GameOverContinueSilver"));
@@ -135,19 +136,8 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.CONTINUE_LOOP, shop);
 				Assert.Equal((1000f, 1000f, 200), (leader.Hp, SQ_BattleCtrl.Instance.BackGroundPlayers.Single(p => p != null).Hp, SVO.user_data.silver_coin));
 
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT, shop);
-				string error = ScreenRun.Errors();
-				Assert.True(error.Length == 0, error);
-				ScreenRun.KeepLog();
-				Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
-				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
-				Assert.Equal("failure", JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString());
-				TeardownErrorsOnly();
-			}
-			finally
-			{
-				ScreenRun.Finish(data);
-			}
+				Assert.Equal("failure", FailedQuestResult(shop));
+			});
 		}
 
 		/// <summary>
@@ -159,11 +149,8 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void TheBattlesOwnButtonsMoveTheLeaderFireItsSpecialSkillSwitchItAndRetire()
 		{
-			string data = ScreenRun.Start();
-			try
+			Battle(Stage(("e00101", 1, 6f)), () =>
 			{
-				Give(data, Stage(("e00101", 1, 6f)));
-				Sortie();
 				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
 				float x = leader.transform.position.x;
 				Assert.True(StandInInput.Drag(GameObject.Find("m_StickController"), new Vector2(100f, 0f)));
@@ -196,14 +183,32 @@ namespace Game.Tests.Battle
 				Assert.True(paused());
 				Assert.True(ScreenRun.Tap("m_RetireButton"));
 				Assert.True(ScreenRun.DialogButton());
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT);
-				string error = ScreenRun.Errors();
-				Assert.True(error.Length == 0, error);
-				ScreenRun.KeepLog();
-				Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
-				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
-				Assert.Equal("abort", JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString());
-				TeardownErrorsOnly();
+				Assert.Equal("abort", FailedQuestResult());
+			});
+		}
+
+		/// <summary>
+		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
+		/// helper and the sortie) and played by <paramref name="play"/> from its loop.
+		/// </summary>
+		static void Battle(string stage, Action play)
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, stage);
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				Func<bool> clickLoop = () => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				play();
 			}
 			finally
 			{
@@ -211,26 +216,26 @@ namespace Game.Tests.Battle
 			}
 		}
 
-		/// <summary>The quest page as the game opens it: the chapter, its first quest, the second helper and the sortie, to the battle's loop.</summary>
-		static void Sortie()
+		/// <summary>
+		/// The result a failed battle posts: waits for its mission-failed notice (answering as <see cref="ScreenRun.RunUntil"/>
+		/// does), no error logged on the way, and closes it; QuestResult is posted from SQ_QuestResult.
+		/// </summary>
+		static string FailedQuestResult(params (string api, string data)[] answers)
 		{
-			ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-			Func<bool> clickLoop = () => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
-			ScreenRun.RunUntil(clickLoop, s_Answers);
-			Assert.True(ScreenRun.Tap("m_ChapterButton"));
-			ScreenRun.RunUntil(clickLoop, s_Answers);
-			Tap<QuestLineCtrl>("0");
-			ScreenRun.RunUntil(clickLoop, s_Answers);
-			Tap<QuestHelperCtrl>("1");
-			ScreenRun.RunUntil(clickLoop, s_Answers);
-			Assert.True(ScreenRun.Tap("m_SortieButton"));
-			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT, answers);
+			string error = ScreenRun.Errors();
+			Assert.True(error.Length == 0, error);
+			ScreenRun.KeepLog();
+			Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
+			TeardownErrorsOnly();
+			return JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString();
 		}
 
 		/// <summary>
-		/// What the quest page, the battle and the result read: the player (ScreenRun.Player) with the battle's constants, the
-		/// masters and bundles below, the adventure screen and q001's stories before and after its battle (each leaves its own
-		/// return value).
+		/// What the quest page, the battle and the result read: the player (ScreenRun.Player: 1000 HP, attack 100, 5 gold, 300
+		/// silver) with the battle's constants, the masters and bundles below (the stage's enemies as given, else Goblin and Orc),
+		/// the adventure screen and q001's stories before and after its battle (each leaves its own return value).
 		/// </summary>
 		internal static void Give(string data, string stage = null)
 		{
@@ -242,13 +247,18 @@ namespace Game.Tests.Battle
 				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
 		}
 
-		/// <summary>The battle's constants beside the player's (a missing one reads as 0).</summary>
+		/// <summary>
+		/// The battle's constants beside the player's (a missing one reads as 0): the damage's rates 1 (no random spread, one
+		/// critical roll, no cap), a pressed button kept 0.2 s, the special skill's gauge 50 a hit.
+		/// </summary>
 		const string BattleConstants = """
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
 			{"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
+			{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
+			{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},
+			{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"SUPER_SKILL_ADD_GAUGE_ATTACK_HIT","param":"50"},
 			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
-			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"SUPER_SKILL_ADD_GAUGE_ATTACK_HIT","param":"50"},{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
-			{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
+			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
 			""";
 
 		/// <summary>
@@ -344,15 +354,20 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_mast_VOs", """
-				[{"enemy_id":"e00101","enemy_name":"Goblin","anime_id":"e00101","skin_name":"normal","hp_default":300,"hp_max":3000,"attack_default":10,"attack_max":100,
-				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100},
-				 {"enemy_id":"e00103","enemy_name":"Ogre","anime_id":"e00103","skin_name":"normal","hp_default":3000,"hp_max":3000,"attack_default":600,"attack_max":600,
-				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100},
-				 {"enemy_id":"e00102","enemy_name":"Orc","anime_id":"e00102","skin_name":"normal","hp_default":300,"hp_max":600,"attack_default":10,"attack_max":100,
-				  "defense_default":0,"defense_max":0,"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g","super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}]
-				""", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
-			// The battle's own tables (motions, attacks, effects ...), none of which this party needs rows of.
+			// Three enemies, their stats from level 1 to 50 by the growth row "g" (rate 0 to 100): Goblin (HP 300 to 3000), Orc (HP 300
+			// to 600) and Ogre (HP 3000, attack 600); no defence.
+			ServerAnswer.Master("enemy_mast_VOs", "[" + string.Join(",", new[] { ("e00101", "Goblin", 300, 3000, 10), ("e00102", "Orc", 300, 600, 10), ("e00103", "Ogre", 3000, 3000, 600) }
+				.Select(e => $$"""
+					{"enemy_id":"{{e.Item1}}","enemy_name":"{{e.Item2}}","anime_id":"{{e.Item1}}","skin_name":"normal","hp_default":{{e.Item3}},"hp_max":{{e.Item4}},
+					 "attack_default":{{e.Item5}},"attack_max":{{e.Item5}},"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g",
+					 "super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}
+					""")) + "]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
+			// The battle's own tables, rows of the common ids "player" and "enemy": each motion (its anime, chain, attack and move)
+			// and the chain that leaves it (a row to 0.4 s, then AUTO, 1, to the next motion). The party waits (100), runs while the
+			// stick is held (10, 200, moving at 3), attacks on the button (20, 20010; its hit 20015 for the helper's auto play),
+			// fires its special skill (60, 40100, ended by 40900), takes hits (10010) and falls (19010, the last one 19040); the
+			// enemies wait, attack when their AI presses, take hits and fall. Each attack hits one of the other side within 10 for
+			// its attacker's attack (power 1).
 			ServerAnswer.Master("motion_VOs", """
 				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
 				 {"chara_id":"player","id":40100,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40100},
@@ -392,6 +407,8 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("rot_VOs", "[]", rot_Proxy.mfLoadAsync, rot_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("voice_group_VOs", "[]", voice_group_Proxy.mfLoadAsync, voice_group_Proxy.mfIsLoadFinish);
+			// Every enemy stands (its AI APPEAR_WAIT, 1); the Ogre's goes from it to ATTACK_START (11), pressing attack (move 100),
+			// each time its 1 s ends (TIME_END, 11).
 			ServerAnswer.Master("enemy_ai_VOs", """
 				[{"enemy_id":"enemy","ai":1},{"enemy_id":"e00103","ai":1,"cond_1":11,"next_ai_1":11,"weight_1":1},
 				 {"enemy_id":"e00103","ai":11,"move":100,"end_time":1,"cond_1":11,"next_ai_1":11,"weight_1":1}]
@@ -429,16 +446,8 @@ namespace Game.Tests.Battle
 			{
 				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
 				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";
-				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, new (string, string)[]
-				{
-					(assets + "Image/" + enemy + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"BattleEnemyImageParam\"],"
-						+ "\"assets\":{\"skeletonDataAsset\":\"" + enemy + "_SkeletonData.asset\"}}"),
-					(assets + "Image/" + enemy + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + enemy + ".json\"}"),
-					(assets + "Image/" + enemy + ".json", """
-						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},"animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"stand":{},"attack":{}}}
-						"""),
-					(assets + "Icon/" + enemy + ".png", string.Empty),
-				});
+				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, Spine(assets + "Image/" + enemy, "BattleEnemyImageParam", "\"attack\":{}")
+					.Append((assets + "Icon/" + enemy + ".png", string.Empty)).ToArray());
 			}
 			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
 			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
@@ -459,20 +468,29 @@ namespace Game.Tests.Battle
 				// The character bundle: its mini chara (Spine skeleton with the motions the battle and the result play), cut-in, cut-in
 				// picture and bust-up picture (the level-up dialog's).
 				string assets = "Assets/ExternalResources/character/" + chara + "/";
-				ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
+				ServerAnswer.Bundle(data, "character/" + chara, Spine(assets + "MiniChar/" + chara, "BattleCharacterImageParam", "\"win\":{},\"start\":{},\"ui_clear\":{}").Concat(new (string, string)[]
 				{
-					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
-						+ "\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
-					(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
-					(assets + "MiniChar/" + chara + ".json", """
-						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},
-						 "animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"win":{},"start":{},"stand":{},"ui_clear":{}}}
-						"""),
 					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
 					(assets + "Cutin/" + chara + ".png", string.Empty),
 					(assets + "Bustup/" + chara + ".png", string.Empty),
-				});
+				}).ToArray());
 			}
+		}
+
+		/// <summary>
+		/// A Spine figure of a bundle (its path without extension): the prefab with SkeletonAnimation and the image part given, its
+		/// skeleton data and skeleton (skins default and normal, the motions the battle plays and <paramref name="more"/>).
+		/// </summary>
+		static (string, string)[] Spine(string path, string part, string more)
+		{
+			string name = System.IO.Path.GetFileName(path);
+			return new[]
+			{
+				(path + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"" + part + "\"],\"assets\":{\"skeletonDataAsset\":\"" + name + "_SkeletonData.asset\"}}"),
+				(path + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + name + ".json\"}"),
+				(path + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{},\"normal\":{}},"
+					+ "\"animations\":{\"idle\":{},\"run\":{},\"walk\":{},\"damage\":{},\"dead\":{},\"stand\":{}," + more + "}}"),
+			};
 		}
 	}
 }
