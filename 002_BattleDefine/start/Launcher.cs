@@ -234,8 +234,6 @@ namespace BattleDefineStart
         /// </summary>
         static readonly string[] s_Inactive =
         {
-            // the quest result's Next, shown once the result has been told (SQ_QuestResultCtrl)
-            "QuestResultScreenCtrl.nextButton",
         };
 
         /// <summary>
