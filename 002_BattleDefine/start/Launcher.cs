@@ -159,6 +159,7 @@ namespace BattleDefineStart
             { "GachaRenditionResultCtrl.m_CharaIconPrefab", new[] { "GachaRenditionResultCharaIconCtrl" } },
             { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
             { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
+            { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
         };
 
         /// <summary>
@@ -178,6 +179,7 @@ namespace BattleDefineStart
             { "RequestQuestListCtrl", "FrameOut.controller" },
             { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
             { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
+            { "CharacterBurnishTextCtrl", "BurnishText.controller" },
         };
 
         /// <summary>
@@ -234,6 +236,16 @@ namespace BattleDefineStart
         /// </summary>
         static readonly string[] s_Inactive =
         {
+            "SQ_CharacterBurnishCtrl.m_GoNextObject",
+        };
+
+        /// <summary>
+        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one), as a prefab file's
+        /// "parents" puts them.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
+        {
+            { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
         };
 
         /// <summary>
@@ -436,6 +448,10 @@ namespace BattleDefineStart
                 foreach (string off in s_Inactive)
                     if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
                         (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (var below in s_Parents)
+                    if (FieldPath(c, below.Key) is string path)
+                        ((Component)Reach(c, path)).transform.SetParent(((GameObject)Reach(c, below.Value)).transform, false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);

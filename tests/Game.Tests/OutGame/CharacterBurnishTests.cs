@@ -1,5 +1,7 @@
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -8,45 +10,96 @@ namespace Game.Tests.OutGame
 	public class CharacterBurnishTests
 	{
 		[Fact]
-		public void TheBurnishButtonPostsTheBurnishWhoseAnswerReplacesTheViewedCharaAndTheBurnishScreenWaitsForInput()
+		public void TheBurnishGreetsIsDustedByPatsOnTheCharaShowsTheResultAndReturnsWithTheAnsweredChara()
 		{
 			string data = ScreenRun.Start();
-			// The voices the burnish screen opens and closes with.
-			ScreenRun.Player(data, voices: """
-				[{"chara_id":"c00001","voice_id":"burnishStartVoiceKeys_1","emote_id":1,"apple_flg":1,"message":""},
-				 {"chara_id":"c00001","voice_id":"burnishResultVoiceKeys_1","emote_id":1,"apple_flg":1,"message":""}]
-				""");
-			// Kiyo, picked on the character list, wants polishing (burnish_flg, not "normal").
-			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
-			const string kiyo = """
-				{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"dirty","burnish_flg":true,"trust_level":1,"level":10,"exp_table":[0,100]}
-				""";
-			(BaseProxy, string)[] answers =
-			{
-				(CharaProxy.m_List, "{\"chara\":[" + kiyo + "]}"),
-				(ItemBoxProxy.m_List, """{"item":[]}"""),
-				(CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"),
-				(CharaProxy.m_Burnish, """
-					{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"normal","trust_level":2,"user_trust_state":1}}
-					"""),
-			};
-
-			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
+			SQ_CharacterBurnishCtrl burnish = Open(data);
+			// The greeting is tapped through; the dusting waits for a pat.
+			bool greeted = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+			ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP);
+			// A tap beside the chara counts nothing; a pat on it starts the dusting.
+			ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+			Engine.RunFrames(30);
+			SQ_CharacterBurnishCtrl.MODE beside = burnish.m_Mode;
+			bool patted = ScreenRun.Tap("BurnishInputImage");
+			// The skip went with the greeting; the go-next mark waits for the result's end.
+			bool hidden = GameObject.Find("m_SkipButtonCtrl") == null && GameObject.Find("m_GoNextObject") == null;
+			ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.RESULT_MESSAGE_LOOP);
+			string result = Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text;
+			// The last tap returns to the info screen, whose posts the server answers with the polished chara.
+			bool ended = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
 			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
-			bool tapped = Launcher.Tap("m_BurnishButton");
-			SQ_CharacterBurnishCtrl burnish = null;
-			ScreenRun.RunUntil(() => (burnish = Object.FindObjectOfType<SQ_CharacterBurnishCtrl>()) != null && burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP, answers);
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
+				(CharaProxy.m_List, "{\"chara\":[" + Polished + "]}"), (ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, "{\"chara\":" + Polished + "}"));
 			string error = ScreenRun.Errors();
 
-			Assert.True(tapped, "no input loop on the info screen (" + info?.mode + "); errors:\n" + error);
-			Assert.True(burnish != null && burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP,
-				"no burnish input loop (" + Launcher.ActiveScene + " " + burnish?.m_Mode + "); errors:\n" + error);
+			Assert.True(greeted && patted && ended, "taps " + greeted + patted + ended + "; errors:\n" + error);
+			Assert.Equal(SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP, beside);
+			Assert.True(hidden);
+			// The result voice of the trust the Burnish answer raised.
+			Assert.Equal("Shining again", result);
+			Assert.True(info != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
 			Assert.True(error.Length == 0, error);
+			Assert.Equal("normal", SVO.on_view_chara.status);
 			Assert.Equal(2, SVO.on_view_chara.trust_level);
-			Assert.Equal(1, SVO.on_view_chara.user_trust_state);
-			Assert.Same(SVO.on_view_chara, Assert.Single(SVO.chara_list.chara));
 			ScreenRun.Finish(data);
+		}
+
+		[Fact]
+		public void ASkipInTheGreetingReturnsToTheInfoScreenAtOnce()
+		{
+			string data = ScreenRun.Start();
+			SQ_CharacterBurnishCtrl burnish = Open(data);
+			bool skipped = ScreenRun.Tap("m_SkipButtonCtrl");
+			SQ_CharacterBurnishCtrl.MODE after = burnish.m_Mode;
+			SQ_CharacterInfoCtrl info = null;
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, s_Answers);
+			string error = ScreenRun.Errors();
+
+			Assert.True(skipped, "no skip button; errors:\n" + error);
+			Assert.Equal(SQ_CharacterBurnishCtrl.MODE.BURNISH_SKIP, after);
+			Assert.True(info != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			ScreenRun.Finish(data);
+		}
+
+		// Kiyo, picked on the character list, wants polishing (burnish_flg, not "normal"); the Burnish answer polishes her and raises her trust.
+		const string Kiyo = """
+			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"dirty","burnish_flg":true,"trust_level":1,"level":10,"exp_table":[0,100]}
+			""";
+		const string Polished = """
+			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"normal","trust_level":2,"user_trust_state":1,"level":10,"exp_table":[0,100]}
+			""";
+
+		static readonly (BaseProxy, string)[] s_Answers =
+		{
+			(CharaProxy.m_List, "{\"chara\":[" + Kiyo + "]}"),
+			(ItemBoxProxy.m_List, """{"item":[]}"""),
+			(CharaProxy.m_Visit, "{\"chara\":" + Kiyo + "}"),
+			(CharaProxy.m_Burnish, "{\"chara\":" + Polished + "}"),
+		};
+
+		/// <summary>
+		/// The info screen's burnish button, answered, opens the burnish screen, which greets with the voice of the chara's trust
+		/// (as the answer raised it): the screen in its greeting.
+		/// </summary>
+		static SQ_CharacterBurnishCtrl Open(string data)
+		{
+			ScreenRun.Player(data, voices: """
+				[{"chara_id":"c00001","voice_id":"burnishStartVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Dusty?"},
+				 {"chara_id":"c00001","voice_id":"burnishDustingVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""},
+				 {"chara_id":"c00001","voice_id":"burnishWipeVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""},
+				 {"chara_id":"c00001","voice_id":"burnishResultVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Thanks"},
+				 {"chara_id":"c00001","voice_id":"burnishResultVoiceKeys_2","emote_id":1,"apple_flg":1,"trust_level":2,"message":"Shining again"}]
+				""");
+			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
+			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
+			SQ_CharacterInfoCtrl info = null;
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, s_Answers);
+			ScreenRun.Tap("m_BurnishButton");
+			SQ_CharacterBurnishCtrl burnish = null;
+			ScreenRun.RunUntil(() => (burnish = Object.FindObjectOfType<SQ_CharacterBurnishCtrl>()) != null && burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.BEFORE_MESSAGE_LOOP, s_Answers);
+			return burnish;
 		}
 	}
 }
