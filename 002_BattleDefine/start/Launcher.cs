@@ -160,6 +160,8 @@ namespace BattleDefineStart
             { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
             { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
             { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
+            { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
+            { "CharacterReviseItemIconCtrl.m_NeedNum", new[] { "UiOutline2D" } },
         };
 
         /// <summary>
@@ -184,12 +186,15 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Assets ("Type.field", a path of fields) a scene object refers to, by their file in the data folder: the reward box's
-        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box.
+        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box;
+        /// the revise effects' blank skeleton (each animation OutGameConst names for them, three seconds long), on the
+        /// SkeletonAnimation of the effect's own object (m_GameObject, as Unity serializes a component's object).
         /// </summary>
         static readonly Dictionary<string, string> s_Assets = new Dictionary<string, string>
         {
             { "DropItemCtrl.m_BoxAnim.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
             { "RewardPrefabCtrl.m_BoxObject.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+            { "CharacterReviseEffectCtrl.m_GameObject.skeletonDataAsset", "Spine/ReviseEffect_SkeletonData.asset" },
         };
 
         /// <summary>
@@ -221,6 +226,7 @@ namespace BattleDefineStart
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
+            "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
         };
 
         /// <summary>
@@ -335,6 +341,8 @@ namespace BattleDefineStart
             { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
+            { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
+            { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

@@ -10,49 +10,125 @@ namespace Game.Tests.OutGame
 	public class CharacterReviseTests
 	{
 		[Fact]
-		public void TheCharacterInfoScreenOpensItsReviseSheetFromTheAnswerWithItsIcons()
+		public void ASoulWithItsMaterialsIsStrengthenedAndOneWithoutIsRefused()
 		{
 			string data = ScreenRun.Start();
-			ScreenRun.Player(data, souls: """[{"soul_type":"atk1","name":"Attack","desc":"","type":"sta","set":1,"value":10}]""");
+			SQ_CharacterInfoCtrl info = Open(data, specialSouls: 10);
+			// Defense wants three oils and Kiyo holds one: its dialog lists the one material and only closes, and nothing is posted.
+			CharacterReviseReviseDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseReviseDialogCtrl>();
+			bool refused = Step(info, Icon("Defense"), "m_ButtonCtrl") && !Shown(dialog, "m_YesButton");
+			int materials = dialog.GetComponentsInChildren<CharacterReviseItemIconCtrl>().Length;
+			refused &= Step(info, dialog, "m_CloseButton");
+			bool posted = CharaProxy.m_Revise.m_call;
+			// Attack wants two whetstones of her three: the server answers the revise with one left.
+			bool strengthened = Step(info, Icon("Attack"), "m_ButtonCtrl") && Step(info, dialog, "m_YesButton", (CharaProxy.m_Revise, """
+				{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]},
+				 "item_got":[{"item_id":"i01","item_type":"I","cnt_after":1}]}
+				"""), (CharaProxy.m_ReviseCheck, Sheets(attack: true, second: false)));
+			CharacterInfoProductionDialogCtrl result = Result();
+			bool closed = result != null && Step(info, result, "m_NextButton");
+			string error = ScreenRun.Errors();
+
+			Assert.True(refused && !posted, "the soul without its materials was not refused; errors:\n" + error);
+			Assert.Equal(1, materials);
+			Assert.True(strengthened && closed, "no revise result (" + info.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			Assert.True(Icon("Attack").m_SoulRelease.release);
+			Assert.False(Icon("Defense").m_SoulRelease.release);
+			Assert.Equal(1, SVO.item_list.GetItemVoFromId("i01").cnt);
+			ScreenRun.Finish(data);
+		}
+
+		[Theory]
+		[InlineData(10)]
+		[InlineData(30)]
+		public void TheNextSheetIsRefusedWithTooFewSpecialSoulsAndRanksUpWithEnough(int specialSouls)
+		{
+			string data = ScreenRun.Start();
+			SQ_CharacterInfoCtrl info = Open(data, specialSouls);
+			CharacterReviseSheetCtrl second = Sheet("Second");
+			CharacterReviseSheetDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseSheetDialogCtrl>();
+			bool opened = Step(info, second, "m_UnlockButton");
+			bool yes = Shown(dialog, "m_YesButton") && Step(info, dialog, "m_YesButton", (CharaProxy.m_RankUp, """
+				{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
+				 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
+				"""), (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: true)));
+			bool ranked = yes && Result() is CharacterInfoProductionDialogCtrl result && Step(info, result, "m_NextButton");
+			string error = ScreenRun.Errors();
+
+			Assert.True(opened, "no sheet dialog (" + info.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			Assert.Equal(specialSouls >= 30, ranked);
+			Assert.Equal(specialSouls >= 30, Sheet("Second").GetComponentsInChildren<Transform>(true).First(t => t.name == "m_ActiveObject").gameObject.activeSelf);
+			ScreenRun.Finish(data);
+		}
+
+		/// <summary>
+		/// The revise part of Kiyo's info screen, opened on her revise button: an open first sheet of two souls (Attack, wanting
+		/// two whetstones, of which she holds three; Defense, wanting three oils, of which she holds one) and a closed second
+		/// sheet, opened by thirty special souls (she holds <paramref name="specialSouls"/>).
+		/// </summary>
+		static SQ_CharacterInfoCtrl Open(string data, int specialSouls)
+		{
+			ScreenRun.Player(data, souls: """
+				[{"soul_type":"atk1","name":"Attack","desc":"","type":"sta","set":1,"value":10},{"soul_type":"def1","name":"Defense","desc":"","type":"sta","set":1,"value":5}]
+				""", items: """
+				[{"item_id":"i01","name":"Whetstone","item_type":"I","rarity":1},{"item_id":"i02","name":"Oil","item_type":"I","rarity":1},
+				 {"item_id":"charaSpecialSoulID","name":"Special soul","item_type":"I","rarity":4}]
+				""");
 			ServerAnswer.Master("chara_soul_release_mast_VOs", """
-				[{"soul_id":"s1","soul_type":"atk1","release_rank":1,"release_level":5,"item_info":"I:i01:2"}]
+				[{"soul_id":"s1","soul_type":"atk1","release_rank":1,"release_level":5,"item_info":"I:i01:2"},
+				 {"soul_id":"s2","soul_type":"def1","release_rank":1,"release_level":5,"item_info":"I:i02:3"},
+				 {"soul_id":"s3","soul_type":"atk1","release_rank":2,"release_level":5,"item_info":"I:i01:5"}]
 				""", chara_soul_release_mast_Proxy.mfLoadAsync, chara_soul_release_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", """
-				[{"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":30,"soul_id":"s1"}]
+				[{"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":0,"soul_id":"s1"},
+				 {"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":0,"soul_id":"s2"},
+				 {"chara_id":"c00001","sheet_id":2,"sheet_name":"Second","release_sheet_rank":2,"release_sheet_rank_soul_point":30,"soul_id":"s3"}]
 				""", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			// The revise icons' pictures.
 			ServerAnswer.Bundle(data, "chara_revise/icon", ("Assets/ExternalResources/chara_revise/icon/sta001.png", string.Empty));
-			// Kiyo, picked on the character list.
 			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
-			(BaseProxy, string)[] answers =
-			{
-				(CharaProxy.m_List, """
-					{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100]}]}
-					"""),
-				(ItemBoxProxy.m_List, """{"item":[]}"""),
-				(CharaProxy.m_Visit, """{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]}}"""),
-				(CharaProxy.m_ReviseCheck, """
-					{"soul_sheet":[{"sheet_id":1,"sheet_type":"normal","open":true,"soul_release":[
-					{"soul_group_id":"g1","soul_id":"s1","release":false,"release_order":1}]}]}
-					"""),
-			};
-
 			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
 			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
-			bool tapped = Launcher.Tap("m_SoulReviceButton");
-			CharacterReviseSheetCtrl sheet = null;
-			// The sheet made from the answer (among the carousel's template), named as its master names it.
-			ScreenRun.RunUntil(() => (sheet = Object.FindObjectsOfType(typeof(CharacterReviseSheetCtrl)).Cast<CharacterReviseSheetCtrl>()
-				.FirstOrDefault(s => s.GetComponentsInChildren<Text>().Any(text => text.text == "First"))) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
-			string error = ScreenRun.Errors();
-
-			// The info screen's input loop, then the revise part's: its sheet made from the answer, with the soul's icon.
-			Assert.True(tapped, "no input loop on the info screen (" + info?.mode + "); errors:\n" + error);
-			Assert.True(sheet != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no revise input loop (" + info.mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			Assert.Contains(sheet.GetComponentsInChildren<CharacterReviseIconCtrl>(), icon => icon.charaSoulMastVO?.name == "Attack");
-			ScreenRun.Finish(data);
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
+				(CharaProxy.m_List, ScreenRun.Charas), (CharaProxy.m_Visit, """{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]}}"""),
+				(ItemBoxProxy.m_List, "{\"item\":[{\"item_id\":\"i01\",\"item_type\":\"I\",\"cnt\":3},{\"item_id\":\"i02\",\"item_type\":\"I\",\"cnt\":1},"
+					+ "{\"item_id\":\"charaSpecialSoulID\",\"item_type\":\"I\",\"cnt\":" + specialSouls + "}]}"));
+			Step(info, null, "m_SoulReviceButton", (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: false)));
+			return info;
 		}
+
+		/// <summary>The CharaReviseCheck answer: the first sheet open, Attack strengthened or not, the second sheet open or not.</summary>
+		static string Sheets(bool attack, bool second) => $$"""
+			{"soul_sheet":[{"sheet_id":1,"sheet_type":"normal","open":true,"soul_release":[
+			  {"soul_group_id":"g1","soul_id":"s1","release":{{(attack ? "true" : "false")}},"release_order":1},{"soul_group_id":"g1","soul_id":"s2","release":false,"release_order":2}]},
+			 {"sheet_id":2,"sheet_type":"normal","open":{{(second ? "true" : "false")}},"soul_release":[{"soul_group_id":"g2","soul_id":"s3","release":false,"release_order":1}]}]}
+			""";
+
+		/// <summary>
+		/// Taps the object of that name (below <paramref name="owner"/>, if given) and runs until the screen waits for input
+		/// again, answering as <see cref="ScreenRun.RunUntil"/> does: whether the tap was taken and the input loop came back.
+		/// </summary>
+		static bool Step(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy, string)[] answers)
+		{
+			if (!(owner == null ? ScreenRun.Tap(name) : ScreenRun.Tap(owner, name)))
+				return false;
+			ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
+			return info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP;
+		}
+
+		/// <summary>The result dialog open (the revise part's, not the gift's), or null.</summary>
+		static CharacterInfoProductionDialogCtrl Result() => Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().FirstOrDefault(d => d.IsOpen());
+
+		/// <summary>Whether the dialog shows its button of that name.</summary>
+		static bool Shown(Component dialog, string button) => dialog.GetComponentsInChildren<ButtonCtrl>().Any(b => b.name == button);
+
+		/// <summary>The revise sheet shown under that name.</summary>
+		static CharacterReviseSheetCtrl Sheet(string name) => Object.FindObjectsOfType(typeof(CharacterReviseSheetCtrl)).Cast<CharacterReviseSheetCtrl>()
+			.First(s => s.GetComponentsInChildren<Text>().Any(text => text.text == name));
+
+		/// <summary>The first sheet's icon of that soul.</summary>
+		static CharacterReviseIconCtrl Icon(string soul) => Sheet("First").GetComponentsInChildren<CharacterReviseIconCtrl>().First(icon => icon.charaSoulMastVO?.name == soul);
 	}
 }
