@@ -46,9 +46,8 @@ namespace Game.Tests.OutGame
 		{
 			string data = ScreenRun.Start();
 			SQ_CharacterInfoCtrl info = Open(data, specialSouls);
-			CharacterReviseSheetCtrl second = Sheet("Second");
 			CharacterReviseSheetDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseSheetDialogCtrl>();
-			bool opened = Step(info, second, "m_UnlockButton");
+			bool opened = Step(info, Sheet("Second"), "m_UnlockButton");
 			bool yes = Shown(dialog, "m_YesButton") && Step(info, dialog, "m_YesButton", (CharaProxy.m_RankUp, """
 				{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
 				 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
