@@ -266,11 +266,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance.
+        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance, or which
+        /// run on their own (the shop's limited packages).
         /// </summary>
         static readonly Dictionary<string, string[]> s_SceneObjects = new Dictionary<string, string[]>
         {
             { "SQ_GachaRendition", new[] { "GachaRenditionResultCtrl" } },
+            { "SQ_Shop", new[] { "CaltavexShopLimitCtrl" } },
         };
 
         /// <summary>
