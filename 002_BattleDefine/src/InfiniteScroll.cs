@@ -130,6 +130,12 @@ public class InfiniteScroll : MonoBehaviour
 		m_DiffPreFramePosition = 0f;
 		_createItems(a_Setup);
 		SetContentSize(a_Max);
+		// 非表示の間に作ったアイテムはまだAwakeしていないので、表示されてからUpdateで更新する
+		if (!gameObject.activeInHierarchy)
+		{
+			m_PendingSetup = a_Setup;
+			m_PendingMax = a_Max;
+		}
 
 		m_IsInitialized = true;
 		a_Setup.OnPostSetupItems();
@@ -175,7 +181,10 @@ public class InfiniteScroll : MonoBehaviour
 				m_ItemList.Add(item);
 				item.gameObject.SetActive(true);
 
-				_iInfiniteScroll.OnUpdateItem(i, item.gameObject);
+				if (gameObject.activeInHierarchy)
+				{
+					_iInfiniteScroll.OnUpdateItem(i, item.gameObject);
+				}
 			}
 		}
 		// AutoCreateOffならitemはインスペクタからセットされているはず
@@ -197,7 +206,10 @@ public class InfiniteScroll : MonoBehaviour
 				item.anchoredPosition = GetItemPosition(i);
 				item.gameObject.SetActive(true);
 
-				_iInfiniteScroll.OnUpdateItem(i, item.gameObject);
+				if (gameObject.activeInHierarchy)
+				{
+					_iInfiniteScroll.OnUpdateItem(i, item.gameObject);
+				}
 			}
 		}
 	}

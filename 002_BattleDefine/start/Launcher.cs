@@ -159,6 +159,7 @@ namespace BattleDefineStart
             { "GachaRenditionResultCtrl.m_CharaIconPrefab", new[] { "GachaRenditionResultCharaIconCtrl" } },
             { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
             { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
+            { "ShopItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ShopItemContentCtrl" } },
         };
 
         /// <summary>

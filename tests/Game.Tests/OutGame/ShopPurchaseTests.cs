@@ -37,6 +37,73 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The item list, opened from the shop's top, lists two goods bought with gold (the player has 10): a potion for 5
+		/// (three of five in stock) and an elixir for 50. The potion's gold button posts the purchase (ShopBuy: the goods, gold,
+		/// one), whose result shows the potion, and once closed the stock is one less; the elixir, dearer than the gold left,
+		/// is refused with the shop's question whether to buy gold, and nothing is posted.
+		/// </summary>
+		[Fact]
+		public void AGoldItemIsBoughtFromTheItemListAndADearerOneRefused()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.Master("shop_mast_VOs", """
+					[{"goods_id":"g01","item_info":"item:i01","goods_num":1,"name":"Potion","desc":""},{"goods_id":"g02","item_info":"item:i02","goods_num":1,"name":"Elixir","desc":""}]
+					""", shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("item_mast_VOs", """
+					[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""},{"item_id":"i02","rarity":3,"icon_type":"oth","name":"Elixir","description":""}]
+					""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+				SQ_ShopCtrl shop = Open(data, """
+					[{"goods_id":"g01","reward_order":[],"price":{"G":5},"original_price":{"G":5},"stock_num":3,"max_stock_num":5},
+					 {"goods_id":"g02","reward_order":[],"price":{"G":50},"original_price":{"G":50},"stock_num":1,"max_stock_num":1}]
+					""");
+				ScreenRun.KeepLog();
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
+				ShopItemContentCtrl[] rows = Object.FindObjectsOfType(typeof(ShopItemContentCtrl)).Cast<ShopItemContentCtrl>()
+					.Where(row => row.gameObject.activeInHierarchy).OrderBy(row => row.GetShopItemVO().goods_id).ToArray();
+				Assert.Equal(new[] { "g01", "g02" }, rows.Select(row => row.GetShopItemVO().goods_id));
+
+				ShopItemPurchaseDialogCtrl dialog = Buy(rows[0]);
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GameObject.Find("ShopBuyAPIProxy") != null);
+				APIProxy post = GameObject.Find("ShopBuyAPIProxy").GetComponent<APIProxy>();
+				Assert.Equal(("g01", "G", 1), ((string)post.m_param["goods_id"], (string)post.m_param["currency"], (int)post.m_param["num"]));
+				ServerAnswer.Send(post, """{"gold_coin_after":5}""");
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_PURCHASE_RESULT_LOOP);
+				ShopItemPurchaseResultDialogCtrl result = Object.FindObjectOfType<ShopItemPurchaseResultDialogCtrl>();
+				Assert.Contains(result.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.StartsWith("Potion"));
+				Assert.True(ScreenRun.Tap(result, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
+				Assert.Equal((5, 2), (SVO.user_data.gold_coin, rows[0].GetShopItemVO().stock_num));
+
+				Assert.True(ScreenRun.Tap(dialog, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP && dialog.IsClose());
+				Buy(rows[1]);
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen());
+				Assert.Contains(SA.m_CommonDialogCtrl.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "SHOP_PURCHASE_GOLD_BUY_TITLE");
+				Assert.Null(GameObject.Find("ShopBuyAPIProxy"));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
+		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
+		{
+			Assert.True(ScreenRun.Tap(row, "m_ButtonCtrl"));
+			ShopItemPurchaseDialogCtrl dialog = null;
+			ScreenRun.RunUntil(() => (dialog = Object.FindObjectOfType<ShopItemPurchaseDialogCtrl>())?.IsOpen() == true);
+			Assert.True(ScreenRun.Tap(dialog, "m_ButtonPurchaseGold"));
+			return dialog;
+		}
+
+		/// <summary>
 		/// The half-month boost's button asks, and its yes goes to the store: unpaid (as the store stand-in answers), nothing is
 		/// synced and the button stays; paid (the test's own store answer), the purchase is synced, the gold is the server's, the
 		/// package is recorded (and no other) and its button locked.
