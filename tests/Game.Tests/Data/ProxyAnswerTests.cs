@@ -23,7 +23,6 @@ namespace Game.Tests.Data
 		{
 			SVO.main_quests = null;
 			int level = 0;
-			QuestProxy.m_List.Reset();
 			QuestProxy.List((l, s) => level = l, null);
 			Assert.NotNull(GameObject.Find("QuestListCallPrefab"));
 			ServerAnswer.Send(QuestProxy.m_List, """
@@ -44,7 +43,6 @@ namespace Game.Tests.Data
 		{
 			SVO.item_list.items.Clear();
 			SVO.m_QuestRegisterBattleVO = new QuestRegisterBattleVO();
-			QuestProxy.m_QuestRegister.Reset();
 			QuestProxy.QuestRegister();
 			Assert.NotNull(GameObject.Find("QuestResultCallPrefab"));
 			ServerAnswer.Send(QuestProxy.m_QuestRegister, """
@@ -81,7 +79,6 @@ namespace Game.Tests.Data
 		[Fact]
 		public void TheLoginBonusAnswerFillsTheDaysTheTextAndTheCampaignRewards()
 		{
-			MemberProxy.m_DailyLogin.Reset();
 			MemberProxy.DailyLogin();
 			Assert.NotNull(GameObject.Find("DailyLoginCallPrefab"));
 			ServerAnswer.Send(MemberProxy.m_DailyLogin, """

@@ -34,7 +34,7 @@ static class ServerAnswer
 
 	/// <summary>
 	/// Fresh player data on that data folder (and no Sakasho asset server yet: an earlier run's Sakasho start named the https
-	/// one, which is not reached), the error dialog the proxies use, and the text master
+	/// one, which is not reached), no call pending (<see cref="Proxies"/>), the error dialog the proxies use, and the text master
 	/// (which names the coins: Gold, Silver, Copper, writes an item icon's count "x{0}", and holds the co-op radio chat's
 	/// stock message count, none).
 	/// </summary>
@@ -43,6 +43,8 @@ static class ServerAnswer
 		Engine.DataPath = DataPath;
 		SVO.SetDefault();
 		SVO.m_SakashoAssetBaseUrl = string.Empty;
+		foreach (BaseProxy proxy in Proxies)
+			proxy.Reset();
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
 		Master("text_mast_VOs", """
@@ -134,6 +136,41 @@ static class ServerAnswer
 	{
 		call.OnPostFinish(data.StartsWith("errors.") ? "{\"status\":\"" + data + "\"}" : "{\"status\":\"0\",\"data\":" + data + "}");
 	}
+
+	/// <summary>
+	/// The proxies the game keeps for good, each of one call at a time: a call an earlier run left unanswered (its post went with
+	/// that run's scene) would still stand, and the same call of this run would be dropped without a word (BaseProxy.Call).
+	/// </summary>
+	static readonly BaseProxy[] Proxies =
+	{
+		AchievementProxy.AchievementListProxy, AchievementProxy.EventAchievementListProxy, AchievementProxy.AchievementReceiveProxy,
+		AchievementProxy.AchievementReceiveAllProxy, AuthProxy.m_CreateUUID, AuthProxy.m_CreateSession, AuthProxy.m_UpdateSakashoToken,
+		AuthProxy.m_ActivateDevice, AwardProxy.m_List, AwardProxy.m_Attach, AwardProxy.m_Remove, CbtRewardProxy.m_Search,
+		CbtRewardProxy.m_Delete, CharaProxy.m_List, CharaProxy.m_Burnish, CharaProxy.m_ChangeChara, CharaProxy.m_CsRead, CharaProxy.m_GetIdList,
+		CharaProxy.m_Gifting, CharaProxy.m_MaxGiftCnt, CharaProxy.m_RankUp, CharaProxy.m_Revise, CharaProxy.m_ReviseCheck,
+		CharaProxy.m_SetBackground, CharaProxy.m_SetCostume, CharaProxy.m_SetFavorite, CharaProxy.m_SetSlot, CharaProxy.m_SetTrustState,
+		CharaProxy.m_Visit, CommonProxy.m_GetStaticData, CoopQuestProxy.m_SearchRoomList, CoopQuestProxy.m_CreateRoom,
+		CoopQuestProxy.m_CoopQuestStart, CoopQuestProxy.m_CoopQuestReady, CoopQuestProxy.m_CoopChangeOwner, CoopQuestProxy.m_CoopQuestRegister,
+		FollowProxy.m_Search, FollowProxy.m_FollowList, FollowProxy.m_Follow, FollowProxy.m_Unfollow, FollowProxy.m_Followerlist,
+		FollowProxy.m_Blocklist, FollowProxy.m_Block, FollowProxy.m_Unblock, GachaProxy.m_GachaList, GachaProxy.m_GachaBoxCheck,
+		GachaProxy.m_GachaBoxReset, GachaProxy.m_GachaSpin, GachaProxy.m_GachaHistory, GoogleProxy.m_Create, GoogleProxy.m_Search,
+		GoogleProxy.m_Update, GoogleProxy.m_Delete, GoogleProxy.m_Google_CreateSession, HalfMonthBoostProxy.m_Insert,
+		HalfMonthBoostProxy.m_Select, HalfMonthBoostProxy.m_Update, HalfMonthBoostProxy.m_Delete, ItemBoxProxy.m_List,
+		ItemBoxProxy.m_QuestKeyRecovery, MemberProxy.m_GetUserData, MemberProxy.m_DailyLogin, MemberProxy.m_GetMypage,
+		MemberProxy.m_GetFriendData, MemberProxy.m_SetName, MemberProxy.m_SetProfile, MemberProxy.m_Record, MemberProxy.m_SNSLinkProxy,
+		MemberProxy.m_TutorialProgress, MemberProxy.m_GetTutorialSkipReward, MitamaProxy.m_Insert, MitamaProxy.m_Select, MitamaProxy.m_Delete,
+		MonthLimitProductProxy.m_Insert, MonthLimitProductProxy.m_Select, MonthLimitProductProxy.m_Delete, NewsboxProxy.NoticeListProxy,
+		NewsboxProxy.NoticeDetailProxy, NewsboxProxy.NoticeReadProxy, NewsboxProxy.NoticeReadAllProxy, NewsboxProxy.NoticeDeleteProxy,
+		NewsboxProxy.NoticeDeleteAllProxy, OnceGoldLimitProxy.m_Insert, OnceGoldLimitProxy.m_Select, OnceLimitProductProxy.m_Insert,
+		OnceLimitProductProxy.m_Select, PartyProxy.m_List, PartyProxy.m_SetParty, PartyProxy.m_SetDefault, PresentBoxProxy.m_GetPresentList,
+		PresentBoxProxy.m_ReceivePresent, PresentBoxProxy.m_ReceiveAllPresent, PresentBoxProxy.m_GetReceiveHistoryList,
+		PresentBoxProxy.m_DirectSale, QuestProxy.m_List, QuestProxy.m_Helper, QuestProxy.m_QuestStart, QuestProxy.m_QuestRegister,
+		QuestProxy.m_TrialQuestStart, QuestProxy.m_TrialQuestRegister, QuestProxy.m_EventRewardListCall, QuestProxy.m_ContinuousBattleStatus,
+		QuestProxy.m_ContinuousBattleResetStatus, QuestProxy.m_ScenarioReadCall, QuestProxy.m_ArchiveCleardScenarioQuestListProxy,
+		RequestProxy.m_Check, RequestProxy.m_Proposal, RequestProxy.m_List, RequestProxy.m_Start, RequestProxy.m_Pickup,
+		RequestProxy.m_TimeReduction, RequestProxy.m_Abort, RequestProxy.m_Support, ResourceProxy.m_LoadingImageList,
+		ResourceProxy.m_ArchiveContentsList, StartPackageProxy.m_Insert, StartPackageProxy.m_Select,
+	};
 }
 
 /// <summary>Deletes the run's copy of the data folder (<see cref="ServerAnswer.DataPath"/>) once the frame loop tests have run.</summary>
