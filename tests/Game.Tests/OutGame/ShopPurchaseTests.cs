@@ -8,6 +8,9 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class ShopPurchaseTests
 	{
+		/// <summary>The limited packages, by their proxies' names (the half-month boost first).</summary>
+		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
+
 		/// <summary>
 		/// The player with 10 gold (and the shop's navigator Kiyo), the shop's backgrounds, and the shop opened as my page opens it
 		/// to its input loop: its item list's answer (<paramref name="items"/>), the gold shop's, and the limited packages' six
@@ -26,8 +29,7 @@ namespace Game.Tests.OutGame
 			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, new[] {
 				("ShopList", "{\"shop\":" + items + "}"),
 				("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}""") }
-				.Concat(new[] { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" }
-					.Select(package => (package + "Select", "errors.package.none"))).ToArray());
+				.Concat(Packages.Select(package => (package + "Select", "errors.package.none"))).ToArray());
 			string error = ScreenRun.Errors();
 			SQ_ShopCtrl shop = Object.FindObjectOfType<SQ_ShopCtrl>();
 			Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, "mode " + shop?.m_Mode + "; errors:\n" + error);
@@ -105,8 +107,8 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The half-month boost's button asks, and its yes goes to the store: unpaid (as the store stand-in answers), nothing is
-		/// synced and the button stays; paid (the test's own store answer), the purchase is synced, the gold is the server's, the
-		/// package is recorded (and no other) and its button locked.
+		/// synced and the button stays; paid (the test's own store answer), the purchase of product 7 is synced, the gold is the
+		/// server's, the package is recorded (and no other) and its button locked.
 		/// </summary>
 		[Fact]
 		public void APackageIsBoughtFromItsButtonOnlyWhenTheStorePays()
@@ -138,12 +140,12 @@ namespace Game.Tests.OutGame
 					SakashoPayment.Paid = false;
 				}
 				GameObject sync = GameObject.Find("PurchaseSyncAPIProxy");
-				Assert.NotNull(sync);
+				Assert.Equal("7", sync.GetComponent<APIProxy>().m_param["sakasho_item_id"]);
 				ServerAnswer.Send(sync.GetComponent<APIProxy>(), """{"gold_coin":{"gold_coin_before":10,"gold_coin_after":410},"item_got":[]}""");
 				Assert.Equal(410, SVO.user_data.gold_coin);
 				Assert.False(button.Interactive);
 				Assert.NotNull(GameObject.Find("HalfMonthBoostInsertAPIProxy"));
-				foreach (string other in new[] { "MonthLimitProduct", "OnceLimitProduct", "Mitama", "OnceGoldLimit", "StartPackage" })
+				foreach (string other in Packages.Skip(1))
 					Assert.Null(GameObject.Find(other + "InsertAPIProxy"));
 			}
 			finally
