@@ -1,4 +1,6 @@
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -9,29 +11,9 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void AfterTheDailyLoginMyPageReadsItsAnswerAndWaitsForATap()
 		{
-			string data = ScreenRun.Start();
-			ScreenRun.Player(data, voices: """
-				[{"chara_id":"c00001","voice_id":"myPageGozenVoiceKey","message":"Morning"},{"chara_id":"c00001","voice_id":"myPageGogoVoiceKey","message":"Afternoon"},
-				 {"chara_id":"c00001","voice_id":"myPageYoruVoiceKey","message":"Evening"},{"chara_id":"c00001","voice_id":"myPageShinyaVoiceKey","message":"Night"}]
-				""");
-			// The background by day and by night.
-			ServerAnswer.Bundle(data, "bg/mypagebackground_hiru", ("Assets/ExternalResources/bg/mypageBackground_hiru/Adventure/mypageBackground_hiru.png", string.Empty));
-			ServerAnswer.Bundle(data, "bg/mypagebackground_yoru", ("Assets/ExternalResources/bg/mypageBackground_yoru/Adventure/mypageBackground_yoru.png", string.Empty));
-
 			// The first visit of the day goes through SQ_LoginBonus (no sheet today), which then opens my page.
-			ScreenRun.Open(SQManager.SQ.MY_PAGE);
-			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
-				("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
-				("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
-				("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"),
-				("CharaList", Charas),
-				// An opening event without its scenario is not played.
-				("Mypage", """
-					{"banner":[{"image_path":"b.png","priority":2}],"marquee":[{"message":"hello"}],
-					"unread_opening_event":[{"event_id":"e1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
-					"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
-					"""),
-				("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
+			string data = Open();
+			ScreenRun.RunUntil(InClickLoop, Answers("{}"));
 			string error = ScreenRun.Errors();
 
 			SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
@@ -46,6 +28,86 @@ namespace Game.Tests.OutGame
 			Assert.True(SVO.m_AwakeNotificationFlag);
 			ScreenRun.Finish(data);
 		}
+
+		[Fact]
+		public void TheDaysLoginBonusSheetAndItsNextSheetAreTappedThroughToMyPage()
+		{
+			// Day 2 of a sheet of three days' rewards (the day's 500 copper coins given); the next sheet holds one.
+			string data = Open();
+			var answers = Answers("""
+				{"login_bonus":{"sheet_id":"s1","progress":"day2","item_info_day1":[{"reward_type":"gold_coin","cnt":3}],
+				 "item_info_day2":[{"reward_type":"copper_coin","cnt":500}],"item_info_day3":[{"reward_type":"silver_coin","cnt":20}],
+				 "next_sheet":{"sheet_id":"s2","item_info_day1":[{"reward_type":"gold_coin","cnt":10}]}},"copper_coin_after":1500}
+				""");
+			SQ_LoginBonusCtrl bonus = null;
+			ScreenRun.RunUntil(() => (bonus = Object.FindObjectOfType<SQ_LoginBonusCtrl>())?.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
+			string sheet = Sheet();
+			// The first tap ends the typing of the message, the second closes the sheet and shows the next.
+			bool tapped = TapSheet(bonus) && TapSheet(bonus);
+			ScreenRun.RunUntil(() => bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP && Sheet() != sheet);
+			string next = Sheet();
+			tapped &= TapSheet(bonus) && TapSheet(bonus);
+			ScreenRun.RunUntil(InClickLoop, answers);
+			string error = ScreenRun.Errors();
+
+			// Day 1 is stamped as taken; day 2 is the day's reward; then the next sheet, none stamped.
+			Assert.Equal("First: 1 x3 stamped, 2 x500, 3 x20", sheet);
+			Assert.Equal(1500, SVO.user_data.copper_coin);
+			Assert.Equal("Second: 1 x10", next);
+			Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			ScreenRun.Finish(data);
+		}
+
+		/// <summary>
+		/// The player of <see cref="ScreenRun.Player"/> (Jin the login bonus's navigator), my page's backgrounds by day and
+		/// by night and the login bonus sheets' names, and my page opened.
+		/// </summary>
+		static string Open()
+		{
+			string data = ScreenRun.Start();
+			ScreenRun.Player(data, voices: """
+				[{"chara_id":"c00001","voice_id":"myPageGozenVoiceKey","message":"Morning"},{"chara_id":"c00001","voice_id":"myPageGogoVoiceKey","message":"Afternoon"},
+				 {"chara_id":"c00001","voice_id":"myPageYoruVoiceKey","message":"Evening"},{"chara_id":"c00001","voice_id":"myPageShinyaVoiceKey","message":"Night"}]
+				""", consts: """{"id":"NAVI_CHARA_ID","param":"c00011"}""");
+			ServerAnswer.Bundle(data, "bg/mypagebackground_hiru", ("Assets/ExternalResources/bg/mypageBackground_hiru/Adventure/mypageBackground_hiru.png", string.Empty));
+			ServerAnswer.Bundle(data, "bg/mypagebackground_yoru", ("Assets/ExternalResources/bg/mypageBackground_yoru/Adventure/mypageBackground_yoru.png", string.Empty));
+			foreach (string bg in new[] { "loginBonusBackgroundId", "loginBonusFrontBackgroundId" })
+				ServerAnswer.Bundle(data, "bg/" + bg.ToLowerInvariant(), ("Assets/ExternalResources/bg/" + bg + "/Adventure/" + bg + ".png", string.Empty));
+			ServerAnswer.Master("login_bonus_mast_VOs", """[{"sheet_id":"s1","bonus_name":"First"},{"sheet_id":"s2","bonus_name":"Second"}]""",
+				MemberProxy.mfLoadAsync, MemberProxy.mfIsLoadFinish);
+			ScreenRun.Open(SQManager.SQ.MY_PAGE);
+			return data;
+		}
+
+		static bool InClickLoop() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP;
+
+		/// <summary>Taps the login bonus's screen once it waits for a tap (its message shown, or still typing).</summary>
+		static bool TapSheet(SQ_LoginBonusCtrl bonus)
+		{
+			ScreenRun.RunUntil(() => bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP);
+			return ScreenRun.Tap("m_ScreenButton");
+		}
+
+		/// <summary>The login bonus sheet's title and each day shown: its number, its reward's count and whether it is stamped.</summary>
+		static string Sheet() => Object.FindObjectOfType<LoginBonusUICtrl>().GetComponentsInChildren<Text>().First(t => t.name == "m_Title").text + ": "
+			+ string.Join(", ", Object.FindObjectsOfType(typeof(LoginBonusIcon)).Cast<LoginBonusIcon>().Where(day => day.gameObject.activeInHierarchy)
+				.Select(day => string.Join(" ", day.GetComponentsInChildren<Text>().Where(t => t.enabled && t.text.Length > 0).Select(t => t.text))
+					+ (day.GetComponentsInChildren<Image>().Any(i => i.name == "m_LoginBonusMark" && i.enabled) ? " stamped" : "")).Order());
+
+		/// <summary>The answers my page's visit posts for: the login bonus's checks, its daily login, my page's.</summary>
+		static (string api, string data)[] Answers(string dailyLogin) => new[] {
+			("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
+			("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
+			("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", dailyLogin),
+			("CharaList", ScreenRun.Charas),
+			// An opening event without its scenario is not played.
+			("Mypage", """
+				{"banner":[{"image_path":"b.png","priority":2}],"marquee":[{"message":"hello"}],
+				"unread_opening_event":[{"event_id":"e1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
+				"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
+				"""),
+			("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") };
 
 		/// <summary>The player's charas as my page has read them.</summary>
 		internal const string Charas = """{"chara":[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","costume_id":"c00001","level":10,"max_level":50}]}""";
