@@ -56,7 +56,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
 					("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
 					("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
-					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", MyPageTests.Charas),
+					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", ScreenRun.Charas),
 					("Mypage", """{"banner":[],"marquee":[],"unread_opening_event":[],"shop_banner":[]}"""), ("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
 				string error = ScreenRun.Errors();
 

@@ -108,8 +108,5 @@ namespace Game.Tests.OutGame
 				"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
 				"""),
 			("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") };
-
-		/// <summary>The player's charas as my page has read them.</summary>
-		internal const string Charas = """{"chara":[{"chara_id":"c00001","chara_group_id":"g001","chara_name":"Kiyo","costume_id":"c00001","level":10,"max_level":50}]}""";
 	}
 }

@@ -13,7 +13,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			ScreenRun.Player(data);
 			CharaProxy.List();
-			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
+			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 
 			// Leaving my page for the present box: the loading view covers the change.
 			ScreenRun.Open(SQManager.SQ.PRESENT_BOX);

@@ -15,7 +15,7 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
 			CharaProxy.List();
-			ServerAnswer.Send(CharaProxy.m_List, MyPageTests.Charas);
+			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 
 			// Leaving my page for the shop: the loading view covers the change.
 			ScreenRun.Open(SQManager.SQ.SHOP);
