@@ -1,8 +1,7 @@
 using System.Collections.Generic;
-using BattleDefineStart;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -11,11 +10,13 @@ namespace Game.Tests.OutGame
 	public class TakeoverTests
 	{
 		[Fact]
-		public void APassphraseTakesThePlayerOverOnANewDeviceThroughTheTakeoverScreen()
+		public void APassphraseTakesThePlayerOverOnANewDeviceThroughTheTitlesTakeoverButton()
 		{
-			// The old device: a player and the passphrase it was given.
-			string data = ServerAnswer.CopyOfStartData();
-			Launcher.Setup(data, "SQ_Takeover");
+			// The old device: a player and the passphrase it was given; the app's texts of the input's refusals.
+			string data = ScreenRun.Start();
+			ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """
+				[{"id":"TAKEOVER_INVALID_USER_ID","text_ja":"No id"},{"id":"TAKEOVER_INVALID_PASSPHRASE","text_ja":"No passphrase"}]
+				""");
 			ExcelMasterUtil.mfLoadInternalAll();
 			SakashoUserToken.ClearDeviceLoginData();
 			Dictionary<string, object> player = null, passphrase = null;
@@ -23,33 +24,61 @@ namespace Game.Tests.OutGame
 			ScreenRun.RunUntil(() => player != null);
 			SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
 			ScreenRun.RunUntil(() => passphrase != null);
-			int playerId = DictionaryUtil.GetInt(player, "player_id");
+			string playerId = DictionaryUtil.GetInt(player, "player_id").ToString();
 
-			// The new device opens the take-over screen for a login, as the game start does.
+			// The new device: the title logs in as a player of its own (Sakasho's new player, the game's new uuid) and waits
+			// for a tap; its take-over button opens SQ_Takeover over it, whose passphrase button opens the input.
 			SakashoUserToken.ClearDeviceLoginData();
 			AuthProxy.m_ActivateDevice.Reset();
-			bool loggedIn = false;
-			SQ_Takeover.Instance.StartLogin();
-			SQ_Takeover.Instance.SetCallbackLoginSuccess(() => loggedIn = true);
-			Engine.RunFrames(90);
-			Assert.True(Launcher.Tap("m_ButtonPassphrase"));
-			Engine.RunFrames(90);
-			GameObject.Find("m_InputUserId").GetComponent<InputField>().text = playerId.ToString();
-			GameObject.Find("m_InputPassphrase").GetComponent<InputField>().text = DictionaryUtil.GetString(passphrase, "passphrase");
-			Assert.True(Launcher.Tap("m_ButtonDecide"));
-			Engine.RunFrames(90);
-			Assert.True(ScreenRun.DialogButton());
-			ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
+			ScreenRun.Open(SQManager.SQ.GAME_START);
+			SQ_GameStartCtrl title = null;
+			ScreenRun.RunUntil(() => (title = Object.FindObjectOfType<SQ_GameStartCtrl>())?.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP,
+				(CommonProxy.m_GetStaticData, """{"signature":[],"title_events":[]}"""), (AuthProxy.m_CreateUUID, """{"user_id":7,"uuid":"u0","session":"s0"}"""), UserData("7"));
+			bool opened = ScreenRun.Tap("m_ButtonTakeOver");
+			ScreenRun.RunUntil(() => SQ_Takeover.Instance != null && SA.m_APILoadingCtrl.IsClose());
+			opened &= ScreenRun.Tap("m_ButtonPassphrase");
 
-			// The device holds the old player; the game's server activates it, and the success dialog ends the login.
-			Assert.Equal(playerId, SVO.user_id);
+			// An empty id, then an empty passphrase, are refused by their dialogs, and nothing is posted.
+			string noId = Decide("", ""), noPassphrase = Decide(playerId, "");
+			bool posted = AuthProxy.m_ActivateDevice.m_call;
+			// Given both, the confirmation's yes takes over the old player: the game's server is asked to activate this
+			// device with the old player's token, and the success dialog's button has the title log in as them.
+			Decide(playerId, DictionaryUtil.GetString(passphrase, "passphrase"));
+			ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
+			string token = (string)AuthProxy.m_ActivateDevice.m_APIProxy.m_param["sakasho_token"];
 			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
-			Engine.RunFrames(90);
-			Assert.True(ScreenRun.DialogButton());
-			Engine.RunFrames(90);
-			Assert.True(loggedIn);
+			bool succeeded = ScreenRun.DialogButton();
+			ScreenRun.RunUntil(() => SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP && SVO.user_data.user_id.ToString() == playerId,
+				UserData(playerId));
+			string error = ScreenRun.Errors();
+
+			Assert.True(opened, "no take-over input; errors:\n" + error);
+			Assert.Equal(("No id", "No passphrase", false), (noId, noPassphrase, posted));
+			Assert.StartsWith("linkage" + playerId + "x", token);
+			Assert.True(succeeded && SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP, "not logged in; errors:\n" + error);
+			Assert.Equal((playerId, playerId), (SVO.user_id.ToString(), SVO.user_data.user_id.ToString()));
 			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
+			Assert.True(error.Length == 0, error);
 			ScreenRun.Finish(data);
+		}
+
+		/// <summary>The game's server's answer to the title's GetUserData for player <paramref name="id"/>, past every tutorial.</summary>
+		static (BaseProxy, string) UserData(string id) => (MemberProxy.m_GetUserData, "{\"user\":{\"user_id\":" + id + ",\"tutorial_progress\":{\"8001\":99}}}");
+
+		/// <summary>
+		/// Fills the take-over's input once it is open, taps its decide button and, if a dialog answers, closes it: its message
+		/// (one of the app's texts), or null.
+		/// </summary>
+		static string Decide(string id, string passphrase)
+		{
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<TakeoverInputPassphraseDialog>()?.IsOpen() == true);
+			GameObject.Find("m_InputUserId").GetComponent<InputField>().text = id;
+			GameObject.Find("m_InputPassphrase").GetComponent<InputField>().text = passphrase;
+			ScreenRun.Tap("m_ButtonDecide");
+			ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
+			string message = SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().Select(t => t.text).FirstOrDefault(t => t.StartsWith("No "));
+			ScreenRun.DialogButton();
+			return message;
 		}
 	}
 }
