@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using BattleDefineStart;
 using UnityEngine;
 using Xunit;
 
@@ -15,17 +13,9 @@ namespace Game.Tests.OutGame
 			try
 			{
 				GiveMasters(data);
-				// SQ_Intro's player on the Sakasho stand-in, whose data the name is saved to.
-				Dictionary<string, object> player = null;
-				SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
-				ScreenRun.RunUntil(() => player != null);
-				// SQ_GameStart asks for its static data (the post ends at KendamaCrypt's placeholder key); given a new player's
-				// data (tutorial step 0), it loads SQ_NewPlayer, which then loads every master and the navigator.
-				SA.m_SQManager.LoadAsync(SQManager.SQ.GAME_START);
-				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_GameStartCtrl>()?.m_Mode == SQ_GameStartCtrl.MODE.FIRST_GET_STATIC_DATA_API_LOOP);
-				MemberProxy.GetUserData();
-				ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_id":1,"tutorial_progress":{"8001":0}}}""");
-				ScreenRun.Open(SQManager.SQ.NEW_PLAYER);
+				// The title logs in (its Sakasho player, whose data the name is saved to); given a new player's data (tutorial
+				// step 0), its tap to start loads SQ_NewPlayer, which then loads every master and the navigator.
+				bool started = ScreenRun.Title("""{"user":{"user_id":7,"tutorial_progress":{"8001":0}}}""") != null && ScreenRun.Tap("m_ButtonScreen");
 				SQ_NewPlayerCtrl screen = null;
 				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_NewPlayerCtrl>()) != null && screen.m_Mode == SQ_NewPlayerCtrl.MODE.TERMS_OF_SERVICE_CONFIRM_LOOP);
 
@@ -43,7 +33,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => SA.m_SQManager.CurrectSQ == SQManager.SQ.QUEST_PAGE);
 				string error = ScreenRun.Errors();
 
-				Assert.True(agreed && introduced && askedName, "not introduced; errors:\n" + error);
+				Assert.True(started && agreed && introduced && askedName, "not introduced; errors:\n" + error);
 				Assert.True(registered && told, "not told of the battle; errors:\n" + error);
 				Assert.Equal(("Me", 23), (SVO.user_data.user_name, SVO.user_data.tutorial_progress[8001]));
 				Assert.Equal(SQManager.SQ.QUEST_PAGE, SA.m_SQManager.CurrectSQ);

@@ -115,6 +115,21 @@ static class ScreenRun
 		SA.m_SQManager.LoadAsync(sq);
 	}
 
+	/// <summary>
+	/// Opens the title (SQ_GameStart) as <see cref="Open"/> does and runs its login until it waits for a tap: its static data,
+	/// the Sakasho stand-in's player (made if the device has none), the game's new uuid (user 7) and the player's data
+	/// <paramref name="user"/> (GetUserData's answer).
+	/// </summary>
+	public static SQ_GameStartCtrl Title(string user)
+	{
+		Open(SQManager.SQ.GAME_START);
+		SQ_GameStartCtrl title = null;
+		RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<SQ_GameStartCtrl>())?.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP,
+			(CommonProxy.m_GetStaticData, """{"signature":[],"title_events":[]}"""), (AuthProxy.m_CreateUUID, """{"user_id":7,"uuid":"u0","session":"s0"}"""),
+			(MemberProxy.m_GetUserData, user));
+		return title;
+	}
+
 	/// <summary>The log is kept from here until <see cref="Errors"/> (as <see cref="Open"/> keeps it).</summary>
 	public static void KeepLog()
 	{

@@ -30,10 +30,7 @@ namespace Game.Tests.OutGame
 			// for a tap; its take-over button opens SQ_Takeover over it, whose passphrase button opens the input.
 			SakashoUserToken.ClearDeviceLoginData();
 			AuthProxy.m_ActivateDevice.Reset();
-			ScreenRun.Open(SQManager.SQ.GAME_START);
-			SQ_GameStartCtrl title = null;
-			ScreenRun.RunUntil(() => (title = Object.FindObjectOfType<SQ_GameStartCtrl>())?.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP,
-				(CommonProxy.m_GetStaticData, """{"signature":[],"title_events":[]}"""), (AuthProxy.m_CreateUUID, """{"user_id":7,"uuid":"u0","session":"s0"}"""), UserData("7"));
+			SQ_GameStartCtrl title = ScreenRun.Title(User("7"));
 			bool opened = ScreenRun.Tap("m_ButtonTakeOver");
 			ScreenRun.RunUntil(() => SQ_Takeover.Instance != null && SA.m_APILoadingCtrl.IsClose());
 			opened &= ScreenRun.Tap("m_ButtonPassphrase");
@@ -49,7 +46,7 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
 			bool succeeded = ScreenRun.DialogButton();
 			ScreenRun.RunUntil(() => SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP && SVO.user_data.user_id.ToString() == playerId,
-				UserData(playerId));
+				(MemberProxy.m_GetUserData, User(playerId)));
 			string error = ScreenRun.Errors();
 
 			Assert.True(opened, "no take-over input; errors:\n" + error);
@@ -63,7 +60,7 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>The game's server's answer to the title's GetUserData for player <paramref name="id"/>, past every tutorial.</summary>
-		static (BaseProxy, string) UserData(string id) => (MemberProxy.m_GetUserData, "{\"user\":{\"user_id\":" + id + ",\"tutorial_progress\":{\"8001\":99}}}");
+		static string User(string id) => "{\"user\":{\"user_id\":" + id + ",\"tutorial_progress\":{\"8001\":99}}}";
 
 		/// <summary>
 		/// Fills the take-over's input once it is open, taps its decide button and, if a dialog answers, closes it: its message
