@@ -282,7 +282,7 @@ namespace BattleDefineStart
             { "APILoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
             { "TipLoadingCtrl", new[] { ("m_CoopPlayerViewList", 2) } },
             { "ChangeViewLoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
-            { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
+            { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
             { "NewCtrl", new[] { ("m_BackgroundSprites", 2) } },
             { "MyPageBGCtrl", new[] { ("m_BackImage", 3) } },
