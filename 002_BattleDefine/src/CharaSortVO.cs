@@ -17,7 +17,7 @@ public class CharaSortVO
 	public const int SORT_KIND_RARITY_INDEX = 8;
 	public const int SORT_KIND_COUNT = 9;
 
-	// 並び順(昇順ボタンが1、降順ボタンが0を入れる。表示中のボタンは今の並び順を示し、押すともう一方になる)
+	// 並び順(m_SortOrderMode。ボタンが入れる値はPlayerPrefsKey.SortOrder)
 	public const int SORT_ORDER_ASCENDING_INDEX = 0;
 	public const int SORT_ORDER_DESCENDING_INDEX = 1;
 

@@ -4,12 +4,12 @@
 public static class PlayerPrefsKey
 {
 	/// <summary>
-	/// 昇順・降順ボタンが保存する並び順。ほかの一覧のボタンと同じく昇順ボタンが1、降順ボタンが0を入れる
-	/// (表示中のボタンは今の並び順を示し、押すともう一方の並び順になる)。
+	/// 昇順・降順ボタンが入れる並び順(CharaSortVO.m_SortOrderMode)。キャラ一覧・依頼のボタンと同じく昇順ボタンが1、降順ボタンが0
+	/// (表示中のボタンは今の並び順を示し、押すともう一方の並び順になる: 昇順ボタンの1は降順のSORT_ORDER_DESCENDING_INDEX)。
 	/// </summary>
 	public static class SortOrder
 	{
-		public const int ASC = CharaSortVO.SORT_ORDER_DESCENDING_INDEX;
-		public const int DESC = CharaSortVO.SORT_ORDER_ASCENDING_INDEX;
+		public const int ASC = 1;
+		public const int DESC = 0;
 	}
 }
