@@ -10,9 +10,6 @@ namespace UnityEngine.StandIn
     {
         // ---- settings the start may set ----
 
-        /// Length of one frame in seconds; Time advances by this step each frame (times Time.timeScale).
-        public static float FrameTime { get; } = 1f / 60f;
-
         static string s_DataPath;
         /// The data folder that Resources, AssetBundle, TextAsset and PlayerPrefs read from:
         /// environment variable GAME_DATA_DIR, else ./GameData; the start may set it.
@@ -97,6 +94,9 @@ namespace UnityEngine.StandIn
         }
 
         // ---- frame loop ----
+
+        /// Length of one frame in seconds, fixed; Time advances by this step each frame (times Time.timeScale).
+        public static float FrameTime { get; } = 1f / 60f;
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) RunFrame(); }
 
