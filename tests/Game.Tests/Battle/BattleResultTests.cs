@@ -64,15 +64,22 @@ namespace Game.Tests.Battle
 				CharaLevelUpDialogCtrl levelUp = null;
 				ScreenRun.RunUntil(() => (levelUp = UnityEngine.Object.FindObjectOfType<CharaLevelUpDialogCtrl>()) != null, s_Answers);
 				Assert.Equal("c00001", levelUp?.character_Id);
+				// The item is new (its box rare): the new-item dialog opens, keeps it as got and closes on its button.
+				NewItemDialogCtrl newItem = null;
+				ScreenRun.RunUntil(() => (newItem = UnityEngine.Object.FindObjectOfType<NewItemDialogCtrl>()) != null && newItem.IsOpen(), s_Answers);
+				Assert.True(newItem != null && newItem.IsOpen(), "errors:\n" + ScreenRun.Errors());
+				Assert.Equal(new[] { false, true }, SVO.m_IsNewRewardItems);
+				Assert.True(LocalDataManager.IsGotUserReward("i01"));
+				Assert.True(ScreenRun.Tap(newItem, "m_DecisionButton"));
 				ScreenRun.RunUntil(() => GameObject.Find("nextButton") != null, s_Answers);
+				Assert.True(newItem.IsClose());
 				JsonElement register = JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param);
 				Assert.Equal("clear", register.GetProperty("result").GetString());
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
 					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
-				DropItemCtrl drop = UnityEngine.Object.FindObjectOfType<DropItemCtrl>();
-				Assert.True(drop.IsOpen() && drop.DisplayRewardBase.reward_type == "gold_coin");
+				Assert.Equal(new[] { "gold_coin", "item" }, Active<DropItemCtrl>().Where(d => d.IsOpen()).Select(d => d.DisplayRewardBase.reward_type).OrderBy(t => t));
 
 				Assert.True(ScreenRun.Tap("nextButton"));
 				ScreenRun.RunUntil(clickLoop, s_Answers);
@@ -95,7 +102,7 @@ namespace Game.Tests.Battle
 		/// </summary>
 		internal static void Give(string data)
 		{
-			ScreenRun.Player(data, consts: BattleConstants);
+			ScreenRun.Player(data, consts: BattleConstants, items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
 			GiveMasters();
 			GiveBundles(data);
 			Adventure.AdventureRunTests.GiveAdventureUI(data);
@@ -145,7 +152,7 @@ namespace Game.Tests.Battle
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
 					{"chara_id":"c00011","chara_group_id":"g002","level_before":30,"level_after":30,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
-				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
+				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1},{"reward_type":"item","item_id":"i01","cnt":1,"box_rarity":3}]}
 				"""),
 		};
 
