@@ -81,12 +81,17 @@ public class QuestResultCharacterInfoCtrl : MonoBehaviour
 		m_BonusObject.SetActive(false);
 		m_ContributionText.text = string.Empty;
 
-		// 経験値
-		m_ExpText.text = "+" + m_Chara.exp;
+		// 経験値 (協力の他のプレイヤーの枠は経験値表が無く、経験値とゲージを出さない)
+		m_ExpText.gameObject.SetActive(mfHasExp());
+		m_ExpGaugeCtrl.gameObject.SetActive(mfHasExp());
 		m_LevelText.text = m_Chara.level_before.ToString();
-		m_ExpGaugeCtrl.SetExp(m_Chara.exp_before, m_Chara.exp_after, m_Chara.exp_table);
-		m_ExpGaugeCtrl.Init(OutGameUtility.GetExpFromValue(m_Chara.exp_table, m_Chara.exp_before), null);
-		m_ExpGaugeCtrl.UpdateUITextBefore();
+		if (mfHasExp())
+		{
+			m_ExpText.text = "+" + m_Chara.exp;
+			m_ExpGaugeCtrl.SetExp(m_Chara.exp_before, m_Chara.exp_after, m_Chara.exp_table);
+			m_ExpGaugeCtrl.Init(OutGameUtility.GetExpFromValue(m_Chara.exp_table, m_Chara.exp_before), null);
+			m_ExpGaugeCtrl.UpdateUITextBefore();
+		}
 
 		// ミニキャラ
 		m_LoadComplete = false;
@@ -192,7 +197,7 @@ public class QuestResultCharacterInfoCtrl : MonoBehaviour
 	/// </summary>
 	public void ExpRun()
 	{
-		if (OutGameUtility.IsLevelMax(m_Chara.exp_table))
+		if (!mfHasExp() || OutGameUtility.IsLevelMax(m_Chara.exp_table))
 		{
 			return;
 		}
@@ -224,8 +229,20 @@ public class QuestResultCharacterInfoCtrl : MonoBehaviour
 	/// </summary>
 	public void ExpStop()
 	{
+		if (!mfHasExp())
+		{
+			return;
+		}
 		m_ExpGaugeCtrl.Stop();
 		mfUpdateUITextAfter();
+	}
+
+	/// <summary>
+	/// 経験値表があるか (協力の他のプレイヤーの枠には無い)
+	/// </summary>
+	private bool mfHasExp()
+	{
+		return m_Chara.exp_table != null;
 	}
 
 	private void mfUpdateUITextAfter()

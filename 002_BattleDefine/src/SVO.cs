@@ -292,6 +292,7 @@ public static class SVO
 		battle_quest = null;
 		battle_party = null;
 		battle_helper = null;
+		battle_coop_chara = null;
 		QuestJumpState = (int)QUEST_JUMP_STATE.NONE;
 		m_JumpInfoToScene = null;
 		m_IsVisitMyPageOnce = false;

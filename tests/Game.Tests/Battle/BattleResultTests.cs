@@ -57,7 +57,7 @@ namespace Game.Tests.Battle
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
 				ScreenRun.KeepLog();
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
-				Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
+				LastFrameErrorsOnly();
 
 				// The result registers the battle and shows it; the level-up dialog opens for the leader.
 				ScreenRun.KeepLog();
@@ -128,7 +128,7 @@ namespace Game.Tests.Battle
 		{
 			(QuestProxy.m_List, """
 				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
-				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
+				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch002","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
 			(QuestProxy.m_Helper, """
@@ -148,6 +148,11 @@ namespace Game.Tests.Battle
 			(CoopQuestProxy.m_CreateRoom, """{"room_no":7}"""),
 			(CoopQuestProxy.m_CoopQuestStart, """{"coop_quest_no":9,"drop":[]}"""),
 			(CoopQuestProxy.m_CoopQuestReady, "{}"),
+			(CoopQuestProxy.m_CoopQuestRegister, """
+				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
+				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":10,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
+				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
+				"""),
 			(QuestProxy.m_QuestRegister, """
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
@@ -155,6 +160,10 @@ namespace Game.Tests.Battle
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1},{"reward_type":"item","item_id":"i01","cnt":1,"box_rarity":3}]}
 				"""),
 		};
+
+		/// <summary>The run's errors since the log was kept are the battle's last frame's: null references in an Update.</summary>
+		internal static void LastFrameErrorsOnly() =>
+			Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
 
 		/// <summary>The list's active rows of that kind (a row is named by its index).</summary>
 		static T[] Active<T>() where T : Component =>
@@ -198,22 +207,24 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
 			// Chapter ch001's two quests; q001 takes a helper and has a story before and after its battle (scenario_id by the
 			// scenario's AdventureConst.enBattleScenario: 0 before, 8 after).
-			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"},{\"chapter_id\":\"ch002\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
-				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"}]
+				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"}]
 				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1}]
+				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
 			// One map each: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
-				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
+				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
+				 {"chapter_id":"ch002","quest_id":"q003","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
 				""", battle_quest_rarity_mast_Proxy.mfLoadAsync, battle_quest_rarity_mast_Proxy.mfIsLoadFinish);
 		}
 

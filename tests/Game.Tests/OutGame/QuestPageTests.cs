@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BattleDefineStart;
 using Game.Tests.Battle;
 using UnityEngine;
 using Xunit;
@@ -48,6 +49,31 @@ namespace Game.Tests.OutGame
 					"battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
 				Assert.Equal(7L, Convert.ToInt64(CoopQuestProxy.m_CoopQuestStart.m_APIProxy.m_param["room_no"]));
 				Assert.Equal(9L, Convert.ToInt64(CoopQuestProxy.m_CoopQuestReady.m_APIProxy.m_param["coop_quest_no"]));
+				Assert.True(error.Length == 0, error);
+
+				// The battle runs on to the result (its last frame's null references let through, as in BattleResultTests), which
+				// posts CoopQuestResult (no solo QuestResult, left unanswered here), plays the MVP's cut-in, closed on its button,
+				// shows the rewards, and Next brings the quest page back.
+				var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_QuestRegister).ToArray();
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult", answers);
+				BattleResultTests.LastFrameErrorsOnly();
+				ScreenRun.KeepLog();
+				CharaMvpCutinCtrl mvp = null;
+				ScreenRun.RunUntil(() => (mvp = UnityEngine.Object.FindObjectOfType<CharaMvpCutinCtrl>()) != null && mvp.IsOpen(), answers);
+				Assert.True(mvp != null && mvp.IsOpen(), "errors:\n" + ScreenRun.Errors());
+				// The other players' slots (no exp table) show no exp.
+				Assert.Equal(new[] { "+10" }, UnityEngine.Object.FindObjectsOfType(typeof(QuestResultCharacterInfoCtrl)).Cast<Component>()
+					.Select(c => c.transform.Find("m_ExpText")).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<UnityEngine.UI.Text>().text));
+				Assert.True(ScreenRun.Tap(mvp, "m_DecisionButton"));
+				ScreenRun.RunUntil(() => GameObject.Find("nextButton") != null, answers);
+				Assert.Equal(9L, Convert.ToInt64(CoopQuestProxy.m_CoopQuestRegister.m_APIProxy.m_param["coop_quest_no"]));
+				Assert.False(QuestProxy.m_QuestRegister.m_call);
+				Assert.Contains("gold_coin", UnityEngine.Object.FindObjectsOfType(typeof(DropItemCtrl)).Cast<DropItemCtrl>().Where(d => d.IsOpen()).Select(d => d.DisplayRewardBase.reward_type));
+				Assert.True(ScreenRun.Tap("nextButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				error = ScreenRun.Errors();
+				Assert.True(page != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP, "page " + page?.m_Mode + ", scene " + Launcher.ActiveScene + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 			}
 			finally

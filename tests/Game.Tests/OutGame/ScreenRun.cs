@@ -47,7 +47,7 @@ static class ScreenRun
 			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
-			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
+			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
 			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
 			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
