@@ -414,6 +414,13 @@ namespace BattleDefineStart
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
+            // A list's InfiniteScroll is its ScrollRect's content, as the game lays a list out: the scroll view holds the rows.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && OneField<InfiniteScroll>(c) is InfiniteScroll rows && OneField<UnityEngine.UI.ScrollRect>(c) is UnityEngine.UI.ScrollRect view)
+                {
+                    rows.transform.SetParent(view.transform, false);
+                    view.content = (RectTransform)rows.transform;
+                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Controllers)
                     if (c != null && entry.Key == c.GetType().Name)
@@ -451,6 +458,14 @@ namespace BattleDefineStart
                         foreach (var (entry, one) in Entries(c, path).Zip(value.Value.value.Split(',')))
                             SetValue(entry, value.Value.field, one);
             go.SetActive(true);
+        }
+
+        /// <summary>What the one field of <paramref name="c"/> of that type points at, or null where it has none or several.</summary>
+        static T OneField<T>(Component c) where T : Component
+        {
+            T[] found = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Where(f => typeof(T).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(c) as T).ToArray();
+            return found.Length == 1 ? found[0] : null;
         }
 
         /// <summary>An enum field takes the value named, a list of enums the values separated by commas.</summary>

@@ -33,6 +33,7 @@ namespace UnityEngine.UI
                 }
                 return m_Content;
             }
+            set { m_Content = value; }
         }
 
         public bool horizontal

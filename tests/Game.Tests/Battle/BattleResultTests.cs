@@ -34,8 +34,12 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Tap<QuestLineCtrl>("0");
 				ScreenRun.RunUntil(clickLoop, s_Answers);
-				// The first tab (the main favourite) lists all three helpers, the tab of Jin's slot only t1's favourite there.
+				// The first tab (the main favourite) lists all three helpers, the tab of Rei's slot none (no row shown, none to tap),
+				// the tab of Jin's slot only t1's favourite there.
 				Assert.Equal(new[] { "900", "800", "500" }, HelperPowers());
+				TapTab(FavoriteCharaIndex.SUB_REI);
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.Empty(Active<QuestHelperCtrl>());
 				TapTab(FavoriteCharaIndex.SUB_JIN);
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Assert.Equal(new[] { "700" }, HelperPowers());
