@@ -140,7 +140,7 @@ namespace Game.Tests.Adventure
 		private static string Start()
 		{
 			string data = ScreenRun.Start();
-			GiveAdventureUI(data);
+			CacheAdventureUI();
 			return data;
 		}
 
@@ -173,23 +173,10 @@ namespace Game.Tests.Adventure
 
 		/// <summary>
 		/// The adventure screen as SQ_DataLoad leaves it: resident_resource_mast names it (type 3) and ResidentResourceManager
-		/// loads it from the Adventure bundle (in data folder <paramref name="data"/>) into its cache. The prefab holds the emote
-		/// and effect bases, message lines (with outline and gradation), the parts of an emote, a back log line and a choice.
+		/// loads it into its cache from the bundle the app ships in its own archive (the start's data, scene_ui/adventure).
 		/// </summary>
-		internal static void GiveAdventureUI(string data)
+		internal static void CacheAdventureUI()
 		{
-			ServerAnswer.Bundle(data, "scene_ui/adventure", ("Assets/ExternalResources/scene_ui/Adventure/prefab/AdventureUI.prefab", """
-				{"components": ["UnityEngine.RectTransform", "AdventureUI"],
-				 "lists": {"m_CharEmoteBases": 3, "m_CharEffectBases": 3,
-					"m_MessageCtrl._objMessLinesNorm": 3, "m_MessageCtrl._textMessLinesNorm": 3,
-					"m_MessageCtrl._objMessLinesRuby": 3, "m_MessageCtrl._textMessLinesRuby": 3, "m_MessageCtrl._objNameWindows": 2,
-					"m_obj_BackLogNode.m_MessageTexts": 3, "m_obj_BackLogNode.m_RubyTexts": 3},
-				 "children": {"m_MessageCtrl._textMessLinesNorm[]": ["TextAlphaSendCtrl", "UiOutline2D", "UiGradation2D"],
-					"m_obj_EmoteRenderImagePrefab01": ["UnityEngine.Animator", "EmoteRenderImageCtrl"],
-					"m_obj_EmoteRenderImagePrefab01.m_ImageRectTransform": ["UnityEngine.UI.RawImage"],
-					"m_obj_BackLogNode": ["AdventureBackLogNode"],
-					"m_AdvSelectCtrl.m_obj_SelectCaseNode": ["AdventureSelectNode"]}}
-				"""));
 			ServerAnswer.Master("resident_resource_mast_VOs", "[{\"type\": 3, \"key\": \"AdventureUI\", \"level\": 0}]",
 				resident_resource_mast_Proxy.mfLoadAsync, resident_resource_mast_Proxy.mfIsLoadFinish);
 			SA.m_ResidentResourceManager.StartCoroutine(SA.m_ResidentResourceManager.LoadAll());

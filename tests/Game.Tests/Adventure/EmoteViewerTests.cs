@@ -15,7 +15,7 @@ namespace Game.Tests.Adventure
 		public void TheEmoteViewerLoadsAChosenCharacterAndWaitsForInputAgain()
 		{
 			string data = ScreenRun.Start();
-			AdventureRunTests.GiveAdventureUI(data);
+			AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 

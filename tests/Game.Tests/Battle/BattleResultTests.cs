@@ -109,7 +109,7 @@ namespace Game.Tests.Battle
 			ScreenRun.Player(data, consts: BattleConstants, items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
 			GiveMasters();
 			GiveBundles(data);
-			Adventure.AdventureRunTests.GiveAdventureUI(data);
+			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
 				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
 		}

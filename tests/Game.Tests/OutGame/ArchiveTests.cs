@@ -24,7 +24,7 @@ namespace Game.Tests.OutGame
 			try
 			{
 				ScreenRun.Player(data);
-				AdventureRunTests.GiveAdventureUI(data);
+				AdventureRunTests.CacheAdventureUI();
 				ServerAnswer.Bundle(data, "bg/bg_arcname", ("Assets/ExternalResources/bg/bg_ArcName/Adventure/bg_ArcName.png", string.Empty));
 				ServerAnswer.Master("battle_chapter_mast_VOs", """
 					[{"chapter_id":"c1","chapter_no":"1","chapter_name":"Dawn"},{"chapter_id":"c2","chapter_no":"2","chapter_name":"Dusk"}]
