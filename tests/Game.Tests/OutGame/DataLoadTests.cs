@@ -35,6 +35,8 @@ namespace Game.Tests.OutGame
 					ServerAnswer.Bundle(data, "bg/mypagebackground_" + time, ("Assets/ExternalResources/bg/mypageBackground_" + time + "/Adventure/mypageBackground_" + time + ".png", string.Empty));
 				ServerAnswer.EmptyMasters(data);
 				long size = AssetFolder(data);
+				// The backgrounds leave the app's own archive: my page reads them only from the unpacked zip.
+				Directory.Delete(Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/bg"), true);
 
 				ScreenRun.KeepLog();
 				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
