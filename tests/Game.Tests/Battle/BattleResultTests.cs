@@ -14,10 +14,10 @@ namespace Game.Tests.Battle
 	{
 		/// <summary>
 		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
-		/// each helper whose favourite for that slot is set, with its total power) and the sortie. QuestStart is posted with the
+		/// each helper whose favourite for that slot is set, with its total power; an empty tab none) and the sortie. QuestStart is posted with the
 		/// quest, the party and the helper's token; the story before the battle plays, the battle (a map with no enemy) is
 		/// cleared, SQ_QuestResult posts QuestResult with the party's HP maps and forms, shows the exp, the leader's level-up
-		/// and the drop (its box opened) and plays the story after; Next brings the page back with the chapter's quests open.
+		/// and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
 		public void AQuestPickedOnThePageWithAHelperIsClearedRegisteredAndThePageComesBack()
@@ -123,10 +123,11 @@ namespace Game.Tests.Battle
 			""";
 
 		/// <summary>
-		/// The server's answers on the way: chapter ch001's two quests (q002 also the co-op event ev1's, open now from rank 1),
+		/// The server's answers on the way: chapter ch001's two quests and the co-op event ev1's chapter ch002 (open now from rank 1),
 		/// the player's charas (Kiyo c00001 and Jin c00011 in the party), three helpers (favourites by slot:
 		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
-		/// level-up, a gold drop), and for co-op no room found, room 7 made, co-op quest 9 started and ready.
+		/// level-up, a gold and an item drop), and for co-op no room found, room 7 made, co-op quest 9 started, ready and
+		/// registered.
 		/// </summary>
 		internal static readonly (BaseProxy, string)[] s_Answers =
 		{
@@ -214,8 +215,9 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
-			// Chapter ch001's two quests; q001 takes a helper and has a story before and after its battle (scenario_id by the
-			// scenario's AdventureConst.enBattleScenario: 0 before, 8 after).
+			// Chapter ch001's two quests and the co-op event's chapter ch002 (its event of type U) with q003; q001 takes a helper
+			// and has a story before and after its battle (scenario_id by the scenario's AdventureConst.enBattleScenario: 0 before,
+			// 8 after).
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"},{\"chapter_id\":\"ch002\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
