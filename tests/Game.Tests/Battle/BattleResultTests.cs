@@ -71,7 +71,8 @@ namespace Game.Tests.Battle
 				// The item is new (its box rare): the new-item dialog opens, keeps it as got and closes on its button.
 				NewItemDialogCtrl newItem = null;
 				ScreenRun.RunUntil(() => (newItem = UnityEngine.Object.FindObjectOfType<NewItemDialogCtrl>()) != null && newItem.IsOpen(), s_Answers);
-				Assert.True(newItem != null && newItem.IsOpen(), "errors:\n" + ScreenRun.Errors());
+				if (newItem == null || !newItem.IsOpen())
+					Assert.Fail("no new-item dialog; errors:\n" + ScreenRun.Errors());
 				Assert.Equal(new[] { false, true }, SVO.m_IsNewRewardItems);
 				Assert.True(LocalDataManager.IsGotUserReward("i01"));
 				Assert.True(ScreenRun.Tap(newItem, "m_DecisionButton"));

@@ -61,7 +61,8 @@ namespace Game.Tests.OutGame
 				ScreenRun.KeepLog();
 				CharaMvpCutinCtrl mvp = null;
 				ScreenRun.RunUntil(() => (mvp = UnityEngine.Object.FindObjectOfType<CharaMvpCutinCtrl>()) != null && mvp.IsOpen(), answers);
-				Assert.True(mvp != null && mvp.IsOpen(), "errors:\n" + ScreenRun.Errors());
+				if (mvp == null || !mvp.IsOpen())
+					Assert.Fail("no MVP cut-in; errors:\n" + ScreenRun.Errors());
 				// The other players' slots (no exp table) show no exp.
 				Assert.Equal(new[] { "+10" }, UnityEngine.Object.FindObjectsOfType(typeof(QuestResultCharacterInfoCtrl)).Cast<Component>()
 					.Select(c => c.transform.Find("m_ExpText")).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<UnityEngine.UI.Text>().text));
