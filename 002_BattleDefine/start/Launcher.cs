@@ -346,6 +346,7 @@ namespace BattleDefineStart
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
             { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
             { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
+            { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -436,6 +437,13 @@ namespace BattleDefineStart
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
+            // A list's InfiniteScroll is its ScrollRect's content, as the game lays a list out: the scroll view holds the rows.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && OneField<InfiniteScroll>(c) is InfiniteScroll rows && OneField<UnityEngine.UI.ScrollRect>(c) is UnityEngine.UI.ScrollRect view)
+                {
+                    rows.transform.SetParent(view.transform, false);
+                    view.content = (RectTransform)rows.transform;
+                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Controllers)
                     if (c != null && entry.Key == c.GetType().Name)
@@ -477,6 +485,14 @@ namespace BattleDefineStart
                         foreach (var (entry, one) in Entries(c, path).Zip(value.Value.value.Split(',')))
                             SetValue(entry, value.Value.field, one);
             go.SetActive(true);
+        }
+
+        /// <summary>What the one field of <paramref name="c"/> of that type points at, or null where it has none or several.</summary>
+        static T OneField<T>(Component c) where T : Component
+        {
+            T[] found = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Where(f => typeof(T).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(c) as T).ToArray();
+            return found.Length == 1 ? found[0] : null;
         }
 
         /// <summary>An enum field takes the value named, a list of enums the values separated by commas.</summary>
