@@ -36,10 +36,10 @@ static class ScreenRun
 	/// <summary>
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
-	/// data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
+	/// data reads (their voices and revise souls as given, and game constants and accessories beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara
 	/// types; their pictures' positions; no items), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "")
 	{
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, """
@@ -56,8 +56,8 @@ static class ScreenRun
 		ServerAnswer.Master("accessory_mast_VOs", """
 			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
-			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
-			""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
+			""" + (accessories.Length == 0 ? "" : "," + accessories) + "]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"}"""),
 			chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Linq;
+using BattleDefineStart;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class CharacterInfoTests
+	{
+		/// <summary>
+		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list, a Ring's tap its change
+		/// dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the HP the Ring adds, and back on the
+		/// info board her HP has grown by it.
+		/// </summary>
+		[Fact]
+		public void AnAccessoryPickedForASlotIsPostedAndGrowsTheBoardsStats()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, accessories: """
+					{"accessory_id":"a00002","accessory_name":"Ring","accessory_desc":"","protection_desc":"","accessory_type":"equ","rarity":30,"battle_icon_id":"a00002","hp_default":100,"hp_max":200,
+					 "power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g",
+					 "tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g",
+					 "chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
+					""");
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Assert.Equal("1", Board("m_HpText"));
+				Tap(info, "m_EquipButton", (AccessoryProxy.m_List, Accessories));
+				CharacterEquipSlotCtrl[] slots = Object.FindObjectsOfType(typeof(CharacterEquipSlotCtrl)).Cast<CharacterEquipSlotCtrl>().ToArray();
+
+				// Slot 4 is locked: no list.
+				Assert.True(ScreenRun.Tap(slots[3], "m_Button"));
+				Engine.RunFrames(60);
+				Assert.Null(Object.FindObjectOfType<CharacterEquipAccessoryListCtrl>());
+
+				Tap(info, slots[1], "m_Button");
+				Tap(info, Object.FindObjectsOfType(typeof(AccessoryCtrl)).Cast<AccessoryCtrl>().Single(a => a.gameObject.activeInHierarchy && a.Data?.AccessoryVo.accessory_uqid == 103),
+					"m_LongPressButtonCtrl");
+				Tap(info, Object.FindObjectOfType<CharacterEquipChangeDialogCtrl>(), "m_DecisionButton",
+					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"), (AccessoryProxy.m_List, Accessories));
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 101L, 103L, null }, ["auto"] = false },
+					CharaProxy.m_SetSlot.m_APIProxy.m_param);
+				Assert.Equal("+200", Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>().GetComponentsInChildren<Text>().First(t => t.name == "m_ParamDiffs").text);
+
+				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+				Tap(info, "m_ReturnButton");
+				Assert.Equal("200", Board("m_HpText"));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) => Waits(info, ScreenRun.Tap(name), name, answers);
+
+		/// <summary>The same for the object of that name below <paramref name="owner"/>.</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(owner, name), name, answers);
+
+		static void Waits(SQ_CharacterInfoCtrl info, bool tapped, string name, (BaseProxy proxy, string data)[] answers)
+		{
+			ScreenRun.KeepLog();
+			ScreenRun.RunUntil(() => tapped && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
+			string error = ScreenRun.Errors();
+			Assert.True(tapped, "no " + name + "; errors:\n" + error);
+			Assert.True(info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no input loop after " + name + " (" + info.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+		}
+
+		static string Board(string text) => Object.FindObjectOfType<CharacterInfoBoardCtrl>().transform.Find(text).GetComponent<Text>().text;
+
+		const string Accessories = """
+			{"accessory":[{"accessory_uqid":102,"accessory_id":"a00002","level":1,"max_level":50,"exp_table":[0,100]},{"accessory_uqid":103,"accessory_id":"a00002","level":50,"max_level":50,"exp_table":[0,100]}]}
+			""";
+
+		/// <summary>Kiyo as the server answers: trust 1 (three of her six slots open), the Cut in slot 1 (a skill's) and in slot 2 what is given.</summary>
+		static string Kiyo(string slot2 = "") => """
+			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,
+			 "slot":[{"no":1,"type":"skl","accessory_uqid":101,"accessory_id":"a00001","level":1},{"no":2,"type":"equ"
+			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}]}""";
+
+		/// <summary>SQ_CharacterInfo opened on Kiyo, as the character list opens it, to its input loop.</summary>
+		static SQ_CharacterInfoCtrl Open(string kiyo)
+		{
+			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
+			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
+			SQ_CharacterInfoCtrl info = null;
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
+				(ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, "{\"chara\":[" + kiyo + "]}"));
+			string error = ScreenRun.Errors();
+			Assert.True(info?.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			return info;
+		}
+	}
+}
