@@ -159,6 +159,21 @@ public class CharaProxy
 				DeserializeTrustGrowth(DictionaryUtil.GetDictionary(response, "chara_after_care")),
 				DictionaryUtil.GetListDictionary(response, "chara_story_open_after_care"));
 			ItemBoxProxy.SyncUserdataFromReward(response);
+			// 贈った分を減らし、上がった親愛を所持キャラと表示中のキャラに写す(依頼の答えと同じ)
+			ItemVO item = SVO.item_list.GetItemVoFromId(a_item_id);
+			if (item != null) { item.cnt -= a_num; }
+			CharaTrustGrowthPatternResponseVO grown = SVO.m_GiftingResponseVo.chara;
+			CharaVO chara = grown == null ? null : SVO.chara_list.GetCharaVOByCharaId(grown.chara_id);
+			if (chara != null)
+			{
+				foreach (CharaVO vo in new[] { chara, SVO.on_view_chara })
+				{
+					vo.trust_level = grown.trust_level_after;
+					vo.trust_exp = grown.trust_exp_after;
+					vo.trust_exp_table = grown.trust_exp_table;
+				}
+				OutGameUtility.ChanegOnViewCharaTrustState();
+			}
 		});
 	}
 

@@ -327,6 +327,7 @@ namespace BattleDefineStart
             { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
+            { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

@@ -29,7 +29,7 @@ namespace Game.Tests.OutGame
 					 "chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
 					""");
 				SQ_CharacterInfoCtrl info = Open(Kiyo());
-				Assert.Equal("1", Board("m_HpText"));
+				Assert.Equal("1", Board<Text>("m_HpText").text);
 				Tap(info, "m_EquipButton", (AccessoryProxy.m_List, Accessories));
 				CharacterEquipSlotCtrl[] slots = Object.FindObjectsOfType(typeof(CharacterEquipSlotCtrl)).Cast<CharacterEquipSlotCtrl>().ToArray();
 
@@ -49,7 +49,46 @@ namespace Game.Tests.OutGame
 
 				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
 				Tap(info, "m_ReturnButton");
-				Assert.Equal("200", Board("m_HpText"));
+				Assert.Equal("200", Board<Text>("m_HpText").text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		[Fact]
+		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", items: """
+					[{"item_id":"i10","rarity":10,"item_type":"gift","name":"Flower","description":""},{"item_id":"i11","rarity":20,"item_type":"gift","name":"Cake","description":""}]
+					""");
+				ServerAnswer.Master("chara_gift_mast_VOs", """
+					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love"}]
+					""", chara_gift_mast_Proxy.mfLoadAsync, chara_gift_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo(), """[{"item_id":"i10","item_type":"gift","cnt":3},{"item_id":"i11","item_type":"gift","cnt":0}]""");
+				Tap(info, "m_GiftButton");
+				Assert.Equal(new[] { "i10", "i11" }, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>()
+					.Where(icon => icon.gameObject.activeInHierarchy).Select(icon => icon.m_ItemVo?.item_id));
+				Assert.Equal((0f, "x3"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+
+				// The Cake, held none of, is not picked.
+				ScreenRun.Tap(Gift("i11"), "m_ButtonCtrl");
+				Engine.RunFrames(60);
+				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
+
+				// One Flower given: its reaction, tapped through, and the board again.
+				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
+				Tap(info, Object.FindObjectOfType<CharacterGiftingDialogCtrl>(), "m_YesButton", (CharaProxy.m_Gifting, """
+					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":1,"trust_exp_before":0,"trust_exp_after":50,"trust_exp_table":[0,100]}}
+					"""));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["item_id"] = "i10", ["num"] = 1 }, CharaProxy.m_Gifting.m_APIProxy.m_param);
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Assert.Equal((0.5f, "x2"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
 			}
 			finally
 			{
@@ -58,23 +97,34 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
-		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) => Waits(info, ScreenRun.Tap(name), name, answers);
+		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
 
 		/// <summary>The same for the object of that name below <paramref name="owner"/>.</summary>
 		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy proxy, string data)[] answers) =>
-			Waits(info, ScreenRun.Tap(owner, name), name, answers);
+			Waits(info, ScreenRun.Tap(owner, name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
 
-		static void Waits(SQ_CharacterInfoCtrl info, bool tapped, string name, (BaseProxy proxy, string data)[] answers)
+		/// <summary>The same until the screen is in mode <paramref name="until"/> (a dialog's wait).</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, CharacterInfo_Common.MODE until, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(owner, name), name, until, answers);
+
+		static void Waits(SQ_CharacterInfoCtrl info, bool tapped, string name, CharacterInfo_Common.MODE until, (BaseProxy proxy, string data)[] answers)
 		{
 			ScreenRun.KeepLog();
-			ScreenRun.RunUntil(() => tapped && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
+			ScreenRun.RunUntil(() => tapped && info.mode == until, answers);
 			string error = ScreenRun.Errors();
 			Assert.True(tapped, "no " + name + "; errors:\n" + error);
-			Assert.True(info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no input loop after " + name + " (" + info.mode + "); errors:\n" + error);
+			Assert.True(info.mode == until, "no " + until + " after " + name + " (" + info.mode + "); errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 		}
 
-		static string Board(string text) => Object.FindObjectOfType<CharacterInfoBoardCtrl>().transform.Find(text).GetComponent<Text>().text;
+		static cCharacterGiftIconCtrl Gift(string item) => Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>().Single(icon => icon.m_ItemVo?.item_id == item);
+
+		/// <summary>The count shown on the gift board's icon of <paramref name="item"/>.</summary>
+		static string Count(string item) => Gift(item).GetComponentsInChildren<Text>().Single(t => t.name == "m_ItemCount").text;
+
+		/// <summary>The info board's part of that name.</summary>
+		static T Board<T>(string name) where T : Component => Object.FindObjectOfType<CharacterInfoBoardCtrl>().transform.Find(name).GetComponent<T>();
 
 		const string Accessories = """
 			{"accessory":[{"accessory_uqid":102,"accessory_id":"a00002","level":1,"max_level":50,"exp_table":[0,100]},{"accessory_uqid":103,"accessory_id":"a00002","level":50,"max_level":50,"exp_table":[0,100]}]}
@@ -82,18 +132,18 @@ namespace Game.Tests.OutGame
 
 		/// <summary>Kiyo as the server answers: trust 1 (three of her six slots open), the Cut in slot 1 (a skill's) and in slot 2 what is given.</summary>
 		static string Kiyo(string slot2 = "") => """
-			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,
+			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,"trust_exp_table":[0,100],
 			 "slot":[{"no":1,"type":"skl","accessory_uqid":101,"accessory_id":"a00001","level":1},{"no":2,"type":"equ"
 			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}]}""";
 
 		/// <summary>SQ_CharacterInfo opened on Kiyo, as the character list opens it, to its input loop.</summary>
-		static SQ_CharacterInfoCtrl Open(string kiyo)
+		static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
 		{
 			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
 			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
 			SQ_CharacterInfoCtrl info = null;
 			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
-				(ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, "{\"chara\":[" + kiyo + "]}"));
+				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, "{\"chara\":[" + kiyo + "]}"));
 			string error = ScreenRun.Errors();
 			Assert.True(info?.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
 			Assert.True(error.Length == 0, error);

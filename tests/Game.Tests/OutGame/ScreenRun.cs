@@ -36,10 +36,10 @@ static class ScreenRun
 	/// <summary>
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
-	/// data reads (their voices and revise souls as given, and game constants and accessories beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara
-	/// types; their pictures' positions; no items), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
+	/// data reads (their voices, revise souls and items as given, and game constants and accessories beside PARAM_TECH_UNIT and Cut, rows as
+	/// JSON; two chara types; their pictures' positions), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]")
 	{
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, """
@@ -71,7 +71,7 @@ static class ScreenRun
 			"""));
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("item_mast_VOs", "[]", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("item_mast_VOs", items, item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_sort_mast_VOs", """[{"chara_sort_id":"CH01","chara_type":"t1","description":"Normal"},{"chara_sort_id":"CH03","chara_type":"t3","description":"Speed"}]""", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Bundle(data, "bg/bg001", ("Assets/ExternalResources/bg/bg001/Adventure/bg001.png", string.Empty));
