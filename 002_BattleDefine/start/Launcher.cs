@@ -258,6 +258,16 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Buttons the scene holds whose click it wires to a scene object's method (the button's onClick in the scene): "Type.name",
+        /// a button of that name below the object, to the method of the object called.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Clicks = new Dictionary<string, string>
+        {
+            { "SQ_CharacterInfo_Story.StoryTabButton", "OnStoryButtonCallback" },
+            { "SQ_CharacterInfo_Story.SecretTabButton", "OnSecretButtonCallback" },
+        };
+
+        /// <summary>
         /// Scenes whose class is not named scene + "Ctrl".
         /// </summary>
         static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
@@ -441,6 +451,15 @@ namespace BattleDefineStart
                 foreach (string off in s_Inactive)
                     if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
                         (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
+            foreach (var click in s_Clicks)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, click.Key) is string name)
+                    {
+                        GameObject button = new GameObject(name, typeof(RectTransform));
+                        button.transform.SetParent(c.transform, false);
+                        MethodInfo handler = c.GetType().GetMethod(click.Value);
+                        button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(c, null));
+                    }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
+using Game.Tests.Adventure;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -96,6 +97,49 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void AnOpenStoryIsPlayedAndMarkedRead()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				AdventureRunTests.GiveAdventureUI(data);
+				ServerAnswer.Master("chara_story_condition_mast_VOs", """
+					[{"chara_id":"c00001","scenario_id":"c0000101","scenario_type":"main","scenario_num":1,"scenario_title":"Ep 1","scenario_name":"Meeting"},
+					 {"chara_id":"c00001","scenario_id":"c0000102","scenario_type":"main","scenario_num":2,"scenario_title":"Ep 2","scenario_name":"Parting","chara_level":20},
+					 {"chara_id":"c00001","scenario_id":"c0000151","scenario_type":"sub","scenario_num":1,"scenario_title":"Jin","scenario_name":"Rivals","relation_chara_id":"c00011"}]
+					""", chara_story_condition_mast_Proxy.mfLoadAsync, chara_story_condition_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Bundle(data, "adventure_scriptdata/c00001", ("Assets/ExternalResources/Adventure_ScriptData/c00001/c0000101.txt", "END\n"));
+				SQ_CharacterInfoCtrl info = Open(Kiyo(stories: """
+					[{"scenario_id":"c0000101","open":true,"read":false},{"scenario_id":"c0000102","open":false},{"scenario_id":"c0000151","open":true,"read":true}]
+					"""));
+				Tap(info, "m_StoryButton");
+				Assert.Equal(new[] { "c0000101", "c0000102" }, Lines().Select(line => line.GetScenarioID()));
+
+				// Ep 2 is locked: no story.
+				ScreenRun.Tap(Line("c0000102"), "m_SimpleButtonCtrl");
+				Engine.RunFrames(60);
+				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
+
+				// Ep 1 plays through the adventure scene to its end, posts its read and is marked read.
+				Tap(info, Line("c0000101"), "m_SimpleButtonCtrl", (CharaProxy.m_CsRead, "{}"));
+				Assert.Equal("c0000101", CharaProxy.m_CsRead.m_APIProxy.m_param["scenario_id"]);
+				Assert.Null(SQ_AdventureCtrl.Instance);
+				Assert.True(Line("c0000101").IsRead());
+
+				// The sub tab lists the sub story, the main tab the main ones again.
+				Tap(info, "SecretTabButton");
+				Assert.Equal(new[] { "c0000151" }, Lines().Select(line => line.GetScenarioID()));
+				Tap(info, "StoryTabButton");
+				Assert.Equal(new[] { "c0000101", "c0000102" }, Lines().Select(line => line.GetScenarioID()));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
 		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
@@ -118,6 +162,12 @@ namespace Game.Tests.OutGame
 			Assert.True(error.Length == 0, error);
 		}
 
+		/// <summary>The story list's rows shown, in their order.</summary>
+		static CharacterStoryLineCtrl[] Lines() => Object.FindObjectsOfType(typeof(CharacterStoryLineCtrl)).Cast<CharacterStoryLineCtrl>()
+			.Where(line => line.gameObject.activeInHierarchy).OrderBy(line => line.transform.GetSiblingIndex()).ToArray();
+
+		static CharacterStoryLineCtrl Line(string scenario) => Lines().Single(line => line.GetScenarioID() == scenario);
+
 		static cCharacterGiftIconCtrl Gift(string item) => Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>().Single(icon => icon.m_ItemVo?.item_id == item);
 
 		/// <summary>The count shown on the gift board's icon of <paramref name="item"/>.</summary>
@@ -131,10 +181,10 @@ namespace Game.Tests.OutGame
 			""";
 
 		/// <summary>Kiyo as the server answers: trust 1 (three of her six slots open), the Cut in slot 1 (a skill's) and in slot 2 what is given.</summary>
-		static string Kiyo(string slot2 = "") => """
+		static string Kiyo(string slot2 = "", string stories = "[]") => """
 			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,"trust_exp_table":[0,100],
 			 "slot":[{"no":1,"type":"skl","accessory_uqid":101,"accessory_id":"a00001","level":1},{"no":2,"type":"equ"
-			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}]}""";
+			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":""" + stories + "}";
 
 		/// <summary>SQ_CharacterInfo opened on Kiyo, as the character list opens it, to its input loop.</summary>
 		static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
