@@ -140,6 +140,30 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void AnExpressionWithinTheTrustIsSet()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, Object.FindObjectOfType<SQ_CharacterInfo_InfoBoard>(), "m_CharacterFacialExpressionAndSpeechButtonCtrl", CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_WAIT_LOOP);
+				CharacterFacialExpressionAndSpeechDialogCtrl dialog = Object.FindObjectOfType<CharacterFacialExpressionAndSpeechDialogCtrl>();
+				ButtonCtrl[] states = dialog.GetComponentsInChildren<ButtonCtrl>().Where(button => button.name == "m_FacialExpressionAndSpeechButtonControllerList").ToArray();
+				// State 1, then state 2, above her trust: refused.
+				foreach (ButtonCtrl state in states.Take(2))
+					Tap(info, state, state.name, CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_WAIT_LOOP);
+				Tap(info, dialog, "m_ConfirmButton", (CharaProxy.m_SetTrustState, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["trust_state"] = 1 }, CharaProxy.m_SetTrustState.m_APIProxy.m_param);
+				Assert.Equal(1, SVO.on_view_chara.user_trust_state);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
 		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
