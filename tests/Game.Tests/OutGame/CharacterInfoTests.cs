@@ -58,6 +58,11 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
+		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction the board's trust gauge has grown and the
+		/// Flower's count fallen.
+		/// </summary>
 		[Fact]
 		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
 		{
@@ -97,6 +102,10 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The story part lists Kiyo's main stories (not the hidden row template): the locked one does not play, the open one
+		/// plays through the adventure scene to its end, posts CsRead and shows read; the sub tab lists her sub story.
+		/// </summary>
 		[Fact]
 		public void AnOpenStoryIsPlayedAndMarkedRead()
 		{
@@ -140,6 +149,9 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The expression dialog of the info board: the state above Kiyo's trust is refused, the one within is saved (SetTrustState).
+		/// </summary>
 		[Fact]
 		public void AnExpressionWithinTheTrustIsSet()
 		{
@@ -210,16 +222,21 @@ namespace Game.Tests.OutGame
 			 "slot":[{"no":1,"type":"skl","accessory_uqid":101,"accessory_id":"a00001","level":1},{"no":2,"type":"equ"
 			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":""" + stories + "}";
 
-		/// <summary>SQ_CharacterInfo opened on Kiyo, as the character list opens it, to its input loop.</summary>
+		/// <summary>
+		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (both screens given her alone, and the
+		/// items held), to its input loop.
+		/// </summary>
 		static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
 		{
-			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
-			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
+			string list = "{\"chara\":[" + kiyo + "]}";
+			ScreenRun.Open(SQManager.SQ.CHARACTER_LIST);
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_CharacterListCtrl>()?.CurrentMode == SQ_CharacterListCtrl.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_List, list));
+			bool tapped = ScreenRun.TapListRow("c00001");
 			SQ_CharacterInfoCtrl info = null;
 			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
-				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, "{\"chara\":[" + kiyo + "]}"));
+				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, list));
 			string error = ScreenRun.Errors();
-			Assert.True(info?.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
+			Assert.True(tapped && info?.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + tapped + " " + info?.mode + "); errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 			return info;
 		}
