@@ -277,6 +277,16 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Buttons the scene holds whose click it wires to a scene object's method (the button's onClick in the scene): "Type.name",
+        /// a button of that name below the object, to the method of the object called.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Clicks = new Dictionary<string, string>
+        {
+            { "SQ_CharacterInfo_Story.StoryTabButton", "OnStoryButtonCallback" },
+            { "SQ_CharacterInfo_Story.SecretTabButton", "OnSecretButtonCallback" },
+        };
+
+        /// <summary>
         /// Scenes whose class is not named scene + "Ctrl".
         /// </summary>
         static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
@@ -319,12 +329,17 @@ namespace BattleDefineStart
             { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
             { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
             { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2), ("m_RaritySprites", 4) } },
-            { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2) } },
-            { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6) } },
-            { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3) } },
+            { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2), ("m_Objects", 2) } },
+            { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6), ("m_PassiveList", 6) } },
+            { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3), ("m_TrustStateImageList", 3),
+                ("m_ChangeBackgroundRectTransformList", 3), ("m_ButtonBackgroundSpriteList", 3) } },
             { "CharacterEquipChangeDialogCtrl", new[] { ("m_NoEquipTexts", 2), ("m_HP_TitleTexts", 2), ("m_Attack_TitleTexts", 2), ("m_Defense_TitleTexts", 2),
                 ("m_Tech_TitleTexts", 2), ("m_Luck_TitleTexts", 2), ("m_Speed_TitleTexts", 2), ("m_Power_TitleTexts", 2), ("m_EffectiveTime_TitleTexts", 2),
-                ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2) } },
+                ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2),
+                ("m_EquipIconParents", 3), ("m_SlotObjects", 2), ("m_SelectObjects", 2), ("m_EquipmentStatuses", 2), ("m_SkillStatuses", 2), ("m_ItemNames", 2),
+                ("m_LevelNumbers", 2), ("m_ExpBarMasks", 2), ("m_ExpNumbers", 2), ("m_SlotStarBacks", 3), ("m_SlotStars", 3), ("m_SelectStarBacks", 3), ("m_SelectStars", 3),
+                ("m_POWNumbers", 2), ("m_EffectiveTimeNumbers", 2), ("m_StockNumbers", 2), ("m_CoolTimeNumbers", 2), ("m_Explains", 2), ("m_HPNumbers", 2),
+                ("m_OffenceNumbers", 2), ("m_DefenseNumbers", 2), ("m_TechNumbers", 2), ("m_LuckNumbers", 2), ("m_SpeedNumbers", 2), ("m_PassivelDescriptions", 2) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
             { "QuestHelperCtrl", new[] { ("m_FollowIconSpritArry", 4) } },
@@ -347,6 +362,7 @@ namespace BattleDefineStart
             { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
             { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
+            { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -471,6 +487,15 @@ namespace BattleDefineStart
                 foreach (var below in s_Parents)
                     if (FieldPath(c, below.Key) is string path)
                         ((Component)Reach(c, path)).transform.SetParent(((GameObject)Reach(c, below.Value)).transform, false);
+            foreach (var click in s_Clicks)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, click.Key) is string name)
+                    {
+                        GameObject button = new GameObject(name, typeof(RectTransform));
+                        button.transform.SetParent(c.transform, false);
+                        MethodInfo handler = c.GetType().GetMethod(click.Value);
+                        button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(c, null));
+                    }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);
