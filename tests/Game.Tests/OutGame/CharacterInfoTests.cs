@@ -113,7 +113,7 @@ namespace Game.Tests.OutGame
 			try
 			{
 				ScreenRun.Player(data);
-				AdventureRunTests.GiveAdventureUI(data);
+				AdventureRunTests.CacheAdventureUI();
 				ServerAnswer.Master("chara_story_condition_mast_VOs", """
 					[{"chara_id":"c00001","scenario_id":"c0000101","scenario_type":"main","scenario_num":1,"scenario_title":"Ep 1","scenario_name":"Meeting"},
 					 {"chara_id":"c00001","scenario_id":"c0000102","scenario_type":"main","scenario_num":2,"scenario_title":"Ep 2","scenario_name":"Parting","chara_level":20},
