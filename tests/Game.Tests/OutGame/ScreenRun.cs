@@ -36,10 +36,13 @@ static class ScreenRun
 	/// <summary>
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
-	/// data reads (their voices and revise souls as given, a special skill's gauge of 100, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
-	/// types; their pictures' positions; no items; <paramref name="stats"/> the stat columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
+	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
+	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
+	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
+	/// (mini chara, icon, bust-up, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string stats = "", string user = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
+		string stats = "", string user = "")
 	{
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
@@ -47,7 +50,7 @@ static class ScreenRun
 			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
-			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
+			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
 			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",{{stats}}
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
 			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
@@ -56,8 +59,8 @@ static class ScreenRun
 		ServerAnswer.Master("accessory_mast_VOs", """
 			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
-			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}]
-			""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
+			""" + (accessories.Length == 0 ? "" : "," + accessories) + "]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}"""),
 			chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),
@@ -71,7 +74,7 @@ static class ScreenRun
 			"""));
 		ServerAnswer.Master("chara_voice_mast_VOs", voices, chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_anime_mast_VOs", "[{\"chara_id\":\"c00001\",\"face\":1}]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("item_mast_VOs", "[]", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
+		ServerAnswer.Master("item_mast_VOs", items, item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_sort_mast_VOs", """[{"chara_sort_id":"CH01","chara_type":"t1","description":"Normal"},{"chara_sort_id":"CH03","chara_type":"t3","description":"Speed"}]""", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Bundle(data, "bg/bg001", ("Assets/ExternalResources/bg/bg001/Adventure/bg001.png", string.Empty));
@@ -85,6 +88,7 @@ static class ScreenRun
 				(assets + "MiniChar/" + chara + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{\"stand\":{}}}"),
 				(assets + "motion_image/" + chara + "psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
 				(assets + "icon/" + chara + ".png", string.Empty),
+				(assets + "Bustup/" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_profile_" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_banner_text_" + chara + ".png", string.Empty),
 			});
@@ -113,6 +117,21 @@ static class ScreenRun
 		RunUntil(SA.m_ChangeViewLoadingCtrl.IsOpen);
 		KeepLog();
 		SA.m_SQManager.LoadAsync(sq);
+	}
+
+	/// <summary>
+	/// Opens the title (SQ_GameStart) as <see cref="Open"/> does and runs its login until it waits for a tap: its static data,
+	/// the Sakasho stand-in's player (made if the device has none), the game's new uuid (user 7) and the player's data
+	/// <paramref name="user"/> (GetUserData's answer).
+	/// </summary>
+	public static SQ_GameStartCtrl Title(string user)
+	{
+		Open(SQManager.SQ.GAME_START);
+		SQ_GameStartCtrl title = null;
+		RunUntil(() => (title = UnityEngine.Object.FindObjectOfType<SQ_GameStartCtrl>())?.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP,
+			(CommonProxy.m_GetStaticData, """{"signature":[],"title_events":[]}"""), (AuthProxy.m_CreateUUID, """{"user_id":7,"uuid":"u0","session":"s0"}"""),
+			(MemberProxy.m_GetUserData, user));
+		return title;
 	}
 
 	/// <summary>The log is kept from here until <see cref="Errors"/> (as <see cref="Open"/> keeps it).</summary>

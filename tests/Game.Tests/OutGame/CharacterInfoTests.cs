@@ -1,0 +1,244 @@
+using System.Collections.Generic;
+using System.Linq;
+using BattleDefineStart;
+using Game.Tests.Adventure;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.OutGame
+{
+	[Collection("Unity frame loop")]
+	public class CharacterInfoTests
+	{
+		/// <summary>
+		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list, a Ring's tap its change
+		/// dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the HP the Ring adds, and back on the
+		/// info board her HP has grown by it.
+		/// </summary>
+		[Fact]
+		public void AnAccessoryPickedForASlotIsPostedAndGrowsTheBoardsStats()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, accessories: """
+					{"accessory_id":"a00002","accessory_name":"Ring","accessory_desc":"","protection_desc":"","accessory_type":"equ","rarity":30,"battle_icon_id":"a00002","hp_default":100,"hp_max":200,
+					 "power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g",
+					 "tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g",
+					 "chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
+					""");
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Assert.Equal("1", Board<Text>("m_HpText").text);
+				Tap(info, "m_EquipButton", (AccessoryProxy.m_List, Accessories));
+				CharacterEquipSlotCtrl[] slots = Object.FindObjectsOfType(typeof(CharacterEquipSlotCtrl)).Cast<CharacterEquipSlotCtrl>().ToArray();
+
+				// Slot 4 is locked: no list.
+				Assert.True(ScreenRun.Tap(slots[3], "m_Button"));
+				Engine.RunFrames(60);
+				Assert.Null(Object.FindObjectOfType<CharacterEquipAccessoryListCtrl>());
+
+				Tap(info, slots[1], "m_Button");
+				Tap(info, Object.FindObjectsOfType(typeof(AccessoryCtrl)).Cast<AccessoryCtrl>().Single(a => a.gameObject.activeInHierarchy && a.Data?.AccessoryVo.accessory_uqid == 103),
+					"m_LongPressButtonCtrl");
+				Tap(info, Object.FindObjectOfType<CharacterEquipChangeDialogCtrl>(), "m_DecisionButton",
+					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"), (AccessoryProxy.m_List, Accessories));
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 101L, 103L, null }, ["auto"] = false },
+					CharaProxy.m_SetSlot.m_APIProxy.m_param);
+				Assert.Equal("+200", Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>().GetComponentsInChildren<Text>().First(t => t.name == "m_ParamDiffs").text);
+
+				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+				Tap(info, "m_ReturnButton");
+				Assert.Equal("200", Board<Text>("m_HpText").text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
+		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction the board's trust gauge has grown and the
+		/// Flower's count fallen.
+		/// </summary>
+		[Fact]
+		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", items: """
+					[{"item_id":"i10","rarity":10,"item_type":"gift","name":"Flower","description":""},{"item_id":"i11","rarity":20,"item_type":"gift","name":"Cake","description":""}]
+					""");
+				ServerAnswer.Master("chara_gift_mast_VOs", """
+					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love"}]
+					""", chara_gift_mast_Proxy.mfLoadAsync, chara_gift_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo(), """[{"item_id":"i10","item_type":"gift","cnt":3},{"item_id":"i11","item_type":"gift","cnt":0}]""");
+				Tap(info, "m_GiftButton");
+				Assert.Equal(new[] { "i10", "i11" }, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>()
+					.Where(icon => icon.gameObject.activeInHierarchy).Select(icon => icon.m_ItemVo?.item_id));
+				Assert.Equal((0f, "x3"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+
+				// The Cake, held none of, is not picked.
+				ScreenRun.Tap(Gift("i11"), "m_ButtonCtrl");
+				Engine.RunFrames(60);
+				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
+
+				// One Flower given: its reaction, tapped through, and the board again.
+				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
+				Tap(info, Object.FindObjectOfType<CharacterGiftingDialogCtrl>(), "m_YesButton", (CharaProxy.m_Gifting, """
+					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":1,"trust_exp_before":0,"trust_exp_after":50,"trust_exp_table":[0,100]}}
+					"""));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["item_id"] = "i10", ["num"] = 1 }, CharaProxy.m_Gifting.m_APIProxy.m_param);
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Assert.Equal((0.5f, "x2"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The story part lists Kiyo's main stories (not the hidden row template): the locked one does not play, the open one
+		/// plays through the adventure scene to its end, posts CsRead and shows read; the sub tab lists her sub story.
+		/// </summary>
+		[Fact]
+		public void AnOpenStoryIsPlayedAndMarkedRead()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				AdventureRunTests.CacheAdventureUI();
+				ServerAnswer.Master("chara_story_condition_mast_VOs", """
+					[{"chara_id":"c00001","scenario_id":"c0000101","scenario_type":"main","scenario_num":1,"scenario_title":"Ep 1","scenario_name":"Meeting"},
+					 {"chara_id":"c00001","scenario_id":"c0000102","scenario_type":"main","scenario_num":2,"scenario_title":"Ep 2","scenario_name":"Parting","chara_level":20},
+					 {"chara_id":"c00001","scenario_id":"c0000151","scenario_type":"sub","scenario_num":1,"scenario_title":"Jin","scenario_name":"Rivals","relation_chara_id":"c00011"}]
+					""", chara_story_condition_mast_Proxy.mfLoadAsync, chara_story_condition_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Bundle(data, "adventure_scriptdata/c00001", ("Assets/ExternalResources/Adventure_ScriptData/c00001/c0000101.txt", "END\n"));
+				SQ_CharacterInfoCtrl info = Open(Kiyo(stories: """
+					[{"scenario_id":"c0000101","open":true,"read":false},{"scenario_id":"c0000102","open":false},{"scenario_id":"c0000151","open":true,"read":true}]
+					"""));
+				Tap(info, "m_StoryButton");
+				Assert.Equal(new[] { "c0000101", "c0000102" }, Lines().Select(line => line.GetScenarioID()));
+
+				// Ep 2 is locked: no story.
+				ScreenRun.Tap(Line("c0000102"), "m_SimpleButtonCtrl");
+				Engine.RunFrames(60);
+				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
+
+				// Ep 1 plays through the adventure scene to its end, posts its read and is marked read.
+				Tap(info, Line("c0000101"), "m_SimpleButtonCtrl", (CharaProxy.m_CsRead, "{}"));
+				Assert.Equal("c0000101", CharaProxy.m_CsRead.m_APIProxy.m_param["scenario_id"]);
+				Assert.Null(SQ_AdventureCtrl.Instance);
+				Assert.True(Line("c0000101").IsRead());
+
+				// The sub tab lists the sub story, the main tab the main ones again.
+				Tap(info, "SecretTabButton");
+				Assert.Equal(new[] { "c0000151" }, Lines().Select(line => line.GetScenarioID()));
+				Tap(info, "StoryTabButton");
+				Assert.Equal(new[] { "c0000101", "c0000102" }, Lines().Select(line => line.GetScenarioID()));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The expression dialog of the info board: the state above Kiyo's trust is refused, the one within is saved (SetTrustState).
+		/// </summary>
+		[Fact]
+		public void AnExpressionWithinTheTrustIsSet()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, Object.FindObjectOfType<SQ_CharacterInfo_InfoBoard>(), "m_CharacterFacialExpressionAndSpeechButtonCtrl", CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_WAIT_LOOP);
+				CharacterFacialExpressionAndSpeechDialogCtrl dialog = Object.FindObjectOfType<CharacterFacialExpressionAndSpeechDialogCtrl>();
+				ButtonCtrl[] states = dialog.GetComponentsInChildren<ButtonCtrl>().Where(button => button.name == "m_FacialExpressionAndSpeechButtonControllerList").ToArray();
+				// State 1, then state 2, above her trust: refused.
+				foreach (ButtonCtrl state in states.Take(2))
+					Tap(info, state, state.name, CharacterInfo_Common.MODE.FACIAL_EXPRESSION_AND_SPEECH_WAIT_LOOP);
+				Tap(info, dialog, "m_ConfirmButton", (CharaProxy.m_SetTrustState, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["trust_state"] = 1 }, CharaProxy.m_SetTrustState.m_APIProxy.m_param);
+				Assert.Equal(1, SVO.on_view_chara.user_trust_state);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
+
+		/// <summary>The same for the object of that name below <paramref name="owner"/>.</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(owner, name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
+
+		/// <summary>The same until the screen is in mode <paramref name="until"/> (a dialog's wait).</summary>
+		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, CharacterInfo_Common.MODE until, params (BaseProxy proxy, string data)[] answers) =>
+			Waits(info, ScreenRun.Tap(owner, name), name, until, answers);
+
+		static void Waits(SQ_CharacterInfoCtrl info, bool tapped, string name, CharacterInfo_Common.MODE until, (BaseProxy proxy, string data)[] answers)
+		{
+			ScreenRun.KeepLog();
+			ScreenRun.RunUntil(() => tapped && info.mode == until, answers);
+			string error = ScreenRun.Errors();
+			Assert.True(tapped, "no " + name + "; errors:\n" + error);
+			Assert.True(info.mode == until, "no " + until + " after " + name + " (" + info.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+		}
+
+		/// <summary>The story list's rows shown, in their order.</summary>
+		static CharacterStoryLineCtrl[] Lines() => Object.FindObjectsOfType(typeof(CharacterStoryLineCtrl)).Cast<CharacterStoryLineCtrl>()
+			.Where(line => line.gameObject.activeInHierarchy).OrderBy(line => line.transform.GetSiblingIndex()).ToArray();
+
+		static CharacterStoryLineCtrl Line(string scenario) => Lines().Single(line => line.GetScenarioID() == scenario);
+
+		static cCharacterGiftIconCtrl Gift(string item) => Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>().Single(icon => icon.m_ItemVo?.item_id == item);
+
+		/// <summary>The count shown on the gift board's icon of <paramref name="item"/>.</summary>
+		static string Count(string item) => Gift(item).GetComponentsInChildren<Text>().Single(t => t.name == "m_ItemCount").text;
+
+		/// <summary>The info board's part of that name.</summary>
+		static T Board<T>(string name) where T : Component => Object.FindObjectOfType<CharacterInfoBoardCtrl>().transform.Find(name).GetComponent<T>();
+
+		const string Accessories = """
+			{"accessory":[{"accessory_uqid":102,"accessory_id":"a00002","level":1,"max_level":50,"exp_table":[0,100]},{"accessory_uqid":103,"accessory_id":"a00002","level":50,"max_level":50,"exp_table":[0,100]}]}
+			""";
+
+		/// <summary>Kiyo as the server answers: trust 1 (three of her six slots open), the Cut in slot 1 (a skill's) and in slot 2 what is given.</summary>
+		static string Kiyo(string slot2 = "", string stories = "[]") => """
+			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,"trust_exp_table":[0,100],
+			 "slot":[{"no":1,"type":"skl","accessory_uqid":101,"accessory_id":"a00001","level":1},{"no":2,"type":"equ"
+			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":""" + stories + "}";
+
+		/// <summary>
+		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (both screens given her alone, and the
+		/// items held), to its input loop.
+		/// </summary>
+		static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
+		{
+			string list = "{\"chara\":[" + kiyo + "]}";
+			ScreenRun.Open(SQManager.SQ.CHARACTER_LIST);
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_CharacterListCtrl>()?.CurrentMode == SQ_CharacterListCtrl.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_List, list));
+			bool tapped = ScreenRun.TapListRow("c00001");
+			SQ_CharacterInfoCtrl info = null;
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
+				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, list));
+			string error = ScreenRun.Errors();
+			Assert.True(tapped && info?.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + tapped + " " + info?.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+			return info;
+		}
+	}
+}
