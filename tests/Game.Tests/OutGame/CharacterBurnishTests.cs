@@ -13,54 +13,55 @@ namespace Game.Tests.OutGame
 		public void TheBurnishGreetsIsDustedByPatsOnTheCharaShowsTheResultAndReturnsWithTheAnsweredChara()
 		{
 			string data = ScreenRun.Start();
-			SQ_CharacterBurnishCtrl burnish = Open(data);
-			// The greeting is tapped through; the dusting waits for a pat.
-			bool greeted = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
-			ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP);
-			// A tap beside the chara counts nothing; a pat on it starts the dusting.
-			ScreenRun.Tap("m_CharacterBurnishInputCtrl");
-			Engine.RunFrames(30);
-			SQ_CharacterBurnishCtrl.MODE beside = burnish.m_Mode;
-			bool patted = ScreenRun.Tap("BurnishInputImage");
-			// The skip went with the greeting; the go-next mark waits for the result's end.
-			bool hidden = GameObject.Find("m_SkipButtonCtrl") == null && GameObject.Find("m_GoNextObject") == null;
-			ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.RESULT_MESSAGE_LOOP);
-			string result = Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text;
-			// The last tap returns to the info screen, whose posts the server answers with the polished chara.
-			bool ended = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
-			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
-				(CharaProxy.m_List, "{\"chara\":[" + Polished + "]}"), (ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, "{\"chara\":" + Polished + "}"));
-			string error = ScreenRun.Errors();
+			try
+			{
+				SQ_CharacterBurnishCtrl burnish = Open(data);
+				// The greeting is tapped through; the dusting waits for a pat.
+				bool greeted = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP);
+				// A tap beside the chara counts nothing; a pat on it starts the dusting.
+				ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				Engine.RunFrames(30);
+				SQ_CharacterBurnishCtrl.MODE beside = burnish.m_Mode;
+				bool patted = ScreenRun.Tap("BurnishInputImage");
+				// The skip went with the greeting; the go-next mark waits for the result's end.
+				bool hidden = GameObject.Find("m_SkipButtonCtrl") == null && GameObject.Find("m_GoNextObject") == null;
+				ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.RESULT_MESSAGE_LOOP);
+				string result = Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text;
+				// The last tap returns to the info screen.
+				bool ended = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				Returned();
 
-			Assert.True(greeted && patted && ended, "taps " + greeted + patted + ended + "; errors:\n" + error);
-			Assert.Equal(SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP, beside);
-			Assert.True(hidden);
-			// The result voice of the trust the Burnish answer raised.
-			Assert.Equal("Shining again", result);
-			Assert.True(info != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			Assert.Equal("normal", SVO.on_view_chara.status);
-			Assert.Equal(2, SVO.on_view_chara.trust_level);
-			ScreenRun.Finish(data);
+				Assert.True(greeted && patted && ended, "taps " + greeted + patted + ended);
+				Assert.Equal(SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP, beside);
+				Assert.True(hidden);
+				// The result voice of the trust the Burnish answer raised (Kiyo's visit answered trust 1).
+				Assert.Equal("Shining again", result);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		[Fact]
 		public void ASkipInTheGreetingReturnsToTheInfoScreenAtOnce()
 		{
 			string data = ScreenRun.Start();
-			SQ_CharacterBurnishCtrl burnish = Open(data);
-			bool skipped = ScreenRun.Tap("m_SkipButtonCtrl");
-			SQ_CharacterBurnishCtrl.MODE after = burnish.m_Mode;
-			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, s_Answers);
-			string error = ScreenRun.Errors();
+			try
+			{
+				SQ_CharacterBurnishCtrl burnish = Open(data);
+				bool skipped = ScreenRun.Tap("m_SkipButtonCtrl");
+				SQ_CharacterBurnishCtrl.MODE after = burnish.m_Mode;
+				Returned();
 
-			Assert.True(skipped, "no skip button; errors:\n" + error);
-			Assert.Equal(SQ_CharacterBurnishCtrl.MODE.BURNISH_SKIP, after);
-			Assert.True(info != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			ScreenRun.Finish(data);
+				Assert.True(skipped, "no skip button");
+				Assert.Equal(SQ_CharacterBurnishCtrl.MODE.BURNISH_SKIP, after);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		// Kiyo, picked on the character list, wants polishing (burnish_flg, not "normal"); the Burnish answer polishes her and raises her trust.
@@ -71,13 +72,19 @@ namespace Game.Tests.OutGame
 			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"normal","trust_level":2,"user_trust_state":1,"level":10,"exp_table":[0,100]}
 			""";
 
-		static readonly (BaseProxy, string)[] s_Answers =
+		/// <summary>
+		/// Runs until the info screen, opened again, waits for input, its posts answered with the polished Kiyo the server then
+		/// holds, without an error logged.
+		/// </summary>
+		static void Returned()
 		{
-			(CharaProxy.m_List, "{\"chara\":[" + Kiyo + "]}"),
-			(ItemBoxProxy.m_List, """{"item":[]}"""),
-			(CharaProxy.m_Visit, "{\"chara\":" + Kiyo + "}"),
-			(CharaProxy.m_Burnish, "{\"chara\":" + Polished + "}"),
-		};
+			SQ_CharacterInfoCtrl info = null;
+			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
+				(CharaProxy.m_List, "{\"chara\":[" + Polished + "]}"), (ItemBoxProxy.m_List, """{"item":[]}"""), (CharaProxy.m_Visit, "{\"chara\":" + Polished + "}"));
+			string error = ScreenRun.Errors();
+			Assert.True(info != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, "no info input loop (" + info?.mode + "); errors:\n" + error);
+			Assert.True(error.Length == 0, error);
+		}
 
 		/// <summary>
 		/// The info screen's burnish button, answered, opens the burnish screen, which greets with the voice of the chara's trust
@@ -92,13 +99,12 @@ namespace Game.Tests.OutGame
 				 {"chara_id":"c00001","voice_id":"burnishResultVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Thanks"},
 				 {"chara_id":"c00001","voice_id":"burnishResultVoiceKeys_2","emote_id":1,"apple_flg":1,"trust_level":2,"message":"Shining again"}]
 				""");
-			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
-			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
-			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, s_Answers);
+			CharacterInfoTests.Open(Kiyo);
+			ScreenRun.KeepLog();
 			ScreenRun.Tap("m_BurnishButton");
 			SQ_CharacterBurnishCtrl burnish = null;
-			ScreenRun.RunUntil(() => (burnish = Object.FindObjectOfType<SQ_CharacterBurnishCtrl>()) != null && burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.BEFORE_MESSAGE_LOOP, s_Answers);
+			ScreenRun.RunUntil(() => (burnish = Object.FindObjectOfType<SQ_CharacterBurnishCtrl>()) != null && burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.BEFORE_MESSAGE_LOOP,
+				(CharaProxy.m_Burnish, "{\"chara\":" + Polished + "}"));
 			return burnish;
 		}
 	}

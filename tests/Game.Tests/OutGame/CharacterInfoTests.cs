@@ -177,15 +177,15 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
-		static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
+		internal static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
 
 		/// <summary>The same for the object of that name below <paramref name="owner"/>.</summary>
-		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy proxy, string data)[] answers) =>
+		internal static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(owner, name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
 
 		/// <summary>The same until the screen is in mode <paramref name="until"/> (a dialog's wait).</summary>
-		static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, CharacterInfo_Common.MODE until, params (BaseProxy proxy, string data)[] answers) =>
+		internal static void Tap(SQ_CharacterInfoCtrl info, Component owner, string name, CharacterInfo_Common.MODE until, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(owner, name), name, until, answers);
 
 		static void Waits(SQ_CharacterInfoCtrl info, bool tapped, string name, CharacterInfo_Common.MODE until, (BaseProxy proxy, string data)[] answers)
@@ -226,7 +226,7 @@ namespace Game.Tests.OutGame
 		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (both screens given her alone, and the
 		/// items held), to its input loop.
 		/// </summary>
-		static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
+		internal static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
 		{
 			string list = "{\"chara\":[" + kiyo + "]}";
 			ScreenRun.Open(SQManager.SQ.CHARACTER_LIST);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
@@ -13,53 +14,70 @@ namespace Game.Tests.OutGame
 		public void ASoulWithItsMaterialsIsStrengthenedAndOneWithoutIsRefused()
 		{
 			string data = ScreenRun.Start();
-			SQ_CharacterInfoCtrl info = Open(data, specialSouls: 10);
-			// Defense wants three oils and Kiyo holds one: its dialog lists the one material and only closes, and nothing is posted.
-			CharacterReviseReviseDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseReviseDialogCtrl>();
-			bool refused = Step(info, Icon("Defense"), "m_ButtonCtrl") && !Shown(dialog, "m_YesButton");
-			int materials = dialog.GetComponentsInChildren<CharacterReviseItemIconCtrl>().Length;
-			refused &= Step(info, dialog, "m_CloseButton");
-			bool posted = CharaProxy.m_Revise.m_call;
-			// Attack wants two whetstones of her three: the server answers the revise with one left.
-			bool strengthened = Step(info, Icon("Attack"), "m_ButtonCtrl") && Step(info, dialog, "m_YesButton", (CharaProxy.m_Revise, """
-				{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]},
-				 "item_got":[{"item_id":"i01","item_type":"I","cnt_after":1}]}
-				"""), (CharaProxy.m_ReviseCheck, Sheets(attack: true, second: false)));
-			CharacterInfoProductionDialogCtrl result = Result();
-			bool closed = result != null && Step(info, result, "m_NextButton");
-			string error = ScreenRun.Errors();
+			try
+			{
+				SQ_CharacterInfoCtrl info = Open(data, specialSouls: 10);
+				// Defense wants three oils and Kiyo holds one: its dialog lists the one material and only closes, and nothing is posted.
+				CharacterReviseReviseDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseReviseDialogCtrl>();
+				CharacterInfoTests.Tap(info, Icon("Defense"), "m_ButtonCtrl");
+				Assert.False(Shown(dialog, "m_YesButton"));
+				Assert.Single(dialog.GetComponentsInChildren<CharacterReviseItemIconCtrl>());
+				CharacterInfoTests.Tap(info, dialog, "m_CloseButton");
+				Assert.False(CharaProxy.m_Revise.m_call);
+				// Attack wants two whetstones of her three: its revise is posted, and the server answers it with one left.
+				CharacterInfoTests.Tap(info, Icon("Attack"), "m_ButtonCtrl");
+				CharacterInfoTests.Tap(info, dialog, "m_YesButton", (CharaProxy.m_Revise, """
+					{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]},
+					 "item_got":[{"item_id":"i01","item_type":"I","cnt_after":1}]}
+					"""), (CharaProxy.m_ReviseCheck, Sheets(attack: true, second: false)));
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["soul_id"] = "s1" }, CharaProxy.m_Revise.m_APIProxy.m_param);
+				CharacterInfoProductionDialogCtrl result = Result();
+				Assert.True(result != null, "no revise result");
+				CharacterInfoTests.Tap(info, result, "m_NextButton");
 
-			Assert.True(refused && !posted, "the soul without its materials was not refused; errors:\n" + error);
-			Assert.Equal(1, materials);
-			Assert.True(strengthened && closed, "no revise result (" + info.mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			Assert.True(Icon("Attack").m_SoulRelease.release);
-			Assert.False(Icon("Defense").m_SoulRelease.release);
-			Assert.Equal(1, SVO.item_list.GetItemVoFromId("i01").cnt);
-			ScreenRun.Finish(data);
+				Assert.True(Icon("Attack").m_SoulRelease.release);
+				Assert.False(Icon("Defense").m_SoulRelease.release);
+				Assert.Equal(1, SVO.item_list.GetItemVoFromId("i01").cnt);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
+		/// <summary>
+		/// The second sheet's unlock opens its dialog: with too few special souls it offers no yes and nothing is posted; with
+		/// enough, its yes ranks Kiyo up (CharaRankUp), the result is shown and the sheet opens.
+		/// </summary>
 		[Theory]
 		[InlineData(10)]
 		[InlineData(30)]
 		public void TheNextSheetIsRefusedWithTooFewSpecialSoulsAndRanksUpWithEnough(int specialSouls)
 		{
 			string data = ScreenRun.Start();
-			SQ_CharacterInfoCtrl info = Open(data, specialSouls);
-			CharacterReviseSheetDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseSheetDialogCtrl>();
-			bool opened = Step(info, Sheet("Second"), "m_UnlockButton");
-			bool yes = Shown(dialog, "m_YesButton") && Step(info, dialog, "m_YesButton", (CharaProxy.m_RankUp, """
-				{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
-				 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
-				"""), (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: true)));
-			bool ranked = yes && Result() is CharacterInfoProductionDialogCtrl result && Step(info, result, "m_NextButton");
-			string error = ScreenRun.Errors();
+			try
+			{
+				SQ_CharacterInfoCtrl info = Open(data, specialSouls);
+				CharacterReviseSheetDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseSheetDialogCtrl>();
+				CharacterInfoTests.Tap(info, Sheet("Second"), "m_UnlockButton");
+				Assert.Equal(specialSouls >= 30, Shown(dialog, "m_YesButton"));
+				if (specialSouls >= 30)
+				{
+					CharacterInfoTests.Tap(info, dialog, "m_YesButton", (CharaProxy.m_RankUp, """
+						{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
+						 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
+						"""), (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: true)));
+					CharacterInfoTests.Tap(info, Result(), "m_NextButton");
+				}
 
-			Assert.True(opened, "no sheet dialog (" + info.mode + "); errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			Assert.Equal(specialSouls >= 30, ranked);
-			Assert.Equal(specialSouls >= 30, Sheet("Second").GetComponentsInChildren<Transform>(true).First(t => t.name == "m_ActiveObject").gameObject.activeSelf);
-			ScreenRun.Finish(data);
+				// Nothing is left posted: with too few, no CharaRankUp at all.
+				Assert.False(CharaProxy.m_RankUp.m_call);
+				Assert.Equal(specialSouls >= 30, Sheet("Second").GetComponentsInChildren<Transform>(true).First(t => t.name == "m_ActiveObject").gameObject.activeSelf);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		/// <summary>
@@ -87,14 +105,9 @@ namespace Game.Tests.OutGame
 				""", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			// The revise icons' pictures.
 			ServerAnswer.Bundle(data, "chara_revise/icon", ("Assets/ExternalResources/chara_revise/icon/sta001.png", string.Empty));
-			SVO.on_view_chara = new CharaVO { chara_id = "c00001" };
-			ScreenRun.Open(SQManager.SQ.CHARACTER_INFO);
-			SQ_CharacterInfoCtrl info = null;
-			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
-				(CharaProxy.m_List, ScreenRun.Charas), (CharaProxy.m_Visit, """{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]}}"""),
-				(ItemBoxProxy.m_List, "{\"item\":[{\"item_id\":\"i01\",\"item_type\":\"I\",\"cnt\":3},{\"item_id\":\"i02\",\"item_type\":\"I\",\"cnt\":1},"
-					+ "{\"item_id\":\"charaSpecialSoulID\",\"item_type\":\"I\",\"cnt\":" + specialSouls + "}]}"));
-			Step(info, null, "m_SoulReviceButton", (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: false)));
+			SQ_CharacterInfoCtrl info = CharacterInfoTests.Open("""{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]}""",
+				"""[{"item_id":"i01","item_type":"I","cnt":3},{"item_id":"i02","item_type":"I","cnt":1},{"item_id":"charaSpecialSoulID","item_type":"I","cnt":""" + specialSouls + "}]");
+			CharacterInfoTests.Tap(info, "m_SoulReviceButton", (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: false)));
 			return info;
 		}
 
@@ -104,18 +117,6 @@ namespace Game.Tests.OutGame
 			  {"soul_group_id":"g1","soul_id":"s1","release":{{(attack ? "true" : "false")}},"release_order":1},{"soul_group_id":"g1","soul_id":"s2","release":false,"release_order":2}]},
 			 {"sheet_id":2,"sheet_type":"normal","open":{{(second ? "true" : "false")}},"soul_release":[{"soul_group_id":"g2","soul_id":"s3","release":false,"release_order":1}]}]}
 			""";
-
-		/// <summary>
-		/// Taps the object of that name (below <paramref name="owner"/>, if given) and runs until the screen waits for input
-		/// again, answering as <see cref="ScreenRun.RunUntil"/> does: whether the tap was taken and the input loop came back.
-		/// </summary>
-		static bool Step(SQ_CharacterInfoCtrl info, Component owner, string name, params (BaseProxy, string)[] answers)
-		{
-			if (!(owner == null ? ScreenRun.Tap(name) : ScreenRun.Tap(owner, name)))
-				return false;
-			ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
-			return info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP;
-		}
 
 		/// <summary>The result dialog open (the revise part's, not the gift's), or null.</summary>
 		static CharacterInfoProductionDialogCtrl Result() => Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().FirstOrDefault(d => d.IsOpen());
