@@ -23,65 +23,71 @@ namespace Game.Tests.Battle
 		public void ADrawsRewardsReachTheResultList(int rewards)
 		{
 			string data = ScreenRun.Start();
-			GiveMasters();
-			GiveBundles(data);
-			// The player: on the platform (as SQ_Intro creates it) and the game's server's user data.
-			SakashoUserToken.ClearDeviceLoginData();
-			Dictionary<string, object> player = null;
-			SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
-			ScreenRun.RunUntil(() => player != null);
-			MemberProxy.GetUserData();
-			ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
-
-			ScreenRun.Open(SQManager.SQ.GACHA);
-			SQ_GachaCtrl gacha = null;
-			string errors;
 			try
 			{
-				ScreenRun.RunUntil(() => GachaProxy.m_GachaList.m_call);
-				ServerAnswer.Send(GachaProxy.m_GachaList, """
-					{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
-						"publish_fromdt":1499687799000,"publish_todt":4102444800000,
-						"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
-					""");
-				ScreenRun.RunUntil(() => ItemBoxProxy.m_List.m_call);
-				ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
-				gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
-				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				GiveMasters();
+				GiveBundles(data);
+				// The player: on the platform (as SQ_Intro creates it) and the game's server's user data.
+				SakashoUserToken.ClearDeviceLoginData();
+				Dictionary<string, object> player = null;
+				SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
+				ScreenRun.RunUntil(() => player != null);
+				MemberProxy.GetUserData();
+				ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
 
-				// The draw button, then the confirm dialog's yes once it is open.
-				Assert.True(Launcher.Tap("m_GachaButtonPrefab"));
-				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
-				GachaConfirmDialogCtrl confirm = UnityEngine.Object.FindObjectOfType<GachaConfirmDialogCtrl>();
-				Assert.True(StandInInput.Tap(confirm.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_DecisionButton").gameObject));
-				ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
-				ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
-					+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				string errors;
+				try
+				{
+					ScreenRun.RunUntil(() => GachaProxy.m_GachaList.m_call);
+					ServerAnswer.Send(GachaProxy.m_GachaList, """
+						{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
+							"publish_fromdt":1499687799000,"publish_todt":4102444800000,
+							"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+						""");
+					ScreenRun.RunUntil(() => ItemBoxProxy.m_List.m_call);
+					ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
+					gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
+					ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
 
-				// The rendition: its start, then its skip, as a player taps them.
-				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
-				GachaRenditionCtrl rendition = UnityEngine.Object.FindObjectOfType<GachaRenditionCtrl>();
-				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
-				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
-				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
-				ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+					// The draw button, then the confirm dialog's yes once it is open.
+					Assert.True(Launcher.Tap("m_GachaButtonPrefab"));
+					ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+					GachaConfirmDialogCtrl confirm = UnityEngine.Object.FindObjectOfType<GachaConfirmDialogCtrl>();
+					Assert.True(StandInInput.Tap(confirm.GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_DecisionButton").gameObject));
+					ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+					ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
+						+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
+
+					// The rendition: its start, then its skip, as a player taps them.
+					ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+					GachaRenditionCtrl rendition = UnityEngine.Object.FindObjectOfType<GachaRenditionCtrl>();
+					Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
+					ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+					Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+					ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				}
+				finally
+				{
+					errors = ScreenRun.Errors();
+				}
+
+				Assert.True(errors.Length == 0, errors);
+				Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "mode " + gacha.m_Mode + ", rendition " + SQ_GachaRenditionCtrl.Instance?.m_Mode);
+				Assert.Equal(rewards > 11, GachaRenditionResultCtrl.Instance.IsUseScrollList);
+				// The item icons shown, in the list's order, each with its reward's count.
+				Assert.Equal(Enumerable.Range(101, rewards).Select(n => "x" + n),
+					GachaRenditionResultCtrl.Instance.GetComponentsInChildren<Text>().Where(t => t.name == "m_ItemCount").Select(t => t.text));
+
+				// The gacha's scenes go (the start's resident objects below), so that the next test's start is the only one.
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
 			}
 			finally
 			{
-				errors = ScreenRun.Errors();
+				ScreenRun.Finish(data);
 			}
-
-			Assert.True(errors.Length == 0, errors);
-			Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "mode " + gacha.m_Mode + ", rendition " + SQ_GachaRenditionCtrl.Instance?.m_Mode);
-			Assert.Equal(rewards > 11, GachaRenditionResultCtrl.Instance.IsUseScrollList);
-			// The item icons shown, in the list's order, each with its reward's count.
-			Assert.Equal(Enumerable.Range(101, rewards).Select(n => "x" + n),
-				GachaRenditionResultCtrl.Instance.GetComponentsInChildren<Text>().Where(t => t.name == "m_ItemCount").Select(t => t.text));
-
-			// The gacha's scenes and the start's resident objects go, so that the next test's start is the only one.
-			SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
-			SA.m_SQManager.Unload(SQManager.SQ.GACHA);
-			ScreenRun.Finish(data);
 		}
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>

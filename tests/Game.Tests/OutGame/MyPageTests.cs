@@ -13,20 +13,26 @@ namespace Game.Tests.OutGame
 		{
 			// The first visit of the day goes through SQ_LoginBonus (no sheet today), which then opens my page.
 			string data = Open();
-			ScreenRun.RunUntil(InClickLoop, Answers("{}"));
-			string error = ScreenRun.Errors();
+			try
+			{
+				ScreenRun.RunUntil(InClickLoop, Answers("{}"));
+				string error = ScreenRun.Errors();
 
-			SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
-			Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			Assert.Equal("b.png", SVO.mypageDataVo.bannerDatas[0].image_path);
-			Assert.Equal("hello", SVO.mypageDataVo.marqueeDatas[0].message);
-			Assert.Equal("e1", SVO.mypageDataVo.UnReadOpeningEventDatas[0].event_id);
-			Assert.Equal("sale", SVO.m_ShopBannerList[0].text);
-			Assert.Equal(2, SVO.m_NewsCnt);
-			Assert.Equal(3, SVO.m_AchievementNotReceiveCnt);
-			Assert.True(SVO.m_AwakeNotificationFlag);
-			ScreenRun.Finish(data);
+				SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
+				Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.Equal("b.png", SVO.mypageDataVo.bannerDatas[0].image_path);
+				Assert.Equal("hello", SVO.mypageDataVo.marqueeDatas[0].message);
+				Assert.Equal("e1", SVO.mypageDataVo.UnReadOpeningEventDatas[0].event_id);
+				Assert.Equal("sale", SVO.m_ShopBannerList[0].text);
+				Assert.Equal(2, SVO.m_NewsCnt);
+				Assert.Equal(3, SVO.m_AchievementNotReceiveCnt);
+				Assert.True(SVO.m_AwakeNotificationFlag);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		[Fact]
@@ -34,29 +40,35 @@ namespace Game.Tests.OutGame
 		{
 			// Day 2 of a sheet of three days' rewards (the day's 500 copper coins given); the next sheet holds one.
 			string data = Open();
-			var answers = Answers("""
-				{"login_bonus":{"sheet_id":"s1","progress":"day2","item_info_day1":[{"reward_type":"gold_coin","cnt":3}],
-				 "item_info_day2":[{"reward_type":"copper_coin","cnt":500}],"item_info_day3":[{"reward_type":"silver_coin","cnt":20}],
-				 "next_sheet":{"sheet_id":"s2","item_info_day1":[{"reward_type":"gold_coin","cnt":10}]}},"copper_coin_after":1500}
-				""");
-			SQ_LoginBonusCtrl bonus = null;
-			ScreenRun.RunUntil(() => (bonus = Object.FindObjectOfType<SQ_LoginBonusCtrl>())?.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
-			string sheet = Sheet();
-			// The first tap ends the typing of the message, the second closes the sheet and shows the next.
-			bool tapped = TapSheet(bonus) && TapSheet(bonus);
-			ScreenRun.RunUntil(() => bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP && Sheet() != sheet);
-			string next = Sheet();
-			tapped &= TapSheet(bonus) && TapSheet(bonus);
-			ScreenRun.RunUntil(InClickLoop, answers);
-			string error = ScreenRun.Errors();
+			try
+			{
+				var answers = Answers("""
+					{"login_bonus":{"sheet_id":"s1","progress":"day2","item_info_day1":[{"reward_type":"gold_coin","cnt":3}],
+					 "item_info_day2":[{"reward_type":"copper_coin","cnt":500}],"item_info_day3":[{"reward_type":"silver_coin","cnt":20}],
+					 "next_sheet":{"sheet_id":"s2","item_info_day1":[{"reward_type":"gold_coin","cnt":10}]}},"copper_coin_after":1500}
+					""");
+				SQ_LoginBonusCtrl bonus = null;
+				ScreenRun.RunUntil(() => (bonus = Object.FindObjectOfType<SQ_LoginBonusCtrl>())?.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
+				string sheet = Sheet();
+				// The first tap ends the typing of the message, the second closes the sheet and shows the next.
+				bool tapped = TapSheet(bonus) && TapSheet(bonus);
+				ScreenRun.RunUntil(() => bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP && Sheet() != sheet);
+				string next = Sheet();
+				tapped &= TapSheet(bonus) && TapSheet(bonus);
+				ScreenRun.RunUntil(InClickLoop, answers);
+				string error = ScreenRun.Errors();
 
-			// Day 1 is stamped as taken; day 2 is the day's reward; then the next sheet, none stamped.
-			Assert.Equal("First: 1 x3 stamped, 2 x500, 3 x20", sheet);
-			Assert.Equal(1500, SVO.user_data.copper_coin);
-			Assert.Equal("Second: 1 x10", next);
-			Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
-			Assert.True(error.Length == 0, error);
-			ScreenRun.Finish(data);
+				// Day 1 is stamped as taken; day 2 is the day's reward; then the next sheet, none stamped.
+				Assert.Equal("First: 1 x3 stamped, 2 x500, 3 x20", sheet);
+				Assert.Equal(1500, SVO.user_data.copper_coin);
+				Assert.Equal("Second: 1 x10", next);
+				Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		/// <summary>

@@ -14,49 +14,54 @@ namespace Game.Tests.OutGame
 		{
 			// The old device: a player and the passphrase it was given; the app's texts of the input's refusals.
 			string data = ScreenRun.Start();
-			ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """
-				[{"id":"TAKEOVER_INVALID_USER_ID","text_ja":"No id"},{"id":"TAKEOVER_INVALID_PASSPHRASE","text_ja":"No passphrase"}]
-				""");
-			ExcelMasterUtil.mfLoadInternalAll();
-			SakashoUserToken.ClearDeviceLoginData();
-			Dictionary<string, object> player = null, passphrase = null;
-			SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
-			ScreenRun.RunUntil(() => player != null);
-			SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
-			ScreenRun.RunUntil(() => passphrase != null);
-			string playerId = DictionaryUtil.GetInt(player, "player_id").ToString();
+			try
+			{
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """
+					[{"id":"TAKEOVER_INVALID_USER_ID","text_ja":"No id"},{"id":"TAKEOVER_INVALID_PASSPHRASE","text_ja":"No passphrase"}]
+					""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				SakashoUserToken.ClearDeviceLoginData();
+				Dictionary<string, object> player = null, passphrase = null;
+				SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
+				ScreenRun.RunUntil(() => player != null);
+				SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
+				ScreenRun.RunUntil(() => passphrase != null);
+				string playerId = DictionaryUtil.GetInt(player, "player_id").ToString();
 
-			// The new device: the title logs in as a player of its own (Sakasho's new player, the game's new uuid) and waits
-			// for a tap; its take-over button opens SQ_Takeover over it, whose passphrase button opens the input.
-			SakashoUserToken.ClearDeviceLoginData();
-			AuthProxy.m_ActivateDevice.Reset();
-			SQ_GameStartCtrl title = ScreenRun.Title(User("7"));
-			bool opened = ScreenRun.Tap("m_ButtonTakeOver");
-			ScreenRun.RunUntil(() => SQ_Takeover.Instance != null && SA.m_APILoadingCtrl.IsClose());
-			opened &= ScreenRun.Tap("m_ButtonPassphrase");
+				// The new device: the title logs in as a player of its own (Sakasho's new player, the game's new uuid) and waits
+				// for a tap; its take-over button opens SQ_Takeover over it, whose passphrase button opens the input.
+				SakashoUserToken.ClearDeviceLoginData();
+				SQ_GameStartCtrl title = ScreenRun.Title(User("7"));
+				bool opened = ScreenRun.Tap("m_ButtonTakeOver");
+				ScreenRun.RunUntil(() => SQ_Takeover.Instance != null && SA.m_APILoadingCtrl.IsClose());
+				opened &= ScreenRun.Tap("m_ButtonPassphrase");
 
-			// An empty id, then an empty passphrase, are refused by their dialogs, and nothing is posted.
-			string noId = Decide("", ""), noPassphrase = Decide(playerId, "");
-			bool posted = AuthProxy.m_ActivateDevice.m_call;
-			// Given both, the confirmation's yes takes over the old player: the game's server is asked to activate this
-			// device with the old player's token, and the success dialog's button has the title log in as them.
-			Decide(playerId, DictionaryUtil.GetString(passphrase, "passphrase"));
-			ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
-			string token = (string)AuthProxy.m_ActivateDevice.m_APIProxy.m_param["sakasho_token"];
-			ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
-			bool succeeded = ScreenRun.DialogButton();
-			ScreenRun.RunUntil(() => SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP && SVO.user_data.user_id.ToString() == playerId,
-				(MemberProxy.m_GetUserData, User(playerId)));
-			string error = ScreenRun.Errors();
+				// An empty id, then an empty passphrase, are refused by their dialogs, and nothing is posted.
+				string noId = Decide("", ""), noPassphrase = Decide(playerId, "");
+				bool posted = AuthProxy.m_ActivateDevice.m_call;
+				// Given both, the confirmation's yes takes over the old player: the game's server is asked to activate this
+				// device with the old player's token, and the success dialog's button has the title log in as them.
+				Decide(playerId, DictionaryUtil.GetString(passphrase, "passphrase"));
+				ScreenRun.RunUntil(() => AuthProxy.m_ActivateDevice.m_call);
+				string token = (string)AuthProxy.m_ActivateDevice.m_APIProxy.m_param["sakasho_token"];
+				ServerAnswer.Send(AuthProxy.m_ActivateDevice, "{\"user_id\":" + playerId + ",\"uuid\":\"u1\",\"session\":\"s1\"}");
+				bool succeeded = ScreenRun.DialogButton();
+				ScreenRun.RunUntil(() => SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP && SVO.user_data.user_id.ToString() == playerId,
+					(MemberProxy.m_GetUserData, User(playerId)));
+				string error = ScreenRun.Errors();
 
-			Assert.True(opened, "no take-over input; errors:\n" + error);
-			Assert.Equal(("No id", "No passphrase", false), (noId, noPassphrase, posted));
-			Assert.StartsWith("linkage" + playerId + "x", token);
-			Assert.True(succeeded && SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP, "not logged in; errors:\n" + error);
-			Assert.Equal((playerId, playerId), (SVO.user_id.ToString(), SVO.user_data.user_id.ToString()));
-			Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
-			Assert.True(error.Length == 0, error);
-			ScreenRun.Finish(data);
+				Assert.True(opened, "no take-over input; errors:\n" + error);
+				Assert.Equal(("No id", "No passphrase", false), (noId, noPassphrase, posted));
+				Assert.StartsWith("linkage" + playerId + "x", token);
+				Assert.True(succeeded && SQ_Takeover.Instance == null && title.m_Mode == SQ_GameStartCtrl.MODE.CLICK_LOOP, "not logged in; errors:\n" + error);
+				Assert.Equal((playerId, playerId), (SVO.user_id.ToString(), SVO.user_data.user_id.ToString()));
+				Assert.Equal(0, PlayerPrefs.GetInt(OutGameConst.key_TakeoverDeviatedId));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		/// <summary>The game's server's answer to the title's GetUserData for player <paramref name="id"/>, past every tutorial.</summary>

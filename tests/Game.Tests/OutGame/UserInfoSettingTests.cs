@@ -13,51 +13,63 @@ namespace Game.Tests.OutGame
 		public void TheUserInfoPageOpensAFriendsProfileAndItsRecordButtonReadsTheRecordAnswerIntoItsRecordWindow()
 		{
 			string data = ScreenRun.Start();
-			// The masters a favourite character's card reads.
-			ServerAnswer.Master("chara_mast_VOs", """
-				[{"chara_id":"c00001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","hp_growth_id":"g","attack_growth_id":"g",
-				  "defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
-				""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("accessory_mast_VOs", "[{\"accessory_id\":\"a00001\"}]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_special_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\"}]", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.EmptyCharaMasters();
-			ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
-			// The friend's public data, which the screen that opens the page fetches first.
-			MemberProxy.GetFriendData(7);
-			ServerAnswer.Send(MemberProxy.m_GetFriendData, "{\"user_id\":7,\"user_name\":\"Kiyo\",\"favorite_chara\":[{\"chara_id\":\"c00001\"}]}");
-			SVO.m_TargetUserId = 7;
-			ScreenRun.Open(SQManager.SQ.USER_INFO);
-			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
-			// Past OPEN_INIT: the favourite cards are made, then the friend's profile is shown; its input loop takes the record
-			// button, which asks for the friend's record.
-			ScreenRun.RunUntil(() => Launcher.Tap("m_RecordButton") && MemberProxy.m_Record.m_call);
-			Assert.Equal("Kiyo", GameObject.Find("m_UserNameText").GetComponent<CustomInputField>().text);
-			ServerAnswer.Send(MemberProxy.m_Record, "{\"play_days\":12,\"gift_cnt\":3}");
-			Engine.RunFrame();
-			string error = ScreenRun.Errors();
+			try
+			{
+				// The masters a favourite character's card reads.
+				ServerAnswer.Master("chara_mast_VOs", """
+					[{"chara_id":"c00001","rarity":4,"accessory_default_id":"a00001","costume_id":"c00001","hp_growth_id":"g","attack_growth_id":"g",
+					  "defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}]
+					""", chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("accessory_mast_VOs", "[{\"accessory_id\":\"a00001\"}]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_special_skill_level_mast_VOs", "[{\"chara_id\":\"c00001\"}]", chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_leader_skill_level_mast_VOs", "[]", chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.EmptyCharaMasters();
+				ServerAnswer.Master("chara_voice_mast_VOs", "[]", chara_voice_mast_Proxy.mfLoadAsync, chara_voice_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_soul_mast_VOs", "[]", chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
+				// The friend's public data, which the screen that opens the page fetches first.
+				MemberProxy.GetFriendData(7);
+				ServerAnswer.Send(MemberProxy.m_GetFriendData, "{\"user_id\":7,\"user_name\":\"Kiyo\",\"favorite_chara\":[{\"chara_id\":\"c00001\"}]}");
+				SVO.m_TargetUserId = 7;
+				ScreenRun.Open(SQManager.SQ.USER_INFO);
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_UserInfo");
+				// Past OPEN_INIT: the favourite cards are made, then the friend's profile is shown; its input loop takes the record
+				// button, which asks for the friend's record.
+				ScreenRun.RunUntil(() => Launcher.Tap("m_RecordButton") && MemberProxy.m_Record.m_call);
+				Assert.Equal("Kiyo", GameObject.Find("m_UserNameText").GetComponent<CustomInputField>().text);
+				ServerAnswer.Send(MemberProxy.m_Record, "{\"play_days\":12,\"gift_cnt\":3}");
+				Engine.RunFrame();
+				string error = ScreenRun.Errors();
 
-			Assert.True(error.Length == 0, error);
-			Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
-			Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
-			ScreenRun.Finish(data);
+				Assert.True(error.Length == 0, error);
+				Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
+				Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 
 		[Fact]
 		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
 		{
 			string data = ScreenRun.Start();
-			SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
-			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
-			Engine.RunFrames(3);
-			Assert.True(Launcher.Tap("m_DownloadButton"));
+			try
+			{
+				SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
+				Engine.RunFrames(3);
+				Assert.True(Launcher.Tap("m_DownloadButton"));
 
-			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
-			Assert.Equal("SQ_DataLoad", Launcher.ActiveScene);
-			Assert.Equal(SQManager.SQ.SETTING, SA.m_SQManager.PreviousSQ);
-			ScreenRun.Finish(data);
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_DataLoad");
+				Assert.Equal("SQ_DataLoad", Launcher.ActiveScene);
+				Assert.Equal(SQManager.SQ.SETTING, SA.m_SQManager.PreviousSQ);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }
