@@ -55,11 +55,7 @@ namespace Game.Tests.OutGame
 				// starts the game, which goes through SQ_LoginBonus to my page.
 				ScreenRun.RunUntil(() => GameObject.Find("m_TapToStart")?.GetComponent<ButtonCtrlColorManager>().enable == true, new[] { ("LoadingImageList", """{"loading_resource":[]}""") });
 				Assert.True(StandInInput.Tap(GameObject.Find("m_TapToStart").GetComponentInChildren<ButtonCtrl>().gameObject));
-				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
-					("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
-					("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
-					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", ScreenRun.Charas),
-					("Mypage", """{"banner":[],"marquee":[],"unread_opening_event":[],"shop_banner":[]}"""), ("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
+				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, MyPageTests.Answers("{}"));
 				string error = ScreenRun.Errors();
 
 				SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();

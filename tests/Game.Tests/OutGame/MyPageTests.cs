@@ -108,7 +108,7 @@ namespace Game.Tests.OutGame
 					+ (day.GetComponentsInChildren<Image>().Any(i => i.name == "m_LoginBonusMark" && i.enabled) ? " stamped" : "")).Order());
 
 		/// <summary>The answers my page's visit posts for: the login bonus's checks, its daily login, my page's.</summary>
-		static (string api, string data)[] Answers(string dailyLogin) => new[] {
+		internal static (string api, string data)[] Answers(string dailyLogin) => new[] {
 			("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
 			("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
 			("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", dailyLogin),
