@@ -18,8 +18,7 @@ namespace Game.Tests.OutGame
 		/// </summary>
 		static SQ_ShopCtrl Open(string data, string items = "[]")
 		{
-			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""");
-			SVO.user_data.gold_coin = 10;
+			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", gold: 10);
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
 			CharaProxy.List();
