@@ -130,12 +130,6 @@ public class InfiniteScroll : MonoBehaviour
 		m_DiffPreFramePosition = 0f;
 		_createItems(a_Setup);
 		SetContentSize(a_Max);
-		// 非表示の間に作ったアイテムはまだAwakeしていないので、表示されてからUpdateで更新する
-		if (!gameObject.activeInHierarchy)
-		{
-			m_PendingSetup = a_Setup;
-			m_PendingMax = a_Max;
-		}
 
 		m_IsInitialized = true;
 		a_Setup.OnPostSetupItems();
