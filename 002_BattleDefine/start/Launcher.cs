@@ -159,6 +159,32 @@ namespace BattleDefineStart
             { "GachaRenditionResultCtrl.m_CharaIconPrefab", new[] { "GachaRenditionResultCharaIconCtrl" } },
             { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
             { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPageLayerPrefab", new[] { "AccessoryPageLayerCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryListPrefab", new[] { "UnityEngine.Animator", "AccessoryListCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySortDialogPrefab", new[] { "UnityEngine.Animator", "AccessorySortDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryMoviePrefab", new[] { "AccessoryMovieCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryConsumeMaterialDialogPrefab", new[] { "UnityEngine.Animator", "AccessoryConsumeMaterialDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryResultPrefab", new[] { "UnityEngine.Animator", "AccessoryResultCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySellDialogPrefab", new[] { "UnityEngine.Animator", "AccessorySellDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryResultSellPrefab", new[] { "UnityEngine.Animator", "AccessoryResultSellCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryTopMenuPrefab", new[] { "UnityEngine.Animator", "AccessoryTopMenuCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryTopMenuSubPrefab", new[] { "UnityEngine.Animator", "AccessoryTopMenuSubCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryDetailPrefab", new[] { "UnityEngine.Animator", "AccessoryDetailCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPowerUpPrefab", new[] { "UnityEngine.Animator", "AccessoryPowerUpCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPowerUpUnderPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverPrefab", new[] { "UnityEngine.Animator", "AccessoryLimitOverCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverUnderPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySellPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryDropExchangeList", new[] { "UnityEngine.Animator", "AccessoryDropExchangeListCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccBackGroundPrefab", new[] { "UnityEngine.UI.Image", "AccessoryBackGroundCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollBigPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryScrollCtrl.m_TwoAxisInfiniteScroll.m_ItemBase", new[] { "AccessoryScrollContent" } },
+            { "AccessoryScrollCtrl.m_AccessoryCtrlPrefab", new[] { "AccessoryCtrl" } },
+            { "AccessoryDetailCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryPowerUpCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryLimitOverCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
         };
 
         /// <summary>
@@ -178,6 +204,10 @@ namespace BattleDefineStart
             { "RequestQuestListCtrl", "FrameOut.controller" },
             { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
             { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
+            { "AccessoryTopMenuCtrl", "FrameOut.controller" },
+            { "AccessoryTopMenuSubCtrl", "FrameOut.controller" },
+            { "AccessoryPowerUpCtrl", "FrameOut.controller" },
+            { "AccessoryLimitOverCtrl", "FrameOut.controller" },
         };
 
         /// <summary>
@@ -219,6 +249,8 @@ namespace BattleDefineStart
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
+            "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", "AccessoryListCtrl.m_AccessoryScrollPrefab", "AccessoryListCtrl.m_AccessoryScrollBigPrefab",
+            "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab",
         };
 
         /// <summary>
@@ -234,6 +266,7 @@ namespace BattleDefineStart
         /// </summary>
         static readonly string[] s_Inactive =
         {
+            "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
         };
 
         /// <summary>
@@ -323,6 +356,7 @@ namespace BattleDefineStart
             { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
+            { "AccessoryListCtrl", new[] { ("m_NoDispPos", 3), ("m_NoDispBases", 4) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -424,6 +458,11 @@ namespace BattleDefineStart
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.SetAsset(c, path, entry.Value);
+            // Before the prefabs leave the scene, so that an object of a prefab starts switched off too.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (string off in s_Inactive)
+                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
+                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)
@@ -432,10 +471,6 @@ namespace BattleDefineStart
                 foreach (string empty in s_Empty)
                     if (FieldPath(c, empty) is string path)
                         Engine.LeaveEmpty(c, path);
-            foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                foreach (string off in s_Inactive)
-                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
-                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);

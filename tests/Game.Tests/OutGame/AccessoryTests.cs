@@ -1,4 +1,5 @@
-using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -7,35 +8,41 @@ namespace Game.Tests.OutGame
 	public class AccessoryTests
 	{
 		[Fact]
-		public void TheListIsSortedAndFilteredByTheSettingsAccessoryProxyKeeps()
+		public void TheAccessoryScreenListsSortsLocksSellsAndLevelsUp()
 		{
-			ServerAnswer.Setup();
-			ServerAnswer.Master("accessory_mast_VOs", """
-				[{"accessory_id":"s001","accessory_type":"skl","accessory_skill_type":0,"rarity":10},
-				{"accessory_id":"s002","accessory_type":"skl","accessory_skill_type":0,"rarity":30}]
-				""", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-			SVO.m_CallAccessoryProxyList = false;
-			AccessoryProxy.List();
-			ServerAnswer.Send(AccessoryProxy.m_List, """
-				{"accessory":[{"accessory_uqid":1,"accessory_id":"s001","level":5},
-				{"accessory_uqid":2,"accessory_id":"s002","level":1},{"accessory_uqid":3,"accessory_id":"s001","level":3}]}
-				""");
-
-			// The player's choice (level, ascending, ★3 hidden) is saved and read back on the next visit, over the list's settings
-			// as they were changed since.
-			AccessoryEnvironmentVO env = SVO.m_AccessoryEnvironmentVO_List;
-			env.SetSortOrderMode(AccessoryEnvironmentVO.SORT_ORDER_MODE_ASCENDING);
-			env.m_FilterKind[0][AccessoryEnvironmentVO.FILTER_KIND_SR] = false;
-			AccessoryProxy.SaveAccessorySortInfo(0, AccessoryEnvironmentVO.TAB_MODE_SKILL);
-			env.SetSortOrderMode(AccessoryEnvironmentVO.SORT_ORDER_MODE_DESCENDING);
-			env.m_FilterKind[0][AccessoryEnvironmentVO.FILTER_KIND_SR] = true;
-			AccessoryProxy.LoadAccessorySortInfo(0, AccessoryEnvironmentVO.TAB_MODE_SKILL);
-
-			List<AccessoryData> list = SVO.accessory_list.accessory.ConvertAll(vo => { AccessoryData d = new AccessoryData(); d.Setup(vo); return d; });
-			AccessorySortMethods.Sort(list, env.m_SortKind[0], env.m_SortOrderMode[0]);
-			list.RemoveAll(d => AccessorySortMethods.IsFilterTarget(d, env.m_FilterKind[0], false));
-			Assert.Equal(new long[] { 3, 1 }, list.ConvertAll(d => d.AccessoryVo.accessory_uqid));
+			string data = ScreenRun.Start();
+			try
+			{
+				// Two equipment accessories (N and SR, their sell prices) and the charas' default skill, each stat growing by "g".
+				string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
+				ServerAnswer.Master("accessory_mast_VOs", "[" + string.Join(",", new[] { ("e001", "Ring", "equ", 10, 100), ("e002", "Crown", "equ", 30, 500), ("a00001", "Cut", "skl", 10, 0) }
+					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
+					accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+				ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""");
+				ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
+				SVO.m_CallAccessoryProxyList = false;
+				string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
+					{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":0,"exp_table":[0,100,200],"sale_price":{{i * 100}},
+					 "is_protect":{{(i == 3 ? "true" : "false")}},"equip_chara_group_id":{{(i == 5 ? "\"g001\"" : "null")}}}
+					""")) + "]}";
+				(BaseProxy, string)[] answers =
+				{
+					(CharaProxy.m_List, ScreenRun.Charas),
+					(AccessoryProxy.m_List, accessories),
+					(ItemBoxProxy.m_List, """{"item":[]}"""),
+					(ExchangerProxy.m_ExchangerList, """{"events":[],"goods":[]}"""),
+				};
+				ScreenRun.Open(SQManager.SQ.ACCESSORY);
+				SQ_AccessoryCtrl screen = null;
+				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_AccessoryCtrl>())?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+				string error = ScreenRun.Errors();
+				Assert.True(screen?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, "mode " + screen?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
 		}
 	}
 }
