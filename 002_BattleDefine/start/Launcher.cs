@@ -288,6 +288,8 @@ namespace BattleDefineStart
             { "SQ_Debug_EmoteCtrl", ("m_Mode", "START") },
             { "UserInfoFavoritePageCtrl", ("m_FavoriteIndexList", "SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
             { "QuestHelperTabCtrl.m_ContentArray[]", ("m_ContentID", "MAIN,SUB_DEFAULT,SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverUnderPrefab", ("m_Type", "LIMIT_OVER") },
+            { "SQ_AccessoryCtrl.m_AccessorySellPrefab", ("m_Type", "SELL") },
         };
 
         /// <summary>
@@ -357,6 +359,7 @@ namespace BattleDefineStart
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
             { "AccessoryListCtrl", new[] { ("m_NoDispPos", 3), ("m_NoDispBases", 4) } },
+            { "LongPressButtonCtrl", new[] { ("m_TextGrads", 2) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -482,7 +485,7 @@ namespace BattleDefineStart
                         SetValue(c, value.Value.field, value.Value.value);
                     else if (FieldPath(c, value.Key) is string path)
                         // each entry of the list takes the next of the values
-                        foreach (var (entry, one) in Entries(c, path).Zip(value.Value.value.Split(',')))
+                        foreach (var (entry, one) in Holders(c, path, value.Value.field).Zip(value.Value.value.Split(',')))
                             SetValue(entry, value.Value.field, one);
             go.SetActive(true);
         }
@@ -524,6 +527,13 @@ namespace BattleDefineStart
         /// <summary>The component the field at <paramref name="path"/> points at, or each entry of the list that a path ending in "[]" names.</summary>
         static IEnumerable<Component> Entries(object owner, string path) =>
             path.EndsWith("[]") ? ((IEnumerable)Reach(owner, path.Substring(0, path.Length - 2))).Cast<Component>() : new[] { (Component)Reach(owner, path) };
+
+        /// <summary>
+        /// The components whose field a value sets: as <see cref="Entries"/>, or the part with that field on the object that a
+        /// field of the scene points at (a panel's own setting).
+        /// </summary>
+        static IEnumerable<Component> Holders(Component owner, string path, string field) =>
+            !path.EndsWith("[]") && Reach(owner, path) is GameObject part ? new[] { part.GetComponents<Component>().First(p => Field(p, field) != null) } : Entries(owner, path);
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -16,14 +19,14 @@ namespace Game.Tests.OutGame
 				// Two equipment accessories (N and SR, their sell prices) and the charas' default skill, each stat growing by "g".
 				string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
 				ServerAnswer.Master("accessory_mast_VOs", "[" + string.Join(",", new[] { ("e001", "Ring", "equ", 10, 100), ("e002", "Crown", "equ", 30, 500), ("a00001", "Cut", "skl", 10, 0) }
-					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
+					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
 					accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 				ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""");
 				ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
 				SVO.m_CallAccessoryProxyList = false;
 				string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
 					{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":0,"exp_table":[0,100,200],"sale_price":{{i * 100}},
-					 "is_protect":{{(i == 3 ? "true" : "false")}},"equip_chara_group_id":{{(i == 5 ? "\"g001\"" : "null")}}}
+					 "is_protect":{{(i == 3 ? "true" : "false")}},{{(i == 5 ? "\"is_busy\":true,\"equip_chara_group_id\":\"g001\"" : "\"is_busy\":false")}}}
 					""")) + "]}";
 				(BaseProxy, string)[] answers =
 				{
@@ -35,8 +38,58 @@ namespace Game.Tests.OutGame
 				ScreenRun.Open(SQManager.SQ.ACCESSORY);
 				SQ_AccessoryCtrl screen = null;
 				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_AccessoryCtrl>())?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+				string opened = ScreenRun.Errors();
+				Assert.True(screen?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, "mode " + screen?.m_Mode + "; errors:\n" + opened);
+				Assert.True(opened.Length == 0, opened);
+
+				// Each tap made once the screen waits for input, the run followed to its next wait; the log kept throughout.
+				ScreenRun.KeepLog();
+				void Step(bool tapped, params (BaseProxy, string)[] answers)
+				{
+					Assert.True(tapped, "not tapped in mode " + screen.m_Mode);
+					ScreenRun.RunUntil(() => screen.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+					if (screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP)
+						Assert.Fail("mode " + screen.m_Mode + "; errors:\n" + ScreenRun.Errors());
+				}
+
+				// The equipment's list: its eight rows, the newest first.
+				Step(ScreenRun.Tap("m_EquipButton"));
+				Step(ScreenRun.Tap("m_EquipListButton"));
+				Assert.Equal(new long[] { 8, 7, 6, 5, 4, 3, 2, 1 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
+
+				// Sorted by rarity in the sort dialog, then the order reversed.
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryListCtrl>(), "m_SortButton"));
+				Assert.True(ScreenRun.Tap(GameObject.Find("m_EquipRarityCheckBox").transform, "m_Button"));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessorySortDialogCtrl>(), "m_DecisionButton"));
+				Assert.Equal(new long[] { 8, 6, 4, 2, 7, 5, 3, 1 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
+				Assert.True(Launcher.Tap("m_DescendingOrderButton") || Launcher.Tap("m_AscendingOrderButton"));
+				Assert.Equal(new long[] { 1, 3, 5, 7, 2, 4, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
+
+				// Accessory 2 locked from its detail.
+				Step(TapRow(2));
+				AccessoryDetailCtrl detail = Object.FindObjectOfType<AccessoryDetailCtrl>();
+				Step(ScreenRun.Tap(detail, "m_ProtectionButton"), (AccessoryProxy.m_Protect, "{}"));
+				Assert.Equal((2L, true), ((long)AccessoryProxy.m_Protect.m_APIProxy.m_param["accessory_uqid"], (bool)AccessoryProxy.m_Protect.m_APIProxy.m_param["protect"]));
+				Assert.True(SVO.accessory_list.GetAccessoryVOByUqid(2).is_protect);
+				Step(ScreenRun.Tap(detail, "m_CloseButton"));
+
+				// The sell list: the locked ones (2 and 3) and the equipped one (5) are refused, 1 and 7 are sold for the
+				// server's copper.
+				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
+				Step(ScreenRun.Tap("m_EquipSellButton"));
+				foreach (long id in new long[] { 2, 3, 5, 1, 7 })
+					Step(TapRow(id));
+				Assert.Equal(new long[] { 1, 7 }, Rows().Where(row => row.SelectNumber > 0).OrderBy(row => row.SelectNumber).Select(row => row.AccessoryVo.accessory_uqid));
+				AccessoryUnderInfoCtrl bar = Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(b => b.gameObject.activeInHierarchy);
+				Step(StandInInput.Tap(bar.DecideButton.gameObject));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"),
+					(AccessoryProxy.m_Sale, """{"copper_coin_before":1000,"copper_coin_after":1200}"""));
+				Assert.Equal(new long[] { 1, 7 }, (List<long>)AccessoryProxy.m_Sale.m_APIProxy.m_param["accessory_uqid"]);
+				Assert.Equal(1200, SVO.user_data.copper_coin);
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultSellCtrl>(), "m_CloseButton"));
+				Assert.Equal(new long[] { 2, 3, 4, 5, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid).OrderBy(id => id));
+
 				string error = ScreenRun.Errors();
-				Assert.True(screen?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, "mode " + screen?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 			}
 			finally
@@ -44,5 +97,14 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>The accessories of the list shown, in its order.</summary>
+		static IEnumerable<AccessoryData> Rows() => List().GetContentList().Where(row => row.AccessoryData != null).Select(row => row.AccessoryData);
+
+		static AccessoryScrollCtrl List() => Object.FindObjectsOfType(typeof(AccessoryScrollCtrl)).Cast<AccessoryScrollCtrl>().Single(list => list.gameObject.activeInHierarchy);
+
+		/// <summary>Taps the row of the list shown for accessory <paramref name="id"/>.</summary>
+		static bool TapRow(long id) =>
+			ScreenRun.Tap(List().GetComponentsInChildren<AccessoryCtrl>().Single(row => row.Data?.AccessoryVo.accessory_uqid == id), "m_LongPressButtonCtrl");
 	}
 }
