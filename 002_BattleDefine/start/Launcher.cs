@@ -185,6 +185,11 @@ namespace BattleDefineStart
             { "AccessoryDetailCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
             { "AccessoryPowerUpCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
             { "AccessoryLimitOverCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryResultCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryMovieCtrl.m_ResultImage", new[] { "UnityEngine.UI.Image" } },
+            { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
+            { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
+            { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
         };
 
         /// <summary>
@@ -250,7 +255,7 @@ namespace BattleDefineStart
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
             "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", "AccessoryListCtrl.m_AccessoryScrollPrefab", "AccessoryListCtrl.m_AccessoryScrollBigPrefab",
-            "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab",
+            "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
         };
 
         /// <summary>

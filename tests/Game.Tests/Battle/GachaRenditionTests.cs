@@ -114,12 +114,7 @@ namespace Game.Tests.Battle
 			})
 			{
 				// A Spine object: its skeleton data with the animations the rendition plays.
-				string dir = "Assets/ExternalResources/gacha/" + bundle + "/";
-				ServerAnswer.Bundle(data, "gacha/" + bundle,
-					(dir + prefab + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + prefab + "_SkeletonData.asset\"}}"),
-					(dir + prefab + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + prefab + ".json\"}"),
-					(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{"
-						+ string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"));
+				ServerAnswer.Bundle(data, "gacha/" + bundle, ServerAnswer.Spine("Assets/ExternalResources/gacha/" + bundle + "/", prefab, animations));
 			}
 		}
 	}

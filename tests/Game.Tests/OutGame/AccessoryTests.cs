@@ -22,10 +22,16 @@ namespace Game.Tests.OutGame
 					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
 					accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
 				ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""");
+				// The screen's background and the accessories' icons.
 				ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
+				foreach (string id in new[] { "e001", "e002" })
+					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				MovieBundles(data);
 				SVO.m_CallAccessoryProxyList = false;
+				// Levels 1 to 20, a hundred exp each.
+				string table = "[" + string.Join(",", Enumerable.Range(0, 20).Select(level => level * 100)) + "]";
 				string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
-					{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":0,"exp_table":[0,100,200],"sale_price":{{i * 100}},
+					{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":{{(i - 1) * 100}},"exp_table":{{table}},"sale_price":{{i * 100}},
 					 "is_protect":{{(i == 3 ? "true" : "false")}},{{(i == 5 ? "\"is_busy\":true,\"equip_chara_group_id\":\"g001\"" : "\"is_busy\":false")}}}
 					""")) + "]}";
 				(BaseProxy, string)[] answers =
@@ -47,7 +53,9 @@ namespace Game.Tests.OutGame
 				void Step(bool tapped, params (BaseProxy, string)[] answers)
 				{
 					Assert.True(tapped, "not tapped in mode " + screen.m_Mode);
-					ScreenRun.RunUntil(() => screen.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+					// (the level-up movie plays longer than one run's frames)
+					for (int i = 0; i < 3 && screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP; i++)
+						ScreenRun.RunUntil(() => screen.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
 					if (screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP)
 						Assert.Fail("mode " + screen.m_Mode + "; errors:\n" + ScreenRun.Errors());
 				}
@@ -89,6 +97,30 @@ namespace Game.Tests.OutGame
 				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultSellCtrl>(), "m_CloseButton"));
 				Assert.Equal(new long[] { 2, 3, 4, 5, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid).OrderBy(id => id));
 
+				// Accessory 8 levelled up with 4 and 6 (their levels and rarity asked about first), through its movie and result back to the
+				// material list.
+				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + table + "}";
+				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
+				Step(ScreenRun.Tap("m_EquipPowerUpButton"));
+				Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, check));
+				Step(TapRow(4));
+				Step(TapRow(6));
+				bar = Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(b => b.gameObject.activeInHierarchy);
+				Step(StandInInput.Tap(bar.DecideButton.gameObject));
+				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
+				Step(ScreenRun.Tap(consume, "m_YesButton"));
+				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, $$$"""
+					{"success_degree":"success","copper_coin_before":1200,"copper_coin_after":1000,
+					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":{{{table}}}}}
+					"""));
+				Dictionary<string, object> posted = AccessoryProxy.m_PowerUp.m_APIProxy.m_param;
+				Assert.Equal((8L, 200L), ((long)posted["base_accessory_uqid"], (long)posted["consume_copper_coin"]));
+				Assert.Equal(new long[] { 4, 6 }, (List<long>)posted["material_accessory_uqid"]);
+				Assert.True(Object.FindObjectOfType<AccessoryResultCtrl>().IsOpen());
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, check));
+				Assert.Equal((10, 1000L), (SVO.accessory_list.GetAccessoryVOByUqid(8).level, SVO.user_data.copper_coin));
+				Assert.Equal(new long[] { 2, 3, 5 }, Rows().Select(row => row.AccessoryVo.accessory_uqid).OrderBy(id => id));
+
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}
@@ -96,6 +128,24 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The level-up movie's bundles: the rendition's gold field with its images, its circle (Spine) and the movie's effects
+		/// (the power-up's Spine, particles, the light ball and ring).
+		/// </summary>
+		static void MovieBundles(string data)
+		{
+			const string field = "Assets/ExternalResources/gacha/field/gold/", effect = "Assets/ExternalResources/accessory_movie/Effect/";
+			const string particles = "{\"components\":[\"UnityEngine.ParticleSystem\"]}";
+			ServerAnswer.Bundle(data, "gacha/field", ("Assets/ExternalResources/gacha/field/GachaField.prefab", "{\"components\":[\"GachaField\"]}"),
+				(field + "bg1.png", ""), (field + "bg6.png", ""), (field + "texture_01.png", ""), (field + "tourou_texture.png", ""));
+			ServerAnswer.Bundle(data, "gacha/gacha_mahojin", ServerAnswer.Spine("Assets/ExternalResources/gacha/gacha_mahojin/", "GachaMahojinPrefab", "mahojin_keep_NR"));
+			ServerAnswer.Bundle(data, "accessory_movie/effect", ServerAnswer.Spine(effect, "PowerUp", "Delay", "success", "perfect").Concat(new[]
+			{
+				(effect + "lightball.prefab", ""), (effect + "GoldParticles.prefab", ""), (effect + "LightRing.prefab", ""),
+				(effect + "Eff_mahojin_center.prefab", particles), (effect + "Eff_mahojin_center_light.prefab", particles),
+			}).ToArray());
 		}
 
 		/// <summary>The accessories of the list shown, in its order.</summary>

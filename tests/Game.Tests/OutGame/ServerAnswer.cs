@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -112,6 +113,17 @@ static class ServerAnswer
 			File.WriteAllText(Path.Combine(bundle, asset.path), asset.text);
 		}
 	}
+
+	/// <summary>
+	/// A Spine object's assets in a bundle's folder <paramref name="dir"/>: its prefab (MeshRenderer, SkeletonAnimation) and
+	/// skeleton data with the animations its code plays.
+	/// </summary>
+	public static (string path, string text)[] Spine(string dir, string prefab, params string[] animations) => new[]
+	{
+		(dir + prefab + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + prefab + "_SkeletonData.asset\"}}"),
+		(dir + prefab + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + prefab + ".json\"}"),
+		(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{" + string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"),
+	};
 
 	/// <summary>A master table the app itself ships (Resources/InternalExcelMaster), in data folder <paramref name="data"/>:
 	/// its rows as JSON, read by ExcelMasterUtil.mfLoadInternalAll as SQ_Intro reads them.</summary>
