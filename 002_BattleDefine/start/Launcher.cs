@@ -365,6 +365,7 @@ namespace BattleDefineStart
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
             { "AccessoryListCtrl", new[] { ("m_NoDispPos", 3), ("m_NoDispBases", 4) } },
             { "LongPressButtonCtrl", new[] { ("m_TextGrads", 2) } },
+            { "AccessoryMovieCtrl", new[] { ("m_LimitOverMarks", 6) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

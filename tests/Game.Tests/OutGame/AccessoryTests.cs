@@ -10,56 +10,24 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class AccessoryTests
 	{
+		/// <summary>The screen run.</summary>
+		SQ_AccessoryCtrl m_Screen;
+
+		/// <summary>Levels 1 to 20 of the accessories, a hundred exp each.</summary>
+		static readonly string Table = "[" + string.Join(",", Enumerable.Range(0, 20).Select(level => level * 100)) + "]";
+
+		/// <summary>
+		/// The equipment's list, opened from the top menu: it lists the player's eight accessories, sorts them by rarity and reverses
+		/// the order; an accessory is locked from its detail; the sell list refuses the locked and the equipped ones and sells two;
+		/// one is levelled up with two others through its movie and result back to the material list.
+		/// </summary>
 		[Fact]
 		public void TheAccessoryScreenListsSortsLocksSellsAndLevelsUp()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
-				// Two equipment accessories (N and SR, their sell prices) and the charas' default skill, each stat growing by "g".
-				string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
-				ServerAnswer.Master("accessory_mast_VOs", "[" + string.Join(",", new[] { ("e001", "Ring", "equ", 10, 100), ("e002", "Crown", "equ", 30, 500), ("a00001", "Cut", "skl", 10, 0) }
-					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
-					accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-				ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""");
-				// The screen's background and the accessories' icons.
-				ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
-				foreach (string id in new[] { "e001", "e002" })
-					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
-				MovieBundles(data);
-				SVO.m_CallAccessoryProxyList = false;
-				// Levels 1 to 20, a hundred exp each.
-				string table = "[" + string.Join(",", Enumerable.Range(0, 20).Select(level => level * 100)) + "]";
-				string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
-					{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":{{(i - 1) * 100}},"exp_table":{{table}},"sale_price":{{i * 100}},
-					 "is_protect":{{(i == 3 ? "true" : "false")}},{{(i == 5 ? "\"is_busy\":true,\"equip_chara_group_id\":\"g001\"" : "\"is_busy\":false")}}}
-					""")) + "]}";
-				(BaseProxy, string)[] answers =
-				{
-					(CharaProxy.m_List, ScreenRun.Charas),
-					(AccessoryProxy.m_List, accessories),
-					(ItemBoxProxy.m_List, """{"item":[]}"""),
-					(ExchangerProxy.m_ExchangerList, """{"events":[],"goods":[]}"""),
-				};
-				ScreenRun.Open(SQManager.SQ.ACCESSORY);
-				SQ_AccessoryCtrl screen = null;
-				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_AccessoryCtrl>())?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
-				string opened = ScreenRun.Errors();
-				Assert.True(screen?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, "mode " + screen?.m_Mode + "; errors:\n" + opened);
-				Assert.True(opened.Length == 0, opened);
-
-				// Each tap made once the screen waits for input, the run followed to its next wait; the log kept throughout.
-				ScreenRun.KeepLog();
-				void Step(bool tapped, params (BaseProxy, string)[] answers)
-				{
-					Assert.True(tapped, "not tapped in mode " + screen.m_Mode);
-					// (the level-up movie plays longer than one run's frames)
-					for (int i = 0; i < 3 && screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP; i++)
-						ScreenRun.RunUntil(() => screen.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
-					if (screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP)
-						Assert.Fail("mode " + screen.m_Mode + "; errors:\n" + ScreenRun.Errors());
-				}
-
+				Open(data);
 				// The equipment's list: its eight rows, the newest first.
 				Step(ScreenRun.Tap("m_EquipButton"));
 				Step(ScreenRun.Tap("m_EquipListButton"));
@@ -88,8 +56,7 @@ namespace Game.Tests.OutGame
 				foreach (long id in new long[] { 2, 3, 5, 1, 7 })
 					Step(TapRow(id));
 				Assert.Equal(new long[] { 1, 7 }, Rows().Where(row => row.SelectNumber > 0).OrderBy(row => row.SelectNumber).Select(row => row.AccessoryVo.accessory_uqid));
-				AccessoryUnderInfoCtrl bar = Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(b => b.gameObject.activeInHierarchy);
-				Step(StandInInput.Tap(bar.DecideButton.gameObject));
+				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
 				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"),
 					(AccessoryProxy.m_Sale, """{"copper_coin_before":1000,"copper_coin_after":1200}"""));
 				Assert.Equal(new long[] { 1, 7 }, (List<long>)AccessoryProxy.m_Sale.m_APIProxy.m_param["accessory_uqid"]);
@@ -99,19 +66,18 @@ namespace Game.Tests.OutGame
 
 				// Accessory 8 levelled up with 4 and 6 (their levels and rarity asked about first), through its movie and result back to the
 				// material list.
-				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + table + "}";
+				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + Table + "}";
 				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
 				Step(ScreenRun.Tap("m_EquipPowerUpButton"));
 				Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, check));
 				Step(TapRow(4));
 				Step(TapRow(6));
-				bar = Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(b => b.gameObject.activeInHierarchy);
-				Step(StandInInput.Tap(bar.DecideButton.gameObject));
+				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
 				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
 				Step(ScreenRun.Tap(consume, "m_YesButton"));
 				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, $$$"""
 					{"success_degree":"success","copper_coin_before":1200,"copper_coin_after":1000,
-					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":{{{table}}}}}
+					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":{{{Table}}}}}
 					"""));
 				Dictionary<string, object> posted = AccessoryProxy.m_PowerUp.m_APIProxy.m_param;
 				Assert.Equal((8L, 200L), ((long)posted["base_accessory_uqid"], (long)posted["consume_copper_coin"]));
@@ -128,6 +94,93 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The limit over: accessory 1 (N) lists the others of its kind (3, 5, 7) as materials and takes 7.
+		/// </summary>
+		[Fact]
+		public void AnAccessoryIsLimitOveredWithTheSameAccessory()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Open(data);
+				ServerAnswer.Master("accessory_rebirth_cost_mast_VOs", """[{"rarity":10,"limit_over_count":0,"rebirth_cost":300}]""",
+					accessory_rebirth_cost_mast_Proxy.mfLoadAsync, accessory_rebirth_cost_mast_Proxy.mfIsLoadFinish);
+				Step(ScreenRun.Tap("m_EquipButton"));
+				Step(ScreenRun.Tap("m_EquipLimitOverButton"));
+				Step(TapRow(1), (AccessoryProxy.m_LimitOverCheck, """{"limit_over":0,"max_limit_over":3}"""));
+				Assert.Equal(new long[] { 7, 5, 3 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
+				Step(TapRow(7));
+				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
+				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
+				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_LimitOver, $$$"""
+					{"copper_coin_before":1000,"copper_coin_after":700,
+					 "accessory":{"accessory_uqid":1,"accessory_id":"e001","max_level_before":20,"max_level_after":25,"limit_over_before":0,"limit_over_after":1,"exp_table":{{{Table}}}}}
+					"""));
+				Assert.Equal(new long[] { 7 }, (List<long>)AccessoryProxy.m_LimitOver.m_APIProxy.m_param["material_accessory_uqid"]);
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"));
+				Assert.Equal((1u, 25, 700L), (SVO.accessory_list.GetAccessoryVOByUqid(1).limit_over, SVO.accessory_list.GetAccessoryVOByUqid(1).max_level, SVO.user_data.copper_coin));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// SQ_Accessory opened as my page opens it, on a player with eight equipment accessories (1 to 8, e001 N and e002 SR in
+		/// turn, level as the id; 3 locked, 5 equipped by Kiyo), their masters (sell prices, growth), the navigator chara, the
+		/// background and the icons and the movie's bundles; it waits on its top menu.
+		/// </summary>
+		void Open(string data)
+		{
+			// Two equipment accessories (N and SR, their sell prices) and the charas' default skill, each stat growing by "g".
+			string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
+			ServerAnswer.Master("accessory_mast_VOs", "[" + string.Join(",", new[] { ("e001", "Ring", "equ", 10, 100), ("e002", "Crown", "equ", 30, 500), ("a00001", "Cut", "skl", 10, 0) }
+				.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"{{a.Item3}}","accessory_sub_type":"nor","rarity":{{a.Item4}},"sell_price":{{a.Item5}},"max_limit_over":3,{{growth}}}""")) + "]",
+				accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
+			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", copper: 1000);
+			// The screen's background and the accessories' icons.
+			ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
+			foreach (string id in new[] { "e001", "e002" })
+				ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+			MovieBundles(data);
+			SVO.m_CallAccessoryProxyList = false;
+			string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
+				{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":{{(i - 1) * 100}},"exp_table":{{Table}},"sale_price":{{i * 100}},"max_limit_over":3,
+				 "is_protect":{{(i == 3 ? "true" : "false")}},{{(i == 5 ? "\"is_busy\":true,\"equip_chara_group_id\":\"g001\"" : "\"is_busy\":false")}}}
+				""")) + "]}";
+			(BaseProxy, string)[] answers =
+			{
+				(CharaProxy.m_List, ScreenRun.Charas),
+				(AccessoryProxy.m_List, accessories),
+				(ItemBoxProxy.m_List, """{"item":[]}"""),
+				(ExchangerProxy.m_ExchangerList, """{"events":[],"goods":[]}"""),
+			};
+			ScreenRun.Open(SQManager.SQ.ACCESSORY);
+			ScreenRun.RunUntil(() => (m_Screen = Object.FindObjectOfType<SQ_AccessoryCtrl>())?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+			string opened = ScreenRun.Errors();
+			Assert.True(m_Screen?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, "mode " + m_Screen?.m_Mode + "; errors:\n" + opened);
+			Assert.True(opened.Length == 0, opened);
+			// the log kept from here
+			ScreenRun.KeepLog();
+		}
+
+		/// <summary>
+		/// A tap made once the screen waits for input (whether it was), the run followed to its next wait, answering as given
+		/// (the level-up movie plays longer than one run's frames).
+		/// </summary>
+		void Step(bool tapped, params (BaseProxy, string)[] answers)
+		{
+			Assert.True(tapped, "not tapped in mode " + m_Screen.m_Mode);
+			for (int i = 0; i < 3 && m_Screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP; i++)
+				ScreenRun.RunUntil(() => m_Screen.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
+			if (m_Screen.m_Mode != SQ_AccessoryCtrl.MODE.CLICK_LOOP)
+				Assert.Fail("mode " + m_Screen.m_Mode + "; errors:\n" + ScreenRun.Errors());
 		}
 
 		/// <summary>
@@ -152,6 +205,9 @@ namespace Game.Tests.OutGame
 		static IEnumerable<AccessoryData> Rows() => List().GetContentList().Where(row => row.AccessoryData != null).Select(row => row.AccessoryData);
 
 		static AccessoryScrollCtrl List() => Object.FindObjectsOfType(typeof(AccessoryScrollCtrl)).Cast<AccessoryScrollCtrl>().Single(list => list.gameObject.activeInHierarchy);
+
+		/// <summary>The bar shown under the list (the sell, power-up or limit-over bar).</summary>
+		static AccessoryUnderInfoCtrl Bar() => Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(bar => bar.gameObject.activeInHierarchy);
 
 		/// <summary>Taps the row of the list shown for accessory <paramref name="id"/>.</summary>
 		static bool TapRow(long id) =>

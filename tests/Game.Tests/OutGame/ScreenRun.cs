@@ -37,14 +37,14 @@ static class ScreenRun
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
 	/// data reads (their voices and revise souls as given, and game constants beside PARAM_TECH_UNIT, rows as JSON; two chara
-	/// types; their pictures' positions; no items), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
+	/// types; their pictures' positions; no items; <paramref name="copper"/> copper coins), and the bundles their screens load (mini chara, icon, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "")
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", long copper = 0)
 	{
 		MemberProxy.GetUserData();
-		ServerAnswer.Send(MemberProxy.m_GetUserData, """
-			{"user":{"user_id":1,"user_name":"Me","rank":10,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
-			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
+		ServerAnswer.Send(MemberProxy.m_GetUserData, $$"""
+			{"user":{"user_id":1,"user_name":"Me","rank":10,"copper_coin":{{copper}},"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99} } }
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
