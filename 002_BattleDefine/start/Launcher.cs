@@ -186,6 +186,7 @@ namespace BattleDefineStart
             { "AccessoryPowerUpCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
             { "AccessoryLimitOverCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
             { "AccessoryResultCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryDropExchangeListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "AccessoryDropExchangeContentCtrl" } },
             { "AccessoryMovieCtrl.m_ResultImage", new[] { "UnityEngine.UI.Image" } },
             { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
             { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
@@ -366,6 +367,7 @@ namespace BattleDefineStart
             { "AccessoryListCtrl", new[] { ("m_NoDispPos", 3), ("m_NoDispBases", 4) } },
             { "LongPressButtonCtrl", new[] { ("m_TextGrads", 2) } },
             { "AccessoryMovieCtrl", new[] { ("m_LimitOverMarks", 6) } },
+            { "AccessoryDropExchangeContentCtrl", new[] { ("m_MaterialIconsParent", 3), ("m_MaterialEmptyBg", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
