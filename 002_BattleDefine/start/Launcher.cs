@@ -191,6 +191,10 @@ namespace BattleDefineStart
             { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
             { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
             { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
+            { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
+            { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
+            { "CharacterReviseItemIconCtrl.m_NeedNum", new[] { "UiOutline2D" } },
+            { "ShopItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ShopItemContentCtrl" } },
         };
 
         /// <summary>
@@ -214,16 +218,20 @@ namespace BattleDefineStart
             { "AccessoryTopMenuSubCtrl", "FrameOut.controller" },
             { "AccessoryPowerUpCtrl", "FrameOut.controller" },
             { "AccessoryLimitOverCtrl", "FrameOut.controller" },
+            { "CharacterBurnishTextCtrl", "BurnishText.controller" },
         };
 
         /// <summary>
         /// Assets ("Type.field", a path of fields) a scene object refers to, by their file in the data folder: the reward box's
-        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box.
+        /// Spine skeleton (its closed poses pose_n, pose_r and openings open_n, open_r), on a drop item and on a reward's box;
+        /// the revise effects' blank skeleton (each animation OutGameConst names for them, three seconds long), on the
+        /// SkeletonAnimation of the effect's own object (m_GameObject, as Unity serializes a component's object).
         /// </summary>
         static readonly Dictionary<string, string> s_Assets = new Dictionary<string, string>
         {
             { "DropItemCtrl.m_BoxAnim.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
             { "RewardPrefabCtrl.m_BoxObject.skeletonDataAsset", "Spine/RewardBox_SkeletonData.asset" },
+            { "CharacterReviseEffectCtrl.m_GameObject.skeletonDataAsset", "Spine/ReviseEffect_SkeletonData.asset" },
         };
 
         /// <summary>
@@ -257,6 +265,7 @@ namespace BattleDefineStart
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
             "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", "AccessoryListCtrl.m_AccessoryScrollPrefab", "AccessoryListCtrl.m_AccessoryScrollBigPrefab",
             "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
+            "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
         };
 
         /// <summary>
@@ -273,6 +282,16 @@ namespace BattleDefineStart
         static readonly string[] s_Inactive =
         {
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
+            "SQ_CharacterBurnishCtrl.m_GoNextObject",
+        };
+
+        /// <summary>
+        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one), as a prefab file's
+        /// "parents" puts them.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
+        {
+            { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
         };
 
         /// <summary>
@@ -299,6 +318,16 @@ namespace BattleDefineStart
         };
 
         /// <summary>
+        /// Buttons the scene holds whose click it wires to a scene object's method (the button's onClick in the scene): "Type.name",
+        /// a button of that name below the object, to the method of the object called.
+        /// </summary>
+        static readonly Dictionary<string, string> s_Clicks = new Dictionary<string, string>
+        {
+            { "SQ_CharacterInfo_Story.StoryTabButton", "OnStoryButtonCallback" },
+            { "SQ_CharacterInfo_Story.SecretTabButton", "OnSecretButtonCallback" },
+        };
+
+        /// <summary>
         /// Scenes whose class is not named scene + "Ctrl".
         /// </summary>
         static readonly Dictionary<string, string> s_SceneClasses = new Dictionary<string, string>
@@ -307,11 +336,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance.
+        /// Other objects a scene holds beside its class's object, which its code reaches through their static Instance, or which
+        /// run on their own (the shop's limited packages).
         /// </summary>
         static readonly Dictionary<string, string[]> s_SceneObjects = new Dictionary<string, string[]>
         {
             { "SQ_GachaRendition", new[] { "GachaRenditionResultCtrl" } },
+            { "SQ_Shop", new[] { "CaltavexShopLimitCtrl" } },
         };
 
         /// <summary>
@@ -323,7 +354,7 @@ namespace BattleDefineStart
             { "APILoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
             { "TipLoadingCtrl", new[] { ("m_CoopPlayerViewList", 2) } },
             { "ChangeViewLoadingCtrl", new[] { ("m_ObjectLoadCharas", 1) } },
-            { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3), ("m_MenuDescs", 3) } },
+            { "SettingPerformanceSkipConfigCtrl", new[] { ("m_MenuSliders", 3), ("m_MenuButtons", 3), ("m_MenuOnOffTexts", 3), ("m_MenuTexts", 3) } },
             { "SettingDamageSizeCtrl", new[] { ("m_DamageSizeElement", 3) } },
             { "NewCtrl", new[] { ("m_BackgroundSprites", 2) } },
             { "MyPageBGCtrl", new[] { ("m_BackImage", 3) } },
@@ -339,12 +370,17 @@ namespace BattleDefineStart
             { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
             { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
             { "CharacterInfoBoardCtrl", new[] { ("m_BoardTests", 12), ("m_RankStars", 2), ("m_RaritySprites", 4) } },
-            { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2) } },
-            { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6) } },
-            { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3) } },
+            { "CharacterInfoUnderLeftObjects", new[] { ("m_LevelLabels", 2), ("m_GaugeSprites", 2), ("m_Objects", 2) } },
+            { "CharacterEquipConfirmDialogCtrl", new[] { ("m_ParamTitles", 6), ("m_ParamNumbers", 6), ("m_ParamDiffs", 6), ("m_PassiveList", 6) } },
+            { "CharacterFacialExpressionAndSpeechDialogCtrl", new[] { ("m_FacialExpressionAndSpeechButtonControllerList", 3), ("m_TrustStateImageList", 3),
+                ("m_ChangeBackgroundRectTransformList", 3), ("m_ButtonBackgroundSpriteList", 3) } },
             { "CharacterEquipChangeDialogCtrl", new[] { ("m_NoEquipTexts", 2), ("m_HP_TitleTexts", 2), ("m_Attack_TitleTexts", 2), ("m_Defense_TitleTexts", 2),
                 ("m_Tech_TitleTexts", 2), ("m_Luck_TitleTexts", 2), ("m_Speed_TitleTexts", 2), ("m_Power_TitleTexts", 2), ("m_EffectiveTime_TitleTexts", 2),
-                ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2) } },
+                ("m_Stock_TitleTexts", 2), ("m_Cooltime_TitleTexts", 2), ("m_Kago_TitleTexts", 2),
+                ("m_EquipIconParents", 3), ("m_SlotObjects", 2), ("m_SelectObjects", 2), ("m_EquipmentStatuses", 2), ("m_SkillStatuses", 2), ("m_ItemNames", 2),
+                ("m_LevelNumbers", 2), ("m_ExpBarMasks", 2), ("m_ExpNumbers", 2), ("m_SlotStarBacks", 3), ("m_SlotStars", 3), ("m_SelectStarBacks", 3), ("m_SelectStars", 3),
+                ("m_POWNumbers", 2), ("m_EffectiveTimeNumbers", 2), ("m_StockNumbers", 2), ("m_CoolTimeNumbers", 2), ("m_Explains", 2), ("m_HPNumbers", 2),
+                ("m_OffenceNumbers", 2), ("m_DefenseNumbers", 2), ("m_TechNumbers", 2), ("m_LuckNumbers", 2), ("m_SpeedNumbers", 2), ("m_PassivelDescriptions", 2) } },
             { "CommonDialogCtrl", new[] { ("m_SpriteButtons", 3) } },
             { "QuestCategoryButtonListCtrl", new[] { ("m_CategoryButtons", 4), ("m_SelectedObjects", 4) } },
             { "QuestHelperCtrl", new[] { ("m_FollowIconSpritArry", 4) } },
@@ -368,6 +404,10 @@ namespace BattleDefineStart
             { "LongPressButtonCtrl", new[] { ("m_TextGrads", 2) } },
             { "AccessoryMovieCtrl", new[] { ("m_LimitOverMarks", 6) } },
             { "AccessoryDropExchangeContentCtrl", new[] { ("m_MaterialIconsParent", 3), ("m_MaterialEmptyBg", 3) } },
+            { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
+            { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
+            { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
+            { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -458,6 +498,13 @@ namespace BattleDefineStart
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
+            // A list's InfiniteScroll is its ScrollRect's content, as the game lays a list out: the scroll view holds the rows.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && OneField<InfiniteScroll>(c) is InfiniteScroll rows && OneField<UnityEngine.UI.ScrollRect>(c) is UnityEngine.UI.ScrollRect view)
+                {
+                    rows.transform.SetParent(view.transform, false);
+                    view.content = (RectTransform)rows.transform;
+                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var entry in s_Controllers)
                     if (c != null && entry.Key == c.GetType().Name)
@@ -482,6 +529,19 @@ namespace BattleDefineStart
                 foreach (string empty in s_Empty)
                     if (FieldPath(c, empty) is string path)
                         Engine.LeaveEmpty(c, path);
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (var below in s_Parents)
+                    if (FieldPath(c, below.Key) is string path)
+                        ((Component)Reach(c, path)).transform.SetParent(((GameObject)Reach(c, below.Value)).transform, false);
+            foreach (var click in s_Clicks)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, click.Key) is string name)
+                    {
+                        GameObject button = new GameObject(name, typeof(RectTransform));
+                        button.transform.SetParent(c.transform, false);
+                        MethodInfo handler = c.GetType().GetMethod(click.Value);
+                        button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(c, null));
+                    }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {
                 FieldInfo field = Field(script, own);
@@ -496,6 +556,14 @@ namespace BattleDefineStart
                         foreach (var (entry, one) in Holders(c, path, value.Value.field).Zip(value.Value.value.Split(',')))
                             SetValue(entry, value.Value.field, one);
             go.SetActive(true);
+        }
+
+        /// <summary>What the one field of <paramref name="c"/> of that type points at, or null where it has none or several.</summary>
+        static T OneField<T>(Component c) where T : Component
+        {
+            T[] found = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Where(f => typeof(T).IsAssignableFrom(f.FieldType)).Select(f => f.GetValue(c) as T).ToArray();
+            return found.Length == 1 ? found[0] : null;
         }
 
         /// <summary>An enum field takes the value named, a list of enums the values separated by commas.</summary>

@@ -14,10 +14,10 @@ namespace Game.Tests.Battle
 	{
 		/// <summary>
 		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
-		/// each helper whose favourite for that slot is set, with its total power) and the sortie. QuestStart is posted with the
+		/// each helper whose favourite for that slot is set, with its total power; an empty tab none) and the sortie. QuestStart is posted with the
 		/// quest, the party and the helper's token; the story before the battle plays, the battle (a map with no enemy) is
 		/// cleared, SQ_QuestResult posts QuestResult with the party's HP maps and forms, shows the exp, the leader's level-up
-		/// and the drop (its box opened) and plays the story after; Next brings the page back with the chapter's quests open.
+		/// and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
 		public void AQuestPickedOnThePageWithAHelperIsClearedRegisteredAndThePageComesBack()
@@ -34,8 +34,12 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Tap<QuestLineCtrl>("0");
 				ScreenRun.RunUntil(clickLoop, s_Answers);
-				// The first tab (the main favourite) lists all three helpers, the tab of Jin's slot only t1's favourite there.
+				// The first tab (the main favourite) lists all three helpers, the tab of Rei's slot none (no row shown, none to tap),
+				// the tab of Jin's slot only t1's favourite there.
 				Assert.Equal(new[] { "900", "800", "500" }, HelperPowers());
+				TapTab(FavoriteCharaIndex.SUB_REI);
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.Empty(Active<QuestHelperCtrl>());
 				TapTab(FavoriteCharaIndex.SUB_JIN);
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Assert.Equal(new[] { "700" }, HelperPowers());
@@ -57,22 +61,30 @@ namespace Game.Tests.Battle
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
 				ScreenRun.KeepLog();
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
-				Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
+				LastFrameErrorsOnly();
 
 				// The result registers the battle and shows it; the level-up dialog opens for the leader.
 				ScreenRun.KeepLog();
 				CharaLevelUpDialogCtrl levelUp = null;
 				ScreenRun.RunUntil(() => (levelUp = UnityEngine.Object.FindObjectOfType<CharaLevelUpDialogCtrl>()) != null, s_Answers);
 				Assert.Equal("c00001", levelUp?.character_Id);
+				// The item is new (its box rare): the new-item dialog opens, keeps it as got and closes on its button.
+				NewItemDialogCtrl newItem = null;
+				ScreenRun.RunUntil(() => (newItem = UnityEngine.Object.FindObjectOfType<NewItemDialogCtrl>()) != null && newItem.IsOpen(), s_Answers);
+				if (newItem == null || !newItem.IsOpen())
+					Assert.Fail("no new-item dialog; errors:\n" + ScreenRun.Errors());
+				Assert.Equal(new[] { false, true }, SVO.m_IsNewRewardItems);
+				Assert.True(LocalDataManager.IsGotUserReward("i01"));
+				Assert.True(ScreenRun.Tap(newItem, "m_DecisionButton"));
 				ScreenRun.RunUntil(() => GameObject.Find("nextButton") != null, s_Answers);
+				Assert.True(newItem.IsClose());
 				JsonElement register = JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param);
 				Assert.Equal("clear", register.GetProperty("result").GetString());
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
 					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
-				DropItemCtrl drop = UnityEngine.Object.FindObjectOfType<DropItemCtrl>();
-				Assert.True(drop.IsOpen() && drop.DisplayRewardBase.reward_type == "gold_coin");
+				Assert.Equal(new[] { "gold_coin", "item" }, Active<DropItemCtrl>().Where(d => d.IsOpen()).Select(d => d.DisplayRewardBase.reward_type).OrderBy(t => t));
 
 				Assert.True(ScreenRun.Tap("nextButton"));
 				ScreenRun.RunUntil(clickLoop, s_Answers);
@@ -95,10 +107,10 @@ namespace Game.Tests.Battle
 		/// </summary>
 		internal static void Give(string data)
 		{
-			ScreenRun.Player(data, consts: BattleConstants);
+			ScreenRun.Player(data, consts: BattleConstants, items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
 			GiveMasters();
 			GiveBundles(data);
-			Adventure.AdventureRunTests.GiveAdventureUI(data);
+			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
 				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
 		}
@@ -112,16 +124,17 @@ namespace Game.Tests.Battle
 			""";
 
 		/// <summary>
-		/// The server's answers on the way: chapter ch001's two quests (q002 also the co-op event ev1's, open now from rank 1),
+		/// The server's answers on the way: chapter ch001's two quests and the co-op event ev1's chapter ch002 (open now from rank 1),
 		/// the player's charas (Kiyo c00001 and Jin c00011 in the party), three helpers (favourites by slot:
 		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
-		/// level-up, a gold drop), and for co-op no room found, room 7 made, co-op quest 9 started and ready.
+		/// level-up, a gold and an item drop), and for co-op no room found, room 7 made, co-op quest 9 started, ready and
+		/// registered.
 		/// </summary>
 		internal static readonly (BaseProxy, string)[] s_Answers =
 		{
 			(QuestProxy.m_List, """
 				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
-				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}]}
+				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch002","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
 			(QuestProxy.m_Helper, """
@@ -141,13 +154,22 @@ namespace Game.Tests.Battle
 			(CoopQuestProxy.m_CreateRoom, """{"room_no":7}"""),
 			(CoopQuestProxy.m_CoopQuestStart, """{"coop_quest_no":9,"drop":[]}"""),
 			(CoopQuestProxy.m_CoopQuestReady, "{}"),
+			(CoopQuestProxy.m_CoopQuestRegister, """
+				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
+				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":10,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
+				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
+				"""),
 			(QuestProxy.m_QuestRegister, """
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
 					{"chara_id":"c00011","chara_group_id":"g002","level_before":30,"level_after":30,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
-				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1}]}
+				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1},{"reward_type":"item","item_id":"i01","cnt":1,"box_rarity":3}]}
 				"""),
 		};
+
+		/// <summary>The run's errors since the log was kept are the battle's last frame's: null references in an Update.</summary>
+		internal static void LastFrameErrorsOnly() =>
+			Assert.All(ScreenRun.Errors().Split('\n', StringSplitOptions.RemoveEmptyEntries), e => Assert.Matches("^Exception: System.NullReferenceException: .* at [A-Za-z0-9_]+\\.(Late)?Update\\(\\)", e));
 
 		/// <summary>The list's active rows of that kind (a row is named by its index).</summary>
 		static T[] Active<T>() where T : Component =>
@@ -191,22 +213,25 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
-			// Chapter ch001's two quests; q001 takes a helper and has a story before and after its battle (scenario_id by the
-			// scenario's AdventureConst.enBattleScenario: 0 before, 8 after).
-			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
+			// Chapter ch001's two quests and the co-op event's chapter ch002 (its event of type U) with q003; q001 takes a helper
+			// and has a story before and after its battle (scenario_id by the scenario's AdventureConst.enBattleScenario: 0 before,
+			// 8 after).
+			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"},{\"chapter_id\":\"ch002\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
-				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"}]
+				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"}]
 				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1}]
+				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
 			// One map each: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
-				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
+				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
+				 {"chapter_id":"ch002","quest_id":"q003","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
 				""", battle_quest_rarity_mast_Proxy.mfLoadAsync, battle_quest_rarity_mast_Proxy.mfIsLoadFinish);
 		}
 

@@ -35,6 +35,8 @@ namespace Game.Tests.OutGame
 					ServerAnswer.Bundle(data, "bg/mypagebackground_" + time, ("Assets/ExternalResources/bg/mypageBackground_" + time + "/Adventure/mypageBackground_" + time + ".png", string.Empty));
 				ServerAnswer.EmptyMasters(data);
 				long size = AssetFolder(data);
+				// The backgrounds leave the app's own archive: my page reads them only from the unpacked zip.
+				Directory.Delete(Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/bg"), true);
 
 				ScreenRun.KeepLog();
 				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
@@ -56,7 +58,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, new[] {
 					("HalfMonthBoostSelect", """{"lastday":"19700101","limitday":"19700114"}"""), ("HalfMonthBoostUpdate", "{}"), ("HalfMonthBoostDelete", "{}"),
 					("MonthLimitProductSelect", """{"buyday":"19700101"}"""), ("MonthLimitProductDelete", "{}"),
-					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", MyPageTests.Charas),
+					("MitamaSelect", """{"buyday":"19700101"}"""), ("MitamaDelete", "{}"), ("DailyLogin", "{}"), ("CharaList", ScreenRun.Charas),
 					("Mypage", """{"banner":[],"marquee":[],"unread_opening_event":[],"shop_banner":[]}"""), ("RequestCheck", """{"slots":[]}"""), ("RequestProposal", "{}") });
 				string error = ScreenRun.Errors();
 
