@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -15,8 +16,9 @@ namespace Game.Tests.Battle
 		/// <summary>
 		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
 		/// each helper whose favourite for that slot is set, with its total power; an empty tab none) and the sortie. QuestStart is posted with the
-		/// quest, the party and the helper's token; the story before the battle plays, the battle (a map with no enemy) is
-		/// cleared, SQ_QuestResult posts QuestResult with the party's HP maps and forms, shows the exp, the leader's level-up
+		/// quest, the party and the helper's token; the story before the battle plays, the attack button's taps bring the wave's
+		/// two enemies down (Goblin at level 1, Orc at 50, Kiyo's attack 100 a hit) and the battle is cleared, SQ_QuestResult
+		/// posts QuestResult with the party's HP maps and forms, the kill counts and the Goblin's drop, shows the exp, the leader's level-up
 		/// and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
@@ -48,6 +50,15 @@ namespace Game.Tests.Battle
 				Tap<QuestHelperCtrl>("1");
 				ScreenRun.RunUntil(clickLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				// The wave's two enemies stand at their places with the HP of their levels (Goblin at 1 its hp_default, Orc at 50 its
+				// hp_max); each tap of the attack button hits the nearest for the leader's attack (100, power 1, no defence).
+				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
+				Assert.Equal(new[] { (300f, 1f), (600f, 2f) }, enemies.Select(e => (e.MaxHp, e.transform.position.x)));
+				Assert.True(ScreenRun.Tap("m_AttackButton"));
+				ScreenRun.RunUntil(() => enemies[0].Hp < 300);
+				Assert.Equal(new[] { 200f, 600f }, enemies.Select(e => e.Hp));
+				Attack(() => enemies.All(e => e.IsDead));
 
 				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71),
 				// whose teardown leaves its UI and players, still updating that frame, without the battle: null references in an
@@ -56,6 +67,8 @@ namespace Game.Tests.Battle
 				string error = ScreenRun.Errors();
 				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
 				Assert.Equal(1, SVO._AdventureSelectorReturnValue);
+				// The Goblin carried the drop: its box flew into the UI's count.
+				Assert.Equal("01", GameObject.Find("m_NomalDropNum").GetComponent<Text>().text);
 				JsonElement start = JsonSerializer.SerializeToElement(QuestProxy.m_QuestStart.m_APIProxy.m_param);
 				Assert.Equal(("ch001", "q001", 1, "t2"), (start.GetProperty("chapter_id").GetString(), start.GetProperty("quest_id").GetString(),
 					start.GetProperty("party_no").GetInt32(), start.GetProperty("helper_token").GetString()));
@@ -83,6 +96,8 @@ namespace Game.Tests.Battle
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
 					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
+				Assert.Equal("""[{"enemy_id":"e00101","kill_cnt":1},{"enemy_id":"e00102","kill_cnt":1}]""", register.GetProperty("enemy").GetRawText());
+				Assert.Equal("""["d1"]""", register.GetProperty("drop_token").GetRawText());
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
 				Assert.Equal(new[] { "gold_coin", "item" }, Active<DropItemCtrl>().Where(d => d.IsOpen()).Select(d => d.DisplayRewardBase.reward_type).OrderBy(t => t));
 
@@ -101,24 +116,161 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
-		/// What the quest page, the battle and the result read: the player (ScreenRun.Player) with the battle's constants, the
-		/// masters and bundles below, the adventure screen and q001's stories before and after its battle (each leaves its own
-		/// return value).
+		/// A lost battle: the Ogre's hits (its attack 600 against the party's 1000 HP) bring the leader down and the sub chara
+		/// switches in; when it falls too, the continue dialog (the gold shop's prices, GoldShopList) refuses a gold continue for
+		/// want of gold (its shop question answered no) and posts a silver one (GoldShopContinueGame); the revived party falls
+		/// again, the quest's one continue spent, and after the mission-failed notice QuestResult posts the failure.
 		/// </summary>
-		internal static void Give(string data)
+		[Fact]
+		public void APartyThatFallsSwitchesInItsNextCharaContinuesForSilverAndFailsTheQuest()
 		{
-			ScreenRun.Player(data, consts: BattleConstants, items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
+			Battle(Stage(("e00103", 1, 1f)), () =>
+			{
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				ScreenRun.RunUntil(() => leader.Hp < 1000);
+				Assert.Equal(400f, leader.Hp);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader && SQ_BattleCtrl.Instance.Player.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.Equal(("c00011", 0f), (SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id, leader.Hp));
+
+				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}"""),
+					("GoldShopContinueGame", """{"gold_coin_after":5,"silver_coin_after":200}""") };
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				// Gold (5) short of the price (10): the shop's question, not the continue's.
+				Assert.True(ScreenRun.Tap("m_GameOverContinueGold"));
+				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen);
+				Assert.Equal(SQ_BattleCtrl.DIALOG_MODE.SHOP_DIALOG_LOOP, SQ_BattleCtrl.Instance.m_Dmode);
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Assert.True(ScreenRun.Tap("m_GameOverContinueSilver"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GameObject.Find("GoldShopContinueGameAPIProxy") != null);
+				Assert.Equal("silver_coin", JsonSerializer.SerializeToElement(GameObject.Find("GoldShopContinueGameAPIProxy").GetComponent<APIProxy>().m_param).GetProperty("coin_type").GetString());
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.CONTINUE_LOOP, shop);
+				Assert.Equal((1000f, 1000f, 200), (leader.Hp, SQ_BattleCtrl.Instance.BackGroundPlayers.Single(p => p != null).Hp, SVO.user_data.silver_coin));
+
+				Assert.Equal("failure", FailedQuestResult(shop));
+			});
+		}
+
+		/// <summary>
+		/// The battle's own buttons, with a Goblin placed away from the party: the stick dragged runs the leader towards it; the
+		/// special skill's button is refused with an empty gauge and, two hits later (50 each), fires; the switch button brings
+		/// the sub chara in; the pause menu (the quest's info dialog) retires: No goes back to it, Yes ends the battle and, after
+		/// the mission-failed notice, QuestResult posts the abort.
+		/// </summary>
+		[Fact]
+		public void TheBattlesOwnButtonsMoveTheLeaderFireItsSpecialSkillSwitchItAndRetire()
+		{
+			Battle(Stage(("e00101", 1, 6f)), () =>
+			{
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				float x = leader.transform.position.x;
+				Assert.True(StandInInput.Drag(GameObject.Find("m_StickController"), new Vector2(100f, 0f)));
+				Engine.RunFrames(30);
+				Assert.Equal(BattleDefine.CHARA_MODE.RUN, leader.Mode);
+				StandInInput.Release();
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.InRange(leader.transform.position.x, x + 1f, 6f);
+
+				Assert.True(ScreenRun.Tap("m_SuperSkilllButton"));
+				Engine.RunFrames(5);
+				Assert.Equal(BattleDefine.CHARA_MODE.WAIT, leader.Mode);
+				Attack(() => leader.SuperSkillGaugeRate >= 1f);
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+				Assert.True(ScreenRun.Tap("m_SuperSkilllButton"));
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.SUPER_SKILL);
+				Assert.Equal(0f, leader.SuperSkillGaugeRate);
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+
+				Assert.True(StandInInput.Tap(BattleUI.Instance.CharacterSwitchButtons[0].gameObject));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader);
+				Assert.Equal("c00011", SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id);
+
+				Func<bool> paused = () => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP && UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>().IsOpen();
+				Assert.True(ScreenRun.Tap("m_PauseButton"));
+				ScreenRun.RunUntil(paused);
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(paused);
+				Assert.True(paused());
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton());
+				Assert.Equal("abort", FailedQuestResult());
+			});
+		}
+
+		/// <summary>
+		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
+		/// helper and the sortie) and played by <paramref name="play"/> from its loop.
+		/// </summary>
+		static void Battle(string stage, Action play)
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, stage);
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				Func<bool> clickLoop = () => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(clickLoop, s_Answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				play();
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The result a failed battle posts: waits for its mission-failed notice (answering as <see cref="ScreenRun.RunUntil"/>
+		/// does), no error logged on the way, and closes it; QuestResult is posted from SQ_QuestResult.
+		/// </summary>
+		static string FailedQuestResult(params (string api, string data)[] answers)
+		{
+			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_FAILED_INPUT_WAIT, answers);
+			string error = ScreenRun.Errors();
+			Assert.True(error.Length == 0, error);
+			ScreenRun.KeepLog();
+			Assert.True(ScreenRun.Tap("m_GameOverFailedClose"));
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
+			LastFrameErrorsOnly();
+			return JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString();
+		}
+
+		/// <summary>
+		/// What the quest page, the battle and the result read: the player (ScreenRun.Player: 1000 HP, attack 100, 5 gold, 300
+		/// silver; the item Key, i01) with the battle's constants, the masters and bundles below (the stage's enemies as given,
+		/// else Goblin and Orc), the adventure screen and q001's stories before and after its battle (each leaves its own return
+		/// value).
+		/// </summary>
+		internal static void Give(string data, string stage = null)
+		{
+			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,",
+				items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
 			GiveMasters();
-			GiveBundles(data);
+			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
 				("Assets/ExternalResources/Adventure_ScriptData/main/m0002.txt", "RETURN_VALUE return_value=2\nEND\n"));
 		}
 
-		/// <summary>The battle's constants beside the player's (a missing one reads as 0).</summary>
+		/// <summary>
+		/// The battle's constants beside the player's (a missing one reads as 0): the damage's rates 1 (no random spread, one
+		/// critical roll, no cap), a pressed button kept 0.2 s, the special skill's gauge 50 a hit.
+		/// </summary>
 		const string BattleConstants = """
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
 			{"id":"BATTLE_DAMAGE_PLAYER_DEF_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ENEMY_DEF_RATE","param":"1"},{"id":"BATTLE_COMBO_TIME","param":"2"},
+			{"id":"BATTLE_DAMAGE_DAMAGE_RATE","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MIN","param":"1"},{"id":"BATTLE_DAMAGE_RAND_RATE_MAX","param":"1"},
+			{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},
+			{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"SUPER_SKILL_ADD_GAUGE_ATTACK_HIT","param":"50"},
 			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
 			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
 			""";
@@ -133,7 +285,7 @@ namespace Game.Tests.Battle
 		internal static readonly (BaseProxy, string)[] s_Answers =
 		{
 			(QuestProxy.m_List, """
-				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
+				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1,"continue_limit":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
 				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch002","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
@@ -149,7 +301,7 @@ namespace Game.Tests.Battle
 					"sub1_chara_id":"c00011","sub1_chara_group_id":"g002"}]}
 				"""),
 			(ItemBoxProxy.m_List, """{"item":[]}"""),
-			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[]}"""),
+			(QuestProxy.m_QuestStart, """{"quest_no":"1","rarity":1,"drop":[{"box_rarity":1,"drop_token":"d1","reward_id":"","reward_type":"gold_coin"}]}"""),
 			(CoopQuestProxy.m_SearchRoomList, """{"room_name":[]}"""),
 			(CoopQuestProxy.m_CreateRoom, """{"room_no":7}"""),
 			(CoopQuestProxy.m_CoopQuestStart, """{"coop_quest_no":9,"drop":[]}"""),
@@ -166,6 +318,28 @@ namespace Game.Tests.Battle
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1},{"reward_type":"item","item_id":"i01","cnt":1,"box_rarity":3}]}
 				"""),
 		};
+
+		/// <summary>
+		/// The stage's prefab: a map whose one wave holds these enemies (BattleMapEnemyParam children: enemy id, level, place on
+		/// the x axis; none, a wave with no enemy); the first carries the quest's drop (a bronze box), the others only silver ones.
+		/// </summary>
+		internal static string Stage(params (string id, int lv, float x)[] enemies) =>
+			"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"],\"children\":{"
+			+ string.Join(",", enemies.Select((e, i) => $"\"/e{i}\":[\"BattleMapEnemyParam\"]")) + "},\"values\":{"
+			+ string.Join(",", enemies.Select((e, i) => $$"""
+				"/e{{i}}.m_EnemyId":"{{e.id}}","/e{{i}}.m_Lv":{{e.lv}},"/e{{i}}.m_WallChain":null,"/e{{i}}.m_LocalPosition":{"x":{{e.x}},"y":0,"z":0},"/e{{i}}.m_DropRarity":{{(i == 0 ? 1 : 2)}}
+				""")) + "}}";
+
+		/// <summary>Taps the attack button, as often as the leader takes it, until <paramref name="done"/>.</summary>
+		static void Attack(Func<bool> done)
+		{
+			for (int i = 0; i < 100 && !done(); i++)
+			{
+				Assert.True(ScreenRun.Tap("m_AttackButton"));
+				Engine.RunFrames(10);
+			}
+			Assert.True(done());
+		}
 
 		/// <summary>The run's errors since the log was kept are the battle's last frame's: null references in an Update.</summary>
 		internal static void LastFrameErrorsOnly() =>
@@ -196,20 +370,67 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_mast_VOs", "[]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
-			// The battle's own tables (motions, attacks, effects ...), none of which this party needs rows of.
-			ServerAnswer.Master("motion_VOs", "[]", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chain_VOs", "[]", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("move_VOs", "[]", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("attack_VOs", "[]", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
+			// Three enemies, their stats from level 1 to 50 by the growth row "g" (rate 0 to 100): Goblin (HP 300 to 3000), Orc (HP 300
+			// to 600) and Ogre (HP 3000, attack 600); no defence.
+			ServerAnswer.Master("enemy_mast_VOs", "[" + string.Join(",", new[] { ("e00101", "Goblin", 300, 3000, 10), ("e00102", "Orc", 300, 600, 10), ("e00103", "Ogre", 3000, 3000, 600) }
+				.Select(e => $$"""
+					{"enemy_id":"{{e.Item1}}","enemy_name":"{{e.Item2}}","anime_id":"{{e.Item1}}","skin_name":"normal","hp_default":{{e.Item3}},"hp_max":{{e.Item4}},
+					 "attack_default":{{e.Item5}},"attack_max":{{e.Item5}},"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g",
+					 "super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}
+					""")) + "]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
+			// The battle's own tables, rows of the common ids "player" and "enemy": each motion (its anime, chain, attack and move)
+			// and the chain that leaves it (a row to 0.4 s, then AUTO, 1, to the next motion). The party waits (100), runs while the
+			// stick is held (10, 200, moving at 3), attacks on the button (20, 20010; its hit 20015 for the helper's auto play),
+			// fires its special skill (60, 40100, ended by 40900), takes hits (10010) and falls (19010, the last one 19040); the
+			// enemies wait, attack when their AI presses, take hits and fall. Each attack hits one of the other side within 10 for
+			// its attacker's attack (power 1).
+			ServerAnswer.Master("motion_VOs", """
+				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
+				 {"chara_id":"player","id":40100,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40100},
+				 {"chara_id":"player","id":40900,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40900},
+				 {"chara_id":"player","id":200,"end_time":-1,"anime_id":"run","anime_speed":1,"anime_loop":1,"chain_id":200,"move_id":200},
+				 {"chara_id":"player","id":20010,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"chain_id":20010},
+				 {"chara_id":"player","id":20015,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"move_id":20015},
+				 {"chara_id":"player","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
+				 {"chara_id":"player","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010},
+				 {"chara_id":"player","id":19040,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19040},
+				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
+				 {"chara_id":"enemy","id":20010,"end_time":0.5,"anime_id":"attack","anime_speed":1,"attack_id":20010,"chain_id":20010},
+				 {"chara_id":"enemy","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
+				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010}]
+				""", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("chain_VOs", """
+				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010,"next_condition_type_2":10,"next_motion_id_2":200,"next_condition_type_3":60,"next_motion_id_3":40100},
+				 {"chara_id":"player","id":200,"end_time":-1,"next_condition_type_1":11,"next_motion_id_1":100},
+				 {"chara_id":"player","id":40100,"end_time":0.4},{"chara_id":"player","id":40100,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":40900},
+				 {"chara_id":"player","id":40900,"end_time":0.4},{"chara_id":"player","id":40900,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"player","id":20010,"end_time":0.4},{"chara_id":"player","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"player","id":10010,"end_time":0.4},{"chara_id":"player","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"player","id":19010,"end_time":0.4},{"chara_id":"player","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020},
+				 {"chara_id":"player","id":19040,"end_time":0.4},{"chara_id":"player","id":19040,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19050},
+				 {"chara_id":"enemy","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
+				 {"chara_id":"enemy","id":20010,"end_time":0.4},{"chara_id":"enemy","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020}]
+				""", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1},{"chara_id":"player","id":200,"end_time":-1,"type":0,"x":3,"return_type":3}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("attack_VOs", """
+				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"},
+				 {"chara_id":"enemy","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":1,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
+				""", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("effect_VOs", "[]", effect_Proxy.mfLoadAsync, effect_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("color_VOs", "[]", color_Proxy.mfLoadAsync, color_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("rot_VOs", "[]", rot_Proxy.mfLoadAsync, rot_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("se_VOs", "[]", se_Proxy.mfLoadAsync, se_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("voice_group_VOs", "[]", voice_group_Proxy.mfLoadAsync, voice_group_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_ai_VOs", "[]", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
+			// Every enemy stands (its AI APPEAR_WAIT, 1); the Ogre's goes from it to ATTACK_START (11), pressing attack (move 100),
+			// each time its 1 s ends (TIME_END, 11).
+			ServerAnswer.Master("enemy_ai_VOs", """
+				[{"enemy_id":"enemy","ai":1},{"enemy_id":"e00103","ai":1,"cond_1":11,"next_ai_1":11,"weight_1":1},
+				 {"enemy_id":"e00103","ai":11,"move":100,"end_time":1,"cond_1":11,"next_ai_1":11,"weight_1":1}]
+				""", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_resist_mast_VOs", "[]", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
@@ -236,19 +457,29 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>The asset bundles the server serves for the party and the stage, in the data folder's bundle layout.</summary>
-		static void GiveBundles(string data)
+		static void GiveBundles(string data, string stage)
 		{
-			// The stage (rarity master's map_file, map 1): one map whose one wave holds no enemy.
-			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab",
-				"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"]}"));
+			// The stage (rarity master's map_file, map 1): one map whose one wave holds the enemies given.
+			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab", stage));
+			foreach (string enemy in new[] { "e00101", "e00102", "e00103" })
+			{
+				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
+				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";
+				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, Spine(assets + "Image/" + enemy, "BattleEnemyImageParam", "\"attack\":{}")
+					.Append((assets + "Icon/" + enemy + ".png", string.Empty)).ToArray());
+			}
 			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
 			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
 				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":3}}"));
-			// The effects every battle loads (BattleEffectManager.LoadOne).
+			// The effects every battle loads (BattleEffectManager.LoadOne); the drop's with its Spine box (its drop and still poses).
 			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
 				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
 				ServerAnswer.Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), ("Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
-					"{\"components\":[\"" + component + "\"]}"));
+					"{\"components\":[\"" + component + "\"]" + (effect == "Drop" ? ",\"assets\":{\"m_Spine.skeletonDataAsset\":\"Drop_SkeletonData.asset\"}}" : "}")),
+					("Assets/ExternalResources/battle_Effect/Drop_SkeletonData.asset", "{\"skeletonJSON\":\"Drop.json\"}"),
+					("Assets/ExternalResources/battle_Effect/Drop.json", """
+						{"bones":[{"name":"root"}],"skins":{"default":{}},"animations":{"drop_normal":{},"drop_gold":{},"still_normal":{},"still_gold":{}}}
+						"""));
 			// The charas' own skill's battle icon.
 			ServerAnswer.Bundle(data, "accessory/a00001", ("Assets/ExternalResources/accessory/a00001/battle_icon/a00001.png", string.Empty));
 			foreach (string chara in new[] { "c00001", "c00011" })
@@ -256,20 +487,29 @@ namespace Game.Tests.Battle
 				// The character bundle: its mini chara (Spine skeleton with the motions the battle and the result play), cut-in, cut-in
 				// picture and bust-up picture (the level-up dialog's).
 				string assets = "Assets/ExternalResources/character/" + chara + "/";
-				ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
+				ServerAnswer.Bundle(data, "character/" + chara, Spine(assets + "MiniChar/" + chara, "BattleCharacterImageParam", "\"win\":{},\"start\":{},\"ui_clear\":{}").Concat(new (string, string)[]
 				{
-					(assets + "MiniChar/" + chara + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"BattleCharacterImageParam\"],"
-						+ "\"assets\":{\"skeletonDataAsset\":\"" + chara + "_SkeletonData.asset\"}}"),
-					(assets + "MiniChar/" + chara + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + chara + ".json\"}"),
-					(assets + "MiniChar/" + chara + ".json", """
-						{"bones":[{"name":"root"}],"skins":{"default":{},"normal":{}},
-						 "animations":{"idle":{},"run":{},"walk":{},"damage":{},"dead":{},"win":{},"start":{},"stand":{},"ui_clear":{}}}
-						"""),
 					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
 					(assets + "Cutin/" + chara + ".png", string.Empty),
 					(assets + "Bustup/" + chara + ".png", string.Empty),
-				});
+				}).ToArray());
 			}
+		}
+
+		/// <summary>
+		/// A Spine figure of a bundle (its path without extension): the prefab with SkeletonAnimation and the image part given, its
+		/// skeleton data and skeleton (skins default and normal, the motions the battle plays and <paramref name="more"/>).
+		/// </summary>
+		static (string, string)[] Spine(string path, string part, string more)
+		{
+			string name = System.IO.Path.GetFileName(path);
+			return new[]
+			{
+				(path + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"" + part + "\"],\"assets\":{\"skeletonDataAsset\":\"" + name + "_SkeletonData.asset\"}}"),
+				(path + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + name + ".json\"}"),
+				(path + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{},\"normal\":{}},"
+					+ "\"animations\":{\"idle\":{},\"run\":{},\"walk\":{},\"damage\":{},\"dead\":{},\"stand\":{}," + more + "}}"),
+			};
 		}
 	}
 }

@@ -140,7 +140,7 @@ namespace Game.Tests.OutGame
 		{
 			// Two equipment accessories (N and SR, their sell prices), each stat growing by "g".
 			string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
-			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", copper: 1000, accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }
+			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }
 				.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}},"max_limit_over":3,{{growth}}}""")));
 			// The screen's background and the accessories' icons.
 			ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));

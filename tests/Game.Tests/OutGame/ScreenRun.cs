@@ -36,19 +36,22 @@ static class ScreenRun
 	/// <summary>
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
-	/// data reads (their voices, revise souls and items as given, and game constants and accessories beside PARAM_TECH_UNIT and Cut, rows as
-	/// JSON; two chara types; their pictures' positions; <paramref name="copper"/> copper coins), and the bundles their screens load (mini chara, icon, bust-up, E-mote motion, profile pictures; the background bg001).
+	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
+	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
+	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
+	/// (mini chara, icon, bust-up, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
-	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]", long copper = 0)
+	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
+		string stats = "", string user = "")
 	{
 		MemberProxy.GetUserData();
-		ServerAnswer.Send(MemberProxy.m_GetUserData, $$"""
-			{"user":{"user_id":1,"user_name":"Me","rank":10,"copper_coin":{{copper}},"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
-			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99} } }
+		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
+			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
-			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",
+			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",{{stats}}
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
 			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
@@ -58,7 +61,7 @@ static class ScreenRun
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
 			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
 			""" + (accessories.Length == 0 ? "" : "," + accessories) + "]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g"}"""),
+		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}"""),
 			chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),
 			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
