@@ -191,6 +191,7 @@ namespace BattleDefineStart
             { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
             { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
             { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
+            { "ExchangerMaterialItem.m_NecessaryText", new[] { "UiOutline2D" } },
             { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
             { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
             { "CharacterReviseItemIconCtrl.m_NeedNum", new[] { "UiOutline2D" } },
@@ -408,6 +409,7 @@ namespace BattleDefineStart
             { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
+            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

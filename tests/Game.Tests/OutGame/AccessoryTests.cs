@@ -13,6 +13,11 @@ namespace Game.Tests.OutGame
 		/// <summary>The screen run.</summary>
 		SQ_AccessoryCtrl m_Screen;
 
+		/// <summary>The drop exchange's goods: souls A and B for two and three drops.</summary>
+		const string Goods = """
+			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:d01:2","goods_info":"s01","goods_type":"sol"},{"exchange_id":"x02","consume_item_info":"I:d01:3","goods_info":"s02","goods_type":"sol"}]}
+			""";
+
 		/// <summary>Levels 1 to 20 of the accessories, a hundred exp each.</summary>
 		static readonly string Table = "[" + string.Join(",", Enumerable.Range(0, 20).Select(level => level * 100)) + "]";
 
@@ -97,10 +102,11 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
-		/// The limit over: accessory 1 (N) lists the others of its kind (3, 5, 7) as materials and takes 7.
+		/// The limit over: accessory 1 (N) lists the others of its kind (3, 5, 7) as materials and takes 7; then the drop exchange
+		/// lists its two souls and exchanges one for drops (ExchangerExecute) through its result back to the list.
 		/// </summary>
 		[Fact]
-		public void AnAccessoryIsLimitOveredWithTheSameAccessory()
+		public void AnAccessoryIsLimitOveredAndASoulExchangedForDrops()
 		{
 			string data = ScreenRun.Start();
 			try
@@ -122,6 +128,20 @@ namespace Game.Tests.OutGame
 				Assert.Equal(new long[] { 7 }, (List<long>)AccessoryProxy.m_LimitOver.m_APIProxy.m_param["material_accessory_uqid"]);
 				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"));
 				Assert.Equal((1u, 25, 700L), (SVO.accessory_list.GetAccessoryVOByUqid(1).limit_over, SVO.accessory_list.GetAccessoryVOByUqid(1).max_level, SVO.user_data.copper_coin));
+
+				// Back on the top menu, soul B (the second row) exchanged for three of the five drops.
+				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
+				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
+				Step(ScreenRun.Tap("m_DropButton"));
+				Step(ScreenRun.Tap(Object.FindObjectsOfType(typeof(AccessoryDropExchangeContentCtrl)).Cast<Component>().ElementAt(1), "m_ButtonCtrl"));
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<Shop_ExchangeDialogCtrl>(), "m_ExchangeButtonOn"));
+				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen, (ExchangerProxy.m_ExchangerExecute, """
+					{"item":[{"item_id":"d01","cnt_after":2}],"reward_order":["exchange"],"exchange":[{"reward_type":"item","item_id":"s02","cnt":1}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
+					"""));
+				Assert.Equal(("x02", 1), ((string)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["exchange_id"], (int)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["num"]));
+				Assert.True(ScreenRun.DialogButton());
+				Step(true, (ItemBoxProxy.m_List, """{"item":[{"item_id":"d01","item_type":"I","cnt":2}]}"""), (ExchangerProxy.m_ExchangerList, Goods));
+				Assert.Equal(2, SVO.item_list.GetItemVoFromId("d01").cnt);
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}
@@ -133,20 +153,26 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// SQ_Accessory opened as my page opens it, on a player with eight equipment accessories (1 to 8, e001 N and e002 SR in
-		/// turn, level as the id; 3 locked, 5 equipped by Kiyo), their masters (sell prices, growth), the navigator chara, the
-		/// background and the icons and the movie's bundles; it waits on its top menu.
+		/// turn, level as the id; 3 locked, 5 equipped by Kiyo) and five drops, their masters (sell prices, growth; the drop and two
+		/// souls, the souls' exchanges), the navigator chara, the background and the icons and the movie's bundles; it waits on its top menu.
 		/// </summary>
 		void Open(string data)
 		{
 			// Two equipment accessories (N and SR, their sell prices), each stat growing by "g".
 			string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
-			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }
+			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", user: "\"copper_coin\":1000,", items: """
+				[{"item_id":"s01","name":"Soul A","item_type":"sol","icon_type":"sol","rarity":10},{"item_id":"s02","name":"Soul B","item_type":"sol","icon_type":"sol","rarity":30},
+				 {"item_id":"d01","name":"Drop","item_type":"I","icon_type":"oth","rarity":10}]
+				""", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }
 				.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}},"max_limit_over":3,{{growth}}}""")));
 			// The screen's background and the accessories' icons.
 			ServerAnswer.Bundle(data, "bg/bg_accname", ("Assets/ExternalResources/bg/bg_AccName/Adventure/bg_AccName.png", string.Empty));
 			foreach (string id in new[] { "e001", "e002" })
 				ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
 			MovieBundles(data);
+			ServerAnswer.Master("exchange_mast_VOs", """
+				[{"id":"x01","goods_info":"s01","icon":"s01","name":"Soul A","goods_type":"sol"},{"id":"x02","goods_info":"s02","icon":"s02","name":"Soul B","goods_type":"sol"}]
+				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
 			SVO.m_CallAccessoryProxyList = false;
 			string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
 				{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":{{(i - 1) * 100}},"exp_table":{{Table}},"sale_price":{{i * 100}},"max_limit_over":3,
@@ -156,8 +182,8 @@ namespace Game.Tests.OutGame
 			{
 				(CharaProxy.m_List, ScreenRun.Charas),
 				(AccessoryProxy.m_List, accessories),
-				(ItemBoxProxy.m_List, """{"item":[]}"""),
-				(ExchangerProxy.m_ExchangerList, """{"events":[],"goods":[]}"""),
+				(ItemBoxProxy.m_List, """{"item":[{"item_id":"d01","item_type":"I","cnt":5}]}"""),
+				(ExchangerProxy.m_ExchangerList, Goods),
 			};
 			ScreenRun.Open(SQManager.SQ.ACCESSORY);
 			ScreenRun.RunUntil(() => (m_Screen = Object.FindObjectOfType<SQ_AccessoryCtrl>())?.m_Mode == SQ_AccessoryCtrl.MODE.CLICK_LOOP, answers);
