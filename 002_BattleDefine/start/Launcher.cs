@@ -159,6 +159,39 @@ namespace BattleDefineStart
             { "GachaRenditionResultCtrl.m_CharaIconPrefab", new[] { "GachaRenditionResultCharaIconCtrl" } },
             { "GachaRenditionResultCtrl.m_AccessoryIconPrefab", new[] { "GachaRenditionResultAccessoryIconCtrl" } },
             { "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaRenditionResultIconLineObject" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPageLayerPrefab", new[] { "AccessoryPageLayerCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryListPrefab", new[] { "UnityEngine.Animator", "AccessoryListCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySortDialogPrefab", new[] { "UnityEngine.Animator", "AccessorySortDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryMoviePrefab", new[] { "AccessoryMovieCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryConsumeMaterialDialogPrefab", new[] { "UnityEngine.Animator", "AccessoryConsumeMaterialDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryResultPrefab", new[] { "UnityEngine.Animator", "AccessoryResultCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySellDialogPrefab", new[] { "UnityEngine.Animator", "AccessorySellDialogCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryResultSellPrefab", new[] { "UnityEngine.Animator", "AccessoryResultSellCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryTopMenuPrefab", new[] { "UnityEngine.Animator", "AccessoryTopMenuCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryTopMenuSubPrefab", new[] { "UnityEngine.Animator", "AccessoryTopMenuSubCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryDetailPrefab", new[] { "UnityEngine.Animator", "AccessoryDetailCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPowerUpPrefab", new[] { "UnityEngine.Animator", "AccessoryPowerUpCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryPowerUpUnderPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverPrefab", new[] { "UnityEngine.Animator", "AccessoryLimitOverCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverUnderPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessorySellPrefab", new[] { "AccessoryUnderInfoCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccessoryDropExchangeList", new[] { "UnityEngine.Animator", "AccessoryDropExchangeListCtrl" } },
+            { "SQ_AccessoryCtrl.m_AccBackGroundPrefab", new[] { "UnityEngine.UI.Image", "AccessoryBackGroundCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryListCtrl.m_AccessoryScrollBigPrefab", new[] { "AccessoryScrollCtrl" } },
+            { "AccessoryScrollCtrl.m_TwoAxisInfiniteScroll.m_ItemBase", new[] { "AccessoryScrollContent" } },
+            { "AccessoryScrollCtrl.m_AccessoryCtrlPrefab", new[] { "AccessoryCtrl" } },
+            { "AccessoryDetailCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryPowerUpCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryLimitOverCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryResultCtrl.m_AccessoryPrefab", new[] { "AccessoryCtrl", "LongPressButtonCtrl" } },
+            { "AccessoryDropExchangeListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "AccessoryDropExchangeContentCtrl" } },
+            { "AccessoryMovieCtrl.m_ResultImage", new[] { "UnityEngine.UI.Image" } },
+            { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
+            { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
+            { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
+            { "ExchangerMaterialItem.m_NecessaryText", new[] { "UiOutline2D" } },
             { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
             { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
             { "CharacterReviseItemIconCtrl.m_NeedNum", new[] { "UiOutline2D" } },
@@ -182,6 +215,10 @@ namespace BattleDefineStart
             { "RequestQuestListCtrl", "FrameOut.controller" },
             { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
             { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
+            { "AccessoryTopMenuCtrl", "FrameOut.controller" },
+            { "AccessoryTopMenuSubCtrl", "FrameOut.controller" },
+            { "AccessoryPowerUpCtrl", "FrameOut.controller" },
+            { "AccessoryLimitOverCtrl", "FrameOut.controller" },
             { "CharacterBurnishTextCtrl", "BurnishText.controller" },
         };
 
@@ -227,6 +264,8 @@ namespace BattleDefineStart
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
+            "AccessoryListCtrl.m_AccessoryScrollSmallPrefab", "AccessoryListCtrl.m_AccessoryScrollPrefab", "AccessoryListCtrl.m_AccessoryScrollBigPrefab",
+            "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
             "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
         };
 
@@ -243,6 +282,7 @@ namespace BattleDefineStart
         /// </summary>
         static readonly string[] s_Inactive =
         {
+            "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
         };
 
@@ -274,6 +314,8 @@ namespace BattleDefineStart
             { "SQ_Debug_EmoteCtrl", ("m_Mode", "START") },
             { "UserInfoFavoritePageCtrl", ("m_FavoriteIndexList", "SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
             { "QuestHelperTabCtrl.m_ContentArray[]", ("m_ContentID", "MAIN,SUB_DEFAULT,SUB_JIN,SUB_GI,SUB_REI,SUB_CHI,SUB_SHIN") },
+            { "SQ_AccessoryCtrl.m_AccessoryLimitOverUnderPrefab", ("m_Type", "LIMIT_OVER") },
+            { "SQ_AccessoryCtrl.m_AccessorySellPrefab", ("m_Type", "SELL") },
         };
 
         /// <summary>
@@ -359,10 +401,15 @@ namespace BattleDefineStart
             { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
+            { "AccessoryListCtrl", new[] { ("m_NoDispPos", 3), ("m_NoDispBases", 4) } },
+            { "LongPressButtonCtrl", new[] { ("m_TextGrads", 2) } },
+            { "AccessoryMovieCtrl", new[] { ("m_LimitOverMarks", 6) } },
+            { "AccessoryDropExchangeContentCtrl", new[] { ("m_MaterialIconsParent", 3), ("m_MaterialEmptyBg", 3) } },
             { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
             { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
+            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
@@ -471,6 +518,11 @@ namespace BattleDefineStart
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.SetAsset(c, path, entry.Value);
+            // Before the prefabs leave the scene, so that an object of a prefab starts switched off too.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (string off in s_Inactive)
+                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
+                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
                     if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)
@@ -479,10 +531,6 @@ namespace BattleDefineStart
                 foreach (string empty in s_Empty)
                     if (FieldPath(c, empty) is string path)
                         Engine.LeaveEmpty(c, path);
-            foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                foreach (string off in s_Inactive)
-                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
-                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var below in s_Parents)
                     if (FieldPath(c, below.Key) is string path)
@@ -507,7 +555,7 @@ namespace BattleDefineStart
                         SetValue(c, value.Value.field, value.Value.value);
                     else if (FieldPath(c, value.Key) is string path)
                         // each entry of the list takes the next of the values
-                        foreach (var (entry, one) in Entries(c, path).Zip(value.Value.value.Split(',')))
+                        foreach (var (entry, one) in Holders(c, path, value.Value.field).Zip(value.Value.value.Split(',')))
                             SetValue(entry, value.Value.field, one);
             go.SetActive(true);
         }
@@ -557,6 +605,13 @@ namespace BattleDefineStart
         /// <summary>The component the field at <paramref name="path"/> points at, or each entry of the list that a path ending in "[]" names.</summary>
         static IEnumerable<Component> Entries(object owner, string path) =>
             path.EndsWith("[]") ? ((IEnumerable)Reach(owner, path.Substring(0, path.Length - 2))).Cast<Component>() : new[] { (Component)Reach(owner, path) };
+
+        /// <summary>
+        /// The components whose field a value sets: as <see cref="Entries"/>, or the part with that field on the object that a
+        /// field of the scene points at (a panel's own setting).
+        /// </summary>
+        static IEnumerable<Component> Holders(Component owner, string path, string field) =>
+            !path.EndsWith("[]") && Reach(owner, path) is GameObject part ? new[] { part.GetComponents<Component>().First(p => Field(p, field) != null) } : Entries(owner, path);
 
         static FieldInfo Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
