@@ -24,33 +24,21 @@ namespace Game.Tests.Battle
 		[Fact]
 		public void AQuestPickedOnThePageWithAHelperIsClearedRegisteredAndThePageComesBack()
 		{
-			string data = ScreenRun.Start();
-			try
+			Battle(null, helpers: () =>
 			{
-				Give(data);
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				SQ_QuestPageCtrl page = null;
-				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
-				ScreenRun.RunUntil(clickLoop, s_Answers);
-				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(clickLoop, s_Answers);
-				Tap<QuestLineCtrl>("0");
-				ScreenRun.RunUntil(clickLoop, s_Answers);
 				// The first tab (the main favourite) lists all three helpers, the tab of Rei's slot none (no row shown, none to tap),
 				// the tab of Jin's slot only t1's favourite there.
 				Assert.Equal(new[] { "900", "800", "500" }, HelperPowers());
 				TapTab(FavoriteCharaIndex.SUB_REI);
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Assert.Empty(Active<QuestHelperCtrl>());
 				TapTab(FavoriteCharaIndex.SUB_JIN);
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Assert.Equal(new[] { "700" }, HelperPowers());
 				TapTab(FavoriteCharaIndex.MAIN);
-				ScreenRun.RunUntil(clickLoop, s_Answers);
-				Tap<QuestHelperCtrl>("1");
-				ScreenRun.RunUntil(clickLoop, s_Answers);
-				Assert.True(ScreenRun.Tap("m_SortieButton"));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
+			}, play: () =>
+			{
 				// The wave's two enemies stand at their places with the HP of their levels (Goblin at 1 its hp_default, Orc at 50 its
 				// hp_max); each tap of the attack button hits the nearest for the leader's attack (100, power 1, no defence).
 				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
@@ -65,7 +53,7 @@ namespace Game.Tests.Battle
 				// Update are the only errors let through until the result scene is in.
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
 				string error = ScreenRun.Errors();
-				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + ", page " + page?.m_Mode + "; errors:\n" + error);
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, "battle " + SQ_BattleCtrl.Instance?.m_Mode + "; errors:\n" + error);
 				Assert.Equal(1, SVO._AdventureSelectorReturnValue);
 				// The Goblin carried the drop: its box flew into the UI's count.
 				Assert.Equal("01", GameObject.Find("m_NomalDropNum").GetComponent<Text>().text);
@@ -102,17 +90,13 @@ namespace Game.Tests.Battle
 				Assert.Equal(new[] { "gold_coin", "item" }, Active<DropItemCtrl>().Where(d => d.IsOpen()).Select(d => d.DisplayRewardBase.reward_type).OrderBy(t => t));
 
 				Assert.True(ScreenRun.Tap("nextButton"));
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				error += ScreenRun.Errors();
-				Assert.True(page != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP, "page " + page?.m_Mode + ", scene " + Launcher.ActiveScene + "; errors:\n" + error);
+				Assert.True(PageLoop(), "scene " + Launcher.ActiveScene + "; errors:\n" + error);
 				Assert.Equal(2, SVO._AdventureSelectorReturnValue);
 				Assert.Equal(new[] { "0", "1" }, Active<QuestLineCtrl>().Select(l => l.name));
 				Assert.True(error.Length == 0, error);
-			}
-			finally
-			{
-				ScreenRun.Finish(data);
-			}
+			});
 		}
 
 		/// <summary>
@@ -201,23 +185,24 @@ namespace Game.Tests.Battle
 
 		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
-		/// helper and the sortie) and played by <paramref name="play"/> from its loop.
+		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
+		/// <paramref name="play"/> from its loop.
 		/// </summary>
-		static void Battle(string stage, Action play)
+		static void Battle(string stage, Action play, Action helpers = null)
 		{
 			string data = ScreenRun.Start();
 			try
 			{
 				Give(data, stage);
 				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				Func<bool> clickLoop = () => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Tap<QuestLineCtrl>("0");
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
+				helpers?.Invoke();
 				Tap<QuestHelperCtrl>("1");
-				ScreenRun.RunUntil(clickLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
 				play();
@@ -227,6 +212,9 @@ namespace Game.Tests.Battle
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>The quest page waits for a tap.</summary>
+		static bool PageLoop() => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
 
 		/// <summary>
 		/// The result a failed battle posts: waits for its mission-failed notice (answering as <see cref="ScreenRun.RunUntil"/>
@@ -465,7 +453,7 @@ namespace Game.Tests.Battle
 			{
 				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
 				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";
-				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, Spine(assets + "Image/" + enemy, "BattleEnemyImageParam", "\"attack\":{}")
+				ServerAnswer.Bundle(data, "battle_enemy/" + enemy, ServerAnswer.Spine(assets + "Image/", enemy, "BattleEnemyImageParam", [.. s_Motions, "attack"])
 					.Append((assets + "Icon/" + enemy + ".png", string.Empty)).ToArray());
 			}
 			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
@@ -487,7 +475,7 @@ namespace Game.Tests.Battle
 				// The character bundle: its mini chara (Spine skeleton with the motions the battle and the result play), cut-in, cut-in
 				// picture and bust-up picture (the level-up dialog's).
 				string assets = "Assets/ExternalResources/character/" + chara + "/";
-				ServerAnswer.Bundle(data, "character/" + chara, Spine(assets + "MiniChar/" + chara, "BattleCharacterImageParam", "\"win\":{},\"start\":{},\"ui_clear\":{}").Concat(new (string, string)[]
+				ServerAnswer.Bundle(data, "character/" + chara, ServerAnswer.Spine(assets + "MiniChar/", chara, "BattleCharacterImageParam", [.. s_Motions, "win", "start", "ui_clear"]).Concat(new (string, string)[]
 				{
 					(assets + "CutIn/" + chara + "_CutIn.prefab", "{\"components\":[\"BattleCharacterCutInParam\"]}"),
 					(assets + "Cutin/" + chara + ".png", string.Empty),
@@ -496,20 +484,7 @@ namespace Game.Tests.Battle
 			}
 		}
 
-		/// <summary>
-		/// A Spine figure of a bundle (its path without extension): the prefab with SkeletonAnimation and the image part given, its
-		/// skeleton data and skeleton (skins default and normal, the motions the battle plays and <paramref name="more"/>).
-		/// </summary>
-		static (string, string)[] Spine(string path, string part, string more)
-		{
-			string name = System.IO.Path.GetFileName(path);
-			return new[]
-			{
-				(path + ".prefab", "{\"components\":[\"SkeletonAnimation\",\"" + part + "\"],\"assets\":{\"skeletonDataAsset\":\"" + name + "_SkeletonData.asset\"}}"),
-				(path + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + name + ".json\"}"),
-				(path + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{},\"normal\":{}},"
-					+ "\"animations\":{\"idle\":{},\"run\":{},\"walk\":{},\"damage\":{},\"dead\":{},\"stand\":{}," + more + "}}"),
-			};
-		}
+		/// <summary>The motions the battle plays on each Spine figure (enemy and chara).</summary>
+		static readonly string[] s_Motions = { "idle", "run", "walk", "damage", "dead", "stand" };
 	}
 }

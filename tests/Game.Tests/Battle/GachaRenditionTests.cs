@@ -120,7 +120,7 @@ namespace Game.Tests.Battle
 			})
 			{
 				// A Spine object: its skeleton data with the animations the rendition plays.
-				ServerAnswer.Bundle(data, "gacha/" + bundle, ServerAnswer.Spine("Assets/ExternalResources/gacha/" + bundle + "/", prefab, animations));
+				ServerAnswer.Bundle(data, "gacha/" + bundle, ServerAnswer.Spine("Assets/ExternalResources/gacha/" + bundle + "/", prefab, null, animations));
 			}
 		}
 	}

@@ -43,7 +43,7 @@ namespace Game.Tests.OutGame
 				Assert.True(ScreenRun.Tap(GameObject.Find("m_EquipRarityCheckBox").transform, "m_Button"));
 				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessorySortDialogCtrl>(), "m_DecisionButton"));
 				Assert.Equal(new long[] { 8, 6, 4, 2, 7, 5, 3, 1 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
-				Assert.True(Launcher.Tap("m_DescendingOrderButton") || Launcher.Tap("m_AscendingOrderButton"));
+				Step(ScreenRun.Tap("m_DescendingOrderButton"));
 				Assert.Equal(new long[] { 1, 3, 5, 7, 2, 4, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
 
 				// Accessory 2 locked from its detail.
@@ -119,6 +119,8 @@ namespace Game.Tests.OutGame
 				Step(TapRow(1), (AccessoryProxy.m_LimitOverCheck, """{"limit_over":0,"max_limit_over":3}"""));
 				Assert.Equal(new long[] { 7, 5, 3 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
 				Step(TapRow(7));
+				// The limit-over bar's cost: the rebirth cost of an N at limit over 0 for the one material.
+				Assert.Equal("300", Bar().GetComponentsInChildren<UnityEngine.UI.Text>().Single(text => text.name == "m_CopperNumber").text);
 				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
 				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
 				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_LimitOver, $$$"""
@@ -133,7 +135,10 @@ namespace Game.Tests.OutGame
 				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
 				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
 				Step(ScreenRun.Tap("m_DropButton"));
-				Step(ScreenRun.Tap(Object.FindObjectsOfType(typeof(AccessoryDropExchangeContentCtrl)).Cast<Component>().ElementAt(1), "m_ButtonCtrl"));
+				// Its row shows its one material (the drop) in the first of the three material slots.
+				Component soulB = Object.FindObjectsOfType(typeof(AccessoryDropExchangeContentCtrl)).Cast<Component>().ElementAt(1);
+				Assert.Single(soulB.GetComponentsInChildren<cItemIconController>(), icon => icon.transform.parent.name == "m_MaterialIconsParent");
+				Step(ScreenRun.Tap(soulB, "m_ButtonCtrl"));
 				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<Shop_ExchangeDialogCtrl>(), "m_ExchangeButtonOn"));
 				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen, (ExchangerProxy.m_ExchangerExecute, """
 					{"item":[{"item_id":"d01","cnt_after":2}],"reward_order":["exchange"],"exchange":[{"reward_type":"item","item_id":"s02","cnt":1}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
@@ -173,7 +178,6 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Master("exchange_mast_VOs", """
 				[{"id":"x01","goods_info":"s01","icon":"s01","name":"Soul A","goods_type":"sol"},{"id":"x02","goods_info":"s02","icon":"s02","name":"Soul B","goods_type":"sol"}]
 				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
-			SVO.m_CallAccessoryProxyList = false;
 			string accessories = "{\"accessory\":[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $$"""
 				{"accessory_uqid":{{i}},"accessory_id":"{{(i % 2 == 0 ? "e002" : "e001")}}","level":{{i}},"max_level":20,"exp":{{(i - 1) * 100}},"exp_table":{{Table}},"sale_price":{{i * 100}},"max_limit_over":3,
 				 "is_protect":{{(i == 3 ? "true" : "false")}},{{(i == 5 ? "\"is_busy\":true,\"equip_chara_group_id\":\"g001\"" : "\"is_busy\":false")}}}
@@ -217,8 +221,8 @@ namespace Game.Tests.OutGame
 			const string particles = "{\"components\":[\"UnityEngine.ParticleSystem\"]}";
 			ServerAnswer.Bundle(data, "gacha/field", ("Assets/ExternalResources/gacha/field/GachaField.prefab", "{\"components\":[\"GachaField\"]}"),
 				(field + "bg1.png", ""), (field + "bg6.png", ""), (field + "texture_01.png", ""), (field + "tourou_texture.png", ""));
-			ServerAnswer.Bundle(data, "gacha/gacha_mahojin", ServerAnswer.Spine("Assets/ExternalResources/gacha/gacha_mahojin/", "GachaMahojinPrefab", "mahojin_keep_NR"));
-			ServerAnswer.Bundle(data, "accessory_movie/effect", ServerAnswer.Spine(effect, "PowerUp", "Delay", "success", "perfect").Concat(new[]
+			ServerAnswer.Bundle(data, "gacha/gacha_mahojin", ServerAnswer.Spine("Assets/ExternalResources/gacha/gacha_mahojin/", "GachaMahojinPrefab", null, "mahojin_keep_NR"));
+			ServerAnswer.Bundle(data, "accessory_movie/effect", ServerAnswer.Spine(effect, "PowerUp", null, "Delay", "success", "perfect").Concat(new[]
 			{
 				(effect + "lightball.prefab", ""), (effect + "GoldParticles.prefab", ""), (effect + "LightRing.prefab", ""),
 				(effect + "Eff_mahojin_center.prefab", particles), (effect + "Eff_mahojin_center_light.prefab", particles),

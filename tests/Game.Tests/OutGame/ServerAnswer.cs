@@ -117,14 +117,14 @@ static class ServerAnswer
 	}
 
 	/// <summary>
-	/// A Spine object's assets in a bundle's folder <paramref name="dir"/>: its prefab (MeshRenderer, SkeletonAnimation) and
-	/// skeleton data with the animations its code plays.
+	/// A Spine object's assets in a bundle's folder <paramref name="dir"/>: its prefab (MeshRenderer, SkeletonAnimation and
+	/// <paramref name="part"/> if given) and skeleton data (skins default and normal) with the animations its code plays.
 	/// </summary>
-	public static (string path, string text)[] Spine(string dir, string prefab, params string[] animations) => new[]
+	public static (string path, string text)[] Spine(string dir, string prefab, string part, params string[] animations) => new[]
 	{
-		(dir + prefab + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"" + prefab + "_SkeletonData.asset\"}}"),
+		(dir + prefab + ".prefab", "{\"components\":[\"UnityEngine.MeshRenderer\",\"SkeletonAnimation\"" + (part == null ? "" : ",\"" + part + "\"") + "],\"assets\":{\"skeletonDataAsset\":\"" + prefab + "_SkeletonData.asset\"}}"),
 		(dir + prefab + "_SkeletonData.asset", "{\"skeletonJSON\":\"" + prefab + ".json\"}"),
-		(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{}},\"animations\":{" + string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"),
+		(dir + prefab + ".json", "{\"bones\":[{\"name\":\"root\"}],\"skins\":{\"default\":{},\"normal\":{}},\"animations\":{" + string.Join(",", animations.Select(a => "\"" + a + "\":{}")) + "}}"),
 	};
 
 	/// <summary>A master table the app itself ships (Resources/InternalExcelMaster), in data folder <paramref name="data"/>:
