@@ -521,12 +521,12 @@ namespace BattleDefineStart
             // Before the prefabs leave the scene, so that an object of a prefab starts switched off too.
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string off in s_Inactive)
-                    if (FieldPath(c, off) is string path && Reach(c, path) is UnityEngine.Object o && o)
-                        (o as GameObject ?? ((Component)o).gameObject).SetActive(false);
+                    if (FieldPath(c, off) is string path && ObjectAt(c, path) is GameObject o)
+                        o.SetActive(false);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string prefab in s_Prefabs)
-                    if (FieldPath(c, prefab) is string path && Reach(c, path) is UnityEngine.Object p && p)
-                        Engine.MakeAsset(p as GameObject ?? ((Component)p).gameObject);
+                    if (FieldPath(c, prefab) is string path && ObjectAt(c, path) is GameObject p)
+                        Engine.MakeAsset(p);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (string empty in s_Empty)
                     if (FieldPath(c, empty) is string path)
@@ -534,7 +534,7 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var below in s_Parents)
                     if (FieldPath(c, below.Key) is string path)
-                        ((Component)Reach(c, path)).transform.SetParent(((GameObject)Reach(c, below.Value)).transform, false);
+                        ObjectAt(c, path).transform.SetParent(ObjectAt(c, below.Value).transform, false);
             foreach (var click in s_Clicks)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, click.Key) is string name)
@@ -601,6 +601,10 @@ namespace BattleDefineStart
                 owner = Field(owner, name).GetValue(owner);
             return owner;
         }
+
+        /// <summary>The object the field at <paramref name="path"/> points at (a GameObject, or a component's), or null where it points at none.</summary>
+        static GameObject ObjectAt(object owner, string path) =>
+            Reach(owner, path) is UnityEngine.Object o && o ? o as GameObject ?? ((Component)o).gameObject : null;
 
         /// <summary>The component the field at <paramref name="path"/> points at, or each entry of the list that a path ending in "[]" names.</summary>
         static IEnumerable<Component> Entries(object owner, string path) =>
