@@ -64,7 +64,14 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() => Hierarchy.Collect<T>(this, false, true, false).ToArray();
-        public T GetComponentInChildren<T>() { var l = Hierarchy.Collect<T>(this, true, false, true); return l.Count > 0 ? l[0] : default; }
+        // as Unity's: the object it is called on is searched whether active or not, then its active children
+        public T GetComponentInChildren<T>()
+        {
+            T own = GetComponent<T>();
+            if (own != null) return own;
+            var l = Hierarchy.Collect<T>(this, true, false, true);
+            return l.Count > 0 ? l[0] : default;
+        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Collect<T>(this, true, includeInactive, false).ToArray();
         public T GetComponentInParent<T>() => (T)(object)Hierarchy.InParent(this, typeof(T));

@@ -23,7 +23,8 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The equipment's list, opened from the top menu: it lists the player's eight accessories, sorts them by rarity and reverses
-		/// the order; an accessory is locked from its detail; the sell list refuses the locked and the equipped ones and sells two;
+		/// the order; the equipped one's detail shows its chara and refuses its sale; the Ns are filtered out; an accessory is
+		/// locked from its detail; the sell list refuses the locked and the equipped ones and sells two;
 		/// one is levelled up with two others through its movie and result back to the material list.
 		/// </summary>
 		[Fact]
@@ -46,9 +47,23 @@ namespace Game.Tests.OutGame
 				Step(ScreenRun.Tap("m_DescendingOrderButton"));
 				Assert.Equal(new long[] { 1, 3, 5, 7, 2, 4, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
 
+				// Accessory 5's detail shows Kiyo, who wears it, and refuses its sale.
+				Step(TapRow(5));
+				AccessoryDetailCtrl detail = Object.FindObjectOfType<AccessoryDetailCtrl>();
+				Assert.Equal(("c00001", "Kiyo"), (detail.GetComponentInChildren<cCharaIconCtrl>().CharaVO.chara_id, Texts(detail, "m_EquippedMiturugiName").Single()));
+				Step(ScreenRun.Tap(detail, "m_SellButton"));
+				Assert.True(detail.IsOpen());
+				Step(ScreenRun.Tap(detail, "m_CloseButton"));
+
+				// The Ns switched off in the sort dialog: the SRs are left, then the row that tells of the ones filtered out.
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryListCtrl>(), "m_SortButton"));
+				Assert.True(ScreenRun.Tap(GameObject.Find("m_EquipNCheckBox").transform, "m_Button"));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessorySortDialogCtrl>(), "m_DecisionButton"));
+				Assert.Equal(new long[] { 2, 4, 6, 8 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
+				Assert.Contains(List().GetComponentsInChildren<Transform>(), row => row.name == "NoDispIcon");
+
 				// Accessory 2 locked from its detail.
 				Step(TapRow(2));
-				AccessoryDetailCtrl detail = Object.FindObjectOfType<AccessoryDetailCtrl>();
 				Step(ScreenRun.Tap(detail, "m_ProtectionButton"), (AccessoryProxy.m_Protect, "{}"));
 				Assert.Equal((2L, true), ((long)AccessoryProxy.m_Protect.m_APIProxy.m_param["accessory_uqid"], (bool)AccessoryProxy.m_Protect.m_APIProxy.m_param["protect"]));
 				Assert.True(SVO.accessory_list.GetAccessoryVOByUqid(2).is_protect);
@@ -103,7 +118,8 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The limit over: accessory 1 (N) lists the others of its kind (3, 5, 7) as materials and takes 7; then the drop exchange
-		/// lists its two souls and exchanges one for drops (ExchangerExecute) through its result back to the list.
+		/// lists its two souls, shows the quests that drop a material and exchanges one for drops (ExchangerExecute) through its
+		/// result back to the list.
 		/// </summary>
 		[Fact]
 		public void AnAccessoryIsLimitOveredAndASoulExchangedForDrops()
@@ -112,6 +128,11 @@ namespace Game.Tests.OutGame
 			try
 			{
 				Open(data);
+				ServerAnswer.Master("battle_chapter_mast_VOs", """[{"chapter_id":"c1","chapter_name":"Dawn"},{"chapter_id":"c2","chapter_name":"Dusk"}]""",
+					battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("battle_quest_mast_VOs", """[{"chapter_id":"c1","quest_id":"q1","quest_name":"Gate"},{"chapter_id":"c2","quest_id":"q2","quest_name":"Sea"}]""",
+					battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("accessory_rebirth_cost_mast_VOs", """[{"rarity":10,"limit_over_count":0,"rebirth_cost":300}]""",
 					accessory_rebirth_cost_mast_Proxy.mfLoadAsync, accessory_rebirth_cost_mast_Proxy.mfIsLoadFinish);
 				Step(ScreenRun.Tap("m_EquipButton"));
@@ -120,7 +141,7 @@ namespace Game.Tests.OutGame
 				Assert.Equal(new long[] { 7, 5, 3 }, Rows().Select(row => row.AccessoryVo.accessory_uqid));
 				Step(TapRow(7));
 				// The limit-over bar's cost: the rebirth cost of an N at limit over 0 for the one material.
-				Assert.Equal("300", Bar().GetComponentsInChildren<UnityEngine.UI.Text>().Single(text => text.name == "m_CopperNumber").text);
+				Assert.Equal("300", Texts(Bar(), "m_CopperNumber").Single());
 				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
 				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
 				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_LimitOver, $$$"""
@@ -139,6 +160,17 @@ namespace Game.Tests.OutGame
 				Component soulB = Object.FindObjectsOfType(typeof(AccessoryDropExchangeContentCtrl)).Cast<Component>().ElementAt(1);
 				Assert.Single(soulB.GetComponentsInChildren<cItemIconController>(), icon => icon.transform.parent.name == "m_MaterialIconsParent");
 				Step(ScreenRun.Tap(soulB, "m_ButtonCtrl"));
+				// The drop's slot, its item dialog's drop locations: the two quests that drop it; closed back to the exchange dialog.
+				Step(ScreenRun.Tap(Object.FindObjectOfType<Shop_ExchangeDialogCtrl>().GetComponentInChildren<ExchangerMaterialItem>(), "m_ButtonCtrl"));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<ItemBoxDialog>(), "m_RightButton"), (DropProxy.m_DropLocation, """
+					{"quest":[{"chapter_id":"c1","quest_id":"q1","dificality":1},{"chapter_id":"c2","quest_id":"q2","dificality":2}],"request":[]}
+					"""));
+				DropLocationListDialog drops = Object.FindObjectOfType<DropLocationListDialog>();
+				Assert.Equal("d01", (string)DropProxy.m_DropLocation.m_APIProxy.m_param["drop_id"]);
+				Assert.Equal(new[] { "Dawn", "Dusk" }, Texts(drops, "m_TitleText").Order());
+				Assert.Empty(Texts(drops, "m_NoDropLocationText"));
+				Step(ScreenRun.Tap(drops, "m_CloseButton"));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<ItemBoxDialog>(), "m_LeftButton"));
 				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<Shop_ExchangeDialogCtrl>(), "m_ExchangeButtonOn"));
 				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen, (ExchangerProxy.m_ExchangerExecute, """
 					{"item":[{"item_id":"d01","cnt_after":2}],"reward_order":["exchange"],"exchange":[{"reward_type":"item","item_id":"s02","cnt":1}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
@@ -167,7 +199,7 @@ namespace Game.Tests.OutGame
 			string growth = string.Join(",", "hp attack defense tech speed luck power critical buff_time revision".Split(' ').Select(s => $"\"{s}_growth_id\":\"g\""));
 			ScreenRun.Player(data, consts: """{"id":"ACCESSORY_NAVI_CHARA_ID","param":"c00001"}""", user: "\"copper_coin\":1000,", items: """
 				[{"item_id":"s01","name":"Soul A","item_type":"sol","icon_type":"sol","rarity":10},{"item_id":"s02","name":"Soul B","item_type":"sol","icon_type":"sol","rarity":30},
-				 {"item_id":"d01","name":"Drop","item_type":"I","icon_type":"oth","rarity":10}]
+				 {"item_id":"d01","name":"Drop","item_type":"mat","icon_type":"oth","rarity":10}]
 				""", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }
 				.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","protection_desc":"","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}},"max_limit_over":3,{{growth}}}""")));
 			// The screen's background and the accessories' icons.
@@ -233,6 +265,10 @@ namespace Game.Tests.OutGame
 		static IEnumerable<AccessoryData> Rows() => List().GetContentList().Where(row => row.AccessoryData != null).Select(row => row.AccessoryData);
 
 		static AccessoryScrollCtrl List() => Object.FindObjectsOfType(typeof(AccessoryScrollCtrl)).Cast<AccessoryScrollCtrl>().Single(list => list.gameObject.activeInHierarchy);
+
+		/// <summary>The texts shown below <paramref name="owner"/> of the field <paramref name="name"/>.</summary>
+		static IEnumerable<string> Texts(Component owner, string name) =>
+			owner.GetComponentsInChildren<UnityEngine.UI.Text>().Where(text => text.name == name).Select(text => text.text);
 
 		/// <summary>The bar shown under the list (the sell, power-up or limit-over bar).</summary>
 		static AccessoryUnderInfoCtrl Bar() => Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(bar => bar.gameObject.activeInHierarchy);

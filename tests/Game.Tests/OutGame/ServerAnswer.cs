@@ -35,15 +35,22 @@ static class ServerAnswer
 
 	/// <summary>
 	/// Fresh player data on that data folder (and no Sakasho asset server yet: an earlier run's Sakasho start named the https
-	/// one, which is not reached), no call pending (<see cref="Proxies"/>), the error dialog the proxies use, and the text master
-	/// (which names the coins: Gold, Silver, Copper, writes an item icon's count "x{0}", and holds the co-op radio chat's
-	/// stock message count, none).
+	/// one, which is not reached), the accessory lists' sort and filter as the game starts them, no call pending
+	/// (<see cref="Proxies"/>), the error dialog the proxies use, and the text master (which names the coins: Gold, Silver,
+	/// Copper, writes an item icon's count "x{0}", and holds the co-op radio chat's stock message count, none).
 	/// </summary>
 	public static void Setup()
 	{
 		Engine.DataPath = DataPath;
 		SVO.SetDefault();
 		SVO.m_SakashoAssetBaseUrl = string.Empty;
+		foreach (AccessoryEnvironmentVO list in new[] { SVO.m_AccessoryEnvironmentVO_List, SVO.m_AccessoryEnvironmentVO_PowerUp, SVO.m_AccessoryEnvironmentVO_PowerUpMaterial,
+			SVO.m_AccessoryEnvironmentVO_LimitOver, SVO.m_AccessoryEnvironmentVO_LimitOverMaterial, SVO.m_AccessoryEnvironmentVO_Sell, SVO.m_AccessoryEnvironmentVO_Equip })
+		{
+			AccessoryEnvironmentVO start = new AccessoryEnvironmentVO();
+			start.Init(list.m_ListMode);
+			list.Copy(start);
+		}
 		foreach (BaseProxy proxy in Proxies)
 			proxy.Reset();
 		if (SA.m_APIErrorDialogCtrl == null)
