@@ -243,9 +243,14 @@ static class ScreenRun
 			.Select(l => string.Join(" ", lines.Skip(l.i).Take(4).Select(t => t.Trim()))).Where(e => !e.Contains("KendamaCrypt.DecryptKey")).Distinct());
 	}
 
-	/// <summary>The start's resident objects go, so that the next test's start is the only one.</summary>
+	/// <summary>
+	/// The run's scene ends while its data folder is in use (what the scene saves as it goes, such as the accessory lists' sort in
+	/// PlayerPrefs, stays in it), then the start's resident objects go, so that the next test's start is the only one.
+	/// </summary>
 	public static void Finish(string data)
 	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Empty", UnityEngine.SceneManagement.LoadSceneMode.Single);
+		Engine.RunFrame();
 		UnityEngine.Object.Destroy(SA.m_SQManager.transform.parent.gameObject);
 		Engine.RunFrame();
 		Directory.Delete(data, true);
