@@ -255,8 +255,9 @@ namespace BattleDefineStart
             "BattleMap.m_BattleEnemyPrefab",
             "RequestPageLayerCtrl.m_RequestStartRenditionPrefab", "RequestSlotListCtrl.m_RequestSlotObject",
             "RequestTypeListCtrl.m_RequestTypeObject", "RequestQuestListCtrl.m_RequestQuestObject",
-            "AwardUICtrl.m_AwardScrollPrefab", "FollowUICtrl.m_ContentPrefab",
-            "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab",
+            "AwardUICtrl.m_AwardScrollPrefab", "FollowUICtrl.m_ContentPrefab", "UserInfoFavoritePageCtrl.m_ContentPrefab",
+            "GachaContent.m_GachaButtonPrefab", "GachaContent.m_TimesFreeGachaButtonPrefab", "GachaHistoryCtrl.m_ContentPrefab",
+            "GachaInfoFrameCtrl.m_CharaContentPrefab", "GachaInfoFrameCtrl.m_SkillContentPrefab", "GachaInfoFrameCtrl.m_EquipContentPrefab",
             "GachaRenditionResultCtrl.m_ItemIconPrefab", "GachaRenditionResultCtrl.m_CharaIconPrefab", "GachaRenditionResultCtrl.m_AccessoryIconPrefab",
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
@@ -293,6 +294,8 @@ namespace BattleDefineStart
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
             { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
+            { "UserInfoPageDialog.m_FollowButton", "m_FollowButtonsParent" }, { "UserInfoPageDialog.m_UnFollowButton", "m_FollowButtonsParent" },
+            { "UserInfoPageDialog.m_BlockButton", "m_FollowButtonsParent" }, { "UserInfoPageDialog.m_UnBlockButton", "m_FollowButtonsParent" },
         };
 
         /// <summary>
@@ -301,7 +304,9 @@ namespace BattleDefineStart
         /// </summary>
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
-            { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll") } },
+            { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll"), ("m_BannerScroller", "m_GachaCarouselScroll.m_GachaBannerScroller"),
+                ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl") } },
+            { "SQ_FollowCtrl", new[] { ("m_FollowUICtrl.m_SearchWindowInput.m_TextComponent", "m_FollowUICtrl.m_SearchWindowInputText") } },
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
         };
 
@@ -326,6 +331,16 @@ namespace BattleDefineStart
         {
             { "SQ_CharacterInfo_Story.StoryTabButton", "OnStoryButtonCallback" },
             { "SQ_CharacterInfo_Story.SecretTabButton", "OnSecretButtonCallback" },
+        };
+
+        /// <summary>
+        /// Input fields ("Type.field") whose events the scene wires to methods of the object (the field's On Value Changed and On End
+        /// Edit in the scene): the method a change of the text calls (null for none) and the one the end of the edit calls.
+        /// </summary>
+        static readonly Dictionary<string, (string changed, string ended)> s_Edits = new Dictionary<string, (string, string)>
+        {
+            { "UserInfoPageDialog.m_UserNameText", ("OnValueChangedUserName", "OnEndEditUserName") },
+            { "UserInfoPageDialog.m_ProfileText", (null, "OnEndEditProfile") },
         };
 
         /// <summary>
@@ -398,6 +413,7 @@ namespace BattleDefineStart
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
             { "GachaContent", new[] { ("m_GachaButtonGrids", 10) } },
             { "GachaStepInfoCtrl", new[] { ("m_NumberSprites", 10) } },
+            { "GachaCharaContentCtrl", new[] { ("m_RaritySprites", 4), ("m_CharaTypeSprites", 8), ("m_ElementTypeSprites", 7) } },
             { "MoneyDisplayCtrl", new[] { ("m_IconArry", 5) } },
             { "GachaRenditionResultIconLineObject", new[] { ("m_IconObjectList", 5) } },
             { "GachaButtonCtrl", new[] { ("m_GachaButtonSprite", 5), ("m_CurrencyTypeIconSprite", 5), ("m_NumberSprite", 11), ("m_FreeGachaButtonSprite", 2), ("m_FixedGachaLabelSprite", 1) } },
@@ -481,9 +497,11 @@ namespace BattleDefineStart
                     int dot = share.field.LastIndexOf('.');
                     object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
                     FieldInfo field = Field(holder, share.field.Substring(dot + 1));
-                    // the blank the field was given goes, unwoken
+                    // the blank the field was given (a stand-in's own field has none) goes, unwoken
                     GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
                     field.SetValue(holder, Reach(script, share.shared));
+                    if (blank == null)
+                        continue;
                     blank.SetActive(false);
                     blank.transform.SetParent(null, false);
                     UnityEngine.Object.Destroy(blank);
@@ -543,6 +561,14 @@ namespace BattleDefineStart
                         button.transform.SetParent(c.transform, false);
                         MethodInfo handler = c.GetType().GetMethod(click.Value);
                         button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(c, null));
+                    }
+            foreach (var edit in s_Edits)
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                    if (FieldPath(c, edit.Key) is string path && Reach(c, path) is UnityEngine.UI.InputField field)
+                    {
+                        if (edit.Value.changed != null)
+                            field.onValueChanged.AddListener(_ => c.GetType().GetMethod(edit.Value.changed).Invoke(c, null));
+                        field.onEndEdit.AddListener(_ => c.GetType().GetMethod(edit.Value.ended).Invoke(c, null));
                     }
             if (s_OwnParts.TryGetValue(type.Name, out string own))
             {

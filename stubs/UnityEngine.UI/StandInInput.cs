@@ -1,4 +1,4 @@
-// Stand-in API (not Unity's) for the start's input: a tap or a drag on a UI object runs its pointer handlers as a touch does through Unity's EventSystem.
+// Stand-in API (not Unity's) for the start's input: a tap or a drag on a UI object runs its pointer handlers as a touch does through Unity's EventSystem; typing into an input field and ending its edit go as a device's keyboard does.
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +36,22 @@ namespace UnityEngine.EventSystems
             if (pressed == GetEventHandler<IPointerClickHandler>(go))
                 handled |= Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
             return handled;
+        }
+
+        // Types the text on the keyboard of the input field on the object, as a device's keyboard does: a field that is editing
+        // (activated by its code, or by a tap) takes it as its text. Returns whether the field took it.
+        public static bool Type(GameObject go, string text)
+        {
+            UnityEngine.UI.InputField field = go != null && go.activeInHierarchy ? go.GetComponent<UnityEngine.UI.InputField>() : null;
+            return field != null && field.Type(text);
+        }
+
+        // Closes the keyboard of the input field on the object (done, as a device's keyboard is): an editing field ends its edit.
+        // Returns whether it was editing.
+        public static bool EndEdit(GameObject go)
+        {
+            UnityEngine.UI.InputField field = go != null ? go.GetComponent<UnityEngine.UI.InputField>() : null;
+            return field != null && field.EndEdit();
         }
 
         // The finger a drag holds down: its data and the objects that took the press and the drag.

@@ -27,11 +27,8 @@ namespace Game.Tests.Battle
 			{
 				GiveMasters();
 				GiveBundles(data);
-				// The player: on the platform (as SQ_Intro creates it) and the game's server's user data.
-				SakashoUserToken.ClearDeviceLoginData();
-				Dictionary<string, object> player = null;
-				SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
-				ScreenRun.RunUntil(() => player != null);
+				// The player: on the platform and the game's server's user data.
+				SakashoPlayer();
 				MemberProxy.GetUserData();
 				ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
 
@@ -41,11 +38,7 @@ namespace Game.Tests.Battle
 				try
 				{
 					ScreenRun.RunUntil(() => GachaProxy.m_GachaList.m_call);
-					ServerAnswer.Send(GachaProxy.m_GachaList, """
-						{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
-							"publish_fromdt":1499687799000,"publish_todt":4102444800000,
-							"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
-						""");
+					ServerAnswer.Send(GachaProxy.m_GachaList, List);
 					ScreenRun.RunUntil(() => ItemBoxProxy.m_List.m_call);
 					ServerAnswer.Send(ItemBoxProxy.m_List, """{"item":[]}""");
 					gacha = UnityEngine.Object.FindObjectOfType<SQ_GachaCtrl>();
@@ -90,15 +83,94 @@ namespace Game.Tests.Battle
 			}
 		}
 
-		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
-		static void GiveMasters()
+		/// <summary>
+		/// The gacha screen's own buttons once its click lock opens: its history lists the first page of draws, a prize a row, and
+		/// its next button the second page; its info shows the step's chara, whose voice button plays its voice.
+		/// </summary>
+		[Fact]
+		public void TheGachaHistoryPagesAndItsInfoShowsItsCharaAndPlaysItsVoice()
 		{
-			ServerAnswer.Master("game_const_mast_VOs", """
-				[{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"},{"id":"GACHA_SILVER_DEFAULT_CONSUME","param":"25"},{"id":"GACHA_GOLD_DEFAULT_CONSUME","param":"300"}]
-				""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("gacha_step_mast_VOs", """[{"gacha_control_id":"p1721","step_no":1,"image_id":"","rate_type":0,"step_disp":0}]""",
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,");
+				GiveMasters(false, "H:c00011");
+				SakashoPlayer();
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, (GachaProxy.m_GachaList, List), (ItemBoxProxy.m_List, """{"item":[]}"""));
+				GachaCarouselScroll top = Object.FindObjectOfType<GachaCarouselScroll>();
+				Assert.True(ScreenRun.Tap(top, "m_GachaHistoryButton"));
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaHistory.m_call);
+				ServerAnswer.Send(GachaProxy.m_GachaHistory, History(12, "c00001", "c00021"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				GachaHistoryCtrl history = Object.FindObjectsOfType(typeof(GachaHistoryCtrl)).Cast<GachaHistoryCtrl>().Single(h => h.IsOpen());
+				Assert.Equal(new[] { "Kiyo", "Rei" }, Rows(history));
+				Assert.True(ScreenRun.Tap(history, "m_NextButton"));
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaHistory.m_call);
+				Assert.Equal(2, GachaProxy.m_GachaHistory.m_APIProxy.m_param["page"]);
+				ServerAnswer.Send(GachaProxy.m_GachaHistory, History(12, "c00011"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.Equal(new[] { "Jin" }, Rows(history));
+				Assert.Equal("2/2", history.GetComponentsInChildren<Text>().First(t => t.name == "m_PageText").text);
+
+				// The history closed, the info shows the chara of the step's image id; its voice button plays the voice.
+				Assert.True(ScreenRun.Tap(history, "m_CloseButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(ScreenRun.Tap(top, "m_GachaInfoButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				GachaCharaContentCtrl[] charas = Object.FindObjectsOfType(typeof(GachaCharaContentCtrl)).Cast<GachaCharaContentCtrl>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+				Assert.Equal(new[] { "Jin" }, charas.Select(c => c.GetComponentsInChildren<Text>().First(t => t.name == "m_CharaName").text));
+				Assert.True(ScreenRun.Tap(charas[0], "m_VoiceButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.Contains(Object.FindObjectsOfType(typeof(Adx2Player)).Cast<Adx2Player>(), p => p.LastSoundName is OutGameConst.infoBoardVoiceButtonVoiceKey or OutGameConst.infoBoardVoiceButtonVoiceKey2);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		const string List = """
+			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
+				"publish_fromdt":1499687799000,"publish_todt":4102444800000,
+				"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+			""";
+
+		/// <summary>A page of the history answer: one draw of the charas given, of <paramref name="total"/> draws.</summary>
+		static string History(int total, params string[] charas) => "{\"total_count\":" + total + ",\"gacha_history\":[{\"regdt\":1700000000000,\"consume_item_info\":\"C:100\",\"prize_list\":["
+			+ string.Join(",", charas.Select((c, i) => "{\"prize_item_info\":\"H:" + c + "\",\"prize_id\":" + (i + 1) + ",\"seq\":" + (i + 1) + "}")) + "]}]}";
+
+		/// <summary>The chara names of the history's rows shown.</summary>
+		static string[] Rows(GachaHistoryCtrl history) =>
+			history.GetComponentsInChildren<GachaHistoryContentCtrl>().Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "m_Item").text).ToArray();
+
+		/// <summary>The player on the platform, as SQ_Intro creates it.</summary>
+		static void SakashoPlayer()
+		{
+			SakashoUserToken.ClearDeviceLoginData();
+			Dictionary<string, object> player = null;
+			SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
+			ScreenRun.RunUntil(() => player != null);
+		}
+
+		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
+		static void GiveMasters(bool consts = true, string image = "")
+		{
+			if (consts)
+			{
+				ServerAnswer.Master("game_const_mast_VOs", """
+					[{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"},{"id":"GACHA_SILVER_DEFAULT_CONSUME","param":"25"},{"id":"GACHA_GOLD_DEFAULT_CONSUME","param":"300"}]
+					""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
+			}
+			ServerAnswer.Master("gacha_step_mast_VOs", "[{\"gacha_control_id\":\"p1721\",\"step_no\":1,\"image_id\":\"" + image + "\",\"rate_type\":0,\"step_disp\":0}]",
 				gacha_step_mast_Proxy.mfLoadAsync, gacha_step_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("gacha_group_mast_VOs", """[{"gacha_group_id":"g1","name":"Copper draw","desc":"Coins"}]""",
+				gacha_group_mast_proxy.mfLoadAsync, gacha_group_mast_proxy.mfIsLoadFinish);
 			ServerAnswer.Master("gacha_control_mast_VOs", """[{"gacha_control_id":"p1721","name":"Copper draw","gacha_group_id":"g1"}]""",
 				gacha_control_mast_Proxy.mfLoadAsync, gacha_control_mast_Proxy.mfIsLoadFinish);
 		}

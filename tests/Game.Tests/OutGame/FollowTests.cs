@@ -11,7 +11,7 @@ namespace Game.Tests.OutGame
 	{
 		/// <summary>
 		/// The follow list opened from the menu lists the players followed; a search for an unknown user id says nothing was
-		/// found, a search for a known one lists them, and their profile's follow button posts the follow.
+		/// found, a search for a name lists them, and their profile's follow button posts the follow.
 		/// </summary>
 		[Fact]
 		public void ASearchedUserIsFollowedAndAnUnknownIdFindsNoOne()
@@ -39,12 +39,15 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
 				Search(follow, "99999", "[]");
 				Assert.Equal("99999", FollowProxy.m_Search.m_APIProxy.m_param["user_uqid"]);
-				// Its close button goes back to the search window, where a known id is found; the row opens their profile, loaded
+				// Its close button goes back to the search window, whose name tab finds a name; the row opens their profile, loaded
 				// beside the list, whose follow button posts the follow.
 				Assert.True(ScreenRun.DialogButton());
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
 				Assert.Equal(SQ_FollowCtrl.ViewState.SearchWindow, follow.viewState);
-				Search(follow, "12345", """[{"user_id":31,"user_name":"Cid","rank":40,"last_login_dt":1700000200,"relation":0}]""");
+				Assert.True(StandInInput.Tap(ui.GetTabButton(FollowUICtrl.FollowViewType.Name).gameObject));
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.SEARCH_WINDOW_LOOP && !follow.clockLock);
+				Search(follow, "Cid", """[{"user_id":31,"user_name":"Cid","rank":40,"last_login_dt":1700000200,"relation":0}]""");
+				Assert.Equal("Cid", FollowProxy.m_Search.m_APIProxy.m_param["name"]);
 				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && ui.ContentUpdateComplete);
 				Assert.Equal(SQ_FollowCtrl.ViewState.SearchResult, follow.viewState);
 				Assert.True(ScreenRun.Tap(ui.contentList[0], "m_Button"));
@@ -64,10 +67,12 @@ namespace Game.Tests.OutGame
 			}
 		}
 
-		/// <summary>Types the id into the search window and taps its search button, answering the search.</summary>
-		static void Search(SQ_FollowCtrl follow, string id, string result)
+		/// <summary>Types into the search window's field, lets frames pass and taps its search button, answering the search.</summary>
+		static void Search(SQ_FollowCtrl follow, string typed, string result)
 		{
-			follow.followUICtrl.searchWindowInput.text = id;
+			GameObject input = follow.followUICtrl.searchWindowInput.gameObject;
+			Assert.True(StandInInput.Tap(input) && StandInInput.Type(input, typed) && StandInInput.EndEdit(input));
+			Engine.RunFrames(3);
 			Assert.True(StandInInput.Tap(follow.followUICtrl.conditionwSearchButton.gameObject));
 			ScreenRun.RunUntil(() => FollowProxy.m_Search.m_call);
 			ServerAnswer.Send(FollowProxy.m_Search, "{\"result\":" + result + "}");

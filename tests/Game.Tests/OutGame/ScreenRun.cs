@@ -39,7 +39,7 @@ static class ScreenRun
 	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
 	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
 	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
-	/// (mini chara, icon, bust-up, E-mote motion, profile pictures; the background bg001).
+	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001).
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
 		string stats = "", string user = "")
@@ -89,6 +89,7 @@ static class ScreenRun
 				(assets + "motion_image/" + chara + "psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
 				(assets + "icon/" + chara + ".png", string.Empty),
 				(assets + "Bustup/" + chara + ".png", string.Empty),
+				(assets + "pose_image/" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_profile_" + chara + ".png", string.Empty),
 				(assets + "profile_image/c_banner_text_" + chara + ".png", string.Empty),
 			});

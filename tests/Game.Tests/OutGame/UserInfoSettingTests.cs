@@ -1,5 +1,7 @@
+using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
 using Xunit;
@@ -44,6 +46,49 @@ namespace Game.Tests.OutGame
 				Assert.True(error.Length == 0, error);
 				Assert.Equal("12", GameObject.Find("m_PlayDays").GetComponent<Text>().text);
 				Assert.Equal("3", GameObject.Find("m_GiftCnt").GetComponent<Text>().text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// One's own page: a card a favourite slot and no follow or block button; a name typed after its change button and ended posts
+		/// SetName, the same name again posts nothing, and a comment typed after its button posts SetProfile.
+		/// </summary>
+		[Fact]
+		public void OnesOwnPagePostsANewNameButNotTheSameAndAComment()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				SVO.m_TargetUserId = SVO.user_data.user_id;
+				ScreenRun.Open(SQManager.SQ.USER_INFO);
+				ScreenRun.UserInfoOpen();
+				Assert.Equal(6, Object.FindObjectsOfType(typeof(UserInfoFavoriteContentCtrl)).Cast<Component>().Count(c => c.gameObject.activeInHierarchy));
+				UserInfoPageDialog page = Object.FindObjectOfType<UserInfoPageDialog>();
+				Assert.DoesNotContain(new[] { page.followButton, page.unFollowButton, page.blockButton, page.unBlockButton }, b => b.gameObject.activeInHierarchy);
+
+				GameObject name = GameObject.Find("m_UserNameText"), comment = GameObject.Find("m_ProfileText");
+				Assert.False(StandInInput.Type(name, "Kiyoshi"));
+				Assert.True(ScreenRun.Tap("m_UserNameChangeButton"));
+				Assert.True(StandInInput.Type(name, "Kiyoshi") && StandInInput.EndEdit(name));
+				ScreenRun.RunUntil(() => MemberProxy.m_SetName.m_call);
+				Assert.Equal("Kiyoshi", MemberProxy.m_SetName.m_APIProxy.m_param["user_name"]);
+				ServerAnswer.Send(MemberProxy.m_SetName, "{}");
+				Engine.RunFrames(3);
+				Assert.True(ScreenRun.Tap("m_UserNameChangeButton"));
+				Assert.True(StandInInput.Type(name, "Kiyoshi") && StandInInput.EndEdit(name));
+				Engine.RunFrames(3);
+				Assert.False(MemberProxy.m_SetName.m_call);
+				Assert.True(ScreenRun.Tap("m_ProfileChangeButton"));
+				Assert.True(StandInInput.Type(comment, "Hello") && StandInInput.EndEdit(comment));
+				ScreenRun.RunUntil(() => MemberProxy.m_SetProfile.m_call);
+				Assert.Equal("Hello", MemberProxy.m_SetProfile.m_APIProxy.m_param["user_profile"]);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
