@@ -4,7 +4,7 @@
 public enum eNoticePage_TabCategory
 {
 	ALL = 0,
-	NEWER,
+	NEWER = ALL,
 	ADMIN,
 	STORY,
 	FOLLOW,
