@@ -15,10 +15,10 @@ public class AwardVO
 	/// <summary>rarityの値</summary>
 	public enum RARITY_TYPE
 	{
-		COPPER = 0,
-		SILVER,
+		PLATINUM = 0,
 		GOLD,
-		PLATINUM,
+		SILVER,
+		COPPER,
 	}
 
 	public AwardVO(string a_award_id, int a_rarity, int a_category, long a_get_time, bool a_is_set)
