@@ -81,6 +81,7 @@ namespace BattleDefineStart
             { "cNoticePageUICtrl.m_InfiniteScroll.m_ItemBase", new[] { "cNoticeContentCtrl" } },
             { "cDailyMissionUICtrl.m_DailyMissionContentInfiniteScroll.m_ItemBase", new[] { "cDailyMissionContentCtrl" } },
             { "cDailyMissionBannerScrollerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "cDailyMissionBannerCtrl" } },
+            { "cDailyMissionBannerScrollerCtrl.m_ScrollRect", new[] { "ScrollSelector" } },
             { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
             { "PartySetCtrl", new[] { "UnityEngine.Animator" } },
             { "PartyCharaGroupCtrl", new[] { "UnityEngine.Animator" } },
@@ -299,12 +300,15 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
-        /// to it): from the scene's object, the field's path and the path of the object it shares.
+        /// to it; a field of another type, at its part there): from the scene's object, the field's path and the path of the
+        /// object it shares.
         /// </summary>
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
             { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll") } },
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
+            { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
+                ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
         };
 
         /// <summary>
@@ -394,7 +398,8 @@ namespace BattleDefineStart
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
             { "RequestQuestCtrl", new[] { ("m_StatusImages", 3) } },
-            { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7) } },
+            { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7), ("m_AchievementIconSprites", 2) } },
+            { "cDailyMissionRewardInfoDialogCtrl", new[] { ("m_ContentList", 6) } },
             { "FollowUICtrl", new[] { ("m_TabButtons", 6), ("m_TabButtonsOutlines", 6) } },
             { "FollowSortDialogCtrl", new[] { ("m_SortCheckBoxButtons", 4), ("m_SortCheckBoxButtonTexts", 4), ("m_SwitchViewCheckBoxButtons", 1), ("m_SwitchViewCheckBoxButtonTexts", 1) } },
             { "GachaCarouselScroll", new[] { ("m_ParticleMaterials", 3) } },
@@ -477,19 +482,6 @@ namespace BattleDefineStart
             go.transform.SetParent(parent, false);
             go.SetActive(false);
             Component script = go.AddComponent(type);
-            if (s_Shared.TryGetValue(type.Name, out var shares))
-                foreach (var share in shares)
-                {
-                    int dot = share.field.LastIndexOf('.');
-                    object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
-                    FieldInfo field = Field(holder, share.field.Substring(dot + 1));
-                    // the blank the field was given goes, unwoken
-                    GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
-                    field.SetValue(holder, Reach(script, share.shared));
-                    blank.SetActive(false);
-                    blank.transform.SetParent(null, false);
-                    UnityEngine.Object.Destroy(blank);
-                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     Engine.AddParts(c, parts);
@@ -502,6 +494,21 @@ namespace BattleDefineStart
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
+            // After the parts, so that a field may share a part the start gave the other field's object.
+            if (s_Shared.TryGetValue(type.Name, out var shares))
+                foreach (var share in shares)
+                {
+                    int dot = share.field.LastIndexOf('.');
+                    object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
+                    FieldInfo field = Field(holder, share.field.Substring(dot + 1));
+                    // the blank the field was given goes, unwoken
+                    GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
+                    object shared = Reach(script, share.shared);
+                    field.SetValue(holder, field.FieldType.IsInstanceOfType(shared) ? shared : ((Component)shared).GetComponent(field.FieldType));
+                    blank.SetActive(false);
+                    blank.transform.SetParent(null, false);
+                    UnityEngine.Object.Destroy(blank);
+                }
             // A list's InfiniteScroll is its ScrollRect's content, as the game lays a list out: the scroll view holds the rows.
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && OneField<InfiniteScroll>(c) is InfiniteScroll rows && OneField<UnityEngine.UI.ScrollRect>(c) is UnityEngine.UI.ScrollRect view)

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity UI): content, scroll directions, movement type and velocity held as values; the normalized position moves the content when it is larger than the view, else it is held as set.
+// Stand-in for UnityEngine.UI.ScrollRect (Unity UI): content, scroll directions, movement type and velocity held as values; the normalized position moves the content when it is larger than the view, else it is held as set; a drag moves the content with the finger.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler
     {
         public enum MovementType
         {
@@ -18,6 +18,8 @@ namespace UnityEngine.UI
         private MovementType m_MovementType = MovementType.Elastic;
         private Vector2 m_Velocity;
         private Vector2 m_Normalized;
+        private Vector2 m_PointerStart;
+        private Vector2 m_ContentStart;
 
         // A scene always gives the scroll view its content; where none was set, a blank child named
         // "Content" stands in for it.
@@ -55,6 +57,21 @@ namespace UnityEngine.UI
         public Vector2 velocity
         {
             get { return m_Velocity; }
+        }
+
+        // A drag takes the finger's place in the view and the content's position, as Unity's does (so that the drag's other
+        // handlers on this object, such as a snap, see it begin and end); each move then shifts the content by the finger's
+        // travel along the directions it scrolls (no elastic pull nor inertia).
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            m_PointerStart = rectTransform.InverseTransformPoint(eventData.position);
+            m_ContentStart = content.anchoredPosition;
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            Vector2 move = (Vector2)rectTransform.InverseTransformPoint(eventData.position) - m_PointerStart;
+            content.anchoredPosition = m_ContentStart + new Vector2(horizontal ? move.x : 0f, vertical ? move.y : 0f);
         }
 
         public void StopMovement()

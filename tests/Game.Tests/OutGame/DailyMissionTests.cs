@@ -1,6 +1,8 @@
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -32,7 +34,7 @@ namespace Game.Tests.OutGame
 						{"daily_mission_id":"dm1","daily_mission_type":"gft","target_times":1,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"gold_coin","cnt":50}]},
 						{"daily_mission_id":"dm2","daily_mission_type":"main","target_times":3,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"silver_coin","cnt":5}]}]}
 						"""),
-					(AchievementProxy.AchievementListProxy, """{"achievement":[]}"""),
+					(AchievementProxy.AchievementListProxy, """{"achievements":[],"awards":[]}"""),
 					(AchievementProxy.EventAchievementListProxy, """{"event_achievement":[]}"""));
 				bool tapped = rows.Length == 2 && ScreenRun.Tap(rows[0], "m_ButtonCtrl");
 				ScreenRun.RunUntil(() => DailyMissionProxy.DailyMissionReceiveProxy.m_call);
@@ -62,6 +64,78 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>
+		/// A flick of the banner changes to the achievements, which list their rows; a row's info opens and closes, and receive-all
+		/// posts the ids of those reached and not yet received (refused once by the server, the error dialog goes back to the list).
+		/// </summary>
+		[Fact]
+		public void TheBannerFlickedTheAchievementsReceiveAll()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ServerAnswer.Master("achievement_mast_VOs", """
+					[{"achievement_id":"ac1","achievement_category":"quest","level":1,"desc":"Clear a quest"},
+					 {"achievement_id":"ac2","achievement_category":"gacha","level":1,"desc":"Draw twice"},
+					 {"achievement_id":"ac3","achievement_category":"gift","level":1,"desc":"Give three gifts"}]
+					""", achievement_mast_proxy.mfLoadAsync, achievement_mast_proxy.mfIsLoadFinish);
+				ScreenRun.Open(SQManager.SQ.DAILY_MISSION);
+				SQ_DailyMissionCtrl screen = null;
+				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_DailyMissionCtrl>()) != null && Unlocked(),
+					(DailyMissionProxy.DailyMissionListProxy, """{"to_time":4102444800,"daily_mission":[]}"""),
+					(AchievementProxy.AchievementListProxy, """
+						{"achievements":[
+						{"achievement_id":"ac1","current_times":1,"times":1,"incentive":"G:100","achievement_dt":1700000000,"incentive_receive_dt":0},
+						{"achievement_id":"ac2","current_times":2,"times":2,"incentive":"S:5;G:10","achievement_dt":1700000100,"incentive_receive_dt":0},
+						{"achievement_id":"ac3","current_times":1,"times":3,"incentive":"G:30","achievement_dt":0,"incentive_receive_dt":0}],"awards":[]}
+						"""),
+					(AchievementProxy.EventAchievementListProxy, """{"event_achievement":[]}"""));
+				Assert.Equal(eDailyMission_TabCategory.DAILY_MISSION, screen.CurrentTabCategory);
+				Engine.RunFrame();
+				GameObject banner = Object.FindObjectsOfType(typeof(cDailyMissionBannerCtrl)).Cast<cDailyMissionBannerCtrl>().First(b => b.gameObject.activeInHierarchy).gameObject;
+				Assert.True(StandInInput.Drag(banner, new Vector2(-200, 0)));
+				Engine.RunFrame();
+				StandInInput.Release();
+				ScreenRun.RunUntil(() => screen.CurrentTabCategory == eDailyMission_TabCategory.ACHIEVEMENT && Unlocked() && Achievements().Length == 3);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(eDailyMission_TabCategory.ACHIEVEMENT, screen.CurrentTabCategory);
+				cDailyMissionContentCtrl[] rows = Achievements();
+				Assert.Equal(new[] { "ac1", "ac2", "ac3" }, rows.Select(r => r.ThisAchievementVO.achievement_id));
+
+				// The second's info shows its two rewards; closed, receive-all posts the two reached.
+				ScreenRun.KeepLog();
+				Assert.True(ScreenRun.Tap(rows[1], "m_InfoButtonCtrl"));
+				cDailyMissionRewardInfoDialogCtrl info = screen.GetComponentInChildren<cDailyMissionRewardInfoDialogCtrl>();
+				ScreenRun.RunUntil(() => info.IsOpen() && Unlocked());
+				Assert.Equal(2, info.GetComponentsInChildren<cDailyMissionRewardInfoContentCtrl>().Length);
+				Assert.True(ScreenRun.Tap(info, "m_CancellButton"));
+				ScreenRun.RunUntil(() => info.IsClose() && Unlocked());
+				ExcelMasterUtil.mfLoadInternalAll();
+				for (int refused = 1; refused >= 0; refused--)
+				{
+					Assert.True(ScreenRun.Tap("m_ReceiveAllMissionButton"));
+					ScreenRun.RunUntil(() => AchievementProxy.AchievementReceiveAllProxy.m_call);
+					Assert.Equal(new[] { "ac1", "ac2" }, (System.Collections.Generic.List<string>)AchievementProxy.AchievementReceiveAllProxy.m_APIProxy.m_param["achievement_ids"]);
+					ServerAnswer.Send(AchievementProxy.AchievementReceiveAllProxy, refused == 1 ? "errors.achievement.notreached" : """{"incentive":[{"reward_type":"gold_coin","cnt":110},{"reward_type":"silver_coin","cnt":5}],"chara_story_open":[]}""");
+					if (refused == 1)
+						Assert.True(ScreenRun.DialogButton());
+					ScreenRun.RunUntil(Unlocked);
+				}
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new[] { true, true, false }, rows.Select(r => r.ThisAchievementVO.incentive_receive_dt != 0));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		static cDailyMissionContentCtrl[] Achievements() =>
+			Object.FindObjectsOfType(typeof(cDailyMissionContentCtrl)).Cast<cDailyMissionContentCtrl>().Where(r => r.gameObject.activeInHierarchy && !string.IsNullOrEmpty(r.ThisAchievementVO?.achievement_id)).OrderBy(r => r.ThisAchievementVO.achievement_id).ToArray();
 
 		/// <summary>The screen's click lock is open (its image, which blocks touches while a step runs, off).</summary>
 		static bool Unlocked() => Object.FindObjectOfType<SQ_DailyMissionCtrl>()?.transform.Find("m_ClickLockImage")?.gameObject.activeSelf == false;
