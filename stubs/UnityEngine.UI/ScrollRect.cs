@@ -59,9 +59,9 @@ namespace UnityEngine.UI
             get { return m_Velocity; }
         }
 
-        // A drag takes the finger's place in the view and the content's position, as Unity's does (so that the drag's other
-        // handlers on this object, such as a snap, see it begin and end); each move then shifts the content by the finger's
-        // travel along the directions it scrolls (no elastic pull nor inertia).
+        // The scroll view takes a drag on it or its rows, as Unity's does (so the drag's events reach its object's other
+        // handlers, such as a snap): begin notes the finger's place in the view and the content's position, each move shifts
+        // the content by the finger's travel along the directions it scrolls (no elastic pull nor inertia).
         public void OnBeginDrag(PointerEventData eventData)
         {
             m_PointerStart = rectTransform.InverseTransformPoint(eventData.position);
