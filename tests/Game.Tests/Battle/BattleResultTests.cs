@@ -17,8 +17,8 @@ namespace Game.Tests.Battle
 		/// The quest page by taps only: its chapter, its first quest (a story quest), a helper out of three (the helper tabs list
 		/// each helper whose favourite for that slot is set, with its total power; an empty tab none) and the sortie. QuestStart is posted with the
 		/// quest, the party and the helper's token; the story before the battle plays, the attack button's taps bring the wave's
-		/// two enemies down (Goblin at level 1, Orc at 50, Kiyo's attack 100 a hit) and the battle is cleared, SQ_QuestResult
-		/// posts QuestResult with the party's HP maps and forms, the kill counts and the Goblin's drop, shows the exp, the leader's level-up
+		/// two enemies' HP down (Goblin at level 1, Orc at 50, Kiyo's attack 100 a hit) and the battle is cleared, SQ_QuestResult
+		/// posts QuestResult with the party's HP maps and forms, the stage's enemies and the Goblin's drop, shows the exp, the leader's level-up
 		/// and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
@@ -84,6 +84,7 @@ namespace Game.Tests.Battle
 				foreach (string map in new[] { "party_rest_hp", "party_max_hp", "party_chara_form" })
 					Assert.Equal(new[] { "c00001", "c00011" }, register.GetProperty(map).EnumerateObject().Select(p => p.Name).OrderBy(k => k));
 				Assert.True(register.GetProperty("score").GetInt32() > 0);
+				// The stage's enemies, each counted once as it loaded (BattleMap.cs:600), not as it fell.
 				Assert.Equal("""[{"enemy_id":"e00101","kill_cnt":1},{"enemy_id":"e00102","kill_cnt":1}]""", register.GetProperty("enemy").GetRawText());
 				Assert.Equal("""["d1"]""", register.GetProperty("drop_token").GetRawText());
 				Assert.Equal(("11", "+100"), (GameObject.Find("m_LevelText").GetComponent<Text>().text, GameObject.Find("m_ExpText").GetComponent<Text>().text));
@@ -137,15 +138,16 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
-		/// The battle's own buttons, with a Goblin placed away from the party: the stick dragged runs the leader towards it; the
-		/// special skill's button is refused with an empty gauge and, two hits later (50 each), fires; the switch button brings
-		/// the sub chara in; the pause menu (the quest's info dialog) retires: No goes back to it, Yes ends the battle and, after
+		/// The battle's own buttons, with a Goblin (level 50, 3000 HP) placed away from the party: the stick dragged runs the
+		/// leader towards it; the special skill's button is refused with an empty gauge and, two hits later (50 each), fires;
+		/// the switch button brings the sub chara in, which plays its switch-in to its wait and hits the Goblin; the pause menu
+		/// (the quest's info dialog) retires: No goes back to it, Yes ends the battle and, after
 		/// the mission-failed notice, QuestResult posts the abort.
 		/// </summary>
 		[Fact]
 		public void TheBattlesOwnButtonsMoveTheLeaderFireItsSpecialSkillSwitchItAndRetire()
 		{
-			Battle(Stage(("e00101", 1, 6f)), () =>
+			Battle(Stage(("e00101", 50, 6f)), () =>
 			{
 				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
 				float x = leader.transform.position.x;
@@ -167,8 +169,11 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
 
 				Assert.True(StandInInput.Tap(BattleUI.Instance.CharacterSwitchButtons[0].gameObject));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader);
-				Assert.Equal("c00011", SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Player != leader && SQ_BattleCtrl.Instance.Player.Mode == BattleDefine.CHARA_MODE.WAIT);
+				BattleEnemy goblin = SQ_BattleCtrl.Instance.Map.Enemies.Single();
+				Attack(() => goblin.Hp < 2800f);
+				Assert.Equal(("c00011", 2700f), (SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id, goblin.Hp));
+				ScreenRun.RunUntil(() => goblin.Mode == BattleDefine.CHARA_MODE.WAIT);
 
 				Func<bool> paused = () => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP && UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>().IsOpen();
 				Assert.True(ScreenRun.Tap("m_PauseButton"));
@@ -310,12 +315,13 @@ namespace Game.Tests.Battle
 		/// <summary>
 		/// The stage's prefab: a map whose one wave holds these enemies (BattleMapEnemyParam children: enemy id, level, place on
 		/// the x axis; none, a wave with no enemy); the first carries the quest's drop (a bronze box), the others only silver ones.
+		/// Its clear condition's wave and the wave's previous and next are null, as a real stage's are.
 		/// </summary>
 		internal static string Stage(params (string id, int lv, float x)[] enemies) =>
 			"{\"components\":[\"BattleStageParam\",\"BattleMapParam\",\"BattleWave\"],\"children\":{"
-			+ string.Join(",", enemies.Select((e, i) => $"\"/e{i}\":[\"BattleMapEnemyParam\"]")) + "},\"values\":{"
-			+ string.Join(",", enemies.Select((e, i) => $$"""
-				"/e{{i}}.m_EnemyId":"{{e.id}}","/e{{i}}.m_Lv":{{e.lv}},"/e{{i}}.m_WallChain":null,"/e{{i}}.m_LocalPosition":{"x":{{e.x}},"y":0,"z":0},"/e{{i}}.m_DropRarity":{{(i == 0 ? 1 : 2)}}
+			+ string.Join(",", enemies.Select((e, i) => $"\"/e{i}\":[\"BattleMapEnemyParam\"]")) + "},\"values\":{\"m_ClearConditionWaveParam\":null,\"m_PrevWave\":null,\"m_NextWave\":null"
+			+ string.Concat(enemies.Select((e, i) => $$"""
+				,"/e{{i}}.m_EnemyId":"{{e.id}}","/e{{i}}.m_Lv":{{e.lv}},"/e{{i}}.m_WallChain":null,"/e{{i}}.m_LocalPosition":{"x":{{e.x}},"y":0,"z":0},"/e{{i}}.m_DropRarity":{{(i == 0 ? 1 : 2)}}
 				""")) + "}}";
 
 		/// <summary>Taps the attack button, as often as the leader takes it, until <paramref name="done"/>.</summary>
@@ -369,7 +375,8 @@ namespace Game.Tests.Battle
 			// The battle's own tables, rows of the common ids "player" and "enemy": each motion (its anime, chain, attack and move)
 			// and the chain that leaves it (a row to 0.4 s, then AUTO, 1, to the next motion). The party waits (100), runs while the
 			// stick is held (10, 200, moving at 3), attacks on the button (20, 20010; its hit 20015 for the helper's auto play),
-			// fires its special skill (60, 40100, ended by 40900), takes hits (10010) and falls (19010, the last one 19040); the
+			// fires its special skill (60, 40100, ended by 40900), takes hits (10010), falls (19010, the last one 19040) and
+			// switches in (9000, or 9040 after 20 s out, each through its end 9001 or 9041 to the wait); the
 			// enemies wait, attack when their AI presses, take hits and fall. Each attack hits one of the other side within 10 for
 			// its attacker's attack (power 1).
 			ServerAnswer.Master("motion_VOs", """
@@ -382,6 +389,8 @@ namespace Game.Tests.Battle
 				 {"chara_id":"player","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
 				 {"chara_id":"player","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010},
 				 {"chara_id":"player","id":19040,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19040},
+				 {"chara_id":"player","id":9000,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":9000},{"chara_id":"player","id":9001,"end_time":-1,"anime_id":"idle","anime_speed":1,"chain_id":9001},
+				 {"chara_id":"player","id":9040,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":9040},{"chara_id":"player","id":9041,"end_time":-1,"anime_id":"idle","anime_speed":1,"chain_id":9001},
 				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
 				 {"chara_id":"enemy","id":20010,"end_time":0.5,"anime_id":"attack","anime_speed":1,"attack_id":20010,"chain_id":20010},
 				 {"chara_id":"enemy","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
@@ -396,6 +405,9 @@ namespace Game.Tests.Battle
 				 {"chara_id":"player","id":10010,"end_time":0.4},{"chara_id":"player","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"player","id":19010,"end_time":0.4},{"chara_id":"player","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020},
 				 {"chara_id":"player","id":19040,"end_time":0.4},{"chara_id":"player","id":19040,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19050},
+				 {"chara_id":"player","id":9000,"end_time":0.4},{"chara_id":"player","id":9000,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":9001},
+				 {"chara_id":"player","id":9040,"end_time":0.4},{"chara_id":"player","id":9040,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":9041},
+				 {"chara_id":"player","id":9001,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
 				 {"chara_id":"enemy","id":20010,"end_time":0.4},{"chara_id":"enemy","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
