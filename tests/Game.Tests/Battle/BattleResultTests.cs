@@ -279,7 +279,7 @@ namespace Game.Tests.Battle
 		{
 			(QuestProxy.m_List, """
 				{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1,"continue_limit":1},{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
-				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800,"chapter":[{"chapter_id":"ch002","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]}]}]}
+				 "event":[{"event_id":"ev1","event_type":"U","from_time":0,"to_time":4102444800000,"chapter":[{"chapter_id":"ch002","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]}]}]}
 				"""),
 			(CharaProxy.m_List, ScreenRun.Charas),
 			(QuestProxy.m_Helper, """

@@ -135,8 +135,8 @@ static class ServerAnswer
 	}
 
 	/// <summary>
-	/// A successful answer carrying <paramref name="data"/> for the call the proxy has just made, or, for an error code
-	/// ("errors.…"), the server's refusal with that status.
+	/// A successful answer carrying <paramref name="data"/> (and the server's now, "time", as the server's do) for the call the
+	/// proxy has just made, or, for an error code ("errors.…"), the server's refusal with that status.
 	/// </summary>
 	public static void Send(BaseProxy proxy, string data)
 	{
@@ -146,7 +146,7 @@ static class ServerAnswer
 	/// <summary>The same for a call whose proxy the caller does not keep (found by its object, "NameAPIProxy").</summary>
 	public static void Send(APIProxy call, string data)
 	{
-		call.OnPostFinish(data.StartsWith("errors.") ? "{\"status\":\"" + data + "\"}" : "{\"status\":\"0\",\"data\":" + data + "}");
+		call.OnPostFinish(data.StartsWith("errors.") ? "{\"status\":\"" + data + "\"}" : "{\"status\":\"0\",\"time\":" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ",\"data\":" + data + "}");
 	}
 
 	/// <summary>
@@ -155,6 +155,8 @@ static class ServerAnswer
 	/// </summary>
 	static readonly BaseProxy[] Proxies =
 	{
+		AccessoryProxy.m_List, AccessoryProxy.m_PowerUpCheck, AccessoryProxy.m_PowerUp, AccessoryProxy.m_LimitOverCheck, AccessoryProxy.m_LimitOver,
+		AccessoryProxy.m_Sale, AccessoryProxy.m_Protect,
 		AchievementProxy.AchievementListProxy, AchievementProxy.EventAchievementListProxy, AchievementProxy.AchievementReceiveProxy,
 		AchievementProxy.AchievementReceiveAllProxy, AuthProxy.m_CreateUUID, AuthProxy.m_CreateSession, AuthProxy.m_UpdateSakashoToken,
 		AuthProxy.m_ActivateDevice, AwardProxy.m_List, AwardProxy.m_Attach, AwardProxy.m_Remove, CbtRewardProxy.m_Search,
@@ -163,6 +165,8 @@ static class ServerAnswer
 		CharaProxy.m_SetBackground, CharaProxy.m_SetCostume, CharaProxy.m_SetFavorite, CharaProxy.m_SetSlot, CharaProxy.m_SetTrustState,
 		CharaProxy.m_Visit, CommonProxy.m_GetStaticData, CoopQuestProxy.m_SearchRoomList, CoopQuestProxy.m_CreateRoom,
 		CoopQuestProxy.m_CoopQuestStart, CoopQuestProxy.m_CoopQuestReady, CoopQuestProxy.m_CoopChangeOwner, CoopQuestProxy.m_CoopQuestRegister,
+		DailyMissionProxy.DailyMissionListProxy, DailyMissionProxy.DailyMissionReceiveProxy, DailyMissionProxy.DailyMissionReceiveAllProxy,
+		DropProxy.m_DropLocation, ExchangerProxy.m_ExchangerList, ExchangerProxy.m_ExchangerExecute,
 		FollowProxy.m_Search, FollowProxy.m_FollowList, FollowProxy.m_Follow, FollowProxy.m_Unfollow, FollowProxy.m_Followerlist,
 		FollowProxy.m_Blocklist, FollowProxy.m_Block, FollowProxy.m_Unblock, GachaProxy.m_GachaList, GachaProxy.m_GachaBoxCheck,
 		GachaProxy.m_GachaBoxReset, GachaProxy.m_GachaSpin, GachaProxy.m_GachaHistory, GoogleProxy.m_Create, GoogleProxy.m_Search,
