@@ -15,16 +15,14 @@ namespace Game.Tests.OutGame
 			""";
 
 		/// <summary>
-		/// The key items' masters, then the player and the constant that names the items' type (the item table given first is the
-		/// one read, so the player's empty one is not).
+		/// The player with the key items' masters and the constant that names the items' type.
 		/// </summary>
 		internal static void KeyItems(string data)
 		{
-			ServerAnswer.Master("item_mast_VOs", """
+			ScreenRun.Player(data, items: """
 				[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
 				 {"item_id":"i02","rarity":3,"item_type":"quest_key","icon_type":"item","name":"Big key","description":"","display_flg":1,"no":2}]
-				""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
-			ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
+				""", consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"}""");
 		}
 
 		/// <summary>

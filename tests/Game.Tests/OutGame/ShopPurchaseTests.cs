@@ -12,13 +12,13 @@ namespace Game.Tests.OutGame
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
 		/// <summary>
-		/// The player with 10 gold (and the shop's navigator Kiyo), the shop's backgrounds, and the shop opened as my page opens it
+		/// The player with 10 gold (the shop's navigator Kiyo, item rows <paramref name="itemRows"/>), the shop's backgrounds, and the shop opened as my page opens it
 		/// to its input loop: its item list's answer (<paramref name="items"/>), the gold shop's, and the limited packages' six
 		/// look-ups, each answered "not bought" (the server's refusal).
 		/// </summary>
-		static SQ_ShopCtrl Open(string data, string items = "[]")
+		static SQ_ShopCtrl Open(string data, string items = "[]", string itemRows = "[]")
 		{
-			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,");
+			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,", items: itemRows);
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
 			CharaProxy.List();
@@ -52,12 +52,11 @@ namespace Game.Tests.OutGame
 				ServerAnswer.Master("shop_mast_VOs", """
 					[{"goods_id":"g01","item_info":"item:i01","goods_num":1,"name":"Potion","desc":""},{"goods_id":"g02","item_info":"item:i02","goods_num":1,"name":"Elixir","desc":""}]
 					""", shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
-				ServerAnswer.Master("item_mast_VOs", """
-					[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""},{"item_id":"i02","rarity":3,"icon_type":"oth","name":"Elixir","description":""}]
-					""", item_mast_Proxy.mfLoadAsync, item_mast_Proxy.mfIsLoadFinish);
 				SQ_ShopCtrl shop = Open(data, """
 					[{"goods_id":"g01","reward_order":[],"price":{"G":5},"original_price":{"G":5},"stock_num":3,"max_stock_num":5},
 					 {"goods_id":"g02","reward_order":[],"price":{"G":50},"original_price":{"G":50},"stock_num":1,"max_stock_num":1}]
+					""", """
+					[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""},{"item_id":"i02","rarity":3,"icon_type":"oth","name":"Elixir","description":""}]
 					""");
 				ScreenRun.KeepLog();
 				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
