@@ -159,7 +159,7 @@ public class CharaProxy
 				DeserializeTrustGrowth(DictionaryUtil.GetDictionary(response, "chara_after_care")),
 				DictionaryUtil.GetListDictionary(response, "chara_story_open_after_care"));
 			ItemBoxProxy.SyncUserdataFromReward(response);
-			// 贈った分を減らし、上がった親愛を所持キャラと表示中のキャラに写す(依頼の答えと同じ)
+			// 贈った分を減らし、上がった親愛を所持キャラと表示中のキャラに写す
 			ItemVO item = SVO.item_list.GetItemVoFromId(a_item_id);
 			if (item != null) { item.cnt -= a_num; }
 			CharaTrustGrowthPatternResponseVO grown = SVO.m_GiftingResponseVo.chara;

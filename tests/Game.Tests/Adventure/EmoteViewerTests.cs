@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using BattleDefineStart;
-using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;

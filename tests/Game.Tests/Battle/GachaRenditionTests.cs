@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
-using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.Battle

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -10,7 +9,7 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class AccessoryTests
 	{
-		/// <summary>The screen run.</summary>
+		/// <summary>The accessory screen <see cref="Open"/> opened, whose input loop <see cref="Step"/> waits for.</summary>
 		SQ_AccessoryCtrl m_Screen;
 
 		/// <summary>The drop exchange's goods: souls A and B for two and three drops.</summary>
@@ -144,8 +143,7 @@ namespace Game.Tests.OutGame
 					{"item":[{"item_id":"d01","cnt_after":2}],"reward_order":["exchange"],"exchange":[{"reward_type":"item","item_id":"s02","cnt":1}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
 					"""));
 				Assert.Equal(("x02", 1), ((string)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["exchange_id"], (int)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["num"]));
-				Assert.True(ScreenRun.DialogButton());
-				Step(true, (ItemBoxProxy.m_List, """{"item":[{"item_id":"d01","item_type":"I","cnt":2}]}"""), (ExchangerProxy.m_ExchangerList, Goods));
+				Step(ScreenRun.DialogButton(), (ItemBoxProxy.m_List, """{"item":[{"item_id":"d01","item_type":"I","cnt":2}]}"""), (ExchangerProxy.m_ExchangerList, Goods));
 				Assert.Equal(2, SVO.item_list.GetItemVoFromId("d01").cnt);
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);

@@ -1,4 +1,4 @@
-using BattleDefineStart;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -20,7 +20,7 @@ namespace Game.Tests.OutGame
 				bool greeted = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
 				ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP);
 				// A tap beside the chara counts nothing; a pat on it starts the dusting.
-				ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				bool besideTapped = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
 				Engine.RunFrames(30);
 				SQ_CharacterBurnishCtrl.MODE beside = burnish.m_Mode;
 				bool patted = ScreenRun.Tap("BurnishInputImage");
@@ -32,7 +32,8 @@ namespace Game.Tests.OutGame
 				bool ended = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
 				Returned();
 
-				Assert.True(greeted && patted && ended, "taps " + greeted + patted + ended);
+				Assert.True(greeted && besideTapped && patted && ended, "taps " + greeted + besideTapped + patted + ended);
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001" }, CharaProxy.m_Burnish.m_APIProxy.m_param);
 				Assert.Equal(SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP, beside);
 				Assert.True(hidden);
 				// The result voice of the trust the Burnish answer raised (Kiyo's visit answered trust 1).

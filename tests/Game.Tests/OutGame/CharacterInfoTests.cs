@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BattleDefineStart;
 using Game.Tests.Adventure;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -82,7 +81,7 @@ namespace Game.Tests.OutGame
 				Assert.Equal((0f, "x3"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
 
 				// The Cake, held none of, is not picked.
-				ScreenRun.Tap(Gift("i11"), "m_ButtonCtrl");
+				Assert.True(ScreenRun.Tap(Gift("i11"), "m_ButtonCtrl"));
 				Engine.RunFrames(60);
 				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
 
@@ -127,7 +126,7 @@ namespace Game.Tests.OutGame
 				Assert.Equal(new[] { "c0000101", "c0000102" }, Lines().Select(line => line.GetScenarioID()));
 
 				// Ep 2 is locked: no story.
-				ScreenRun.Tap(Line("c0000102"), "m_SimpleButtonCtrl");
+				Assert.True(ScreenRun.Tap(Line("c0000102"), "m_SimpleButtonCtrl"));
 				Engine.RunFrames(60);
 				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -67,11 +66,11 @@ namespace Game.Tests.OutGame
 						{"chara":{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
 						 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
 						"""), (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: true)));
+					Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["soul_id"] = "charaSpecialSoulID" }, CharaProxy.m_RankUp.m_APIProxy.m_param);
 					CharacterInfoTests.Tap(info, Result(), "m_NextButton");
 				}
-
-				// Nothing is left posted: with too few, no CharaRankUp at all.
-				Assert.False(CharaProxy.m_RankUp.m_call);
+				else
+					Assert.False(CharaProxy.m_RankUp.m_call); // with too few, no CharaRankUp at all
 				Assert.Equal(specialSouls >= 30, Sheet("Second").GetComponentsInChildren<Transform>(true).First(t => t.name == "m_ActiveObject").gameObject.activeSelf);
 			}
 			finally

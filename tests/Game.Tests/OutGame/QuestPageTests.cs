@@ -14,10 +14,10 @@ namespace Game.Tests.OutGame
 		/// A co-op quest from the quest page's co-op category, by taps only: the category, the chara list's order switch, the chara to take (Kiyo), the co-op
 		/// event's quest and the sortie, started alone. The page finds no room, makes one through the Photon stand-in, posts
 		/// CoopQuestStart for it and CoopQuestReady for the quest started, and the co-op battle loads (its tip loading with
-		/// the other players' two slots) to its battle loop and, its wave holding no enemy, on to its result.
+		/// the other players' two slots) to its battle loop and, its wave holding no enemy, on to its result and back to the page.
 		/// </summary>
 		[Fact]
-		public void ACoopQuestFromItsCategoryReachesItsBattleThroughPhoton()
+		public void ACoopQuestFromItsCategoryIsPlayedThroughPhotonToItsResultAndBackToThePage()
 		{
 			string data = ScreenRun.Start();
 			try
