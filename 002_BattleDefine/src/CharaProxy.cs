@@ -237,10 +237,8 @@ public class CharaProxy
 
 	public static void SetBackground(string a_background_id)
 	{
-		Call(m_SetBackground, "SetBackground", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "background_id", a_background_id), (response) =>
-		{
-			SVO.on_view_chara.background_id = a_background_id;
-		});
+		// the screen sets the viewed chara's background itself once the answer came (SQ_CharacterInfo_InfoBoard)
+		Call(m_SetBackground, "SetBackground", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "background_id", a_background_id), (response) => { });
 	}
 
 	public static void SetCostume(string a_costume_id)

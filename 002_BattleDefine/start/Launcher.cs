@@ -99,6 +99,7 @@ namespace BattleDefineStart
             { "CharacterReviseGuideEffectCtrl", new[] { "SkeletonAnimation" } },
             { "CharacterInfoSubMenuCtrl", new[] { "UnityEngine.Animator" } },
             { "CharacterInfoSubMenuCtrl.m_BurnishButton", new[] { "UnityEngine.UI.Image" } },
+            { "CharacterInfoSubMenuCtrl./BurnishButtonHolder", new[] { "UnityEngine.RectTransform" } },
             { "CharacterInfoSubMenuCtrl.m_SoulReviceButton", new[] { "UnityEngine.UI.Image" } },
             { "PartyCharaStatusCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "PartyCharaStatusCtrl.m_CharaTypePrefab", new[] { "CharaTypeIconCtrl" } },
@@ -236,13 +237,15 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
+        /// Fields that point at a part on the object itself (the view that shows and hides the whole object; the character
+        /// view's rotate button, which turns itself).
         /// </summary>
         static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
         {
             { "APILoadingCtrl", "m_CanvasGroupAlpha" },
             { "ChangeViewLoadingCtrl", "m_CanvasGroupAlpha" },
             { "TipLoadingCtrl", "m_CanvasGroupAlpha" },
+            { "CharacterViewWindowRotateButtonCtrl", "m_RectTransform" },
         };
 
         /// <summary>
@@ -270,11 +273,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// References ("Type.field") the scene leaves empty, where the object's own code loads what it takes (no placeholder).
+        /// References ("Type.field") the scene leaves empty, where the object's own code loads what it takes, or turns itself
+        /// (a rotation target), in its place (no placeholder).
         /// </summary>
         static readonly string[] s_Empty =
         {
             "cItemIconPoolManager.m_PrefabGO",
+            "CharacterViewWindowRotateButtonCtrl.m_RotationTarget",
         };
 
         /// <summary>
@@ -287,12 +292,14 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one), as a prefab file's
-        /// "parents" puts them.
+        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one, or "/name" a child
+        /// of that name that s_Parts gives), as a prefab file's "parents" puts them: the character info's burnish button in a
+        /// holder of its own, which its code hides.
         /// </summary>
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
             { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
+            { "CharacterInfoSubMenuCtrl.m_BurnishButton", "/BurnishButtonHolder" },
         };
 
         /// <summary>
@@ -407,6 +414,8 @@ namespace BattleDefineStart
             { "AccessoryDropExchangeContentCtrl", new[] { ("m_MaterialIconsParent", 3), ("m_MaterialEmptyBg", 3) } },
             { "CharacterReviseReviseDialogCtrl", new[] { ("m_Condition", 3), ("m_Warning", 2) } },
             { "CharacterInfoProductionDialogCtrl", new[] { ("m_ReviseParamTexts", 3), ("m_MoziBackgrounds", 2), ("m_ProductionColors", 3), ("m_MoziObjects", 4), ("m_EffectMoziObjects", 4) } },
+            { "RewardProductionItem", new[] { ("m_Messages", 3) } },
+            { "CharacterReviseRankupSRDialogCtrl", new[] { ("m_StockTitles", 2), ("m_ContentsDescs", 2), ("m_Parents", 2) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
@@ -544,11 +553,12 @@ namespace BattleDefineStart
                         MethodInfo handler = c.GetType().GetMethod(click.Value);
                         button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => handler.Invoke(c, null));
                     }
-            if (s_OwnParts.TryGetValue(type.Name, out string own))
-            {
-                FieldInfo field = Field(script, own);
-                field.SetValue(script, go.GetComponent(field.FieldType));
-            }
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && s_OwnParts.TryGetValue(c.GetType().Name, out string own))
+                {
+                    FieldInfo field = Field(c, own);
+                    field.SetValue(c, c.GetComponent(field.FieldType));
+                }
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var value in s_Values)
                     if (c != null && value.Key == c.GetType().Name)
@@ -598,7 +608,7 @@ namespace BattleDefineStart
         static object Reach(object owner, string path)
         {
             foreach (string name in path.Split('.'))
-                owner = Field(owner, name).GetValue(owner);
+                owner = name.StartsWith("/") ? ((Component)owner).transform.Find(name.Substring(1)) : Field(owner, name).GetValue(owner);
             return owner;
         }
 

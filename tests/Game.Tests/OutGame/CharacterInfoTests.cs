@@ -69,12 +69,14 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", items: """
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", stats: "\"trust_table_type\":\"tt\",", items: """
 					[{"item_id":"i10","rarity":10,"item_type":"gift","name":"Flower","description":""},{"item_id":"i11","rarity":20,"item_type":"gift","name":"Cake","description":""}]
 					""");
 				ServerAnswer.Master("chara_gift_mast_VOs", """
 					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love"}]
 					""", chara_gift_mast_Proxy.mfLoadAsync, chara_gift_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_trust_level_mast_VOs", """[{"trust_level":2,"incentive_type":"msg","message":"Closer","table_type":"tt"}]""",
+					chara_trust_level_mast_Proxy.mfLoadAsync, chara_trust_level_mast_Proxy.mfIsLoadFinish);
 				SQ_CharacterInfoCtrl info = Open(Kiyo(), """[{"item_id":"i10","item_type":"gift","cnt":3},{"item_id":"i11","item_type":"gift","cnt":0}]""");
 				Tap(info, "m_GiftButton");
 				Assert.Equal(new[] { "i10", "i11" }, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>()
@@ -95,6 +97,21 @@ namespace Game.Tests.OutGame
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Assert.Equal((0.5f, "x2"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+
+				// A second raises her trust to 2: the level-up dialog, then the new story's notice, whose no goes back to the gift board.
+				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
+				Tap(info, Object.FindObjectOfType<CharacterGiftingDialogCtrl>(), "m_YesButton", (CharaProxy.m_Gifting, """
+					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":2,"trust_exp_before":50,"trust_exp_after":110,"trust_exp_table":[0,100,300]},
+					 "chara_story_open":[{"chara_id":"c00001","scenario_id":"c0000102"}]}
+					"""));
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				CharacterInfoProductionDialogCtrl levelUp = Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().Single(d => d.IsOpen());
+				Assert.Equal("Closer", levelUp.rewardProductionItem.GetComponentsInChildren<Text>()[0].text);
+				Tap(info, levelUp, "m_NextButton", CharacterInfo_Common.MODE.DIALOG_LOOP);
+				Assert.True(ScreenRun.DialogButton(yes: false));
+				ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP);
+				Assert.Equal((2, "x1"), (SVO.on_view_chara.trust_level, Count("i10")));
 			}
 			finally
 			{
@@ -175,6 +192,59 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>
+		/// The costume board: Kiyo's Dress (her second costume) chosen and decided posts SetCostume. The background board: the
+		/// Sea chosen and cancelled posts nothing, the Hill decided posts SetBackground and is the list's own from then on; back
+		/// on the board, Kiyo, whom none burnishes, is offered no burnish.
+		/// </summary>
+		[Fact]
+		public void ACostumeAndABackgroundDecidedArePostedAndCancelledAreNot()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_COSTUME","param":"costume"}""", stats: "\"costume_id\":\"c00001,c00002\",", items: """
+					[{"item_id":"c00002","rarity":10,"item_type":"costume","name":"Dress","description":""},
+					 {"item_id":"bg002","rarity":10,"item_type":"bg","name":"Sea","description":""},{"item_id":"bg003","rarity":20,"item_type":"bg","name":"Hill","description":""}]
+					""");
+				// The costumes' thumbnails and the Dress's motion; the backgrounds' pictures and thumbnails.
+				ServerAnswer.Bundle(data, "character/c00001", ("Assets/ExternalResources/character/c00001/thumbnail/c00001.png", string.Empty));
+				ServerAnswer.Bundle(data, "character/c00002", ("Assets/ExternalResources/character/c00002/motion_image/c00002psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
+					("Assets/ExternalResources/character/c00002/thumbnail/c00002.png", string.Empty));
+				foreach (string bg in new[] { "bg001", "bg002", "bg003" })
+					ServerAnswer.Bundle(data, "bg/" + bg, ("Assets/ExternalResources/bg/" + bg + "/Adventure/" + bg + ".png", string.Empty),
+						("Assets/ExternalResources/bg/" + bg + "/thumbnail/" + bg + ".png", string.Empty));
+				SQ_CharacterInfoCtrl info = Open(Kiyo(), """
+					[{"item_id":"c00002","item_type":"costume","cnt":1},{"item_id":"bg002","item_type":"bg","cnt":1},{"item_id":"bg003","item_type":"bg","cnt":1}]
+					""");
+				Tap(info, "m_CostumeButton", (CharaProxy.m_GetIdList, """{"chara_id":["c00001"]}"""));
+				ChangeCostumeCtrl costumes = Object.FindObjectOfType<ChangeCostumeCtrl>();
+				Tap(info, Shown<ChangeCostumeItem>()[1], "m_ButtonCtrl");
+				Tap(info, costumes, "m_DecisionButtonCtrl", (CharaProxy.m_SetCostume, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["costume_id"] = "c00002" }, CharaProxy.m_SetCostume.m_APIProxy.m_param);
+
+				Tap(info, "m_BGButton");
+				ChangeBackgroundCtrl backgrounds = Object.FindObjectOfType<ChangeBackgroundCtrl>();
+				Tap(info, Shown<ChangeBackgroundItem>()[0], "m_ButtonCtrl");
+				Tap(info, backgrounds, "m_CancelButtonCtrl");
+				Assert.False(CharaProxy.m_SetBackground.m_call);
+				Tap(info, "m_BGButton");
+				Tap(info, Shown<ChangeBackgroundItem>()[1], "m_ButtonCtrl");
+				Tap(info, backgrounds, "m_DecisionButtonCtrl", (CharaProxy.m_SetBackground, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["background_id"] = "bg003" }, CharaProxy.m_SetBackground.m_APIProxy.m_param);
+				Assert.Equal(new[] { false, true }, Shown<ChangeBackgroundItem>(true).Select(item => item.isInitialBackground));
+				Assert.Null(GameObject.Find("m_BurnishButton"));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The rows of that kind of the costume or background board, in their order.</summary>
+		static T[] Shown<T>(bool hidden = false) where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>()
+			.Where(row => hidden || row.gameObject.activeInHierarchy).OrderBy(row => row.transform.GetSiblingIndex()).ToArray();
 
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
 		internal static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
