@@ -13,9 +13,9 @@ namespace Game.Tests.OutGame
 	public class CharacterInfoTests
 	{
 		/// <summary>
-		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list, a Ring's tap its change
-		/// dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the HP the Ring adds, and back on the
-		/// info board her HP has grown by it.
+		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list (its order button
+		/// reverses it), a Ring's tap its change dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the
+		/// HP the Ring adds, the slot's detail the Ring worn by Kiyo, and back on the info board her HP has grown by it.
 		/// </summary>
 		[Fact]
 		public void AnAccessoryPickedForASlotIsPostedAndGrowsTheBoardsStats()
@@ -39,16 +39,27 @@ namespace Game.Tests.OutGame
 				Engine.RunFrames(60);
 				Assert.Null(Object.FindObjectOfType<CharacterEquipAccessoryListCtrl>());
 
+				// Slot 2's list shows the order button of its order (the highest level first); its tap reverses it.
 				Tap(info, slots[1], "m_Button");
+				Assert.Equal(new long[] { 103, 102 }, EquipRows());
+				Tap(info, "m_DescendingOrderButton");
+				Assert.Equal(new long[] { 102, 103 }, EquipRows());
 				Tap(info, Object.FindObjectsOfType(typeof(AccessoryCtrl)).Cast<AccessoryCtrl>().Single(a => a.gameObject.activeInHierarchy && a.Data?.AccessoryVo.accessory_uqid == 103),
 					"m_LongPressButtonCtrl");
 				Tap(info, Object.FindObjectOfType<CharacterEquipChangeDialogCtrl>(), "m_DecisionButton",
-					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"), (AccessoryProxy.m_List, Accessories));
+					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"),
+					(AccessoryProxy.m_List, Accessories.Replace("\"level\":50,", "\"level\":50,\"is_busy\":true,\"equip_chara_group_id\":\"g001\",")));
 				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 101L, 103L, null }, ["auto"] = false },
 					CharaProxy.m_SetSlot.m_APIProxy.m_param);
 				Assert.Equal("+200", Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>().GetComponentsInChildren<Text>().First(t => t.name == "m_ParamDiffs").text);
 
 				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+				// Slot 2's detail shows the Ring worn by Kiyo (her icon and name), and closes.
+				Tap(info, slots[1], "m_InfoButton");
+				AccessoryDetailCtrl detail = Object.FindObjectOfType<AccessoryDetailCtrl>();
+				Assert.Equal(("c00001", "Kiyo"), (detail.GetComponentInChildren<cCharaIconCtrl>().CharaVO.chara_id,
+					detail.GetComponentsInChildren<Text>().Single(t => t.name == "m_EquippedMiturugiName").text));
+				Tap(info, detail, "m_CloseButton");
 				Tap(info, "m_ReturnButton");
 				Assert.Equal("200", Board<Text>("m_HpText").text);
 			}
@@ -61,7 +72,7 @@ namespace Game.Tests.OutGame
 		/// <summary>
 		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
 		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction the board's trust gauge has grown and the
-		/// Flower's count fallen.
+		/// Flower's count fallen; a second raises her trust level (its message, the new story's notice, the trust kept).
 		/// </summary>
 		[Fact]
 		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
@@ -242,6 +253,32 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>The view (the board's view button) turns upright on its rotate button and back, and its return reaches the board.</summary>
+		[Fact]
+		public void TheViewRotatesAndBackAndReturnsToTheBoard()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ServerAnswer.Master("chara_emote_mast_VOs", """[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Smile","face_name":"smile"}]""",
+					chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, "m_CharacterViewButtonCtrl");
+				Transform rotate = Object.FindObjectOfType<CharacterViewWindowRotateButtonCtrl>().transform;
+				Tap(info, "m_WindowRotateButtonCtrl");
+				Assert.Equal(90f, rotate.eulerAngles.z, 0.1f);
+				Tap(info, "m_WindowRotateButtonCtrl");
+				Assert.Equal(0f, rotate.eulerAngles.z, 0.1f);
+				Tap(info, "m_CharaViewReturnButtonCtrl");
+				Assert.True(GameObject.Find("m_CharacterViewButtonCtrl") != null);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>The rows of that kind of the costume or background board, in their order.</summary>
 		static T[] Shown<T>(bool hidden = false) where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>()
 			.Where(row => hidden || row.gameObject.activeInHierarchy).OrderBy(row => row.transform.GetSiblingIndex()).ToArray();
@@ -268,6 +305,10 @@ namespace Game.Tests.OutGame
 			Assert.True(error.Length == 0, error);
 		}
 
+		/// <summary>The accessories the equip list shows (its skill and equipment scrolls), in its order.</summary>
+		static long[] EquipRows() => Object.FindObjectsOfType(typeof(AccessoryScrollCtrl)).Cast<AccessoryScrollCtrl>().Where(list => list.gameObject.activeInHierarchy)
+			.SelectMany(list => list.GetContentList()).Where(row => row.AccessoryData != null).Select(row => row.AccessoryData.AccessoryVo.accessory_uqid).ToArray();
+
 		/// <summary>The story list's rows shown, in their order.</summary>
 		static CharacterStoryLineCtrl[] Lines() => Object.FindObjectsOfType(typeof(CharacterStoryLineCtrl)).Cast<CharacterStoryLineCtrl>()
 			.Where(line => line.gameObject.activeInHierarchy).OrderBy(line => line.transform.GetSiblingIndex()).ToArray();
@@ -293,15 +334,15 @@ namespace Game.Tests.OutGame
 			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":""" + stories + "}";
 
 		/// <summary>
-		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (both screens given her alone, and the
-		/// items held), to its input loop.
+		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (or that of chara <paramref name="id"/>;
+		/// both screens given her alone, and the items held), to its input loop.
 		/// </summary>
-		internal static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
+		internal static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]", string id = "c00001")
 		{
 			string list = "{\"chara\":[" + kiyo + "]}";
 			ScreenRun.Open(SQManager.SQ.CHARACTER_LIST);
 			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_CharacterListCtrl>()?.CurrentMode == SQ_CharacterListCtrl.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_List, list));
-			bool tapped = ScreenRun.TapListRow("c00001");
+			bool tapped = ScreenRun.TapListRow(id);
 			SQ_CharacterInfoCtrl info = null;
 			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
 				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, list));

@@ -81,17 +81,52 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// Jin, an SR, unlocks the second sheet through the soul choice: with his SR souls, too few, the sheet dialog offers no yes
+		/// and nothing is posted; with the UR souls its yes ranks him up (CharaRankUp with the UR soul).
+		/// </summary>
+		[Fact]
+		public void AnSRsSheetIsRefusedWithTooFewSRSoulsAndRanksUpWithURSouls()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				SQ_CharacterInfoCtrl info = Open(data, specialSouls: 30, jin: true);
+				CharacterReviseRankupSRDialogCtrl choice = Object.FindObjectOfType<CharacterReviseRankupSRDialogCtrl>();
+				CharacterReviseSheetDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseSheetDialogCtrl>();
+				CharacterInfoTests.Tap(info, Sheet("Second"), "m_UnlockButton");
+				CharacterInfoTests.Tap(info, choice, "m_SRCharaSoulButtonCtrl");
+				Assert.False(Shown(dialog, "m_YesButton"));
+				CharacterInfoTests.Tap(info, dialog, "m_CloseButton");
+				Assert.False(CharaProxy.m_RankUp.m_call);
+
+				CharacterInfoTests.Tap(info, Sheet("Second"), "m_UnlockButton");
+				CharacterInfoTests.Tap(info, choice, "m_URCharaSoulButtonCtrl");
+				CharacterInfoTests.Tap(info, dialog, "m_YesButton", (CharaProxy.m_RankUp, """
+					{"chara":{"chara_id":"c00011","chara_group_id":"g002","costume_id":"c00011","background_id":"bg001","level":10,"chara_rank":2,"exp_table":[0,100]},
+					 "item_got":[{"item_id":"charaSpecialSoulID","item_type":"I","cnt_after":0}]}
+					"""), (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: true)));
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00011", ["soul_id"] = "charaSpecialSoulID" }, CharaProxy.m_RankUp.m_APIProxy.m_param);
+				CharacterInfoTests.Tap(info, Result(), "m_NextButton");
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The revise part of Kiyo's info screen, opened on her revise button: an open first sheet of two souls (Attack, wanting
 		/// two whetstones, of which she holds three; Defense, wanting three oils, of which she holds one) and a closed second
-		/// sheet, opened by thirty special souls (she holds <paramref name="specialSouls"/>).
+		/// sheet, opened by thirty special souls (she holds <paramref name="specialSouls"/>, and ten SR souls); or the same of Jin's (c00011, SR).
 		/// </summary>
-		static SQ_CharacterInfoCtrl Open(string data, int specialSouls)
+		static SQ_CharacterInfoCtrl Open(string data, int specialSouls, bool jin = false)
 		{
+			string id = jin ? "c00011" : "c00001";
 			ScreenRun.Player(data, souls: """
 				[{"soul_type":"atk1","name":"Attack","desc":"","type":"sta","set":1,"value":10},{"soul_type":"def1","name":"Defense","desc":"","type":"sta","set":1,"value":5}]
 				""", items: """
 				[{"item_id":"i01","name":"Whetstone","item_type":"I","rarity":1},{"item_id":"i02","name":"Oil","item_type":"I","rarity":1},
-				 {"item_id":"charaSpecialSoulID","name":"Special soul","item_type":"I","rarity":4}]
+				 {"item_id":"charaSpecialSoulID","name":"Special soul","item_type":"I","rarity":4},{"item_id":"charaSoulID","name":"SR soul","item_type":"I","rarity":3}]
 				""");
 			ServerAnswer.Master("chara_soul_release_mast_VOs", """
 				[{"soul_id":"s1","soul_type":"atk1","release_rank":1,"release_level":5,"item_info":"I:i01:2"},
@@ -102,11 +137,11 @@ namespace Game.Tests.OutGame
 				[{"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":0,"soul_id":"s1"},
 				 {"chara_id":"c00001","sheet_id":1,"sheet_name":"First","release_sheet_rank":1,"release_sheet_rank_soul_point":0,"soul_id":"s2"},
 				 {"chara_id":"c00001","sheet_id":2,"sheet_name":"Second","release_sheet_rank":2,"release_sheet_rank_soul_point":30,"soul_id":"s3"}]
-				""", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
+				""".Replace("c00001", id), chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			// The revise icons' pictures.
 			ServerAnswer.Bundle(data, "chara_revise/icon", ("Assets/ExternalResources/chara_revise/icon/sta001.png", string.Empty));
-			SQ_CharacterInfoCtrl info = CharacterInfoTests.Open("""{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"exp_table":[0,100]}""",
-				"""[{"item_id":"i01","item_type":"I","cnt":3},{"item_id":"i02","item_type":"I","cnt":1},{"item_id":"charaSpecialSoulID","item_type":"I","cnt":""" + specialSouls + "}]");
+			SQ_CharacterInfoCtrl info = CharacterInfoTests.Open($$"""{"chara_id":"{{id}}","chara_group_id":"{{(jin ? "g002" : "g001")}}","costume_id":"{{id}}","background_id":"bg001","level":10,"exp_table":[0,100]}""",
+				"""[{"item_id":"i01","item_type":"I","cnt":3},{"item_id":"i02","item_type":"I","cnt":1},{"item_id":"charaSoulID","item_type":"I","cnt":10},{"item_id":"charaSpecialSoulID","item_type":"I","cnt":""" + specialSouls + "}]", id);
 			CharacterInfoTests.Tap(info, "m_SoulReviceButton", (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: false)));
 			return info;
 		}
