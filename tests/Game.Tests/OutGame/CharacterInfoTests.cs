@@ -39,9 +39,10 @@ namespace Game.Tests.OutGame
 				Engine.RunFrames(60);
 				Assert.Null(Object.FindObjectOfType<CharacterEquipAccessoryListCtrl>());
 
-				// Slot 2's list shows the order button of its order (the highest level first); its tap reverses it.
+				// Slot 2's list shows only the order button of its order (the highest level first); its tap reverses it.
 				Tap(info, slots[1], "m_Button");
 				Assert.Equal(new long[] { 103, 102 }, EquipRows());
+				Assert.Null(GameObject.Find("m_AscendingOrderButton"));
 				Tap(info, "m_DescendingOrderButton");
 				Assert.Equal(new long[] { 102, 103 }, EquipRows());
 				Tap(info, Object.FindObjectsOfType(typeof(AccessoryCtrl)).Cast<AccessoryCtrl>().Single(a => a.gameObject.activeInHierarchy && a.Data?.AccessoryVo.accessory_uqid == 103),
