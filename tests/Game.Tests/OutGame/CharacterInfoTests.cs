@@ -12,9 +12,9 @@ namespace Game.Tests.OutGame
 	public class CharacterInfoTests
 	{
 		/// <summary>
-		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list, a Ring's tap its change
-		/// dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the HP the Ring adds, and back on the
-		/// info board her HP has grown by it.
+		/// The equip part: a locked slot (Kiyo's trust opens three) is ignored; slot 2 opens the accessory list (its order button
+		/// reverses it), a Ring's tap its change dialog, whose decision posts SetSlot with the open slots; the confirm dialog shows the
+		/// HP the Ring adds, the slot's detail the Ring worn by Kiyo, and back on the info board her HP has grown by it.
 		/// </summary>
 		[Fact]
 		public void AnAccessoryPickedForASlotIsPostedAndGrowsTheBoardsStats()
@@ -38,16 +38,28 @@ namespace Game.Tests.OutGame
 				Engine.RunFrames(60);
 				Assert.Null(Object.FindObjectOfType<CharacterEquipAccessoryListCtrl>());
 
+				// Slot 2's list shows only the order button of its order (the highest level first); its tap reverses it.
 				Tap(info, slots[1], "m_Button");
+				Assert.Equal(new long[] { 103, 102 }, EquipRows());
+				Assert.Null(GameObject.Find("m_AscendingOrderButton"));
+				Tap(info, "m_DescendingOrderButton");
+				Assert.Equal(new long[] { 102, 103 }, EquipRows());
 				Tap(info, Object.FindObjectsOfType(typeof(AccessoryCtrl)).Cast<AccessoryCtrl>().Single(a => a.gameObject.activeInHierarchy && a.Data?.AccessoryVo.accessory_uqid == 103),
 					"m_LongPressButtonCtrl");
 				Tap(info, Object.FindObjectOfType<CharacterEquipChangeDialogCtrl>(), "m_DecisionButton",
-					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"), (AccessoryProxy.m_List, Accessories));
+					(CharaProxy.m_SetSlot, "{\"chara\":" + Kiyo(",\"accessory_uqid\":103,\"accessory_id\":\"a00002\",\"level\":50") + "}"),
+					(AccessoryProxy.m_List, Accessories.Replace("\"level\":50,", "\"level\":50,\"is_busy\":true,\"equip_chara_group_id\":\"g001\",")));
 				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 101L, 103L, null }, ["auto"] = false },
 					CharaProxy.m_SetSlot.m_APIProxy.m_param);
 				Assert.Equal("+200", Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>().GetComponentsInChildren<Text>().First(t => t.name == "m_ParamDiffs").text);
 
 				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+				// Slot 2's detail shows the Ring worn by Kiyo (her icon and name), and closes.
+				Tap(info, slots[1], "m_InfoButton");
+				AccessoryDetailCtrl detail = Object.FindObjectOfType<AccessoryDetailCtrl>();
+				Assert.Equal(("c00001", "Kiyo"), (detail.GetComponentInChildren<cCharaIconCtrl>().CharaVO.chara_id,
+					detail.GetComponentsInChildren<Text>().Single(t => t.name == "m_EquippedMiturugiName").text));
+				Tap(info, detail, "m_CloseButton");
 				Tap(info, "m_ReturnButton");
 				Assert.Equal("200", Board<Text>("m_HpText").text);
 			}
@@ -60,7 +72,7 @@ namespace Game.Tests.OutGame
 		/// <summary>
 		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
 		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction the board's trust gauge has grown and the
-		/// Flower's count fallen.
+		/// Flower's count fallen; a second raises her trust level (its message, the new story's notice, the trust kept).
 		/// </summary>
 		[Fact]
 		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
@@ -68,12 +80,14 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", items: """
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_GIFT","param":"gift"}""", stats: "\"trust_table_type\":\"tt\",", items: """
 					[{"item_id":"i10","rarity":10,"item_type":"gift","name":"Flower","description":""},{"item_id":"i11","rarity":20,"item_type":"gift","name":"Cake","description":""}]
 					""");
 				ServerAnswer.Master("chara_gift_mast_VOs", """
 					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love"}]
 					""", chara_gift_mast_Proxy.mfLoadAsync, chara_gift_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_trust_level_mast_VOs", """[{"trust_level":2,"incentive_type":"msg","message":"Closer","table_type":"tt"}]""",
+					chara_trust_level_mast_Proxy.mfLoadAsync, chara_trust_level_mast_Proxy.mfIsLoadFinish);
 				SQ_CharacterInfoCtrl info = Open(Kiyo(), """[{"item_id":"i10","item_type":"gift","cnt":3},{"item_id":"i11","item_type":"gift","cnt":0}]""");
 				Tap(info, "m_GiftButton");
 				Assert.Equal(new[] { "i10", "i11" }, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>()
@@ -94,6 +108,21 @@ namespace Game.Tests.OutGame
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Assert.Equal((0.5f, "x2"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+
+				// A second raises her trust to 2: the level-up dialog, then the new story's notice, whose no goes back to the gift board.
+				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
+				Tap(info, Object.FindObjectOfType<CharacterGiftingDialogCtrl>(), "m_YesButton", (CharaProxy.m_Gifting, """
+					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":2,"trust_exp_before":50,"trust_exp_after":110,"trust_exp_table":[0,100,300]},
+					 "chara_story_open":[{"chara_id":"c00001","scenario_id":"c0000102"}]}
+					"""));
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				CharacterInfoProductionDialogCtrl levelUp = Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().Single(d => d.IsOpen());
+				Assert.Equal("Closer", levelUp.rewardProductionItem.GetComponentsInChildren<Text>()[0].text);
+				Tap(info, levelUp, "m_NextButton", CharacterInfo_Common.MODE.DIALOG_LOOP);
+				Assert.True(ScreenRun.DialogButton(yes: false));
+				ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP);
+				Assert.Equal((2, "x1"), (SVO.on_view_chara.trust_level, Count("i10")));
 			}
 			finally
 			{
@@ -175,6 +204,85 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The costume board: Kiyo's Dress (her second costume) chosen and decided posts SetCostume. The background board: the
+		/// Sea chosen and cancelled posts nothing, the Hill decided posts SetBackground and is the list's own from then on; back
+		/// on the board, Kiyo, whom none burnishes, is offered no burnish.
+		/// </summary>
+		[Fact]
+		public void ACostumeAndABackgroundDecidedArePostedAndCancelledAreNot()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_COSTUME","param":"costume"}""", stats: "\"costume_id\":\"c00001,c00002\",", items: """
+					[{"item_id":"c00002","rarity":10,"item_type":"costume","name":"Dress","description":""},
+					 {"item_id":"bg002","rarity":10,"item_type":"bg","name":"Sea","description":""},{"item_id":"bg003","rarity":20,"item_type":"bg","name":"Hill","description":""}]
+					""");
+				// The costumes' thumbnails and the Dress's motion; the backgrounds' pictures and thumbnails.
+				ServerAnswer.Bundle(data, "character/c00001", ("Assets/ExternalResources/character/c00001/thumbnail/c00001.png", string.Empty));
+				ServerAnswer.Bundle(data, "character/c00002", ("Assets/ExternalResources/character/c00002/motion_image/c00002psb.bytes", "{\"main\": {\"idle\": 1}, \"diff\": {}}"),
+					("Assets/ExternalResources/character/c00002/thumbnail/c00002.png", string.Empty));
+				foreach (string bg in new[] { "bg001", "bg002", "bg003" })
+					ServerAnswer.Bundle(data, "bg/" + bg, ("Assets/ExternalResources/bg/" + bg + "/Adventure/" + bg + ".png", string.Empty),
+						("Assets/ExternalResources/bg/" + bg + "/thumbnail/" + bg + ".png", string.Empty));
+				SQ_CharacterInfoCtrl info = Open(Kiyo(), """
+					[{"item_id":"c00002","item_type":"costume","cnt":1},{"item_id":"bg002","item_type":"bg","cnt":1},{"item_id":"bg003","item_type":"bg","cnt":1}]
+					""");
+				Tap(info, "m_CostumeButton", (CharaProxy.m_GetIdList, """{"chara_id":["c00001"]}"""));
+				ChangeCostumeCtrl costumes = Object.FindObjectOfType<ChangeCostumeCtrl>();
+				Tap(info, Shown<ChangeCostumeItem>()[1], "m_ButtonCtrl");
+				Tap(info, costumes, "m_DecisionButtonCtrl", (CharaProxy.m_SetCostume, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["costume_id"] = "c00002" }, CharaProxy.m_SetCostume.m_APIProxy.m_param);
+
+				Tap(info, "m_BGButton");
+				ChangeBackgroundCtrl backgrounds = Object.FindObjectOfType<ChangeBackgroundCtrl>();
+				Tap(info, Shown<ChangeBackgroundItem>()[0], "m_ButtonCtrl");
+				Tap(info, backgrounds, "m_CancelButtonCtrl");
+				Assert.False(CharaProxy.m_SetBackground.m_call);
+				Tap(info, "m_BGButton");
+				Tap(info, Shown<ChangeBackgroundItem>()[1], "m_ButtonCtrl");
+				Tap(info, backgrounds, "m_DecisionButtonCtrl", (CharaProxy.m_SetBackground, "{}"));
+				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["background_id"] = "bg003" }, CharaProxy.m_SetBackground.m_APIProxy.m_param);
+				Assert.Equal(new[] { false, true }, Shown<ChangeBackgroundItem>(true).Select(item => item.isInitialBackground));
+				Assert.Null(GameObject.Find("m_BurnishButton"));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The view (the board's view button) turns upright on its rotate button and back, and its return reaches the board.</summary>
+		[Fact]
+		public void TheViewRotatesAndBackAndReturnsToTheBoard()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ServerAnswer.Master("chara_emote_mast_VOs", """[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Smile","face_name":"smile"}]""",
+					chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, "m_CharacterViewButtonCtrl");
+				Transform rotate = Object.FindObjectOfType<CharacterViewWindowRotateButtonCtrl>().transform;
+				Tap(info, "m_WindowRotateButtonCtrl");
+				Assert.Equal(90f, rotate.eulerAngles.z, 0.1f);
+				Tap(info, "m_WindowRotateButtonCtrl");
+				Assert.Equal(0f, rotate.eulerAngles.z, 0.1f);
+				Tap(info, "m_CharaViewReturnButtonCtrl");
+				Assert.True(GameObject.Find("m_CharacterViewButtonCtrl") != null);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The rows of that kind of the costume or background board, in their order.</summary>
+		static T[] Shown<T>(bool hidden = false) where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>()
+			.Where(row => hidden || row.gameObject.activeInHierarchy).OrderBy(row => row.transform.GetSiblingIndex()).ToArray();
+
 		/// <summary>Taps the active object of that name and runs the screen until it waits for input again (answering the calls given).</summary>
 		internal static void Tap(SQ_CharacterInfoCtrl info, string name, params (BaseProxy proxy, string data)[] answers) =>
 			Waits(info, ScreenRun.Tap(name), name, CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, answers);
@@ -196,6 +304,10 @@ namespace Game.Tests.OutGame
 			Assert.True(info.mode == until, "no " + until + " after " + name + " (" + info.mode + "); errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 		}
+
+		/// <summary>The accessories the equip list shows (its skill and equipment scrolls), in its order.</summary>
+		static long[] EquipRows() => Object.FindObjectsOfType(typeof(AccessoryScrollCtrl)).Cast<AccessoryScrollCtrl>().Where(list => list.gameObject.activeInHierarchy)
+			.SelectMany(list => list.GetContentList()).Where(row => row.AccessoryData != null).Select(row => row.AccessoryData.AccessoryVo.accessory_uqid).ToArray();
 
 		/// <summary>The story list's rows shown, in their order.</summary>
 		static CharacterStoryLineCtrl[] Lines() => Object.FindObjectsOfType(typeof(CharacterStoryLineCtrl)).Cast<CharacterStoryLineCtrl>()
@@ -222,15 +334,15 @@ namespace Game.Tests.OutGame
 			""" + slot2 + """},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":""" + stories + "}";
 
 		/// <summary>
-		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (both screens given her alone, and the
-		/// items held), to its input loop.
+		/// SQ_CharacterInfo opened as the game opens it, on Kiyo's row of the character list (or that of chara <paramref name="id"/>;
+		/// both screens given her alone, and the items held), to its input loop.
 		/// </summary>
-		internal static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]")
+		internal static SQ_CharacterInfoCtrl Open(string kiyo, string items = "[]", string id = "c00001")
 		{
 			string list = "{\"chara\":[" + kiyo + "]}";
 			ScreenRun.Open(SQManager.SQ.CHARACTER_LIST);
 			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_CharacterListCtrl>()?.CurrentMode == SQ_CharacterListCtrl.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_List, list));
-			bool tapped = ScreenRun.TapListRow("c00001");
+			bool tapped = ScreenRun.TapListRow(id);
 			SQ_CharacterInfoCtrl info = null;
 			ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP,
 				(ItemBoxProxy.m_List, "{\"item\":" + items + "}"), (CharaProxy.m_Visit, "{\"chara\":" + kiyo + "}"), (CharaProxy.m_List, list));
