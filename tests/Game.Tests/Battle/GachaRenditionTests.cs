@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
