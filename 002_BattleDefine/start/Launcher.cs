@@ -78,6 +78,9 @@ namespace BattleDefineStart
             { "ShopIapListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "CaltavexShopIapContentCtrl" } },
             { "ShopIapListDialogCtrl.m_InfiniteScroll.m_ItemBase", new[] { "CaltavexShopIapContentCtrl" } },
             { "ShopBannerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ShopBannerContent" } },
+            { "Shop_ExchangeBannerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ExchangerBannerContent" } },
+            { "Shop_ExchangeItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "Shop_ExchangerItem" } },
+            { "ExchangerButtonCtrl.m_ButtonText", new[] { "UiOutline2D" } },
             { "cNoticePageUICtrl.m_InfiniteScroll.m_ItemBase", new[] { "cNoticeContentCtrl" } },
             { "cDailyMissionUICtrl.m_DailyMissionContentInfiniteScroll.m_ItemBase", new[] { "cDailyMissionContentCtrl" } },
             { "cDailyMissionBannerScrollerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "cDailyMissionBannerCtrl" } },
@@ -410,6 +413,7 @@ namespace BattleDefineStart
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
+            { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -11,27 +12,36 @@ namespace Game.Tests.OutGame
 		/// <summary>The limited packages, by their proxies' names (the half-month boost first).</summary>
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
+		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine) and a background for three.</summary>
+		const string Goods = """
+			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9","goods_info":"i02","goods_type":"gft"},
+			 {"exchange_id":"x03","consume_item_info":"I:m01:3","goods_info":"b01","goods_type":"bg"}]}
+			""";
+
 		/// <summary>
 		/// The player with 10 gold (and the shop's navigator Kiyo), the shop's backgrounds, and the shop opened as my page opens it
 		/// to its input loop: its item list's answer (<paramref name="items"/>), the gold shop's, and the limited packages' six
-		/// look-ups, each answered "not bought" (the server's refusal).
+		/// look-ups, each answered "not bought" (the server's refusal); the item master <paramref name="masters"/>. Given the
+		/// exchange's answers, it opens the exchange view instead, as the common menu's exchange button does, to its list.
 		/// </summary>
-		static SQ_ShopCtrl Open(string data, string items = "[]")
+		static SQ_ShopCtrl Open(string data, string items = "[]", string masters = "[]", params (string api, string data)[] exchange)
 		{
-			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,");
+			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,", items: masters);
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 
+			SVO.m_TransformShopToExchange = exchange.Length > 0;
+			SQ_ShopCtrl.MODE loop = exchange.Length > 0 ? SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP : SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP;
 			ScreenRun.Open(SQManager.SQ.SHOP);
-			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, new[] {
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == loop, new[] {
 				("ShopList", "{\"shop\":" + items + "}"),
 				("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}""") }
-				.Concat(Packages.Select(package => (package + "Select", "errors.package.none"))).ToArray());
+				.Concat(Packages.Select(package => (package + "Select", "errors.package.none"))).Concat(exchange).ToArray());
 			string error = ScreenRun.Errors();
 			SQ_ShopCtrl shop = Object.FindObjectOfType<SQ_ShopCtrl>();
-			Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, "mode " + shop?.m_Mode + "; errors:\n" + error);
+			Assert.True(shop?.m_Mode == loop, "mode " + shop?.m_Mode + "; errors:\n" + error);
 			Assert.True(error.Length == 0, error);
 			Assert.Equal("c00001", SVO.on_view_chara.chara_id);
 			return shop;
@@ -92,6 +102,82 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The exchange view (five medals held) lists its goods by tab: none for the events, the potion and the elixir for
+		/// the gifts, the background for the backgrounds. The elixir, short of medals, can only be closed; two potions, counted up
+		/// in the dialog, are exchanged (ExchangerExecute) and, the receive dialog closed, the list is back with one medal.
+		/// </summary>
+		[Fact]
+		public void TheExchangeListsItsGoodsByTabAndExchangesOne()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.Master("exchange_mast_VOs", """
+					[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
+					 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
+					 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
+					""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
+				ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
+				SQ_ShopCtrl shop = Open(data, "[]", """
+					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
+					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""},{"item_id":"b01","rarity":2,"icon_type":"bg","name":"Beach","description":""}]
+					""", ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":5}]}"""),
+					("ExchangerList", Goods));
+				ScreenRun.KeepLog();
+				Assert.Empty(Exchanges());
+				Assert.Equal(new[] { "x01", "x02" }, Tab(shop, ExchangerType.Gift));
+				Assert.Equal(new[] { "x03" }, Tab(shop, ExchangerType.Background));
+				Tab(shop, ExchangerType.Gift);
+
+				// The elixir, short of materials, shows only its off button.
+				Shop_ExchangeDialogCtrl dialog = Exchange(shop, "x02");
+				Assert.Equal((false, true), (dialog.transform.Find("m_ExchangeButtonOn").gameObject.activeSelf, dialog.transform.Find("m_ExchangeButtonOff").gameObject.activeSelf));
+				Assert.True(ScreenRun.Tap(dialog, "m_CloseButton"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP);
+
+				// Two potions for four of the five medals.
+				dialog = Exchange(shop, "x01");
+				Assert.True(ScreenRun.Tap(dialog, "m_PlusButton"));
+				Assert.True(ScreenRun.Tap(dialog, "m_ExchangeButtonOn"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_LOOP, (ExchangerProxy.m_ExchangerExecute, """
+					{"item":[{"item_id":"m01","cnt_after":1}],"reward_order":["exchange"],"exchange":[{"reward_type":"item","item_id":"i01","cnt":2}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
+					"""));
+				Assert.Equal(("x01", 2), ((string)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["exchange_id"], (int)ExchangerProxy.m_ExchangerExecute.m_APIProxy.m_param["num"]));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP, new[] { ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":1}]}"""), ("ExchangerList", Goods) });
+				Assert.Equal(1, SVO.item_list.GetItemVoFromId("m01").cnt);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				SVO.m_TransformShopToExchange = false;
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The exchange's goods shown, by their ids.</summary>
+		static string[] Exchanges() => Object.FindObjectsOfType(typeof(Shop_ExchangerItem)).Cast<Shop_ExchangerItem>()
+			.Where(row => row.gameObject.activeInHierarchy && row.exchangerVO != null).Select(row => row.exchangerVO.exchange_id).OrderBy(id => id).ToArray();
+
+		/// <summary>Taps the exchange's tab of that type and, once its list is back, gives the goods shown.</summary>
+		static string[] Tab(SQ_ShopCtrl shop, ExchangerType type)
+		{
+			Engine.RunFrame();
+			Assert.True(StandInInput.Tap(Object.FindObjectsOfType(typeof(ExchangerButtonCtrl)).Cast<ExchangerButtonCtrl>().Single(tab => tab.ExchangerType == type).gameObject));
+			ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP);
+			return Exchanges();
+		}
+
+		/// <summary>Taps the row of that exchange and waits for its dialog.</summary>
+		static Shop_ExchangeDialogCtrl Exchange(SQ_ShopCtrl shop, string id)
+		{
+			Assert.True(ScreenRun.Tap(Object.FindObjectsOfType(typeof(Shop_ExchangerItem)).Cast<Shop_ExchangerItem>().First(row => row.gameObject.activeInHierarchy && row.exchangerVO?.exchange_id == id), "m_ButtonCtrl"));
+			ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_DIALOG_LOOP);
+			return Object.FindObjectOfType<Shop_ExchangeDialogCtrl>();
 		}
 
 		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
