@@ -22,6 +22,8 @@ public class Purchaser : MonoBehaviour
 			PurchaseProxy.Sync(a_ProductIndex.ToString(), () =>
 			{
 				InsertPackage(a_ProductIndex);
+				// ショップのIAP結果と同じく、付与された金貨をヘッダーに出す
+				SA.m_HeaderCtrl.UpdateParameter();
 				a_OnPurchased(SVO.purchase_sync_response.gold_coin_after - SVO.purchase_sync_response.gold_coin_before);
 			});
 		}, (SakashoError error) =>

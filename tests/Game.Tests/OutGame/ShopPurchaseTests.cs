@@ -193,7 +193,7 @@ namespace Game.Tests.OutGame
 		/// <summary>
 		/// The half-month boost's button asks, and its yes goes to the store: unpaid (as the store stand-in answers), nothing is
 		/// synced and the button stays; paid (the test's own store answer), the purchase of product 7 is synced, the gold is the
-		/// server's, the package is recorded (and no other) and its button locked.
+		/// server's (and the header shows it), the package is recorded (and no other) and its button locked.
 		/// </summary>
 		[Fact]
 		public void APackageIsBoughtFromItsButtonOnlyWhenTheStorePays()
@@ -227,7 +227,7 @@ namespace Game.Tests.OutGame
 				GameObject sync = GameObject.Find("PurchaseSyncAPIProxy");
 				Assert.Equal("7", sync.GetComponent<APIProxy>().m_param["sakasho_item_id"]);
 				ServerAnswer.Send(sync.GetComponent<APIProxy>(), """{"gold_coin":{"gold_coin_before":10,"gold_coin_after":410},"item_got":[]}""");
-				Assert.Equal(410, SVO.user_data.gold_coin);
+				Assert.Equal((410, "410"), (SVO.user_data.gold_coin, SA.m_HeaderCtrl.GetComponentsInChildren<UnityEngine.UI.Text>().Single(text => text.name == "m_GoldCoin").text));
 				Assert.False(button.Interactive);
 				Assert.NotNull(GameObject.Find("HalfMonthBoostInsertAPIProxy"));
 				foreach (string other in Packages.Skip(1))
