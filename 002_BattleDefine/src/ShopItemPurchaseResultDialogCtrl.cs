@@ -23,11 +23,10 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public void Init()
 	{
-		if (m_ItemIcon == null)
+		if (m_ItemIcon != null)
 		{
-			m_ItemIcon = SA.m_ItemIconPoolCtrl.Request(m_ParentItemIconCtrl);
+			m_ItemIcon.gameObject.SetActive(false);
 		}
-		m_ItemIcon.gameObject.SetActive(false);
 		m_ButtonClose.SetOnPointerClickCallback(OnClickClose);
 	}
 
@@ -59,6 +58,11 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	{
 		SetTexts(text_mast_Proxy.Get_string("SHOP_PURCHASE_GOLD_BUY_TITLE"),
 			itemName + "\n" + string.Format(text_mast_Proxy.Get_string("SHOP_EXTENSION_DIALOG_COUNT_FORMAT"), count));
+		// アイコンはアイテムを見せる時だけプールから取る(プールにプレハブの無いバトル上でも開けるように)
+		if (m_ItemIcon == null)
+		{
+			m_ItemIcon = SA.m_ItemIconPoolCtrl.Request(m_ParentItemIconCtrl);
+		}
 		m_ItemIcon.Initialize(cItemIconController.GetIconType(iconType), itemId, null, rarity);
 		m_ItemIcon.gameObject.SetActive(true);
 		OpenRq(callbackClose);
@@ -75,12 +79,11 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	}
 
 	/// <summary>
-	/// 装備アクセサリ所持枠の拡張結果
+	/// 装備アクセサリ所持枠の拡張結果(拡張後の枠数はShopBuyの応答でユーザーデータに入っている)
 	/// </summary>
 	public void OpenRqWithEquipExtension(Action callbackClose)
 	{
-		SetTexts(text_mast_Proxy.Get_string("SHOP_EQUIP_EXTENSION_DIALOG_TITLE"),
-			string.Format(text_mast_Proxy.Get_string("SHOP_EQUIP_EXTENSION_DIALOG_MESSAGE"), SVO.gold_shop.GetEquipExtensionCount()));
+		SetTexts(text_mast_Proxy.Get_string("SHOP_EQUIP_EXTENSION_DIALOG_TITLE"), ExtensionText("SHOP_EQUIP_EXTENSION_DIALOG_LABEL", SVO.user_data.max_equ_accessory_cnt));
 		OpenRq(callbackClose);
 	}
 
@@ -89,8 +92,7 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public void OpenRqWithSkillExtension(Action callbackClose)
 	{
-		SetTexts(text_mast_Proxy.Get_string("SHOP_SKILL_EXTENSION_DIALOG_TITLE"),
-			string.Format(text_mast_Proxy.Get_string("SHOP_SKILL_EXTENSION_DIALOG_MESSAGE"), SVO.gold_shop.GetSkillExtensionCount()));
+		SetTexts(text_mast_Proxy.Get_string("SHOP_SKILL_EXTENSION_DIALOG_TITLE"), ExtensionText("SHOP_SKILL_EXTENSION_DIALOG_LABEL", SVO.user_data.max_skl_accessory_cnt));
 		OpenRq(callbackClose);
 	}
 
@@ -99,8 +101,7 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	public void OpenRqWithDisableExtension(int maxCount, Action callbackClose)
 	{
-		SetTexts(text_mast_Proxy.Get_string("SHOP_EQUIP_EXTENSION_DIALOG_TITLE"),
-			text_mast_Proxy.Get_string("SHOP_EXTENSION_MAX_TEXT") + "\n" + string.Format(text_mast_Proxy.Get_string("SHOP_EXTENSION_DIALOG_COUNT_FORMAT"), maxCount));
+		SetTexts(text_mast_Proxy.Get_string("SHOP_EQUIP_EXTENSION_DIALOG_TITLE"), ExtensionText("SHOP_EXTENSION_MAX_TEXT", maxCount));
 		OpenRq(callbackClose);
 	}
 	#endregion
@@ -142,6 +143,14 @@ public class ShopItemPurchaseResultDialogCtrl : BaseDialogCtrl
 		m_Animator.SetTrigger("Open");
 		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(OnClickClose);
+	}
+
+	/// <summary>
+	/// 所持枠の表示: ラベルと枠数
+	/// </summary>
+	private static string ExtensionText(string labelId, int count)
+	{
+		return text_mast_Proxy.Get_string(labelId) + "\n" + string.Format(text_mast_Proxy.Get_string("SHOP_EXTENSION_DIALOG_COUNT_FORMAT"), count);
 	}
 
 	private void SetTexts(string title, string message)

@@ -7,13 +7,21 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class PresentBoxTests
 	{
+		/// <summary>
+		/// A page of presents is listed; receive all names what succeeded and, the ring not fitting the equipment box (50 of
+		/// 100), the box's expansion is bought with gold (ShopBuy) through its result, which shows the new size, back to the box.
+		/// </summary>
 		[Fact]
 		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data);
+				ServerAnswer.Master("shop_mast_VOs", """[{"goods_id":"g09","item_info":"item:x09","goods_num":1,"name":"Box+10","desc":""}]""",
+					shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
+				ScreenRun.Player(data, user: "\"gold_coin\":30,\"max_equ_accessory_cnt\":50,\"max_equ_accessory_cnt_limit\":100,",
+					items: """[{"item_id":"x09","item_type":"spe","rarity":1,"icon_type":"oth","name":"Box+10","description":""}]""",
+					accessories: """{"accessory_id":"e001","accessory_name":"Ring","accessory_desc":"","accessory_type":"equ","rarity":10}""");
 				CharaProxy.List();
 				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 
@@ -23,7 +31,7 @@ namespace Game.Tests.OutGame
 					(PresentBoxProxy.m_GetPresentList, """
 						{"total_count":12,"present":[
 						{"present_id":501,"message":"login","receive_time":1700000000,"present":[{"reward_type":"gold_coin","cnt":100}]},
-						{"present_id":502,"message":"event","receive_time":1700000100,"present":[{"reward_type":"silver_coin","cnt":5}]}]}
+						{"present_id":502,"message":"event","receive_time":1700000100,"present":[{"reward_type":"accessory","accessory_id":"e001","cnt":1}]}]}
 						"""));
 				string error = ScreenRun.Errors();
 
@@ -41,7 +49,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.KeepLog();
 				StandInInput.Tap(ui.receiveAllButton.gameObject);
 				ScreenRun.RunUntil(() => ui.success_present_id != null, (PresentBoxProxy.m_ReceivePresent, """
-					{"success_present_id":[501],"fail_present_id":[502],"present":[{"reward_type":"gold_coin","cnt":100}],
+					{"success_present_id":[501],"fail_present_id":[502],"message":"full","present":[{"reward_type":"gold_coin","cnt":100}],
 					"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
 					"""));
 				error = ScreenRun.Errors();
@@ -49,6 +57,31 @@ namespace Game.Tests.OutGame
 				Assert.True(error.Length == 0, error);
 				Assert.Equal(new long[] { 501 }, ui.success_present_id);
 				Assert.Equal(new long[] { 502 }, ui.fail_present_id);
+
+				// The ring did not fit: past the gold's result the box is expanded by ten for 20 gold (ShopBuy), the result shows
+				// the new size, 60, and once it is closed the box waits again.
+				ScreenRun.KeepLog();
+				PresentResultDialogCtrl got = null;
+				ScreenRun.RunUntil(() => (got = Object.FindObjectOfType<PresentResultDialogCtrl>())?.IsOpen() == true);
+				Assert.True(ScreenRun.Tap(got, "m_ButtonOk"));
+				Assert.True(ScreenRun.DialogButton());
+				ShopItemPurchaseDialogCtrl dialog = null;
+				ScreenRun.RunUntil(() => (dialog = Object.FindObjectOfType<ShopItemPurchaseDialogCtrl>())?.IsOpen() == true, new[] {
+					("ShopList", """{"shop":[{"goods_id":"g09","reward_order":[],"price":{"G":20},"original_price":{"G":20},"stock_num":-1,"max_stock_num":-1}]}""") });
+				Assert.True(ScreenRun.Tap(dialog, "m_ButtonPurchaseGold"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GameObject.Find("ShopBuyAPIProxy") != null);
+				APIProxy post = GameObject.Find("ShopBuyAPIProxy").GetComponent<APIProxy>();
+				Assert.Equal(("g09", "G"), ((string)post.m_param["goods_id"], (string)post.m_param["currency"]));
+				ServerAnswer.Send(post, """{"gold_coin_after":10,"max_equ_accessory_cnt_after":60,"max_equ_accessory_cnt_limit":100}""");
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.EXTENSION_RESULT_LOOP);
+				ShopItemPurchaseResultDialogCtrl result = Object.FindObjectOfType<ShopItemPurchaseResultDialogCtrl>();
+				Assert.Contains(result.GetComponentsInChildren<UnityEngine.UI.Text>(), text => text.text.EndsWith("\n60"));
+				Assert.True(ScreenRun.Tap(result, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP);
+				error = ScreenRun.Errors();
+				Assert.True(box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
