@@ -102,7 +102,8 @@ namespace Game.Tests.Battle
 		/// <summary>
 		/// A lost battle: the Ogre's hits (its attack 600 against the party's 1000 HP) bring the leader down and the sub chara
 		/// switches in; when it falls too, the continue dialog (the gold shop's prices, GoldShopList) refuses a gold continue for
-		/// want of gold (its shop question answered no) and posts a silver one (GoldShopContinueGame); the revived party falls
+		/// want of gold (its shop question answered no, then yes: the shop's dialog opens over the battle and its close brings the
+		/// continue dialog back) and posts a silver one (GoldShopContinueGame); the revived party falls
 		/// again, the quest's one continue spent, and after the mission-failed notice QuestResult posts the failure.
 		/// </summary>
 		[Fact]
@@ -125,6 +126,13 @@ namespace Game.Tests.Battle
 				Assert.Equal(SQ_BattleCtrl.DIALOG_MODE.SHOP_DIALOG_LOOP, SQ_BattleCtrl.Instance.m_Dmode);
 				Assert.True(ScreenRun.DialogButton(false));
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				// Yes: the shop's dialog (SQ_ShopDialog) opens over the battle; its close brings the continue dialog back.
+				Assert.True(ScreenRun.Tap("m_GameOverContinueGold"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => SQ_ShopDialogCtrl.Instance?.m_Mode == SQ_ShopDialogCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(ScreenRun.Tap(SQ_ShopDialogCtrl.Instance, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Assert.Null(SQ_ShopDialogCtrl.Instance);
 				Assert.True(ScreenRun.Tap("m_GameOverContinueSilver"));
 				Assert.True(ScreenRun.DialogButton());
 				ScreenRun.RunUntil(() => GameObject.Find("GoldShopContinueGameAPIProxy") != null);
