@@ -163,7 +163,7 @@ public static class OutGameConst
 	public const string trustLevelOneVoiceKey = "trustLevelOneVoiceKey";
 	public const string trustLevelSevenVoiceKey = "trustLevelSevenVoiceKey";
 	public const string trustLevelupSE = "trustLevelupSE";
-	public static readonly string[] trustLevelVoiceArray = new string[] { "trustLevelVoiceArray_1", "trustLevelVoiceArray_2" };
+	public static readonly string[] trustLevelVoiceArray = new string[] { "trustLevelVoiceArray_1", "trustLevelVoiceArray_2", "trustLevelVoiceArray_3", "trustLevelVoiceArray_4", "trustLevelVoiceArray_5", "trustLevelVoiceArray_6", "trustLevelVoiceArray_7", "trustLevelVoiceArray_8", "trustLevelVoiceArray_9" };
 	public static readonly string[] trustLVUpVoiceKeys = new string[] { "trustLVUpVoiceKeys_1", "trustLVUpVoiceKeys_2" };
 	public const float UserLevelUpVoiceDelayTime = 0.5f;
 	public static readonly string[] voice_gameStarts = new string[] { "voice_gameStarts_1", "voice_gameStarts_2" };

@@ -2737,6 +2737,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 				case "10":
 					// ショップに遷移する
 					SA.m_SoundManagerCtrl.PlayCommonSE( 0 );
+					SVO.m_TransformShopToExchange = false;
 					ModeChange( MODE.CLOSE_INIT );
 					AfterCloseModeChange( MODE.SHOP_LOOP );			
 					jumpSq = SQManager.SQ.SHOP;

@@ -1,4 +1,5 @@
 using System.Linq;
+using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -71,23 +72,54 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void TheShopBannerOpensTheShopAfterAnExchangeVisitAndMyPageShowsAgainOnTheReturn()
+		{
+			// The exchange was the last shop view (the menu's exchange entry sets so); the banner of type 10 opens the shop's top.
+			string data = Open();
+			try
+			{
+				ScreenRun.RunUntil(InClickLoop, Answers("{}"));
+				SVO.m_TransformShopToExchange = true;
+				MyPageBannerContent banner = Object.FindObjectsOfType(typeof(MyPageBannerContent)).Cast<MyPageBannerContent>().First(b => b.GetMoveType() == "10");
+				Assert.True(ScreenRun.Tap(banner, banner.name));
+				SQ_ShopCtrl shop = null;
+				ScreenRun.RunUntil(() => (shop = Object.FindObjectOfType<SQ_ShopCtrl>())?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, ShopPurchaseTests.Answers());
+				Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP && !SVO.m_TransformShopToExchange, "mode " + shop?.m_Mode);
+				Assert.True(Object.FindObjectOfType<ShopTopCtrl>().gameObject.activeInHierarchy);
+
+				// Back to my page, which greets with a line of the favourite's trust.
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_MyPage" && InClickLoop(), Answers("{}"));
+				string error = ScreenRun.Errors();
+				Assert.True(InClickLoop(), "errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.StartsWith("Trust", Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>
 		/// The player of <see cref="ScreenRun.Player"/> (Jin the login bonus's navigator), my page's backgrounds by day and
-		/// by night and the login bonus sheets' names, and my page opened.
+		/// by night, the login bonus sheets' names and the shop's backgrounds (for its banner), and my page opened.
 		/// </summary>
 		static string Open()
 		{
 			string data = ScreenRun.Start();
 			ScreenRun.Player(data, voices: """
 				[{"chara_id":"c00001","voice_id":"myPageGozenVoiceKey","message":"Morning"},{"chara_id":"c00001","voice_id":"myPageGogoVoiceKey","message":"Afternoon"},
-				 {"chara_id":"c00001","voice_id":"myPageYoruVoiceKey","message":"Evening"},{"chara_id":"c00001","voice_id":"myPageShinyaVoiceKey","message":"Night"}]
-				""", consts: """{"id":"NAVI_CHARA_ID","param":"c00011"}""");
+				 {"chara_id":"c00001","voice_id":"myPageYoruVoiceKey","message":"Evening"},{"chara_id":"c00001","voice_id":"myPageShinyaVoiceKey","message":"Night"}
+				""" + string.Concat(Enumerable.Range(1, 9).Select(i => $$""",{"chara_id":"c00001","voice_id":"trustLevelVoiceArray_{{i}}","message":"Trust {{i}}"}""")) + "]", consts: """{"id":"NAVI_CHARA_ID","param":"c00011"}""");
 			ServerAnswer.Bundle(data, "bg/mypagebackground_hiru", ("Assets/ExternalResources/bg/mypageBackground_hiru/Adventure/mypageBackground_hiru.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/mypagebackground_yoru", ("Assets/ExternalResources/bg/mypageBackground_yoru/Adventure/mypageBackground_yoru.png", string.Empty));
 			foreach (string bg in new[] { "loginBonusBackgroundId", "loginBonusFrontBackgroundId" })
 				ServerAnswer.Bundle(data, "bg/" + bg.ToLowerInvariant(), ("Assets/ExternalResources/bg/" + bg + "/Adventure/" + bg + ".png", string.Empty));
 			ServerAnswer.Master("login_bonus_mast_VOs", """[{"sheet_id":"s1","bonus_name":"First"},{"sheet_id":"s2","bonus_name":"Second"}]""",
 				MemberProxy.mfLoadAsync, MemberProxy.mfIsLoadFinish);
+			ShopPurchaseTests.Backgrounds(data);
 			ScreenRun.Open(SQManager.SQ.MY_PAGE);
 			return data;
 		}
@@ -115,7 +147,7 @@ namespace Game.Tests.OutGame
 			("CharaList", ScreenRun.Charas),
 			// An opening event without its scenario is not played.
 			("Mypage", """
-				{"banner":[{"image_path":"b.png","priority":2}],"marquee":[{"message":"hello"}],
+				{"banner":[{"image_path":"b.png","priority":2,"banner_type":"10"}],"marquee":[{"message":"hello"}],
 				"unread_opening_event":[{"event_id":"e1"}],"shop_banner":[{"shop_type":1,"text":"sale"}],
 				"news_cnt":2,"achievement_not_receive_cnt":3,"awake_notification_flag":true}
 				"""),

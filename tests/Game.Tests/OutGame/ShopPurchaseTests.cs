@@ -19,16 +19,12 @@ namespace Game.Tests.OutGame
 		static SQ_ShopCtrl Open(string data, string items = "[]")
 		{
 			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,");
-			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
-			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
+			Backgrounds(data);
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 
 			ScreenRun.Open(SQManager.SQ.SHOP);
-			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, new[] {
-				("ShopList", "{\"shop\":" + items + "}"),
-				("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}""") }
-				.Concat(Packages.Select(package => (package + "Select", "errors.package.none"))).ToArray());
+			ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, Answers(items));
 			string error = ScreenRun.Errors();
 			SQ_ShopCtrl shop = Object.FindObjectOfType<SQ_ShopCtrl>();
 			Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, "mode " + shop?.m_Mode + "; errors:\n" + error);
@@ -36,6 +32,19 @@ namespace Game.Tests.OutGame
 			Assert.Equal("c00001", SVO.on_view_chara.chara_id);
 			return shop;
 		}
+
+		/// <summary>The shop's backgrounds.</summary>
+		internal static void Backgrounds(string data)
+		{
+			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
+			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
+		}
+
+		/// <summary>The shop's posts until its top waits: its item list (<paramref name="items"/>), the gold shop's, the packages' look-ups.</summary>
+		internal static (string api, string data)[] Answers(string items = "[]") => new[] {
+			("ShopList", "{\"shop\":" + items + "}"),
+			("GoldShopList", """{"goldshop":[{"category":"gold","gold_coin":10,"silver_coin":5,"apply_num":1}]}""") }
+			.Concat(Packages.Select(package => (package + "Select", "errors.package.none"))).ToArray();
 
 		/// <summary>
 		/// The item list, opened from the shop's top, lists two goods bought with gold (the player has 10): a potion for 5
