@@ -11,8 +11,8 @@ namespace Game.Tests.OutGame
 		/// <summary>
 		/// SQ_Request opened from my page with a finished request, two running ones and an empty slot: the finished one is
 		/// received (its result tapped through to its buttons), a running one shortened (gold refused by the server for want of
-		/// coins, which the screen answers with its shop question, then silver), and a chara sent on a request of a type (a
-		/// chara still out on a request is not taken).
+		/// coins, which the screen answers with its shop question, then silver), a chara sent on a request of a type (a
+		/// chara still out on a request is not taken), and that request aborted after its question.
 		/// </summary>
 		[Fact]
 		public void AFinishedRequestIsReceivedARunningOneShortenedAndACharaSent()
@@ -137,6 +137,19 @@ namespace Game.Tests.OutGame
 				Assert.True(SVO.chara_list.GetCharaVOByCharaId("c00011").is_salvage);
 				Assert.Equal(new[] { (1, "requesting"), (3, "requesting"), (2, "empty"), (4, "empty"), (5, "unreleased") },
 					SVO.request_slots.ConvertAll(slot => (slot.slot_no, slot.status)));
+
+				// Abort Jin's request: its question answered no keeps it, yes posts its number and frees him.
+				slots = request.GetComponentsInChildren<RequestSlotCtrl>();
+				Assert.True(StandInInput.Tap(slots[0].m_AbortButton.gameObject));
+				Assert.True(ScreenRun.DialogButton(yes: false));
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.False(RequestProxy.m_Abort.m_call);
+				Assert.True(StandInInput.Tap(slots[0].m_AbortButton.gameObject));
+				Assert.True(ScreenRun.DialogButton(yes: true));
+				Assert.Equal(9L, Posted(RequestProxy.m_Abort, "{}")["request_no"]);
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.False(SVO.chara_list.GetCharaVOByCharaId("c00011").is_salvage);
+				Assert.Equal("empty", SVO.request_slots.Find(slot => slot.slot_no == 1).status);
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}

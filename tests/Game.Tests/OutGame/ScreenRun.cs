@@ -161,11 +161,13 @@ static class ScreenRun
 
 	/// <summary>
 	/// Waits for the common dialog asked for to be open (not one still closing), taps its right (yes) or left (no)
-	/// button (not the law notice's; of one button, that one) and waits for it to close: whether it did.
+	/// button (not the law notice's; of one button, that one) a frame later, as <see cref="Tap"/> does, and waits for it to
+	/// close: whether it did.
 	/// </summary>
 	public static bool DialogButton(bool yes = true)
 	{
 		RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
+		Engine.RunFrame();
 		ButtonCtrl[] shown = Array.FindAll(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>(), button => button.name == "button");
 		if (!SA.m_CommonDialogCtrl.IsOpen() || !StandInInput.Tap((yes ? shown[shown.Length - 1] : shown[0]).gameObject))
 			return false;
