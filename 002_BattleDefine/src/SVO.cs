@@ -306,6 +306,8 @@ public static class SVO
 		m_IsPlaySetting_HomeCompletedReq = PlayerPrefs.GetInt(OutGameConst.settingPerformancePrefsKeys[0], 1);
 		m_IsPlaySetting_HomeBadMode = PlayerPrefs.GetInt(OutGameConst.settingPerformancePrefsKeys[1], 1);
 		m_IsPlaySetting_HomeProposalReq = PlayerPrefs.GetInt(OutGameConst.settingPerformancePrefsKeys[2], 1);
+		// E-mote アニメーション (未設定は 1 = 再生, 止めるときは 1 コマずつ更新).
+		m_EmoteStepUpdate = (PlayerPrefs.GetInt("SETTING_EMOTE_ANIMATION_SWITCH", 1) == 1) ? false : true;
 	}
 
 	/// <summary>

@@ -141,6 +141,7 @@ namespace BattleDefineStart
             { "AwardUICtrl.m_AwardScrollPrefab.m_TwoAxisInfiniteScroll.m_ItemBase", new[] { "AwardScrollContent" } },
             { "AwardUICtrl.m_AwardScrollPrefab.m_AwardPrefab", new[] { "UnityEngine.RectTransform", "AwardContentCtrl" } },
             { "FollowUICtrl.m_ContentPrefab", new[] { "FollowContentCtrl" } },
+            { "SettingAccelerometerInputConfigCtrl.m_Text", new[] { "UiGradation2D" } },
             { "CharacterViewInputCtrl", new[] { "UnityEngine.UI.Image" } },
             { "EmoteRenderImageCtrl.m_ImageRectTransform", new[] { "UnityEngine.UI.RawImage" } },
             { "Pager.PointerPrefab", new[] { "Pointer" } },

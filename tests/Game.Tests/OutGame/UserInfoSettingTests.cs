@@ -51,6 +51,53 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The setting's E-mote animation switch turns off and on (the saved switch, the label and the E-mote's step update
+		/// follow); a saved "off" holds after a restart (the title's), whose E-mote then steps, and the switch turns it on.
+		/// </summary>
+		[Fact]
+		public void TheEmoteSwitchTurnsOffAndOnAndASavedOffHoldsAfterARestart()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				SettingEmoteAnimationConfigCtrl emote = OpenSetting();
+				Assert.Equal((0, true, TextAnchor.MiddleRight), Switch(emote));
+				Assert.Equal((1, false, TextAnchor.MiddleLeft), Switch(emote));
+				Assert.Equal((0, true, TextAnchor.MiddleRight), Switch(emote));
+
+				// A new launch starts with the step update off; the title reads the saved switch.
+				SVO.m_EmoteStepUpdate = false;
+				SA.m_SQManager.LoadAsync(SQManager.SQ.GAME_START);
+				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_GameStartCtrl>()?.m_Mode > SQ_GameStartCtrl.MODE.START);
+				Assert.True(SVO.m_EmoteStepUpdate);
+				Assert.Equal((1, false, TextAnchor.MiddleLeft), Switch(OpenSetting()));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Opens the setting (its log kept) and gives its E-mote switch.</summary>
+		static SettingEmoteAnimationConfigCtrl OpenSetting()
+		{
+			ScreenRun.KeepLog();
+			SA.m_SQManager.LoadAsync(SQManager.SQ.SETTING);
+			ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Setting");
+			Engine.RunFrames(3);
+			return Object.FindObjectOfType<SettingEmoteAnimationConfigCtrl>();
+		}
+
+		/// <summary>Taps the switch: the saved switch, the E-mote's step update and the label's side.</summary>
+		static (int, bool, TextAnchor) Switch(SettingEmoteAnimationConfigCtrl emote)
+		{
+			Assert.True(ScreenRun.Tap(emote, "m_Button"));
+			return (PlayerPrefs.GetInt("SETTING_EMOTE_ANIMATION_SWITCH", 1), SVO.m_EmoteStepUpdate, emote.transform.Find("m_OnOffText").GetComponent<Text>().alignment);
+		}
+
 		[Fact]
 		public void TheSettingsDownloadButtonLeadsToSQ_DataLoad()
 		{
