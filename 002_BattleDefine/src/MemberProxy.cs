@@ -369,7 +369,7 @@ public class MemberProxy
 
 	/// <summary>
 	/// お気に入りのキャラ("favorite_chara"は枠の順のキャラ、空き枠はnull)。助っ人の答えのキャラには総戦力もある。
-	/// a_GetClientMasterでなければIDと姿だけ読み、残りはマスターの読み込み後に読む。
+	/// 答えのレベルや信頼度はいつも読み、マスターはa_GetClientMasterのときだけ読む(総戦力も)。
 	/// </summary>
 	public static FavoriteVO DeserializeFavorite(Dictionary<string, object> a_dictionary, bool a_GetClientMaster)
 	{
@@ -379,16 +379,8 @@ public class MemberProxy
 		{
 			Dictionary<string, object> chara = charas[i] as Dictionary<string, object>;
 			if (chara == null) { continue; }
-			if (a_GetClientMaster)
-			{
-				vo.chara_array[i] = CharaProxy.ListDeserialize_chara(chara, true);
-				vo.chara_array[i].total_power = DictionaryUtil.GetInt(chara, "total_power");
-				continue;
-			}
-			vo.chara_array[i] = new CharaVO();
-			vo.chara_array[i].chara_id = DictionaryUtil.GetString(chara, "chara_id");
-			vo.chara_array[i].chara_group_id = DictionaryUtil.GetString(chara, "chara_group_id");
-			vo.chara_array[i].costume_id = DictionaryUtil.GetString(chara, "costume_id");
+			vo.chara_array[i] = CharaProxy.ListDeserialize_chara(chara, a_GetClientMaster);
+			if (a_GetClientMaster) { vo.chara_array[i].total_power = DictionaryUtil.GetInt(chara, "total_power"); }
 		}
 		return vo;
 	}

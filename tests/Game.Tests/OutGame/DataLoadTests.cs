@@ -27,8 +27,13 @@ namespace Game.Tests.OutGame
 				ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"}]""");
 				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"}]""");
 				ExcelMasterUtil.mfLoadInternalAll();
+				// Kiyo's body (touch area 1) speaks a line of each trust level up to hers (3) (the rects given first are read).
+				ServerAnswer.Master("chara_touch_rect_mast_VOs", Rect, chara_touch_rect_mast_Proxy.mfLoadAsync, chara_touch_rect_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("chara_zoom_rect_mast_VOs", Rect, chara_zoom_rect_mast_Proxy.mfLoadAsync, chara_zoom_rect_mast_Proxy.mfIsLoadFinish);
 				ScreenRun.Player(data, voices: "[" + string.Join(",", new[] { "Gozen", "Gogo", "Yoru", "Shinya" }
-					.Select(t => "{\"chara_id\":\"c00001\",\"voice_id\":\"myPage" + t + "VoiceKey\",\"message\":\"Hello\"}")) + "]");
+					.Select(t => "{\"chara_id\":\"c00001\",\"voice_id\":\"myPage" + t + "VoiceKey\",\"message\":\"Hello\"}")) + """
+					,{"chara_id":"c00001","voice_id":"body","trust_level":1,"message":"Hm"},{"chara_id":"c00001","voice_id":"body","trust_level":3,"message":"Dear"}]
+					""");
 				CommonProxy.GetStaticData();
 				ServerAnswer.Send(CommonProxy.m_GetStaticData, """{"opening_movie_file_name":"tenhyaku_OP_1280x720.usm","signature":[],"title_events":[]}""");
 				foreach (string time in new[] { "hiru", "yoru" })
@@ -61,12 +66,25 @@ namespace Game.Tests.OutGame
 				SQ_MyPageCtrl myPage = Object.FindObjectOfType<SQ_MyPageCtrl>();
 				Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
+
+				// The greeting over, a touch on her body is answered with the line of her trust.
+				ScreenRun.KeepLog();
+				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
+				ScreenRun.RunUntil(message.IsClose);
+				EmoteRenderImageCtrl chara = Object.FindObjectOfType<EmoteRenderImageCtrl>();
+				Assert.True(ScreenRun.Tap(chara, chara.name));
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal("Dear", message.GetComponentInChildren<Text>().text);
 			}
 			finally
 			{
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>Kiyo's touch and zoom rect: her body (area 1) over the whole picture.</summary>
+		const string Rect = """[{"chara_id":"c00001","area_no":1,"area_rect":[-5000,-5000,10000,10000],"voice_id":["body"]}]""";
 
 		/// <summary>
 		/// The bundles given so far (the tutorial archive of data folder <paramref name="data"/>) as the asset server serves them:

@@ -34,7 +34,7 @@ static class ScreenRun
 	}
 
 	/// <summary>
-	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite, Kiyo, Jin (c00011, SR)
+	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite (level 10, trust 3), Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
 	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
 	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
@@ -46,7 +46,7 @@ static class ScreenRun
 	{
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
-			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001"}],
+			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"trust_level":3}],
 			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
