@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -54,6 +57,64 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The sell tab lists the accessories among the presents (a Ring and a Crown beside gold): none chosen, its sell button
+		/// posts nothing; both chosen, the dialog's yes posts their presents (DirectSale) and the copper is the answer's.
+		/// </summary>
+		[Fact]
+		public void TheSellTabSellsTwoAccessoriesAndNoneChosenPostsNothing()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }.Select(a => $$"""
+					{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}}}
+					""")));
+				foreach (string id in new[] { "e001", "e002" })
+					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				CharaProxy.List();
+				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
+				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
+				SQ_PresentBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_PresentBoxCtrl>())?.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
+					(PresentBoxProxy.m_GetPresentList, """
+						{"total_count":3,"present":[{"present_id":601,"receive_time":1700000000,"present":[{"reward_type":"accessory","accessory_id":"e001","cnt":1}]},
+						{"present_id":602,"receive_time":1700000100,"present":[{"reward_type":"gold_coin","cnt":100}]},
+						{"present_id":603,"receive_time":1700000200,"present":[{"reward_type":"accessory","accessory_id":"e002","cnt":1}]}]}
+						"""));
+				PresentBoxUICtrl ui = Object.FindObjectOfType<PresentBoxUICtrl>();
+				Sell(box, ui.SellTabButton);
+				Sell(box, ui.receiveAllButton);
+				Assert.False(PresentBoxProxy.m_DirectSale.m_call);
+
+				AccessoryCtrl[] rows = ui.GetComponentsInChildren<AccessoryCtrl>().Where(row => row.Data != null).OrderBy(row => row.Data.AccessoryVo.present_id).ToArray();
+				Assert.Equal(new long[] { 601, 603 }, rows.Select(row => row.Data.AccessoryVo.present_id));
+				foreach (AccessoryCtrl row in rows)
+					Assert.True(ScreenRun.Tap(row, "m_LongPressButtonCtrl"));
+				Sell(box, ui.receiveAllButton);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
+					(PresentBoxProxy.m_DirectSale, """{"copper_coin_before":1000,"copper_coin_after":1600}"""));
+				Assert.Equal(new long[] { 601, 603 }, (List<long>)PresentBoxProxy.m_DirectSale.m_APIProxy.m_param["present_id"]);
+				Assert.Equal(1600, SVO.user_data.copper_coin);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Taps the button a frame after the box waits and runs it until it waits again.</summary>
+		static void Sell(SQ_PresentBoxCtrl box, ButtonCtrl button)
+		{
+			Engine.RunFrame();
+			Assert.True(StandInInput.Tap(button.gameObject), button.name);
+			ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP);
+			Assert.True(box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box.m_Mode + "; errors:\n" + ScreenRun.Errors());
 		}
 	}
 }
