@@ -216,6 +216,7 @@ namespace BattleDefineStart
             { "RequestQuestListCtrl", "FrameOut.controller" },
             { "QuestResultScreenCtrl.m_Contents[]", "FrameOut.controller" },
             { "cDailyMissionUICtrl.m_ThisAnimator", "FrameOut.controller" },
+            { "ItemBoxCtrl.m_ContentFadeAnimator", "Fade.controller" },
             { "AccessoryTopMenuCtrl", "FrameOut.controller" },
             { "AccessoryTopMenuSubCtrl", "FrameOut.controller" },
             { "AccessoryPowerUpCtrl", "FrameOut.controller" },

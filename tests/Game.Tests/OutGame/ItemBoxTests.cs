@@ -69,6 +69,59 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The material tab lists the two materials (not the key item); a material's dialog lists its drop locations (DropList
+		/// posted with its id): a quest and a request.
+		/// </summary>
+		[Fact]
+		public void TheMaterialTabListsItsItemsAndAMaterialsDropLocations()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"ITEM_TYPE_QUEST_KEY","param":"quest_key"},{"id":"ITEM_TYPE_MATERIAL","param":"mat"}""", items: """
+					[{"item_id":"i01","rarity":2,"item_type":"quest_key","icon_type":"item","name":"Key","description":"","display_flg":1,"no":1},
+					 {"item_id":"m01","rarity":2,"item_type":"mat","icon_type":"item","name":"Ore","description":"","display_flg":1,"no":2},
+					 {"item_id":"m02","rarity":3,"item_type":"mat","icon_type":"item","name":"Gem","description":"","display_flg":1,"no":3}]
+					""");
+				// The places a drop location names: a chapter's quest and a request.
+				ServerAnswer.Master("battle_chapter_mast_VOs", """[{"chapter_id":"ch1","chapter_no":"1","chapter_name":"Dawn"}]""", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("battle_quest_mast_VOs", """[{"chapter_id":"ch1","quest_id":"q1","quest_name":"Gate"}]""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("request_type_mast_VOs", """[{"request_type_id":"rt01","request_type_name":"Forest"}]""", request_type_mast_Proxy.mfLoadAsync, request_type_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("request_mast_VOs", """[{"request_type_id":"rt01","request_id":"r1","request_name":"Herbs"}]""", request_mast_Proxy.mfLoadAsync, request_mast_Proxy.mfIsLoadFinish);
+				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
+				SQ_ItemBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, """
+					{"item":[{"item_id":"i01","item_type":"quest_key","cnt":3},{"item_id":"m01","item_type":"mat","cnt":5},{"item_id":"m02","item_type":"mat","cnt":2}]}
+					"""));
+				Assert.True(ScreenRun.Tap("m_MaterialButton"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP);
+				cItemBoxIconCtrl[] icons = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().Where(i => i.ItemVO != null && i.gameObject.activeInHierarchy).ToArray();
+				Assert.Equal(new[] { "m01", "m02" }, icons.Select(i => i.ItemID).OrderBy(id => id));
+
+				Assert.True(ScreenRun.Tap(icons.First(i => i.ItemID == "m02"), "m_ButtonCtrl"));
+				ScreenRun.RunUntil(Object.FindObjectOfType<ItemBoxDialog>().IsOpen);
+				Assert.True(ScreenRun.Tap("m_RightButton"));
+				ScreenRun.RunUntil(() => DropProxy.m_DropLocation.m_call);
+				Assert.Equal("m02", (string)DropProxy.m_DropLocation.m_APIProxy.m_param["drop_id"]);
+				ServerAnswer.Send(DropProxy.m_DropLocation, """
+					{"quest":[{"chapter_id":"ch1","quest_id":"q1","dificality":1,"rarity":2}],"request":[{"request_type_id":"rt01","request_id":"r1"}]}
+					""");
+				DropLocationListDialog locations = Object.FindObjectOfType<DropLocationListDialog>();
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP && locations.IsOpen());
+				string error = ScreenRun.Errors();
+				Assert.True(locations.IsOpen(), "mode " + box.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new[] { "Dawn", "Herbs" }, locations.GetComponentsInChildren<DropLocationListContentCtrl>()
+					.Select(row => row.GetComponentsInChildren<Text>().First(t => t.name == "m_TitleText").text));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// Taps i01's icon and, once its dialog is open, its recover button; the post (i01, one) is answered with
 		/// <paramref name="answer"/>.
 		/// </summary>
