@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -12,7 +14,7 @@ namespace Game.Tests.OutGame
 		/// SQ_Request opened from my page with a finished request, two running ones and an empty slot: the finished one is
 		/// received (its result tapped through to its buttons), a running one shortened (gold refused by the server for want of
 		/// coins, which the screen answers with its shop question, then silver), a chara sent on a request of a type (a
-		/// chara still out on a request is not taken), and that request aborted after its question.
+		/// chara still out on a request is not taken), that request aborted after its question, and its help paged through.
 		/// </summary>
 		[Fact]
 		public void AFinishedRequestIsReceivedARunningOneShortenedAndACharaSent()
@@ -52,6 +54,11 @@ namespace Game.Tests.OutGame
 				foreach (string coin in new[] { "gold_coin", "silver_coin" })
 					ServerAnswer.Bundle(data, "item_icon/" + coin, ("Assets/ExternalResources/item_icon/" + coin + "/" + coin + ".png", string.Empty));
 
+				ServerAnswer.Master("tutorial_outgame_mast_VOs", """
+					[{"category":1001,"image":"rq1"},{"category":1001,"image":"rq2"},{"category":11001,"image":"rq1"},{"category":11001,"image":"rq2"}]
+					""", tutorial_outgame_mast_Proxy.mfLoadAsync, tutorial_outgame_mast_Proxy.mfIsLoadFinish);
+				foreach (string page in new[] { "rq1", "rq2" })
+					ServerAnswer.Bundle(data, "tutorial/" + page, ("Assets/ExternalResources/tutorial/" + page + ".png", string.Empty));
 				ScreenRun.Open(SQManager.SQ.REQUEST);
 				SQ_RequestCtrl request = null;
 				ScreenRun.RunUntil(() => (request = Object.FindObjectOfType<SQ_RequestCtrl>()) != null && request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP,
@@ -147,9 +154,19 @@ namespace Game.Tests.OutGame
 				Assert.True(StandInInput.Tap(slots[0].m_AbortButton.gameObject));
 				Assert.True(ScreenRun.DialogButton(yes: true));
 				Assert.Equal(9L, Posted(RequestProxy.m_Abort, "{}")["request_no"]);
-				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
 				Assert.False(SVO.chara_list.GetCharaVOByCharaId("c00011").is_salvage);
 				Assert.Equal("empty", SVO.request_slots.Find(slot => slot.slot_no == 1).status);
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP, (RequestProxy.m_List, """{"slots":[{"slot_no":1,"status":"empty"}],"ready_list":[]}"""));
+
+				// The help: its two pages (the request's and its warning's tutorial, which the sortie named last) paged and closed.
+				Assert.True(ScreenRun.Tap("m_HelpButtonCtrl"));
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.TUTORIAL_HELP_IMAGE_WAIT_LOOP);
+				TutorialScrollCtrl help = Object.FindObjectOfType<TutorialScrollCtrl>();
+				Assert.True(help.IsOpen() && ScreenRun.Tap(help, "m_ButtonNext"));
+				Assert.Equal(new[] { "m_InActiveSprite", "m_ActiveSprite" }, help.GetComponentsInChildren<Pointer>().Select(p => p.GetComponentInChildren<Image>().sprite.name));
+				Assert.True(ScreenRun.Tap(help, "m_CloseButton"));
+				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(help.IsClose());
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}
