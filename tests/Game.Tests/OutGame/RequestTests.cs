@@ -55,7 +55,7 @@ namespace Game.Tests.OutGame
 					ServerAnswer.Bundle(data, "item_icon/" + coin, ("Assets/ExternalResources/item_icon/" + coin + "/" + coin + ".png", string.Empty));
 
 				ServerAnswer.Master("tutorial_outgame_mast_VOs", """
-					[{"category":1001,"image":"rq1"},{"category":1001,"image":"rq2"},{"category":11001,"image":"rq1"},{"category":11001,"image":"rq2"}]
+					[{"category":1001,"image":"rq1"},{"category":1001,"image":"rq2"}]
 					""", tutorial_outgame_mast_Proxy.mfLoadAsync, tutorial_outgame_mast_Proxy.mfIsLoadFinish);
 				foreach (string page in new[] { "rq1", "rq2" })
 					ServerAnswer.Bundle(data, "tutorial/" + page, ("Assets/ExternalResources/tutorial/" + page + ".png", string.Empty));
@@ -158,7 +158,7 @@ namespace Game.Tests.OutGame
 				Assert.Equal("empty", SVO.request_slots.Find(slot => slot.slot_no == 1).status);
 				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.INPUT_WAIT_LOOP, (RequestProxy.m_List, """{"slots":[{"slot_no":1,"status":"empty"}],"ready_list":[]}"""));
 
-				// The help: its two pages (the request's and its warning's tutorial, which the sortie named last) paged and closed.
+				// The help: the request tutorial's two pages, paged and closed.
 				Assert.True(ScreenRun.Tap("m_HelpButtonCtrl"));
 				ScreenRun.RunUntil(() => request.m_Mode == SQ_RequestCtrl.MODE.TUTORIAL_HELP_IMAGE_WAIT_LOOP);
 				TutorialScrollCtrl help = Object.FindObjectOfType<TutorialScrollCtrl>();
