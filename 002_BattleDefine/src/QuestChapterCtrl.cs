@@ -24,6 +24,7 @@ public class QuestChapterCtrl : MonoBehaviour
 
 	private int			m_Index = 0;
 	private QuestListVO	m_QuestListVO = null;
+	private int			m_ListMode = 0;
 
 	public SlideContentCtrl GetSlideContent()
 	{
@@ -37,6 +38,7 @@ public class QuestChapterCtrl : MonoBehaviour
 	{
 		m_Index = a_Index;
 		m_QuestListVO = a_QuestListVO;
+		m_ListMode = a_ListMode;
 		m_BannerImage.sprite = a_BannerSprite;
 		m_ChapterNameText.text = (a_QuestListVO.m_battle_area_mast_VO != null) ? a_QuestListVO.m_battle_area_mast_VO.chapter_name : string.Empty;
 		m_ClearRateText.text = a_QuestListVO.QuestClearRate + "%";
@@ -57,11 +59,11 @@ public class QuestChapterCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// リセットボタンのコールバック設定（無ければリセットボタンを隠す）
+	/// リセットボタンのコールバック設定（イベントの章一覧のE6の部屋だけに表示する）
 	/// </summary>
 	public void SetOnResetButtonClickCallback(Action<string> a_Callback, string a_ButtonText)
 	{
-		m_ResetButton.gameObject.SetActive(a_Callback != null);
+		m_ResetButton.gameObject.SetActive(a_Callback != null && m_ListMode == QuestChapterListCtrl.LIST_MODE.COLLECTION && m_QuestListVO.event_type == "E6");
 		m_ResetButton.SetOnPointerClickCallback(() =>
 		{
 			if (a_Callback != null)

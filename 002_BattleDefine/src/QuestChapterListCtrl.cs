@@ -90,8 +90,8 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 	public static class LIST_MODE
 	{
 		public const int NORMAL		= 0;	//	メインストーリー.
-		public const int COLLECTION	= 1;	//	特殊・イベントの一覧.
-		public const int SELECTED	= 2;	//	選択したイベント.
+		public const int SELECTED	= 1;	//	特殊・イベントの一覧（選ぶ一覧）.
+		public const int COLLECTION	= 2;	//	選択したイベントの章（収集ページ）.
 	}
 	public bool						IsUnlockChapter
 	{

@@ -179,7 +179,7 @@ public static class SVO
 	public static CharaVO battle_coop_chara;
 
 	public static ContinualBattleRoomVO continual_battle_room = new ContinualBattleRoomVO();
-	public static PartyVO m_ContinualBattleRoomPartyVO;
+	public static PartyVO m_ContinualBattleRoomPartyVO = new PartyVO();
 
 	//=========================================================================
 	//  依頼.

@@ -119,6 +119,7 @@ namespace BattleDefineStart
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestHelperCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "QuestEventHelpCtrl.m_InfiniteScroll.m_ItemBase", new[] { "UnityEngine.UI.Image" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
@@ -261,6 +262,7 @@ namespace BattleDefineStart
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
             "QuestHelperCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_CharaTypePrefab",
+            "SortieHistoryDialogCtrl.m_ContentPrefab",
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
@@ -293,6 +295,7 @@ namespace BattleDefineStart
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
             { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
+            { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
         };
 
         /// <summary>
@@ -389,7 +392,10 @@ namespace BattleDefineStart
             { "QuestResultScreenCtrl", new[] { ("m_Records", 5), ("m_Characters", 3), ("m_Effects", 3), ("m_Contents", 2) } },
             { "QuestPartyRootCtrl", new[] { ("m_QuestPartyCharaCtrl", 4) } },
             { "QuestLineCtrl", new[] { ("m_Star", 3), ("m_QuestRewardPrefabCtrlList", 4), ("m_SpriteTypeIcons", 4), ("m_DefendingCharaIconParents", 3) } },
+            { "SortieHistoryDialogCtrl", new[] { ("m_AreaButtons", 3) } },
+            { "SortieHistoryContentCtrl", new[] { ("m_LastPartyIconParents", 3), ("m_ClearPartyIconParents", 3) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
+            { "LoginBonusCampaignCtrl", new[] { ("m_Icons", 5) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
             { "RequestQuestCtrl", new[] { ("m_StatusImages", 3) } },
             { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7) } },
