@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Game.Tests.Adventure;
 using UnityEngine;
@@ -23,9 +24,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data);
 				AdventureRunTests.CacheAdventureUI();
-				ServerAnswer.Bundle(data, "bg/bg_arcname", ("Assets/ExternalResources/bg/bg_ArcName/Adventure/bg_ArcName.png", string.Empty));
 				ServerAnswer.Master("battle_chapter_mast_VOs", """
 					[{"chapter_id":"c1","chapter_no":"1","chapter_name":"Dawn"},{"chapter_id":"c2","chapter_no":"2","chapter_name":"Dusk"}]
 					""", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
@@ -38,16 +37,10 @@ namespace Game.Tests.OutGame
 					("Assets/ExternalResources/Adventure_ScriptData/main/m0201.txt", "RETURN_VALUE return_value=1\nEND\n"),
 					("Assets/ExternalResources/Adventure_ScriptData/main/m0202.txt", "RETURN_VALUE return_value=2\nEND\n"));
 
-				ScreenRun.Open(SQManager.SQ.ARCHIVE);
-				ArchiveUI ui = null;
-				ScreenRun.RunUntil(() => (ui = Object.FindObjectOfType<ArchiveUI>()) != null && !ui.m_ClickLockObject.activeSelf,
-					(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, """
-						{"main":[{"part_no":1,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","cleared":true},{"quest_id":"q2","cleared":true}]},
-							{"chapter_id":"c2","quest":[{"quest_id":"q3","cleared":false}]}]}],"event":[]}
-						"""),
-					(ResourceProxy.m_ArchiveContentsList, """{"picture_book_resource":[]}"""));
-				if (ui == null || ui.m_ClickLockObject.activeSelf)
-					Assert.Fail("no input loop; errors:\n" + ScreenRun.Errors());
+				ArchiveUI ui = Open(data, """
+					{"main":[{"part_no":1,"chapter":[{"chapter_id":"c1","quest":[{"quest_id":"q1","cleared":true},{"quest_id":"q2","cleared":true}]},
+						{"chapter_id":"c2","quest":[{"quest_id":"q3","cleared":false}]}]}],"event":[]}
+					""", "[]");
 
 				Tap(ui.m_ArchiveMainListCtrl, "ARCHIVE_MAIN_STORY");
 				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
@@ -81,6 +74,86 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The archive's media, on the shipped archive UI's content rows: the chara songs (sorted by their number) play as the BGM
+		/// in turn, each tapped; the movie (served as the asset server's
+		/// mov/NAME.usm) asks whether to download it: No downloads nothing, Yes downloads it, plays it and comes back to the list.
+		/// </summary>
+		[Fact]
+		public void TwoSongsPlayInTurnAndAMovieIsDownloadedAfterItsQuestion()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Directory.CreateDirectory(Path.Combine(data, "AssetServer/mov"));
+				File.WriteAllText(Path.Combine(data, "AssetServer/mov/op01.usm"), string.Empty);
+				ArchiveUI ui = Open(data, """{"main":[],"event":[]}""", """
+					[{"resources_id":"r2","no":2,"sub_category_type":1,"filename":"song2","main_title_text":"Moon"},
+					 {"resources_id":"r1","no":1,"sub_category_type":1,"filename":"song1","main_title_text":"Sun"},
+					 {"resources_id":"r3","no":1,"sub_category_type":101,"filename":"op01","main_title_text":"Opening"}]
+					""");
+				Tap(ui.m_ArchiveMainListCtrl, "ARCHIVE_MAIN_CATEGORY_SOUND");
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Tap(ui.m_ArchiveMainListCtrl, "ARCHIVE_SOUND_SUB_CATEGORY_CHARA_SONG");
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Assert.Equal(new[] { "Sun", "Moon" }, Rows(ui.m_ArchiveContentListCtrl));
+				// No sound bank is loaded here, so nothing sounds: each tap has the BGM player play its song in place of the last.
+				var played = new List<string>();
+				foreach (string song in new[] { "Sun", "Moon" })
+				{
+					Tap(ui.m_ArchiveContentListCtrl, song);
+					Engine.RunFrames(5);
+					played.Add(GameObject.Find("bgmObject").GetComponent<Adx2Player>().LastSoundName);
+				}
+				Assert.Equal(new[] { "song1", "song2" }, played);
+
+				// Back to the main list (the sound categories, then the top) and on to the movie.
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Tap(ui.m_ArchiveMainListCtrl, "ARCHIVE_MAIN_CATEGORY_MOVIE");
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				string movie = Path.Combine(data, "Movies/op01.usm");
+				Tap(ui.m_ArchiveContentListCtrl, "Opening");
+				Assert.True(ScreenRun.DialogButton(yes: false));
+				Engine.RunFrames(30);
+				Assert.False(File.Exists(movie));
+				// Yes: the download, then the movie player while it plays.
+				Tap(ui.m_ArchiveContentListCtrl, "Opening");
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
+				Assert.True(StandInInput.Tap(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Last(b => b.name == "button").gameObject));
+				bool shown = false;
+				ScreenRun.RunUntil(() => (shown |= Object.FindObjectOfType<MoviePlayerCtrl>() != null) && Object.FindObjectOfType<MoviePlayerCtrl>() == null && !ui.m_ClickLockObject.activeSelf);
+				string error = ScreenRun.Errors();
+
+				Assert.True(shown && File.Exists(movie));
+				Assert.True(error.Length == 0, error);
+				Assert.True(ui.m_ArchiveContentListCtrl.IsOpen());
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// SQ_Archive opened from the menu for the player (ScreenRun.Player) with its background, given the cleared story list and
+		/// the contents (their JSON rows), and run to its input loop.
+		/// </summary>
+		static ArchiveUI Open(string data, string cleared, string contents)
+		{
+			ScreenRun.Player(data);
+			ServerAnswer.Bundle(data, "bg/bg_arcname", ("Assets/ExternalResources/bg/bg_ArcName/Adventure/bg_ArcName.png", string.Empty));
+			ScreenRun.Open(SQManager.SQ.ARCHIVE);
+			ArchiveUI ui = null;
+			ScreenRun.RunUntil(() => (ui = Object.FindObjectOfType<ArchiveUI>()) != null && !ui.m_ClickLockObject.activeSelf,
+				(QuestProxy.m_ArchiveCleardScenarioQuestListProxy, cleared), (ResourceProxy.m_ArchiveContentsList, "{\"picture_book_resource\":" + contents + "}"));
+			if (ui == null || ui.m_ClickLockObject.activeSelf)
+				Assert.Fail("no input loop; errors:\n" + ScreenRun.Errors());
+			return ui;
 		}
 
 		/// <summary>The texts of the list's rows shown, each row's joined.</summary>
