@@ -289,12 +289,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one), as a prefab file's
-        /// "parents" puts them.
+        /// Objects ("Type.field", a path of fields; "Type.field[]" each of a list) the scene holds below another's (the path of
+        /// that one), as a prefab file's "parents" puts them.
         /// </summary>
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
             { "SQ_CharacterBurnishCtrl.m_SkipButtonCtrl", "m_SkipButtonObject" },
+            { "LoginBonusUICtrl.m_ItemBoxIconCtrls[]", "m_LoginBonusRoot" },
             { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
         };
 
@@ -540,7 +541,8 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var below in s_Parents)
                     if (FieldPath(c, below.Key) is string path)
-                        ObjectAt(c, path).transform.SetParent(ObjectAt(c, below.Value).transform, false);
+                        foreach (Component o in path.EndsWith("[]") ? Entries(c, path) : new[] { ObjectAt(c, path).transform })
+                            o.transform.SetParent(ObjectAt(c, below.Value).transform, false);
             foreach (var click in s_Clicks)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, click.Key) is string name)

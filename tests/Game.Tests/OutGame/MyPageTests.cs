@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,6 +72,41 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void TheComebackParallelDayAndCampaignSheetsAreTappedThroughToMyPage()
+		{
+			// Comeback rewards first (the campaign panel's icons), then a parallel sheet (Side), day 1 of the first sheet and its
+			// campaign's extra reward; each sheet tapped through (its message's typing ended, then closed).
+			string data = Open();
+			try
+			{
+				var answers = Answers("""
+					{"login_bonus":{"sheet_id":"s1","progress":"day1","item_info_day1":[{"reward_type":"copper_coin","cnt":500}],"add_reward":[{"reward_type":"gold_coin","cnt":5}],
+					 "comeback_bonus":[{"reward_type":"silver_coin","cnt":30},{"reward_type":"gold_coin","cnt":2}]},
+					 "parallel_login_bonus":[{"sheet_id":"s3","progress":"day1","item_info_day1":[{"reward_type":"silver_coin","cnt":7}]}]}
+					""");
+				SQ_LoginBonusCtrl bonus = null;
+				ScreenRun.RunUntil(() => (bonus = Object.FindObjectOfType<SQ_LoginBonusCtrl>())?.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
+				var sheets = new List<string>();
+				bool tapped = true;
+				while (tapped && !InClickLoop() && sheets.Count < 5)
+				{
+					sheets.Add(Sheet());
+					tapped &= TapSheet(bonus) && TapSheet(bonus);
+					ScreenRun.RunUntil(() => InClickLoop() || bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP && Sheet() != sheets[^1], answers);
+				}
+				string error = ScreenRun.Errors();
+
+				Assert.Equal(new[] { "LOGIN_BONUS_TITLE_COMEBACK: x2, x30", "Side: 1 x7", "First: 1 x500", "Double: x5" }, sheets);
+				Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>
 		/// The player of <see cref="ScreenRun.Player"/> (Jin the login bonus's navigator), my page's backgrounds by day and
 		/// by night and the login bonus sheets' names, and my page opened.
@@ -86,7 +122,9 @@ namespace Game.Tests.OutGame
 			ServerAnswer.Bundle(data, "bg/mypagebackground_yoru", ("Assets/ExternalResources/bg/mypageBackground_yoru/Adventure/mypageBackground_yoru.png", string.Empty));
 			foreach (string bg in new[] { "loginBonusBackgroundId", "loginBonusFrontBackgroundId" })
 				ServerAnswer.Bundle(data, "bg/" + bg.ToLowerInvariant(), ("Assets/ExternalResources/bg/" + bg + "/Adventure/" + bg + ".png", string.Empty));
-			ServerAnswer.Master("login_bonus_mast_VOs", """[{"sheet_id":"s1","bonus_name":"First"},{"sheet_id":"s2","bonus_name":"Second"}]""",
+			ServerAnswer.Master("login_bonus_mast_VOs", """
+				[{"sheet_id":"s1","bonus_name":"First","campaign_name":"Double","campaign_desc":"Twice"},{"sheet_id":"s2","bonus_name":"Second"},{"sheet_id":"s3","bonus_name":"Side"}]
+				""",
 				MemberProxy.mfLoadAsync, MemberProxy.mfIsLoadFinish);
 			ScreenRun.Open(SQManager.SQ.MY_PAGE);
 			return data;
