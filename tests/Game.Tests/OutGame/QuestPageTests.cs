@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using Game.Tests.Battle;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -82,5 +84,84 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>
+		/// The quest page's main chapter shows no reset button, and a quest's info dialog closes by its close button; then, by taps,
+		/// an E1 event from the event category's list: its chapter page (its chapters but the last, the boss's; no reset button)
+		/// posts QuestEventRewardList, opens its two-page help the first time (closed from its last page), its reward list lists
+		/// the event point rewards, and its mission button goes to SQ_DailyMission.
+		/// </summary>
+		[Fact]
+		public void AnE1EventShowsItsChaptersHelpAndRewardsAndItsMissionButtonLeadsToTheMissions()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				BattleResultTests.Give(data, BattleResultTests.Stage());
+				File.WriteAllText(Path.Combine(data, "h1.png"), string.Empty);
+				File.WriteAllText(Path.Combine(data, "h2.png"), string.Empty);
+				var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_List).Concat(new (BaseProxy, string)[] { (QuestProxy.m_List, """
+					{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
+					 "event":[{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png","HELP2.png"],
+						"chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1}]},
+						 {"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
+						 {"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}]}
+					""".Replace("HELP", new Uri(data).AbsoluteUri + "/h")), (QuestProxy.m_EventRewardListCall, """
+					{"total_event_point":5,"event_point_reward":[{"event_point":10,"reward":[{"reward_type":"gold_coin","cnt":1}]},{"event_point":20,"reward":[{"reward_type":"silver_coin","cnt":2}]}]}
+					""") }).ToArray();
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				SQ_QuestPageCtrl page = null;
+				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.Equal(new[] { "0%" }, Chapters());
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.True(ScreenRun.Tap(Active<QuestLineCtrl>()[0], "m_InfoButtonCtrl"));
+				QuestInfoDialogCtrl info = null;
+				ScreenRun.RunUntil(() => (info = UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>()) != null && info.IsOpen());
+				Assert.True(ScreenRun.Tap(info, "m_CloseButton"));
+				ScreenRun.RunUntil(() => info.IsClose());
+				Assert.True(info.IsClose());
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+
+				Transform events = UnityEngine.Object.FindObjectOfType<QuestCategoryButtonListCtrl>().transform.Cast<Transform>()
+					.Where(t => t.name == "m_CategoryButtons").ElementAt((int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT);
+				Assert.True(ScreenRun.Tap(events, events.name));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>().Single(), "m_ChapterButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.Equal("ev12", QuestProxy.m_EventRewardListCall.m_APIProxy.m_param["event_id"]);
+				Assert.Equal(new[] { "0%", "0%" }, Chapters());
+				// The help opened by itself shows its close button on its last page.
+				QuestEventHelpCtrl help = Active<QuestEventHelpCtrl>().Single();
+				Assert.True(ScreenRun.Tap(help, "m_ButtonNext"));
+				Engine.RunFrames(30);
+				Assert.True(ScreenRun.Tap(help, "m_CloseButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.False(help.gameObject.activeSelf);
+				Assert.True(ScreenRun.Tap("m_RewardListButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.Equal(2, Active<QuestEventRewardCtrl>().Length);
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.True(ScreenRun.Tap("m_ToMissionPageButton"));
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_DailyMission", answers);
+				string error = ScreenRun.Errors();
+
+				Assert.Equal("SQ_DailyMission", Launcher.ActiveScene);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The chapter rows shown: each one's clear rate, and "reset" where its reset button shows.</summary>
+		static string[] Chapters() => Active<QuestChapterCtrl>().Select(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "m_ClearRateText").text + (c.transform.Find("m_ResetButton").gameObject.activeSelf ? " reset" : "")).ToArray();
+
+		static T[] Active<T>() where T : Component =>
+			UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(c => c.gameObject.activeInHierarchy).OrderBy(r => r.name).ToArray();
 	}
 }
