@@ -241,7 +241,7 @@ namespace Game.Tests.Battle
 		internal static void Give(string data, string stage = null)
 		{
 			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,",
-				items: """[{"item_id":"i01","name":"Key","rarity":30}]""");
+				items: """[{"item_id":"i01","name":"Key","rarity":30,"icon_type":"item"}]""");
 			GiveMasters();
 			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.CacheAdventureUI();

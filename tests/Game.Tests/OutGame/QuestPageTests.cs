@@ -103,7 +103,8 @@ namespace Game.Tests.OutGame
 				var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_List).Concat(new (BaseProxy, string)[] { (QuestProxy.m_List, """
 					{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
 					 "event":[{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png","HELP2.png"],
-						"chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1}]},
+						"chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1},
+							{"quest_id":"q014","quest_type":"free","difficulty":1,"rarity":1,"consume_item_id":"i01","consume_item_cnt":2}]},
 						 {"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
 						 {"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}]}
 					""".Replace("HELP", new Uri(data).AbsoluteUri + "/h")), (QuestProxy.m_EventRewardListCall, """
@@ -143,6 +144,15 @@ namespace Game.Tests.OutGame
 				Assert.True(ScreenRun.Tap("m_RewardListButton"));
 				ScreenRun.RunUntil(clickLoop, answers);
 				Assert.Equal(2, Active<QuestEventRewardCtrl>().Length);
+				Assert.True(ScreenRun.Tap("m_ReturnButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				// The boss list's quest takes two keys (i01), of which the player holds none: its start is refused.
+				Assert.True(ScreenRun.Tap("m_BossQuestButton"));
+				ScreenRun.RunUntil(clickLoop, answers);
+				BattleResultTests.Tap<QuestLineCtrl>("0");
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(clickLoop, answers);
+				Assert.False(QuestProxy.m_QuestStart.m_call);
 				Assert.True(ScreenRun.Tap("m_ReturnButton"));
 				ScreenRun.RunUntil(clickLoop, answers);
 				Assert.True(ScreenRun.Tap("m_ToMissionPageButton"));
