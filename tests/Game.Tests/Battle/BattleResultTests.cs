@@ -422,19 +422,22 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"},{\"event_id\":\"ev16\",\"chapter_id\":\"r11\",\"event_type\":\"E6\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
-			// Chapter ch001's two quests and the co-op event's chapter ch002 (its event of type U) with q003; q001 takes a helper
+			// Chapter ch001's two quests, the co-op event's chapter ch002 (its event of type U) with q003 and the E6 event ev16's rooms r11
+			// and r12 with q021 and q022; q001 takes a helper
 			// and has a story before and after its battle (scenario_id by the scenario's AdventureConst.enBattleScenario: 0 before,
 			// 8 after).
 			ServerAnswer.Master("battle_chapter_mast_VOs", "[{\"chapter_id\":\"ch001\"},{\"chapter_id\":\"ch002\"}]", battle_chapter_mast_Proxy.mfLoadAsync, battle_chapter_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
-				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"}]
+				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"},
+				 {"chapter_id":"r11","quest_id":"q021","quest_name":"Hall","battle_type":"normal"},{"chapter_id":"r12","quest_id":"q022","quest_name":"Keep","battle_type":"normal"}]
 				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
-				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1}]
+				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1},
+				 {"chapter_id":"r11","quest_id":"q021","dificality":1},{"chapter_id":"r12","quest_id":"q022","dificality":1}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
 			// One map each: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """

@@ -89,34 +89,20 @@ namespace Game.Tests.OutGame
 		/// The quest page's main chapter shows no reset button, and a quest's info dialog closes by its close button; then, by taps,
 		/// an E1 event from the event category's list: its chapter page (its chapters but the last, the boss's; no reset button)
 		/// posts QuestEventRewardList, opens its two-page help the first time (closed from its last page), its reward list lists
-		/// the event point rewards, and its mission button goes to SQ_DailyMission.
+		/// the event point rewards, its boss list refuses its quest for want of keys, and its mission button goes to SQ_DailyMission.
 		/// </summary>
 		[Fact]
-		public void AnE1EventShowsItsChaptersHelpAndRewardsAndItsMissionButtonLeadsToTheMissions()
+		public void AnE1EventShowsItsChaptersHelpRewardsAndBossesAndItsMissionButtonLeadsToTheMissions()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
-				BattleResultTests.Give(data, BattleResultTests.Stage());
-				File.WriteAllText(Path.Combine(data, "h1.png"), string.Empty);
-				File.WriteAllText(Path.Combine(data, "h2.png"), string.Empty);
-				var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_List).Concat(new (BaseProxy, string)[] { (QuestProxy.m_List, """
-					{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],
-					 "event":[{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png","HELP2.png"],
-						"chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1},
-							{"quest_id":"q014","quest_type":"free","difficulty":1,"rarity":1,"consume_item_id":"i01","consume_item_cnt":2}]},
-						 {"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
-						 {"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}]}
-					""".Replace("HELP", new Uri(data).AbsoluteUri + "/h")), (QuestProxy.m_EventRewardListCall, """
+				var answers = Event(data, E1, (QuestProxy.m_EventRewardListCall, """
 					{"total_event_point":5,"event_point_reward":[{"event_point":10,"reward":[{"reward_type":"gold_coin","cnt":1}]},{"event_point":20,"reward":[{"reward_type":"silver_coin","cnt":2}]}]}
-					""") }).ToArray();
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				SQ_QuestPageCtrl page = null;
-				Func<bool> clickLoop = () => (page = UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>()) != null && page.m_Mode == SQ_QuestPageCtrl.MODE.CLICK_LOOP;
-				ScreenRun.RunUntil(clickLoop, answers);
+					"""));
 				Assert.Equal(new[] { "0%" }, Chapters());
 				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.True(ScreenRun.Tap(Active<QuestLineCtrl>()[0], "m_InfoButtonCtrl"));
 				QuestInfoDialogCtrl info = null;
 				ScreenRun.RunUntil(() => (info = UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>()) != null && info.IsOpen());
@@ -124,14 +110,9 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(() => info.IsClose());
 				Assert.True(info.IsClose());
 				Assert.True(ScreenRun.Tap("m_ReturnButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 
-				Transform events = UnityEngine.Object.FindObjectOfType<QuestCategoryButtonListCtrl>().transform.Cast<Transform>()
-					.Where(t => t.name == "m_CategoryButtons").ElementAt((int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT);
-				Assert.True(ScreenRun.Tap(events, events.name));
-				ScreenRun.RunUntil(clickLoop, answers);
-				Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>().Single(), "m_ChapterButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				TapEvent(answers);
 				Assert.Equal("ev12", QuestProxy.m_EventRewardListCall.m_APIProxy.m_param["event_id"]);
 				Assert.Equal(new[] { "0%", "0%" }, Chapters());
 				// The help opened by itself shows its close button on its last page.
@@ -139,22 +120,22 @@ namespace Game.Tests.OutGame
 				Assert.True(ScreenRun.Tap(help, "m_ButtonNext"));
 				Engine.RunFrames(30);
 				Assert.True(ScreenRun.Tap(help, "m_CloseButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.False(help.gameObject.activeSelf);
 				Assert.True(ScreenRun.Tap("m_RewardListButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.Equal(2, Active<QuestEventRewardCtrl>().Length);
 				Assert.True(ScreenRun.Tap("m_ReturnButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				// The boss list's quest takes two keys (i01), of which the player holds none: its start is refused.
 				Assert.True(ScreenRun.Tap("m_BossQuestButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				BattleResultTests.Tap<QuestLineCtrl>("0");
 				Assert.True(ScreenRun.DialogButton());
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.False(QuestProxy.m_QuestStart.m_call);
 				Assert.True(ScreenRun.Tap("m_ReturnButton"));
-				ScreenRun.RunUntil(clickLoop, answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.True(ScreenRun.Tap("m_ToMissionPageButton"));
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_DailyMission", answers);
 				string error = ScreenRun.Errors();
@@ -166,6 +147,140 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>The E1 event's exchange button (its menu's delivery page, the event having no gacha) goes to the shop.</summary>
+		[Fact]
+		public void AnEventsExchangeButtonLeadsToTheShop()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				var answers = Event(data, E1, (QuestProxy.m_EventRewardListCall, """{"total_event_point":0,"event_point_reward":[]}"""));
+				TapEvent(answers);
+				Assert.True(ScreenRun.Tap(Active<QuestEventHelpCtrl>().Single(), "m_ButtonNext"));
+				Engine.RunFrames(30);
+				Assert.True(ScreenRun.Tap(Active<QuestEventHelpCtrl>().Single(), "m_CloseButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(TapDelivery());
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Shop", answers);
+
+				Assert.Equal("SQ_Shop", Launcher.ActiveScene);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// An E6 event's two rooms (each with its reset button): its sortie history lists the
+		/// first room's quest, a room's reset posts ContinuousBattleResetStatus for it after its question, and a room's quest opens the
+		/// room's own party (PartyList's party 10), which refuses a sortie with no leader; Rei picked as its leader, the sortie posts
+		/// PartySetParty and then QuestStart.
+		/// </summary>
+		[Fact]
+		public void AnE6EventsRoomsShowTheirHistoryResetAndSortieWithTheirOwnParty()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				var answers = Event(data, """
+					{"event_id":"ev16","event_type":"E6","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png"],
+					 "chapter":[{"chapter_id":"r11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q021","difficulty":1,"rarity":1}]},
+						{"chapter_id":"r12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q022","difficulty":1,"rarity":1}]}]}
+					""", (QuestProxy.m_ContinuousBattleStatus, """{"locked_accessory":[],"last_party":{"r11":{"r11-q021":["c00001","c00011",""]}},"clear_party":{}}"""),
+					(QuestProxy.m_ContinuousBattleResetStatus, """{"locked_accessory":[],"last_party":{},"clear_party":{}}"""),
+					// The room's party (party 10, the first of the room's list) is empty.
+					(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":10},{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""),
+					(PartyProxy.m_SetParty, "{}"));
+				TapEvent(answers);
+				Assert.Equal(new[] { "0% reset", "0% reset" }, Chapters());
+				Assert.True(ScreenRun.Tap(Active<QuestEventHelpCtrl>().Single(), "m_CloseButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(TapDelivery());
+				ScreenRun.RunUntil(PageLoop, answers);
+				SortieHistoryDialogCtrl history = UnityEngine.Object.FindObjectOfType<SortieHistoryDialogCtrl>();
+				Assert.Equal(new[] { "Hall" }, Active<SortieHistoryContentCtrl>().Select(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().First().text));
+				Assert.True(ScreenRun.Tap(history, "m_CloseButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>()[0], "m_ResetButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.Equal("r11", QuestProxy.m_ContinuousBattleResetStatus.m_APIProxy.m_param["chapter_id"]);
+
+				Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>()[0], "m_ChapterButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				BattleResultTests.Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.False(PartyProxy.m_SetParty.m_call || QuestProxy.m_QuestStart.m_call);
+				Assert.True(ScreenRun.Tap(Active<QuestPartyCharaCtrl>()[0], "m_CharaSelectButtonCtrl"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.TapListRow("c00021"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => QuestProxy.m_QuestStart.m_call, answers);
+				string error = ScreenRun.Errors();
+
+				Assert.Equal((10L, "g003"), (Convert.ToInt64(PartyProxy.m_SetParty.m_APIProxy.m_param["party_no"]), PartyProxy.m_SetParty.m_APIProxy.m_param["leader_chara_group_id"]));
+				Assert.Equal(("r11", "q021"), (QuestProxy.m_QuestStart.m_APIProxy.m_param["chapter_id"], QuestProxy.m_QuestStart.m_APIProxy.m_param["quest_id"]));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// An E1 event (ev12) of three chapters, the last its boss's; the first holds a boss quest (free) that takes two keys (i01).
+		/// </summary>
+		const string E1 = """
+			{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png","HELP2.png"],
+			 "chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1},
+					{"quest_id":"q014","quest_type":"free","difficulty":1,"rarity":1,"consume_item_id":"i01","consume_item_cnt":2}]},
+				{"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
+				{"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}
+			""";
+
+		/// <summary>
+		/// The quest page opened (as BattleResultTests gives it) to its input loop, its quest list holding main chapter ch001 and
+		/// the event given (its help pictures h1.png and h2.png served from the data folder), answered as BattleResultTests answers
+		/// but for <paramref name="more"/> (and QuestStart, left unanswered): the answers.
+		/// </summary>
+		static (BaseProxy, string)[] Event(string data, string ev, params (BaseProxy, string)[] more)
+		{
+			BattleResultTests.Give(data, BattleResultTests.Stage());
+			File.WriteAllText(Path.Combine(data, "h1.png"), string.Empty);
+			File.WriteAllText(Path.Combine(data, "h2.png"), string.Empty);
+			var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_QuestStart && a.Item1 != QuestProxy.m_List && !more.Any(m => m.Item1 == a.Item1)).Concat(more).Append((QuestProxy.m_List,
+				"""{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q002","difficulty":1,"rarity":1}]}]}],"event":[""" + ev.Replace("HELP", new Uri(data).AbsoluteUri + "/h") + "]}")).ToArray();
+			ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+			ScreenRun.RunUntil(PageLoop, answers);
+			return answers;
+		}
+
+		/// <summary>Taps the event category and then its one event.</summary>
+		static void TapEvent((BaseProxy, string)[] answers)
+		{
+			Transform events = UnityEngine.Object.FindObjectOfType<QuestCategoryButtonListCtrl>().transform.Cast<Transform>()
+				.Where(t => t.name == "m_CategoryButtons").ElementAt((int)QuestCategoryButtonListCtrl.CHAPTER_CATEGORY_ID.EVENT);
+			Assert.True(ScreenRun.Tap(events, events.name));
+			ScreenRun.RunUntil(PageLoop, answers);
+			Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>().Single(), "m_ChapterButton"));
+			ScreenRun.RunUntil(PageLoop, answers);
+		}
+
+		static bool PageLoop() => UnityEngine.Object.FindObjectOfType<SQ_QuestPageCtrl>() is { m_Mode: SQ_QuestPageCtrl.MODE.CLICK_LOOP };
+
+		/// <summary>Taps the event menu's button to its delivery page (below the menu's part of the same name).</summary>
+		static bool TapDelivery()
+		{
+			Engine.RunFrame();
+			return UnityEngine.EventSystems.StandInInput.Tap(UnityEngine.Object.FindObjectOfType<MenuButtonParent>().transform.Find("m_DeliveryPageButton").gameObject);
 		}
 
 		/// <summary>The chapter rows shown: each one's clear rate, and "reset" where its reset button shows.</summary>
