@@ -76,7 +76,7 @@ namespace Game.Tests.OutGame
 		public void TheComebackParallelDayAndCampaignSheetsAreTappedThroughToMyPage()
 		{
 			// Comeback rewards first (the campaign panel's icons), then a parallel sheet (Side), day 1 of the first sheet and its
-			// campaign's extra reward; each sheet tapped through (its message's typing ended, then closed).
+			// campaign's extra reward; each sheet tapped through.
 			string data = Open();
 			try
 			{
@@ -87,13 +87,15 @@ namespace Game.Tests.OutGame
 					""");
 				SQ_LoginBonusCtrl bonus = null;
 				ScreenRun.RunUntil(() => (bonus = Object.FindObjectOfType<SQ_LoginBonusCtrl>())?.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
+				// Each tap ends the message's typing or closes the sheet.
 				var sheets = new List<string>();
 				bool tapped = true;
-				while (tapped && !InClickLoop() && sheets.Count < 5)
+				for (int taps = 0; tapped && !InClickLoop() && taps < 12; taps++)
 				{
-					sheets.Add(Sheet());
-					tapped &= TapSheet(bonus) && TapSheet(bonus);
-					ScreenRun.RunUntil(() => InClickLoop() || bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP && Sheet() != sheets[^1], answers);
+					if (sheets.LastOrDefault() != Sheet())
+						sheets.Add(Sheet());
+					tapped = TapSheet(bonus);
+					ScreenRun.RunUntil(() => InClickLoop() || bonus.mode == SQ_LoginBonusBase.MODE.MESSAGE_LOOP, answers);
 				}
 				string error = ScreenRun.Errors();
 
