@@ -124,6 +124,7 @@ namespace BattleDefineStart
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestHelperCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "QuestEventHelpCtrl.m_InfiniteScroll.m_ItemBase", new[] { "UnityEngine.UI.Image" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
@@ -275,6 +276,7 @@ namespace BattleDefineStart
             "GachaRenditionResultCtrl.m_InfiniteScroll.m_ItemBase",
             "PartyCharaStatusCtrl.m_ElementIconPrefab", "PartyCharaStatusCtrl.m_CharaTypePrefab",
             "QuestHelperCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_ElementIconPrefab", "QuestPartyCharaCtrl.m_CharaTypePrefab",
+            "SortieHistoryDialogCtrl.m_ContentPrefab",
             "CharacterReviseCarouselScroll.m_ContantPrefab", "CharacterReviseCarouselScroll.m_PagerPrefab",
             "CharacterBurnishLayerCtrl.m_DustingPowderPrefab",
             "DropItemRewardCtrl.m_DropItemPrefab", "DropItemRewardListCtrl.m_DropItemPrefab",
@@ -304,9 +306,9 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Objects ("Type.field", a path of fields) the scene holds below another's (the path of that one, or "/name" a child
-        /// of that name that s_Parts gives), as a prefab file's "parents" puts them: the character info's burnish button in a
-        /// holder of its own, which its code hides.
+        /// Objects ("Type.field", a path of fields; "Type.field[]" each of a list) the scene holds below another's (the path of
+        /// that one, or "/name" a child of that name that s_Parts gives), as a prefab file's "parents" puts them: the character
+        /// info's burnish button in a holder of its own, which its code hides.
         /// </summary>
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
@@ -314,6 +316,8 @@ namespace BattleDefineStart
             { "UserInfoPageDialog.m_FollowButton", "m_FollowButtonsParent" }, { "UserInfoPageDialog.m_UnFollowButton", "m_FollowButtonsParent" },
             { "UserInfoPageDialog.m_BlockButton", "m_FollowButtonsParent" }, { "UserInfoPageDialog.m_UnBlockButton", "m_FollowButtonsParent" },
             { "CharacterInfoSubMenuCtrl.m_BurnishButton", "/BurnishButtonHolder" },
+            { "LoginBonusUICtrl.m_ItemBoxIconCtrls[]", "m_LoginBonusRoot" },
+            { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
         };
 
         /// <summary>
@@ -425,7 +429,10 @@ namespace BattleDefineStart
             { "QuestResultScreenCtrl", new[] { ("m_Records", 5), ("m_Characters", 3), ("m_Effects", 3), ("m_Contents", 2) } },
             { "QuestPartyRootCtrl", new[] { ("m_QuestPartyCharaCtrl", 4) } },
             { "QuestLineCtrl", new[] { ("m_Star", 3), ("m_QuestRewardPrefabCtrlList", 4), ("m_SpriteTypeIcons", 4), ("m_DefendingCharaIconParents", 3) } },
+            { "SortieHistoryDialogCtrl", new[] { ("m_AreaButtons", 3) } },
+            { "SortieHistoryContentCtrl", new[] { ("m_LastPartyIconParents", 3), ("m_ClearPartyIconParents", 3) } },
             { "LoginBonusUICtrl", new[] { ("m_ItemBoxIconCtrls", 7) } },
+            { "LoginBonusCampaignCtrl", new[] { ("m_Icons", 5) } },
             { "RequestSlotCtrl", new[] { ("m_SP", 6) } },
             { "RequestQuestCtrl", new[] { ("m_StatusImages", 3) } },
             { "cDailyMissionResourceManager", new[] { ("m_DailyMissionIconSprites", 7), ("m_AchievementIconSprites", 2) } },
@@ -579,7 +586,8 @@ namespace BattleDefineStart
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 foreach (var below in s_Parents)
                     if (FieldPath(c, below.Key) is string path)
-                        ObjectAt(c, path).transform.SetParent(ObjectAt(c, below.Value).transform, false);
+                        foreach (Component o in path.EndsWith("[]") ? Entries(c, path) : new[] { ObjectAt(c, path).transform })
+                            o.transform.SetParent(ObjectAt(c, below.Value).transform, false);
             foreach (var click in s_Clicks)
                 foreach (Component c in go.GetComponentsInChildren<Component>(true))
                     if (FieldPath(c, click.Key) is string name)
