@@ -30,7 +30,7 @@ namespace Game.Tests.OutGame
 				cDailyMissionContentCtrl[] rows = null;
 				ScreenRun.RunUntil(() => (rows = Rows()).Length == 2 && Unlocked(),
 					(DailyMissionProxy.DailyMissionListProxy, """
-						{"to_time":4102444800,"daily_mission":[
+						{"to_time":4102444800000,"daily_mission":[
 						{"daily_mission_id":"dm1","daily_mission_type":"gft","target_times":1,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"gold_coin","cnt":50}]},
 						{"daily_mission_id":"dm2","daily_mission_type":"main","target_times":3,"clear_times":1,"receive_time":0,"reward":[{"reward_type":"silver_coin","cnt":5}]}]}
 						"""),
@@ -84,7 +84,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.Open(SQManager.SQ.DAILY_MISSION);
 				SQ_DailyMissionCtrl screen = null;
 				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_DailyMissionCtrl>()) != null && Unlocked(),
-					(DailyMissionProxy.DailyMissionListProxy, """{"to_time":4102444800,"daily_mission":[]}"""),
+					(DailyMissionProxy.DailyMissionListProxy, """{"to_time":4102444800000,"daily_mission":[]}"""),
 					(AchievementProxy.AchievementListProxy, """
 						{"achievements":[
 						{"achievement_id":"ac1","current_times":1,"times":1,"incentive":"G:100","achievement_dt":1700000000,"incentive_receive_dt":0},

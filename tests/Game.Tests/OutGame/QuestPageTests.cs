@@ -186,9 +186,9 @@ namespace Game.Tests.OutGame
 			try
 			{
 				var answers = Event(data, """
-					{"event_id":"ev16","event_type":"E6","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png"],
-					 "chapter":[{"chapter_id":"r11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q021","difficulty":1,"rarity":1}]},
-						{"chapter_id":"r12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q022","difficulty":1,"rarity":1}]}]}
+					{"event_id":"ev16","event_type":"E6","from_time":0,"to_time":4102444800000,"help_image_urls":["HELP1.png"],
+					 "chapter":[{"chapter_id":"r11","chapter_no":1,"from_time":0,"to_time":4102444800000,"quest":[{"quest_id":"q021","difficulty":1,"rarity":1}]},
+						{"chapter_id":"r12","chapter_no":2,"from_time":0,"to_time":4102444800000,"quest":[{"quest_id":"q022","difficulty":1,"rarity":1}]}]}
 					""", (QuestProxy.m_ContinuousBattleStatus, """{"locked_accessory":[],"last_party":{"r11":{"r11-q021":["c00001","c00011",""]}},"clear_party":{}}"""),
 					(QuestProxy.m_ContinuousBattleResetStatus, """{"locked_accessory":[],"last_party":{},"clear_party":{}}"""),
 					// The room's party (party 10, the first of the room's list) is empty.
@@ -239,11 +239,11 @@ namespace Game.Tests.OutGame
 		/// An E1 event (ev12) of three chapters, the last its boss's; the first holds a boss quest (free) that takes two keys (i01).
 		/// </summary>
 		const string E1 = """
-			{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800,"help_image_urls":["HELP1.png","HELP2.png"],
-			 "chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1},
+			{"event_id":"ev12","event_type":"E1","from_time":0,"to_time":4102444800000,"help_image_urls":["HELP1.png","HELP2.png"],
+			 "chapter":[{"chapter_id":"e11","chapter_no":1,"from_time":0,"to_time":4102444800000,"quest":[{"quest_id":"q011","difficulty":1,"rarity":1},
 					{"quest_id":"q014","quest_type":"free","difficulty":1,"rarity":1,"consume_item_id":"i01","consume_item_cnt":2}]},
-				{"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
-				{"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}
+				{"chapter_id":"e12","chapter_no":2,"from_time":0,"to_time":4102444800000,"quest":[{"quest_id":"q012","difficulty":1,"rarity":1}]},
+				{"chapter_id":"e13","chapter_no":3,"from_time":0,"to_time":4102444800000,"quest":[{"quest_id":"q013","difficulty":1,"rarity":1}]}]}
 			""";
 
 		/// <summary>
