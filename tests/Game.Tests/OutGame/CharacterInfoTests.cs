@@ -265,13 +265,14 @@ namespace Game.Tests.OutGame
 					chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
 				SQ_CharacterInfoCtrl info = Open(Kiyo());
 				Tap(info, "m_CharacterViewButtonCtrl");
+				Assert.NotNull(Object.FindObjectOfType<CharacterViewUICtrl>());
 				Transform rotate = Object.FindObjectOfType<CharacterViewWindowRotateButtonCtrl>().transform;
 				Tap(info, "m_WindowRotateButtonCtrl");
 				Assert.Equal(90f, rotate.eulerAngles.z, 0.1f);
 				Tap(info, "m_WindowRotateButtonCtrl");
 				Assert.Equal(0f, rotate.eulerAngles.z, 0.1f);
 				Tap(info, "m_CharaViewReturnButtonCtrl");
-				Assert.True(GameObject.Find("m_CharacterViewButtonCtrl") != null);
+				Assert.Null(Object.FindObjectOfType<CharacterViewUICtrl>());
 			}
 			finally
 			{

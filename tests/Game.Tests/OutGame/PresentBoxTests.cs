@@ -15,7 +15,7 @@ namespace Game.Tests.OutGame
 		/// 100), the box's expansion is bought with gold (ShopBuy) through its result, which shows the new size, back to the box.
 		/// </summary>
 		[Fact]
-		public void APageOfPresentsIsListedAndAReceiveNamesWhatSucceeded()
+		public void APageOfPresentsIsListedAReceiveNamesWhatSucceededAndAFullBoxIsExpandedThroughItsResult()
 		{
 			string data = ScreenRun.Start();
 			try

@@ -48,9 +48,11 @@ static class ServerAnswer
 		foreach (AccessoryEnvironmentVO list in new[] { SVO.m_AccessoryEnvironmentVO_List, SVO.m_AccessoryEnvironmentVO_PowerUp, SVO.m_AccessoryEnvironmentVO_PowerUpMaterial,
 			SVO.m_AccessoryEnvironmentVO_LimitOver, SVO.m_AccessoryEnvironmentVO_LimitOverMaterial, SVO.m_AccessoryEnvironmentVO_Sell, SVO.m_AccessoryEnvironmentVO_Equip })
 		{
-			AccessoryEnvironmentVO start = new AccessoryEnvironmentVO();
-			start.Init(list.m_ListMode);
-			list.Copy(start);
+			list.m_TabMode.Clear();
+			list.m_SortKind.Clear();
+			list.m_SortOrderMode.Clear();
+			list.m_FilterKind.Clear();
+			list.Init(list.m_ListMode);
 		}
 		foreach (BaseProxy proxy in Proxies)
 			proxy.Reset();
