@@ -129,9 +129,9 @@ namespace Game.Tests.OutGame
 				Sell(box, ui.receiveAllButton);
 				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"));
 				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
-					(PresentBoxProxy.m_DirectSale, """{"copper_coin_before":1000,"copper_coin_after":1600}"""));
+					(PresentBoxProxy.m_DirectSale, """{"copper_coin_before":1000,"copper_coin_after":1700}"""));
 				Assert.Equal(new long[] { 601, 603 }, (List<long>)PresentBoxProxy.m_DirectSale.m_APIProxy.m_param["present_id"]);
-				Assert.Equal(1600, SVO.user_data.copper_coin);
+				Assert.Equal(1700, SVO.user_data.copper_coin);
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			}
