@@ -76,29 +76,36 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void TheShopBannerOpensTheShopAfterAnExchangeVisitAndMyPageShowsAgainOnTheReturn()
 		{
-			// The exchange was the last shop view (the menu's exchange entry sets so); the banner of type 10 opens the shop's top.
+			// The common menu's exchange entry opens the exchange view; its return shows my page again, which greets with a line
+			// of the favourite's trust; then the banner of type 10 opens the shop's top.
 			string data = Open();
 			try
 			{
+				ShopPurchaseTests.Exchange(data);
 				ScreenRun.RunUntil(InClickLoop, Answers("{}"));
-				SVO.m_TransformShopToExchange = true;
-				MyPageBannerContent banner = Object.FindObjectsOfType(typeof(MyPageBannerContent)).Cast<MyPageBannerContent>().First(b => b.GetMoveType() == "10");
-				Assert.True(ScreenRun.Tap(banner, banner.name));
+				// The menu's buttons as the data load wires them before my page.
+				SA.m_CommonMenuCtrl.Init();
+				Assert.True(ScreenRun.Tap("m_MenuButton"));
+				Assert.True(ScreenRun.Tap(SA.m_CommonMenuCtrl, "m_ExchangeButton"));
 				SQ_ShopCtrl shop = null;
-				ScreenRun.RunUntil(() => (shop = Object.FindObjectOfType<SQ_ShopCtrl>())?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, ShopPurchaseTests.Answers());
-				Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP && !SVO.m_TransformShopToExchange, "mode " + shop?.m_Mode);
-				Assert.True(Object.FindObjectOfType<ShopTopCtrl>().gameObject.activeInHierarchy);
-
-				// Back to my page, which greets with a line of the favourite's trust.
+				ScreenRun.RunUntil(() => (shop = Object.FindObjectOfType<SQ_ShopCtrl>())?.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP, ShopPurchaseTests.Answers().Concat(ShopPurchaseTests.ExchangeAnswers).ToArray());
+				Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP, "mode " + shop?.m_Mode);
 				Assert.True(ScreenRun.Tap("m_ReturnButton"));
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_MyPage" && InClickLoop(), Answers("{}"));
-				string error = ScreenRun.Errors();
-				Assert.True(InClickLoop(), "errors:\n" + error);
-				Assert.True(error.Length == 0, error);
+				Assert.True(InClickLoop());
 				Assert.StartsWith("Trust", Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text);
+
+				MyPageBannerContent banner = Object.FindObjectsOfType(typeof(MyPageBannerContent)).Cast<MyPageBannerContent>().First(b => b.GetMoveType() == "10");
+				Assert.True(ScreenRun.Tap(banner, banner.name));
+				ScreenRun.RunUntil(() => (shop = Object.FindObjectOfType<SQ_ShopCtrl>())?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP, ShopPurchaseTests.Answers());
+				string error = ScreenRun.Errors();
+				Assert.True(shop?.m_Mode == SQ_ShopCtrl.MODE.INPUT_WAIT_LOOP && !SVO.m_TransformShopToExchange, "mode " + shop?.m_Mode + "; errors:\n" + error);
+				Assert.True(Object.FindObjectOfType<ShopTopCtrl>().gameObject.activeInHierarchy);
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
+				SVO.m_TransformShopToExchange = false;
 				ScreenRun.Finish(data);
 			}
 		}

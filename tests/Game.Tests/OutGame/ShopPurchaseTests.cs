@@ -43,6 +43,20 @@ namespace Game.Tests.OutGame
 			return shop;
 		}
 
+		/// <summary>The exchange's master (its three goods) and background.</summary>
+		internal static void Exchange(string data)
+		{
+			ServerAnswer.Master("exchange_mast_VOs", """
+				[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
+				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
+				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
+				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
+			ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
+		}
+
+		/// <summary>The exchange view's posts until its list waits: five medals held, and its goods.</summary>
+		internal static readonly (string api, string data)[] ExchangeAnswers = { ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":5}]}"""), ("ExchangerList", Goods) };
+
 		/// <summary>The shop's backgrounds.</summary>
 		internal static void Backgrounds(string data)
 		{
@@ -123,17 +137,11 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ServerAnswer.Master("exchange_mast_VOs", """
-					[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
-					 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
-					 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
-					""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
-				ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
+				Exchange(data);
 				SQ_ShopCtrl shop = Open(data, "[]", """
 					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
 					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""},{"item_id":"b01","rarity":2,"icon_type":"bg","name":"Beach","description":""}]
-					""", ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":5}]}"""),
-					("ExchangerList", Goods));
+					""", ExchangeAnswers);
 				ScreenRun.KeepLog();
 				Assert.Empty(Exchanges());
 				Assert.Equal(new[] { "x01", "x02" }, Tab(shop, ExchangerType.Gift));
