@@ -264,7 +264,7 @@ namespace Game.Tests.Battle
 
 		/// <summary>
 		/// The battle's constants beside the player's (a missing one reads as 0): the damage's rates 1 (no random spread, one
-		/// critical roll, no cap), a pressed button kept 0.2 s, the special skill's gauge 50 a hit.
+		/// critical roll, no cap), a pressed button kept 0.2 s, the special skill's gauge 50 a hit; the navigator Kiyo.
 		/// </summary>
 		const string BattleConstants = """
 			{"id":"BATTLE_DAMAGE_POWER_RATE","param":"1"},{"id":"BATTLE_DAMAGE_ATK_RATE","param":"1"},
@@ -273,7 +273,8 @@ namespace Game.Tests.Battle
 			{"id":"BATTLE_DAMAGE_CRITICAL_ROOL_NUM","param":"1"},{"id":"BATTLE_DAMAGE_MAX_DAMAGE","param":"99999"},{"id":"BATTLE_DAMAGE_MAX_LIMIT_START_DAMAGE","param":"99999"},
 			{"id":"BATTLE_PRE_INPUT_TIME","param":"0.2"},{"id":"SUPER_SKILL_ADD_GAUGE_ATTACK_HIT","param":"50"},
 			{"id":"ENEMY_MAX_NUM","param":"10"},{"id":"DAMAGE_NUMBER_MAX_NUM","param":"10"},{"id":"BATTLE_PINCH_HP_RATE","param":"0.3"},
-			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"}
+			{"id":"ARMORED_MAX_NUM","param":"5"},{"id":"NO_EFFECT_MAX_NUM","param":"5"},{"id":"LUCKY_EFFECT_MAX_NUM","param":"5"},{"id":"HAVE_ONLY_UI_CHARALIST","param":"c00099"},
+			{"id":"NAVI_CHARA_ID","param":"c00001"}
 			""";
 
 		/// <summary>

@@ -149,7 +149,7 @@ namespace Game.Tests.OutGame
 			}
 		}
 
-		/// <summary>The E1 event's exchange button (its menu's delivery page, the event having no gacha) goes to the shop.</summary>
+		/// <summary>The E1 event's exchange button (its menu's delivery page, the event having no gacha) goes to the shop's exchange view.</summary>
 		[Fact]
 		public void AnEventsExchangeButtonLeadsToTheShop()
 		{
@@ -157,6 +157,8 @@ namespace Game.Tests.OutGame
 			try
 			{
 				var answers = Event(data, E1, (QuestProxy.m_EventRewardListCall, """{"total_event_point":0,"event_point_reward":[]}"""));
+				ShopPurchaseTests.Backgrounds(data);
+				ShopPurchaseTests.ExchangeMaster(data);
 				TapEvent(answers);
 				Assert.True(ScreenRun.Tap(Active<QuestEventHelpCtrl>().Single(), "m_ButtonNext"));
 				Engine.RunFrames(30);
@@ -164,11 +166,16 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.True(TapDelivery());
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_Shop", answers);
+				ScreenRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP,
+					ShopPurchaseTests.Answers().Append(("ItemList", """{"item":[]}""")).Append(("ExchangerList", ShopPurchaseTests.Goods)).ToArray());
+				string error = ScreenRun.Errors();
 
-				Assert.Equal("SQ_Shop", Launcher.ActiveScene);
+				Assert.True(Active<Shop_ExchangeItemListCtrl>().Length == 1, "mode " + UnityEngine.Object.FindObjectOfType<SQ_ShopCtrl>()?.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
+				SVO.m_TransformShopToExchange = false;
 				ScreenRun.Finish(data);
 			}
 		}
@@ -202,6 +209,7 @@ namespace Game.Tests.OutGame
 				ScreenRun.RunUntil(PageLoop, answers);
 				SortieHistoryDialogCtrl history = UnityEngine.Object.FindObjectOfType<SortieHistoryDialogCtrl>();
 				Assert.Equal(new[] { "Hall" }, Active<SortieHistoryContentCtrl>().Select(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().First().text));
+				Assert.Equal(new[] { true, true, false }, history.transform.Cast<Transform>().Where(t => t.name == "m_AreaButtons").Select(t => t.gameObject.activeSelf));
 				Assert.True(ScreenRun.Tap(history, "m_CloseButton"));
 				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.True(ScreenRun.Tap(Active<QuestChapterCtrl>()[0], "m_ResetButton"));

@@ -13,7 +13,7 @@ namespace Game.Tests.OutGame
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
 		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine) and a background for three.</summary>
-		const string Goods = """
+		internal const string Goods = """
 			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9","goods_info":"i02","goods_type":"gft"},
 			 {"exchange_id":"x03","consume_item_info":"I:m01:3","goods_info":"b01","goods_type":"bg"}]}
 			""";
@@ -48,6 +48,17 @@ namespace Game.Tests.OutGame
 		{
 			ServerAnswer.Bundle(data, "bg/bg_shopname", ("Assets/ExternalResources/bg/bg_ShopName/Adventure/bg_ShopName.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/bg_shopfrontname", ("Assets/ExternalResources/bg/bg_ShopFrontName/Adventure/bg_ShopFrontName.png", string.Empty));
+		}
+
+		/// <summary>The exchange's master (the goods of <see cref="Goods"/>) and its background.</summary>
+		internal static void ExchangeMaster(string data)
+		{
+			ServerAnswer.Master("exchange_mast_VOs", """
+				[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
+				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
+				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
+				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
+			ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
 		}
 
 		/// <summary>The shop's posts until its top waits: its item list (<paramref name="items"/>), the gold shop's, the packages' look-ups.</summary>
@@ -123,12 +134,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ServerAnswer.Master("exchange_mast_VOs", """
-					[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
-					 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
-					 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
-					""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
-				ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
+				ExchangeMaster(data);
 				SQ_ShopCtrl shop = Open(data, "[]", """
 					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
 					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""},{"item_id":"b01","rarity":2,"icon_type":"bg","name":"Beach","description":""}]
