@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
@@ -27,7 +26,7 @@ namespace Game.Tests.Battle
 				GiveMasters();
 				GiveBundles(data);
 				// The player: on the platform and the game's server's user data.
-				SakashoPlayer();
+				ScreenRun.SakashoPlayer();
 				MemberProxy.GetUserData();
 				ServerAnswer.Send(MemberProxy.m_GetUserData, """{"user":{"user_name":"Kiyo","copper_coin":5000,"tutorial_progress":{"8001":99}}}""");
 
@@ -94,7 +93,7 @@ namespace Game.Tests.Battle
 			{
 				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,");
 				GiveMasters(false, "H:c00011");
-				SakashoPlayer();
+				ScreenRun.SakashoPlayer();
 				ScreenRun.Open(SQManager.SQ.GACHA);
 				SQ_GachaCtrl gacha = null;
 				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, (GachaProxy.m_GachaList, List), (ItemBoxProxy.m_List, """{"item":[]}"""));
@@ -146,15 +145,6 @@ namespace Game.Tests.Battle
 		/// <summary>The chara names of the history's rows shown.</summary>
 		static string[] Rows(GachaHistoryCtrl history) =>
 			history.GetComponentsInChildren<GachaHistoryContentCtrl>().Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "m_Item").text).ToArray();
-
-		/// <summary>The player on the platform, as SQ_Intro creates it.</summary>
-		static void SakashoPlayer()
-		{
-			SakashoUserToken.ClearDeviceLoginData();
-			Dictionary<string, object> player = null;
-			SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
-			ScreenRun.RunUntil(() => player != null);
-		}
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
 		static void GiveMasters(bool consts = true, string image = "")

@@ -135,6 +135,16 @@ static class ScreenRun
 		return title;
 	}
 
+	/// <summary>A new player on the platform, as SQ_Intro creates it: its answer.</summary>
+	public static Dictionary<string, object> SakashoPlayer()
+	{
+		SakashoUserToken.ClearDeviceLoginData();
+		Dictionary<string, object> player = null;
+		SakashoAPIProxy.CreatePlayer_Call(answer => player = answer, null);
+		RunUntil(() => player != null);
+		return player;
+	}
+
 	/// <summary>The log is kept from here until <see cref="Errors"/> (as <see cref="Open"/> keeps it).</summary>
 	public static void KeepLog()
 	{

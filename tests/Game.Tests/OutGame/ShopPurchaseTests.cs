@@ -13,7 +13,7 @@ namespace Game.Tests.OutGame
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
 		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine) and a background for three.</summary>
-		internal const string Goods = """
+		const string Goods = """
 			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9","goods_info":"i02","goods_type":"gft"},
 			 {"exchange_id":"x03","consume_item_info":"I:m01:3","goods_info":"b01","goods_type":"bg"}]}
 			""";

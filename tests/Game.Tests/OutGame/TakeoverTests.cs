@@ -20,10 +20,7 @@ namespace Game.Tests.OutGame
 					[{"id":"TAKEOVER_INVALID_USER_ID","text_ja":"No id"},{"id":"TAKEOVER_INVALID_PASSPHRASE","text_ja":"No passphrase"}]
 					""");
 				ExcelMasterUtil.mfLoadInternalAll();
-				SakashoUserToken.ClearDeviceLoginData();
-				Dictionary<string, object> player = null, passphrase = null;
-				SakashoAPIProxy.CreatePlayer_Call(a => player = a, null);
-				ScreenRun.RunUntil(() => player != null);
+				Dictionary<string, object> player = ScreenRun.SakashoPlayer(), passphrase = null;
 				SakashoAPIProxy.GetPassphrase(a => passphrase = a, null);
 				ScreenRun.RunUntil(() => passphrase != null);
 				string playerId = DictionaryUtil.GetInt(player, "player_id").ToString();
