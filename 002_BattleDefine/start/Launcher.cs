@@ -86,6 +86,7 @@ namespace BattleDefineStart
             { "cDailyMissionBannerScrollerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "cDailyMissionBannerCtrl" } },
             { "cDailyMissionBannerScrollerCtrl.m_ScrollRect", new[] { "ScrollSelector" } },
             { "CharacterViewMessageCtrl", new[] { "UnityEngine.Animator" } },
+            { "PartyCharaOneCtrl.m_ButtonChangeChara", new[] { "FlickInputCtrl" } },
             { "PartySetCtrl", new[] { "UnityEngine.Animator" } },
             { "PartyCharaGroupCtrl", new[] { "UnityEngine.Animator" } },
             { "PartyCharaGroupStatusCtrl", new[] { "UnityEngine.Animator" } },
@@ -322,8 +323,8 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
-        /// to it; a field of another type, at its part there): from the scene's object, the field's path and the path of the
-        /// object it shares.
+        /// to it; a field of another type, at its part there): from each object of the scene of the type named, the field's path
+        /// and the path of the object it shares.
         /// </summary>
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
@@ -331,6 +332,7 @@ namespace BattleDefineStart
                 ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl") } },
             { "SQ_FollowCtrl", new[] { ("m_FollowUICtrl.m_SearchWindowInput.m_TextComponent", "m_FollowUICtrl.m_SearchWindowInputText") } },
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
+            { "PartyCharaOneCtrl", new[] { ("m_FlickCtrl", "m_ButtonChangeChara") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
                 ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
         };
@@ -407,6 +409,7 @@ namespace BattleDefineStart
                 ("m_EmptySymbol.m_PositionArray", 4), ("m_EmptySymbol.m_ElementSpriteArray", 5), ("m_EmptySymbol.m_CharaTypeSpriteArray", 6) } },
             { "TakeoverViewCtrl", new[] { ("m_SpriteList", 6) } },
             { "PartyCharaRootCtrl", new[] { ("m_PartyCharaOneCtrl", 3) } },
+            { "PartyCharaGroupCtrl", new[] { ("m_SlidePoints", 3) } },
             { "PartyCharaStatusCtrl", new[] { ("m_CharaStatusAccessoryCtrls", 2) } },
             { "ElementIconCtrl", new[] { ("m_ElementSprites", 7) } },
             { "CharaTypeIconCtrl", new[] { ("m_IconSprites", 8) } },
@@ -522,7 +525,7 @@ namespace BattleDefineStart
             GameObject go = new GameObject(type.Name, typeof(RectTransform));
             go.transform.SetParent(parent, false);
             go.SetActive(false);
-            Component script = go.AddComponent(type);
+            go.AddComponent(type);
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && s_Parts.TryGetValue(c.GetType().Name, out string[] parts))
                     Engine.AddParts(c, parts);
@@ -535,23 +538,24 @@ namespace BattleDefineStart
                     if (FieldPath(c, entry.Key) is string path)
                         Engine.AddParts(c, path, entry.Value);
             FillLists(go, filled);
-            // After the parts, so that a field may share a part the start gave the other field's object.
-            if (s_Shared.TryGetValue(type.Name, out var shares))
-                foreach (var share in shares)
-                {
-                    int dot = share.field.LastIndexOf('.');
-                    object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
-                    FieldInfo field = Field(holder, share.field.Substring(dot + 1));
-                    // the blank the field was given (a stand-in's own field has none) goes, unwoken
-                    GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
-                    object shared = Reach(script, share.shared);
-                    field.SetValue(holder, field.FieldType.IsInstanceOfType(shared) ? shared : ((Component)shared).GetComponent(field.FieldType));
-                    if (blank == null)
-                        continue;
-                    blank.SetActive(false);
-                    blank.transform.SetParent(null, false);
-                    UnityEngine.Object.Destroy(blank);
-                }
+            // After the parts, so that a field may share a part the start gave the other field's object (of every object of the type named).
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                if (c != null && s_Shared.TryGetValue(c.GetType().Name, out var shares))
+                    foreach (var share in shares)
+                    {
+                        int dot = share.field.LastIndexOf('.');
+                        object holder = dot < 0 ? c : Reach(c, share.field.Substring(0, dot));
+                        FieldInfo field = Field(holder, share.field.Substring(dot + 1));
+                        // the blank the field was given (a stand-in's own field has none) goes, unwoken
+                        GameObject blank = (field.GetValue(holder) as Component)?.gameObject;
+                        object shared = Reach(c, share.shared);
+                        field.SetValue(holder, field.FieldType.IsInstanceOfType(shared) ? shared : ((Component)shared).GetComponent(field.FieldType));
+                        if (blank == null)
+                            continue;
+                        blank.SetActive(false);
+                        blank.transform.SetParent(null, false);
+                        UnityEngine.Object.Destroy(blank);
+                    }
             // A list's InfiniteScroll is its ScrollRect's content, as the game lays a list out: the scroll view holds the rows.
             foreach (Component c in go.GetComponentsInChildren<Component>(true))
                 if (c != null && OneField<InfiniteScroll>(c) is InfiniteScroll rows && OneField<UnityEngine.UI.ScrollRect>(c) is UnityEngine.UI.ScrollRect view)

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.OutGame
@@ -52,6 +54,56 @@ namespace Game.Tests.OutGame
 				Assert.Same(posted, PartyProxy.m_SetParty.m_APIProxy);
 				Assert.Equal("c00011", SVO.party_list.party[0].leader_chara_id);
 				Assert.Null(SVO.party_list.party[0].sub2_chara);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// SQ_Party with three parties (Kiyo, Jin and Rei leading): its right arrow goes through them and wraps to the first, its
+		/// left arrow wraps back to the last; a slot flicked to the left shows the next party and, tapped then, lists the charas.
+		/// </summary>
+		[Fact]
+		public void ThePartiesArePagedByTheArrowsAndAFlickedSlot()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ScreenRun.Open(SQManager.SQ.PARTY);
+				SQ_PartyCtrl party = null;
+				ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
+					(CharaProxy.m_List, ScreenRun.Charas),
+					(PartyProxy.m_List, """
+						{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"},
+						 {"party_no":2,"leader_chara_id":"c00011","leader_chara_group_id":"g002"},{"party_no":3,"leader_chara_id":"c00021","leader_chara_group_id":"g003"}]}
+						"""));
+				Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + ScreenRun.Errors());
+				ScreenRun.KeepLog();
+
+				PartySetCtrl arrows = Object.FindObjectOfType<PartySetCtrl>();
+				string[] leaders = new[] { "m_ArrowRight", "m_ArrowRight", "m_ArrowRight", "m_ArrowLeft" }.Select(arrow =>
+				{
+					Assert.True(ScreenRun.Tap(arrows, arrow));
+					ScreenRun.RunUntil(() => !party.m_ClickLock);
+					return Slot(0).m_CharaVO.chara_id;
+				}).ToArray();
+				Assert.Equal(new[] { "c00011", "c00021", "c00001", "c00021" }, leaders);
+
+				// Rei's slot flicked to the left: Kiyo's party slides in, and the slot's tap opens the list.
+				PartyCharaGroupCtrl group = Object.FindObjectOfType<PartyCharaGroupCtrl>();
+				Engine.RunFrame();
+				Assert.True(StandInInput.Drag(Slot(0).GetComponentsInChildren<ButtonCtrl>().First(b => b.name == "m_ButtonChangeChara").gameObject, new Vector2(-200, 0)));
+				StandInInput.Release();
+				ScreenRun.RunUntil(group.IsComplete);
+				Assert.Equal(1, Slot(0).m_PartyVO.party_no);
+				Assert.True(ScreenRun.Tap(Slot(0), "m_ButtonChangeChara"));
+				ScreenRun.RunUntil(() => !party.m_ClickLock);
+				Assert.Equal(new[] { "c00011", "c00021" }, ScreenRun.ListRows());
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
 			}
 			finally
 			{
