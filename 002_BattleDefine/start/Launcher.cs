@@ -125,6 +125,7 @@ namespace BattleDefineStart
             { "QuestHelperListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestHelperCtrl" } },
             { "QuestHelperCtrl.m_ElementIconPrefab", new[] { "UnityEngine.RectTransform", "ElementIconCtrl" } },
             { "QuestEventRewardListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestEventRewardCtrl" } },
+            { "QuestBoostRecoverDialogCtrl.m_InfiniteScroll.m_ItemBase", new[] { "QuestBoostRecoverContentCtrl" } },
             { "QuestEventHelpCtrl.m_InfiniteScroll.m_ItemBase", new[] { "UnityEngine.UI.Image" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },

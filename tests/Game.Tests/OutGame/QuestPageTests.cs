@@ -244,6 +244,53 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The boost bought from a quest's party (the quest and a helper picked): its button lists the gold shop's boost for silver and for
+		/// gold (GoldShopList); silver asked and answered no posts nothing and lists them again, answered yes posts GoldShopExpBoost for
+		/// silver, whose answer (the coins left, three boosts) the page takes back at its input loop.
+		/// </summary>
+		[Fact]
+		public void TheBoostIsBoughtForSilverAfterItsQuestion()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				BattleResultTests.Give(data, BattleResultTests.Stage());
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				BattleResultTests.Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				BattleResultTests.Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100},{"category":"expboost","gold_coin":20,"silver_coin":150,"apply_num":3}]}"""),
+					("GoldShopExpBoost", """{"gold_coin_after":5,"silver_coin_after":150,"exp_boost":{"curr":3,"max":3}}""") };
+				Func<bool> listed = () => UnityEngine.Object.FindObjectOfType<QuestBoostRecoverDialogCtrl>()?.IsOpen() == true;
+				Assert.True(ScreenRun.Tap("m_BuyBoostButton"));
+				ScreenRun.RunUntil(listed, shop);
+				Assert.Equal(2, Active<QuestBoostRecoverContentCtrl>().Length);
+
+				Assert.True(ScreenRun.Tap(Active<QuestBoostRecoverContentCtrl>()[0], "m_ButtonContent"));
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(listed, shop);
+				Assert.Null(GameObject.Find("GoldShopExpBoostAPIProxy"));
+				Assert.True(ScreenRun.Tap(Active<QuestBoostRecoverContentCtrl>()[0], "m_ButtonContent"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GameObject.Find("GoldShopExpBoostAPIProxy") != null, shop);
+				Assert.Equal("silver_coin", GameObject.Find("GoldShopExpBoostAPIProxy").GetComponent<APIProxy>().m_param["coin_type"]);
+				ScreenRun.RunUntil(PageLoop, shop);
+				string error = ScreenRun.Errors();
+				Assert.True(PageLoop(), "no input loop; errors:\n" + error);
+				Assert.Equal((150, 3), (SVO.user_data.silver_coin, SVO.user_data.exp_boost.curr));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// An E1 event (ev12) of three chapters, the last its boss's; the first holds a boss quest (free) that takes two keys (i01).
 		/// </summary>
 		const string E1 = """
