@@ -482,6 +482,11 @@ public class MemberProxy
 		vo.loginBonusReward = DeserializeLoginBonusItems(List(a_bonus, "reward"));
 		vo.loginBonusAddReward = DeserializeLoginBonusItems(List(a_bonus, "add_reward"));
 		vo.comebackBonusReward = ItemBoxProxy.DeserializeRewardList(DictionaryUtil.GetListDictionary(a_bonus, "comeback_bonus"));
+		// ログインボーナスのアイコンはIDで種類を決める(OutGameUtility.GetIconType)ので、IDが種類名の通貨はIDを持たない
+		foreach (RewardBase reward in vo.comebackBonusReward)
+		{
+			if (reward.m_RewardId == reward.reward_type) { reward.m_RewardId = string.Empty; }
+		}
 		return vo;
 	}
 

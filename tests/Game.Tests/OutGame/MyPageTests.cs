@@ -113,14 +113,14 @@ namespace Game.Tests.OutGame
 		[Fact]
 		public void TheComebackParallelDayAndCampaignSheetsAreTappedThroughToMyPage()
 		{
-			// Comeback rewards first (the campaign panel's icons), then a parallel sheet (Side), day 1 of the first sheet and its
+			// Comeback rewards first (the campaign panel's icons, the coins'), then a parallel sheet (Side), day 1 of the first sheet and its
 			// campaign's extra reward; each sheet tapped through.
 			string data = Open();
 			try
 			{
 				var answers = Answers("""
 					{"login_bonus":{"sheet_id":"s1","progress":"day1","item_info_day1":[{"reward_type":"copper_coin","cnt":500}],"add_reward":[{"reward_type":"gold_coin","cnt":5}],
-					 "comeback_bonus":[{"reward_type":"silver_coin","cnt":30},{"reward_type":"gold_coin","cnt":2}]},
+					 "comeback_bonus":[{"reward_type":"silver_coin","cnt":30},{"reward_type":"gold_coin","cnt":2},{"reward_type":"copper_coin","cnt":100}]},
 					 "parallel_login_bonus":[{"sheet_id":"s3","progress":"day1","item_info_day1":[{"reward_type":"silver_coin","cnt":7}]}]}
 					""");
 				SQ_LoginBonusCtrl bonus = null;
@@ -137,7 +137,7 @@ namespace Game.Tests.OutGame
 				}
 				string error = ScreenRun.Errors();
 
-				Assert.Equal(new[] { "LOGIN_BONUS_TITLE_COMEBACK: x2, x30", "Side: 1 x7", "First: 1 x500", "Double: x5" }, sheets);
+				Assert.Equal(new[] { "LOGIN_BONUS_TITLE_COMEBACK: x100, x2, x30", "Side: 1 x7", "First: 1 x500", "Double: x5" }, sheets);
 				Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 			}
