@@ -237,7 +237,7 @@ public class CharaProxy
 
 	public static void SetBackground(string a_background_id)
 	{
-		// the screen sets the viewed chara's background itself once the answer came (SQ_CharacterInfo_InfoBoard)
+		// 表示中キャラの背景は答えが来てから画面 (SQ_CharacterInfo_InfoBoard) が設定する
 		Call(m_SetBackground, "SetBackground", Params("chara_group_id", SVO.on_view_chara.chara_group_id, "background_id", a_background_id), (response) => { });
 	}
 

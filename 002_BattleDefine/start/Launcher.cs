@@ -248,15 +248,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Fields that point at a part on the object itself (the view that shows and hides the whole object; the character
-        /// view's rotate button, which turns itself).
+        /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
         /// </summary>
         static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
         {
             { "APILoadingCtrl", "m_CanvasGroupAlpha" },
             { "ChangeViewLoadingCtrl", "m_CanvasGroupAlpha" },
             { "TipLoadingCtrl", "m_CanvasGroupAlpha" },
-            { "CharacterViewWindowRotateButtonCtrl", "m_RectTransform" },
         };
 
         /// <summary>
@@ -333,6 +331,9 @@ namespace BattleDefineStart
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
                 ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
+            { "SQ_CharacterInfoCtrl", new[] { ("m_SQ_characterInfo_View.m_PlayVoiceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
+                ("m_SQ_characterInfo_View.m_AnimationButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_AnimationButtonCtrl"),
+                ("m_SQ_characterInfo_View.m_FaceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
         };
 
         /// <summary>
@@ -458,6 +459,7 @@ namespace BattleDefineStart
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
             { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
+            { "CharacterViewUICtrl", new[] { ("m_FaceButtonSprites", 6) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");

@@ -253,19 +253,37 @@ namespace Game.Tests.OutGame
 			}
 		}
 
-		/// <summary>The view (the board's view button) turns upright on its rotate button and back, and its return reaches the board.</summary>
+		/// <summary>
+		/// The view (the board's view button): its line button plays Kiyo's two lines in turn, its face button changes her face
+		/// to the next of her two; it turns upright on its rotate button and back, and its return reaches the board.
+		/// </summary>
 		[Fact]
-		public void TheViewRotatesAndBackAndReturnsToTheBoard()
+		public void TheViewPlaysLinesChangesTheFaceRotatesAndReturnsToTheBoard()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data);
-				ServerAnswer.Master("chara_emote_mast_VOs", """[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Smile","face_name":"smile"}]""",
-					chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+				ScreenRun.Player(data, voices: """
+					[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"Hello"},
+					 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
+					""");
+				ServerAnswer.Master("chara_emote_mast_VOs", """
+					[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
+					""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
 				SQ_CharacterInfoCtrl info = Open(Kiyo());
 				Tap(info, "m_CharacterViewButtonCtrl");
-				Assert.NotNull(Object.FindObjectOfType<CharacterViewUICtrl>());
+				CharacterViewUICtrl view = Object.FindObjectOfType<CharacterViewUICtrl>();
+				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
+				Text line = message.GetComponentInChildren<Text>();
+				Tap(info, view, "m_PlayVoiceButtonCtrl");
+				Assert.Equal("Hello", line.text);
+				// The next line once this one has been said and its balloon closed.
+				ScreenRun.RunUntil(message.IsOpen);
+				ScreenRun.RunUntil(message.IsClose);
+				Tap(info, view, "m_PlayVoiceButtonCtrl");
+				Assert.Equal("Again?", line.text);
+				Tap(info, view, "m_FaceButtonCtrl");
+				Assert.StartsWith("smile", info.GetComponentInChildren<EmoteCtrl>().GetPlayingTimeLineName());
 				Transform rotate = Object.FindObjectOfType<CharacterViewWindowRotateButtonCtrl>().transform;
 				Tap(info, "m_WindowRotateButtonCtrl");
 				Assert.Equal(90f, rotate.eulerAngles.z, 0.1f);
