@@ -55,6 +55,8 @@ public class DropItemCtrl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 		m_CountText.text = reward != null && count > 1 ? "x" + count : string.Empty;
 		if (reward != null)
 		{
+			// 報酬の箱の Spine は起きてから読む (隠すのは Reset)
+			m_RewardItem.gameObject.SetActive(true);
 			m_RewardItem.Init(reward, 0);
 		}
 	}
@@ -128,6 +130,8 @@ public class DropItemCtrl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
 	public void RemoveSpainStateCompleteCallback()
 	{
+		// まだ一度も表示していない宝箱には state も登録もない
+		if (m_BoxAnim.state == null) { return; }
 		m_BoxAnim.state.Complete -= OnBoxAnimComplete;
 	}
 

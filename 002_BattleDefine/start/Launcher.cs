@@ -459,6 +459,7 @@ namespace BattleDefineStart
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
             { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
+            { "GiftingMessageCtrl", new[] { ("m_DropItemCtrlList", 3) } },
             { "CharacterViewUICtrl", new[] { ("m_FaceButtonSprites", 6) } },
         };
 

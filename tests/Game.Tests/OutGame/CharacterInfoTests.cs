@@ -71,8 +71,9 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
-		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction the board's trust gauge has grown and the
-		/// Flower's count fallen; a second raises her trust level (its message, the new story's notice, the trust kept).
+		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction and her two return gifts (their boxes opened,
+		/// their coins the player's) the board's trust gauge has grown and the Flower's count fallen; a second raises her trust
+		/// level (its message, the new story's notice, the trust kept).
 		/// </summary>
 		[Fact]
 		public void AGiftItemGivenRaisesTheTrustAndUsesTheItem()
@@ -84,10 +85,13 @@ namespace Game.Tests.OutGame
 					[{"item_id":"i10","rarity":10,"item_type":"gift","name":"Flower","description":""},{"item_id":"i11","rarity":20,"item_type":"gift","name":"Cake","description":""}]
 					""");
 				ServerAnswer.Master("chara_gift_mast_VOs", """
-					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love"}]
+					[{"chara_id":"c00001","item_id":"i10","gift_reaction_face":"1,2,3","gift_reaction_voice":",,","gift_reaction_message":"Thanks\\Glad\\Love",
+					  "return_reaction_face":"1,2,3","return_reaction_voice":",,","return_reaction_message":"For you\\Take it\\Yours"}]
 					""", chara_gift_mast_Proxy.mfLoadAsync, chara_gift_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("chara_trust_level_mast_VOs", """[{"trust_level":2,"incentive_type":"msg","message":"Closer","table_type":"tt"}]""",
 					chara_trust_level_mast_Proxy.mfLoadAsync, chara_trust_level_mast_Proxy.mfIsLoadFinish);
+				foreach (string coin in new[] { "copper_coin", "silver_coin" })
+					ServerAnswer.Bundle(data, "item_icon/" + coin, ("Assets/ExternalResources/item_icon/" + coin + "/" + coin + ".png", string.Empty));
 				SQ_CharacterInfoCtrl info = Open(Kiyo(), """[{"item_id":"i10","item_type":"gift","cnt":3},{"item_id":"i11","item_type":"gift","cnt":0}]""");
 				Tap(info, "m_GiftButton");
 				Assert.Equal(new[] { "i10", "i11" }, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>()
@@ -99,15 +103,22 @@ namespace Game.Tests.OutGame
 				Engine.RunFrames(60);
 				Assert.Equal(CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, info.mode);
 
-				// One Flower given: its reaction, tapped through, and the board again.
+				// One Flower given: its reaction, tapped through; her two return gifts' boxes, tapped open, and the board again.
 				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
 				Tap(info, Object.FindObjectOfType<CharacterGiftingDialogCtrl>(), "m_YesButton", (CharaProxy.m_Gifting, """
-					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":1,"trust_exp_before":0,"trust_exp_after":50,"trust_exp_table":[0,100]}}
+					{"success_degree":"great","chara":{"chara_id":"c00001","trust_level_before":1,"trust_level_after":1,"trust_exp_before":0,"trust_exp_after":50,"trust_exp_table":[0,100]},
+					 "return_gift":[{"reward_type":"copper_coin","cnt":100},{"reward_type":"silver_coin","cnt":30}],"copper_coin_after":100,"silver_coin_after":30}
 					"""));
 				Assert.Equal(new Dictionary<string, object> { ["chara_group_id"] = "g001", ["item_id"] = "i10", ["num"] = 1 }, CharaProxy.m_Gifting.m_APIProxy.m_param);
-				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
-				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
-				Assert.Equal((0.5f, "x2"), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10")));
+				GiftingMessageCtrl message = Object.FindObjectOfType<GiftingMessageCtrl>();
+				// Her reaction, then her return gifts' words, each shown whole on a tap and passed on the next: the boxes open.
+				for (int tap = 0; tap < 4; tap++)
+					Tap(info, message, "m_ButtonCtrl");
+				// Two of the board's three boxes shown, both opened; the words after them tapped through.
+				Assert.Equal(new[] { true, true }, message.GetComponentsInChildren<DropItemCtrl>().Select(box => box.IsOpen()));
+				Tap(info, message, "m_ButtonCtrl");
+				Tap(info, message, "m_ButtonCtrl");
+				Assert.Equal((0.5f, "x2", 100L, 30), (Board<Image>("m_TrustExpGageImage").fillAmount, Count("i10"), SVO.user_data.copper_coin, SVO.user_data.silver_coin));
 
 				// A second raises her trust to 2: the level-up dialog, then the new story's notice, whose no goes back to the gift board.
 				Tap(info, Gift("i10"), "m_ButtonCtrl", CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
