@@ -301,6 +301,7 @@ namespace BattleDefineStart
         {
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
+            "SQ_CharacterInfo_View.m_TapScreenUIObject",
         };
 
         /// <summary>

@@ -65,6 +65,36 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// Kiyo already polished: her burnish button posts nothing and shows her bad mood (its line, not the greeting's), then the
+		/// tap prompt once the line is over; a tap brings the info board back.
+		/// </summary>
+		[Fact]
+		public void APolishedCharaRefusesTheBurnishAndATapReturnsToTheBoard()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, voices: """
+					[{"chara_id":"c00001","voice_id":"burnishStartVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Dusty?"},
+					 {"chara_id":"c00001","voice_id":"commonBadmoodVoiceKey","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Not again"}]
+					""");
+				SQ_CharacterInfoCtrl info = CharacterInfoTests.Open(Kiyo.Replace("dirty", "normal"));
+				bool tapped = ScreenRun.Tap("m_BurnishButton");
+				bool prompt() => info.mode == CharacterInfo_Common.MODE.CHARA_BURNISH_CANCEL_INPUT_WAIT && GameObject.Find("m_TapScreenUIObject") != null;
+				ScreenRun.RunUntil(prompt);
+				Assert.True(tapped && prompt(), "no tap prompt (" + info.mode + ")");
+				Assert.Equal("Not again", Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text);
+				CharacterInfoTests.Tap(info, "m_CharacterViewInputCtrl");
+				Assert.False(CharaProxy.m_Burnish.m_call);
+				Assert.Null(GameObject.Find("m_TapScreenUIObject"));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		// Kiyo, picked on the character list, wants polishing (burnish_flg, not "normal"); the Burnish answer polishes her and raises her trust.
 		const string Kiyo = """
 			{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","status":"dirty","burnish_flg":true,"trust_level":1,"level":10,"exp_table":[0,100]}
