@@ -55,7 +55,7 @@ public class DropItemCtrl : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 		m_CountText.text = reward != null && count > 1 ? "x" + count : string.Empty;
 		if (reward != null)
 		{
-			// 報酬の箱の Spine は起きてから読む (隠すのは Reset)
+			// 報酬は自分の箱の Spine を読むので先に起こす (隠すのは Reset)
 			m_RewardItem.gameObject.SetActive(true);
 			m_RewardItem.Init(reward, 0);
 		}
