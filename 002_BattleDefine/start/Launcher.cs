@@ -250,15 +250,13 @@ namespace BattleDefineStart
         };
 
         /// <summary>
-        /// Fields that point at a part on the object itself (the view that shows and hides the whole object; the character
-        /// view's rotate button, which turns itself).
+        /// Fields that point at a part on the object itself (the view that shows and hides the whole object).
         /// </summary>
         static readonly Dictionary<string, string> s_OwnParts = new Dictionary<string, string>
         {
             { "APILoadingCtrl", "m_CanvasGroupAlpha" },
             { "ChangeViewLoadingCtrl", "m_CanvasGroupAlpha" },
             { "TipLoadingCtrl", "m_CanvasGroupAlpha" },
-            { "CharacterViewWindowRotateButtonCtrl", "m_RectTransform" },
         };
 
         /// <summary>
@@ -305,6 +303,7 @@ namespace BattleDefineStart
         {
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
+            "SQ_CharacterInfo_View.m_TapScreenUIObject",
         };
 
         /// <summary>
@@ -336,6 +335,9 @@ namespace BattleDefineStart
             { "PartyCharaOneCtrl", new[] { ("m_FlickCtrl", "m_ButtonChangeChara") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
                 ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
+            { "SQ_CharacterInfoCtrl", new[] { ("m_SQ_characterInfo_View.m_PlayVoiceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
+                ("m_SQ_characterInfo_View.m_AnimationButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_AnimationButtonCtrl"),
+                ("m_SQ_characterInfo_View.m_FaceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
         };
 
         /// <summary>
@@ -462,6 +464,8 @@ namespace BattleDefineStart
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
             { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
+            { "GiftingMessageCtrl", new[] { ("m_DropItemCtrlList", 3) } },
+            { "CharacterViewUICtrl", new[] { ("m_FaceButtonSprites", 6) } },
         };
 
         static readonly Assembly s_Game = Assembly.Load("Game");
