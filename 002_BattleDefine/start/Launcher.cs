@@ -201,6 +201,7 @@ namespace BattleDefineStart
             { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
             { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
             { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
+            { "AccessoryMovieCtrl.m_LvUpPrefab", new[] { "UnityEngine.UI.Image" } },
             { "ExchangerMaterialItem.m_NecessaryText", new[] { "UiOutline2D" } },
             { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
             { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
@@ -284,6 +285,7 @@ namespace BattleDefineStart
             "AccessoryListCtrl.m_AccessoryNoDispPrefab", "AccessoryDetailCtrl.m_CharaIconPrefab",
             "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
             "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
+            "AccessoryMovieCtrl.m_LvUpPrefab",
         };
 
         /// <summary>

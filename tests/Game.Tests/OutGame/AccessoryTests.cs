@@ -96,12 +96,13 @@ namespace Game.Tests.OutGame
 				Step(ScreenRun.Tap(consume, "m_YesButton"));
 				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, $$$"""
 					{"success_degree":"success","copper_coin_before":1200,"copper_coin_after":1000,
-					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":{{{Table}}}}}
+					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":[700,800,900,1000]}}
 					"""));
 				Dictionary<string, object> posted = AccessoryProxy.m_PowerUp.m_APIProxy.m_param;
 				Assert.Equal((8L, 200L), ((long)posted["base_accessory_uqid"], (long)posted["consume_copper_coin"]));
 				Assert.Equal(new long[] { 4, 6 }, (List<long>)posted["material_accessory_uqid"]);
 				Assert.True(Object.FindObjectOfType<AccessoryResultCtrl>().IsOpen());
+				Assert.False(m_Screen.GetComponentsInChildren<ButtonCtrl>(true).Single(button => button.name == "m_SkipButton").gameObject.activeSelf);
 				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, check));
 				Assert.Equal((10, 1000L), (SVO.accessory_list.GetAccessoryVOByUqid(8).level, SVO.user_data.copper_coin));
 				Assert.Equal(new long[] { 2, 3, 5 }, Rows().Select(row => row.AccessoryVo.accessory_uqid).OrderBy(id => id));
