@@ -127,6 +127,8 @@ namespace BattleDefineStart
             { "QuestEventHelpCtrl.m_InfiniteScroll.m_ItemBase", new[] { "UnityEngine.UI.Image" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
+            { "GachaStepInfoCtrl.m_EffectOneDigitImage", new[] { "FadeZoomEffect" } },
+            { "GachaStepInfoCtrl.m_EffectTenDigitImage", new[] { "FadeZoomEffect" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },
@@ -330,7 +332,8 @@ namespace BattleDefineStart
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
             { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll"), ("m_BannerScroller", "m_GachaCarouselScroll.m_GachaBannerScroller"),
-                ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl") } },
+                ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl"),
+                ("m_BoxItemListCtrl", "m_GachaCarouselScroll.m_GachaBoxItemListCtrl") } },
             { "SQ_FollowCtrl", new[] { ("m_FollowUICtrl.m_SearchWindowInput.m_TextComponent", "m_FollowUICtrl.m_SearchWindowInputText") } },
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
@@ -131,6 +132,65 @@ namespace Game.Tests.Battle
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>
+		/// A box gacha, seen the first time (its help opens by itself and closes from its one page): its item list button shows a
+		/// row for each prize of the box's answer, and the box's reset, asked and answered, closes the list and reloads the gacha
+		/// on its next box.
+		/// </summary>
+		[Fact]
+		public void ABoxGachasListShowsItsPrizesAndItsResetReloadsTheNextBox()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,",
+					items: """[{"item_id":"i001","name":"Tea","item_type":"mat","icon_type":"oth","rarity":10}]""");
+				GiveMasters(false);
+				ScreenRun.SakashoPlayer();
+				File.WriteAllText(Path.Combine(data, "help.png"), string.Empty);
+				const string prizes = """
+					{"gacha_control_id":"p1721","item":[{"reward_type":"chara","chara_id":"c00001","include_cnt":1,"remain_cnt":1},{"reward_type":"item","item_info":"I:i001:2","include_cnt":5,"remain_cnt":0}],
+					 "rarity":[{"reward_type":"accessory_rarity","accessory_rarity":10,"include_cnt":6,"remain_cnt":1}]}
+					""";
+				(BaseProxy, string)[] answers = { (GachaProxy.m_GachaList, Box(data, 0)), (GachaProxy.m_GachaBoxCheck, prizes), (ItemBoxProxy.m_List, """{"item":[]}""") };
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP && Object.FindObjectOfType<GachaHelpViewCtrl>()?.IsOpen() == true, answers);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<GachaHelpViewCtrl>(), "m_CloseButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				GachaCarouselScroll top = Object.FindObjectOfType<GachaCarouselScroll>();
+				Assert.True(ScreenRun.Tap(top, "m_BoxItemListButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.Equal(new[] { "Kiyo", "Tea" }, Object.FindObjectsOfType(typeof(GachaBoxContentCtrl)).Cast<GachaBoxContentCtrl>()
+					.Select(row => row.GetComponentsInChildren<Text>().First(t => t.name == "m_ItemText").text));
+
+				// The reset asked and answered: the list closes and the gacha's list, asked again, is on its second box.
+				answers[0].Item2 = Box(data, 1);
+				Assert.True(ScreenRun.Tap(top, "m_BoxGachaResetButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaBoxReset.m_call);
+				Assert.Equal("p1721", GachaProxy.m_GachaBoxReset.m_APIProxy.m_param["gacha_control_id"]);
+				ServerAnswer.Send(GachaProxy.m_GachaBoxReset, "{}");
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, answers);
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.Empty(Object.FindObjectsOfType(typeof(GachaBoxContentCtrl)));
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The box gacha's list answer after <paramref name="resets"/> resets, its help a picture of the data folder.</summary>
+		static string Box(string data, int resets) => $$"""
+			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"box","current_step_no":1,"can_reset_box":true,"current_reset_box_count":{{resets}},
+				"detail_image_url":"{{data}}/help.png","publish_fromdt":1499687799000,"publish_todt":4102444800000,
+				"gacha":[{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+			""";
 
 		const string List = """
 			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
