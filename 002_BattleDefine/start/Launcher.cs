@@ -129,6 +129,8 @@ namespace BattleDefineStart
             { "QuestEventHelpCtrl.m_InfiniteScroll.m_ItemBase", new[] { "UnityEngine.UI.Image" } },
             { "GachaBoxItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaBoxContentCtrl" } },
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
+            { "GachaStepInfoCtrl.m_EffectOneDigitImage", new[] { "FadeZoomEffect" } },
+            { "GachaStepInfoCtrl.m_EffectTenDigitImage", new[] { "FadeZoomEffect" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },
@@ -203,6 +205,7 @@ namespace BattleDefineStart
             { "AccessoryMovieCtrl.m_ItemIcon", new[] { "UnityEngine.MeshRenderer" } },
             { "AccessoryMovieCtrl.m_LvUpResult", new[] { "UnityEngine.Animator" } },
             { "AccessoryMovieCtrl.m_LimitOverResult", new[] { "UnityEngine.Animator" } },
+            { "AccessoryMovieCtrl.m_LvUpPrefab", new[] { "UnityEngine.UI.Image" } },
             { "ExchangerMaterialItem.m_NecessaryText", new[] { "UiOutline2D" } },
             { "CharacterBurnishInputCtrl./BurnishInputImage", new[] { "UnityEngine.UI.Image" } },
             { "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab", new[] { "CharacterReviseItemIconCtrl" } },
@@ -284,6 +287,7 @@ namespace BattleDefineStart
             "AccessoryListCtrl.m_AccessoryNoDispPrefab", "AccessoryDetailCtrl.m_CharaIconPrefab",
             "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
             "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
+            "AccessoryMovieCtrl.m_LvUpPrefab",
         };
 
         /// <summary>
@@ -329,7 +333,8 @@ namespace BattleDefineStart
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
             { "SQ_GachaCtrl", new[] { ("m_GachaCarouselScroll", "m_GachaTopScreenCtrl.m_GachaCarouselScroll"), ("m_BannerScroller", "m_GachaCarouselScroll.m_GachaBannerScroller"),
-                ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl") } },
+                ("m_GachaInfoFrameCtrl", "m_GachaCarouselScroll.m_GachaInfoFrameCtrl"),
+                ("m_BoxItemListCtrl", "m_GachaCarouselScroll.m_GachaBoxItemListCtrl") } },
             { "SQ_FollowCtrl", new[] { ("m_FollowUICtrl.m_SearchWindowInput.m_TextComponent", "m_FollowUICtrl.m_SearchWindowInputText") } },
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
             { "PartyCharaOneCtrl", new[] { ("m_FlickCtrl", "m_ButtonChangeChara") } },
