@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): an Animator follows its controller file (trigger → state → next state); other parameters drive nothing, nothing is animated.
+// Stand-in for UnityEngine animation classes (Animator, AnimatorStateInfo, RuntimeAnimatorController) (Unity engine): an Animator follows its controller file (trigger → state → next state) and sends its states' clip events; other parameters drive nothing, nothing is animated.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -10,6 +10,11 @@ namespace UnityEngine
         // the controller a prefab file names ("assets": {"m_Animator.m_Controller": "X.controller"}), else the one the start gives every Animator
         internal RuntimeAnimatorController m_Controller = Engine.AnimatorController == null ? null
             : AssetFiles.Load(Engine.DataPath, Engine.AnimatorController, typeof(RuntimeAnimatorController)) as RuntimeAnimatorController;
+
+        // every Animator made, whose clip events are sent each frame after Update (Engine.RunFrame)
+        static readonly List<Animator> s_All = new List<Animator>();
+        (int state, float start) m_Evented;
+        public Animator() { s_All.Add(this); }
 
         public float speed { get; set; } = 1f;
         // UnscaledTime plays on the clock the time scale does not slow (a prefab sets it as "m_UpdateMode": 2); a state
@@ -70,6 +75,21 @@ namespace UnityEngine
             m_Layers[layerIndex] = s;
             return new AnimatorStateInfo(s.state, (Now - s.start) * speed);
         }
+
+        // a state's clip event (the controller's "events") calls its method on the scripts of the Animator's own object once
+        // each time the state is entered, while the Animator plays
+        internal static void SendEvents()
+        {
+            s_All.RemoveAll(a => !a);
+            foreach (Animator a in s_All.ToArray())
+            {
+                if (!a || a.m_Controller == null || a.m_Controller.m_Events.Count == 0 || !a.isActiveAndEnabled) continue;
+                a.GetCurrentAnimatorStateInfo(0);
+                if (!a.m_Layers.TryGetValue(0, out var s) || s == a.m_Evented) continue;
+                a.m_Evented = s;
+                if (a.m_Controller.m_Events.TryGetValue(s.state, out string method)) Messages.Send(a.gameObject, method, null);
+            }
+        }
     }
 
     public struct AnimatorStateInfo
@@ -84,12 +104,14 @@ namespace UnityEngine
     }
 
     // A controller file is JSON: the state the first layer is in before any is played, the state each trigger starts, and
-    // the state that follows each state when it ends: {"entry": "CloseLoop", "triggers": {"Open": "Open"}, "next": {"Open": "OpenLoop"}}.
+    // the state that follows each state when it ends: {"entry": "CloseLoop", "triggers": {"Open": "Open"}, "next": {"Open": "OpenLoop"}},
+    // and the method a state's clip sends as its event when the state is entered: "events": {"OpenLoop": "ClickLockInactive"}.
     public class RuntimeAnimatorController : Object
     {
         internal string m_Entry;
         internal readonly Dictionary<string, string> m_Triggers = new Dictionary<string, string>();
         internal readonly Dictionary<int, int> m_Next = new Dictionary<int, int>();
+        internal readonly Dictionary<int, string> m_Events = new Dictionary<int, string>();
 
         internal static RuntimeAnimatorController Read(string text)
         {
@@ -100,6 +122,8 @@ namespace UnityEngine
                 foreach (var t in triggers.EnumerateObject()) c.m_Triggers[t.Name] = t.Value.GetString();
             if (json.RootElement.TryGetProperty("next", out var next))
                 foreach (var n in next.EnumerateObject()) c.m_Next[Animator.StringToHash(n.Name)] = Animator.StringToHash(n.Value.GetString());
+            if (json.RootElement.TryGetProperty("events", out var events))
+                foreach (var e in events.EnumerateObject()) c.m_Events[Animator.StringToHash(e.Name)] = e.Value.GetString();
             return c;
         }
     }

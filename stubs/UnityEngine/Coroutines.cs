@@ -50,5 +50,15 @@ namespace UnityEngine
             m_Done = true;
             m_OnDone?.Invoke();
         }
+
+        // a load request ends in a later frame, as Unity's does: at the start of the next frame (Engine.RunFrame)
+        static readonly List<AsyncOperation> s_Loads = new List<AsyncOperation>();
+        internal void FinishNextFrame() => s_Loads.Add(this);
+        internal static void FinishLoads()
+        {
+            AsyncOperation[] due = s_Loads.ToArray();
+            s_Loads.Clear();
+            foreach (AsyncOperation op in due) op.Finish();
+        }
     }
 }

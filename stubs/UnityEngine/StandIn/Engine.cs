@@ -103,6 +103,7 @@ namespace UnityEngine.StandIn
         public static void RunFrame()
         {
             Time.Advance(FrameTime);
+            AsyncOperation.FinishLoads();
             while (Time.m_FixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.m_FixedTime += Time.fixedDeltaTime;
@@ -113,6 +114,7 @@ namespace UnityEngine.StandIn
             Call("Update", true);
             Scheduler.RunInvokes();
             Scheduler.Resume(0);
+            Animator.SendEvents();
             Call("LateUpdate", true);
             Scheduler.Resume(1);
             ProcessDestroys();
