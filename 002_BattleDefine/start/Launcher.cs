@@ -232,6 +232,7 @@ namespace BattleDefineStart
             { "AccessoryPowerUpCtrl", "FrameOut.controller" },
             { "AccessoryLimitOverCtrl", "FrameOut.controller" },
             { "CharacterBurnishTextCtrl", "BurnishText.controller" },
+            { "GachaRenditionField.m_Animator", "GachaRenditionField.controller" },
         };
 
         /// <summary>

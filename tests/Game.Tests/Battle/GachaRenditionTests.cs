@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
@@ -132,6 +133,72 @@ namespace Game.Tests.Battle
 			}
 		}
 
+		/// <summary>
+		/// A draw of a new chara, a rank-up and a coin, watched prize by prize or skipped: the new chara's dialog and the rank-up's
+		/// each open and one tap of their next goes on, and the last prize closes back to the gacha with its result list.
+		/// </summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ANewCharaAndARankUpOfADrawShowTheirDialogs(bool skip)
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				// The new chara's greeting, which its dialog shows before its next goes on.
+				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,",
+					voices: """[{"chara_id":"c00011","voice_id":"newCharaEntryVoiceKey","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Hello"}]""");
+				GiveMasters(false);
+				GiveBundles(data);
+				ScreenRun.SakashoPlayer();
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, (GachaProxy.m_GachaList, List), (ItemBoxProxy.m_List, """{"item":[]}"""));
+				Assert.True(ScreenRun.Tap("m_GachaButtonPrefab"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<GachaConfirmDialogCtrl>(), "m_DecisionButton"));
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+				ServerAnswer.Send(GachaProxy.m_GachaSpin, """
+					{"chara_got":[],"accessory_got":[],"item_got":[],"chara_story_open":[],"gacha":[
+					{"reward_type":"chara","chara_id":"c00011","got_method":"new","chara_rank_before":1},
+					{"reward_type":"chara","chara_id":"c00021","got_method":"rank_up","chara_rank_before":1,"chara_rank_after":2},
+					{"reward_type":"copper_coin","copper_coin":"100"}]}
+					""");
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+				GachaRenditionCtrl rendition = Object.FindObjectOfType<GachaRenditionCtrl>();
+				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionNextButton().gameObject));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+				if (skip)
+					Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+				List<string> shown = new List<string>();
+				for (int i = 0; i < 12 && !(GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP); i++)
+				{
+					// Each dialog's next once it is open, else the rendition's next once it waits for it.
+					ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() || Dialog() != null || rendition.GetGachaRenditionNextButton().gameObject.activeInHierarchy);
+					BaseUI dialog = Dialog();
+					if (dialog != null)
+						shown.Add(dialog.GetType().Name);
+					if (!GachaRenditionResultCtrl.Instance.IsOpen())
+						Assert.True(dialog != null ? ScreenRun.Tap(dialog, "m_NextButton") : ScreenRun.Tap(rendition, "m_RenditionNextButton"));
+					ScreenRun.RunUntil(() => Dialog() == null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+				}
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.Equal(new[] { "NewCharaEntryDialogCtrl", "CharaRankUpDialogCtrl" }, shown);
+				Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "rendition " + SQ_GachaRenditionCtrl.Instance.m_Mode);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The new chara's or the rank-up's dialog while it is open.</summary>
+		static BaseUI Dialog() => Object.FindObjectsOfType(typeof(BaseUI)).Cast<BaseUI>()
+			.FirstOrDefault(d => d is NewCharaEntryDialogCtrl n ? n.IsOpen() || n.IsGachaOpen() : d is CharaRankUpDialogCtrl && d.IsOpen());
+
 		const string List = """
 			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":1,"max_time":30,"term_times":0,
 				"publish_fromdt":1499687799000,"publish_todt":4102444800000,
@@ -164,8 +231,8 @@ namespace Game.Tests.Battle
 				gacha_control_mast_Proxy.mfLoadAsync, gacha_control_mast_Proxy.mfIsLoadFinish);
 		}
 
-		/// <summary>The bundles the server serves: the copper coin's icon, the rendition's copper field with its images and effects,
-		/// its door and its circle.</summary>
+		/// <summary>The bundles the server serves: the copper coin's icon, the rendition's copper field with its images and effects
+		/// (a tornado of each rarity), its door and its circle.</summary>
 		static void GiveBundles(string data)
 		{
 			ServerAnswer.Bundle(data, "item_icon/copper_coin", ("Assets/ExternalResources/item_icon/copper_coin/copper_coin.png", ""));
@@ -173,11 +240,13 @@ namespace Game.Tests.Battle
 			const string particles = "{\"components\":[\"UnityEngine.ParticleSystem\"]}";
 			ServerAnswer.Bundle(data, "gacha/field", (field + "GachaField.prefab", "{\"components\":[\"GachaField\"]}"),
 				(field + "copper/bg1.png", ""), (field + "copper/bg6.png", ""), (field + "copper/texture_01.png", ""), (field + "copper/tourou_texture.png", ""),
-				(field + "effect/CopperParticles.prefab", particles), (field + "effect/mahojin_Tornado_NR.prefab", particles), (field + "effect/sakura.prefab", particles));
+				(field + "effect/CopperParticles.prefab", particles), (field + "effect/mahojin_Tornado_NR.prefab", particles), (field + "effect/mahojin_Tornado_SR.prefab", particles),
+				(field + "effect/mahojin_Tornado_UR.prefab", particles), (field + "effect/sakura.prefab", particles));
 			foreach (var (bundle, prefab, animations) in new[]
 			{
 				("gacha_tobira", "GachaTobiraPrefab", new[] { "tobira_C_df", "tobira_C", "tobira_CH" }),
-				("gacha_mahojin", "GachaMahojinPrefab", new[] { "mahojin_stop", "mahojin_start", "mahojin_default", "mahojin_back_NR", "mahojin_change_NR", "mahojin_keep_NR" }),
+				("gacha_mahojin", "GachaMahojinPrefab", new[] { "mahojin_stop", "mahojin_start", "mahojin_default" }
+					.Concat(new[] { "NR", "SR", "UR" }.SelectMany(r => new[] { "mahojin_back_" + r, "mahojin_change_" + r, "mahojin_keep_" + r })).ToArray()),
 			})
 			{
 				// A Spine object: its skeleton data with the animations the rendition plays.
