@@ -93,6 +93,52 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// Received, two presents of charas already held turn into souls: each soul's dialog shows it and its next goes on, the
+		/// last to the result and, that closed, back to the box.
+		/// </summary>
+		[Fact]
+		public void SoulsReceivedShowTheirDialogsInTurn()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				CharaProxy.List();
+				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
+				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
+				SQ_PresentBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_PresentBoxCtrl>())?.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
+					(PresentBoxProxy.m_GetPresentList, """
+						{"total_count":2,"present":[{"present_id":701,"receive_time":1700000000,"present":[{"reward_type":"chara","chara_id":"c00011","cnt":1}]},
+						{"present_id":702,"receive_time":1700000100,"present":[{"reward_type":"chara","chara_id":"c00021","cnt":1}]}]}
+						"""));
+				PresentBoxUICtrl ui = Object.FindObjectOfType<PresentBoxUICtrl>();
+				Assert.True(ScreenRun.Tap(ui, ui.receiveAllButton.name));
+				ScreenRun.RunUntil(() => PresentBoxProxy.m_ReceivePresent.m_call);
+				ServerAnswer.Send(PresentBoxProxy.m_ReceivePresent, """
+					{"success_present_id":[701,702],"fail_present_id":[],"present":[{"reward_type":"chara","chara_id":"c00011","got_method":"soul","chara_rank_before":3,"cnt":1},
+					{"reward_type":"chara","chara_id":"c00021","got_method":"soul","chara_rank_before":3,"cnt":1}],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
+					""");
+				for (int soul = 0; soul < 2; soul++)
+				{
+					ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.CHARA_SOUL_DIALOG_LOOP);
+					Assert.True(ScreenRun.Tap(Object.FindObjectOfType<CharaSoulDialogCtrl>(), "m_NextButton"), "soul " + soul + ", mode " + box.m_Mode);
+				}
+				PresentResultDialogCtrl got = null;
+				ScreenRun.RunUntil(() => (got = Object.FindObjectOfType<PresentResultDialogCtrl>())?.IsOpen() == true);
+				Assert.True(ScreenRun.Tap(got, "m_ButtonOk"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP);
+				string error = ScreenRun.Errors();
+				Assert.True(box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The sell tab lists the accessories among the presents (a Ring and a Crown beside gold): none chosen, its sell button
 		/// posts nothing; both chosen, the dialog's yes posts their presents (DirectSale) and the copper is the answer's.
 		/// </summary>
