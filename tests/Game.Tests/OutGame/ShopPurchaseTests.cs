@@ -22,11 +22,13 @@ namespace Game.Tests.OutGame
 		/// The player with 10 gold (and the shop's navigator Kiyo), the shop's backgrounds, and the shop opened as my page opens it
 		/// to its input loop: its item list's answer (<paramref name="items"/>), the gold shop's, and the limited packages' six
 		/// look-ups, each answered "not bought" (the server's refusal); the item master <paramref name="masters"/>. Given the
-		/// exchange's answers, it opens the exchange view instead, as the common menu's exchange button does, to its list.
+		/// exchange's answers, it opens the exchange view instead, as the common menu's exchange button does, to its list; the voice
+		/// master <paramref name="voices"/>.
 		/// </summary>
-		static SQ_ShopCtrl Open(string data, string items = "[]", string masters = "[]", params (string api, string data)[] exchange)
+		static SQ_ShopCtrl Open(string data, string items = "[]", string masters = "[]", (string api, string data)[] exchange = null, string voices = "[]")
 		{
-			ScreenRun.Player(data, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,", items: masters);
+			exchange ??= new (string, string)[0];
+			ScreenRun.Player(data, voices, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,", items: masters);
 			Backgrounds(data);
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
@@ -43,13 +45,15 @@ namespace Game.Tests.OutGame
 			return shop;
 		}
 
-		/// <summary>The exchange's master (its three goods) and background.</summary>
+		/// <summary>The exchange's master (its three goods and two charas) and background.</summary>
 		internal static void Exchange(string data)
 		{
 			ServerAnswer.Master("exchange_mast_VOs", """
 				[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
 				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
-				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
+				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"},
+				 {"id":"x04","goods_info":"c00011","icon":"c00011","name":"Jin","description":"","goods_type":"cha","item_info":"I:m01:3"},
+				 {"id":"x05","goods_info":"c00021","icon":"c00021","name":"Rei","description":"","goods_type":"cha","item_info":"I:m01:4"}]
 				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
 			ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
 		}
@@ -174,6 +178,47 @@ namespace Game.Tests.OutGame
 				ScreenRun.Finish(data);
 			}
 		}
+
+		/// <summary>
+		/// A chara among the exchange's goods (Jin for three medals, Rei for four), exchanged, is new: its dialog opens with its
+		/// greeting, one tap of its next closes it and, the receive dialog closed, the list is back.
+		/// </summary>
+		[Fact]
+		public void ANewCharaOfTheExchangeShowsItsDialog()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Exchange(data);
+				SQ_ShopCtrl shop = Open(data, "[]", """[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""}]""", new[] { ExchangeAnswers[0], ("ExchangerList", Charas) },
+					"""[{"chara_id":"c00011","voice_id":"newCharaEntryVoiceKey","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Hello"}]""");
+				ScreenRun.KeepLog();
+				Assert.Equal(new[] { "x04", "x05" }, Tab(shop, ExchangerType.Character));
+				Shop_ExchangeDialogCtrl dialog = Exchange(shop, "x04");
+				Assert.True(ScreenRun.Tap(dialog, "m_ExchangeButtonOn"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.NEW_CHARA_ENTRY_WAIT, (ExchangerProxy.m_ExchangerExecute, """
+					{"item":[{"item_id":"m01","cnt_after":2}],"reward_order":["exchange"],"exchange":[{"reward_type":"chara","chara_id":"c00011","got_method":"new","chara_rank_before":1}],
+					 "accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
+					"""));
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<NewCharaEntryDialogCtrl>(), "m_NextButton"), "mode " + shop.m_Mode);
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_LOOP);
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP, new[] { ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":2}]}"""), ("ExchangerList", Charas) });
+				string error = ScreenRun.Errors();
+				Assert.True(shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP, "mode " + shop.m_Mode + "; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				SVO.m_TransformShopToExchange = false;
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The exchange's charas: Jin for three medals, Rei for four.</summary>
+		const string Charas = """
+			{"events":[],"goods":[{"exchange_id":"x04","consume_item_info":"I:m01:3","goods_info":"c00011","goods_type":"cha"},{"exchange_id":"x05","consume_item_info":"I:m01:4","goods_info":"c00021","goods_type":"cha"}]}
+			""";
 
 		/// <summary>The exchange's goods shown, by their ids.</summary>
 		static string[] Exchanges() => Object.FindObjectsOfType(typeof(Shop_ExchangerItem)).Cast<Shop_ExchangerItem>()
