@@ -173,8 +173,9 @@ namespace Game.Tests.Battle
 				List<string> shown = new List<string>();
 				for (int i = 0; i < 12 && !(GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP); i++)
 				{
-					// Each dialog's next once it is open, else the rendition's next once it waits for it.
-					ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() || Dialog() != null || rendition.GetGachaRenditionNextButton().gameObject.activeInHierarchy);
+					// Each dialog's next once it is open, else the rendition's next once it shows and the camera has zoomed out.
+					ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() || Dialog() != null
+						|| rendition.GetGachaRenditionNextButton().gameObject.activeInHierarchy && rendition.renditionAnimator.GetCurrentAnimatorStateInfo(0).IsName("SummonZoomOutLoop"));
 					BaseUI dialog = Dialog();
 					if (dialog != null)
 						shown.Add(dialog.GetType().Name);
@@ -185,7 +186,10 @@ namespace Game.Tests.Battle
 				string errors = ScreenRun.Errors();
 				Assert.True(errors.Length == 0, errors);
 				Assert.Equal(new[] { "NewCharaEntryDialogCtrl", "CharaRankUpDialogCtrl" }, shown);
-				Assert.True(GachaRenditionResultCtrl.Instance.IsOpen(), "rendition " + SQ_GachaRenditionCtrl.Instance.m_Mode);
+				Assert.True(GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, "rendition " + SQ_GachaRenditionCtrl.Instance.m_Mode);
+				// The result list shows each prize: the two charas and the coin.
+				Assert.Equal(new[] { "Jin", "Rei" }, GachaRenditionResultCtrl.Instance.GetComponentsInChildren<GachaRenditionResultCharaIconCtrl>().Select(c => c.CharaMastVO?.chara_name));
+				Assert.Contains("x100", GachaRenditionResultCtrl.Instance.GetComponentsInChildren<Text>().Where(t => t.name == "m_ItemCount").Select(t => t.text));
 				SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
 				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
 			}
