@@ -135,8 +135,9 @@ namespace UnityEngine.StandIn
         }
 
         // Parents first; a parent's children are read after its OnDestroy has run.
-        static void SendOnDestroy(Transform t)
+        static void SendOnDestroy(Transform t, HashSet<Transform> sent)
         {
+            sent.Add(t);
             foreach (Component c in t.gameObject.m_Components.ToArray())
                 if (c is MonoBehaviour b)
                 {
@@ -144,7 +145,7 @@ namespace UnityEngine.StandIn
                     Scheduler.Forget(b);
                     s_Behaviours.Remove(b);
                 }
-            foreach (Transform child in t.m_Children.ToArray()) SendOnDestroy(child);
+            foreach (Transform child in t.m_Children.ToArray()) SendOnDestroy(child, sent);
         }
 
         internal static void DestroyGameObject(GameObject go)
@@ -152,13 +153,19 @@ namespace UnityEngine.StandIn
             if (go.m_Destroyed) return;
             if (go.activeInHierarchy) DeactivateTree(go);
             var before = new List<Transform>(Hierarchy.Subtree(go.m_Transform));
-            SendOnDestroy(go.m_Transform);
-            var all = new List<Transform>(Hierarchy.Subtree(go.m_Transform));
-            // what an OnDestroy moved out of the tree (a page handing back a shared header) lives on
+            var sent = new HashSet<Transform>();
+            SendOnDestroy(go.m_Transform, sent);
+            var all = new HashSet<Transform>(Hierarchy.Subtree(go.m_Transform));
+            // what an OnDestroy moved out of the tree before it was sent its own (a page handing back a shared header) lives on;
+            // what was sent OnDestroy goes wherever it was moved (BattleUI's own OnDestroy detaches it)
             foreach (Transform t in before)
-                if (!all.Contains(t)) ActivateTree(t.gameObject);
-            Transform tr = go.m_Transform;
-            if (tr.m_Parent != null) tr.m_Parent.m_Children.Remove(tr); else Engine.RemoveRoot(go);
+                if (!all.Contains(t) && !sent.Contains(t)) ActivateTree(t.gameObject);
+            all.UnionWith(sent);
+            foreach (Transform t in all)
+                if (!all.Contains(t.m_Parent))
+                {
+                    if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t); else Engine.RemoveRoot(t.gameObject);
+                }
             foreach (Transform t in all)
             {
                 t.gameObject.m_Destroyed = true;

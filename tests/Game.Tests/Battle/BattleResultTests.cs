@@ -149,7 +149,8 @@ namespace Game.Tests.Battle
 		/// The battle's own buttons, with a Goblin (level 50, 3000 HP) placed away from the party: the stick dragged runs the
 		/// leader towards it; the special skill's button is refused with an empty gauge and, two hits later (50 each), fires;
 		/// the switch button brings the sub chara in, which plays its switch-in to its wait and hits the Goblin; the pause menu
-		/// (the quest's info dialog) retires: No goes back to it, Yes ends the battle and, after
+		/// (the quest's info dialog) retries, the battle loaded again to its loop with no error logged, then retires: No goes
+		/// back to it, Yes ends the battle and, after
 		/// the mission-failed notice, QuestResult posts the abort.
 		/// </summary>
 		[Fact]
@@ -184,6 +185,14 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(() => goblin.Mode == BattleDefine.CHARA_MODE.WAIT);
 
 				Func<bool> paused = () => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP && UnityEngine.Object.FindObjectOfType<QuestInfoDialogCtrl>().IsOpen();
+				Assert.True(ScreenRun.Tap("m_PauseButton"));
+				ScreenRun.RunUntil(paused);
+				SQ_BattleCtrl battle = SQ_BattleCtrl.Instance;
+				Assert.True(ScreenRun.Tap("m_ReTryButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance != battle && SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(SQ_BattleCtrl.Instance != battle && error.Length == 0, error);
+				ScreenRun.KeepLog();
 				Assert.True(ScreenRun.Tap("m_PauseButton"));
 				ScreenRun.RunUntil(paused);
 				Assert.True(ScreenRun.Tap("m_RetireButton"));
