@@ -96,11 +96,11 @@ public class BaseUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 開閉中か
+	/// 開閉中か（開き切った開くリクエスト、閉じ切った閉じるリクエストは開閉中ではない）
 	/// </summary>
 	public bool IsAnimate()
 	{
-		if (m_OpenRq || m_CloseRq) return true;
+		if ((m_OpenRq && !IsOpen()) || (m_CloseRq && !IsClose())) return true;
 		return m_Animator.IsInTransition(0);
 	}
 

@@ -18,8 +18,8 @@ namespace Game.Tests.Battle
 		/// each helper whose favourite for that slot is set, with its total power; an empty tab none) and the sortie. QuestStart is posted with the
 		/// quest, the party and the helper's token; the story before the battle plays, the attack button's taps bring the wave's
 		/// two enemies' HP down (Goblin at level 1, Orc at 50, Kiyo's attack 100 a hit) and the battle is cleared, SQ_QuestResult
-		/// posts QuestResult with the party's HP maps and forms, the stage's enemies and the Goblin's drop, shows the exp, the leader's level-up
-		/// and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
+		/// posts QuestResult with the party's HP maps and forms, the stage's enemies and the Goblin's drop, shows the exp, the leader's and Jin's level-ups
+		/// (each dialog tapped) and the drops (a coin and a new item, whose dialog opens and closes; both boxes opened) and plays the story after; Next brings the page back with the chapter's quests open.
 		/// </summary>
 		[Fact]
 		public void AQuestPickedOnThePageWithAHelperIsClearedRegisteredAndThePageComesBack()
@@ -64,11 +64,18 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult");
 				LastFrameErrorsOnly();
 
-				// The result registers the battle and shows it; the level-up dialog opens for the leader.
+				// The result registers the battle and shows it; a level-up dialog opens for the leader, then for Jin, each staying
+				// open until its button is tapped.
 				ScreenRun.KeepLog();
-				CharaLevelUpDialogCtrl levelUp = null;
-				ScreenRun.RunUntil(() => (levelUp = UnityEngine.Object.FindObjectOfType<CharaLevelUpDialogCtrl>()) != null, s_Answers);
-				Assert.Equal("c00001", levelUp?.character_Id);
+				foreach (string chara in new[] { "c00001", "c00011" })
+				{
+					CharaLevelUpDialogCtrl levelUp = null;
+					ScreenRun.RunUntil(() => (levelUp = UnityEngine.Object.FindObjectOfType<CharaLevelUpDialogCtrl>()) != null && levelUp.IsOpen(), s_Answers);
+					Engine.RunFrames(60);
+					Assert.Equal((chara, true), (levelUp?.character_Id, levelUp?.IsOpen() == true));
+					Assert.True(ScreenRun.Tap(levelUp, "m_DecisionButton"));
+					ScreenRun.RunUntil(() => !levelUp.gameObject.activeSelf);
+				}
 				// The item is new (its box rare): the new-item dialog opens, keeps it as got and closes on its button.
 				NewItemDialogCtrl newItem = null;
 				ScreenRun.RunUntil(() => (newItem = UnityEngine.Object.FindObjectOfType<NewItemDialogCtrl>()) != null && newItem.IsOpen(), s_Answers);
@@ -290,7 +297,7 @@ namespace Game.Tests.Battle
 		/// The server's answers on the way: chapter ch001's two quests and the co-op event ev1's chapter ch002 (open now from rank 1),
 		/// the player's charas (Kiyo c00001 and Jin c00011 in the party), three helpers (favourites by slot:
 		/// main, default sub, Jin, Gi ...), a party of two, the items, the sortie and the registered result (the leader's
-		/// level-up, a gold and an item drop), and for co-op no room found, room 7 made, co-op quest 9 started, ready and
+		/// and Jin's level-ups, a gold and an item drop), and for co-op no room found, room 7 made, co-op quest 9 started, ready and
 		/// registered.
 		/// </summary>
 		internal static readonly (BaseProxy, string)[] s_Answers =
@@ -325,7 +332,7 @@ namespace Game.Tests.Battle
 			(QuestProxy.m_QuestRegister, """
 				{"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,100],"rank_before":10,"rank_after":10,"chara_story_open":[],
 				 "party":[{"chara_id":"c00001","chara_group_id":"g001","level_before":10,"level_after":11,"exp":100,"exp_before":0,"exp_after":100,"exp_table":[0,50,150]},
-					{"chara_id":"c00011","chara_group_id":"g002","level_before":30,"level_after":30,"exp":10,"exp_before":0,"exp_after":10,"exp_table":[0,50,150]}],
+					{"chara_id":"c00011","chara_group_id":"g002","level_before":30,"level_after":31,"exp":60,"exp_before":0,"exp_after":60,"exp_table":[0,50,150]}],
 				 "drop_reward":[{"reward_type":"gold_coin","cnt":100,"box_rarity":1},{"reward_type":"item","item_id":"i01","cnt":1,"box_rarity":3}]}
 				"""),
 		};
