@@ -32,6 +32,8 @@ namespace UnityEngine
             get => m_Controller;
             set { m_Controller = value; m_Layers.Clear(); }
         }
+        // an Animator whose object is switched off starts again from its controller's entry state when switched on
+        internal void Rewind() => m_Layers.Clear();
 
         // a trigger starts the state its controller names for it; without a controller, or one that does not name it, nothing
         public void SetTrigger(string name)

@@ -95,6 +95,7 @@ namespace UnityEngine.StandIn
             foreach (Transform t in Hierarchy.Subtree(root.m_Transform))
                 foreach (Component c in t.gameObject.m_Components.ToArray())
                     if (c is MonoBehaviour b) { Deactivate(b); Scheduler.StopAll(b); }
+                    else if (c is Animator a) a.Rewind();
         }
 
         internal static void ActiveChanged(GameObject go, bool wasActive)

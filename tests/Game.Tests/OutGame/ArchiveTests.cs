@@ -121,12 +121,14 @@ namespace Game.Tests.OutGame
 				Assert.True(ScreenRun.DialogButton(yes: false));
 				Engine.RunFrames(30);
 				Assert.False(File.Exists(movie));
-				// Yes: the download, then the movie player while it plays.
+				// Yes: the download, then the movie player while it plays; the archive's view, switched off for the movie, comes back
+				// with its lists' Animators at their start (closed), and the content list slides in again.
 				Tap(ui.m_ArchiveContentListCtrl, "Opening");
 				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
 				Assert.True(StandInInput.Tap(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>().Last(b => b.name == "button").gameObject));
 				bool shown = false;
-				ScreenRun.RunUntil(() => (shown |= Object.FindObjectOfType<MoviePlayerCtrl>() != null) && Object.FindObjectOfType<MoviePlayerCtrl>() == null && !ui.m_ClickLockObject.activeSelf);
+				ScreenRun.RunUntil(() => (shown |= Object.FindObjectOfType<MoviePlayerCtrl>() != null) && Object.FindObjectOfType<MoviePlayerCtrl>() == null && !ui.m_ClickLockObject.activeSelf
+					&& ui.m_ArchiveContentListCtrl.IsOpen());
 				string error = ScreenRun.Errors();
 
 				Assert.True(shown && File.Exists(movie));

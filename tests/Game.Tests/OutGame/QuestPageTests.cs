@@ -244,6 +244,41 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The main story in two parts (part 2 listed first): the page opens on its part list; part 2 tapped shows its two chapters,
+		/// the return goes back to the parts, and part 1 tapped shows its one chapter.
+		/// </summary>
+		[Fact]
+		public void EachPartShowsItsChaptersAfterAReturnToTheParts()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				BattleResultTests.Give(data, BattleResultTests.Stage());
+				var answers = BattleResultTests.s_Answers.Where(a => a.Item1 != QuestProxy.m_List).Append((QuestProxy.m_List, """
+					{"challengeable_level":1,"main":[{"part_no":1,"chapter":[{"chapter_id":"ch001","quest":[{"quest_id":"q001","difficulty":1,"rarity":1}]}]},
+						{"part_no":2,"chapter":[{"chapter_id":"c21","quest":[{"quest_id":"q003","difficulty":1,"rarity":1}]},{"chapter_id":"c22","quest":[{"quest_id":"q004","difficulty":1,"rarity":1}]}]}],"event":[]}
+					""")).ToArray();
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				ScreenRun.RunUntil(PageLoop, answers);
+				foreach (var (part, chapters) in new[] { ("0", 2), ("1", 1) })
+				{
+					Assert.True(ScreenRun.Tap(Active<QuestPartCtrl>().First(p => p.name == part), "m_ButtonCtrl"));
+					ScreenRun.RunUntil(PageLoop, answers);
+					Assert.Equal((true, chapters), (PageLoop(), Active<QuestChapterCtrl>().Length));
+					Assert.True(ScreenRun.Tap("m_ReturnButton"));
+					ScreenRun.RunUntil(PageLoop, answers);
+				}
+				string error = ScreenRun.Errors();
+
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// An E1 event (ev12) of three chapters, the last its boss's; the first holds a boss quest (free) that takes two keys (i01).
 		/// </summary>
 		const string E1 = """
