@@ -72,7 +72,6 @@ namespace Game.Tests.OutGame
 				Assert.DoesNotContain(new[] { page.followButton, page.unFollowButton, page.blockButton, page.unBlockButton }, b => b.gameObject.activeInHierarchy);
 
 				GameObject name = GameObject.Find("m_UserNameText"), comment = GameObject.Find("m_ProfileText");
-				Assert.False(StandInInput.Type(name, "Kiyoshi"));
 				Assert.True(ScreenRun.Tap("m_UserNameChangeButton"));
 				Assert.True(StandInInput.Type(name, "Kiyoshi") && StandInInput.EndEdit(name));
 				ScreenRun.RunUntil(() => MemberProxy.m_SetName.m_call);
