@@ -284,6 +284,7 @@ namespace BattleDefineStart
             "AccessoryListCtrl.m_AccessoryNoDispPrefab", "AccessoryDetailCtrl.m_CharaIconPrefab",
             "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
             "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
+            "GachaHelpViewCtrl.m_Pager.PointerPrefab", "QuestEventHelpCtrl.m_Pager.PointerPrefab",
         };
 
         /// <summary>

@@ -115,10 +115,11 @@ namespace Game.Tests.OutGame
 				TapEvent(answers);
 				Assert.Equal("ev12", QuestProxy.m_EventRewardListCall.m_APIProxy.m_param["event_id"]);
 				Assert.Equal(new[] { "0%", "0%" }, Chapters());
-				// The help opened by itself shows its close button on its last page.
+				// The help opened by itself shows its close button on its last page, a marker a page.
 				QuestEventHelpCtrl help = Active<QuestEventHelpCtrl>().Single();
 				Assert.True(ScreenRun.Tap(help, "m_ButtonNext"));
 				Engine.RunFrames(30);
+				Assert.Equal(new[] { "m_InActiveSprite", "m_ActiveSprite" }, help.GetComponentsInChildren<Pointer>().Select(p => p.GetComponentInChildren<UnityEngine.UI.Image>().sprite.name));
 				Assert.True(ScreenRun.Tap(help, "m_CloseButton"));
 				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.False(help.gameObject.activeSelf);
