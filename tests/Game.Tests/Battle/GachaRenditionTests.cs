@@ -1,7 +1,9 @@
+using System.IO;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -82,21 +84,31 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
-		/// The gacha screen's own buttons once its click lock opens: its history lists the first page of draws, a prize a row, and
-		/// its next button the second page; its info shows the step's chara, whose voice button plays its voice.
+		/// The gacha screen's own buttons once its click lock opens: its help, opened by itself the first time, shows a marker a
+		/// page of its two and closes from its last; its history lists the first page of draws, a prize a row, and its next button
+		/// the second page; its info shows the step's chara, whose voice button plays its voice.
 		/// </summary>
 		[Fact]
-		public void TheGachaHistoryPagesAndItsInfoShowsItsCharaAndPlaysItsVoice()
+		public void TheGachaHelpMarksItsPagesItsHistoryPagesAndItsInfoShowsItsCharaAndPlaysItsVoice()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
 				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,");
-				GiveMasters(false, "H:c00011");
+				GiveMasters(false, "H:c00011", 1);
 				ScreenRun.SakashoPlayer();
+				File.WriteAllText(Path.Combine(data, "h1.png"), string.Empty);
+				File.WriteAllText(Path.Combine(data, "h2.png"), string.Empty);
 				ScreenRun.Open(SQManager.SQ.GACHA);
 				SQ_GachaCtrl gacha = null;
-				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, (GachaProxy.m_GachaList, List), (ItemBoxProxy.m_List, """{"item":[]}"""));
+				GachaHelpViewCtrl help = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP && (help = Object.FindObjectOfType<GachaHelpViewCtrl>()) != null && help.IsOpen(),
+					(GachaProxy.m_GachaList, List.Replace("\"max_time\"", "\"detail_image_url\":\"" + data + "/h1.png:" + data + "/h2.png\",\"max_time\"")), (ItemBoxProxy.m_List, """{"item":[]}"""));
+				Assert.True(ScreenRun.Tap(help, "m_ButtonNext"));
+				Engine.RunFrames(30);
+				Assert.Equal(new[] { "m_InActiveSprite", "m_ActiveSprite" }, help.GetComponentsInChildren<Pointer>().Select(p => p.GetComponentInChildren<Image>().sprite.name));
+				Assert.True(ScreenRun.Tap(help, "m_CloseButton"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP && !help.gameObject.activeSelf);
 				GachaCarouselScroll top = Object.FindObjectOfType<GachaCarouselScroll>();
 				Assert.True(ScreenRun.Tap(top, "m_GachaHistoryButton"));
 				ScreenRun.RunUntil(() => GachaProxy.m_GachaHistory.m_call);
@@ -147,7 +159,7 @@ namespace Game.Tests.Battle
 			history.GetComponentsInChildren<GachaHistoryContentCtrl>().Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "m_Item").text).ToArray();
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
-		static void GiveMasters(bool consts = true, string image = "")
+		static void GiveMasters(bool consts = true, string image = "", int help = 0)
 		{
 			if (consts)
 			{
@@ -160,7 +172,7 @@ namespace Game.Tests.Battle
 				gacha_step_mast_Proxy.mfLoadAsync, gacha_step_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("gacha_group_mast_VOs", """[{"gacha_group_id":"g1","name":"Copper draw","desc":"Coins"}]""",
 				gacha_group_mast_proxy.mfLoadAsync, gacha_group_mast_proxy.mfIsLoadFinish);
-			ServerAnswer.Master("gacha_control_mast_VOs", """[{"gacha_control_id":"p1721","name":"Copper draw","gacha_group_id":"g1"}]""",
+			ServerAnswer.Master("gacha_control_mast_VOs", """[{"gacha_control_id":"p1721","name":"Copper draw","gacha_group_id":"g1","gacha_help":""" + help + "}]",
 				gacha_control_mast_Proxy.mfLoadAsync, gacha_control_mast_Proxy.mfIsLoadFinish);
 		}
 
