@@ -304,6 +304,7 @@ namespace BattleDefineStart
         {
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
+            "Shop_ExchangeDialogCtrl.m_MaterialItemInactiveRoot",
         };
 
         /// <summary>
@@ -324,7 +325,7 @@ namespace BattleDefineStart
         /// <summary>
         /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
         /// to it; a field of another type, at its part there): from the scene's object, the field's path and the path of the
-        /// object it shares.
+        /// object it shares; "field[]", a list each of whose entries is the part on the other list's entry ("field[]").
         /// </summary>
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
@@ -334,6 +335,8 @@ namespace BattleDefineStart
             { "SQ_QuestPageCtrl", new[] { ("m_QuestListCtrl.m_HeaderRectTransform", "m_HeaderLayer") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
                 ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
+            { "SQ_ShopCtrl", new[] { ("m_ExchangerDialogCtrl.m_MaterialItemRectTransforms[]", "m_ExchangerDialogCtrl.m_MaterialItems[]") } },
+            { "SQ_AccessoryCtrl", new[] { ("m_ShopExchangeDialogCtrl.m_MaterialItemRectTransforms[]", "m_ShopExchangeDialogCtrl.m_MaterialItems[]") } },
         };
 
         /// <summary>
@@ -457,7 +460,7 @@ namespace BattleDefineStart
             { "CharacterReviseRankupSRDialogCtrl", new[] { ("m_StockTitles", 2), ("m_ContentsDescs", 2), ("m_Parents", 2) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
-            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
+            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3) } },
             { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
         };
 
@@ -542,6 +545,17 @@ namespace BattleDefineStart
                 {
                     int dot = share.field.LastIndexOf('.');
                     object holder = dot < 0 ? script : Reach(script, share.field.Substring(0, dot));
+                    if (share.field.EndsWith("[]"))
+                    {
+                        // a list whose each entry is the part of its type on the object the other list's entry holds
+                        FieldInfo list = Field(holder, share.field.Substring(dot + 1, share.field.Length - dot - 3));
+                        Component[] others = Entries(script, share.shared).ToArray();
+                        Array entries = Array.CreateInstance(list.FieldType.GetElementType(), others.Length);
+                        for (int i = 0; i < others.Length; i++)
+                            entries.SetValue(others[i].GetComponent(list.FieldType.GetElementType()), i);
+                        list.SetValue(holder, entries);
+                        continue;
+                    }
                     FieldInfo field = Field(holder, share.field.Substring(dot + 1));
                     // the blank the field was given (a stand-in's own field has none) goes, unwoken
                     GameObject blank = (field.GetValue(holder) as Component)?.gameObject;

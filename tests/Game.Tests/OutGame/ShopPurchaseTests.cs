@@ -12,9 +12,9 @@ namespace Game.Tests.OutGame
 		/// <summary>The limited packages, by their proxies' names (the half-month boost first).</summary>
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
-		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine) and a background for three.</summary>
+		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine and a shell) and a background for three.</summary>
 		const string Goods = """
-			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9","goods_info":"i02","goods_type":"gft"},
+			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9;I:m02:1","goods_info":"i02","goods_type":"gft"},
 			 {"exchange_id":"x03","consume_item_info":"I:m01:3","goods_info":"b01","goods_type":"bg"}]}
 			""";
 
@@ -48,7 +48,7 @@ namespace Game.Tests.OutGame
 		{
 			ServerAnswer.Master("exchange_mast_VOs", """
 				[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
-				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
+				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9;I:m02:1"},
 				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"}]
 				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
 			ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
@@ -128,8 +128,8 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The exchange view (five medals held) lists its goods by tab: none for the events, the potion and the elixir for
-		/// the gifts, the background for the backgrounds. The elixir, short of medals, can only be closed; two potions, counted up
-		/// in the dialog, are exchanged (ExchangerExecute) and, the receive dialog closed, the list is back with one medal.
+		/// the gifts, the background for the backgrounds. The elixir, short of medals, shows its two materials and can only be closed;
+		/// the potion's dialog then shows its one, and two potions, counted up in the dialog, are exchanged (ExchangerExecute) and, the receive dialog closed, the list is back with one medal.
 		/// </summary>
 		[Fact]
 		public void TheExchangeListsItsGoodsByTabAndExchangesOne()
@@ -139,7 +139,7 @@ namespace Game.Tests.OutGame
 			{
 				Exchange(data);
 				SQ_ShopCtrl shop = Open(data, "[]", """
-					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
+					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"m02","rarity":1,"icon_type":"oth","name":"Shell","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
 					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""},{"item_id":"b01","rarity":2,"icon_type":"bg","name":"Beach","description":""}]
 					""", ExchangeAnswers);
 				ScreenRun.KeepLog();
@@ -150,12 +150,14 @@ namespace Game.Tests.OutGame
 
 				// The elixir, short of materials, shows only its off button.
 				Shop_ExchangeDialogCtrl dialog = Exchange(shop, "x02");
+				Assert.Equal(new[] { "9", "1" }, Materials(dialog));
 				Assert.Equal((false, true), (dialog.transform.Find("m_ExchangeButtonOn").gameObject.activeSelf, dialog.transform.Find("m_ExchangeButtonOff").gameObject.activeSelf));
 				Assert.True(ScreenRun.Tap(dialog, "m_CloseButton"));
 				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP);
 
 				// Two potions for four of the five medals.
 				dialog = Exchange(shop, "x01");
+				Assert.Equal(new[] { "2" }, Materials(dialog));
 				Assert.True(ScreenRun.Tap(dialog, "m_PlusButton"));
 				Assert.True(ScreenRun.Tap(dialog, "m_ExchangeButtonOn"));
 				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_LOOP, (ExchangerProxy.m_ExchangerExecute, """
@@ -178,6 +180,10 @@ namespace Game.Tests.OutGame
 		/// <summary>The exchange's goods shown, by their ids.</summary>
 		static string[] Exchanges() => Object.FindObjectsOfType(typeof(Shop_ExchangerItem)).Cast<Shop_ExchangerItem>()
 			.Where(row => row.gameObject.activeInHierarchy && row.exchangerVO != null).Select(row => row.exchangerVO.exchange_id).OrderBy(id => id).ToArray();
+
+		/// <summary>The need of each material the dialog shows.</summary>
+		static string[] Materials(Shop_ExchangeDialogCtrl dialog) =>
+			dialog.GetComponentsInChildren<ExchangerMaterialItem>().Select(m => m.transform.Find("m_NecessaryText").GetComponent<UnityEngine.UI.Text>().text).ToArray();
 
 		/// <summary>Taps the exchange's tab of that type and, once its list is back, gives the goods shown.</summary>
 		static string[] Tab(SQ_ShopCtrl shop, ExchangerType type)
