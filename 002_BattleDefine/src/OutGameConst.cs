@@ -321,7 +321,7 @@ public static class OutGameConst
 	public static readonly Vector2 exchangerMaterialItemLayout5_4 = new Vector2(60f, 0f);
 	public static readonly Vector2 exchangerMaterialItemLayout5_5 = new Vector2(180f, 0f);
 	public static readonly Vector2 exchangerMaterialItemLayout5_6 = new Vector2(300f, 0f);
-	public static readonly int[] happybox_itemid_range = new int[] { 0, -1 };
+	public static readonly int[] happybox_itemid_range = new int[] { 1000, 1999 };
 	public static readonly Vector2 infoBoardElementIconSize = new Vector2(64f, 64f);
 	public static readonly Vector2 infoEquipConfirmDialogSize = new Vector2(900f, 700f);
 	public static readonly Vector2 infoFacialExpressionAndSpeechDialogSize = new Vector2(900f, 600f);

@@ -320,6 +320,8 @@ namespace BattleDefineStart
             { "CharacterInfoSubMenuCtrl.m_BurnishButton", "/BurnishButtonHolder" },
             { "LoginBonusUICtrl.m_ItemBoxIconCtrls[]", "m_LoginBonusRoot" },
             { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
+            { "ShopItemPurchaseDialogCtrl.m_ObjectPurchaseOthers_ItemInfo", "m_ObjectPurchaseOthers" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonIteminfo", "m_ObjectPurchaseOthers_ItemInfo" },
         };
 
         /// <summary>

@@ -92,10 +92,7 @@ namespace Game.Tests.OutGame
 					[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""},{"item_id":"i02","rarity":3,"icon_type":"oth","name":"Elixir","description":""}]
 					""");
 				ScreenRun.KeepLog();
-				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
-				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
-				ShopItemContentCtrl[] rows = Object.FindObjectsOfType(typeof(ShopItemContentCtrl)).Cast<ShopItemContentCtrl>()
-					.Where(row => row.gameObject.activeInHierarchy).OrderBy(row => row.GetShopItemVO().goods_id).ToArray();
+				ShopItemContentCtrl[] rows = ItemList(shop);
 				Assert.Equal(new[] { "g01", "g02" }, rows.Select(row => row.GetShopItemVO().goods_id));
 
 				ShopItemPurchaseDialogCtrl dialog = Buy(rows[0]);
@@ -118,6 +115,42 @@ namespace Game.Tests.OutGame
 				Assert.Contains(SA.m_CommonDialogCtrl.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "SHOP_PURCHASE_GOLD_BUY_TITLE");
 				Assert.Null(GameObject.Find("ShopBuyAPIProxy"));
 				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// A happybox (its id past the two-letter prefix, 1001, in OutGameConst's range), sold for gold only, offers its item info in
+		/// the purchase dialog, whose button opens its web page; one in the range with a silver price too (1002) offers none.
+		/// </summary>
+		[Fact]
+		public void AHappyboxOpensItsItemInfoPageButNotOneWithASilverPrice()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.Master("shop_mast_VOs", """
+					[{"goods_id":"hb1001","item_info":"item:i01","goods_num":1,"name":"Lucky box","desc":""},{"goods_id":"hb1002","item_info":"item:i01","goods_num":1,"name":"Silver box","desc":""}]
+					""", shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
+				SQ_ShopCtrl shop = Open(data, """
+					[{"goods_id":"hb1001","reward_order":[],"price":{"G":5},"original_price":{"G":5},"stock_num":1,"max_stock_num":1},
+					 {"goods_id":"hb1002","reward_order":[],"price":{"G":5,"S":5},"original_price":{"G":5,"S":5},"stock_num":1,"max_stock_num":1}]
+					""", """[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""}]""");
+				ScreenRun.KeepLog();
+				ShopItemContentCtrl[] rows = ItemList(shop);
+				ShopItemPurchaseDialogCtrl dialog = Dialog(rows[1]);
+				Assert.DoesNotContain(dialog.GetComponentsInChildren<Transform>(), t => t.name == "m_ButtonIteminfo");
+				Assert.True(ScreenRun.Tap(dialog, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP && dialog.IsClose());
+
+				Assert.True(ScreenRun.Tap(Dialog(rows[0]), "m_ButtonIteminfo"));
+				ScreenRun.RunUntil(SA.m_WebViewCtrl.IsOpen);
+				string error = ScreenRun.Errors();
+				Assert.True(SA.m_WebViewCtrl.IsOpen());
 				Assert.True(error.Length == 0, error);
 			}
 			finally
@@ -202,12 +235,28 @@ namespace Game.Tests.OutGame
 			return Object.FindObjectOfType<Shop_ExchangeDialogCtrl>();
 		}
 
-		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
-		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
+		/// <summary>Taps the shop top's item button and, once the list waits, gives its rows shown, by their goods' ids.</summary>
+		static ShopItemContentCtrl[] ItemList(SQ_ShopCtrl shop)
+		{
+			Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
+			ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
+			return Object.FindObjectsOfType(typeof(ShopItemContentCtrl)).Cast<ShopItemContentCtrl>()
+				.Where(row => row.gameObject.activeInHierarchy).OrderBy(row => row.GetShopItemVO().goods_id).ToArray();
+		}
+
+		/// <summary>Taps the row and waits for the purchase dialog to be open.</summary>
+		static ShopItemPurchaseDialogCtrl Dialog(ShopItemContentCtrl row)
 		{
 			Assert.True(ScreenRun.Tap(row, "m_ButtonCtrl"));
 			ShopItemPurchaseDialogCtrl dialog = null;
 			ScreenRun.RunUntil(() => (dialog = Object.FindObjectOfType<ShopItemPurchaseDialogCtrl>())?.IsOpen() == true);
+			return dialog;
+		}
+
+		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
+		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
+		{
+			ShopItemPurchaseDialogCtrl dialog = Dialog(row);
 			Assert.True(ScreenRun.Tap(dialog, "m_ButtonPurchaseGold"));
 			return dialog;
 		}
