@@ -389,7 +389,7 @@ public static class OutGameConst
 	public const int COOP_JOINROOM_RETRY_MAX = 3;
 	public const string copper_coin = "copper_coin";
 	public const int CopperStringLength = 8;
-	public static readonly string[] defaultCharaIdList = new string[0];
+	public static readonly string[] defaultCharaIdList = new string[] { "c00570" };
 	public static readonly TweenEaseType DefaultGaugeEaseType = TweenEaseType.linear;
 	public const int exchangerMaxChangeCount = 99;
 	public const int exchangerSelectCountlowerLimit = 1;
@@ -435,7 +435,7 @@ public static class OutGameConst
 	public const int present_box_type_history = PresentBoxUICtrl.VIEWTYPE_GETHISTORY;
 	public const bool present_page_move_back = false;
 	public const bool present_page_move_forward = true;
-	public static readonly string[] presentTutorialCharaIdList = new string[0];
+	public static readonly string[] presentTutorialCharaIdList = new string[] { "g570" };
 	public const int purchaseMaxCount = 99;
 	public const int QUEST_DIFFICULTY_CHALLENGE = 2;
 	public const int QUEST_DIFFICULTY_NONE = 0;

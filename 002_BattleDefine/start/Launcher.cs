@@ -305,6 +305,7 @@ namespace BattleDefineStart
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
             "Shop_ExchangeDialogCtrl.m_MaterialItemInactiveRoot",
+            "SQ_CharacterInfo_View.m_TapScreenUIObject",
         };
 
         /// <summary>

@@ -36,6 +36,8 @@ namespace Game.Tests.OutGame
 				Assert.True(started && agreed && introduced && askedName, "not introduced; errors:\n" + error);
 				Assert.True(registered && told, "not told of the battle; errors:\n" + error);
 				Assert.Equal(("Me", 23), (SVO.user_data.user_name, SVO.user_data.tutorial_progress[8001]));
+				// The name accepted, the new player's chara (Navi) is marked new.
+				Assert.Equal(new[] { "c00570" }, CharaProxy.LoadNewCharaIds());
 				Assert.Equal(SQManager.SQ.QUEST_PAGE, SA.m_SQManager.CurrectSQ);
 				Assert.True(error.Length == 0, error);
 			}

@@ -39,17 +39,19 @@ static class ScreenRun
 	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
 	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
 	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
-	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001).
+	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001). A <paramref name="newPlayer"/> has not
+	/// yet finished the character info tutorial (4001) and is given Navi's (c00570, g570) masters and bundles too.
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
-		string stats = "", string user = "")
+		string stats = "", string user = "", bool newPlayer = false)
 	{
+		Chara[] charas = newPlayer ? [.. s_Charas, new("c00570", "g570", "Navi", 40, 1, "t1", 1)] : s_Charas;
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
 			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"trust_level":3}],
-			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":99,"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":{{{{(newPlayer ? 0 : 99)}}}},"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
 			""");
-		ServerAnswer.Master("chara_mast_VOs", Rows(c => $$"""
+		ServerAnswer.Master("chara_mast_VOs", Rows(charas, c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
 			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",{{stats}}
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
@@ -61,14 +63,14 @@ static class ScreenRun
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
 			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
 			""" + (accessories.Length == 0 ? "" : "," + accessories) + "]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}"""),
+		ServerAnswer.Master("chara_special_skill_level_mast_VOs", Rows(charas, c => $$"""{"chara_id":"{{c.id}}","power_growth_id":"g","revision_growth_id":"g","buff_time_growth_id":"g","max_charge":100}"""),
 			chara_special_skill_level_mast_Proxy.mfLoadAsync, chara_special_skill_level_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),
+		ServerAnswer.Master("chara_leader_skill_level_mast_VOs", Rows(charas, c => $$"""{"chara_id":"{{c.id}}","buff_id":"b001"}"""),
 			chara_leader_skill_level_mast_Proxy.mfLoadAsync, chara_leader_skill_level_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("battle_buff_mast_VOs", "[{\"id\":\"b001\"}]", battle_buff_mast_Proxy.mfLoadAsync, battle_buff_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("game_const_mast_VOs", "[{\"id\":\"PARAM_TECH_UNIT\",\"param\":\"100\"}" + (consts.Length == 0 ? "" : "," + consts) + "]", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_resonance_mast_VOs", "[]", accessory_resonance_mast_Proxy.mfLoadAsync, accessory_resonance_mast_Proxy.mfIsLoadFinish);
-		ServerAnswer.EmptyCharaMasters(Rows(c => $$"""
+		ServerAnswer.EmptyCharaMasters(Rows(charas, c => $$"""
 			{"chara_id":"{{c.id}}","emote_position":[0,0],"emote_scale":1,"face_position_pacentage":[0.5,0.5],"adv_emote_position":[0,0],"adv_emote_scale":1,
 			 "battle_cutin_position":[0,0],"stare_position":[0,0],"favorite_position":[0,0]}
 			"""));
@@ -78,7 +80,7 @@ static class ScreenRun
 		ServerAnswer.Master("chara_soul_mast_VOs", souls, chara_soul_mast_Proxy.mfLoadAsync, chara_soul_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("chara_sort_mast_VOs", """[{"chara_sort_id":"CH01","chara_type":"t1","description":"Normal"},{"chara_sort_id":"CH03","chara_type":"t3","description":"Speed"}]""", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Bundle(data, "bg/bg001", ("Assets/ExternalResources/bg/bg001/Adventure/bg001.png", string.Empty));
-		foreach (string chara in s_Charas.Select(c => c.id))
+		foreach (string chara in charas.Select(c => c.id))
 		{
 			string assets = "Assets/ExternalResources/character/" + chara + "/";
 			ServerAnswer.Bundle(data, "character/" + chara, new (string, string)[]
@@ -101,10 +103,10 @@ static class ScreenRun
 	static readonly Chara[] s_Charas = { new("c00001", "g001", "Kiyo", 40, 1, "t1", 10), new("c00011", "g002", "Jin", 30, 2, "t3", 30), new("c00021", "g003", "Rei", 40, 3, "t1", 20) };
 
 	/// <summary>One JSON row a chara, as a list.</summary>
-	static string Rows(Func<Chara, string> row) => "[" + string.Join(",", s_Charas.Select(row)) + "]";
+	static string Rows(Chara[] charas, Func<Chara, string> row) => "[" + string.Join(",", charas.Select(row)) + "]";
 
 	/// <summary>The chara list's answer (CharaList) for <see cref="Player"/>'s three charas: levels 10, 30 and 20, background bg001.</summary>
-	public static readonly string Charas = "{\"chara\":" + Rows(c => $$"""
+	public static readonly string Charas = "{\"chara\":" + Rows(s_Charas, c => $$"""
 		{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","costume_id":"{{c.id}}","background_id":"bg001","level":{{c.level}},"max_level":50,"exp_table":[0,100]}
 		""") + "}";
 
