@@ -321,7 +321,7 @@ public static class OutGameConst
 	public static readonly Vector2 exchangerMaterialItemLayout5_4 = new Vector2(60f, 0f);
 	public static readonly Vector2 exchangerMaterialItemLayout5_5 = new Vector2(180f, 0f);
 	public static readonly Vector2 exchangerMaterialItemLayout5_6 = new Vector2(300f, 0f);
-	public static readonly int[] happybox_itemid_range = new int[] { 0, -1 };
+	public static readonly int[] happybox_itemid_range = new int[] { 1000, 1999 };
 	public static readonly Vector2 infoBoardElementIconSize = new Vector2(64f, 64f);
 	public static readonly Vector2 infoEquipConfirmDialogSize = new Vector2(900f, 700f);
 	public static readonly Vector2 infoFacialExpressionAndSpeechDialogSize = new Vector2(900f, 600f);
@@ -389,7 +389,7 @@ public static class OutGameConst
 	public const int COOP_JOINROOM_RETRY_MAX = 3;
 	public const string copper_coin = "copper_coin";
 	public const int CopperStringLength = 8;
-	public static readonly string[] defaultCharaIdList = new string[0];
+	public static readonly string[] defaultCharaIdList = new string[] { "c00570" };
 	public static readonly TweenEaseType DefaultGaugeEaseType = TweenEaseType.linear;
 	public const int exchangerMaxChangeCount = 99;
 	public const int exchangerSelectCountlowerLimit = 1;
@@ -435,7 +435,7 @@ public static class OutGameConst
 	public const int present_box_type_history = PresentBoxUICtrl.VIEWTYPE_GETHISTORY;
 	public const bool present_page_move_back = false;
 	public const bool present_page_move_forward = true;
-	public static readonly string[] presentTutorialCharaIdList = new string[0];
+	public static readonly string[] presentTutorialCharaIdList = new string[] { "g570" };
 	public const int purchaseMaxCount = 99;
 	public const int QUEST_DIFFICULTY_CHALLENGE = 2;
 	public const int QUEST_DIFFICULTY_NONE = 0;

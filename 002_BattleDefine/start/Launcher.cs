@@ -289,6 +289,7 @@ namespace BattleDefineStart
             "AccessoryDetailCtrl.m_AccessoryPrefab", "AccessoryPowerUpCtrl.m_AccessoryPrefab", "AccessoryLimitOverCtrl.m_AccessoryPrefab", "AccessoryResultCtrl.m_AccessoryPrefab",
             "CharacterReviseReviseDialogCtrl.m_CharacterReviseItemIconPrefab",
             "AccessoryMovieCtrl.m_LvUpPrefab",
+            "GachaHelpViewCtrl.m_Pager.PointerPrefab", "QuestEventHelpCtrl.m_Pager.PointerPrefab",
         };
 
         /// <summary>
@@ -308,6 +309,7 @@ namespace BattleDefineStart
         {
             "SQ_AccessoryCtrl.m_AccessoryResultPrefab", "AccessoryCtrl.m_RemoveButton",
             "SQ_CharacterBurnishCtrl.m_GoNextObject",
+            "Shop_ExchangeDialogCtrl.m_MaterialItemInactiveRoot",
             "SQ_CharacterInfo_View.m_TapScreenUIObject",
         };
 
@@ -324,12 +326,14 @@ namespace BattleDefineStart
             { "CharacterInfoSubMenuCtrl.m_BurnishButton", "/BurnishButtonHolder" },
             { "LoginBonusUICtrl.m_ItemBoxIconCtrls[]", "m_LoginBonusRoot" },
             { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
+            { "ShopItemPurchaseDialogCtrl.m_ObjectPurchaseOthers_ItemInfo", "m_ObjectPurchaseOthers" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonIteminfo", "m_ObjectPurchaseOthers_ItemInfo" },
         };
 
         /// <summary>
         /// Fields that point at the one object another field of the scene points at (the scene holds it once and both refer
         /// to it; a field of another type, at its part there): from each object of the scene of the type named, the field's path
-        /// and the path of the object it shares.
+        /// and the path of the object it shares; "field[]", a list each of whose entries is the part on the other list's entry ("field[]").
         /// </summary>
         static readonly Dictionary<string, (string field, string shared)[]> s_Shared = new Dictionary<string, (string, string)[]>
         {
@@ -344,6 +348,7 @@ namespace BattleDefineStart
             { "SQ_CharacterInfoCtrl", new[] { ("m_SQ_characterInfo_View.m_PlayVoiceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
                 ("m_SQ_characterInfo_View.m_AnimationButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_AnimationButtonCtrl"),
                 ("m_SQ_characterInfo_View.m_FaceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
+            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItemRectTransforms[]", "m_MaterialItems[]") } },
         };
 
         /// <summary>
@@ -468,7 +473,7 @@ namespace BattleDefineStart
             { "CharacterReviseRankupSRDialogCtrl", new[] { ("m_StockTitles", 2), ("m_ContentsDescs", 2), ("m_Parents", 2) } },
             { "RarityIconCtrl", new[] { ("m_IconArry", 4) } },
             { "ExchangerCounterButtonCtrl", new[] { ("m_Sprites", 2) } },
-            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3), ("m_MaterialItemRectTransforms", 3) } },
+            { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItems", 3) } },
             { "Shop_ExchangeTopButtons", new[] { ("m_ExchangerButtonArray", 6) } },
             { "GiftingMessageCtrl", new[] { ("m_DropItemCtrlList", 3) } },
             { "CharacterViewUICtrl", new[] { ("m_FaceButtonSprites", 6) } },
@@ -556,6 +561,17 @@ namespace BattleDefineStart
                     {
                         int dot = share.field.LastIndexOf('.');
                         object holder = dot < 0 ? c : Reach(c, share.field.Substring(0, dot));
+                        if (share.field.EndsWith("[]"))
+                        {
+                            // a list whose each entry is the part of its type on the object the other list's entry holds
+                            FieldInfo list = Field(holder, share.field.Substring(dot + 1, share.field.Length - dot - 3));
+                            Component[] others = Entries(c, share.shared).ToArray();
+                            Array entries = Array.CreateInstance(list.FieldType.GetElementType(), others.Length);
+                            for (int i = 0; i < others.Length; i++)
+                                entries.SetValue(others[i].GetComponent(list.FieldType.GetElementType()), i);
+                            list.SetValue(holder, entries);
+                            continue;
+                        }
                         FieldInfo field = Field(holder, share.field.Substring(dot + 1));
                         // the blank the field was given (a stand-in's own field has none) goes, unwoken
                         GameObject blank = (field.GetValue(holder) as Component)?.gameObject;

@@ -12,9 +12,9 @@ namespace Game.Tests.OutGame
 		/// <summary>The limited packages, by their proxies' names (the half-month boost first).</summary>
 		static readonly string[] Packages = { "HalfMonthBoost", "MonthLimitProduct", "Mitama", "OnceLimitProduct", "OnceGoldLimit", "StartPackage" };
 
-		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine) and a background for three.</summary>
+		/// <summary>The exchange's goods: two gifts (a potion for two medals, an elixir for nine and a shell) and a background for three.</summary>
 		const string Goods = """
-			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9","goods_info":"i02","goods_type":"gft"},
+			{"events":[],"goods":[{"exchange_id":"x01","consume_item_info":"I:m01:2","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x02","consume_item_info":"I:m01:9;I:m02:1","goods_info":"i02","goods_type":"gft"},
 			 {"exchange_id":"x03","consume_item_info":"I:m01:3","goods_info":"b01","goods_type":"bg"}]}
 			""";
 
@@ -50,7 +50,7 @@ namespace Game.Tests.OutGame
 		{
 			ServerAnswer.Master("exchange_mast_VOs", """
 				[{"id":"x01","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:2"},
-				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9"},
+				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9;I:m02:1"},
 				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"},
 				 {"id":"x04","goods_info":"c00011","icon":"c00011","name":"Jin","description":"","goods_type":"cha","item_info":"I:m01:3"},
 				 {"id":"x05","goods_info":"c00021","icon":"c00021","name":"Rei","description":"","goods_type":"cha","item_info":"I:m01:4"}]
@@ -96,10 +96,7 @@ namespace Game.Tests.OutGame
 					[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""},{"item_id":"i02","rarity":3,"icon_type":"oth","name":"Elixir","description":""}]
 					""");
 				ScreenRun.KeepLog();
-				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
-				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
-				ShopItemContentCtrl[] rows = Object.FindObjectsOfType(typeof(ShopItemContentCtrl)).Cast<ShopItemContentCtrl>()
-					.Where(row => row.gameObject.activeInHierarchy).OrderBy(row => row.GetShopItemVO().goods_id).ToArray();
+				ShopItemContentCtrl[] rows = ItemList(shop);
 				Assert.Equal(new[] { "g01", "g02" }, rows.Select(row => row.GetShopItemVO().goods_id));
 
 				ShopItemPurchaseDialogCtrl dialog = Buy(rows[0]);
@@ -131,9 +128,45 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// A happybox (its id past the two-letter prefix, 1001, in OutGameConst's range), sold for gold only, offers its item info in
+		/// the purchase dialog, whose button opens its web page; one in the range with a silver price too (1002) offers none.
+		/// </summary>
+		[Fact]
+		public void AHappyboxOpensItsItemInfoPageButNotOneWithASilverPrice()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.Master("shop_mast_VOs", """
+					[{"goods_id":"hb1001","item_info":"item:i01","goods_num":1,"name":"Lucky box","desc":""},{"goods_id":"hb1002","item_info":"item:i01","goods_num":1,"name":"Silver box","desc":""}]
+					""", shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
+				SQ_ShopCtrl shop = Open(data, """
+					[{"goods_id":"hb1001","reward_order":[],"price":{"G":5},"original_price":{"G":5},"stock_num":1,"max_stock_num":1},
+					 {"goods_id":"hb1002","reward_order":[],"price":{"G":5,"S":5},"original_price":{"G":5,"S":5},"stock_num":1,"max_stock_num":1}]
+					""", """[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""}]""");
+				ScreenRun.KeepLog();
+				ShopItemContentCtrl[] rows = ItemList(shop);
+				ShopItemPurchaseDialogCtrl dialog = Dialog(rows[1]);
+				Assert.DoesNotContain(dialog.GetComponentsInChildren<Transform>(), t => t.name == "m_ButtonIteminfo");
+				Assert.True(ScreenRun.Tap(dialog, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP && dialog.IsClose());
+
+				Assert.True(ScreenRun.Tap(Dialog(rows[0]), "m_ButtonIteminfo"));
+				ScreenRun.RunUntil(SA.m_WebViewCtrl.IsOpen);
+				string error = ScreenRun.Errors();
+				Assert.True(SA.m_WebViewCtrl.IsOpen());
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The exchange view (five medals held) lists its goods by tab: none for the events, the potion and the elixir for
-		/// the gifts, the background for the backgrounds. The elixir, short of medals, can only be closed; two potions, counted up
-		/// in the dialog, are exchanged (ExchangerExecute) and, the receive dialog closed, the list is back with one medal.
+		/// the gifts, the background for the backgrounds. The elixir, short of medals, shows its two materials and can only be closed;
+		/// the potion's dialog then shows its one, and two potions, counted up in the dialog, are exchanged (ExchangerExecute) and, the receive dialog closed, the list is back with one medal.
 		/// </summary>
 		[Fact]
 		public void TheExchangeListsItsGoodsByTabAndExchangesOne()
@@ -143,7 +176,7 @@ namespace Game.Tests.OutGame
 			{
 				Exchange(data);
 				SQ_ShopCtrl shop = Open(data, "[]", """
-					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
+					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"m02","rarity":1,"icon_type":"oth","name":"Shell","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
 					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""},{"item_id":"b01","rarity":2,"icon_type":"bg","name":"Beach","description":""}]
 					""", ExchangeAnswers);
 				ScreenRun.KeepLog();
@@ -154,12 +187,14 @@ namespace Game.Tests.OutGame
 
 				// The elixir, short of materials, shows only its off button.
 				Shop_ExchangeDialogCtrl dialog = Exchange(shop, "x02");
+				Assert.Equal(new[] { "9", "1" }, Materials(dialog));
 				Assert.Equal((false, true), (dialog.transform.Find("m_ExchangeButtonOn").gameObject.activeSelf, dialog.transform.Find("m_ExchangeButtonOff").gameObject.activeSelf));
 				Assert.True(ScreenRun.Tap(dialog, "m_CloseButton"));
 				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP);
 
 				// Two potions for four of the five medals.
 				dialog = Exchange(shop, "x01");
+				Assert.Equal(new[] { "2" }, Materials(dialog));
 				Assert.True(ScreenRun.Tap(dialog, "m_PlusButton"));
 				Assert.True(ScreenRun.Tap(dialog, "m_ExchangeButtonOn"));
 				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_LOOP, (ExchangerProxy.m_ExchangerExecute, """
@@ -224,6 +259,10 @@ namespace Game.Tests.OutGame
 		static string[] Exchanges() => Object.FindObjectsOfType(typeof(Shop_ExchangerItem)).Cast<Shop_ExchangerItem>()
 			.Where(row => row.gameObject.activeInHierarchy && row.exchangerVO != null).Select(row => row.exchangerVO.exchange_id).OrderBy(id => id).ToArray();
 
+		/// <summary>The need of each material the dialog shows.</summary>
+		static string[] Materials(Shop_ExchangeDialogCtrl dialog) =>
+			dialog.GetComponentsInChildren<ExchangerMaterialItem>().Select(m => m.transform.Find("m_NecessaryText").GetComponent<UnityEngine.UI.Text>().text).ToArray();
+
 		/// <summary>Taps the exchange's tab of that type and, once its list is back, gives the goods shown.</summary>
 		static string[] Tab(SQ_ShopCtrl shop, ExchangerType type)
 		{
@@ -241,12 +280,28 @@ namespace Game.Tests.OutGame
 			return Object.FindObjectOfType<Shop_ExchangeDialogCtrl>();
 		}
 
-		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
-		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
+		/// <summary>Taps the shop top's item button and, once the list waits, gives its rows shown, by their goods' ids.</summary>
+		static ShopItemContentCtrl[] ItemList(SQ_ShopCtrl shop)
+		{
+			Assert.True(ScreenRun.Tap(Object.FindObjectOfType<ShopTopCtrl>(), "m_ItemButton"));
+			ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP);
+			return Object.FindObjectsOfType(typeof(ShopItemContentCtrl)).Cast<ShopItemContentCtrl>()
+				.Where(row => row.gameObject.activeInHierarchy).OrderBy(row => row.GetShopItemVO().goods_id).ToArray();
+		}
+
+		/// <summary>Taps the row and waits for the purchase dialog to be open.</summary>
+		static ShopItemPurchaseDialogCtrl Dialog(ShopItemContentCtrl row)
 		{
 			Assert.True(ScreenRun.Tap(row, "m_ButtonCtrl"));
 			ShopItemPurchaseDialogCtrl dialog = null;
 			ScreenRun.RunUntil(() => (dialog = Object.FindObjectOfType<ShopItemPurchaseDialogCtrl>())?.IsOpen() == true);
+			return dialog;
+		}
+
+		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
+		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
+		{
+			ShopItemPurchaseDialogCtrl dialog = Dialog(row);
 			Assert.True(ScreenRun.Tap(dialog, "m_ButtonPurchaseGold"));
 			return dialog;
 		}
