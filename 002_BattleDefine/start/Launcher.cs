@@ -315,8 +315,9 @@ namespace BattleDefineStart
 
         /// <summary>
         /// Objects ("Type.field", a path of fields; "Type.field[]" each of a list) the scene holds below another's (the path of
-        /// that one, or "/name" a child of that name that s_Parts gives), as a prefab file's "parents" puts them: the character
-        /// info's burnish button in a holder of its own, which its code hides.
+        /// that one, or "/name" a child of that name that s_Parts gives, "/" the type's own object), as a prefab file's "parents"
+        /// puts them: the character info's burnish button in a holder of its own, which its code hides; the gacha rendition's
+        /// field (its camera and fade) beside its view, which its code hides before the field's fade ends.
         /// </summary>
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
         {
@@ -328,6 +329,7 @@ namespace BattleDefineStart
             { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
             { "ShopItemPurchaseDialogCtrl.m_ObjectPurchaseOthers_ItemInfo", "m_ObjectPurchaseOthers" },
             { "ShopItemPurchaseDialogCtrl.m_ButtonIteminfo", "m_ObjectPurchaseOthers_ItemInfo" },
+            { "SQ_GachaRenditionCtrl.m_GachaRenditionCtrl.m_GachaRenditionField", "/" },
         };
 
         /// <summary>

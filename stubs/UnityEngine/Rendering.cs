@@ -33,6 +33,7 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer { }
 
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         float m_SimulationSpeed = 1f;

@@ -267,6 +267,72 @@ namespace Game.Tests.Battle
 			}
 		}
 
+		/// <summary>
+		/// A draw of a step gacha, skipped to its result list and tapped through (the rendition's finish button beside the two
+		/// grids, the list's own tap with the scrolling list): the gacha, its list asked again, is back in its input loop on its
+		/// next step, whose number its step info shows.
+		/// </summary>
+		[Theory]
+		[InlineData(1)]
+		[InlineData(12)]
+		public void AStepGachasDrawGoesBackToItsInputLoopOnItsNextStep(int rewards)
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,");
+				GiveMasters(false, steps: 2);
+				GiveBundles(data);
+				ScreenRun.SakashoPlayer();
+				(BaseProxy, string)[] answers = { (GachaProxy.m_GachaList, Step(1)), (ItemBoxProxy.m_List, """{"item":[]}""") };
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, answers);
+				// The step info's digit images: its number (the first step's digit) and its effect's.
+				Image[] digits = Object.FindObjectOfType<GachaStepInfoCtrl>().GetComponentsInChildren<Image>(true);
+				Sprite first = digits.First(i => i.name == "m_OneDigitImage").sprite;
+				Assert.True(ScreenRun.Tap("m_GachaButtonPrefab"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<GachaConfirmDialogCtrl>(), "m_DecisionButton"));
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+				Assert.Equal("1", GachaProxy.m_GachaSpin.m_APIProxy.m_param["step_no"]);
+				ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
+					+ string.Join(",", Enumerable.Range(101, rewards).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}")) + "]}");
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+				GachaRenditionCtrl rendition = Object.FindObjectOfType<GachaRenditionCtrl>();
+				Assert.True(ScreenRun.Tap(rendition, "m_RenditionNextButton"));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+				ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && rendition.GetGachaRenditionFinishButton().gameObject.activeSelf);
+
+				// The result tapped through: the rendition closes and the list, asked again, is on the second step, whose number the
+				// step info shows once its zoom has played.
+				answers[0].Item2 = Step(2);
+				Assert.True(rewards > 11 ? ScreenRun.Tap(GachaRenditionResultCtrl.Instance, "m_TapNextButton") : ScreenRun.Tap(rendition, "m_RenditionFinishButton"));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance == null && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, answers);
+				Engine.RunFrames(60);
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.True(SQ_GachaRenditionCtrl.Instance == null && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, "mode " + gacha.m_Mode);
+				Sprite next = digits.First(i => i.name == "m_OneDigitImage").sprite;
+				Assert.True(first != null && next != first && next == digits.First(i => i.name == "m_EffectOneDigitImage").sprite);
+				Assert.False(digits.First(i => i.name == "m_TenDigitImage").gameObject.activeSelf);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>A step gacha's list answer on step <paramref name="step"/> of its two.</summary>
+		static string Step(int step) => $$"""
+			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":{{step}},"max_time":30,"term_times":0,
+				"publish_fromdt":1499687799000,"publish_todt":4102444800000,"gacha":[
+				{"step_no":1,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"},
+				{"step_no":2,"step_type":"Return","count_n":1,"consume_item_info_n":"C:100","gacha_weight_id_n":"ax10","discount_type":"normal"}]}]}
+			""";
+
 		/// <summary>The box gacha's list answer after <paramref name="resets"/> resets, its help a picture of the data folder.</summary>
 		static string Box(string data, int resets) => $$"""
 			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"box","current_step_no":1,"can_reset_box":true,"current_reset_box_count":{{resets}},
@@ -289,7 +355,7 @@ namespace Game.Tests.Battle
 			history.GetComponentsInChildren<GachaHistoryContentCtrl>().Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "m_Item").text).ToArray();
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
-		static void GiveMasters(bool consts = true, string image = "", int help = 0)
+		static void GiveMasters(bool consts = true, string image = "", int help = 0, int steps = 1)
 		{
 			if (consts)
 			{
@@ -298,7 +364,8 @@ namespace Game.Tests.Battle
 					""", game_const_mast_Proxy.mfLoadAsync, game_const_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("chara_sort_mast_VOs", "[]", chara_sort_mast_Proxy.mfLoadAsync, chara_sort_mast_Proxy.mfIsLoadFinish);
 			}
-			ServerAnswer.Master("gacha_step_mast_VOs", "[{\"gacha_control_id\":\"p1721\",\"step_no\":1,\"image_id\":\"" + image + "\",\"rate_type\":0,\"step_disp\":0}]",
+			ServerAnswer.Master("gacha_step_mast_VOs", "[" + string.Join(",", Enumerable.Range(1, steps).Select(n => "{\"gacha_control_id\":\"p1721\",\"step_no\":" + n
+				+ ",\"image_id\":\"" + image + "\",\"rate_type\":0,\"step_disp\":" + (steps - 1) + "}")) + "]",
 				gacha_step_mast_Proxy.mfLoadAsync, gacha_step_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("gacha_group_mast_VOs", """[{"gacha_group_id":"g1","name":"Copper draw","desc":"Coins"}]""",
 				gacha_group_mast_proxy.mfLoadAsync, gacha_group_mast_proxy.mfIsLoadFinish);
