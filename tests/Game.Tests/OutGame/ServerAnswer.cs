@@ -36,7 +36,9 @@ static class ServerAnswer
 	/// <summary>
 	/// Fresh player data on that data folder (and no Sakasho asset server yet: an earlier run's Sakasho start named the https
 	/// one, which is not reached), the accessory lists' sort and filter as the game starts them, no call pending
-	/// (<see cref="Proxies"/>), the error dialog the proxies use, and the text master (which names the coins: Gold, Silver,
+	/// (<see cref="Proxies"/>), the error dialog the proxies use, the internal masters as SQ_Intro loads them before the title
+	/// (those the app ships, empty: the title's version and user id read the internal text master; a test gives its own rows with
+	/// <see cref="InternalMaster"/> and loads them again), and the text master (which names the coins: Gold, Silver,
 	/// Copper, writes an item icon's count "x{0}" and the shop's counts "{0}", and holds the co-op radio chat's stock message
 	/// count, none).
 	/// </summary>
@@ -58,6 +60,7 @@ static class ServerAnswer
 			proxy.Reset();
 		if (SA.m_APIErrorDialogCtrl == null)
 			new GameObject("APIErrorDialogCtrl", typeof(RectTransform)).AddComponent<APIErrorDialogCtrl>();
+		ExcelMasterUtil.mfLoadInternalAll();
 		Master("text_mast_VOs", """
 			[{"id":"CURRENCY_GOLD_NAME","text_ja":"Gold"},{"id":"CURRENCY_SILVER_NAME","text_ja":"Silver"},
 			{"id":"CURRENCY_COPPER_NAME","text_ja":"Copper"},{"id":"ITEM_ICON_COUNT","text_ja":"x{0}"},{"id":"SHOP_EXTENSION_DIALOG_COUNT_FORMAT","text_ja":"{0}"},{"id":"COOP_RADIOCHAT_TEXT_MAX","text_ja":"0"}]
