@@ -347,9 +347,8 @@ namespace BattleDefineStart
             { "PartyCharaOneCtrl", new[] { ("m_FlickCtrl", "m_ButtonChangeChara") } },
             { "SQ_DailyMissionCtrl", new[] { ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect"),
                 ("m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollSelector.m_ScrollRect", "m_DailyMissionPageUICtrl.m_BannerScrollerCtrl.m_ScrollRect") } },
-            { "SQ_CharacterInfoCtrl", new[] { ("m_SQ_characterInfo_View.m_PlayVoiceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
-                ("m_SQ_characterInfo_View.m_AnimationButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_AnimationButtonCtrl"),
-                ("m_SQ_characterInfo_View.m_FaceButtonCtrl", "m_SQ_characterInfo_View.m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
+            { "SQ_CharacterInfo_View", new[] { ("m_PlayVoiceButtonCtrl", "m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
+                ("m_AnimationButtonCtrl", "m_CharacterViewUICtrl.m_AnimationButtonCtrl"), ("m_FaceButtonCtrl", "m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItemRectTransforms[]", "m_MaterialItems[]") } },
         };
 
