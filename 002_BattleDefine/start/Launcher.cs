@@ -316,7 +316,8 @@ namespace BattleDefineStart
         /// <summary>
         /// Objects ("Type.field", a path of fields; "Type.field[]" each of a list) the scene holds below another's (the path of
         /// that one, or "/name" a child of that name that s_Parts gives, "/" the type's own object), as a prefab file's "parents"
-        /// puts them: the character info's burnish button in a holder of its own, which its code hides; the gacha rendition's
+        /// puts them: the character info's burnish button in a holder of its own, which its code hides; the shop purchase dialog's
+        /// buttons of each currency below the roots of its layouts, which its code shows by the goods' prices; the gacha rendition's
         /// field (its camera and fade) beside its view, which its code hides before the field's fade ends.
         /// </summary>
         static readonly Dictionary<string, string> s_Parents = new Dictionary<string, string>
@@ -327,6 +328,12 @@ namespace BattleDefineStart
             { "CharacterInfoSubMenuCtrl.m_BurnishButton", "/BurnishButtonHolder" },
             { "LoginBonusUICtrl.m_ItemBoxIconCtrls[]", "m_LoginBonusRoot" },
             { "LoginBonusUICtrl.m_LoginBonusCampaignCtrl", "m_CampaignBonusRoot" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonPurchaseGold", "m_ObjectPurchaseOthers" },
+            { "ShopItemPurchaseDialogCtrl.m_ObjectPurchaseOthers_Silver", "m_ObjectPurchaseOthers" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonPurchaseSilverOn", "m_ObjectPurchaseOthers_Silver" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonPurchaseSilverOff", "m_ObjectPurchaseOthers_Silver" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonPurchaseCopperOn", "m_ObjectPurchaseOnlyCopper" },
+            { "ShopItemPurchaseDialogCtrl.m_ButtonPurchaseCopperOff", "m_ObjectPurchaseOnlyCopper" },
             { "ShopItemPurchaseDialogCtrl.m_ObjectPurchaseOthers_ItemInfo", "m_ObjectPurchaseOthers" },
             { "ShopItemPurchaseDialogCtrl.m_ButtonIteminfo", "m_ObjectPurchaseOthers_ItemInfo" },
             { "SQ_GachaRenditionCtrl.m_GachaRenditionCtrl.m_GachaRenditionField", "/" },

@@ -128,27 +128,34 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
-		/// A happybox (its id past the two-letter prefix, 1001, in OutGameConst's range), sold for gold only, offers its item info in
-		/// the purchase dialog, whose button opens its web page; one in the range with a silver price too (1002) offers none.
+		/// The purchase dialog shows only its goods' currencies' buttons (the player has gold alone): a happybox (its id past the
+		/// two-letter prefix, 1001, in OutGameConst's range), sold for gold only, offers its item info, whose button opens its web
+		/// page; one in the range with a silver price too (1002) its gold and silver buttons and no item info nor copper, and a
+		/// shell sold for copper only its copper button.
 		/// </summary>
 		[Fact]
-		public void AHappyboxOpensItsItemInfoPageButNotOneWithASilverPrice()
+		public void ThePurchaseDialogShowsItsPricesCurrenciesAndAHappyboxItsItemInfo()
 		{
 			string data = ScreenRun.Start();
 			try
 			{
 				ServerAnswer.Master("shop_mast_VOs", """
-					[{"goods_id":"hb1001","item_info":"item:i01","goods_num":1,"name":"Lucky box","desc":""},{"goods_id":"hb1002","item_info":"item:i01","goods_num":1,"name":"Silver box","desc":""}]
+					[{"goods_id":"hb1001","item_info":"item:i01","goods_num":1,"name":"Lucky box","desc":""},{"goods_id":"hb1002","item_info":"item:i01","goods_num":1,"name":"Silver box","desc":""},
+					 {"goods_id":"hc01","item_info":"item:i01","goods_num":1,"name":"Shell","desc":""}]
 					""", shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
 				SQ_ShopCtrl shop = Open(data, """
 					[{"goods_id":"hb1001","reward_order":[],"price":{"G":5},"original_price":{"G":5},"stock_num":1,"max_stock_num":1},
-					 {"goods_id":"hb1002","reward_order":[],"price":{"G":5,"S":5},"original_price":{"G":5,"S":5},"stock_num":1,"max_stock_num":1}]
+					 {"goods_id":"hb1002","reward_order":[],"price":{"G":5,"S":5},"original_price":{"G":5,"S":5},"stock_num":1,"max_stock_num":1},
+					 {"goods_id":"hc01","reward_order":[],"price":{"C":5},"original_price":{"C":5},"stock_num":1,"max_stock_num":1}]
 					""", """[{"item_id":"i01","rarity":2,"icon_type":"oth","name":"Potion","description":""}]""");
 				ScreenRun.KeepLog();
 				ShopItemContentCtrl[] rows = ItemList(shop);
 				ShopItemPurchaseDialogCtrl dialog = Dialog(rows[1]);
-				Assert.DoesNotContain(dialog.GetComponentsInChildren<Transform>(), t => t.name == "m_ButtonIteminfo");
+				Assert.Equal(new[] { "m_ButtonPurchaseGold", "m_ButtonPurchaseSilverOff" }, Buttons(dialog));
 				Assert.True(ScreenRun.Tap(dialog, "m_ButtonClose"));
+				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP && dialog.IsClose());
+				Assert.Equal(new[] { "m_ButtonPurchaseCopperOff" }, Buttons(dialog = Dialog(rows[2])));
+				Assert.True(ScreenRun.Tap(dialog, "m_ButtonCloseWithCopper"));
 				ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.ITEM_LIST_LOOP && dialog.IsClose());
 
 				Assert.True(ScreenRun.Tap(Dialog(rows[0]), "m_ButtonIteminfo"));
@@ -297,6 +304,10 @@ namespace Game.Tests.OutGame
 			ScreenRun.RunUntil(() => (dialog = Object.FindObjectOfType<ShopItemPurchaseDialogCtrl>())?.IsOpen() == true);
 			return dialog;
 		}
+
+		/// <summary>The purchase and item-info buttons the dialog shows, by name.</summary>
+		static string[] Buttons(ShopItemPurchaseDialogCtrl dialog) => dialog.GetComponentsInChildren<ButtonCtrl>()
+			.Select(button => button.name).Where(name => name.StartsWith("m_ButtonPurchase") || name == "m_ButtonIteminfo").OrderBy(name => name).ToArray();
 
 		/// <summary>Taps the row and, once the purchase dialog is open, its gold button.</summary>
 		static ShopItemPurchaseDialogCtrl Buy(ShopItemContentCtrl row)
