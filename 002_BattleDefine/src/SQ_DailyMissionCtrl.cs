@@ -1576,7 +1576,7 @@ public class SQ_DailyMissionCtrl : BaseSQ
         m_DailyMissionPageUICtrl.ReceiveAllMissionButton.SetOnPointerClickCallback(OnReceiveAllMissionButtonClickCallback);
         
         // 報酬ダイアログの作成
-        m_DailyMissionRewardDialogCtrl.Init(null, _updateContents);
+        m_DailyMissionRewardDialogCtrl.Init(null, _updateContents, false);
         // 報酬情報ダイアログの作成
         m_DailyMissionRewardInfoDialogCtrl.Init(null, _onRewardInfoDialogCloseButtonClickCallback, false);
         // BGの描画

@@ -11,8 +11,9 @@ namespace Game.Tests.OutGame
 	public class DailyMissionTests
 	{
 		/// <summary>
-		/// The daily missions opened from the menu list the day's missions; a cleared one's button posts its receive and the
-		/// row shows it received; a mission not yet cleared leads to the screen where it is played (main: the quest page).
+		/// The daily missions opened from the menu list the day's missions, no reward dialog shown; a cleared one's button posts
+		/// its receive and the reward dialog's close shows the row received; a mission not yet cleared leads to the screen where
+		/// it is played (main: the quest page).
 		/// </summary>
 		[Fact]
 		public void AClearedMissionIsReceivedAndOneNotYetClearedLeadsToItsScreen()
@@ -36,6 +37,9 @@ namespace Game.Tests.OutGame
 						"""),
 					(AchievementProxy.AchievementListProxy, """{"achievements":[],"awards":[]}"""),
 					(AchievementProxy.EventAchievementListProxy, """{"event_achievement":[]}"""));
+				// No reward dialog is shown before a receive (one shown empty would close into the list's update with no row and lock it).
+				cDailyMissionRewardDialogCtrl reward = Object.FindObjectOfType<cDailyMissionRewardDialogCtrl>();
+				Assert.True(reward != null && reward.IsClose() && !reward.IsOpen(), "the reward dialog is shown at the start");
 				bool tapped = rows.Length == 2 && ScreenRun.Tap(rows[0], "m_ButtonCtrl");
 				ScreenRun.RunUntil(() => DailyMissionProxy.DailyMissionReceiveProxy.m_call);
 				string error = ScreenRun.Errors();
@@ -48,11 +52,11 @@ namespace Game.Tests.OutGame
 				// mission not yet cleared leads to the quest page.
 				ScreenRun.KeepLog();
 				ServerAnswer.Send(DailyMissionProxy.DailyMissionReceiveProxy, """{"reward_order":["gold_coin"],"reward":[{"reward_type":"gold_coin","cnt":50}]}""");
-				cDailyMissionRewardDialogCtrl reward = null;
-				ScreenRun.RunUntil(() => (reward = Object.FindObjectOfType<cDailyMissionRewardDialogCtrl>())?.IsOpen() == true && Unlocked());
+				ScreenRun.RunUntil(() => reward.IsOpen() && Unlocked());
 				Assert.True(ScreenRun.Tap(reward, "m_CancellButton"));
-				ScreenRun.RunUntil(() => rows[0].ThisMissionVO.clear_state == eDailyMissionContentClearState.RECEIVED && Unlocked());
+				ScreenRun.RunUntil(() => rows[0].ThisMissionVO.clear_state == eDailyMissionContentClearState.RECEIVED && reward.IsClose() && Unlocked());
 				Assert.Equal(eDailyMissionContentClearState.RECEIVED, rows[0].ThisMissionVO.clear_state);
+				Assert.True(reward.IsClose() && Unlocked());
 				Assert.True(ScreenRun.Tap(rows[1], "m_ButtonCtrl"));
 				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestPage");
 				error = ScreenRun.Errors();
