@@ -11,8 +11,8 @@ namespace Game.Tests.OutGame
 	public class PresentBoxTests
 	{
 		/// <summary>
-		/// A page of presents is listed; receive all names what succeeded and, the ring not fitting the equipment box (50 of
-		/// 100), the box's expansion is bought with gold (ShopBuy) through its result, which shows the new size, back to the box.
+		/// A page of presents is listed; receive all posts both (under the cap, 100) and names what succeeded and, the ring not
+		/// fitting the equipment box (50 of 100), the box's expansion is bought with gold (ShopBuy) through its result, which shows the new size, back to the box.
 		/// </summary>
 		[Fact]
 		public void APageOfPresentsIsListedAReceiveNamesWhatSucceededAndAFullBoxIsExpandedThroughItsResult()
@@ -22,7 +22,7 @@ namespace Game.Tests.OutGame
 			{
 				ServerAnswer.Master("shop_mast_VOs", """[{"goods_id":"g09","item_info":"item:x09","goods_num":1,"name":"Box+10","desc":""}]""",
 					shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
-				ScreenRun.Player(data, user: "\"gold_coin\":30,\"max_equ_accessory_cnt\":50,\"max_equ_accessory_cnt_limit\":100,",
+				ScreenRun.Player(data, consts: """{"id":"PRESENT_BOX_RECEIVE_ALL_MAX_NUM","param":"100"}""", user: "\"gold_coin\":30,\"max_equ_accessory_cnt\":50,\"max_equ_accessory_cnt_limit\":100,",
 					items: """[{"item_id":"x09","item_type":"spe","rarity":1,"icon_type":"oth","name":"Box+10","description":""}]""",
 					accessories: """{"accessory_id":"e001","accessory_name":"Ring","accessory_desc":"","accessory_type":"equ","rarity":10}""");
 				CharaProxy.List();
@@ -48,7 +48,7 @@ namespace Game.Tests.OutGame
 				Assert.Equal(12, ui.presentList.total_count);
 				Assert.Equal(12, SVO.user_data.present_cnt);
 
-				// Receive all: the server names what it gave.
+				// Receive all posts the ids of both presents shown (the cap, 100, is above them); the server names what it gave.
 				ScreenRun.KeepLog();
 				StandInInput.Tap(ui.receiveAllButton.gameObject);
 				ScreenRun.RunUntil(() => ui.success_present_id != null, (PresentBoxProxy.m_ReceivePresent, """
@@ -58,6 +58,7 @@ namespace Game.Tests.OutGame
 				error = ScreenRun.Errors();
 
 				Assert.True(error.Length == 0, error);
+				Assert.Equal(new long[] { 501, 502 }, (List<long>)PresentBoxProxy.m_ReceivePresent.m_APIProxy.m_param["present_id"]);
 				Assert.Equal(new long[] { 501 }, ui.success_present_id);
 				Assert.Equal(new long[] { 502 }, ui.fail_present_id);
 
