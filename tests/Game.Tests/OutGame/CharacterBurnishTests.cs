@@ -80,10 +80,13 @@ namespace Game.Tests.OutGame
 					 {"chara_id":"c00001","voice_id":"commonBadmoodVoiceKey","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Not again"}]
 					""");
 				SQ_CharacterInfoCtrl info = CharacterInfoTests.Open(Kiyo.Replace("dirty", "normal"));
+				ScreenRun.KeepLog();
 				bool tapped = ScreenRun.Tap("m_BurnishButton");
 				bool prompt() => info.mode == CharacterInfo_Common.MODE.CHARA_BURNISH_CANCEL_INPUT_WAIT && GameObject.Find("m_TapScreenUIObject") != null;
 				ScreenRun.RunUntil(prompt);
-				Assert.True(tapped && prompt(), "no tap prompt (" + info.mode + ")");
+				string error = ScreenRun.Errors();
+				Assert.True(tapped && prompt(), "no tap prompt (" + info.mode + "); errors:\n" + error);
+				Assert.True(error.Length == 0, error);
 				Assert.Equal("Not again", Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentInChildren<Text>().text);
 				CharacterInfoTests.Tap(info, "m_CharacterViewInputCtrl");
 				Assert.False(CharaProxy.m_Burnish.m_call);

@@ -99,21 +99,31 @@ namespace Game.Tests.OutGame
 				TutorialScrollCtrl tips = null;
 				ScreenRun.RunUntil(() => (info = Object.FindObjectOfType<SQ_CharacterInfoCtrl>()) != null && (tips = Object.FindObjectOfType<TutorialScrollCtrl>()) != null && tips.IsOpen(),
 					(ItemBoxProxy.m_List, """{"item":[{"item_id":"i10","item_type":"gift","cnt":3}]}"""), (CharaProxy.m_Visit, "{\"chara\":" + navi + "}"), (CharaProxy.m_List, list));
+				// The tutorial's touch screen waits, switched off, for a guide that asks for it.
+				Assert.False(SA.m_TutorialManager.TutorialTouchScreenCtrl.gameObject.activeSelf);
 				Assert.True(ScreenRun.Tap(tips, "m_ButtonNext"));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
 				CharacterInfoTests.Tap(info, tips, "m_CloseButton");
 				// The release view, once it asks for a tap, shows the guide's hint on a tap and closes on the next.
+				ScreenRun.KeepLog();
 				Assert.True(ScreenRun.Tap("m_BurnishButton"));
 				ScreenRun.RunUntil(() => GameObject.Find("m_TapScreenUIObject") != null);
 				CharacterViewInputCtrl view = Object.FindObjectOfType<CharacterViewInputCtrl>();
 				Assert.True(ScreenRun.Tap(view, view.name));
 				Engine.RunFrames(30);
 				Assert.Contains(SA.m_TutorialManager.GuideWindow.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "TUTORIAL_CHARA_WORD_BURNISH_CANCEL");
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
 				CharacterInfoTests.Tap(info, view, view.name);
 
-				// The gift guide's three messages, then the gift board and a Flower given.
+				// The gift guide's three messages on the touch screen it switches on, then the gift board and a Flower given.
+				ScreenRun.KeepLog();
 				for (int i = 0; i < 3; i++)
 					Assert.True(ScreenRun.Tap("m_TutorialTouchScreenCtrl"));
 				ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP);
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
 				CharacterInfoTests.Tap(info, "m_GiftButton");
 				CharacterInfoTests.Tap(info, Object.FindObjectsOfType(typeof(cCharacterGiftIconCtrl)).Cast<cCharacterGiftIconCtrl>().Single(icon => icon.m_ItemVo?.item_id == "i10"), "m_ButtonCtrl",
 					CharacterInfo_Common.MODE.DIALOG_LOOP, (CharaProxy.m_MaxGiftCnt, """{"max_gift_cnt":5}"""));
