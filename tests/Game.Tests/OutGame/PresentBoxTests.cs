@@ -103,7 +103,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data);
+				ScreenRun.Player(data, consts: """{"id":"PRESENT_BOX_RECEIVE_ALL_MAX_NUM","param":"100"}""");
 				CharaProxy.List();
 				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
