@@ -10,6 +10,9 @@ namespace Game.Tests.OutGame
 	[Collection("Unity frame loop")]
 	public class PresentBoxTests
 	{
+		/// <summary>The game constant that caps the presents receive all posts, above the ones the tests list.</summary>
+		const string ReceiveAllCap = """{"id":"PRESENT_BOX_RECEIVE_ALL_MAX_NUM","param":"100"}""";
+
 		/// <summary>
 		/// A page of presents is listed; receive all posts both (under the cap, 100) and names what succeeded and, the ring not
 		/// fitting the equipment box (50 of 100), the box's expansion is bought with gold (ShopBuy) through its result, which shows the new size, back to the box.
@@ -22,7 +25,7 @@ namespace Game.Tests.OutGame
 			{
 				ServerAnswer.Master("shop_mast_VOs", """[{"goods_id":"g09","item_info":"item:x09","goods_num":1,"name":"Box+10","desc":""}]""",
 					shop_mast_Proxy.mfLoadAsync, shop_mast_Proxy.mfIsLoadFinish);
-				ScreenRun.Player(data, consts: """{"id":"PRESENT_BOX_RECEIVE_ALL_MAX_NUM","param":"100"}""", user: "\"gold_coin\":30,\"max_equ_accessory_cnt\":50,\"max_equ_accessory_cnt_limit\":100,",
+				ScreenRun.Player(data, consts: ReceiveAllCap, user: "\"gold_coin\":30,\"max_equ_accessory_cnt\":50,\"max_equ_accessory_cnt_limit\":100,",
 					items: """[{"item_id":"x09","item_type":"spe","rarity":1,"icon_type":"oth","name":"Box+10","description":""}]""",
 					accessories: """{"accessory_id":"e001","accessory_name":"Ring","accessory_desc":"","accessory_type":"equ","rarity":10}""");
 				CharaProxy.List();
@@ -103,7 +106,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, consts: """{"id":"PRESENT_BOX_RECEIVE_ALL_MAX_NUM","param":"100"}""");
+				ScreenRun.Player(data, consts: ReceiveAllCap);
 				CharaProxy.List();
 				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
