@@ -44,7 +44,7 @@ public class BattleCamera : MonoBehaviour
 	/// <summary>
 	/// プレイ領域左上のオフセット
 	/// </summary>
-	[SerializeField] private Vector2 m_LimitOffsetTopLeft = new Vector2( -4.75f, 3.5f );
+	[SerializeField] private Vector2 m_LimitOffsetTopLeft = new Vector2( 4.75f, 3.5f );
 
 	/// <summary>
 	/// プレイ領域右下のオフセット

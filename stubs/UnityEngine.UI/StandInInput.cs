@@ -55,7 +55,7 @@ namespace UnityEngine.EventSystems
         }
 
         // The finger a drag holds down: its data and the objects that took the press and the drag.
-        private static PointerEventData s_Held;
+        internal static PointerEventData s_Held;
         private static GameObject s_Pressed, s_Dragged;
 
         // Presses the pointer on the object and moves it by the given screen distance, as a finger drags: pointer-down goes

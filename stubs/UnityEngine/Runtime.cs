@@ -88,7 +88,8 @@ namespace UnityEngine
         public TouchPhase phase { get; }
     }
 
-    // No keyboard, mouse or touch screen is read: nothing is pressed or touched.
+    // No keyboard, mouse or touch screen is read: nothing is pressed or touched, but the finger a StandInInput drag holds down
+    // (until Release), which the first button reports held.
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
@@ -99,7 +100,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButton(int button) => button == 0 && EventSystems.StandInInput.s_Held != null;
         public static string[] GetJoystickNames() => new string[0];
         public static float GetAxis(string axisName) => 0f;
     }

@@ -213,16 +213,87 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A stage of two maps, map 2 ten to the right of map 1, each with its one enemy (a Goblin, then an Orc, both at level 1):
+		/// once the Goblin falls, the go arrow shows and the leader stays where it stood until the stick walks it into map 2,
+		/// whose Orc then stands; its fall clears the battle and QuestResult posts the clear.
+		/// </summary>
+		[Fact]
+		public void ASecondMapStartsOnlyWhenTheLeaderWalksToItPastTheGoArrow()
+		{
+			string stage = "{\"components\":[\"BattleStageParam\"],\"children\":{\"/m0\":[\"BattleMapParam\",\"BattleWave\"],\"/m1\":[\"BattleMapParam\",\"BattleWave\"],"
+				+ "\"/m0./e0\":[\"BattleMapEnemyParam\"],\"/m1./e0\":[\"BattleMapEnemyParam\"]},\"values\":{" + string.Join(",", new[] { ("/m0", 0, "e00101", 1), ("/m1", 10, "e00102", 2) }.Select(m => $$"""
+					"{{m.Item1}}.m_LocalPosition":{"x":{{m.Item2}},"y":0,"z":0},"{{m.Item1}}.m_ClearConditionWaveParam":null,"{{m.Item1}}.m_PrevWave":null,"{{m.Item1}}.m_NextWave":null,
+					"{{m.Item1}}./e0.m_EnemyId":"{{m.Item3}}","{{m.Item1}}./e0.m_Lv":1,"{{m.Item1}}./e0.m_WallChain":null,"{{m.Item1}}./e0.m_LocalPosition":{"x":1,"y":0,"z":0},"{{m.Item1}}./e0.m_DropRarity":{{m.Item4}}
+					""")) + "}}";
+			Battle(stage, () =>
+			{
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => BattleUI.Instance.CurrentGuidGoType == BattleUI.GuidGoType.Open);
+				float x = leader.transform.position.x;
+				Engine.RunFrames(60);
+				Assert.Equal((SQ_BattleCtrl.MODE.NEXT_MAP_GUID_LOOP, BattleUI.GuidGoType.Open, x),
+					(SQ_BattleCtrl.Instance.m_Mode, BattleUI.Instance.CurrentGuidGoType, leader.transform.position.x));
+
+				Assert.True(StandInInput.Drag(GameObject.Find("m_StickController"), new Vector2(100f, 0f)));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Map.CurrentMapIndex == 1);
+				StandInInput.Release();
+				Assert.InRange(leader.transform.position.x, 6f, 7f);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.Map.Enemies.Count == 1);
+				BattleEnemy orc = SQ_BattleCtrl.Instance.Map.Enemies.Single();
+				Assert.Equal(("e00102", 11f, BattleUI.GuidGoType.Close), (orc.EnemyMastVo.enemy_id, orc.transform.position.x, BattleUI.Instance.CurrentGuidGoType));
+				Attack(() => orc.IsDead);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult" && QuestProxy.m_QuestRegister.m_call);
+				LastFrameErrorsOnly();
+				Assert.Equal("clear", JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString());
+			});
+		}
+
+		/// <summary>
+		/// A tutorial battle: q001 with guide 1052 (the touch guide, at its first map's battle start). The guide pauses the battle
+		/// and holds each of its two messages until a finger touches the screen (the stick held for a frame); the pause then
+		/// ends and the leader's attacks bring the wave's two enemies down to the clear.
+		/// </summary>
+		[Fact]
+		public void TheTutorialsTouchGuidePassesEachMessageByAFingerHeldAndTheBattleGoesOn()
+		{
+			Battle(null, tutorials: """[{"stage_id":"ch001-q001","wave":1,"timing":2,"tutorial_id":1052,"text1":"Touch the screen to go on.","text2":"Now defeat the enemies!"}]""", play: () =>
+			{
+				TutorialGuideWindowCtrl guide = SA.m_TutorialManager.GuideWindow;
+				Text text = guide.transform.Find("m_GuideText").GetComponent<Text>();
+				foreach (string message in new[] { "Touch the screen to go on.", "Now defeat the enemies!" })
+				{
+					ScreenRun.RunUntil(() => guide.IsOpened && text.text == message);
+					Engine.RunFrames(60);
+					Assert.True(SQ_BattleCtrl.Instance.IsTutorialPause && guide.IsOpened && text.text == message, text.text);
+					Assert.True(StandInInput.Drag(GameObject.Find("m_StickController"), new Vector2(0f, 100f)));
+					Engine.RunFrame();
+					StandInInput.Release();
+					ScreenRun.RunUntil(() => !guide.IsOpened);
+				}
+				Assert.False(SQ_BattleCtrl.Instance.IsTutorialPause);
+				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
+			});
+		}
+
+		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
-		/// <paramref name="play"/> from its loop.
+		/// <paramref name="play"/> from its loop; <paramref name="tutorials"/>, the battle tutorial master's rows.
 		/// </summary>
-		static void Battle(string stage, Action play, Action helpers = null)
+		static void Battle(string stage, Action play, Action helpers = null, string tutorials = "[]")
 		{
 			string data = ScreenRun.Start();
 			try
 			{
-				Give(data, stage);
+				Give(data, stage, tutorials);
 				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
 				ScreenRun.RunUntil(PageLoop, s_Answers);
 				Assert.True(ScreenRun.Tap("m_ChapterButton"));
@@ -267,11 +338,11 @@ namespace Game.Tests.Battle
 		/// else Goblin and Orc), the adventure screen and q001's stories before and after its battle (each leaves its own return
 		/// value).
 		/// </summary>
-		internal static void Give(string data, string stage = null)
+		internal static void Give(string data, string stage = null, string tutorials = "[]")
 		{
 			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,",
 				items: """[{"item_id":"i01","name":"Key","rarity":30,"icon_type":"item"}]""");
-			GiveMasters();
+			GiveMasters(tutorials);
 			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
@@ -383,7 +454,7 @@ namespace Game.Tests.Battle
 		/// The master tables the quest page, the battle's load and the result screen read beside the player's (ScreenRun.Player),
 		/// as the bundled assets hold them.
 		/// </summary>
-		static void GiveMasters()
+		static void GiveMasters(string tutorials)
 		{
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
@@ -458,7 +529,7 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("tutorial_battle_mast_VOs", tutorials, tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"},{\"event_id\":\"ev16\",\"chapter_id\":\"r11\",\"event_type\":\"E6\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
