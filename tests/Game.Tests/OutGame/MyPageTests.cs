@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -147,17 +148,55 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void TheFirstVisitsTutorialShowsItsRewardsOneAtATimeAndItsMissionGuidePostsTheNextStep()
+		{
+			// A player who has not begun my page's tutorial (9001 at 0): its rewards come from GetTutorialSkipReward and its next step
+			// (9001/2) is posted; after the navigator's three lines each tap shows one reward, added to the coins, then the mission
+			// guide's two lines lead to the mission button, which posts the step after (9001/5).
+			string data = Open(newPlayer: true);
+			try
+			{
+				var answers = Answers("{}").Append(("GetTutorialSkipReward", """{"reward":[{"reward_type":"gold_coin","cnt":10},{"reward_type":"silver_coin","cnt":50}]}"""))
+					.Append(("TutorialProgress", "{}")).ToArray();
+				ScreenRun.RunUntil(() => InClickLoop() && GameObject.Find("m_TutorialTouchScreenCtrl") != null, answers);
+				int step = SVO.user_data.tutorial_progress[9001];
+				var shown = new List<string>();
+				for (int tap = 0; tap < 5; tap++)
+				{
+					Assert.True(ScreenRun.Tap("m_TutorialTouchScreenCtrl"));
+					Engine.RunFrame();
+					if (tap >= 2)
+						shown.Add(string.Join(" ", SA.m_TutorialManager.TutorialRewardWindowCtrl.GetComponentsInChildren<Text>().Where(t => t.name == "m_RewardCntText").Select(t => t.text))
+							+ $" {SVO.user_data.gold_coin}/{SVO.user_data.silver_coin}");
+				}
+				ScreenRun.RunUntil(() => InClickLoop() && GameObject.Find("m_TutorialTouchScreenCtrl") != null, answers);
+				bool guided = ScreenRun.Tap("m_TutorialTouchScreenCtrl") && GameObject.Find("m_TutorialTouchScreenCtrl") == null && ScreenRun.Tap("m_MissionButtonCtrl");
+				ScreenRun.RunUntil(() => SVO.user_data.tutorial_progress[9001] != 2, answers);
+				string error = ScreenRun.Errors();
+
+				Assert.Equal((2, true, 5), (step, guided, SVO.user_data.tutorial_progress[9001]));
+				Assert.Equal(new[] { "x10 10/0", "x50 10/50", " 10/50" }, shown);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>
 		/// The player of <see cref="ScreenRun.Player"/> (Jin the login bonus's navigator), my page's backgrounds by day and
-		/// by night, the login bonus sheets' names and the shop's backgrounds (for its banner), and my page opened.
+		/// by night, the login bonus sheets' names and the shop's backgrounds (for its banner), and my page opened; a
+		/// <paramref name="newPlayer"/> as ScreenRun.Player gives one.
 		/// </summary>
-		static string Open()
+		static string Open(bool newPlayer = false)
 		{
 			string data = ScreenRun.Start();
 			ScreenRun.Player(data, voices: """
 				[{"chara_id":"c00001","voice_id":"myPageGozenVoiceKey","message":"Morning"},{"chara_id":"c00001","voice_id":"myPageGogoVoiceKey","message":"Afternoon"},
 				 {"chara_id":"c00001","voice_id":"myPageYoruVoiceKey","message":"Evening"},{"chara_id":"c00001","voice_id":"myPageShinyaVoiceKey","message":"Night"}
-				""" + string.Concat(Enumerable.Range(1, 9).Select(i => $$""",{"chara_id":"c00001","voice_id":"trustLevelVoiceArray_{{i}}","message":"Trust {{i}}"}""")) + "]", consts: """{"id":"NAVI_CHARA_ID","param":"c00011"}""");
+				""" + string.Concat(Enumerable.Range(1, 9).Select(i => $$""",{"chara_id":"c00001","voice_id":"trustLevelVoiceArray_{{i}}","message":"Trust {{i}}"}""")) + "]", consts: """{"id":"NAVI_CHARA_ID","param":"c00011"}""", newPlayer: newPlayer);
 			ServerAnswer.Bundle(data, "bg/mypagebackground_hiru", ("Assets/ExternalResources/bg/mypageBackground_hiru/Adventure/mypageBackground_hiru.png", string.Empty));
 			ServerAnswer.Bundle(data, "bg/mypagebackground_yoru", ("Assets/ExternalResources/bg/mypageBackground_yoru/Adventure/mypageBackground_yoru.png", string.Empty));
 			foreach (string bg in new[] { "loginBonusBackgroundId", "loginBonusFrontBackgroundId" })

@@ -40,16 +40,17 @@ static class ScreenRun
 	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
 	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
 	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001). A <paramref name="newPlayer"/> has not
-	/// yet finished the character info tutorial (4001) and is given Navi's (c00570, g570) masters and bundles too.
+	/// yet finished the character info tutorial (4001) nor begun my page's (9001) and is given Navi's (c00570, g570) and my page tutorial's
+	/// chara's (c01000, g1000) masters and bundles too.
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
 		string stats = "", string user = "", bool newPlayer = false)
 	{
-		Chara[] charas = newPlayer ? [.. s_Charas, new("c00570", "g570", "Navi", 40, 1, "t1", 1)] : s_Charas;
+		Chara[] charas = newPlayer ? [.. s_Charas, new("c00570", "g570", "Navi", 40, 1, "t1", 1), new("c01000", "g1000", "Mia", 30, 2, "t1", 1)] : s_Charas;
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
 			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"trust_level":3}],
-			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":{{{{(newPlayer ? 0 : 99)}}}},"5001":99,"6001":99,"7001":99,"8001":99,"9001":99,"10001":99,"11001":99}}}
+			"tutorial_progress":{"1001":99,"2001":99,"3001":99,"4001":{{{{(newPlayer ? 0 : 99)}}}},"5001":99,"6001":99,"7001":99,"8001":99,"9001":{{{{(newPlayer ? 0 : 99)}}}},"10001":99,"11001":99}}}
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(charas, c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
