@@ -213,6 +213,54 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// The new player's tutorial battle (battle tutorial step 23): the quest page goes straight to the tutorial quest past that
+		/// step with its tutorial party (SetParty, SetDefault), and as the battle starts guide 1012 shows Navi speaking beside the
+		/// attack button's picture with its caption; the attack taps clear the wave's two enemies and the result posts 8001/25.
+		/// </summary>
+		[Fact]
+		public void TheNewPlayersTutorialBattleGuidesItsAttackButtonAndItsResultPostsTheNextStep()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data);
+				MemberProxy.GetUserData();
+				ServerAnswer.Send(MemberProxy.m_GetUserData, """
+					{"user":{"user_id":1,"user_name":"Me","rank":1,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10}],"tutorial_progress":{"8001":23}}}
+					""");
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				(BaseProxy, string)[] answers = [.. s_Answers, (PartyProxy.m_SetParty, "{}"), (PartyProxy.m_SetDefault, "{}"), (MemberProxy.m_TutorialProgress, "{}")];
+				TutorialGuideWindowCtrl guide = null;
+				ScreenRun.RunUntil(() => (guide = SA.m_TutorialManager?.GuideWindow) != null && guide.IsOpened, answers);
+				string error = ScreenRun.Errors();
+				Assert.True(guide != null && guide.IsOpened, "no guide; errors:\n" + error);
+				Transform[] parts = guide.GetComponentsInChildren<Transform>(true);
+				Assert.Equal(new[] { true, false, false, false, false }, parts.Where(t => t.name == "m_CharaList").Select(t => t.gameObject.activeSelf));
+				Assert.Equal(new[] { false, true }, parts.Where(t => t.name == "m_AddImageList").Select(t => t.gameObject.activeSelf));
+				Assert.Equal(new[] { "Tap to attack", "Attack" }, guide.GetComponentsInChildren<Text>().Where(t => t.name is "m_GuideText" or "m_GuideAddText").Select(t => t.text));
+				Assert.Equal(("t00001", "t001", "c00001"), (SVO.battle_quest.chapter_id, SVO.battle_quest.quest_id, SQ_BattleCtrl.Instance.Player.CharacterVo.chara_id));
+
+				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
+				Attack(() => enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, answers);
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult", answers);
+				LastFrameErrorsOnly();
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => SVO.user_data.tutorial_progress[8001] == 25, answers);
+				error = ScreenRun.Errors();
+				Assert.Equal(("clear", 25), (JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString(), SVO.user_data.tutorial_progress[8001]));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
 		/// <paramref name="play"/> from its loop.
@@ -458,10 +506,13 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
+			// The new player's tutorial quest t001 (chapter t00001, at battle tutorial step 24): its party Kiyo, and as its battle starts
+			// guide 1012 (the attack button's, captioned by addtext1, then the move's).
+			ServerAnswer.Master("tutorial_battle_mast_VOs", """[{"stage_id":"t00001-t001","wave":1,"timing":2,"tutorial_id":1012,"text1":"Tap to attack","addtext1":"Attack","text2":"Go on"}]""",
+				tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_control_mast_VOs", "[{\"event_id\":\"ev1\",\"chapter_id\":\"ch002\",\"event_type\":\"U\"},{\"event_id\":\"ev16\",\"chapter_id\":\"r11\",\"event_type\":\"E6\"}]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("event_special_effect_mast_VOs", "[]", event_special_effect_mast_Proxy.mfLoadAsync, event_special_effect_mast_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("tutorial_party_mast_VOs", "[]", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("tutorial_party_mast_VOs", """[{"stage_id":"t00001-t001","chara1_id":"c00001","chara1_lv":10}]""", tutorial_party_mast_Proxy.mfLoadAsync, tutorial_party_mast_Proxy.mfIsLoadFinish);
 			// Chapter ch001's two quests, the co-op event's chapter ch002 (its event of type U) with q003 and the E6 event ev16's rooms r11
 			// and r12 with q021 and q022; q001 takes a helper
 			// and has a story before and after its battle (scenario_id by the scenario's AdventureConst.enBattleScenario: 0 before,
@@ -470,17 +521,19 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
 				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"},
-				 {"chapter_id":"r11","quest_id":"q021","quest_name":"Hall","battle_type":"normal"},{"chapter_id":"r12","quest_id":"q022","quest_name":"Keep","battle_type":"normal"}]
+				 {"chapter_id":"r11","quest_id":"q021","quest_name":"Hall","battle_type":"normal"},{"chapter_id":"r12","quest_id":"q022","quest_name":"Keep","battle_type":"normal"},
+				 {"chapter_id":"t00001","quest_id":"t001","quest_name":"First","battle_type":"normal","tutorial_progress":24}]
 				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1},
-				 {"chapter_id":"r11","quest_id":"q021","dificality":1},{"chapter_id":"r12","quest_id":"q022","dificality":1}]
+				 {"chapter_id":"r11","quest_id":"q021","dificality":1},{"chapter_id":"r12","quest_id":"q022","dificality":1},{"chapter_id":"t00001","quest_id":"t001","dificality":0}]
 				""", battle_quest_dificality_mast_Proxy.mfLoadAsync, battle_quest_dificality_mast_Proxy.mfIsLoadFinish);
 			// One map each: the battle is cleared when that map's waves are over.
 			ServerAnswer.Master("battle_quest_rarity_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
 				 {"chapter_id":"ch001","quest_id":"q002","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
-				 {"chapter_id":"ch002","quest_id":"q003","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000}]
+				 {"chapter_id":"ch002","quest_id":"q003","dificality":1,"rarity":1,"map_file":"st001","map_num":1,"aim_time":60000},
+				 {"chapter_id":"t00001","quest_id":"t001","dificality":0,"rarity":0,"map_file":"st001","map_num":1,"aim_time":60000}]
 				""", battle_quest_rarity_mast_Proxy.mfLoadAsync, battle_quest_rarity_mast_Proxy.mfIsLoadFinish);
 		}
 
