@@ -255,9 +255,17 @@ public class EmoteCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// ループしないアニメーションを再生中か
+	/// 口パク中か、ループしないアニメーションを再生中か
 	/// </summary>
 	public bool IsPlayingAnimation()
+	{
+		return IsTalking || IsPlayingDiffTimeline();
+	}
+
+	/// <summary>
+	/// ループしないアニメーションを再生中か
+	/// </summary>
+	private bool IsPlayingDiffTimeline()
 	{
 		return !m_IsLoop && m_DiffTimelines.Exists(label => m_EmotePlayer.IsTimelinePlaying(label));
 	}
@@ -391,7 +399,7 @@ public class EmoteCtrl : MonoBehaviour
 		// ループしないアニメーションの終了
 		if (!m_IsLoop)
 		{
-			if (!IsPlayingAnimation())
+			if (!IsPlayingDiffTimeline())
 			{
 				m_IsLoop = true;
 				if (m_ReturnFaceName != null)

@@ -67,15 +67,21 @@ namespace Game.Tests.OutGame
 				Assert.True(myPage?.m_Mode == SQ_MyPageCtrl.MODE.CLICK_LOOP, "mode " + myPage?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 
-				// The greeting over, a touch on her body is answered with the line of her trust.
+				// The greeting is shown and closes once over; a touch on her body is answered with the line of her trust, shown
+				// while she talks and closed after.
 				ScreenRun.KeepLog();
 				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
-				ScreenRun.RunUntil(message.IsClose);
 				EmoteRenderImageCtrl chara = Object.FindObjectOfType<EmoteRenderImageCtrl>();
-				Assert.True(ScreenRun.Tap(chara, chara.name));
+				bool greeted = false;
+				ScreenRun.RunUntil(() => (greeted |= !message.IsClose()) && message.IsClose());
+				Assert.True(greeted && ScreenRun.Tap(chara, chara.name));
+				ScreenRun.RunUntil(() => !chara.m_EmoteCtrl.IsTalking);
+				Assert.True(!chara.m_EmoteCtrl.IsTalking && !message.IsClose());
+				ScreenRun.RunUntil(message.IsClose);
 				error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 				Assert.Equal("Dear", message.GetComponentInChildren<Text>().text);
+				Assert.True(message.IsClose());
 			}
 			finally
 			{
