@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -139,6 +140,45 @@ namespace Game.Tests.OutGame
 
 				Assert.Equal(new[] { "LOGIN_BONUS_TITLE_COMEBACK: x100, x2, x30", "Side: 1 x7", "First: 1 x500", "Double: x5" }, sheets);
 				Assert.True(tapped && InClickLoop(), "not at my page; errors:\n" + error);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		[Fact]
+		public void ARequestProposalsStoryShowsItsRequestChoicesAndLaterBringsMyPageBackWithoutIt()
+		{
+			// The server proposes Jin for Wood, the Forest's second request; its story asks with the request's choices.
+			string data = Open();
+			try
+			{
+				ServerAnswer.Master("request_type_mast_VOs", """[{"request_type_id":"rt01","request_type_name":"Forest"},{"request_type_id":"rt02","request_type_name":"Sea"}]""",
+					request_type_mast_Proxy.mfLoadAsync, request_type_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Master("request_mast_VOs", """[{"request_type_id":"rt01","request_id":"r1","request_name":"Herbs"},{"request_type_id":"rt01","request_id":"r2","request_name":"Wood"}]""",
+					request_mast_Proxy.mfLoadAsync, request_mast_Proxy.mfIsLoadFinish);
+				ServerAnswer.Bundle(data, "adventure_scriptdata/c00011", ("Assets/ExternalResources/Adventure_ScriptData/c00011/c00011301.txt",
+					"SELECT ui_type=request\nCASE opt=1 label=YES text=\"Go\"\nCASE opt=2 label=NO text=\"Later\"\nLABEL label=YES\nEND\nLABEL label=NO\nEND\n"));
+				Adventure.AdventureRunTests.CacheAdventureUI();
+				var answers = Answers("{}").Select(a => a.api != "RequestProposal" ? a : (a.api, """
+					{"proposal":{"request_proposal_no":5,"slot_no":1,"request_type_id":"rt01","request_id":"r2","scenario_id":"c00011301","chara":{"chara_id":"c00011","chara_group_id":"g002"}}}
+					""")).ToArray();
+				AdventureSelectRequestCtrl select = null;
+				AdventureSelectNode[] choices = [];
+				ScreenRun.RunUntil(() => (select = Object.FindObjectOfType<AdventureSelectRequestCtrl>()) != null
+					&& (choices = select.GetComponentsInChildren<AdventureSelectNode>().Where(c => c.name != "m_obj_SelectCaseNode").ToArray()).Length > 0, answers);
+				if (choices.Length == 0)
+					Assert.Fail("no choice; errors:\n" + ScreenRun.Errors());
+				Assert.Equal(new[] { "Go", "Later" }, choices.Select(c => c._txtName.text));
+				Assert.Equal("Wood", select.GetComponentsInChildren<Text>().First(t => t.name == "m_RequestQuestNameText").text);
+				Assert.Equal(SQ_MyPageCtrl.MODE.ADV_EVENT_LOOP, Object.FindObjectOfType<SQ_MyPageCtrl>().m_Mode);
+				Assert.True(StandInInput.Tap(choices[1].gameObject));
+				ScreenRun.RunUntil(InClickLoop);
+				string error = ScreenRun.Errors();
+
+				Assert.True(InClickLoop() && SVO.request_proposal == null, "mode " + Object.FindObjectOfType<SQ_MyPageCtrl>()?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
 			}
 			finally
