@@ -79,6 +79,7 @@ namespace BattleDefineStart
             { "ShopIapListDialogCtrl.m_InfiniteScroll.m_ItemBase", new[] { "CaltavexShopIapContentCtrl" } },
             { "ShopBannerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ShopBannerContent" } },
             { "Shop_ExchangeBannerCtrl.m_InfiniteScroll.m_ItemBase", new[] { "ExchangerBannerContent" } },
+            { "Shop_ExchangeBannerCtrl.m_ScrollRect", new[] { "ScrollSelector" } },
             { "Shop_ExchangeItemListCtrl.m_InfiniteScroll.m_ItemBase", new[] { "Shop_ExchangerItem" } },
             { "ExchangerButtonCtrl.m_ButtonText", new[] { "UiOutline2D" } },
             { "cNoticePageUICtrl.m_InfiniteScroll.m_ItemBase", new[] { "cNoticeContentCtrl" } },
@@ -357,6 +358,7 @@ namespace BattleDefineStart
             { "SQ_CharacterInfo_View", new[] { ("m_PlayVoiceButtonCtrl", "m_CharacterViewUICtrl.m_PlayVoiceButtonCtrl"),
                 ("m_AnimationButtonCtrl", "m_CharacterViewUICtrl.m_AnimationButtonCtrl"), ("m_FaceButtonCtrl", "m_CharacterViewUICtrl.m_FaceButtonCtrl") } },
             { "Shop_ExchangeDialogCtrl", new[] { ("m_MaterialItemRectTransforms[]", "m_MaterialItems[]") } },
+            { "Shop_ExchangeBannerCtrl", new[] { ("m_ScrollSelector", "m_ScrollRect"), ("m_ScrollSelector.m_ScrollRect", "m_ScrollRect") } },
         };
 
         /// <summary>

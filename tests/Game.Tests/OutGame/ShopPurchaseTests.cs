@@ -25,10 +25,10 @@ namespace Game.Tests.OutGame
 		/// exchange's answers, it opens the exchange view instead, as the common menu's exchange button does, to its list; the voice
 		/// master <paramref name="voices"/>.
 		/// </summary>
-		static SQ_ShopCtrl Open(string data, string items = "[]", string masters = "[]", (string api, string data)[] exchange = null, string voices = "[]")
+		static SQ_ShopCtrl Open(string data, string items = "[]", string masters = "[]", (string api, string data)[] exchange = null, string voices = "[]", string consts = "")
 		{
 			exchange ??= new (string, string)[0];
-			ScreenRun.Player(data, voices, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""", user: "\"gold_coin\":10,", items: masters);
+			ScreenRun.Player(data, voices, consts: """{"id":"NAVI_CHARA_ID","param":"c00001"}""" + consts, user: "\"gold_coin\":10,", items: masters);
 			Backgrounds(data);
 			CharaProxy.List();
 			ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
@@ -45,7 +45,7 @@ namespace Game.Tests.OutGame
 			return shop;
 		}
 
-		/// <summary>The exchange's master (its three goods and two charas) and background.</summary>
+		/// <summary>The exchange's master (its three goods, two charas, two events' goods and two tickets') and background.</summary>
 		internal static void Exchange(string data)
 		{
 			ServerAnswer.Master("exchange_mast_VOs", """
@@ -53,7 +53,11 @@ namespace Game.Tests.OutGame
 				 {"id":"x02","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:9;I:m02:1"},
 				 {"id":"x03","goods_info":"b01","icon":"b01","name":"Beach","description":"","goods_type":"bg","item_info":"I:m01:3"},
 				 {"id":"x04","goods_info":"c00011","icon":"c00011","name":"Jin","description":"","goods_type":"cha","item_info":"I:m01:3"},
-				 {"id":"x05","goods_info":"c00021","icon":"c00021","name":"Rei","description":"","goods_type":"cha","item_info":"I:m01:4"}]
+				 {"id":"x05","goods_info":"c00021","icon":"c00021","name":"Rei","description":"","goods_type":"cha","item_info":"I:m01:4"},
+				 {"id":"x06","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:m01:1","event_flg":true},
+				 {"id":"x07","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:m01:1","event_flg":true},
+				 {"id":"x08","goods_info":"i01","icon":"i01","name":"Potion","description":"","goods_type":"gft","item_info":"I:t01:1"},
+				 {"id":"x09","goods_info":"i02","icon":"i02","name":"Elixir","description":"","goods_type":"gft","item_info":"I:t02:1"}]
 				""", ExchangerProxy.mfLoadAsync, ExchangerProxy.mfIsLoadFinish);
 			ServerAnswer.Bundle(data, "bg/bg_exchangename", ("Assets/ExternalResources/bg/bg_ExchangeName/Adventure/bg_ExchangeName.png", string.Empty));
 		}
@@ -255,6 +259,56 @@ namespace Game.Tests.OutGame
 				SVO.m_TransformShopToExchange = false;
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The exchange's banners, a page each, flicked to their next: the events' (all of them, then each of its two events) from
+		/// all the events' goods to the first event's, and, the special tab tapped, the tickets' (one each of the two held) from the
+		/// first ticket's goods to the second's.
+		/// </summary>
+		[Fact]
+		public void TheExchangesEventAndTicketBannersFlickToTheirNextPagesGoods()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Exchange(data);
+				ServerAnswer.Master("exchange_ticket_mast_VOs", """[{"item_id":"t01","group_name":"Spring"},{"item_id":"t02","group_name":"Summer"}]""",
+					exchange_ticket_mast_Proxy.mfLoadAsync, exchange_ticket_mast_Proxy.mfIsLoadFinish);
+				SQ_ShopCtrl shop = Open(data, "[]", """
+					[{"item_id":"m01","rarity":1,"icon_type":"oth","name":"Medal","description":""},{"item_id":"t01","rarity":1,"icon_type":"oth","name":"Spring ticket","description":""},
+					 {"item_id":"t02","rarity":1,"icon_type":"oth","name":"Summer ticket","description":""},{"item_id":"i01","rarity":2,"icon_type":"gft","name":"Potion","description":""},
+					 {"item_id":"i02","rarity":3,"icon_type":"gft","name":"Elixir","description":""}]
+					""", new[] { ("ItemList", """{"item":[{"item_id":"m01","item_type":"I","cnt":5},{"item_id":"t01","item_type":"sct","cnt":1},{"item_id":"t02","item_type":"sct","cnt":1}]}"""), ("ExchangerList", """
+					{"events":[{"event_achievement_control_id":"e01","image_url":"e01.png"},{"event_achievement_control_id":"e02","image_url":"e02.png"}],"goods":[
+					 {"exchange_id":"x06","consume_item_info":"I:m01:1","goods_info":"i01","goods_type":"gft","event_achievement_control_id":"e01"},
+					 {"exchange_id":"x07","consume_item_info":"I:m01:1","goods_info":"i02","goods_type":"gft","event_achievement_control_id":"e02"},
+					 {"exchange_id":"x08","consume_item_info":"I:t01:1","goods_info":"i01","goods_type":"gft"},{"exchange_id":"x09","consume_item_info":"I:t02:1","goods_info":"i02","goods_type":"gft"}]}
+					""") }, consts: """,{"id":"ITEM_TYPE_SCT","param":"sct"}""");
+				ScreenRun.KeepLog();
+				Assert.Equal(new[] { "x06", "x07" }, Exchanges());
+				Assert.Equal(new[] { "x06" }, Flick(shop, "m_ExchangeBannerCtrl"));
+				Assert.Equal(new[] { "x08" }, Tab(shop, ExchangerType.Special));
+				Assert.Equal(new[] { "x09" }, Flick(shop, "m_ExchangeSummonBannerCtrl"));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				SVO.m_TransformShopToExchange = false;
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>Flicks the banner of that name to its next page (a drag to the left) and, once the list is back, gives the goods shown.</summary>
+		static string[] Flick(SQ_ShopCtrl shop, string banner)
+		{
+			Engine.RunFrame();
+			Assert.True(StandInInput.Drag(GameObject.Find(banner).GetComponentsInChildren<ExchangerBannerContent>().First(page => page.gameObject.activeInHierarchy).gameObject, new Vector2(-200, 0)));
+			Engine.RunFrame();
+			StandInInput.Release();
+			ScreenRun.RunUntil(() => shop.m_Mode == SQ_ShopCtrl.MODE.EXCHANGE_LIST_LOOP);
+			return Exchanges();
 		}
 
 		/// <summary>The exchange's charas: Jin for three medals, Rei for four.</summary>
