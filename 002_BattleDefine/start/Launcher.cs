@@ -132,6 +132,7 @@ namespace BattleDefineStart
             { "GachaHelpViewCtrl.m_InfiniteScroll.m_ItemBase", new[] { "GachaScrollImage" } },
             { "GachaStepInfoCtrl.m_EffectOneDigitImage", new[] { "FadeZoomEffect" } },
             { "GachaStepInfoCtrl.m_EffectTenDigitImage", new[] { "FadeZoomEffect" } },
+            { "GachaTopScreenCtrl.m_AddGoldCoinButton", new[] { "UnityEngine.UI.Image" } },
             { "RequestBGCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestBGCharaCtrl", new[] { "UnityEngine.Animator" } },
             { "RequestSlotListCtrl", new[] { "UnityEngine.Animator" } },

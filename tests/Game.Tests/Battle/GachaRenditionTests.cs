@@ -355,7 +355,7 @@ namespace Game.Tests.Battle
 			history.GetComponentsInChildren<GachaHistoryContentCtrl>().Select(r => r.GetComponentsInChildren<Text>().First(t => t.name == "m_Item").text).ToArray();
 
 		/// <summary>The master tables the gacha screen reads, as the bundled assets hold them.</summary>
-		static void GiveMasters(bool consts = true, string image = "", int help = 0, int steps = 1)
+		internal static void GiveMasters(bool consts = true, string image = "", int help = 0, int steps = 1)
 		{
 			if (consts)
 			{
@@ -375,7 +375,7 @@ namespace Game.Tests.Battle
 
 		/// <summary>The bundles the server serves: the copper coin's icon, the rendition's copper field with its images and effects
 		/// (a tornado of each rarity), its door and its circle.</summary>
-		static void GiveBundles(string data)
+		internal static void GiveBundles(string data)
 		{
 			ServerAnswer.Bundle(data, "item_icon/copper_coin", ("Assets/ExternalResources/item_icon/copper_coin/copper_coin.png", ""));
 			const string field = "Assets/ExternalResources/gacha/field/";

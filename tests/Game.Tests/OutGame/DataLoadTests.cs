@@ -91,7 +91,7 @@ namespace Game.Tests.OutGame
 		/// packed in one zip that the zip list names, and named in the asset lists, one a bundle folder and the root list of those
 		/// folders, that the server holds (ArcList) and that the zip's asset info brings (Zip). Returns the zip's size.
 		/// </summary>
-		static long AssetFolder(string data)
+		internal static long AssetFolder(string data)
 		{
 			string bundles = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive");
 			string server = Path.Combine(data, Launcher.AssetServer, "ArcList/Android"), zips = Path.Combine(data, Launcher.AssetServer, "Zip/Android");
