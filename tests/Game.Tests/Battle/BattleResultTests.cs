@@ -213,6 +213,51 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A boss map: the Wolf (level 50, 3000 HP, the stage's boss) loads with its HP shown under its name and level as the map
+		/// starts; each of the leader's hits (fire, 100) lands on its weakness (beast, +50%) and its damage number shows one label.
+		/// </summary>
+		[Fact]
+		public void ABossMapShowsTheBossHpAndAHitOnItsWeaknessItsLabel()
+		{
+			Battle(Stage(("e00104", 50, 2f)).Replace("\"/e0.m_Lv\"", "\"/e0.m_BossFlag\":true,\"/e0.m_Lv\""), () =>
+			{
+				BattleEnemy wolf = SQ_BattleCtrl.Instance.Map.BossEnemies.Single();
+				Assert.Equal((true, "Wolf", "50"), (GameObject.Find("m_EnemyDataGroup") != null, GameObject.Find("m_EnemyName").GetComponent<Text>().text,
+					GameObject.Find("m_EnemyLv").GetComponent<Text>().text));
+				Assert.True(ScreenRun.Tap("m_AttackButton"));
+				ScreenRun.RunUntil(() => wolf.Hp < 3000);
+				Assert.Equal(2850f, wolf.Hp);
+				BattleUIDamageNumber number = Active<BattleUIDamageNumber>().Single();
+				Assert.Single(number.GetComponentsInChildren<Image>().Where(i => i.name == "m_ResultDispList" && i.enabled));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			});
+		}
+
+		/// <summary>
+		/// A healing skill: the leader's own skill (a00001, ready from the start) heals her by a constant 300 (its attack's HEAL_HP on
+		/// herself), and the gauge-up plays its HP burst: three particles, at 100 a particle.
+		/// </summary>
+		[Fact]
+		public void AHealingSkillPlaysTheGaugeUpOfTheHpItHeals()
+		{
+			Battle(Stage(("e00101", 1, 6f)), () =>
+			{
+				BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+				Assert.True(StandInInput.Tap(BattleUI.Instance.SkillButtons[0].gameObject));
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.SKILL1);
+				ScreenRun.RunUntil(() => leader.Mode == BattleDefine.CHARA_MODE.WAIT);
+				// The gauge-up's particle systems, by UP_TYPE: HP's alone plays, its burst one particle a 100 healed.
+				ParticleSystem[] particles = BattleUI.Instance.BattleUIGaugeUp.GetComponentsInChildren<ParticleSystem>();
+				var bursts = new ParticleSystem.Burst[1];
+				Assert.Equal(new[] { true, false, false, false }, particles.Select(p => p.isPlaying));
+				Assert.Equal((1, 3), (particles[0].emission.GetBursts(bursts), (int)bursts[0].maxCount));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			});
+		}
+
+		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
 		/// <paramref name="play"/> from its loop.
@@ -389,27 +434,30 @@ namespace Game.Tests.Battle
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_mission_mast_VOs", "[]", battle_quest_mission_mast_Proxy.mfLoadAsync, battle_quest_mission_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("motion_anim_mast_VOs", "[]", motion_anim_mast_Proxy.mfLoadAsync, motion_anim_mast_Proxy.mfIsLoadFinish);
-			// Three enemies, their stats from level 1 to 50 by the growth row "g" (rate 0 to 100): Goblin (HP 300 to 3000), Orc (HP 300
-			// to 600) and Ogre (HP 3000, attack 600); no defence.
-			ServerAnswer.Master("enemy_mast_VOs", "[" + string.Join(",", new[] { ("e00101", "Goblin", 300, 3000, 10), ("e00102", "Orc", 300, 600, 10), ("e00103", "Ogre", 3000, 3000, 600) }
+			// Four enemies, their stats from level 1 to 50 by the growth row "g" (rate 0 to 100): Goblin (HP 300 to 3000), Orc (HP 300
+			// to 600), Ogre (HP 3000, attack 600) and Wolf (HP 3000, of the race beast); no defence.
+			ServerAnswer.Master("enemy_mast_VOs", "[" + string.Join(",", new[] { ("e00101", "Goblin", 300, 3000, 10, ""), ("e00102", "Orc", 300, 600, 10, ""),
+				("e00103", "Ogre", 3000, 3000, 600, ""), ("e00104", "Wolf", 3000, 3000, 10, "beast") }
 				.Select(e => $$"""
 					{"enemy_id":"{{e.Item1}}","enemy_name":"{{e.Item2}}","anime_id":"{{e.Item1}}","skin_name":"normal","hp_default":{{e.Item3}},"hp_max":{{e.Item4}},
 					 "attack_default":{{e.Item5}},"attack_max":{{e.Item5}},"hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","armor_growth_id":"g",
-					 "super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100}
+					 "super_armor_growth_id":"g","speed_growth_id":"g","tech_growth_id":"g","damage_weight_default":100,"races":"{{e.Item6}}"}
 					""")) + "]", enemy_mast_Proxy.mfLoadAsync, enemy_mast_Proxy.mfIsLoadFinish);
-			// The battle's own tables, rows of the common ids "player" and "enemy": each motion (its anime, chain, attack and move)
+			// The battle's own tables, rows of the common ids "player", "enemy" and "boss": each motion (its anime, chain, attack and move)
 			// and the chain that leaves it (a row to 0.4 s, then AUTO, 1, to the next motion). The party waits (100), runs while the
 			// stick is held (10, 200, moving at 3), attacks on the button (20, 20010; its hit 20015 for the helper's auto play),
-			// fires its special skill (60, 40100, ended by 40900), takes hits (10010), falls (19010, the last one 19040) and
+			// fires its special skill (60, 40100, ended by 40900) and its own skill (50, 30100, the skill a00001's rows: a constant 300
+			// healed on itself), takes hits (10010), falls (19010, the last one 19040) and
 			// switches in (9000, or 9040 after 20 s out, each through its end 9001 or 9041 to the wait); the
-			// enemies wait, attack when their AI presses, take hits and fall. Each attack hits one of the other side within 10 for
-			// its attacker's attack (power 1).
+			// enemies wait, attack when their AI presses, take hits and fall, a boss appearing first (8201, back 8220). Each attack hits
+			// one of the other side within 10 for its attacker's attack (power 1; the party's of fire).
 			ServerAnswer.Master("motion_VOs", """
 				[{"chara_id":"player","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
 				 {"chara_id":"player","id":40100,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40100},
 				 {"chara_id":"player","id":40900,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":40900},
 				 {"chara_id":"player","id":200,"end_time":-1,"anime_id":"run","anime_speed":1,"anime_loop":1,"chain_id":200,"move_id":200},
 				 {"chara_id":"player","id":20010,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"chain_id":20010},
+				 {"chara_id":"a00001","id":30100,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":30100,"chain_id":30100},
 				 {"chara_id":"player","id":20015,"end_time":0.5,"anime_id":"idle","anime_speed":1,"attack_id":20010,"move_id":20015},
 				 {"chara_id":"player","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
 				 {"chara_id":"player","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010},
@@ -419,10 +467,13 @@ namespace Game.Tests.Battle
 				 {"chara_id":"enemy","id":100,"end_time":-1,"anime_id":"idle","anime_speed":1,"anime_loop":1,"chain_id":100},
 				 {"chara_id":"enemy","id":20010,"end_time":0.5,"anime_id":"attack","anime_speed":1,"attack_id":20010,"chain_id":20010},
 				 {"chara_id":"enemy","id":10010,"end_time":0.5,"anime_id":"damage","anime_speed":1,"chain_id":10010},
-				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010}]
+				 {"chara_id":"enemy","id":19010,"end_time":0.5,"anime_id":"dead","anime_speed":1,"chain_id":19010},
+				 {"chara_id":"boss","id":8201,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":8201},{"chara_id":"boss","id":8220,"end_time":0.5,"anime_id":"idle","anime_speed":1,"chain_id":8220}]
 				""", motion_Proxy.mfLoadAsync, motion_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chain_VOs", """
-				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010,"next_condition_type_2":10,"next_motion_id_2":200,"next_condition_type_3":60,"next_motion_id_3":40100},
+				[{"chara_id":"player","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010,"next_condition_type_2":10,"next_motion_id_2":200,"next_condition_type_3":60,"next_motion_id_3":40100,
+				  "next_condition_type_4":50,"next_motion_id_4":30100},
+				 {"chara_id":"a00001","id":30100,"end_time":0.4},{"chara_id":"a00001","id":30100,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"player","id":200,"end_time":-1,"next_condition_type_1":11,"next_motion_id_1":100},
 				 {"chara_id":"player","id":40100,"end_time":0.4},{"chara_id":"player","id":40100,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":40900},
 				 {"chara_id":"player","id":40900,"end_time":0.4},{"chara_id":"player","id":40900,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
@@ -436,11 +487,14 @@ namespace Game.Tests.Battle
 				 {"chara_id":"enemy","id":100,"end_time":-1,"next_condition_type_1":20,"next_motion_id_1":20010},
 				 {"chara_id":"enemy","id":20010,"end_time":0.4},{"chara_id":"enemy","id":20010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
 				 {"chara_id":"enemy","id":10010,"end_time":0.4},{"chara_id":"enemy","id":10010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
-				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020}]
+				 {"chara_id":"enemy","id":19010,"end_time":0.4},{"chara_id":"enemy","id":19010,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":19020},
+				 {"chara_id":"boss","id":8201,"end_time":0.4},{"chara_id":"boss","id":8201,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100},
+				 {"chara_id":"boss","id":8220,"end_time":0.4},{"chara_id":"boss","id":8220,"end_time":-1,"next_condition_type_1":1,"next_motion_id_1":100}]
 				""", chain_Proxy.mfLoadAsync, chain_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("move_VOs", """[{"chara_id":"player","id":20015,"end_time":-1},{"chara_id":"player","id":200,"end_time":-1,"type":0,"x":3,"return_type":3}]""", move_Proxy.mfLoadAsync, move_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("attack_VOs", """
-				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"},
+				[{"chara_id":"player","id":20010,"end_time":0.3,"power":1,"attack_elements":"fire","buff":"null","characteristic":"","region":2,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"},
+				 {"chara_id":"a00001","id":30100,"end_time":0.3,"power":0,"const_power":300,"buff":"null","characteristic":"HEAL_HP,CONST_DAMAGE","region":32,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"hit_effect":"null","hit_se":"null"},
 				 {"chara_id":"enemy","id":20010,"end_time":0.3,"power":1,"buff":"null","characteristic":"","region":1,"shape_type":200,"size_x":10,"size_z":10,"max_hit_num":1,"damage_motion":10010,"hit_effect":"null","hit_se":"null"}]
 				""", attack_Proxy.mfLoadAsync, attack_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("effect_VOs", "[]", effect_Proxy.mfLoadAsync, effect_Proxy.mfIsLoadFinish);
@@ -455,7 +509,9 @@ namespace Game.Tests.Battle
 				 {"enemy_id":"e00103","ai":11,"move":100,"end_time":1,"cond_1":11,"next_ai_1":11,"weight_1":1}]
 				""", enemy_ai_Proxy.mfLoadAsync, enemy_ai_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("enemy_group_ai_VOs", "[]", enemy_group_ai_Proxy.mfLoadAsync, enemy_group_ai_Proxy.mfIsLoadFinish);
-			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			ServerAnswer.Master("enemy_resist_mast_VOs", """[{"enemy_id":"e00101","ex_resist":""},{"enemy_id":"e00102","ex_resist":""},{"enemy_id":"e00103","ex_resist":""},{"enemy_id":"e00104","ex_resist":""}]""", enemy_resist_mast_Proxy.mfLoadAsync, enemy_resist_mast_Proxy.mfIsLoadFinish);
+			// Fire (the party's attack) against the race beast: +50%.
+			ServerAnswer.Master("compatibility_mast_VOs", """[{"attack_element":"fire","target_race":"beast","bonus":0.5}]""", compatibility_mast_Proxy.mfLoadAsync, compatibility_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("buff_cap_mast_VOs", "[]", buff_cap_mast_Proxy.mfLoadAsync, buff_cap_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_effect_mast_VOs", "[]", chara_effect_mast_Proxy.mfLoadAsync, chara_effect_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("tutorial_battle_mast_VOs", "[]", tutorial_battle_mast_Proxy.mfLoadAsync, tutorial_battle_mast_Proxy.mfIsLoadFinish);
@@ -489,7 +545,7 @@ namespace Game.Tests.Battle
 		{
 			// The stage (rarity master's map_file, map 1): one map whose one wave holds the enemies given.
 			ServerAnswer.Bundle(data, "battle_map/st001_00001", ("Assets/ExternalResources/Battle_Map/st001_00001/Map/st001_00001.prefab", stage));
-			foreach (string enemy in new[] { "e00101", "e00102", "e00103" })
+			foreach (string enemy in new[] { "e00101", "e00102", "e00103", "e00104" })
 			{
 				// The enemy's bundle: its image prefab (Spine skeleton with the motions the battle plays) and its icon.
 				string assets = "Assets/ExternalResources/battle_Enemy/" + enemy + "/";
@@ -499,9 +555,9 @@ namespace Game.Tests.Battle
 			// Its field (the stage's field id 0), with a start point for each of the party and the helper.
 			ServerAnswer.Bundle(data, "battle_field/field00000", ("Assets/ExternalResources/Battle_Field/Field00000/Field00000.prefab",
 				"{\"components\":[\"BattleFieldParam\"],\"lists\":{\"m_StartPos\":3}}"));
-			// The effects every battle loads (BattleEffectManager.LoadOne); the drop's with its Spine box (its drop and still poses).
+			// The effects every battle loads (BattleEffectManager.LoadOne), a boss map's last two; the drop's with its Spine box (its drop and still poses).
 			foreach (var (effect, component) in new[] { ("RoundCall", "BattleEffectCutIn"), ("Focus_line", "BattleEffectCutIn"), ("SpineGuard", "BattleEffectBase"),
-				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop") })
+				("CriticalHit", "BattleEffectBase"), ("GrabGuide", "BattleEffectGrab"), ("Drop", "BattleEffectItemDrop"), ("CutInBossAppear", "BattleEffectBossNameCutIn"), ("GuardBreak", "BattleEffectBase") })
 				ServerAnswer.Bundle(data, "battle_effect/" + effect.ToLowerInvariant(), ("Assets/ExternalResources/battle_Effect/" + effect + ".prefab",
 					"{\"components\":[\"" + component + "\"]" + (effect == "Drop" ? ",\"assets\":{\"m_Spine.skeletonDataAsset\":\"Drop_SkeletonData.asset\"}}" : "}")),
 					("Assets/ExternalResources/battle_Effect/Drop_SkeletonData.asset", "{\"skeletonJSON\":\"Drop.json\"}"),

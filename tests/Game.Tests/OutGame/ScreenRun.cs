@@ -37,7 +37,7 @@ static class ScreenRun
 	/// The player as SQ_DataLoad has read them: every tutorial finished, Kiyo (c00001, UR) their favourite (level 10, trust 3), Kiyo, Jin (c00011, SR)
 	/// and Rei (c00021, UR), three heroines of their own (an origin is the id's first five characters), with the masters their
 	/// data reads (their voices, revise souls and items as given, a special skill's gauge of 100, and game constants and accessories
-	/// beside PARAM_TECH_UNIT and Cut, rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
+	/// beside PARAM_TECH_UNIT and Cut, the charas' own skill (motion a00001, one use, back in 10 s), rows as JSON; two chara types; their pictures' positions; <paramref name="stats"/> the stat
 	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
 	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001). A <paramref name="newPlayer"/> has not
 	/// yet finished the character info tutorial (4001) and is given Navi's (c00570, g570) masters and bundles too.
@@ -59,7 +59,7 @@ static class ScreenRun
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
 			growth_mast_Proxy.mfLoadAsync, growth_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("accessory_mast_VOs", """
-			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","battle_icon_id":"a00001","power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
+			[{"accessory_id":"a00001","accessory_name":"Cut","accessory_desc":"","battle_icon_id":"a00001","motion_id":"a00001","cooltime_default":10,"count_default":1,"power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g",
 			  "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g",
 			  "buff_param2_growth_id":"g","buff_param3_growth_id":"g","chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"}
 			""" + (accessories.Length == 0 ? "" : "," + accessories) + "]", accessory_mast_Proxy.mfLoadAsync, accessory_mast_Proxy.mfIsLoadFinish);
