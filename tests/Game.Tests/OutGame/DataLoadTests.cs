@@ -94,8 +94,9 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The bundles given so far (the tutorial archive of data folder <paramref name="data"/>) as the asset server serves them:
-		/// packed in one zip that the zip list names, and named in the asset lists, one a bundle folder and the root list of those
-		/// folders, that the server holds (ArcList) and that the zip's asset info brings (Zip). Returns the zip's size.
+		/// packed in one zip that the zip list names, each alone (Archive), and named in the asset lists, one a bundle folder and
+		/// the root list of those folders, that the server holds (ArcList) and that the zip's asset info brings (Zip). Returns the
+		/// zip's size.
 		/// </summary>
 		internal static long AssetFolder(string data)
 		{
@@ -108,8 +109,12 @@ namespace Game.Tests.OutGame
 			string[] dirs = Directory.GetDirectories(bundles).Select(Path.GetFileName).ToArray();
 			foreach (string dir in dirs)
 			{
-				string files = string.Join(",", Directory.GetFiles(Path.Combine(bundles, dir), "*.bytes").Select(Path.GetFileName)
-					.Select(f => "{\"_sName\":\"" + f + "\",\"_sPath\":\"" + dir + "/" + f + "\",\"_sHashCode\":\"h1\"}"));
+				// each bundle also alone, its file a zip of its folder (its size in the lists)
+				string alone = Directory.CreateDirectory(Path.Combine(data, Launcher.AssetServer, "Archive/Android", dir)).FullName;
+				foreach (string file in Directory.GetFiles(Path.Combine(bundles, dir), "*.bytes"))
+					ZipFile.CreateFromDirectory(Path.ChangeExtension(file, null), Path.Combine(alone, Path.GetFileName(file)));
+				string files = string.Join(",", Directory.GetFiles(alone).Select(f => "{\"_sName\":\"" + Path.GetFileName(f) + "\",\"_sPath\":\"" + dir + "/"
+					+ Path.GetFileName(f) + "\",\"_sHashCode\":\"h1\",\"_lFileSize\":" + new FileInfo(f).Length + "}"));
 				foreach (string folder in new[] { server, zips })
 					File.WriteAllText(Path.Combine(folder, dir + ".json"), "{\"_sHashCode\":\"h1\",\"_lAssetBundleFileLists\":[" + files + "]}");
 			}

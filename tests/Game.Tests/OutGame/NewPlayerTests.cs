@@ -1,6 +1,3 @@
-using System.IO;
-using System.IO.Compression;
-using System.Linq;
 using BattleDefineStart;
 using UnityEngine;
 using Xunit;
@@ -69,13 +66,6 @@ namespace Game.Tests.OutGame
 				Battle.GachaRenditionTests.GiveBundles(data);
 				GiveMasters(data);
 				DataLoadTests.AssetFolder(data);
-				// A bundle downloaded alone brings its one file here, so the device holds them as the zip brings them: unpacked and
-				// named in the downloaded lists (its root one the base list).
-				string zips = Path.Combine(data, Launcher.AssetServer, "Zip/Android"), device = LocalFileManager.getFilePath("Archive");
-				ZipFile.ExtractToDirectory(Path.Combine(zips, "base.zip"), device);
-				Directory.CreateDirectory(Path.Combine(device, "jsons"));
-				foreach (string list in Directory.GetFiles(zips, "*.json").Where(f => !Path.GetFileName(f).StartsWith("zip")))
-					File.Copy(list, Path.Combine(device, "jsons", Path.GetFileName(list) == "Android.json" ? "BaseAssetList.json" : Path.GetFileName(list)));
 				bool started = ScreenRun.Title("""{"user":{"user_id":7,"copper_coin":5000,"tutorial_progress":{"8001":25}}}""") != null && ScreenRun.Tap("m_ButtonScreen");
 				// The title's Sakasho start named the https asset base, which is not reached: the gacha's banners go without it (as
 				// ServerAnswer.Setup leaves it).
