@@ -85,18 +85,22 @@ public class APICallCtrl : MonoBehaviour
     private IEnumerator WaitAPIResponse(WWW www)
     {
         m_BaseDebug.Log("Elapse Time : " + m_ElapseTime);
-        // The check runs once before yielding on the request, so it only fires when an earlier
-        // call on this component has already added more than 10.
-        if (m_ElapseTime > 10) {
-            m_BaseDebug.Log("WWW TimeOut");
-            m_ElapseTime = 0;
-            OnTimeOut();
-            DisposeWWW(www);
-            yield break;
+        // The check runs every frame until the request finishes, and fires once more than 10
+        // seconds have passed since this request was sent, whatever the time scale.
+        m_ElapseTime = 0;
+        while (!www.isDone) {
+            if (m_ElapseTime > 10) {
+                m_BaseDebug.Log("WWW TimeOut");
+                m_ElapseTime = 0;
+                StopAllCoroutines();
+                OnTimeOut();
+                DisposeWWW(www);
+                yield break;
+            }
+            // 例外処理発生しない様に経過時間を加算
+            m_ElapseTime += Time.unscaledDeltaTime;
+            yield return null;
         }
-        // 例外処理発生しない様に経過時間を加算
-        m_ElapseTime += Time.fixedDeltaTime;
-        yield return www;
     }
 
     /// <summary>
