@@ -509,13 +509,13 @@ public class AccessoryListCtrl : MonoBehaviour {
 				continue;
 			}
 			for( int j = 0; j < m_AllAccessoryListEachTab[ i ].Count; j++ ) {
-				// Entries are matched by unique id. Touch is evaluated from the entry's previous
-				// VO, and only then is the new VO stored.
+				// Entries are matched by unique id. The new VO is stored first, and touch is then
+				// evaluated from it.
 				if( a_AccessoryVO.accessory_uqid == m_AllAccessoryListEachTab[ i ][ j ].AccessoryVo.accessory_uqid ) {
 					AccessoryData accessory_data = m_AllAccessoryListEachTab[ i ][ j ];
-					bool touch = EnableTouchAccessory( accessory_data.AccessoryVo, accessory_data );
-					accessory_data.SetEnableTouch( touch );
 					accessory_data.SetAccessoryVO( a_AccessoryVO );
+					bool touch = EnableTouchAccessory( a_AccessoryVO, accessory_data );
+					accessory_data.SetEnableTouch( touch );
 					return;
 				}
 			}
