@@ -1024,6 +1024,7 @@ public class AccessoryMovieCtrl : MonoBehaviour
         
         if (OutGameUtility.IsLevelMax(SVO.m_AccessoryPowerUpResponseVO.exp_table))
         {
+            m_CurrentPhase = Phase.RESULT;
             return;
         }
         
