@@ -438,9 +438,13 @@ public class AccessoryPowerUpCtrl : MonoBehaviour {
 			m_RestExp.color				= m_NormalTextColor;
 
 			//経験値バー
-			System.Int64 lvExtTotal		= m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level ] - m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 1 ];
+			System.Int64 lvExtTotal		= ( m_AccessoryVO.level < m_AccessoryVO.max_level )
+											? m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level ] - m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 1 ]
+											: m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 1 ] - m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 2 ];
 								
-			System.Int64 lvExp			= ( m_AccessoryVO.exp - m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 1 ] );
+			System.Int64 lvExp			= ( m_AccessoryVO.level < m_AccessoryVO.max_level )
+											? ( m_AccessoryVO.exp - m_AccessoryVO.m_AccessoryPowerUpCheckVO.exp_table[ m_AccessoryVO.level - 1 ] )
+											: lvExtTotal;
 								
 			m_NowExpBarMask.fillAmount	= (float)lvExp / (float)lvExtTotal;
 			m_GainExpBarMask.fillAmount	= 0.0f;
