@@ -21,7 +21,7 @@ public class AccessoryLimitOverResponseVO
 	}
 
 	// アクセサリUQID
-	public int accessory_uqid
+	public long accessory_uqid
 	{
 		get;
 		set;

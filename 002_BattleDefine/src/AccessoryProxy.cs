@@ -448,7 +448,7 @@ public class AccessoryProxy
 		Dictionary<string,object> accessory = DictionaryUtil.GetDictionary( a_response, "accessory" );
 		
 		// accessory_uqid
-		SVO.m_AccessoryLimitOverResponseVO.accessory_uqid = DictionaryUtil.GetInt( accessory, "accessory_uqid" );
+		SVO.m_AccessoryLimitOverResponseVO.accessory_uqid = DictionaryUtil.GetLong( accessory, "accessory_uqid" );
 		
 		// accessory_id
 		SVO.m_AccessoryLimitOverResponseVO.accessory_id = DictionaryUtil.GetString( accessory, "accessory_id" );
