@@ -84,7 +84,11 @@ public class AchievementProxy
 			SVO.achievement_list.list = null;
 			return;
 		}
-		// Clear assumes the list is not null; after a response that nulled it, this line throws.
+		// A list left null by an earlier response is recreated before Clear.
+		if (SVO.achievement_list.list == null)
+		{
+			SVO.achievement_list.list = new List<AchievementVO>();
+		}
 		SVO.achievement_list.list.Clear();
 		for (int achievementListIndex = 0; achievementListIndex < achievementListData.Count; achievementListIndex++)
 		{
@@ -113,6 +117,10 @@ public class AchievementProxy
 		{
 			SVO.gpgs_achievement_list.list = null;
 			return;
+		}
+		if (SVO.gpgs_achievement_list.list == null)
+		{
+			SVO.gpgs_achievement_list.list = new List<AchievementVO>();
 		}
 		SVO.gpgs_achievement_list.list.Clear();
 		for (int achievementListIndex = 0; achievementListIndex < achievementListData.Count; achievementListIndex++)
