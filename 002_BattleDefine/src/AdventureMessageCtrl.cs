@@ -580,15 +580,16 @@ public class AdventureMessageCtrl
 		message = message.Replace (@"\n", "\n");
 		char[] Newline = "\n".ToCharArray();
 
-		// Without a line break only work[0] is filled and the other two stay null and are skipped.
-		// Split can return more than 3 lines, and a line index beyond the text slots would throw.
+		// Without a line break only work[0] is filled and the other two stay null and are skipped
+		// unless text carries into them.
+		// Split returns at most 3 lines; any further line breaks stay inside the third line.
 		string[] work = new string[3];
 
 		// インデント１判定
 		m_IsIndent1Display = false;
 		if( message.Contains("\n") )
 		{
-			work = message.Split( Newline );
+			work = message.Split( Newline, 3 );
 		}
 		else
 			
@@ -603,7 +604,7 @@ public class AdventureMessageCtrl
 
 		for( int iLp=0; iLp<work.Length; iLp++ )
 		{
-			if( string.IsNullOrEmpty( work[iLp] ) )
+			if( string.IsNullOrEmpty( work[iLp] ) && string.IsNullOrEmpty( sSaveTmp ) )
 			{
 				continue;
 			}
