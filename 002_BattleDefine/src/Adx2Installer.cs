@@ -74,11 +74,11 @@ public class Adx2Installer : MonoBehaviour
 
     void OnDestroy()
     {
-		if (SA.m_Adx2Installer != null) {
-			if (m_CriFsWebInstaller != null) {
-				m_CriFsWebInstaller.Dispose();
-				m_CriFsWebInstaller = null;
-			}
+		if (m_CriFsWebInstaller != null) {
+			m_CriFsWebInstaller.Dispose();
+			m_CriFsWebInstaller = null;
+		}
+		if (SA.m_Adx2Installer == this) {
 			CriFsWebInstaller.FinalizeModule();
 			SA.m_Adx2Installer = null;
 		}
