@@ -120,11 +120,11 @@ public class ArchiveEventListCtrl : QuestBaseListCtrl, IInfiniteScrollSetup
         if (sprite == null)
         {
             // A failed download stores m_NonSprite so the event still has an entry in the cache.
-            m_EventImageDictionary.Add(id, m_NonSprite);
+            m_EventImageDictionary[id] = m_NonSprite;
         }
         else
         {
-            m_EventImageDictionary.Add(id, sprite);
+            m_EventImageDictionary[id] = sprite;
         }
 
         // Only non-empty error text is collected. Callers read it through ErrorUrlList.
