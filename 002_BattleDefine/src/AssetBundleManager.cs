@@ -2055,8 +2055,8 @@ public class AssetBundleManager : MonoBehaviour
 			bundle = req;
 		}));
 
-		// The callback reports SUCCESS even when decoding gave no bundle. Queue callbacks then
-		// receive null and pass null on to their callers.
+		// The callback reports FAILURE when decoding gave no bundle, so the queue takes the
+		// local-data error path and fetches the file from the server again.
 		if (null != bundle){
 		} else {
 			m_BaseDebug.LogError ("AssetBundleLoad Error FileName = " + sTargetPath);
@@ -2064,7 +2064,7 @@ public class AssetBundleManager : MonoBehaviour
 		}
 
 		if (onFisnish != null) {
-			onFisnish (sFileName, enStatus.SUCCESS, bundle);
+			onFisnish (sFileName, null != bundle ? enStatus.SUCCESS : enStatus.FAILURE, bundle);
 		}
 	}
 
