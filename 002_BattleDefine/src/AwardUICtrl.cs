@@ -319,7 +319,7 @@ public class AwardUICtrl : MonoBehaviour
 			});
 		}
 
-		// When the filter leaves nothing, the previous scroll's active state is left as is and
+		// When the filter leaves nothing, the scroll is hidden and
 		// only the empty-state object is shown.
 		if (list.Count > 0)
 		{
@@ -329,6 +329,7 @@ public class AwardUICtrl : MonoBehaviour
 		}
 		else
 		{
+			m_AwardScrollCtrl.gameObject.SetActive(false);
 			m_NoDispGameObject.gameObject.SetActive(true);					// 0件表示
 		}
 	}
