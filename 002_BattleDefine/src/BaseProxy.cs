@@ -113,17 +113,15 @@ public class BaseProxy
     {
         SVO.CalledAPIName = string.Empty;
         m_call = false;
-        // A null response skips all status and server-info handling and still calls m_callback,
-        // which throws if no callback was given.
+        // A null response skips all status and server-info handling and still calls m_callback.
         if (response == null)
         {
-            m_callback(response);
+            if (m_callback != null) m_callback(response);
             return;
         }
              
-        // Without a success callback, status, server time and versions are not updated and the
-        // APIProxy object is not destroyed.
-        if (m_callback != null)
+        // Status, server time and versions are updated and the APIProxy object is destroyed even
+        // without a success callback.
         {
             //レスポンスの成功ステータスをセットする
             //再試行した場合はフラグを初期化
@@ -181,7 +179,7 @@ public class BaseProxy
             // データ格納部分を切り出し
             var data = DictionaryUtil.GetDictionary(response, "data");
             //登録コールバック呼び出し
-            m_callback(data);
+            if (m_callback != null) m_callback(data);
             //API管理オブジェクト破棄
             Object.Destroy(m_APIProxy.gameObject);
         }
@@ -197,18 +195,17 @@ public class BaseProxy
         if (response == null)
         {
             //登録コールバック呼び出し
-            m_error_callback(response);
+            if (m_error_callback != null) m_error_callback(response);
             return;
         }
-        // With no error callback, the status stays as it was and the proxy object is kept.
-        if (m_error_callback != null)
+        // With or without an error callback, the status is recorded and the proxy object destroyed.
         {
             //Statusを失敗にする
             m_statusCode = STATUS_ERROR;
             //エラーステータス記憶
             m_errorCode = DictionaryUtil.GetString(response, "status");
             //登録コールバック呼び出し
-            m_error_callback(response);
+            if (m_error_callback != null) m_error_callback(response);
 
             //API管理オブジェクト破棄
             if( m_APIProxy != null )
