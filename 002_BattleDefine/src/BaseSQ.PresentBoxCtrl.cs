@@ -402,12 +402,13 @@ public class SQ_PresentBoxCtrl : BaseSQ
 			break;
 			
 		case MODE.UI_CREATE_LOOP:
-			// Waits until the sell list and both sell dialogs have been created; they load
+			// Waits until the sell list, both sell dialogs and the filter dialog have been created; they load
 			// asynchronously in UI_CREATE_INIT.
 			if (m_PresentBoxUICtrl == null) { return; }
 			if (m_PresentBoxUICtrl.IsPresentBoxSellListCreated() == false) { return; }
 			if (IsInstantiatedAccessorySellDialogCtrl == false) { return; }
 			if (IsInstantiatedAccessoryResultSellCtrl == false) { return; }
+			if (m_PresentBoxFilteringDialogCtrl == null) { return; }
 
 			// 売却リスト
 			m_PresentBoxUICtrl.GetSellTabAllButton().SetOnPointerClickCallback(() =>
@@ -498,6 +499,9 @@ public class SQ_PresentBoxCtrl : BaseSQ
 				m_PresentBoxUICtrl.SetFilterButtonImageFirst();
 
 				// 売却リスト生成
+				// The sell list is rebuilt with new entries, so a selection left from before (a refused
+				// sale) is cleared.
+				m_PresentBoxUICtrl.ClearSelectItemListSellListCtrl();
 				m_PresentBoxUICtrl.MakePresentBoxSellList();
 
 				ModeChange(MODE.CREATE_CONTENT_NODE_INIT);
@@ -1985,8 +1989,8 @@ public class SQ_PresentBoxCtrl : BaseSQ
 
 		// ショップ売却処理実施
 		case MODE.SELL_API_INIT:
-			// Ids are appended to m_SellPresentIdList, which is cleared only after the rows are
-			// removed following a successful sale.
+			// m_SellPresentIdList is cleared and refilled with the current selection for each sale.
+			m_SellPresentIdList.Clear();
 			List<AccessoryData> accessoryData = m_PresentBoxUICtrl.GetSelectAccessoryData();
 			for (int i = 0; i < accessoryData.Count; i++)
 			{
@@ -2004,6 +2008,7 @@ public class SQ_PresentBoxCtrl : BaseSQ
 
 			if (PresentBoxProxy.m_DirectSale.GetStatusCode() == BaseProxy.STATUS_ERROR)
 			{
+				SA.m_APILoadingCtrl.CloseRq();
 				HandleError(PresentBoxProxy.m_DirectSale.GetErrorCode());
 			}
 			else
