@@ -65,7 +65,7 @@ public class BattleAccele {
 			v *= m_Acceleration;
 			r += v;
 		}
-		v *= m_Acceleration;
+		if( num > 0 ) {v *= m_Acceleration;}
 		r += v * (rate - num);
 		// r sums the step weights 1, a, a²… with the last partial step scaled by its fraction, so
 		// the ranges total 1. For example, accele 2, step 1, time 2.5 gives r = 1+2+4×0.5 = 5 and
