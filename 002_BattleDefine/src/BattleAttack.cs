@@ -46,10 +46,10 @@ public class BattleAttack
 
             //キャラIDが重複している場合は、より優先順位の高い物を読み込む。
             var cancel = false;
-            // Only later rows are checked, so the row that survives is the one whose character
-            // sits furthest left in character_ids; among rows of that same character, every one is
-            // kept.
-            for (var j = sortIndex + 1; j < vos.elements.Count; j++)
+            // Rows both before and after are checked, so the row that survives is the one whose
+            // character sits furthest left in character_ids; among rows of that same character,
+            // every one is kept.
+            for (var j = 0; j < vos.elements.Count; j++)
             {
                 var other = vos.elements[j];
                 if (other.id != vo.id)
