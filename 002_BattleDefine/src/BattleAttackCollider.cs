@@ -510,6 +510,7 @@ public class BattleAttackCollider : MonoBehaviour
 
 		if (m_AttackData != null && m_AttackData.Shape.ShapeType == BattleDefine.ATTACK_SHAPE.ONLY_PARENT)
 		{
+			m_FindTargetList.Clear();
 			if (m_Attacker != null && m_Attacker.transform.parent != null)
 			{
 				var parent = m_Attacker.transform.parent.GetComponent<BattleCharacterBase>();
@@ -924,17 +925,21 @@ public class BattleAttackCollider : MonoBehaviour
 		if (m_HitList != null)
 		{
 			m_HitList.Clear();
+			m_HitListUnitId.Clear();
+			m_HitTimeCount.Clear();
 		}
 	}
 
 	/// <summary>
-	/// Adds only to m_HitList, leaving the unit-id and timer lists unchanged.
+	/// Adds the target to m_HitList together with its unit id and a fresh timer entry.
 	/// </summary>
 	public void AddHitListForCoop(BattleCharacterBase target)
 	{
 		if (m_HitList != null)
 		{
 			m_HitList.Add(target);
+			m_HitListUnitId.Add((int)target.UnitId);
+			m_HitTimeCount.Add(0.0f);
 		}
 	}
 
