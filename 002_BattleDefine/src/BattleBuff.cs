@@ -480,7 +480,7 @@ public class BattleBuff {
         // tint.
         EnableTopPriorityEffect();
 
-        if (buff.BuffVo != null && buff.BuffVo.start_se_id.IsNullOrNullStringOrEmpty() == false) {
+        if (m_Parent != null && buff.BuffVo != null && buff.BuffVo.start_se_id.IsNullOrNullStringOrEmpty() == false) {
             SQ_BattleCtrl.Instance.SoundManager.PlaySe(buff.BuffVo.start_se_id, m_Parent.transform.position);
         }
     }
@@ -539,7 +539,7 @@ public class BattleBuff {
         // can be shown again.
         EnableTopPriorityEffect();
 
-        if (buff.BuffVo != null && buff.BuffVo.end_se_id.IsNullOrNullStringOrEmpty() == false) {
+        if (m_Parent != null && buff.BuffVo != null && buff.BuffVo.end_se_id.IsNullOrNullStringOrEmpty() == false) {
             SQ_BattleCtrl.Instance.SoundManager.PlaySe(buff.BuffVo.end_se_id, m_Parent.transform.position);
         }
 
