@@ -539,7 +539,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                 BattleEffectBase effect = m_ChildEffects[ i ];
                 // Effects whose GameObject is already gone are skipped rather than destroyed a
                 // second time.
-                if ( effect.gameObject != null )
+                if ( effect != null )
                 {
                     effect.DestroySelf( false );
                 }
