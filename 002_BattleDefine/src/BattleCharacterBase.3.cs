@@ -1233,7 +1233,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                     {
                                         for (int i = m_BulletList.Count - 1; i >= 0; i--)
                                         {
-                                            if (m_BulletList[i].BattleSkill != this.BattleSkill) continue;
+                                            if (m_BulletList[i] == null || m_BulletList[i].BattleSkill != this.BattleSkill) continue;
 
                                             if (m_BulletList[i].AttackCollider != null)
                                             {
