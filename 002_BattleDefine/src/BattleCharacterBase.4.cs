@@ -786,7 +786,7 @@ public partial class BattleCharacterBase : MonoBehaviour
             // The bone-follow centre is reset only when the motion id changes, not when a new data
             // row of the same motion begins; UpdateAfterPos pins the animation parent to this
             // point for bone-attached moves.
-            if (lastMotionData == null || lastMotionData.Id != m_BattleMotionData.Id)
+            if (lastMotionData == null || m_BattleMotionData == null || lastMotionData.Id != m_BattleMotionData.Id)
             {
                 m_BoneMoveAnimCenterPos = this.transform.position;
             }
@@ -807,14 +807,14 @@ public partial class BattleCharacterBase : MonoBehaviour
             m_ChainStartTime = 0.0f;
             if (lastChainData != null)
             {
-                if (lastChainData.Id == this.m_BattleChainData.Id)
+                if (this.m_BattleChainData != null && lastChainData.Id == this.m_BattleChainData.Id)
                 {
                     m_ChainStartTime = lastChainData.EndTime;
                 }
             }
            
             //ジャスト
-            if (this.CharacterType == CHARACTER_TYPE.MINE)
+            if (this.CharacterType == CHARACTER_TYPE.MINE && this.m_BattleChainData != null)
             {
                 // Only the player's own fighter shows the combo ring; the ring is opened or closed
                 // only when the arrow result differs from the previous chain row, so an unchanged
@@ -1135,7 +1135,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                 //モーション模倣の上書き
                 if (seData.Type == BattleDefine.SE_TYPE.COPIED_LEADER_SKILL_CHARA_VOICE)
                 {
-                    if(this.BattleCopyOtherCharaAnim!=null
+                    if(playVoiceKey != null && this.BattleCopyOtherCharaAnim!=null
                         && this.BattleCopyOtherCharaAnim.CopyCharaID != Id)
                     {
                         // A copied leader-skill voice swaps this fighter's id inside the key for
@@ -1144,7 +1144,10 @@ public partial class BattleCharacterBase : MonoBehaviour
                     }
                 }
                 // 次のボイス再生
-                this.PlayAudio(Adx2Const.CATEGORY.VOICE, playVoiceKey, 1, 1, false);
+                if (playVoiceKey != null)
+                {
+                    this.PlayAudio(Adx2Const.CATEGORY.VOICE, playVoiceKey, 1, 1, false);
+                }
             }
         }
 
