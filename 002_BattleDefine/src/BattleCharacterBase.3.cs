@@ -107,6 +107,11 @@ public partial class BattleCharacterBase : MonoBehaviour
                         while (i < m_ChildEffects.Count)
                         {
                             var effect = m_ChildEffects[i];
+                            if (effect == null)
+                            {
+                                i++;
+                                continue;
+                            }
                             effect.TimeScale = GameTimeScale;
                             // Effects flagged to stop on time scale get the game delta as their
                             // time scale instead.

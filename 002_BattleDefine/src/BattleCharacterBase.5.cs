@@ -99,7 +99,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 		{
 			this.m_Anim.timeScale = 0f;
 		}
-		// Child effects are frozen here but, unlike the OnChangeTimeScale path, never checked for
+		// Child effects are frozen here and, like the OnChangeTimeScale path, checked for
 		// null.
 		if (this.m_EffectAnim != null && !SQ_BattleCtrl.Instance.DebugSlashNoStop)
 		{
@@ -110,7 +110,10 @@ public partial class BattleCharacterBase : MonoBehaviour
 			for (int i = 0; i < this.m_ChildEffects.Count; i++)
 			{
 				BattleEffectBase childEffect = this.m_ChildEffects[i];
-				childEffect.TimeScale = 0f;
+				if (!(childEffect == null))
+				{
+					childEffect.TimeScale = 0f;
+				}
 			}
 		}
 	}
