@@ -33,11 +33,11 @@ public partial class BattleCharacterBase : MonoBehaviour
 						  || DamageMode == BattleDefine.CHARA_MODE.TOP_BOUND;
 		bool isLocalKibakuDamage = DamageMode == BattleDefine.CHARA_MODE.DOWN;
 
-		// Characteristic is read without a null check here, although DamageMode above allows
+		// Characteristic is only read when attackData is present, since DamageMode above allows
 		// attackData to be null.
-		bool isCantKillAttack = (attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.COMBO_NO_KILL) == BattleDefine.ATTACK_CHARACTERISTIC.COMBO_NO_KILL;
+		bool isCantKillAttack = attackData != null && (attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.COMBO_NO_KILL) == BattleDefine.ATTACK_CHARACTERISTIC.COMBO_NO_KILL;
 
-		bool isExtinctionAttack = ((attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.EXTINCTION_WHEN_DEAD) == BattleDefine.ATTACK_CHARACTERISTIC.EXTINCTION_WHEN_DEAD || DamageMode == BattleDefine.CHARA_MODE.EXTINCTION_WHEN_DEAD) && (Buff == null || !Buff.IsBuff(BattleDefine.BUFF_ID.INVALID_EXTINCTION));
+		bool isExtinctionAttack = ((attackData != null && (attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.EXTINCTION_WHEN_DEAD) == BattleDefine.ATTACK_CHARACTERISTIC.EXTINCTION_WHEN_DEAD) || DamageMode == BattleDefine.CHARA_MODE.EXTINCTION_WHEN_DEAD) && (Buff == null || !Buff.IsBuff(BattleDefine.BUFF_ID.INVALID_EXTINCTION));
 
 		if (DamageMode == BattleDefine.CHARA_MODE.SUIJINGIRI_DANCE)
 		{
@@ -135,7 +135,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 					ModeChange(BattleDefine.CHARA_MODE.THROWN_END);
 				}
 			}
-			else if (isNormalDamage && IsDown && !attackData.CheckArmorless(this) )
+			else if (isNormalDamage && IsDown && (attackData == null || !attackData.CheckArmorless(this)) )
 			{
 				ModeChange(BattleDefine.CHARA_MODE.DOWN_DAMAGE);
 			}
