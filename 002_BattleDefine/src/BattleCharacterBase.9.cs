@@ -813,7 +813,6 @@ public partial class BattleCharacterBase : MonoBehaviour {
                     pos.y += m_AttackCollider.HitList[num].MiniHpHeight;
                 }
                 bullet.InitByEffect(charaType, this, anim, isEnemyLeft, pos + effectData.Offset, effectData.EffectId, 0, item, OnDeadEndBullet );
-                m_BulletList.Add(bullet);
             }else if(effectData.IsMapCenterEffect){
                 bullet.transform.SetParent(SQ_BattleCtrl.Instance.EffectParent, false);
                 
