@@ -630,7 +630,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 	/// <param name="pos"></param>
 	public void SetPos(Vector3 pos)
     {
-        SetPos(pos, transform.position - pos);
+        SetPos(pos, pos - transform.position);
     }
     public void SetPos(Vector3 pos, Vector3 moveVec)
 	{
