@@ -156,7 +156,7 @@ public class BattleChain
 
     /// <summary>
     /// Same party filtering as the other tables: a row is dropped if its character is not in the
-    /// party, or if a later row with the same id belongs to a character listed further left.
+    /// party, or if another row with the same id belongs to a character listed further left.
     /// </summary>
     public void Load(string[] character_ids)
     {
@@ -185,7 +185,7 @@ public class BattleChain
 
             //キャラIDが重複している場合は、より優先順位の高い物を読み込む。
             var cancel = false;
-            for (var j = sortIndex + 1; j < vos.elements.Count; j++)
+            for (var j = 0; j < vos.elements.Count; j++)
             {
                 var other = vos.elements[j];
                 if (other.id != vo.id)
