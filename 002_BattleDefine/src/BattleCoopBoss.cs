@@ -309,11 +309,11 @@ public class BattleCoopBoss : Photon.MonoBehaviour
     {
         // The table is replaced only when the lengths match, otherwise the old one is kept and an
         // error logged.
-        if (m_Boss.RandomTable.Length == randTable.Length)
+        if (m_Boss != null && m_Boss.RandomTable.Length == randTable.Length)
         {
             m_Boss.RandomTable = randTable;
         }
-        else
+        else if (m_Boss != null)
         {
             m_BaseDebug.LogError("RPCと乱数の配列数が違います:" + randTable.Length);
         }
