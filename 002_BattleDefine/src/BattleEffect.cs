@@ -679,7 +679,7 @@ public class BattleEffect
 
             //キャラIDが重複している場合は、より優先順位の高い物を読み込む。
             var cancel = false;
-            for (var j = sortIndex + 1; j < vos.elements.Count; j++)
+            for (var j = 0; j < vos.elements.Count; j++)
             {
                 var other = vos.elements[j];
                 if (other.id != vo.id)
