@@ -226,7 +226,7 @@ public class BattleEffectBase : MonoBehaviour
 
 		for(int cnt = 0; cnt < m_SpineList.Count; cnt++)
 		{
-			if(m_Spine != null)
+			if(m_SpineList[cnt] != null)
 			{
                 bool isAnimChange = false;
 				if(!string.IsNullOrEmpty(animeName))
