@@ -228,7 +228,10 @@ public class BattleEffectManager
         {
             // Buff already known: its icon and entry are only re-flagged with this flag, and
             // nothing is loaded again.
-            CheckAndSetCache(m_BuffIconMap, vo.icon_id, flag);
+            if (vo.icon_id.IsNullOrNullStringOrEmpty() == false)
+            {
+                CheckAndSetCache(m_BuffIconMap, vo.icon_id, flag);
+            }
             m_BuffList[index] = new KeyValuePair<BattleDefine.CACHE_FLAG, string>(flag, vo.id);
         }
     }
@@ -456,8 +459,13 @@ public class BattleEffectManager
                 return item;
             }
         }
-        // When the key is present but the load failed, GetPrefab is null and Instantiate throws.
-        var ret = GameObject.Instantiate(GetPrefab(key));
+        // When the key is present but the load failed, GetPrefab is null and null is returned.
+        var prefab = GetPrefab(key);
+        if (prefab == null)
+        {
+            return null;
+        }
+        var ret = GameObject.Instantiate(prefab);
         return ret;
     }
 
