@@ -2539,7 +2539,7 @@ public class BattleEnemy : BattleCharacterBase
 
 					Vector3 diff = charaBase.transform.position - this.transform.position;
 					float sqrMag = diff.sqrMagnitude;
-					if (sqrMag > score) { return false; }
+					if (sqrMag < score) { return false; }
 
 					score = sqrMag;
 					return true;
@@ -2586,7 +2586,7 @@ public class BattleEnemy : BattleCharacterBase
 					}
 
 					float findScore = charaBase.Hp;
-					if (score > 0 && findScore < score) { return false; }
+					if (score > 0 && findScore > score) { return false; }
 
 					score = findScore;
 					return true;
