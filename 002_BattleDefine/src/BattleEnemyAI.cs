@@ -14,7 +14,7 @@ public class BattleEnemyAI
 	}
 
 	/// <summary>
-	/// character_ids is a priority list, lower index winning. A row is dropped if a later row with
+	/// character_ids is a priority list, lower index winning. A row is dropped if another row with
 	/// the same ai belongs to a higher-priority character, so for each ai only the rows of the best
 	/// listed character remain.
 	/// </summary>
@@ -38,7 +38,7 @@ public class BattleEnemyAI
 				continue ;
 			}
 			bool is_master_skip = false ;
-			for( int k = i + 1 ; k < vos.elements.Count ; k++ )
+			for( int k = 0 ; k < vos.elements.Count ; k++ )
 			{
 				enemy_ai_VO nextVo = vos.elements[ k ] ;
 				if( nextVo.ai != vo.ai )
