@@ -82,8 +82,13 @@ public class BattleEventObjectShader {
         }
 
         private void ResetMaterial(Material[] mat) {
-            for(int i = 0 ; i < mat.Length && i < m_Materials.Count ; ++i) {
-                m_Materials[i] = mat[i];
+            for(int i = 0 ; i < mat.Length ; ++i) {
+                if(i < m_Materials.Count) {
+                    m_Materials[i] = mat[i];
+                } else {
+                    m_Materials.Add(mat[i]);
+                    m_DefaultShaders.Add(mat[i].shader);
+                }
             }
             
             if(m_Parent.ShaderType != BattleDefine.SHADER_TYPE.NONE) {
