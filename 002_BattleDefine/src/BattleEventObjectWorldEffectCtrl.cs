@@ -9,6 +9,7 @@ public class BattleEventObjectWorldEffectCtrl {
 
     private class StackMonoData {
         public BattleBuffData BuffData;
+        public float Scale;
     }
     private List<StackMonoData> m_StackData = new List<StackMonoData>();
 
@@ -26,6 +27,7 @@ public class BattleEventObjectWorldEffectCtrl {
         if(enable) {
             StackMonoData data = new StackMonoData();
             data.BuffData = buffData;
+            data.Scale = scale;
             m_StackData.Add(data);
         } else {        //解除処理
 
@@ -41,7 +43,12 @@ public class BattleEventObjectWorldEffectCtrl {
             }
         }
 
-        // Disabling returns everything to normal even if older entries remain in the stack.
+        // Disabling returns everything to normal only once no entries remain in the stack;
+        // otherwise the newest remaining entry is applied again.
+        if(enable == false && m_StackData.Count > 0) {
+            enable = true;
+            scale = m_StackData[m_StackData.Count - 1].Scale;
+        }
         BattleDefine.SHADER_TYPE shaderType = enable ? BattleDefine.SHADER_TYPE.MONO:BattleDefine.SHADER_TYPE.NONE;
 
         SQ_BattleCtrl.Instance.ShaderManager.WorldShaderType = shaderType;
