@@ -1300,7 +1300,9 @@ public class BattleMap : MonoBehaviour {
         BattleUI.Instance.OnChangeEnemyNum();
 
         // The cast assumes only BattleEnemy instances subscribe this handler.
-        DropItem((enemy as BattleEnemy).EnemyParam.DropItemList, enemy.transform.position);
+        if((enemy as BattleEnemy).EnemyParam != null) {
+            DropItem((enemy as BattleEnemy).EnemyParam.DropItemList, enemy.transform.position);
+        }
     }
     private void OnDeadEndEnemy(BattleCharacterBase enemy) {
         enemy.OnDeadEndEvent -= OnDeadEndEnemy;
@@ -1340,15 +1342,15 @@ public class BattleMap : MonoBehaviour {
     private void OnDeadEndGimmick(BattleCharacterBase chara) {
         var gimmick = chara as BattleGimmick;
         Gimmicks.Remove(gimmick);
-        // Removal uses exact region equality, while adding used bit flags. A gimmick carrying both
-        // flags is removed from PlayerGimmicks only.
-        if(gimmick.Region == BattleDefine.REGION.PLAYER_GIMMICK) {
+        // Removal uses the same bit flags as adding, so a gimmick carrying both flags leaves
+        // both lists.
+        if((gimmick.Region & BattleDefine.REGION.PLAYER_GIMMICK) == BattleDefine.REGION.PLAYER_GIMMICK) {
             PlayerGimmicks.Remove(gimmick);
         }
-        else if( gimmick.Region == BattleDefine.REGION.ENEMY_GIMMICK ) {
+        if((gimmick.Region & BattleDefine.REGION.ENEMY_GIMMICK) == BattleDefine.REGION.ENEMY_GIMMICK) {
             EnemyGimmicks.Remove(gimmick);
         }
-        else {
+        if( gimmick.Region == 0 ) {
             NpcGimmicks.Remove(gimmick);
         }
 
