@@ -785,20 +785,25 @@ public class BattlePlayer : BattleCharacterBase
             {
                 yield return null;
             }
+            bool isCutInLoadFinished = false;
             ResourceUtil.LoadCutinCharaImage(view_chara_id, delegate (Texture2D tex)
             {
                 if (tex == null)
                 {
                     m_BaseDebug.LogError(view_chara_id + " の奥義カットインの読み込みに失敗しました");
                 }
-                // The whole texture becomes the sprite, with its pivot at the bottom-left.
-                this.m_SuperSkillCutInSprite = Sprite.Create(tex, new Rect(0f, 0f, (float) tex.width, (float) tex.height), Vector2.zero);
-                if (this.m_SuperSkillCutInSprite == null)
+                else
                 {
-                    m_BaseDebug.LogError(view_chara_id + " の奥義カットインの読み込みに失敗しました");
+                    // The whole texture becomes the sprite, with its pivot at the bottom-left.
+                    this.m_SuperSkillCutInSprite = Sprite.Create(tex, new Rect(0f, 0f, (float) tex.width, (float) tex.height), Vector2.zero);
+                    if (this.m_SuperSkillCutInSprite == null)
+                    {
+                        m_BaseDebug.LogError(view_chara_id + " の奥義カットインの読み込みに失敗しました");
+                    }
                 }
+                isCutInLoadFinished = true;
             });
-            while (this.m_SuperSkillCutInSprite == null)
+            while (!isCutInLoadFinished)
             {
                 yield return null;
             }
@@ -2744,13 +2749,13 @@ public class BattlePlayer : BattleCharacterBase
             {
                 sprite = this.SuperSkillCutInSprite;
                 chara_image_position_mast_VO chara_image_position_mast_VO = chara_image_position_mast_Proxy.Get_chara_image_position_mast_VO_From_chara_id(battle_quest_chara_set_mast_Proxy.GetChangeCharaId(SVO.battle_quest.chapter_id, SVO.battle_quest.quest_id, this.Id));
-                if (chara_image_position_mast_VO != null)
+                if (chara_image_position_mast_VO != null && sprite != null)
                 {
                     // The icon position is the pixel offset divided by the sprite size, around the
                     // centre. Example: offset (100, −50), sprite 400×800 → (0.75, 0.4375).
                     iconPos = new Vector2(0.5f + (chara_image_position_mast_VO.battle_cutin_position[0] / sprite.rect.width), 0.5f + (chara_image_position_mast_VO.battle_cutin_position[1] / sprite.rect.height));
                 }
-                else
+                else if (chara_image_position_mast_VO == null)
                 {
                     m_BaseDebug.LogError("chara_image_position_mastが定義されていません:" + this.Id);
                 }
