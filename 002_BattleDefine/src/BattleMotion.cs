@@ -34,7 +34,7 @@ public class BattleMotion
 				continue ;
 			}
 			bool is_master_skip = false ;
-			for( int k = i + 1 ; k < vos.elements.Count ; k++ )
+			for( int k = 0 ; k < vos.elements.Count ; k++ )
 			{
 				motion_VO nextVo = vos.elements[ k ] ;
 				if( nextVo.id != vo.id )

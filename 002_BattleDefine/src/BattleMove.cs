@@ -53,7 +53,7 @@ public class BattleMove
 				continue ;
 			}
 			bool is_master_skip = false ;
-			for( int k = i + 1 ; k < vos.elements.Count ; k++ )
+			for( int k = 0 ; k < vos.elements.Count ; k++ )
 			{
 				move_VO nextVo = vos.elements[ k ] ;
 				if( nextVo.id != vo.id )

@@ -78,7 +78,7 @@ public class BattleRot
 				continue ;
 			}
 			bool is_master_skip = false ;
-			for( int k = i + 1 ; k < vos.elements.Count ; k++ )
+			for( int k = 0 ; k < vos.elements.Count ; k++ )
 			{
 				rot_VO nextVo = vos.elements[ k ] ;
 				if( nextVo.id != vo.id )
