@@ -58,10 +58,10 @@ public class BattleSe
 			// 混合中は後ろの場所にあるキャラが優先
 			//--------------------------------------
 			bool isContinue = false;
-			// Only later rows are scanned, so each pair is compared once. A later row with a
+			// All rows are scanned, earlier and later. Another row with a
 			// better (lower) priority makes this one lose. Equal priority does not, so one
 			// character's duplicate ids are all kept.
-			for( int i = index + 1; i < se_VOs.elements.Count; ++i )
+			for( int i = 0; i < se_VOs.elements.Count; ++i )
 			{
 				se_VO vo2 = se_VOs.elements[i];
 				if ( vo2.id != vo.id )
