@@ -133,8 +133,7 @@ public class BattleShape
 		// This overload takes explicit box values. Only the listed shape types copy the size
 		// values; the default case leaves Width, Height and Depth unchanged.
 		IsWSide		= ((int)ShapeType_ >= 10000);
-		ShapeType = (BattleDefine.ATTACK_SHAPE)((int)ShapeType_ % 10000);
-		ShapeType	= ShapeType_;
+		ShapeType	= (BattleDefine.ATTACK_SHAPE)((int)ShapeType_ % 10000);
 		OffsetX		= x;
 		OffsetY		= y;
 		OffsetZ		= z;
