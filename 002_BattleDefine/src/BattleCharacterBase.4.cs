@@ -1136,7 +1136,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                 if (seData.Type == BattleDefine.SE_TYPE.COPIED_LEADER_SKILL_CHARA_VOICE)
                 {
                     if(playVoiceKey != null && this.BattleCopyOtherCharaAnim!=null
-                        && this.BattleCopyOtherCharaAnim.CopyCharaID != Id)
+                        && this.BattleCopyOtherCharaAnim.CopyCharaID != Id && !string.IsNullOrEmpty(Id))
                     {
                         // A copied leader-skill voice swaps this fighter's id inside the key for
                         // the copied character's id.

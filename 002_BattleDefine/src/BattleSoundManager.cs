@@ -72,7 +72,11 @@ public class BattleSoundManager : MonoBehaviour
 			BattleVoiceData voiceData = voicelist[ i ];
 			// Every occurrence of the character id in the voice id is replaced with the copied
 			// character's id, so the copy source's voice file is requested instead.
-			string voiceId = voiceData.VoiceId.Replace( charaId, copyCharId );
+			if ( string.IsNullOrEmpty( voiceData.VoiceId ) )
+			{
+				continue;
+			}
+			string voiceId = string.IsNullOrEmpty( charaId ) ? voiceData.VoiceId : voiceData.VoiceId.Replace( charaId, copyCharId );
 			if ( string.IsNullOrEmpty( voiceId ) )
 			{
 				continue;
