@@ -76,10 +76,11 @@ public class BattleSpineAnimator : MonoBehaviour
         }
         else if(CurrentData.Next == NEXT_CONDITION.END_ANIME_OR_TRIGGER)
         {
-            // The trigger is not cleared here, so it stays set and can skip later phases of this
-            // kind or TRIGGER phases. Only ResetAnim clears it.
+            // The trigger is cleared here, so later phases of this kind or TRIGGER phases wait
+            // for a new trigger.
             if(m_Trigger)
             {
+                m_Trigger = false;
                 SetNext();
             }
         }
@@ -169,10 +170,9 @@ public class BattleSpineAnimator : MonoBehaviour
         }
 
         //条件毎
-        if (CurrentData.Next == NEXT_CONDITION.END_ANIME)
+        if (CurrentData.Next == NEXT_CONDITION.END_ANIME || CurrentData.Next == NEXT_CONDITION.END_ANIME_OR_TRIGGER)
         {
-            // Only phases of type END_ANIME advance on completion. END_ANIME_OR_TRIGGER is
-            // advanced by the trigger alone, as shown.
+            // Phases of type END_ANIME and END_ANIME_OR_TRIGGER advance on completion.
             SetNext();
         }
     }
