@@ -329,7 +329,7 @@ public class BattleStatus
 		{
 			charAdd     = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_HP_ADDUP,   1);
 			charRate    = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.CHARACTER_HP_RATEUP,  1);
-			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_HP_ADDUP,   1);
+			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ACCESSORY_HP_ADDUP,   1);
 			accRate     = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ACCESSORY_HP_RATEUP,  1);
 			fixedAdd    = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.HP_ADDUP,             1);
 			fixedRate   = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.HP_RATEUP,            1);
@@ -358,7 +358,7 @@ public class BattleStatus
 		{
 			charAdd     = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_ATK_ADDUP,   1);
 			charRate    = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.CHARACTER_ATK_RATEUP,  1);
-			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_ATK_ADDUP,   1);
+			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ACCESSORY_ATK_ADDUP,   1);
 			accRate     = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ACCESSORY_ATK_RATEUP,  1);
 			fixedAdd    = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ATK_ADDUP,             1);
 			fixedRate   = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ATK_RATEUP,            1);
@@ -382,7 +382,7 @@ public class BattleStatus
 		{
 			charAdd     = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_DEF_ADDUP,   1);
 			charRate    = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.CHARACTER_DEF_RATEUP,  1);
-			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_DEF_ADDUP,   1);
+			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ACCESSORY_DEF_ADDUP,   1);
 			accRate     = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ACCESSORY_DEF_RATEUP,  1);
 			fixedAdd    = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.DEF_ADDUP,             1);
 			fixedRate   = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.DEF_RATEUP,            1);
@@ -429,7 +429,7 @@ public class BattleStatus
 		{
 			charAdd     = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_SPD_ADDUP,   1);
 			charRate    = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.CHARACTER_SPD_RATEUP,  1);
-			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_SPD_ADDUP,   1);
+			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ACCESSORY_SPD_ADDUP,   1);
 			accRate     = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ACCESSORY_SPD_RATEUP,  1);
 			fixedAdd    = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.SPD_ADDUP,             1);
 			fixedRate   = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.SPD_RATEUP,            1);
@@ -473,7 +473,7 @@ public class BattleStatus
 		{
 			charAdd     = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_TECH_ADDUP,   1 );
 			charRate    = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.CHARACTER_TECH_RATEUP,  1 );
-			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.CHARACTER_TECH_ADDUP,   1 );
+			accAdd      = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.ACCESSORY_TECH_ADDUP,   1 );
 			accRate     = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.ACCESSORY_TECH_RATEUP,  1 );
 			fixedAdd    = buff.GetBuffParamSum   ( BattleDefine.BUFF_ID.TECH_ADDUP,             1 );
 			fixedRate   = buff.GetBuffParamSumMul( BattleDefine.BUFF_ID.TECH_RATEUP,            1 );
