@@ -79,6 +79,11 @@ public class BattleTerritoryCtrl
         {
             newTerritoryId = oldTerritoryId;
         }
+        else if (newTerritoryId < 0 && 0 < m_Territories.Count)
+        {
+            // A unit with no spot shares a random occupied spot when none is free.
+            newTerritoryId = Random.Range(0, m_Territories.Count);
+        }
         else
         {
             // そのまま動く
