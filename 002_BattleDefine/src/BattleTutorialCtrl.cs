@@ -316,10 +316,10 @@ public class BattleTutorialCtrl : MonoBehaviour {
 		int currentMapIndex = SQ_BattleCtrl.Instance.Map.CurrentMapIndex;
 		
 		// The guide holds until the battle leaves its loop, the map moves to a later index, or
-		// auto mode is turned on again.
+		// auto mode is turned off again.
 		while (SQ_BattleCtrl.Instance.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP && SQ_BattleCtrl.Instance.Map != null
 			 && currentMapIndex >= SQ_BattleCtrl.Instance.Map.CurrentMapIndex
-			 && SQ_BattleCtrl.Instance.AutoMode == SQ_BattleCtrl.AUTO_MODE.NON)
+			 && SQ_BattleCtrl.Instance.AutoMode != SQ_BattleCtrl.AUTO_MODE.NON)
 			{
 				yield return null;
 			}
@@ -661,12 +661,18 @@ public class BattleTutorialCtrl : MonoBehaviour {
 			if( bossEnemy == null || bossEnemy.IsDead )
 			{
 				Time.timeScale = backupTimeScale;
+				RestoreTutorialState1_2_2();
 				yield break;
 			}
 
 			if( SQ_BattleCtrl.Instance.Player.IsDead )
 			{
 				Time.timeScale = backupTimeScale;
+				if (bossEnemy.Buff != null)
+				{
+					bossEnemy.Buff.DetachBuff(BattleDefine.BUFF_ID.GUTS_NO_COUNT);
+				}
+				RestoreTutorialState1_2_2();
 				yield break;
 			}
 
@@ -752,6 +758,19 @@ public class BattleTutorialCtrl : MonoBehaviour {
 		BattleUI.Instance.SkillButtons[0].SetGrayout( false );
 
 		yield break;
+	}
+	private void RestoreTutorialState1_2_2()
+	{
+		BattleUI.Instance.Screenfade.ColorToUpdate( Color.clear, Color.clear, 0f );
+		SQ_BattleCtrl.Instance.IsTutorialPause = false;
+		SQ_BattleCtrl.Instance.IsTutorialAttackDisable = false;
+		BattleUI.Instance.IsEnableInputStick = true;
+		BattleUI.Instance.IsEnableAttackButton = true;
+		BattleUI.Instance.IsEnableSkillButton = true;
+		BattleUI.Instance.IsEnableSuperSkillButton = true;
+		BattleUI.Instance.IsEnableChangeButton = true;
+		BattleUI.Instance.AttackButton.SetGrayout( false );
+		BattleUI.Instance.SkillButtons[0].SetGrayout( false );
 	}
 	private IEnumerator CoTutorial1_3_1B(tutorial_battle_mast_VO tutorialVo)
 	{
