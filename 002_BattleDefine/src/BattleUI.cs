@@ -1634,7 +1634,11 @@ public class BattleUI : MonoBehaviour, IBattleInput
 
     public void DeleteSideboard()
     {
-        Destroy( m_SideBoardCtrl );
+        if( m_SideBoardCtrl != null )
+        {
+            Destroy( m_SideBoardCtrl.gameObject );
+        }
+        m_SideBoardCtrl = null;
     }
 
     #region Button 共通とグループ化
