@@ -187,10 +187,10 @@ public class BattleUIGameOver : BaseDialogCtrl
                     m_GameOverContinueGold.gameObject.SetActive(false);
                 }
             }
-            // Silver needs both a continue left and enough silver coins. The count is compared
+            // Silver needs a continue left (or unlimited continues) and enough silver coins. The count is compared
             // against exactly zero, so a negative count under unlimited continues still allows
             // silver.
-            if (continueRemainCount == 0 ||
+            if ((!isUnlmitedContinue && continueRemainCount == 0) ||
                 SVO.gold_shop.GetCostSilver(GoldShopListVO.CATEGORY.CONTINUE_GAME) > SVO.user_data.silver_coin)
             {
                 m_GrayOutSilverButton.SetActive(true);
