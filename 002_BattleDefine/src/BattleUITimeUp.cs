@@ -77,6 +77,7 @@ public class BattleUITimeUp : MonoBehaviour
 	public void Reset(System.Action iComplete) {
         m_Anim.SetInteger ("Id", (int)SHOW_MODE.NON );
 		m_TimeUpAnim.gameObject.SetActive (false);
+		m_Mode = SHOW_MODE.NON;
 		
 		m_Complete = iComplete;
 
