@@ -71,7 +71,7 @@ public class BattleVoice
             bool isContinue = false;
             // The same priority rule as BattleSe.Load, keyed by voice_key: the character earliest
             // in character_ids wins, and ties are kept.
-            for (int i = index + 1; i < voice_group_VOs.elements.Count; ++i)
+            for (int i = 0; i < voice_group_VOs.elements.Count; ++i)
             {
                 voice_group_VO vo2 = voice_group_VOs.elements[i];
                 if (vo2.voice_key != vo.voice_key)
