@@ -130,18 +130,24 @@ public class CharaRankUpDialogCtrl : BaseUI
 		else
 		{
 			m_CharaImage.sprite = m_Spacer;
-			// m_OnComplete is invoked here without a null check, unlike the loaded-image path.
-			m_OnComplete();
+			// m_OnComplete is invoked here with a null check, as in the loaded-image path.
+			if (m_OnComplete != null)
+			{
+				m_OnComplete();
+			}
 		}
 
 		SetRankUpIcons(m_beforeRank, charaReward.chara_rank_before);
 		SetRankUpIcons(m_afterRank, charaReward.chara_rank_after);
 
-		//ここで変動数値が入る
-		uint revisedMaxLimitValue = chara.lv_default + chara.lv_per_maxlimit * (uint)(charaReward.chara_rank_after - 1);
+		if (chara != null)
+		{
+			//ここで変動数値が入る
+			uint revisedMaxLimitValue = chara.lv_default + chara.lv_per_maxlimit * (uint)(charaReward.chara_rank_after - 1);
 
-		//メッセージ設定
-		m_MessageText.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_REVISE_RANKUP_MESSAGE"), revisedMaxLimitValue);
+			//メッセージ設定
+			m_MessageText.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_REVISE_RANKUP_MESSAGE"), revisedMaxLimitValue);
+		}
 	}
 
 	//ランクによるアイコンの処理
