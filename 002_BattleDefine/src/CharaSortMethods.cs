@@ -264,14 +264,14 @@ public class CharaSortMethods
 	{
 		int i = 0;
 
-		// CompareTo may return values other than 1 and -1. Any other nonzero result falls through
-		// to level and rarity instead of ordering by name.
+		// CompareTo may return values other than 1 and -1. Any nonzero result orders by name;
+		// only equal names fall through to level and rarity.
 		i = a.m_chara_mast_VO.chara_kana.CompareTo( b.m_chara_mast_VO.chara_kana );
 
-		if( i == 1 ) {
+		if( i > 0 ) {
 			return 1;
 		}
-		else if( i == -1 ) {
+		else if( i < 0 ) {
 			return -1;
 		}
 
@@ -322,14 +322,14 @@ public class CharaSortMethods
 	{
 		int i = 0;
 		
-		// Same rule as the name comparer: only exact 1 or -1 from CompareTo decides the order
+		// Same rule as the name comparer: any nonzero result from CompareTo decides the order
 		// here. Ties fall to level, then rarity.
 		i = a.m_chara_mast_VO.chara_id.CompareTo(b.m_chara_mast_VO.chara_id);
 		
-		if( i == 1 ) {
+		if( i > 0 ) {
 			return 1;
 		}
-		else if( i == -1 ) {
+		else if( i < 0 ) {
 			return -1;
 		}
 		
