@@ -54,6 +54,7 @@ public class CharaStatusAccessoryCtrl : MonoBehaviour
 			m_Icon.sprite = m_Spacer;
 			m_LoadingUI.SetActive(false);
 			m_EmptyMark.SetActive(true);
+			m_IsLoadComplete = true;
 		}
 	}
 
