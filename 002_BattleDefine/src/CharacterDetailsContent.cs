@@ -71,6 +71,7 @@ public class CharacterDetailsContent : MonoBehaviour
     private bool m_IsDestroy;
     private string m_NotLeaderSkillText;
     private bool m_IsLoadCompleted = false;
+    private int m_LoadRequestId;
     private BaseDebug m_BaseDebug = new BaseDebug();
 
     void Awake()
@@ -135,6 +136,7 @@ public class CharacterDetailsContent : MonoBehaviour
 	public void Init(string productId)
 	{
         ResetParam();
+        m_LoadRequestId++;
 
 		string[] splitProducts = productId.Split(':');
 
@@ -173,7 +175,8 @@ public class CharacterDetailsContent : MonoBehaviour
 
         // The picture loads asynchronously; its callback makes the image visible, so the product
         // image stays transparent until then.
-        ResourceUtil.LoadCharaPoseImage(m_CharaId, LoadTextureCallback);
+        int requestId = m_LoadRequestId;
+        ResourceUtil.LoadCharaPoseImage(m_CharaId, tex => { if (requestId == m_LoadRequestId) LoadTextureCallback(tex); });
 
         m_Rarity.sprite = GetRaritySprite((int)mast.rarity);
         SetImageColorAlpha(m_Rarity, 1f);
