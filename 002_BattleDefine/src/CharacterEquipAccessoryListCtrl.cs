@@ -179,6 +179,7 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 		SetActiveScrollRect(m_AccessoryEnvironmentVO.m_TabIndex);
 		MakeAccessory();
 		AccessorySet();
+		SetActiveScrollRect(m_AccessoryEnvironmentVO.m_TabIndex);
 	}
 
 	public void MakeAccessory()
@@ -324,7 +325,7 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 		this.SetSortTypeText(this.m_AccessoryEnvironmentVO.m_TabIndex);
 		// Stock counts come from lists 0 and 1, so at least two tabs must exist. They count every
 		// built item, filters ignored, and are only shown on the next SetActiveScrollRect call,
-		// since Make calls it before this method.
+		// which Make makes after this method.
 		this.m_SkillNum = this.m_AccessoryDataList[0].Count;
 		this.m_EquipmentNum = this.m_AccessoryDataList[1].Count;
 		this.m_SkillNumMax = SVO.user_data.max_skl_accessory_cnt;
