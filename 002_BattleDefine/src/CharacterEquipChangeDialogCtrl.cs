@@ -224,11 +224,11 @@ public class CharacterEquipChangeDialogCtrl : BaseDialogCtrl
 		}
 
 		int category_type = 0;
-		// When removing, the slot accessory picks the category, so m_SlotAccessoryVO must not be
-		// null here.
+		// When removing, the slot accessory picks the category; with neither accessory set the
+		// category is not used.
 		if (m_SelectAccessoryVO == null)
 		{
-			if (m_SlotAccessoryVO.IsEquip())
+			if (m_SlotAccessoryVO != null && m_SlotAccessoryVO.IsEquip())
 			{
 				category_type = 2;	// 非装着 + 装着
 			}
