@@ -180,7 +180,7 @@ public class CharacterEquipConfirmDialogCtrl : BaseDialogCtrl
 	/// <summary>
 	/// OnDestroy.
 	/// </summary>
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		if (this.m_CharaPoolIconCtrl != null
 		&& SA.m_ItemIconPoolCtrl != null)
