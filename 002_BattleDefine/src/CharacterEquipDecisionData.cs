@@ -119,6 +119,7 @@ public class CharacterEquipDecisionData : MonoBehaviour
 			// スキル
 			if ( SVO.on_view_chara.slot[i].type == "skl" )
 			{
+				skillUqid = null;
 				// アクセサリーの攻撃力の高い順に並び替え
 				accessoryVos.Sort(OutGameUtility.SortAccessoryKindPower);
 				for ( int j = 0; j < accessoryVos.Count; ++j )
