@@ -39,7 +39,7 @@ public class CharacterFavoriteConfirmDialogCtrl : BaseDialogCtrl
 	/// <summary>
 	/// 退避時.
 	/// </summary>
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		if (this.m_CharaPoolIconCtrl != null
 		&& SA.m_ItemIconPoolCtrl != null)
