@@ -35,7 +35,7 @@ public class CharacterInfoBGCtrl : MonoBehaviour
         IsCompleteLoad = false;
 
         ResourceUtil.LoadBackground(bg_id, (sprite) => {
-            if (sprite != null)
+            if (sprite != null && m_Background != null)
             {
                 m_Background.sprite = sprite;
                 if (isFirstInit)
