@@ -456,10 +456,10 @@ public class CharacterEquipConfirmDialogCtrl : BaseDialogCtrl
 
 		// exp
 		// exp_tableの要素が1つの場合はレベル最大として扱う.
-		if (SVO.on_view_chara.exp_table.Count == 1)
+		if (SVO.on_view_chara.exp_table.Count <= 1)
 		{
-			// A one-entry exp table means max level: the remaining-exp text is hidden and the
-			// gauge is full.
+			// An exp table of one entry (or none) means max level: the remaining-exp text is
+			// hidden and the gauge is full.
 			this.m_CharaExpText.gameObject.SetActive(false);
 			this.m_CharaExpGaugeMask.fillAmount = (float)1;
 		}

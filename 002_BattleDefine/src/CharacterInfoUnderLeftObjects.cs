@@ -207,10 +207,10 @@ public class CharacterInfoUnderLeftObjects : MonoBehaviour
 		}
 		else
 		{
-			// The else case is also reached when the table is empty, and indexing entry 0 then
-			// throws.
-			currentExp = chara.exp_table[ 0 ];
-			nextExp = chara.exp_table[ 0 ];
+			// The else case is also reached when the table is empty, so entry 0 is read only
+			// when it exists.
+			currentExp = chara.exp_table.Count > 0 ? chara.exp_table[ 0 ] : 0L;
+			nextExp = chara.exp_table.Count > 0 ? chara.exp_table[ 0 ] : 0L;
 			m_ExpText.text = string.Empty;
 			gaugeRate = 1f;
 		}
