@@ -123,7 +123,7 @@ public class CharacterListContentCtrl : MonoBehaviour
 		Color pixel = default(Color);
 		Vector3 vector = m_CharacterImage.gameObject.transform.InverseTransformPoint(a_globalPos);
 		// GetPixel needs a readable texture, so this only applies when a sprite was given to Init.
-		pixel = m_texture2D.GetPixel((int)vector.x, (int)vector.y);
+		pixel = (m_texture2D != null) ? m_texture2D.GetPixel((int)vector.x, (int)vector.y) : Color.white;
 		if (pixel.a == 0f)
 		{
 			return string.Empty;
