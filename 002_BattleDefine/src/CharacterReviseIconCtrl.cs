@@ -140,6 +140,12 @@ public class CharacterReviseIconCtrl : MonoBehaviour
 		}
 
 		UpdateInfo( a_soulRelease, isEvolveSheet );
+		if( m_CharaSoulMastVO == null )
+		{
+			// No icon to load, so the icon counts as loaded and the sheet does not wait for it.
+			m_IsLoadComplete = true;
+			return;
+		}
 
 		// アイコンを表示
 		ResourceUtil.LoadCharaReviseIconImage( m_CharaSoulMastVO.type, m_CharaSoulMastVO.set, LoadCompleteCallback );
