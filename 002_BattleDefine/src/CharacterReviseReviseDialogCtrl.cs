@@ -264,7 +264,7 @@ public class CharacterReviseReviseDialogCtrl : BaseDialogCtrl
 			{
 				m_Warning[0].gameObject.SetActive(true);
 			}
-			else if (m_IsValidItem)
+			else
 			{
 				m_Warning[1].gameObject.SetActive(true);
 			}
