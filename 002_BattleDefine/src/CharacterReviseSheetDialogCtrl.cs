@@ -221,7 +221,7 @@ public class CharacterReviseSheetDialogCtrl : BaseDialogCtrl
         {
             case DISP_TYPE_RELEASE_SOUL:
                 m_Condition.enabled = true;
-                m_UseSoulAffirmation.enabled = false;
+                m_UseSoulAffirmation.enabled = true;
                 m_NoSoul.enabled = false;
                 m_PreSheetError.enabled = false;
                 m_SRCharaURSoulSelect.enabled = false;
