@@ -126,12 +126,12 @@ public class CharacterViewMessageCtrl : MonoBehaviour
 		// 各行の文字数を数える.
 		char[] chars = message.ToCharArray();
 		int lineCount = 0;
-		// There is room for three lines only; a fourth separator indexes past the array.
+		// There is room for three lines only; further separators are counted as characters of the third line.
 		int[] lineLengths = new int[ 3 ];
 		int charCount = 0;
 		for( int i = 0; i < chars.Length; i++ )
 		{
-			if( chars[ i ] == '\\' || chars[ i ] == '\n' )
+			if( ( chars[ i ] == '\\' || chars[ i ] == '\n' ) && lineCount < lineLengths.Length - 1 )
 			{
 				lineLengths[ lineCount ] = charCount;
 				lineCount++;
