@@ -235,6 +235,14 @@ public class CharacterViewUICtrl : MonoBehaviour
         // mirrored.
         m_IsCliclSystemButton = true;
         m_IsUIPositionFlipped = false;
+
+        m_CharacterViewWindowRotateButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewARButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewARCameraMenuBGCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewShutterButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewDeviceCameraSwitchButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewSystemButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        m_CharacterViewUIPositionFlipButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
     }
 
     /// <summary>
@@ -251,7 +259,7 @@ public class CharacterViewUICtrl : MonoBehaviour
         if (screen_orientation == ScreenOrientation.Portrait)
         {
             //left
-            return (ROTATE.z - RANGE_OF_ERROR >= rotate_z);
+            return (ROTATE.z + RANGE_OF_ERROR <= rotate_z || ROTATE.z - RANGE_OF_ERROR >= rotate_z);
         }
         // 上下逆縦
         else if (screen_orientation == ScreenOrientation.PortraitUpsideDown)
