@@ -501,6 +501,7 @@ public class CommonDialogCtrl : MonoBehaviour
 		// Pops the back-key handler at once, while the close animation only begins in the next
 		// Update.
 		SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
+		m_OpenRq = false;
 		m_CloseRq = true;
 	}
 
