@@ -23,8 +23,8 @@ public class CoopDamageEventVO
     public BattleDamageUtili.DamageResult m_Result;
 
     /// <summary>
-    /// One shared static scratch buffer of 256 bytes; calls must not overlap, and a result with
-    /// many buffs can run past its end.
+    /// One shared static scratch buffer, 256 bytes to start and grown when a result with many
+    /// buffs needs more; calls must not overlap.
     /// </summary>
     static byte[] m_Buffer = new byte[256];
 
@@ -56,6 +56,8 @@ public class CoopDamageEventVO
     {
         CoopDamageEventVO ce = (CoopDamageEventVO)o;
         int index = 0;
+        int needed = 32 + 12 * ((null != ce.m_Result.m_Buffs) ? ce.m_Result.m_Buffs.Count : 0);
+        if (m_Buffer.Length < needed) m_Buffer = new byte[needed];
         Protocol.Serialize(ce.m_AttackerID, m_Buffer, ref index);
         Protocol.Serialize(ce.m_RootAttackerID, m_Buffer, ref index);
         Protocol.Serialize(ce.m_AttackDataID, m_Buffer, ref index);
