@@ -176,11 +176,11 @@ public class DialogAutoResizer : MonoBehaviour
 		}
 		if (m_ButtonRoot != null)
 		{
-			// The button row is pinned bottom-center with a bottom pivot, so ButtonRootPos is an
-			// offset from the bottom edge, e.g. -103 for S.
-			m_ButtonRoot.anchorMin = new Vector2(0.5f, 0.0f);
-			m_ButtonRoot.anchorMax = new Vector2(0.5f, 0.0f);
-			m_ButtonRoot.pivot = new Vector2(0.5f, 0.0f);
+			// The button row is pinned to the center with a center pivot, so ButtonRootPos is an
+			// offset from the dialog's center, e.g. -103 for S.
+			m_ButtonRoot.anchorMin = new Vector2(0.5f, 0.5f);
+			m_ButtonRoot.anchorMax = new Vector2(0.5f, 0.5f);
+			m_ButtonRoot.pivot = new Vector2(0.5f, 0.5f);
 			m_ButtonRoot.anchoredPosition = partsSizeData.ButtonRootPos;
 		}
 		if (m_MessageRoot != null)
