@@ -594,7 +594,7 @@ public partial class EmoteRenderImageCtrl : MonoBehaviour, IPointerClickHandler,
                         {
                             // The callback gets the master area_no of the matching row, not the
                             // list index.
-                            m_ClickCallback((int)SVO.on_view_chara.m_chara_zoom_rect_mast_VOs[j].area_no);
+                            m_ClickCallback((int)SVO.on_view_chara.m_chara_touch_rect_mast_VOs[j].area_no);
                             m_GazingRectId = -1;
                             return;
                         }
@@ -605,7 +605,7 @@ public partial class EmoteRenderImageCtrl : MonoBehaviour, IPointerClickHandler,
             {
                 if (m_ClickCallback != null)
                 {
-                    m_ClickCallback((int)SVO.on_view_chara.m_chara_zoom_rect_mast_VOs[i].area_no);
+                    m_ClickCallback((int)SVO.on_view_chara.m_chara_touch_rect_mast_VOs[i].area_no);
                     m_GazingRectId = -1;
                 }
             }
