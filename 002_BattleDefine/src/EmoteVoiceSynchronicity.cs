@@ -144,11 +144,11 @@ public class EmoteVoiceSynchronicity : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops at once. A coroutine still running will later stop the talk animation again and may
-    /// reset the pose.
+    /// Stops at once, together with any coroutine still running.
     /// </summary>
     public void Stop( EmoteCtrl emoteCtrl )
     {
+        StopAllCoroutines();
         m_IsPlaying = false;
         emoteCtrl.StopTalkAnimation();
         emoteCtrl.PlayDefaultAnimation();
