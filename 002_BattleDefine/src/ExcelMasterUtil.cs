@@ -351,6 +351,7 @@ public class ExcelMasterUtil
             
             if(accessory_mast_Proxy.mfIsLoadFinish() == false)                       break;m_iMasterCountTmp ++;
             if(accessory_resonance_mast_Proxy.mfIsLoadFinish() == false)             break;m_iMasterCountTmp ++;
+            if(accessory_rebirth_cost_mast_Proxy.mfIsLoadFinish() == false)          break;m_iMasterCountTmp ++;
             if(attack_Proxy.mfIsLoadFinish() == false)                               break;m_iMasterCountTmp ++;
             if(battle_chapter_mast_Proxy.mfIsLoadFinish() == false)                  break;m_iMasterCountTmp ++;
             if(battle_quest_mast_Proxy.mfIsLoadFinish() == false)                    break;m_iMasterCountTmp ++;
@@ -392,6 +393,7 @@ public class ExcelMasterUtil
             if(enemy_group_ai_Proxy.mfIsLoadFinish() == false)                       break;m_iMasterCountTmp ++;
             if(enemy_mast_Proxy.mfIsLoadFinish() == false)                           break;m_iMasterCountTmp ++;
             if(enemy_resist_mast_Proxy.mfIsLoadFinish() == false)                    break;m_iMasterCountTmp ++;
+            if(enemy_coop_trigger_motion_mast_Proxy.mfIsLoadFinish() == false)       break;m_iMasterCountTmp ++;
             if(event_control_mast_Proxy.mfIsLoadFinish() == false)                   break;m_iMasterCountTmp ++;
             if(event_special_effect_mast_Proxy.mfIsLoadFinish() == false)            break;m_iMasterCountTmp ++;
             if(gacha_group_mast_proxy.mfIsLoadFinish() == false)                     break;m_iMasterCountTmp ++;
