@@ -81,7 +81,7 @@ public class ExchangerButtonCtrl : ButtonCtrl
 
 		//リリース・フレンド機能制御
 		//星5確定チケット/特攻確定チケットが所持していない場合は右端の配色は使用できない(制御もれ防止の為)
-		if (!hasSupriseTicket && m_IsUseRightEndSprite)
+		if (!hasSupriseTicket && m_RightEndSelectButtonSprite != null && m_RightEndUnselectButtonSprite != null)
 		{
 			m_IsUseRightEndSprite = true;
 		}
