@@ -80,7 +80,7 @@ public class ExchangerMaterialItem : MonoBehaviour
 		this.m_OnClickCallback = OnClickCallback;
 
 		item_mast_VO masterVo = item_mast_Proxy.GetItemMasterFromID(id);
-		this.m_ItemVo = ItemBoxProxy.GetItemVo(masterVo);
+		this.m_ItemVo = (masterVo != null) ? ItemBoxProxy.GetItemVo(masterVo) : null;
 
 		//アイテム個数を取得
 		List<ItemVO> tItemList = SVO.item_list.items;
@@ -126,11 +126,12 @@ public class ExchangerMaterialItem : MonoBehaviour
 
 		//アイテムマスターにないものはデータが無いため注意
 		item_mast_VO masterVo = item_mast_Proxy.GetItemMasterFromID(id);
+		// An id missing from the item master has no data, so the icon is left uninitialized.
+		if (masterVo == null)
+		{
+			return;
+		}
 		this.m_ItemVo = ItemBoxProxy.GetItemVo(masterVo);
-		
-
-		// An id missing from the item master fails here, because masterVo is used without a null
-		// check.
 		uint rarity = masterVo.rarity;
 		uint attribute = masterVo.element_type;
 		// Icon types not listed stay 0.
@@ -247,7 +248,7 @@ public class ExchangerMaterialItem : MonoBehaviour
 
 	void OnClick()
 	{
-		if( m_OnClickCallback != null )
+		if( m_OnClickCallback != null && m_ItemVo != null )
 		{
 			m_OnClickCallback( m_ItemVo );
 		}
