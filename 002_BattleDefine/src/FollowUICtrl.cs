@@ -653,17 +653,18 @@ public class FollowUICtrl : MonoBehaviour
 		
         for (int ii = 0; ii < list.Count; ++ii)
         {
-            if (!m_SQ_FollowCtrl.m_FollowSortVO.m_ViewFilter[0] && list[ii].is_blacklisted_user) {
-                continue;
-            }
-
 			// Page breaks follow the index in the unfiltered list, not the count of kept items, so
 			// skipped entries still use up slots. With 10 per page and 2 blacklisted users among
-			// the first 10, page one holds only 8 entries.
+			// the first 10, page one holds only 8 entries. The break comes before a blacklisted user
+			// is skipped, so no page holds more than maxNumPerPage entries.
 			if(ii != 0 && (ii % maxNumPerPage) == 0){
 				++pageIndex;
 				m_PageList.Add(new List<FollowDataVO>());
 			}
+
+            if (!m_SQ_FollowCtrl.m_FollowSortVO.m_ViewFilter[0] && list[ii].is_blacklisted_user) {
+                continue;
+            }
 			
 			m_PageList[pageIndex].Add(list[ii]);
 		}
