@@ -42,6 +42,11 @@ public class GachaBoxAdjustmentDebugCtrl : MonoBehaviour
 		{
 			this.gameObject.SetActive( false );
 		}
+		//	消えてたら出す
+		else
+		{
+			this.gameObject.SetActive( true );
+		}
 	}
 	
 	/// <summary>
