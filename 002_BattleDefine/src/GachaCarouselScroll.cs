@@ -425,8 +425,8 @@ public class GachaCarouselScroll : BaseUI
         {
             for (int boxIdx = 0; boxIdx < m_GachaBoxItemList.Count; boxIdx++)
             {
-                // The variable is assigned before the id check. If no entry matches, it holds the
-                // last list entry after the loop.
+                // The variable is assigned before the id check. If no entry matches, it is set back
+                // to null before the next entry.
                 gachaBoxResponseVO = m_GachaBoxItemList[boxIdx];
                 if (gachaGroupVO.gacha_control_id.Equals(gachaBoxResponseVO.gacha_control_id))
                 {
@@ -452,6 +452,7 @@ public class GachaCarouselScroll : BaseUI
                     m_GachaBoxItemListCtrl.UpdateBoxItemList(gachaBoxResponseVO);
                     break;
                 }
+                gachaBoxResponseVO = null;
             }
         }
 
@@ -639,9 +640,9 @@ public class GachaCarouselScroll : BaseUI
         {
             m_StartPickCharaImageAlpha = m_GachaContent.CharaCanvasGroup.alpha;
             m_TargetPickCharaImageAlpha = 1f;
-            // The start value is read from the grid's current width and not from the last target,
+            // The start value is read from the grid's current size and not from the last target,
             // so a fade that was cut short carries on from where it stopped.
-            m_StartGachaButtonPositionX = m_GachaContent.GachaButtonGridsParent.rect.width;
+            m_StartGachaButtonPositionX = m_GachaContent.GachaButtonGridsParent.sizeDelta.x;
             m_TargetGachaButtonPositionX = GACHA_BUTTON_CLOSE_POSITION_X;
             m_StartRightHeaderPositionY = m_RightHeader.sizeDelta.y;
             m_TargetRightHeaderPositionY = RIGHT_HEADER_CLOSE_POSITION_Y;
@@ -684,7 +685,7 @@ public class GachaCarouselScroll : BaseUI
             m_TargetColor = BG_BLACK_COLOR;
             m_StartPickCharaImageAlpha = m_GachaContent.CharaCanvasGroup.alpha;
             m_TargetPickCharaImageAlpha = 0f;
-            m_StartGachaButtonPositionX = m_GachaContent.GachaButtonGridsParent.rect.width;
+            m_StartGachaButtonPositionX = m_GachaContent.GachaButtonGridsParent.sizeDelta.x;
             m_TargetGachaButtonPositionX = GACHA_BUTTON_OPEN_POSITION_X;
             m_StartRightHeaderPositionY = m_RightHeader.sizeDelta.y;
             m_TargetRightHeaderPositionY = RIGHT_HEADER_OPEN_POSITION_Y;
