@@ -151,9 +151,9 @@ public class GachaContent : BaseUI {
     }
 
     // Counting only runs when at least one countdown can matter: a shown period end, a "Time"
-    // step, or a pending step reset. Otherwise the minute counter stays frozen.
+    // step, a pending step reset, or a discount end. Otherwise the minute counter stays frozen.
     if (m_GachaGroupVO.term_display == false && m_GachaGroupVO.nowStepGacha.step_type.Equals("Time") == false
-        && m_GachaGroupVO.current_step_reset_timing <= 0) {
+        && m_GachaGroupVO.current_step_reset_timing <= 0 && m_GachaGroupVO.nowStepGacha.isDiscountGacha == false) {
       return;
     }
 
@@ -465,8 +465,9 @@ public class GachaContent : BaseUI {
           gachaCount = 2;
         }
       }
-      // This reads m_RemainSpinParent.activeSelf, which at this point still reflects the previous
-      // Init, since SetRemainSpinCount runs later in Init.
+      // This reads m_RemainSpinParent.activeSelf, so the remaining count is set up for the current
+      // lottery first, using the button struct list built above.
+      SetRemainSpinCount(m_GachaGroupVO);
       SetGachaStepInfoPosition(gachaCount);
     } else {
       m_GachaStepInfoObject.SetActive(false);
