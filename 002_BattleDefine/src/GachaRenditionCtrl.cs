@@ -117,7 +117,10 @@ public class GachaRenditionCtrl : MonoBehaviour
 			if (m_CurrentFieldType != RenditionFieldType.DEFAULT)
 			{
 				// 以前の演出ステージは破棄する
-				GameObject.Destroy(m_GachaRenditionField.gameObject);
+				foreach (Transform child in m_GachaRenditionField.fieldParent)
+				{
+					GameObject.Destroy(child.gameObject);
+				}
 			}
 
 		}
