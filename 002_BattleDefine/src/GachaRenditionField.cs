@@ -602,6 +602,8 @@ public class GachaRenditionField : MonoBehaviour
         m_MahojinEffect.state.SetAnimation(0, anim, false);
         // Complete fires when the non-looping color change ends, and MahojinKeepAnim then switches
         // to the stored animation on loop.
+        m_MahojinEffect.state.Complete -= MahojinKeepAnim;
+        m_MahojinEffect.state.Complete -= MahojinDefaultAnim;
         m_MahojinEffect.state.Complete += MahojinKeepAnim;
     }
 
@@ -645,6 +647,8 @@ public class GachaRenditionField : MonoBehaviour
         m_MahojinEffect.loop = false;
         m_MahojinEffect.state.SetAnimation(0, anim, false);
         // When the back animation completes, the circle returns to the looping default animation.
+        m_MahojinEffect.state.Complete -= MahojinKeepAnim;
+        m_MahojinEffect.state.Complete -= MahojinDefaultAnim;
         m_MahojinEffect.state.Complete += MahojinDefaultAnim;
     }
 
@@ -838,9 +842,8 @@ public class GachaRenditionField : MonoBehaviour
     {
         // Example: fadeSpeed 0.5 at 0.1 s per frame gives t = 0.2, 0.4, 0.6, 0.8. On the fifth
         // frame the elapsed time reaches 0.5 and the color snaps to the target. With a duration of
-        // zero or less this branch never runs, so the color stays put and the request flag stays
-        // set.
-        if (m_ElapsedTime < m_ChangeColorTime)
+        // zero or less the color snaps to the target on the first frame.
+        if (m_FadeRq)
         {
             m_ElapsedTime += Time.deltaTime;
             Color afterChangeColor;
@@ -855,14 +858,17 @@ public class GachaRenditionField : MonoBehaviour
                 // Snapping to the exact target avoids ending on a value just short of it.
                 afterChangeColor = m_TargetColor;
                 m_FadeRq = false;
+                m_Fade.color = afterChangeColor;
 
                 if (m_OnFinished != null)
                 {
                     // The callback runs once, on the frame the fade completes, after the final
-                    // color is chosen but before it is assigned below.
-                    m_OnFinished();
+                    // color is assigned.
+                    Action onFinished = m_OnFinished;
                     m_OnFinished = null;
+                    onFinished();
                 }
+                return;
             }
 
             m_Fade.color = afterChangeColor;
