@@ -184,9 +184,13 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
     private bool m_CloseRq = false;
     /// <summary>
     /// Set once a trigger has fired, so m_OnFinished runs on the first frame the animator settles
-    /// in OpenLoop or CloseLoop.
+    /// in OpenLoop or CloseLoop, whichever was requested.
     /// </summary>
     private bool m_CallbackRq = false;
+    /// <summary>
+    /// True when m_OnFinished waits for OpenLoop, false when it waits for CloseLoop.
+    /// </summary>
+    private bool m_CallbackOnOpen = false;
     /// <summary>
     /// Set when any character reward is a duplicate turned into a soul; it gates the soul animation
     /// sequence started after the one-second delay.
@@ -400,8 +404,8 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
         // CloseRq replaces it.
         if( m_CallbackRq && m_OnFinished != null )
         {
-            if( IsOpen() == true ||
-                IsClose() == true )
+            if( ( m_CallbackOnOpen && IsOpen() == true ) ||
+                ( !m_CallbackOnOpen && IsClose() == true ) )
             {
                 m_OnFinished ();
                 m_OnFinished = null;
@@ -597,6 +601,7 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
     public void OpenRq( Action onFinished = null )
     {
         m_OpenRq = true;
+        m_CallbackOnOpen = true;
         m_OnFinished = onFinished;
         m_TapNextButton.gameObject.SetActive(true);
         m_IsShowResult = true;
@@ -637,6 +642,7 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
     public void CloseRq( Action onFinished = null )
     {
         m_CloseRq = true;
+        m_CallbackOnOpen = false;
         // The wrapper clears m_IsShowResult only after the caller's callback, so the caller still
         // sees the result as shown.
         Action callback = ()=>
@@ -698,9 +704,9 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
         m_NewAccessoryIds = AccessoryProxy.LoadNewAccessoryIds();
         m_NewItemIds = ItemBoxProxy.LoadNewItemIds();
 
-        // Accessory icons are not cleared here; they are removed only by
-        // AllDestroyGameObjectAndCtrl.
+        // Icons of the previous draw are cleared before the new ones are made.
         ClearCharaIcons();
+        ClearAccessoryIcons();
         ClearItemIcons();
 
 		// 11 or fewer rewards fit the 5-wide upper and 6-wide lower grid; more switch to the
@@ -779,6 +785,7 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
     private void MakeGachaResultUseUpperAndLower(List<RewardBase> rewardList, bool isBonus = false)
     {
         m_BoxGachaScrollView.gameObject.SetActive(false);
+        m_DropItemUpperGrid.gameObject.SetActive(true);
         m_DropItemLowerGrid.gameObject.SetActive(true);
 
         for (int i = 0; i < rewardList.Count; ++i)
@@ -815,6 +822,7 @@ public class GachaRenditionResultCtrl : MonoBehaviour, IInfiniteScrollSetup
         m_InfiniteScroll.m_IsAutoCreate = false;
 
         int maxCount = m_GachaResultResponseVO.gacha.Count;
+        m_ResultIconStructList.Clear();
         for (int i = 0; i < maxCount; ++i)
         {
             RewardBase reward = m_GachaResultResponseVO.gacha[i];
