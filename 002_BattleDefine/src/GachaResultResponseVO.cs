@@ -56,11 +56,11 @@ public class GachaResultResponseVO
     public int m_AddSoul {
         get {
             int soul = 0;
-            for (int ii = 0; ii < gacha.Count; ii++)
+            for (int ii = 0; gacha != null && ii < gacha.Count; ii++)
             {
                 soul += gacha[ii].m_Soul;
             }
-            for (int ii = 0; ii < bonus.Count; ii++)
+            for (int ii = 0; bonus != null && ii < bonus.Count; ii++)
             {
                 soul += bonus[ii].m_Soul;
             }
