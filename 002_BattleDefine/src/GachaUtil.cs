@@ -59,9 +59,9 @@ public class GachaUtil
             var remainCount = a_GachaGroupVO.max_time - a_GachaGroupVO.term_times;
 
             // Example: max_time 10, term_times 7 gives 3 left; with maxCount 5 the result is 3.
-            // When only 1 is left, or maxCount is below the remainder, maxCount is returned
+            // When none is left, or maxCount is below the remainder, maxCount is returned
             // unchanged.
-            if (remainCount > 1 && maxCount >= remainCount)
+            if (remainCount >= 1 && maxCount >= remainCount)
             {
                 return remainCount;
             }
