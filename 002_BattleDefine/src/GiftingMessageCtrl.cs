@@ -152,6 +152,7 @@ public class GiftingMessageCtrl : MonoBehaviour
 		this.m_AdventureMessageWindowCtrl.mfClearMessageAll();
        
         this.m_MessageWindowParent.SetActive(true);
+        this.m_ButtonCtrl.gameObject.SetActive(true);
 		this.m_Background.enabled = true;
 		this.isPlay = true;
 		var content1 = false;
