@@ -457,6 +457,7 @@ public class HeaderCtrl : MonoBehaviour
                 this.UpdateActPoint();
             }
         );
+        m_ActPointRecoverTime.gameObject.SetActive(true);
         // Only minutes and seconds are shown, so a span of 1h05m displays as "05:00".
         m_ActPointRecoverTime.text = string.Format("{0:00}:{1:00}", timeSpan.Minutes, timeSpan.Seconds);
     }
