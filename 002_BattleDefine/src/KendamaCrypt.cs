@@ -139,7 +139,9 @@ public class KendamaCrypt
         var ms = new MemoryStream(encryptedBinary);
         var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
 
-        cs.Read(plain, 0, plain.Length);
-        return Encoding.UTF8.GetString(plain);
+        int total = 0;
+        int read;
+        while (total < plain.Length && (read = cs.Read(plain, total, plain.Length - total)) > 0) { total += read; }
+        return Encoding.UTF8.GetString(plain, 0, total);
     }
 }
