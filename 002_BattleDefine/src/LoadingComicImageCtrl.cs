@@ -144,6 +144,10 @@ public class LoadingComicImageCtrl : MonoBehaviour
 		CacheClear();
 
 		m_ComicSpriteCacheList = new ComicSpriteCache[COMIC_IMAGE_MAX_CACHE_NUM];
+		for( int i = 0; i < m_ComicSpriteCacheList.Length; ++i )
+		{
+			m_ComicSpriteCacheList[ i ].Clear();
+		}
 	}
 
 	private void SetComicImageSprite( Sprite sprite, bool isDummySprite )
