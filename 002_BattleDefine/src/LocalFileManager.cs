@@ -22,12 +22,6 @@ public class LocalFileManager
     // テキスト読み込み用デコーダー
     private static Decoder m_readDecoder = Encoding.UTF8.GetDecoder();
 
-    // Read App.
-    private static Action<string> m_readCallback;
-
-    // Write App.
-    private static Action m_writeCallback;
-
 
     // ■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■
     //   メソッド
@@ -207,11 +201,14 @@ public class LocalFileManager
              FileMode.Create, FileAccess.Write, FileShare.Write,
              STREAM_BUFF_SIZE, true);
 
-        m_streamByte.Initialize();
-        m_streamByte = Encoding.UTF8.GetBytes(text);
+        byte[] bytes = Encoding.UTF8.GetBytes(text);
 
-        m_writeCallback = callback;
-        file.BeginWrite(m_streamByte, 0, m_streamByte.Length, new AsyncCallback(WriteCallback), file);
+        file.BeginWrite(bytes, 0, bytes.Length, new AsyncCallback((result) =>
+        {
+            file.EndWrite(result);
+            file.Close();
+            callback();
+        }), file);
     }
 
     //同じファイルに対して同時に複数の端末から保存しようとするとアプリが強制終了してしまう頻度が高いので、Safe版を使用する
@@ -243,24 +240,12 @@ public class LocalFileManager
              FileMode.Create, FileAccess.Write, FileShare.Write,
              STREAM_BUFF_SIZE, true);
 
-        m_streamByte.Initialize();
-        m_streamByte = bytes;
-
-        m_writeCallback = callback;
-        file.BeginWrite(m_streamByte, 0, m_streamByte.Length, new AsyncCallback(WriteCallback), file);
-    }
-
-    /// <summary>
-    /// Finish Write call.
-    /// </summary>
-    /// <param name="result"></param>
-    private static void WriteCallback(IAsyncResult result)
-    {
-        FileStream file = (FileStream)result.AsyncState;
-
-        file.EndWrite(result);
-        file.Close();
-        m_writeCallback();
+        file.BeginWrite(bytes, 0, bytes.Length, new AsyncCallback((result) =>
+        {
+            file.EndWrite(result);
+            file.Close();
+            callback();
+        }), file);
     }
 
     /// <summary>
@@ -294,16 +279,14 @@ public class LocalFileManager
             return;
         }
 
-        m_readText = string.Empty;
-        m_readDecoder = Encoding.UTF8.GetDecoder();
-
-        m_streamByte.Initialize();
-        m_readCallback = callback;
+        ReadTextState state = new ReadTextState();
+        state.callback = callback;
 
         FileStream file = new FileStream(getFilePath(fileName),
              FileMode.Open, FileAccess.Read, FileShare.Read,
              STREAM_BUFF_SIZE, true);
-        file.BeginRead(m_streamByte, 0, m_streamByte.Length, new AsyncCallback(ReadTextCallback), file);
+        state.file = file;
+        file.BeginRead(state.buffer, 0, state.buffer.Length, new AsyncCallback(ReadTextCallback), state);
     }
 
     /// <summary>
@@ -312,27 +295,36 @@ public class LocalFileManager
     /// <param name="result"></param>
     private static void ReadTextCallback(IAsyncResult result)
     {
-        FileStream file = (FileStream)result.AsyncState;
+        ReadTextState state = (ReadTextState)result.AsyncState;
+        FileStream file = state.file;
         int readSize = file.EndRead(result);
         if (readSize > 0)
         {
             byte[] readBytes = new Byte[readSize];
             for (int i = 0; i < readSize; i++)
             {
-                readBytes[i] = m_streamByte[i];
+                readBytes[i] = state.buffer[i];
             }
 
-            char[] readChars = new char[m_readDecoder.GetCharCount(readBytes, 0, readSize)];
-            m_readDecoder.GetChars(readBytes, 0, readSize, readChars, 0);
-            m_readText += new string(readChars);
-            m_streamByte.Initialize();
-            file.BeginRead(m_streamByte, 0, m_streamByte.Length, new AsyncCallback(ReadTextCallback), file);
+            char[] readChars = new char[state.decoder.GetCharCount(readBytes, 0, readSize)];
+            state.decoder.GetChars(readBytes, 0, readSize, readChars, 0);
+            state.text.Append(readChars);
+            file.BeginRead(state.buffer, 0, state.buffer.Length, new AsyncCallback(ReadTextCallback), state);
         }
         else
         {
             file.Close();
-            m_readCallback(m_readText);
+            state.callback(state.text.ToString());
         }
+    }
+
+    private class ReadTextState
+    {
+        public FileStream file;
+        public byte[] buffer = new byte[STREAM_BUFF_SIZE];
+        public Decoder decoder = Encoding.UTF8.GetDecoder();
+        public StringBuilder text = new StringBuilder();
+        public Action<string> callback;
     }
 
 
