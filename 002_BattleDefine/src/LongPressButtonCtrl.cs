@@ -275,14 +275,10 @@ public class LongPressButtonCtrl : MonoBehaviour, IPointerClickHandler, IPointer
             RestoreColor();
         }
         
-        // A click after a hold of 0.5 seconds or more runs the long-press callback here too. If
-        // Update already fired it, it can run twice.
+        // A click after a hold of 0.5 seconds or more has already had its long-press callback
+        // run by Update, so neither callback runs here.
         if ( m_PressTime >= LONG_PRESS_TIME )
         {
-            if ( m_OnPointerLongPressCallback != null )
-            {
-                m_OnPointerLongPressCallback();
-            }
             m_BaseDebug.Log( "long" );
         }
         else
@@ -305,6 +301,8 @@ public class LongPressButtonCtrl : MonoBehaviour, IPointerClickHandler, IPointer
     /// </summary>
     public void OnPointerUp( PointerEventData eventData )
     {
+        pressed = false;
+
         // 無効モードなら何もしない
         if ( m_Interactive == false )
         {
