@@ -30,8 +30,12 @@ public class MessageCaption : MonoBehaviour
     public void Setup(string message)
     {
         m_Captions = message.ToCharArray();
-        // Reset of colour state is not done here, so a caption skipped in the middle of a tag
-        // carries m_IsChangeColor and the tag strings into the next message.
+        // Colour state is reset here, so a caption skipped in the middle of a tag
+        // does not carry m_IsChangeColor and the tag strings into the next message.
+        m_IsChangeColor = false;
+        m_StartChangeType = string.Empty;
+        m_EndChangeType = string.Empty;
+        m_SkipCount = 0;
         isPlay = true;
         m_MessageCount = 0;
     }
