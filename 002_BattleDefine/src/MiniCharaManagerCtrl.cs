@@ -137,7 +137,7 @@ public class MiniCharaManagerCtrl : MonoBehaviour
         {
             if (cacheInfo.IsFull == false && isFull == true)
             {//cccolor無しがフルで上書きできる場合
-                if (IsManaged(cacheInfo) == true)
+                if (cacheInfo.Chara != null && IsManaged(cacheInfo) == true)
                 {//管理下の奴なら消しておく
                     Destroy(cacheInfo.Chara);
                     cacheInfo.Chara = null;
