@@ -39,7 +39,7 @@ public class MovieDownloader : MonoBehaviour, ICommonDownloader
 		// Both the URL and the local save path use the same file name taken from the server
 		// defines.
 		string sUrl = string.Format(MOVIE_URL_FORMAT, AssetBundleConst._URL_S3BASE_PATH, SVO.common_defines.opening_movie_file_name);
-		string sPath = LocalFileManager.getFilePath(Path.Combine("Movies", SVO.common_defines.opening_movie_file_name));
+		string sPath = SVO.common_defines.opening_movie_file_name == null ? null : LocalFileManager.getFilePath(Path.Combine("Movies", SVO.common_defines.opening_movie_file_name));
 
 		// When no name is defined, a fixed default movie file name is used for both the URL and
 		// the save path.

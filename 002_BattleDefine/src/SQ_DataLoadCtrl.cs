@@ -469,7 +469,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         // Assets are current, but the opening movie is missing or its completion
                         // flag is 0, so the UI is still needed for the movie download.
                         if (
-                            !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name)) ||
+                            !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name ?? string.Empty)) ||
                             PlayerPrefsEx.GetInt(OutGameConst.flag_FinishedMovieDownload, 0) == 0
                         )
                         {
@@ -529,7 +529,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                     // If none of the three branches matches, nothing changes the mode, so this
                     // step is re-entered every frame.
                     if (
-                        !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name)) ||
+                        !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name ?? string.Empty)) ||
                         PlayerPrefsEx.GetInt(OutGameConst.flag_FinishedMovieDownload, 0) == 0
                     )
                     {
@@ -582,7 +582,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 else
                 {
                     if (
-                        !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name)) ||
+                        !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name ?? string.Empty)) ||
                         PlayerPrefsEx.GetInt(OutGameConst.flag_FinishedMovieDownload, 0) == 0
                     )
                     {
@@ -1104,7 +1104,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
 
             // Movieのダウンロード
             case MODE.MOVIE_DOWNLOAD_INIT:
-                string path = System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name);
+                string path = System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name ?? string.Empty);
                 // Both the file and the flag are needed. A file without the flag may be a partial
                 // download.
                 if (LocalFileManager.Exists(path) && PlayerPrefsEx.GetInt(OutGameConst.flag_FinishedMovieDownload, 0) == 1)
