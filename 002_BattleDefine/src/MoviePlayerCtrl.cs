@@ -172,10 +172,15 @@ public class MoviePlayerCtrl : MonoBehaviour
 	private void Skip()
 	{
 		// Skipping only changes the sequence; the player is left paused and callers are expected
-		// to react to IsEnd.
+		// to react to IsEnd. A movie that cannot be skipped plays on.
 		if( SkippableFlg && SequenceValue != Sequence.End )
 		{
 			SequenceValue = Sequence.End;
+		}
+		else if( SequenceValue == Sequence.Pause )
+		{
+			MovieCtrl.Pause(false);
+			SequenceValue = Sequence.Running;
 		}
 	}
 	
