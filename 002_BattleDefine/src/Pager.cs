@@ -44,7 +44,7 @@ public class Pager : MonoBehaviour
         //指定ページ数を表示
         SetPageDisplayFromIndex(a_StartPageIndex);
         //現在ページIndex初期化
-        m_CurrentIndex = 0;
+        m_CurrentIndex = a_StartPageIndex;
     }
 
     /// <summary>
