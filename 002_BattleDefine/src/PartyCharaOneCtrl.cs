@@ -39,6 +39,8 @@ public class PartyCharaOneCtrl : MonoBehaviour
 	public bool				m_IsLeader { get { return m_Index == 0; } }	// リーダーかどうか.
 
 	private bool			m_IsLoaded = false;
+
+	private int				m_LoadSerial = 0;							// 最新のロード要求の番号.
 	
 	// 編成キャラの一つのスロットを作る.
 	public void Make( PartyVO a_PartyVO, CharaVO a_CharaVO, QuestVO a_QuestVO, int a_Index )
@@ -92,6 +94,7 @@ public class PartyCharaOneCtrl : MonoBehaviour
 	/// </summary>
 	public void MakeUpdate( CharaVO a_CharaVO, QuestVO a_QuestVO, bool isActive )
 	{
+		int loadSerial = ++m_LoadSerial;
 		// 古いキャラは削除する.
 		if( m_MiniCharaGameObject != null )
 		{
@@ -110,6 +113,7 @@ public class PartyCharaOneCtrl : MonoBehaviour
 			m_EmptyBackImage.gameObject.SetActive(true);	// 空の背景イメージで埋める.
 			m_SpecialEffect.SetActive(false);
 			m_LimitQuestIcon.SetActive(false);
+			m_RequestTag.SetActive(false);
 			// An empty slot counts as loaded right away so IsLoadedMiniCharacters is not held
 			// waiting.
 			Load(false);
@@ -154,6 +158,12 @@ public class PartyCharaOneCtrl : MonoBehaviour
 		// ミニキャラのリソースをロードして、生成する.
 		ResourceUtil.LoadMiniCharaLightByIdAndFileName( load_chara_id, file_name, (obj) =>
 		{
+			// 新しいロード要求があれば、このキャラは廃棄する.
+			if( loadSerial != m_LoadSerial )
+			{
+				MiniCharaManagerCtrl.Instance.Return(obj);
+				return;
+			}
 			// 生成できていなかったらreturn.
 			if( m_MiniCharaEmitter == null )
 			{
