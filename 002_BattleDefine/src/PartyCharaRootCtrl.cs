@@ -181,10 +181,10 @@ public class PartyCharaRootCtrl : MonoBehaviour
 		// UIのローカル位置に変換
 		Vector3 localPos = a_Image.transform.gameObject.transform.InverseTransformPoint(eventData.position);
 		// ピクセル単位に変換
-		int x = Mathf.FloorToInt(localPos.x / a_Image.rectTransform.rect.width  * a_Texture2D.width );
-		// Local coordinates are scaled by the rect size into texel indices, so a rect of 200 wide
-		// over a 100-texel texture with local x 50 gives x 25.
-		int y = Mathf.FloorToInt(localPos.y / a_Image.rectTransform.rect.height * a_Texture2D.height);
+		int x = Mathf.FloorToInt((localPos.x - a_Image.rectTransform.rect.x) / a_Image.rectTransform.rect.width  * a_Texture2D.width );
+		// Coordinates measured from the rect's lower-left corner are scaled by the rect size into texel
+		// indices, so a rect of 200 wide over a 100-texel texture with 50 from the left edge gives x 25.
+		int y = Mathf.FloorToInt((localPos.y - a_Image.rectTransform.rect.y) / a_Image.rectTransform.rect.height * a_Texture2D.height);
 		
 		// 透明部分クリック　--------------------------------------------
 		var color = a_Texture2D.GetPixel(x, y);
