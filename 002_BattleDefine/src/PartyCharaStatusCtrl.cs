@@ -205,13 +205,14 @@ public class PartyCharaStatusCtrl : MonoBehaviour
 		// 中段アクセサリ
 		for (int i = 1; i < m_CharaStatusAccessoryCtrls.Length; i++)
 		{
-			// Each slot from index 1 receives every "skl" accessory in turn, so only the last
-			// "skl" slot's accessory stays shown in all of them.
+			// Slot i from index 1 receives the i-th "skl" accessory in slot order.
+			int sklCount = 0;
 			for (int j = 0; j < a_CharaVO.slot.Count; j++)
 			{
-				if (a_CharaVO.slot[j].type == "skl")
+				if (a_CharaVO.slot[j].type == "skl" && ++sklCount == i)
 				{
 					m_CharaStatusAccessoryCtrls[i].Make(a_CharaVO.slot[j].accessory_id);
+					break;
 				}
 			}
 		}
