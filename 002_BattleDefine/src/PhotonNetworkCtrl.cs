@@ -1332,7 +1332,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 		}
 		// ボスを撃破してゲームが終わるときできるだけ多くのオブジェクトをPhotonView親とするため
 		// プレイヤーのスキルからダメージが発生しない場合は、当たり判定に関してはここで責任持つ
-		else if( player != null || ( attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.COOP_HIT_LIST ) == BattleDefine.ATTACK_CHARACTERISTIC.COOP_HIT_LIST )
+		else if( attacker != null && ( player != null || ( attackData.Characteristic & BattleDefine.ATTACK_CHARACTERISTIC.COOP_HIT_LIST ) == BattleDefine.ATTACK_CHARACTERISTIC.COOP_HIT_LIST ) )
 		{
 			attacker.AttackCollider.ClearHitListForCoop();
 			attacker.AttackCollider.AddHitListForCoop( target );
@@ -1951,7 +1951,7 @@ public class PhotonNetworkCtrl : Photon.MonoBehaviour
 			{
 				if (!IsConnected())
 				{
-					break;
+					yield break;
 				}
 				yield return null;
 			}
