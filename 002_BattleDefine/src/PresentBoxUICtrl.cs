@@ -1338,6 +1338,9 @@ public class PresentBoxUICtrl : MonoBehaviour
     {
         bool isRemove = false;
 
+        // onFinish runs once, after the last matching slot has finished its animation.
+        int remaining = m_ContentList.Count(c => success_present_id.Contains(c.presentId));
+
         for (int i = 0; i < m_ContentList.Count; i++)
         {
             for (int j = 0; j < success_present_id.Count; j++)
@@ -1359,7 +1362,8 @@ public class PresentBoxUICtrl : MonoBehaviour
                         m_ContentList.Remove(ctrl);
                         m_ContentList.Add(ctrl);
 
-                        if (onFinish != null)
+                        remaining--;
+                        if (remaining == 0 && onFinish != null)
                         {
                             onFinish();
                         }
