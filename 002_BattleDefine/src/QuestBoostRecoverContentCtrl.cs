@@ -66,14 +66,14 @@ public class QuestBoostRecoverContentCtrl : MonoBehaviour
         this.m_TextItemOwnValue.text = this.m_ItemVo.OwnCount.ToStringNumberDigit(6);
         this.m_TextItemOwnValue.color = Color.white;
 
-        // A count of zero turns the held amount red.
-        bool isEnoughRecoverCurrency = !(this.m_ItemVo.OwnCount == 0);
+        // A count below the cost turns the held amount red.
+        bool isEnoughRecoverCurrency = this.m_ItemVo.OwnCount >= this.m_ItemVo.UseCount;
         if (!isEnoughRecoverCurrency)
         {
             this.m_TextItemOwnValue.color = Color.red;
         }
 
-        // A silver entry is disabled at zero; a gold entry stays pressable so it can lead to
+        // A silver entry is disabled below the cost; a gold entry stays pressable so it can lead to
         // purchase.
         if (itemVo.Type == "S")
         {
