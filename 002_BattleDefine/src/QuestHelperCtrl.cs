@@ -34,6 +34,8 @@ public class QuestHelperCtrl : MonoBehaviour
 
     private bool m_IsLoaded;
 
+    private int m_FaceLoadSerial;
+
 	[SerializeField]
 	private ButtonCtrl m_ButtonCtrl;
 
@@ -239,11 +241,16 @@ public class QuestHelperCtrl : MonoBehaviour
 			}
 		}
 
-        // Cleared before the async load; the callback sets it back in every path, including a
-        // destroyed image or a null texture.
+        // Cleared before the async load; the callback of the latest load sets it back in every
+        // path, including a destroyed image or a null texture.
         m_IsLoaded = false;
+        int loadSerial = ++m_FaceLoadSerial;
         ResourceUtil.LoadCharaFaceImage(chara_id, img_id, delegate (Texture2D tex)
         {
+            if (loadSerial != m_FaceLoadSerial)
+            {
+                return;
+            }
             if (m_CharaFaceImage == null)
             {
                 m_IsLoaded = true;
