@@ -391,6 +391,7 @@ public class QuestLineCtrl : MonoBehaviour
 		// A recommended force of 0 hides the recommendation block.
 		if (a_QuestVO.m_battle_quest_dificality_VO.recommended_force > 0u)
 		{
+			this.m_RecommendObject.SetActive(true);
 			this.m_RecommendForce.text = OutGameUtility.GetRecommendedForce(a_QuestVO, eventType).ToString();
 		}
 		else
