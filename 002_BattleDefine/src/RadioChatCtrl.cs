@@ -229,8 +229,8 @@ public class RadioChatCtrl : BaseUI
         {
             m_RadioChatCtrl.DestroyCallback();
 
-            // This destroys only the component, not its GameObject.
-            UnityEngine.Object.Destroy(m_RadioChatCtrl);
+            // This destroys the GameObject together with the component.
+            UnityEngine.Object.Destroy(m_RadioChatCtrl.gameObject);
             m_RadioChatCtrl = null;
         }
     }
