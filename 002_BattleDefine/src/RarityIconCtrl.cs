@@ -25,8 +25,8 @@ public class RarityIconCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// For NONE the icon is hidden and an error logged, but GetIconSprite still runs and throws for
-    /// NONE.
+    /// For NONE the icon is hidden, an error logged, and the method returns without setting a
+    /// sprite.
     /// </summary>
     public void Init(RarityType a_RarityType)
     {
@@ -37,6 +37,7 @@ public class RarityIconCtrl : MonoBehaviour
 
             BaseDebug baseDebug = new BaseDebug();
             baseDebug.LogError("rarityが0で設定されています。");
+            return;
         }
         // SetNativeSize resizes the image to the sprite, so icons of different sizes keep their
         // own dimensions.
@@ -47,13 +48,14 @@ public class RarityIconCtrl : MonoBehaviour
     public void Init(int a_Rarity)
     {
         m_RarityIcon.gameObject.SetActive(true);
-        // Rarity 0 hides the icon and logs, yet GetRarityTypeFromInt(0) then throws.
+        // Rarity 0 hides the icon and logs, then returns.
         if (a_Rarity == 0)
         {
             m_RarityIcon.gameObject.SetActive(false);
 
             BaseDebug baseDebug = new BaseDebug();
             baseDebug.LogError("rarityが0で設定されています。");
+            return;
         }
 
         m_RarityIcon.sprite = GetIconSprite(GetRarityTypeFromInt(a_Rarity));
