@@ -195,12 +195,14 @@ public class RequestQuestInfoCtrl : MonoBehaviour
 			}
             else if (reward[i].reward_type == OutGameConst.rewardtype_item)
 			{
-				// Unlike the branches above, this one does not check for a missing master record
-				// or undefined enum values before casting.
+				// Unlike the branches above, this one does not check for undefined enum values
+				// before casting.
 				item_mast_VO itemMasVo = item_mast_Proxy.GetItemMasterFromID(itemId);
-				rarityType = (RarityType)itemMasVo.rarity;
-				elementType = (Element)itemMasVo.element_type;
-				switch(itemMasVo.icon_type){
+				if (itemMasVo != null) {
+					rarityType = (RarityType)itemMasVo.rarity;
+					elementType = (Element)itemMasVo.element_type;
+				}
+				switch(itemMasVo != null ? itemMasVo.icon_type : string.Empty){
 				case "gft":
 					// ギフト
 					tmpIconType = 4;
