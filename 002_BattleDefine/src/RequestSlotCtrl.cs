@@ -126,6 +126,13 @@ public class RequestSlotCtrl : MonoBehaviour
             m_SP[n].gameObject.SetActive(false);
         }
 
+        if (m_RequestSlotVO == null)
+        {
+            SetSpineCameraActive();
+            m_IsLoadComplete = true;
+            return;
+        }
+
         //ロックされたスロット　
         bool isUnlocked = m_RequestSlotVO.status != RequestSlotVO.STATUS_UNRELEASED;
         m_LockedSlot.SetActive(!isUnlocked);
@@ -144,6 +151,7 @@ public class RequestSlotCtrl : MonoBehaviour
             m_EmptySlot.gameObject.SetActive(true);
             m_BusySlot.gameObject.SetActive(false);
 
+            m_UnlockedSlotButton.SetInteractiveExceptColor(true);
             m_UnlockedSlotButton.SetOnPointerClickCallback(OnFreeSlotClickCallback);
 
             //サイドUIの状態更新
@@ -205,6 +213,11 @@ public class RequestSlotCtrl : MonoBehaviour
             else
             {
                 m_AbortButton.gameObject.SetActive(true);
+                m_IsCompletedQuest = false;
+                if (m_TimeRedctionClickCallback != null)
+                {
+                    m_TimeRedctionButton.SetOnPointerClickCallback(OnTimeRedctionButtonClickCallback);
+                }
 
                 m_TimeRedctionButton.SetInteractiveExceptColor(true);
                 m_TimeRedctionButtonTitleText.text = m_TimeReductionTitle;
