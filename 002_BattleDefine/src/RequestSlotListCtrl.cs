@@ -283,7 +283,9 @@ public class RequestSlotListCtrl : MonoBehaviour {
             if(SVO.request_slots[i].status == RequestSlotVO.STATUS_UNRELEASED || SVO.request_slots[i].status == RequestSlotVO.STATUS_EMPTY) {
                 // Clearing returns the spine object to the pool and sets the camera index to -1,
                 // so this character will not load again unless its camera index is set again.
-                m_SlotCharacters[i].Clear();
+                if(IsCharaInBusySlot(m_SlotCharacters[i].CharaId) == false) {
+                    m_SlotCharacters[i].Clear();
+                }
                 m_RequestSlotCtrls[i].UpdateView(SVO.request_slots[i], null, null);
             } else {
                 RequestSlotCharacter slotChara = new RequestSlotCharacter();
@@ -301,6 +303,16 @@ public class RequestSlotListCtrl : MonoBehaviour {
                 m_RequestSlotCtrls[i].UpdateView(SVO.request_slots[i], m_TypeImages[SVO.request_slots[i].request_type_id], slotChara.SpineAnim);
             }
         }
+    }
+
+    private bool IsCharaInBusySlot(string charaId) {
+        for(int k = 0; k < m_RequestSlotCtrls.Count; ++k) {
+            var slot = SVO.request_slots[k];
+            if(slot.status != RequestSlotVO.STATUS_UNRELEASED && slot.status != RequestSlotVO.STATUS_EMPTY && slot.chara_id == charaId) {
+                return true;
+            }
+        }
+        return false;
     }
 
     public void OpenRq() {
