@@ -104,6 +104,11 @@ public class RequestStartEndRenditionCtrl : MonoBehaviour
         // first. If the manager instance is gone, the reference is only dropped.
         if (m_SpineGameObject != null)
         {
+            if (m_SkeletonAnim != null && m_SkeletonAnim.state != null)
+            {
+                m_SkeletonAnim.state.Complete -= FinishAnim;
+            }
+            m_SkeletonAnim = null;
             if (MiniCharaManagerCtrl.Instance != null)
             {
                 MiniCharaManagerCtrl.Instance.Return(m_SpineGameObject);
@@ -155,6 +160,10 @@ public class RequestStartEndRenditionCtrl : MonoBehaviour
     {
         if (m_SpineGameObject != null)
         {
+            if (m_SkeletonAnim != null && m_SkeletonAnim.state != null)
+            {
+                m_SkeletonAnim.state.Complete -= FinishAnim;
+            }
             if (MiniCharaManagerCtrl.Instance != null)
             {
                 MiniCharaManagerCtrl.Instance.Return(m_SpineGameObject);
