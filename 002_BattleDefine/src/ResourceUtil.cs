@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +29,11 @@ public class ResourceUtil
     /// instead.
     /// </summary>
     private static BaseDebug m_BaseDebug = new BaseDebug();
+
+    /// <summary>
+    /// Pending Resources loads started on the common canvas by LoadHonor.
+    /// </summary>
+    private static List<IEnumerator> m_CommonCanvasLoads = new List<IEnumerator>();
     
     /// <summary>
     /// Loads from Resources asynchronously and polls once per frame. It must run as a coroutine on
@@ -58,12 +64,16 @@ public class ResourceUtil
     }
 
     /// <summary>
-    /// Stops coroutines by the name "DummyDelayLoad" on the common canvas only. Loads started on
+    /// Stops the pending DummyDelayLoad coroutines on the common canvas only. Loads started on
     /// m_SQManager are not addressed here.
     /// </summary>
     public static void StopLoadAsync()
     {
-        SA.m_CommonCanvasCtrl.StopCoroutine("DummyDelayLoad");
+        foreach(var routine in m_CommonCanvasLoads)
+        {
+            SA.m_CommonCanvasCtrl.StopCoroutine(routine);
+        }
+        m_CommonCanvasLoads.Clear();
     }
 
     /// <summary>
@@ -572,7 +582,13 @@ public class ResourceUtil
         var id = honorId;
         // Loads from Resources, not a bundle. The result goes through DummyDelayLoad on the common
         // canvas, so it can be null.
-        SA.m_CommonCanvasCtrl.StartCoroutine(DummyDelayLoad<Texture2D>("AssetBundle/user_info_page/honor/" + id, callbackLoadFinished));
+        IEnumerator routine = null;
+        routine = DummyDelayLoad<Texture2D>("AssetBundle/user_info_page/honor/" + id, tex => {
+            m_CommonCanvasLoads.Remove(routine);
+            callbackLoadFinished(tex);
+        });
+        m_CommonCanvasLoads.Add(routine);
+        SA.m_CommonCanvasCtrl.StartCoroutine(routine);
     }
 
     // アイテムアイコンのロード
