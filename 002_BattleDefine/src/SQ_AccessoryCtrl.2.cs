@@ -1337,7 +1337,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				exchange_mast_VO exchange_mast_VO = ExchangerProxy.Get_exchange_mast_VO( m_AccessoryDropExchangeListCtrl.GetSelectedItemVO().exchange_id );
 				// The "present" flag switches the wording to the MAX text. Both texts receive the
 				// exchange name and the count.
-				if( m_ExchangeReward.present == false ) {
+				if( m_ExchangeReward == null || m_ExchangeReward.present == false ) {
 					exchangeItemDialogMessage = string.Format( text_mast_Proxy.Get_string("EXCHANGE_RECEIVE_DIALOG_DECISION_EXPLANATION"), exchange_mast_VO.name, m_ShopExchangeDialogCtrl.countNumber.ToString() );
 				} else {
 					exchangeItemDialogMessage = string.Format( text_mast_Proxy.Get_string("EXCHANGE_RECEIVE_DIALOG_DECISION_EXPLANATION_MAX"), exchange_mast_VO.name, m_ShopExchangeDialogCtrl.countNumber.ToString() );
@@ -1423,11 +1423,12 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				if( DropProxy.m_DropLocation.m_callback_task_finish == false ) { break; }
 				if( DropProxy.m_DropLocation.GetStatusCode() == 1 )
 				{
+					SA.m_APILoadingCtrl.CloseRq();
 					HandleError( DropProxy.m_DropLocation.GetErrorCode() );
 				}
 				else
 				{
-					// The loading indicator closes here only on success.
+					// The loading indicator closes on both the error and the success path.
 					SA.m_APILoadingCtrl.CloseRq();
 					ModeChange( MODE.EXCHANGE_MATERIAL_DROP_LOCATION_DIALOG_OPEN_INIT );
 				}

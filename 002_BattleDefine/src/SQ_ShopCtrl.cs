@@ -1822,9 +1822,9 @@ public class SQ_ShopCtrl : MonoBehaviour {
 					break;
 				}
 				
-				// The loading overlay is closed only on success. HandleError retries this INIT,
-				// which opens the overlay again.
+				// The loading overlay is closed on both the error and the success path.
 				if(DropProxy.m_DropLocation.GetStatusCode() == 1) {
+					SA.m_APILoadingCtrl.CloseRq();
 					HandleError(DropProxy.m_DropLocation.GetErrorCode(), MODE.EXCHANGE_MATERIAL_DROP_LOCATION_API_INIT);
 				} else {
 					SA.m_APILoadingCtrl.CloseRq();
@@ -1869,7 +1869,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 			case MODE.EXCHANGE_RECEIVE_DIALOG_OPNE_INIT:
 				string message = string.Empty;
 				if (m_ExchangeItemListCtrl.IsTypeCharacter()) {
-					if (m_ExchangeReward.present == false) {
+					if (m_ExchangeReward == null || m_ExchangeReward.present == false) {
 						message = string.Format(text_mast_Proxy.Get_string("EXCHANGE_RECEIVE_DIALOG_DECISION_EXPLANATION_CHARA"), 
 							m_ExchangeItemListCtrl.GetSelectItemName(), m_ExchangerDialogCtrl.countNumber.ToString());
 					} else {
@@ -1877,7 +1877,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 							m_ExchangeItemListCtrl.GetSelectItemName(), m_ExchangerDialogCtrl.countNumber.ToString());
 					}
 				} else {
-					if (m_ExchangeReward.present == false) {
+					if (m_ExchangeReward == null || m_ExchangeReward.present == false) {
 						message = string.Format(text_mast_Proxy.Get_string("EXCHANGE_RECEIVE_DIALOG_DECISION_EXPLANATION"), 
 							m_ExchangeItemListCtrl.GetSelectItemName(), m_ExchangerDialogCtrl.countNumber.ToString());
 					} else {
