@@ -574,7 +574,8 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(idx1 >= m_TouchVoices.Count) { m_BaseDebug.Log("idx1 >= m_TouchVoices.Count"); return; }
 		if(m_TouchVoices[idx1].Count <= 0) { m_BaseDebug.Log("m_TouchVoices[idx1].Count <= 0"); return; }
 		// This redraws at random until the voice is not one of NaviCharaLeaveVoiceKeys. If every
-		// voice in the area is a leave key, the loop never ends.
+		// voice in the area is a leave key, it returns without a voice.
+		if(!m_TouchVoices[idx1].Exists(v => v != null && Array.IndexOf(OutGameConst.NaviCharaLeaveVoiceKeys, v.voice_id) < 0)) { m_BaseDebug.Log("no touch voice"); return; }
 		while(pickedVoice == null || Array.IndexOf(OutGameConst.NaviCharaLeaveVoiceKeys, pickedVoice.voice_id) >= 0)
 		{
 			int selectedVoiceIdx = UnityEngine.Random.Range(0,  m_TouchVoices[idx1].Count);
