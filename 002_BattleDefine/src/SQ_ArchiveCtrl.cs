@@ -1125,6 +1125,7 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 			case MODE.MOVIE_PLAY_PREPARE_WAIT:
 				if (m_MoviePlayerCtrl.IsStarted())
 				{
+					SetClickLock(false);
 					ModeChange(MODE.MOVIE_PLAY_LOOP);
 				}
 				break;
@@ -1135,6 +1136,7 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 					break;
 				}
 
+				SetClickLock(true);
 				ModeChange(MODE.MOVIE_FADE_OUT_INIT);
 				break;
 
@@ -1611,14 +1613,15 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 			return;
 		} 
 
-		// Media clicks do not take the click lock; sound items toggle play at once, while movie
-		// items change state.
+		// Sound clicks do not take the click lock and toggle play at once; movie clicks take it
+		// and change state.
 		if (content.ContentVO.IsSoundContent)
 		{
 			SoundPlay(content);
 		}
 		else if (content.ContentVO.IsMovieContent)
 		{
+			SetClickLock(true);
 			m_MovieFileName = null;
 			string filePath = null;
 			// An empty file name is reported as a missing asset bundle through the API error
@@ -1626,7 +1629,10 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 			if(content.ContentVO.filename.IsNullOrNullStringOrEmpty())
 			{
 				m_BaseDebug.LogError("選択されたムービーのファイル名が空です。");
-				HandleError("errors.assetbundle.notexist");
+				HandleError("errors.assetbundle.notexist", () =>
+				{
+					ModeChange(MODE.CLICK_INIT);
+				});
 				return;
 			}
 			StringBuilder sb = new StringBuilder();
@@ -1908,8 +1914,8 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 		else
 		{	//リトライ対象のエラー
 			// Network and timeout errors reopen the dialog with a retry that resumes the
-			// downloader and stays in the download loop; any other error goes to the general
-			// handler, whose OK returns to m_RecoverMode.
+			// downloader and stays in the download loop; any other error closes the loading
+			// screen on OK and returns to waiting for clicks.
 			if(IsRetryError(errorMessage))
 			{
 				// The retry callback sets MOVIE_DOWNLOAD_LOOP directly, so the downloader's finish
@@ -1922,7 +1928,11 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 			}
 			else
 			{
-				HandleError(errorMessage);
+				HandleError(errorMessage, () =>
+				{
+					SA.m_ChangeViewLoadingCtrl.CloseRq();
+					ModeChange(MODE.CLICK_INIT);
+				}, string.Empty);
 			}
 		}
 	}
