@@ -303,6 +303,7 @@ public class SQ_AwardList : MonoBehaviour
 		case MODE.CHANGE_SORT_TYPE_AWARD_LIST_LOOP:
 			if (m_AwardUICtrl.IsClose())
 			{
+				m_AwardUICtrl.ReturnAllPoolIcon();
 				m_AwardUICtrl.MakeListFromListType(m_AwardList);
 				ModeChange(MODE.AWARD_LIST_OPEN_INIT);
 			}
