@@ -154,7 +154,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 
 			}
 
-			if (IsTutorialBattle)
+			if (tutorial_battle_mast_Proxy.HasTutorialBattle(SVO.battle_quest.chapter_id, SVO.battle_quest.quest_id))
 			{
 				//使用不可
 				m_BattleUI.AutoButton.SetInteractive(false);
