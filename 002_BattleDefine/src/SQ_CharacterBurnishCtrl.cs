@@ -558,6 +558,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 				// エラーが返ってきたら再通信
 				if ( MemberProxy.m_TutorialProgress.GetStatusCode() == 1 )
 				{
+					ModeChange( MODE.NONE );
 					SA.m_APIErrorDialogCtrl.OpenErrorDialog( 
 						MemberProxy.m_TutorialProgress.GetErrorCode(), ( APIErrorDialogCtrl.ERROR_TYPE errorType ) =>
 						{
