@@ -512,7 +512,7 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
                     {
                         if (!m_SQ_CharacterInfo_Bases[i].IsNullCheckController())
                         {
-                            break;
+                            return;
                         }
                     }
 
@@ -1276,8 +1276,8 @@ public class SQ_CharacterInfoCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Locks input and closes with SCENE_MOVEMODE_CLOSE, which none of CLOSE_LOOP's branches loads
-    /// a scene for.
+    /// Locks input and closes with SCENE_MOVEMODE_CLOSE, for which CLOSE_LOOP loads the character
+    /// list.
     /// </summary>
     public void CloseRq()
     {
