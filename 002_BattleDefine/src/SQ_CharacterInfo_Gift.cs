@@ -659,7 +659,8 @@ public class SQ_CharacterInfo_Gift : SQ_CharacterInfo_Base
 
                     m_CharaTrustLvupGaugeCtrl.StopExpAnimation();
 
-                    m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_GIFT_TRUSTLV_UP_GAUGE_CLOSE;
+                    m_CharacterInfo_Common.clickLock = false;
+                    m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
                     break;
                 }
             case CharacterInfo_Common.MODE.CHARACTER_GIFT_TRUSTLV_UP_GAUGE_CLOSE:

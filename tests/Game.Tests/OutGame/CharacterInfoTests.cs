@@ -113,7 +113,12 @@ namespace Game.Tests.OutGame
 				GiftingMessageCtrl message = Object.FindObjectOfType<GiftingMessageCtrl>();
 				// Her reaction, then her return gifts' words, each shown whole on a tap and passed on the next: the boxes open.
 				for (int tap = 0; tap < 4; tap++)
+				{
 					Tap(info, message, "m_ButtonCtrl");
+					// Her reaction passed, the trust gauge waits for a tap to close.
+					if (tap == 1)
+						Tap(info, "m_GiftingButtonCtrl");
+				}
 				// Two of the board's three boxes shown, both opened; the words after them tapped through.
 				Assert.Equal(new[] { true, true }, message.GetComponentsInChildren<DropItemCtrl>().Select(box => box.IsOpen()));
 				Tap(info, message, "m_ButtonCtrl");
@@ -128,6 +133,7 @@ namespace Game.Tests.OutGame
 					"""));
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, "m_GiftingButtonCtrl");
 				CharacterInfoProductionDialogCtrl levelUp = Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().Single(d => d.IsOpen());
 				Assert.Equal("Closer", levelUp.rewardProductionItem.GetComponentsInChildren<Text>()[0].text);
 				Tap(info, levelUp, "m_NextButton", CharacterInfo_Common.MODE.DIALOG_LOOP);
