@@ -292,6 +292,7 @@ public class SQ_CharacterInfo_Revise : SQ_CharacterInfo_Base
 				// rather than retrying, so no second rank-up is sent.
 				if (CharaProxy.m_RankUp.GetStatusCode() == 1)
 				{
+					SA.m_APILoadingCtrl.CloseRq();
 					m_CharacterInfo_Common.HandleError(CharaProxy.m_RankUp.GetErrorCode());
 					m_CharacterInfo_Common.recoverMode = CharacterInfo_Common.MODE.INPUT_WAIT_INIT;
 				}
