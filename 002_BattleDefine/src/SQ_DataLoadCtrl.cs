@@ -526,8 +526,8 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 }
                 else
                 {
-                    // If none of the three branches matches, nothing changes the mode, so this
-                    // step is re-entered every frame.
+                    // Whether or not the movie is downloaded, the sequence continues from the
+                    // sound install end step.
                     if (
                         !LocalFileManager.Exists(System.IO.Path.Combine("Movies", SVO.common_defines.opening_movie_file_name ?? string.Empty)) ||
                         PlayerPrefsEx.GetInt(OutGameConst.flag_FinishedMovieDownload, 0) == 0
@@ -536,6 +536,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         ModeChange(MODE.EXTERNAL_SOUND_INSTALL_END);
                         break;
                     }
+                    ModeChange(MODE.EXTERNAL_SOUND_INSTALL_END);
                 }
                 break;
 
@@ -589,6 +590,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         ModeChange(MODE.EXTERNAL_SOUND_INSTALL_END);
                         break;
                     }
+                    ModeChange(MODE.EXTERNAL_SOUND_INSTALL_END);
                 }
                 break;
             #endregion
@@ -713,6 +715,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                             IsPermissionDenied = true;
                         }
                     );
+                    ModeChange(MODE.PERMISSION_DESCRIPTION_LOOP);
                 }
                 break;
 
