@@ -1135,14 +1135,17 @@ public class SQ_FollowCtrl : BaseSQ
                         break;
                     }
                     // サーバーからの応答が帰ってくるまで待つ（-1:通信中）
-                    if (MemberProxy.m_GetUserData.GetStatusCode() == -1)
+                    if (MemberProxy.m_GetFriendData.GetStatusCode() == -1)
                     {
                         break;
                     }
                     // 1:エラー
-                    if (MemberProxy.m_GetUserData.GetStatusCode() == 1)
+                    if (MemberProxy.m_GetFriendData.GetStatusCode() == 1)
                     {
-                        HandleError(MemberProxy.m_GetUserData.GetErrorCode());
+                        m_RecoverMode = MODE.OPEN_USER_PROFILE_DIALOG_INIT;
+                        HandleError(MemberProxy.m_GetFriendData.GetErrorCode());
+                        // 再試行時に応答を待てるよう、ユーザーデータの取得を再度リクエストしておく
+                        MemberProxy.GetFriendData(StringExtension.IsNullOrNullStringOrEmpty(SVO.m_JumpFollowUserId) ? m_OpenUserId : long.Parse(SVO.m_JumpFollowUserId));
                     }
                     else
                     {
