@@ -756,7 +756,7 @@ public class SQ_GachaCtrl : BaseSQ
 		// through GachaRenditionFinishCallBack, not through a mode.
 		case MODE.GACHA_RENDITION_INIT:
 			m_BaseDebug.Log(MODE.GACHA_RENDITION_INIT);
-			if (!SA.m_CommonCanvasCtrl.IsFade2DIn())
+			if (SA.m_CommonCanvasCtrl.IsFade())
 			{
 				break;
 			}
