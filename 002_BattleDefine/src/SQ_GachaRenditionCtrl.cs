@@ -1069,7 +1069,7 @@ public class SQ_GachaRenditionCtrl : BaseSQ
                     // requested only once.
                     SA.m_SQManager.Unload(SQManager.SQ.GACHA_RENDITION);
 
-                    ModeChange(MODE.CLICK_WAIT_LOOP);
+                    ModeChange(MODE.CLOSE);
                     break;
                 }
 
@@ -1911,8 +1911,8 @@ public class SQ_GachaRenditionCtrl : BaseSQ
     /// <returns>true : 閉じた false : 閉じてない</returns>
     public override bool IsClose()
     {
-        // These three modes count as closed. CLOSE_LOOP does not reach any of them, because it
-        // ends in CLICK_WAIT_LOOP.
+        // These three modes count as closed. CLOSE_LOOP reaches CLOSE once the unload has been
+        // requested.
         return m_Mode == MODE.CLOSE || m_Mode == MODE.ERROR_FINISH || m_Mode == MODE.MY_PAGE_LOOP;
     }
 
