@@ -605,9 +605,9 @@ public class SQ_GameStartCtrl : MonoBehaviour
 
             case MODE.SAKASHO_GET_PLAYER_STATUS_INIT:
                 // A Google login goes through the Google session first. GOOGLE_CREATE_SESSION_LOOP
-                // comes back here on success, so the Google flag must make this branch skip on the
-                // second visit, or the two states loop.
-                if (SA.m_GoogleLoginFlag.Flag)
+                // comes back here on success with itself as m_RecoverMode, so this branch is
+                // skipped on that second visit and the two states do not loop.
+                if (SA.m_GoogleLoginFlag.Flag && m_RecoverMode != MODE.GOOGLE_CREATE_SESSION_LOOP)
                 {
                     ModeChange(MODE.GOOGLE_CREATE_SESSION_INIT);
                     break;
@@ -826,6 +826,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 }
                 else
                 {
+                    m_RecoverMode = m_Mode;
                     ModeChange(MODE.SAKASHO_GET_PLAYER_STATUS_INIT);
                     break;
                 }
@@ -1456,6 +1457,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     url = string.Empty;
 
                     url = "http://game.example/gameNotice/";
+                    m_RecoverMode = MODE.CLICK_INIT;
 
                     SA.m_WebViewCtrl.SetUrl(url);
                     SA.m_WebViewCtrl.OpenRq();
@@ -1465,12 +1467,12 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 break;
 
             case MODE.NEWS_LOOP:
-                // The mode waits here until the web view reports open and then returns to the
-                // click wait. The information and terms views reuse this state.
+                // The mode waits here until the web view reports open and then moves to the
+                // recorded recover mode. The information and terms views reuse this state.
                 if (!SA.m_WebViewCtrl.IsOpen()){
                     return;
                 }
-                ModeChange(MODE.CLICK_INIT);
+                ModeChange(m_RecoverMode);
                 break;
 
             case MODE.CLICK_INIT:
@@ -2402,6 +2404,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
     /// </summary>
     private void ShowTakeoverInformationDialog()
     {
+        ModeChange(MODE.ERROR_DIALOG_LOOP);
         string message = string.Format(internal_text_mast_Proxy.Get_string("TAKE_OVER_DEVIATED_ID_RETRY"), m_TakeoverDevitedIdForAppName);
 
         SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL,
