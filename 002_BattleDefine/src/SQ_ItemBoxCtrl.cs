@@ -104,6 +104,9 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 	//NEWアイテムのアイテムIDリスト
 	private List<string> m_NewItemIds = new List<string>();
 
+	// アイテムボックスのInitが完了したかどうか
+	private bool m_IsItemBoxInit = false;
+
 	// クリック禁止管理用
 	public bool m_ClickLock = true;
 
@@ -246,9 +249,8 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 			break;
 
 		case MODE.UI_LOAD_LOOP:
-			// The item box is still waited on here, although nothing in this class sets
-			// m_ItemBoxCtrl to null before close.
-			if( m_ItemBoxCtrl == null ) break;
+			// Wait until the item box has run Init in the prefab-load callback.
+			if( m_ItemBoxCtrl == null || m_IsItemBoxInit == false ) break;
 
 			ModeChange( MODE.UI_OPEN_INIT );
 			break;
@@ -526,6 +528,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 			// Init runs inside the async prefab-load callback. The item box may therefore not be
 			// set up when SetButtonsCallback and CreateHeader run right after this method.
 			m_ItemBoxCtrl.Init( this, m_ItemBoxDialog, SVO.item_list, content, m_NewItemIds, OnClickGetDropLocationAPICallback );
+			m_IsItemBoxInit = true;
 		});
 	}
 
