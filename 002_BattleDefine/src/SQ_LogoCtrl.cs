@@ -422,6 +422,9 @@ public class SQ_LogoCtrl : MonoBehaviour
                             },
                             false, null, null, // 右側のテキスト
                             false, true);
+
+                        // Waits here until the consent button is pressed.
+                        ModeChange(MODE.PERMISSION_DESCRIPTION_LOOP);
                     }
                 }
                 break;
@@ -459,6 +462,8 @@ public class SQ_LogoCtrl : MonoBehaviour
                             },
                             false, null, null, // 右側のテキスト
                             false, true);
+
+                        ModeChange(MODE.PERMISSION_DESCRIPTION_LOOP);
                     }
                 }
                 break;
@@ -659,7 +664,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                                   false, null, null, // 右側のテキスト
                                   false, true);
                           }
-                      });
+                      }, TaskScheduler.FromCurrentSynchronizationContext());
                 },
                 false, null, null, // 中側のテキスト
                 true, "예", () =>
@@ -734,7 +739,7 @@ public class SQ_LogoCtrl : MonoBehaviour
                                   false, null, null, // 右側のテキスト
                                   false, true);
                           }
-                      });
+                      }, TaskScheduler.FromCurrentSynchronizationContext());
                 },
                 false,
                 true

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
@@ -102,6 +103,7 @@ namespace UnityEngine.StandIn
 
         public static void RunFrame()
         {
+            SynchronizationContext.SetSynchronizationContext(s_MainThread);
             Time.Advance(FrameTime);
             AsyncOperation.FinishLoads();
             while (Time.m_FixedTime + Time.fixedDeltaTime <= Time.time)
@@ -112,6 +114,7 @@ namespace UnityEngine.StandIn
             foreach (MonoBehaviour b in Lifecycle.s_Behaviours.ToArray())
                 if (!b.m_Started && b.m_Awoken && b.isActiveAndEnabled) { b.m_Started = true; Messages.Message(b, "Start"); }
             Call("Update", true);
+            s_MainThread.RunPosted();
             Scheduler.RunInvokes();
             Scheduler.Resume(0);
             Animator.SendEvents();
@@ -119,6 +122,31 @@ namespace UnityEngine.StandIn
             Scheduler.Resume(1);
             ProcessDestroys();
             ProcessSceneLoads();
+        }
+
+        // Unity's main thread holds a SynchronizationContext: a callback posted to it (a task's continuation on
+        // TaskScheduler.FromCurrentSynchronizationContext) runs on that thread in a later frame, after Update.
+        static readonly MainThreadContext s_MainThread = new MainThreadContext();
+
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            readonly Queue<(SendOrPostCallback callback, object state)> m_Posted = new Queue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) { lock (m_Posted) m_Posted.Enqueue((d, state)); }
+
+            public override SynchronizationContext CreateCopy() => this;
+
+            public void RunPosted()
+            {
+                int count;
+                lock (m_Posted) count = m_Posted.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    (SendOrPostCallback callback, object state) posted;
+                    lock (m_Posted) posted = m_Posted.Dequeue();
+                    posted.callback(posted.state);
+                }
+            }
         }
 
         static void Call(string message, bool startedOnly)
