@@ -3274,7 +3274,7 @@ public class SQ_MyPageCtrl : MonoBehaviour
 				ModeChange( MODE.TUTORIAL_LOAD_INIT );
 			}
 		);
-		// Set after the send on purpose: SendPostTutorialProgress sets CLICK_LOOP, and this
+		// Set after the send on purpose: SendPostTutorialProgress sets CLICK_INIT, and this
 		// overrides it so a retry re-sends the reward-finish step.
 		m_RecoverMode = MODE.TUTORIAL_REWARD_FINISH_API_INIT;
 	}
@@ -3290,9 +3290,9 @@ public class SQ_MyPageCtrl : MonoBehaviour
 
 	private void SendPostTutorialProgress(TutorialManager.PROGRESS_MYPAGE progress, System.Action callbackSuccess)
 	{
-		// Progress sends started from button taps recover to CLICK_LOOP, which leaves the page
-		// usable after a failed retry.
-		m_RecoverMode = MODE.CLICK_LOOP;
+		// Progress sends started from button taps recover to CLICK_INIT, which clears the click
+		// lock so the page is usable after a failed retry.
+		m_RecoverMode = MODE.CLICK_INIT;
 		SA.m_APILoadingCtrl.OpenRq();
 
 		//通信
