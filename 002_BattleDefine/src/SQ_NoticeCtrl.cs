@@ -1422,13 +1422,14 @@ public class SQ_NoticeCtrl : BaseSQ
 		SA.m_APILoadingCtrl.CloseRq();
 
 
-		// The selected entry is cleared before SelectedNoticeVO is read below, so that read
-		// dereferences null.
+		// The selected notice is kept before the selected entry is cleared, so the local delete
+		// below still has it.
+		NoticeVO deletedNoticeVO = SelectedNoticeVO;
 		m_SelectedNoticeContentCtrl = null;
 
 		// When the local delete fails, the local list has drifted from the server, so the whole
 		// list is reloaded.
-		if (SVO.m_NewsVO.DeleteNotice(SelectedNoticeVO))
+		if (SVO.m_NewsVO.DeleteNotice(deletedNoticeVO))
 		{
 			// APIが無い場合はクライアント更新
 			SVO.user_data.news_cnt = SVO.m_NewsVO.GetCountByUnread();
