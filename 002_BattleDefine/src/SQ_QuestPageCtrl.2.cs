@@ -884,7 +884,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 									    || !cViewedAllClearDialogEventIds.Contains(m_SelectQuestListVO.event_id)
 									)
 									{
-										if (eventChapterListVO__.IsAllQuestClear())
+										if (eventChapterListVO__ != null && eventChapterListVO__.IsAllQuestClear())
 										{
 											m_ChangeModeFromSortieHistoryFinished = MODE.QUEST_CHAPTER_LIST_OPEN_INIT;
 										}
