@@ -258,7 +258,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			this.m_PartyVO.leader_chara_id = SVO.chara_list.chara[0].chara_id;
 			this.m_PartyVO.leader_chara_group_id = SVO.chara_list.chara[0].chara_group_id;
+			this.m_PartyVO.sub1_chara_id = null;
+			this.m_PartyVO.sub1_chara_group_id = null;
 			this.m_PartyVO.sub1_chara = null;
+			this.m_PartyVO.sub2_chara_id = null;
+			this.m_PartyVO.sub2_chara_group_id = null;
 			this.m_PartyVO.sub2_chara = null;
 			this.m_PartyVO.SetReference();
 		}
