@@ -825,14 +825,18 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
             }
             else
             {
-                // Only the last stored ID still found in event_chapters is kept, so the saved
-                // string holds at most one ID.
+                // Every stored ID still found in event_chapters is kept, and the current ID is
+                // added when it is not stored yet.
                 for (int i = 0; i < viewEventIDs.Length;  i++)
                 {
                     if (SVO.event_chapters.Exists(x => x.event_id == viewEventIDs[i]))
                     {
-                        saveEventIDs = viewEventIDs[i];
+                        saveEventIDs = saveEventIDs.IsNullOrNullStringOrEmpty() ? viewEventIDs[i] : saveEventIDs + "," + viewEventIDs[i];
                     }
+                }
+                if (!viewEventIDs.Contains(m_SelectQuestListVO.event_id) && SVO.event_chapters.Exists(x => x.event_id == m_SelectQuestListVO.event_id))
+                {
+                    saveEventIDs = saveEventIDs.IsNullOrNullStringOrEmpty() ? m_SelectQuestListVO.event_id : saveEventIDs + "," + m_SelectQuestListVO.event_id;
                 }
             }
             PlayerPrefs.SetString(OutGameConst.key_ViewContinualBattleRoomAllClearDialog, saveEventIDs);
