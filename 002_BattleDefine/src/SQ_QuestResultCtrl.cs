@@ -1465,9 +1465,9 @@ public class SQ_QuestResultCtrl : BaseSQ
 			}
 			break;
 		case SQ_QuestResultCtrl.MODE.QUEST_RESULT_ADVENTURE_FINISH:
-			// The scenario scene is unloaded and the battle data is cleared only while the loading
-			// screen covers the view.
-			if (!SA.m_ChangeViewLoadingCtrl.IsOpen())
+			// After the tutorials, the scenario scene is unloaded and the battle data is cleared
+			// only while the change-view loading screen covers the view.
+			if (SVO.user_data.IsFinishedAllBattleTutorialQuest() && !SA.m_ChangeViewLoadingCtrl.IsOpen())
 			{
 				break;
 			}
