@@ -3837,7 +3837,10 @@ public class SQ_RequestCtrl : MonoBehaviour
 
         SA.m_SoundManagerCtrl.PlayCommonSE(0);
 
-        SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
+        if (m_TrustLevelMasts.Count == m_MessageDisplayCount)
+        {
+            SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
+        }
 
         ModeChange(MODE.RESULT_LEVELUP_REWARD_PRODUCTION_CLOSE_INIT);
     }
