@@ -844,8 +844,6 @@ public class SQ_Takeover : MonoBehaviour
 				ModeChange(MODE.PASSPHRASE_GET_API_LOOP);
 				break;
 			case MODE.PASSPHRASE_GET_API_LOOP:
-				ModeChange(MODE.PASSPHRASE_GET_RESULT_DIALOG_OPEN_INIT);
-
 				break;
 
 			case MODE.PASSPHRASE_GET_RESULT_DIALOG_OPEN_INIT:
