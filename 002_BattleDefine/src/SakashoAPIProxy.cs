@@ -8,6 +8,7 @@ public class SakashoAPIProxy
 {
 	private static SakashoAPICallContext m_CallingAPI = null;
 	private static Action m_FuncAPI = null;
+	private static Action m_RetryAPI = null;
 	private static Action<Dictionary<string, object>> m_callback = null;
 	private static Action<SakashoError> m_errorCallback = null;
 	private static bool m_isAllowRetry = false;
@@ -598,6 +599,7 @@ public class SakashoAPIProxy
     private static void InitParams(Action<Dictionary<string, object>> callback, Action<SakashoError> errorCallback, List<int> allowResponseCodeList = null, bool isAllowRetry = true)
 	{
 		m_calling = true;
+		m_RetryAPI = m_FuncAPI;
 
 		m_callback = callback;
 		m_errorCallback = errorCallback;
@@ -620,6 +622,7 @@ public class SakashoAPIProxy
 
 				if( !SA.m_ChangeViewLoadingCtrl.IsOpen() )
 					SA.m_APILoadingCtrl.OpenRq();
+                m_FuncAPI = m_RetryAPI;
 
                 m_FuncAPI();
 				
@@ -637,10 +640,11 @@ public class SakashoAPIProxy
 		
 		m_response = MiniJSON.Json.Deserialize(data) as Dictionary<string, object>;
 
-		m_callback(m_response);
-
 		m_CallingAPI = null;
 		m_calling = false;
+
+		m_callback(m_response);
+
         m_response = null;
 
         m_BaseDebug.Log("Sakasho OnSuccess data length : " + (data != null ? data.Length : 0));
