@@ -63,6 +63,8 @@ public class SettingAdvEventConfigCtrl : MonoBehaviour
             SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
             // ボタンの設定保存
             PlayerPrefs.SetInt("SETTING_ADV_EVENT_SWITCH", (int)value);
+            // ONボタンの色、添付された文字を切り替える
+            m_SetOnOffTextCallback(m_OnOffText, ((int)value == 0 ? false : true));
         });
 
         m_Button.onClick.AddListener(ButtonTapCallback);

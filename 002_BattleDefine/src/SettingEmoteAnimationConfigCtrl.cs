@@ -63,6 +63,7 @@ public class SettingEmoteAnimationConfigCtrl : MonoBehaviour
 				}
 			}
 			PlayerPrefs.SetInt("SETTING_EMOTE_ANIMATION_SWITCH", (int)value);
+			SetOnOffText((int)value == 1);
 			if (m_setAccelerometerLockCallback != null)
 			{
 				// The callback gets true when the switch turns off (value 0), meaning the lock is
@@ -73,10 +74,6 @@ public class SettingEmoteAnimationConfigCtrl : MonoBehaviour
 		m_Button.onClick.AddListener(ButtonTapCallback);
 	}
 
-	/// <summary>
-	/// The label is set here rather than in the value listener. A drag that changes the slider
-	/// directly leaves the label unchanged.
-	/// </summary>
 	public void ButtonTapCallback()
 	{
 		bool a_on = false;
