@@ -118,6 +118,10 @@ public class ShopItemListCtrl : ShopListCtrlBase
 		for (int i = 0; i < m_InfiniteScroll.m_ItemList.Count; i++)
 		{
 			ShopItemContentCtrl component = m_InfiniteScroll.m_ItemList[i].GetComponent<ShopItemContentCtrl>();
+			if (!m_InfiniteScroll.m_ItemList[i].gameObject.activeSelf)
+			{
+				continue;
+			}
 			string goods_id = component.GetShopItemVO().goods_id;
 			// item_info is expected to hold "prefix:itemId"; the part after the first colon is the
 			// item id.
