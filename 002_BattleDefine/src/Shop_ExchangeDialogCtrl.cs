@@ -355,6 +355,8 @@ public class Shop_ExchangeDialogCtrl : StandardDialogCtrl
             return;
         }
 
+        int before_num = countNumber;
+
         // 個数
         countNumber += (type == ExchangerCountType.Plus || type == ExchangerCountType.PlusTen) ? num : (num * -1);
 
@@ -365,7 +367,7 @@ public class Shop_ExchangeDialogCtrl : StandardDialogCtrl
         }
 
         // 交換所に表示する数を更新
-        SetItemCountDisplay(type, num);
+        SetItemCountDisplay(type, before_num - countNumber);
     }
 
     /// <summary>
@@ -414,8 +416,9 @@ public class Shop_ExchangeDialogCtrl : StandardDialogCtrl
         if (countNumber > m_OverLimitCount)
         {
             // 何も変化しなかったら
-            if (countNumber == m_OverLimitCount)
+            if (before_num == m_OverLimitCount)
             {
+                countNumber = m_OverLimitCount;
                 return;
             }
             else
@@ -425,7 +428,7 @@ public class Shop_ExchangeDialogCtrl : StandardDialogCtrl
         }
 
         // 交換所に表示する数を更新
-        SetItemCountDisplay(type, num);
+        SetItemCountDisplay(type, countNumber - before_num);
     }
 
     /// <summary>
