@@ -41,8 +41,8 @@ public class SlideContentCtrl : MonoBehaviour
 	/// </summary>
 	public void SlideInSetUp( int iIndex )
 	{
-		// A second setup is ignored until the running slide ends, because FixedUpdate only clears
-		// m_IsSetUp when it finishes.
+		// A second setup is ignored until the running slide ends, because m_IsSetUp is only cleared
+		// when FixedUpdate finishes the slide or SetForceFinish is called.
 		if ( m_IsSetUp == true )
 		{
 			return;
@@ -111,6 +111,7 @@ public class SlideContentCtrl : MonoBehaviour
 	public void SetForceFinish()
 	{
 		m_IsEnd = true;
+		m_IsSetUp = false;
 		if ( m_IsSlideOut == false )
 		{
 			m_ThisRectTransform.anchoredPosition = m_To;
