@@ -168,14 +168,15 @@ public class SoundManagerCtrl : MonoBehaviour
     {
         if (m_IsLoading == true && SA.m_Adx2Manager.IsLoading == false)
         {
+            m_IsLoading = false;
             if (m_OnLoadComplete != null)
             {
-                m_OnLoadComplete();
-                // Clearing the event after invoking it keeps the next batch of loads from firing
+                Action onLoadComplete = m_OnLoadComplete;
+                // Clearing the event before invoking it keeps the next batch of loads from firing
                 // callbacks that were registered for this batch.
                 m_OnLoadComplete = null;
+                onLoadComplete();
             }
-            m_IsLoading = false;
         }
     }
 
