@@ -223,7 +223,8 @@ public class SpriteNumber : MonoBehaviour
             {
                 // カンマ、コロンの存在
                 if ((format == FORMAT_TYPE.COMMA && i >= 3 && i % 3 == 0) ||
-                    (format == FORMAT_TYPE.TIME_00_00_00 && i >= 2 && i % 2 == 0))
+                    (format == FORMAT_TYPE.TIME_00_00_00 && i >= 2 && i % 2 == 0) ||
+                    (format == FORMAT_TYPE.TIME_00_00 && i == 2))
                 {
                     numbers[index].gameObject.SetActive(false);
                     index++;
