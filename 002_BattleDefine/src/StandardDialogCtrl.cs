@@ -97,11 +97,11 @@ public class StandardDialogCtrl : BaseUI
 		// base.OpenRq and is matched by the pop in CloseRq.
 		if (m_CancellCallBack != null)
 		{
-			SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(m_CancellCallBack);
+			SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(OnCancellButton);
 		}
 		else if (m_DecisionCallBack != null)
 		{
-			SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(m_DecisionCallBack);
+			SA.m_AndroidBackKeyCtrl.PushBackKeyCallback(OnDecisionButton);
 		}
 		else
 		{
