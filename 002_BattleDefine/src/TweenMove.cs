@@ -36,7 +36,7 @@ public class TweenMove : TweenInterface
 		}
 
 		iTween.ValueTo(this.gameObject, iTween.Hash(
-			"from", 0,
+			"from", 0f,
 			"to", time,
 			"delay", delay,
 			"time", time,

@@ -42,7 +42,7 @@ public class TweenSkeltonAnime : TweenInterface
 		// Duration equals the range, so the value advances one unit per second; poses of 0.5 and
 		// 1.5 give a 2 second tween.
 		iTween.ValueTo(this.gameObject, iTween.Hash(
-			"from", 0,
+			"from", 0f,
 			"to", (float)(time),
 			"delay", delay,
 			"time", time,
