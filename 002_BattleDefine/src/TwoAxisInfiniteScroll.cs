@@ -277,13 +277,13 @@ public class TwoAxisInfiniteScroll : InfiniteScroll
 	{
 		if((int)direction == (int)Direction.Vertical)
 		{
-			// A normalized value of 1 is the top for a vertical list; for a horizontal list it is
-			// the right end.
+			// A normalized value of 1 is the top for a vertical list; for a horizontal list the start
+			// is 0, the left end.
 			scrollRect.verticalNormalizedPosition = 1.0f;
 		}
 		else
 		{
-			scrollRect.horizontalNormalizedPosition = 1.0f;
+			scrollRect.horizontalNormalizedPosition = 0.0f;
 		}
 		// The wrap counters are reset together with the scroll position; if they were left as they
 		// are, the next scroll would compute cell positions and indices from stale rows.
@@ -302,7 +302,7 @@ public class TwoAxisInfiniteScroll : InfiniteScroll
 		}
 		else
 		{
-			scrollRect.horizontalNormalizedPosition = 1.0f;
+			scrollRect.horizontalNormalizedPosition = 0.0f;
 		}
 		m_DiffPreFramePosition = 0f;
 		m_CurrentRowNo = 0;
