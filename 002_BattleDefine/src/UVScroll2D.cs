@@ -16,19 +16,19 @@ public class UVScroll2D : BaseMeshEffect
 	public Rect UVRect
 	{
 		get { return m_UV; }
-		set { m_UV = value; }
+		set { m_UV = value; if( graphic != null ) graphic.SetVerticesDirty(); }
 	}
 
 	public float Top
 	{
 		get { return m_UV.yMax; }
-		set { m_UV.yMax = value; }
+		set { m_UV.yMax = value; if( graphic != null ) graphic.SetVerticesDirty(); }
 	}
 
 	public float Right
 	{
 		get { return m_UV.xMax; }
-		set { m_UV.xMax = value; }
+		set { m_UV.xMax = value; if( graphic != null ) graphic.SetVerticesDirty(); }
 	}
 
 	/// <summary>
