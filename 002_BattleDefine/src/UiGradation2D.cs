@@ -88,7 +88,7 @@ public class UiGradation2D : BaseMeshEffect
 			// With neither Image nor Text present, the defaults stay as they are.
 			if(this.m_HasImage) {
 				this.m_Vertex12 = this.m_IsHorizontal;
-				this.m_Reverse = false;
+				this.m_Reverse = this.m_IsHorizontal;
 			}
 			else if(this.m_HasText) {
 				this.m_Vertex12 = !this.m_IsHorizontal;
