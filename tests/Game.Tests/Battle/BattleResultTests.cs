@@ -377,6 +377,24 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// The leader's cut-in picture (its bundle's Cutin png) taken away before the sortie: the battle's load logs its failure and
+		/// goes on to its loop, and the leader's attacks bring the wave's two enemies down to the clear.
+		/// </summary>
+		[Fact]
+		public void ALeaderWithoutItsCutInPictureStillLoadsTheBattleAndClearsIt()
+		{
+			Battle(null, helpers: () => System.IO.File.Delete(System.IO.Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/character/c00001",
+				"Assets/ExternalResources/character/c00001/Cutin/c00001.png")), play: () =>
+			{
+				Assert.Equal(SQ_BattleCtrl.MODE.BATTLE_LOOP, SQ_BattleCtrl.Instance?.m_Mode);
+				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
+			});
+		}
+
+		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
 		/// <paramref name="play"/> from its loop; <paramref name="tutorials"/>, more rows of the battle tutorial master.
