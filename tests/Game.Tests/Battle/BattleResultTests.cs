@@ -395,6 +395,47 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// The new player's tutorial battle whose quest has its story after it (m0002) and its step (26) past the one the result
+		/// posts (8001/25), so the battle tutorials are not all done: the story plays with no loading screen over the view and,
+		/// over, the result closes to the quest page.
+		/// </summary>
+		[Fact]
+		public void ATutorialBattlesStoryAfterItPlaysAndTheResultClosesToTheQuestPage()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, tutorialQuest: "\"tutorial_progress\":26,\"scenario_id\":[\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"m0002\"]");
+				MemberProxy.GetUserData();
+				ServerAnswer.Send(MemberProxy.m_GetUserData, """
+					{"user":{"user_id":1,"user_name":"Me","rank":1,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10}],"tutorial_progress":{"8001":23}}}
+					""");
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				(BaseProxy, string)[] answers = [.. s_Answers, (PartyProxy.m_SetParty, "{}"), (PartyProxy.m_SetDefault, "{}"), (MemberProxy.m_TutorialProgress, "{}")];
+				ScreenRun.RunUntil(() => SA.m_TutorialManager?.GuideWindow?.IsOpened == true, answers);
+				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
+				Attack(() => enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, answers);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult", answers);
+				LastFrameErrorsOnly();
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestPage", answers);
+				error = ScreenRun.Errors();
+
+				Assert.True(Launcher.ActiveScene == "SQ_QuestPage", "scene " + Launcher.ActiveScene + "; errors:\n" + error);
+				Assert.Equal((25, 2), (SVO.user_data.tutorial_progress[8001], SVO._AdventureSelectorReturnValue));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
 		/// <paramref name="play"/> from its loop; <paramref name="tutorials"/>, more rows of the battle tutorial master.
@@ -447,13 +488,13 @@ namespace Game.Tests.Battle
 		/// What the quest page, the battle and the result read: the player (ScreenRun.Player: 1000 HP, attack 100, 5 gold, 300
 		/// silver; the item Key, i01) with the battle's constants, the masters and bundles below (the stage's enemies as given,
 		/// else Goblin and Orc), the adventure screen and q001's stories before and after its battle (each leaves its own return
-		/// value).
+		/// value); <paramref name="tutorialQuest"/>, the tutorial quest t001's own fields.
 		/// </summary>
-		internal static void Give(string data, string stage = null, string tutorials = "")
+		internal static void Give(string data, string stage = null, string tutorials = "", string tutorialQuest = "\"tutorial_progress\":24")
 		{
 			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,",
 				items: """[{"item_id":"i01","name":"Key","rarity":30,"icon_type":"item"}]""");
-			GiveMasters(tutorials);
+			GiveMasters(tutorials, tutorialQuest);
 			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
@@ -565,7 +606,7 @@ namespace Game.Tests.Battle
 		/// The master tables the quest page, the battle's load and the result screen read beside the player's (ScreenRun.Player),
 		/// as the bundled assets hold them.
 		/// </summary>
-		static void GiveMasters(string tutorials)
+		static void GiveMasters(string tutorials, string tutorialQuest)
 		{
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
@@ -667,8 +708,8 @@ namespace Game.Tests.Battle
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
 				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"},
 				 {"chapter_id":"r11","quest_id":"q021","quest_name":"Hall","battle_type":"normal"},{"chapter_id":"r12","quest_id":"q022","quest_name":"Keep","battle_type":"normal"},
-				 {"chapter_id":"t00001","quest_id":"t001","quest_name":"First","battle_type":"normal","tutorial_progress":24}]
-				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
+				 {"chapter_id":"t00001","quest_id":"t001","quest_name":"First","battle_type":"normal",
+				""" + tutorialQuest + "}]", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1},
 				 {"chapter_id":"r11","quest_id":"q021","dificality":1},{"chapter_id":"r12","quest_id":"q022","dificality":1},{"chapter_id":"t00001","quest_id":"t001","dificality":0}]
