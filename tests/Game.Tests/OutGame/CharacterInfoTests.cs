@@ -315,6 +315,38 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// The view's line button shows a line of four lines (three separators) in a balloon of three lines' height.
+		/// </summary>
+		[Fact]
+		public void TheViewPlaysALineOfFourLines()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, voices: """
+					[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"One\\nTwo\\nThree\\nFour"},
+					 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
+					""");
+				ServerAnswer.Master("chara_emote_mast_VOs", """
+					[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
+					""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, "m_CharacterViewButtonCtrl");
+				CharacterViewUICtrl view = Object.FindObjectOfType<CharacterViewUICtrl>();
+				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
+				Text line = message.GetComponentInChildren<Text>();
+				Tap(info, view, "m_PlayVoiceButtonCtrl");
+				Assert.Equal("One\nTwo\nThree\nFour", line.text);
+				// Its balloon is as high as three lines, the most it has.
+				Assert.Equal(150f, message.GetComponentsInChildren<RectTransform>().First(t => t.name == "m_Background").sizeDelta.y);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>The rows of that kind of the costume or background board, in their order.</summary>
 		static T[] Shown<T>(bool hidden = false) where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>()
 			.Where(row => hidden || row.gameObject.activeInHierarchy).OrderBy(row => row.transform.GetSiblingIndex()).ToArray();
