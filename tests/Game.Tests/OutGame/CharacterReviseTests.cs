@@ -45,6 +45,30 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// At level 4, below the level 5 her souls want, Defense's dialog (wanting three oils, of which she holds one) shows the level
+		/// warning alone, only closes, and nothing is posted.
+		/// </summary>
+		[Fact]
+		public void ASoulAboveHerLevelWithTooFewMaterialsShowsTheLevelWarning()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				SQ_CharacterInfoCtrl info = Open(data, specialSouls: 10, level: 4);
+				CharacterReviseReviseDialogCtrl dialog = Object.FindObjectOfType<CharacterReviseReviseDialogCtrl>();
+				CharacterInfoTests.Tap(info, Icon("Defense"), "m_ButtonCtrl");
+				Assert.False(Shown(dialog, "m_YesButton"));
+				Assert.Equal(new[] { "CHARACETR_REVISE_WARING_CHARA_LEVEL" }, dialog.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.StartsWith("CHARACETR_REVISE_")));
+				CharacterInfoTests.Tap(info, dialog, "m_CloseButton");
+				Assert.False(CharaProxy.m_Revise.m_call);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The second sheet's unlock opens its dialog: with too few special souls it offers no yes and nothing is posted; with
 		/// enough, its yes ranks Kiyo up (CharaRankUp), the result is shown and the sheet opens.
 		/// </summary>
@@ -116,9 +140,10 @@ namespace Game.Tests.OutGame
 		/// <summary>
 		/// The revise part of Kiyo's info screen, opened on her revise button: an open first sheet of two souls (Attack, wanting
 		/// two whetstones, of which she holds three; Defense, wanting three oils, of which she holds one) and a closed second
-		/// sheet, opened by thirty special souls (she holds <paramref name="specialSouls"/>, and ten SR souls); or the same of Jin's (c00011, SR).
+		/// sheet, opened by thirty special souls (she holds <paramref name="specialSouls"/>, and ten SR souls), at level 10 or <paramref name="level"/>;
+		/// or the same of Jin's (c00011, SR).
 		/// </summary>
-		static SQ_CharacterInfoCtrl Open(string data, int specialSouls, bool jin = false)
+		static SQ_CharacterInfoCtrl Open(string data, int specialSouls, bool jin = false, int level = 10)
 		{
 			string id = jin ? "c00011" : "c00001";
 			ScreenRun.Player(data, souls: """
@@ -139,7 +164,7 @@ namespace Game.Tests.OutGame
 				""".Replace("c00001", id), chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			// The revise icons' pictures.
 			ServerAnswer.Bundle(data, "chara_revise/icon", ("Assets/ExternalResources/chara_revise/icon/sta001.png", string.Empty));
-			SQ_CharacterInfoCtrl info = CharacterInfoTests.Open($$"""{"chara_id":"{{id}}","chara_group_id":"{{(jin ? "g002" : "g001")}}","costume_id":"{{id}}","background_id":"bg001","level":10,"exp_table":[0,100]}""",
+			SQ_CharacterInfoCtrl info = CharacterInfoTests.Open($$"""{"chara_id":"{{id}}","chara_group_id":"{{(jin ? "g002" : "g001")}}","costume_id":"{{id}}","background_id":"bg001","level":{{level}},"exp_table":[0,100]}""",
 				"""[{"item_id":"i01","item_type":"I","cnt":3},{"item_id":"i02","item_type":"I","cnt":1},{"item_id":"charaSoulID","item_type":"I","cnt":10},{"item_id":"charaSpecialSoulID","item_type":"I","cnt":""" + specialSouls + "}]", id);
 			CharacterInfoTests.Tap(info, "m_SoulReviceButton", (CharaProxy.m_ReviseCheck, Sheets(attack: false, second: false)));
 			return info;
