@@ -188,6 +188,43 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// Accessory 8 levelled up with 4 and 6 to its max level (the answer's exp table down to its last entry): its movie ends by
+		/// itself, untapped, on the result, and the result closed goes back to the material list with 8 at level 20.
+		/// </summary>
+		[Fact]
+		public void AnAccessoryLevelledUpToItsMaxLevelEndsItsMovieOnTheResult()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Open(data);
+				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + Table + "}";
+				Step(ScreenRun.Tap("m_EquipButton"));
+				Step(ScreenRun.Tap("m_EquipPowerUpButton"));
+				Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, check));
+				Step(TapRow(4));
+				Step(TapRow(6));
+				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
+				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
+				Step(ScreenRun.Tap(consume, "m_YesButton"));
+				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, """
+					{"success_degree":"success","copper_coin_before":1000,"copper_coin_after":800,
+					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":20,"exp_before":700,"exp_after":1900,"max_level":20,"exp_table":[1900]}}
+					"""));
+				Assert.True(Object.FindObjectOfType<AccessoryResultCtrl>().IsOpen());
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, check));
+				Assert.Equal((20, 800L), (SVO.accessory_list.GetAccessoryVOByUqid(8).level, SVO.user_data.copper_coin));
+
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// SQ_Accessory opened as my page opens it, on a player with eight equipment accessories (1 to 8, e001 N and e002 SR in
 		/// turn, level as the id; 3 locked, 5 equipped by Kiyo) and five drops, their masters (sell prices, growth; the drop and two
 		/// souls, the souls' exchanges), the navigator chara, the background and the icons and the movie's bundles; it waits on its top menu.
