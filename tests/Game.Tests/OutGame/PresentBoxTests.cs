@@ -191,6 +191,64 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// A sale of the Ring and the Crown refused by the server: its dialog closed, the box lists its presents again, and a sale
+		/// of the Crown alone then posts the Crown's present only.
+		/// </summary>
+		[Fact]
+		public void ASaleRefusedAndMadeAgainPostsOnlyTheNewChoice()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }.Select(a => $$"""
+					{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}}}
+					""")));
+				foreach (string id in new[] { "e001", "e002" })
+					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				ServerAnswer.InternalMaster(data, "app_error_text_mast_VOs", """[{"id":"errors.present.received","discrimination_code":"P1","text_ja":"Received"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				CharaProxy.List();
+				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
+				string presents = """
+					{"total_count":2,"present":[{"present_id":601,"receive_time":1700000000,"present":[{"reward_type":"accessory","accessory_id":"e001","cnt":1}]},
+					{"present_id":603,"receive_time":1700000200,"present":[{"reward_type":"accessory","accessory_id":"e002","cnt":1}]}]}
+					""";
+				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
+				SQ_PresentBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_PresentBoxCtrl>())?.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
+					(PresentBoxProxy.m_GetPresentList, presents));
+				PresentBoxUICtrl ui = Object.FindObjectOfType<PresentBoxUICtrl>();
+				Sell(box, ui.SellTabButton);
+				foreach (long id in new long[] { 601, 603 })
+					Assert.True(ScreenRun.Tap(Row(ui, id), "m_LongPressButtonCtrl"));
+				Sell(box, ui.receiveAllButton);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.ERROR_DIALOG_LOOP, (PresentBoxProxy.m_DirectSale, "errors.present.received"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP, (PresentBoxProxy.m_GetPresentList, presents));
+
+				Sell(box, ui.SellTabButton);
+				Assert.True(ScreenRun.Tap(Row(ui, 603), "m_LongPressButtonCtrl"));
+				Sell(box, ui.receiveAllButton);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<AccessorySellDialogCtrl>(), "m_YesButton"));
+				ScreenRun.RunUntil(() => box.m_Mode == SQ_PresentBoxCtrl.MODE.INPUT_WAIT_LOOP,
+					(PresentBoxProxy.m_DirectSale, """{"copper_coin_before":1000,"copper_coin_after":1500}"""));
+				Assert.Equal(new long[] { 603 }, (List<long>)PresentBoxProxy.m_DirectSale.m_APIProxy.m_param["present_id"]);
+				Assert.Equal(1500, SVO.user_data.copper_coin);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>The sell tab's row of the accessory of present <paramref name="id"/>.</summary>
+		static AccessoryCtrl Row(PresentBoxUICtrl ui, long id) =>
+			ui.GetComponentsInChildren<AccessoryCtrl>().Single(row => row.Data != null && row.Data.AccessoryVo.present_id == id);
+
 		/// <summary>Taps the button a frame after the box waits and runs it until it waits again.</summary>
 		static void Sell(SQ_PresentBoxCtrl box, ButtonCtrl button)
 		{
