@@ -225,6 +225,36 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The drop exchange whose answer gives no rewards (its exchange list empty): soul A exchanged for two of the five drops
+		/// still shows its receive dialog and goes back to the list with the drops left.
+		/// </summary>
+		[Fact]
+		public void AnExchangeWithoutRewardsShowsItsReceiveDialog()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Open(data);
+				Step(ScreenRun.Tap("m_DropButton"));
+				Component soulA = Object.FindObjectsOfType(typeof(AccessoryDropExchangeContentCtrl)).Cast<Component>().ElementAt(0);
+				Step(ScreenRun.Tap(soulA, "m_ButtonCtrl"));
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<Shop_ExchangeDialogCtrl>(), "m_ExchangeButtonOn"));
+				ScreenRun.RunUntil(SA.m_CommonDialogCtrl.IsOpen, (ExchangerProxy.m_ExchangerExecute, """
+					{"item":[{"item_id":"d01","cnt_after":3}],"reward_order":["exchange"],"exchange":[],"accessory_got":[],"chara_got":[],"item_got":[],"chara_story_open":[]}
+					"""));
+				Assert.True(SA.m_CommonDialogCtrl.IsOpen(), "mode " + m_Screen.m_Mode + "; errors:\n" + ScreenRun.Errors());
+				Step(ScreenRun.DialogButton(), (ItemBoxProxy.m_List, """{"item":[{"item_id":"d01","item_type":"I","cnt":3}]}"""), (ExchangerProxy.m_ExchangerList, Goods));
+				Assert.Equal(3, SVO.item_list.GetItemVoFromId("d01").cnt);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// SQ_Accessory opened as my page opens it, on a player with eight equipment accessories (1 to 8, e001 N and e002 SR in
 		/// turn, level as the id; 3 locked, 5 equipped by Kiyo) and five drops, their masters (sell prices, growth; the drop and two
 		/// souls, the souls' exchanges), the navigator chara, the background and the icons and the movie's bundles; it waits on its top menu.
