@@ -111,6 +111,44 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// SQ_Party opened through the start with Kiyo leading alone, two skill accessories (a00002, a00003) in her slots 1 and 3
+		/// and equipment in slot 2: her status shows her default accessory (a00001) and, in its skill place, the first of them.
+		/// </summary>
+		[Fact]
+		public void TheLeadersStatusShowsHerFirstSkillAccessory()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				string growth = string.Join(",", "power critical buff_time revision hp attack defense tech speed luck buff_param buff_param2 buff_param3 chara_type_buff_param chara_type_buff_param2 chara_type_buff_param3"
+					.Split(' ').Select(stat => $"\"{stat}_growth_id\":\"g\""));
+				ScreenRun.Player(data, accessories: string.Join(",", new[] { ("a00002", "Slash", "skl"), ("a00003", "Thrust", "skl"), ("a00004", "Ring", "equ") }
+					.Select(a => $$"""{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_desc":"","accessory_type":"{{a.Item3}}","rarity":10,"battle_icon_id":"{{a.Item1}}",{{growth}}}""")));
+				foreach (string id in new[] { "a00001", "a00002", "a00003", "a00004" })
+					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				ScreenRun.Open(SQManager.SQ.PARTY);
+				SQ_PartyCtrl party = null;
+				ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
+					(CharaProxy.m_List, """
+						{"chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],
+						 "slot":[{"no":1,"type":"skl","accessory_id":"a00002","level":1},{"no":2,"type":"equ","accessory_id":"a00004","level":1},{"no":3,"type":"skl","accessory_id":"a00003","level":1}]}]}
+						"""),
+					(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
+				CharaStatusAccessoryCtrl[] shown = Slot(0).GetComponentsInChildren<CharaStatusAccessoryCtrl>();
+				ScreenRun.RunUntil(() => shown.All(accessory => accessory.IsLoadCompleted()));
+				string error = ScreenRun.Errors();
+				Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + error);
+				Assert.Equal(new[] { "a00001", "a00002" }, shown.SelectMany(accessory => accessory.GetComponentsInChildren<UnityEngine.UI.Image>())
+					.Select(image => image.sprite?.name).Where(name => name != null && name.StartsWith("a0")).Order());
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		static PartyCharaOneCtrl Slot(int index) => Object.FindObjectsOfType(typeof(PartyCharaOneCtrl)).Cast<PartyCharaOneCtrl>().Single(one => one.m_Index == index);
 
 		/// <summary>Taps slot <paramref name="slot"/>, then the list's row of <paramref name="chara"/>, answering the save: the rows listed.</summary>
