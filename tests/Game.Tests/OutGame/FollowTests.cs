@@ -67,6 +67,48 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// Twelve players followed, the eleventh by level blocked: with the sort dialog's blacklist box turned off and its enter
+		/// tapped, the first page lists the ten highest players, the blocked one hidden and the lowest left to the next page.
+		/// </summary>
+		[Fact]
+		public void HidingABlockedPlayerKeepsTenPlayersAPage()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"SAKASHO_GET_PLAYER_DATA_MAX_COUNT","param":"10"}""");
+				ScreenRun.Open(SQManager.SQ.FOLLOW);
+				SQ_FollowCtrl follow = null;
+				string users = string.Join(",", Enumerable.Range(21, 12).Select(id =>
+					"{\"user_id\":" + id + ",\"user_name\":\"P" + id + "\",\"rank\":" + id + ",\"last_login_dt\":1700000000,\"follow_dt\":1690000000" + (id == 22 ? ",\"block\":true}" : "}")));
+				ScreenRun.RunUntil(() => (follow = Object.FindObjectOfType<SQ_FollowCtrl>())?.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && follow.followUICtrl.ContentUpdateComplete,
+					(FollowProxy.m_FollowList, "{\"max_follow_cnt\":30,\"curr_follow_cnt\":12,\"follow_list\":[" + users + "]}"));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				FollowUICtrl ui = follow.followUICtrl;
+
+				// The sort dialog: its blacklist box off, then its enter.
+				ScreenRun.KeepLog();
+				Assert.True(StandInInput.Tap(ui.sortButton.gameObject));
+				FollowSortDialogCtrl dialog = Object.FindObjectOfType<FollowSortDialogCtrl>();
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && dialog.IsOpen());
+				Assert.True(ScreenRun.Tap(dialog, "m_SwitchViewCheckBoxButtons"));
+				Engine.RunFrame();
+				Assert.True(StandInInput.Tap(dialog.enterButton.gameObject));
+				ScreenRun.RunUntil(() => follow.m_Mode == SQ_FollowCtrl.MODE.INPUT_WAIT_LOOP && ui.ContentUpdateComplete);
+				error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.True(ui.ContentUpdateComplete);
+				Assert.Equal(Enumerable.Range(23, 10).Reverse().Select(id => "P" + id), ui.contentList.Where(row => row.gameObject.activeSelf)
+					.Select(row => row.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "m_UserName").text));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Types into the search window's field, lets frames pass and taps its search button, answering the search.</summary>
 		static void Search(SQ_FollowCtrl follow, string typed, string result)
 		{
