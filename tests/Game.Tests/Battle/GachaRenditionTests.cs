@@ -325,6 +325,60 @@ namespace Game.Tests.Battle
 			}
 		}
 
+		/// <summary>
+		/// A draw of twelve coins with a bonus of two, skipped to its scrolling result list: the list's tap brings the bonus,
+		/// whose two coins the upper grid shows, and the rendition's finish button goes back to the gacha's input loop.
+		/// </summary>
+		[Fact]
+		public void ABonusAfterAScrollingListShowsItsCoins()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"GACHA_COPPER_DEFAULT_CONSUME","param":"100"}""", user: "\"copper_coin\":5000,");
+				GiveMasters(false);
+				GiveBundles(data);
+				ScreenRun.SakashoPlayer();
+				(BaseProxy, string)[] answers = { (GachaProxy.m_GachaList, List), (ItemBoxProxy.m_List, """{"item":[]}""") };
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				SQ_GachaCtrl gacha = null;
+				ScreenRun.RunUntil(() => (gacha = Object.FindObjectOfType<SQ_GachaCtrl>())?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, answers);
+				Assert.True(ScreenRun.Tap("m_GachaButtonPrefab"));
+				ScreenRun.RunUntil(() => gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(ScreenRun.Tap(Object.FindObjectOfType<GachaConfirmDialogCtrl>(), "m_DecisionButton"));
+				ScreenRun.RunUntil(() => GachaProxy.m_GachaSpin.m_call);
+				ServerAnswer.Send(GachaProxy.m_GachaSpin, "{\"chara_got\":[],\"accessory_got\":[],\"item_got\":[],\"chara_story_open\":[],\"gacha\":["
+					+ string.Join(",", Enumerable.Range(101, 12).Select(n => "{\"reward_type\":\"copper_coin\",\"copper_coin\":\"" + n + "\"}"))
+					+ "],\"bonus\":[{\"reward_type\":\"copper_coin\",\"copper_coin\":\"7\"},{\"reward_type\":\"copper_coin\",\"copper_coin\":\"8\"}]}");
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance != null && SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP);
+				GachaRenditionCtrl rendition = Object.FindObjectOfType<GachaRenditionCtrl>();
+				Assert.True(ScreenRun.Tap(rendition, "m_RenditionNextButton"));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.OPEN_RENDITION_LOOP);
+				Assert.True(StandInInput.Tap(rendition.GetGachaRenditionSkipButton().gameObject));
+				ScreenRun.RunUntil(() => GachaRenditionResultCtrl.Instance.IsOpen() && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP);
+				Assert.True(GachaRenditionResultCtrl.Instance.IsUseScrollList);
+
+				// The list's tap: the bonus in place of the twelve coins.
+				Assert.True(ScreenRun.Tap(GachaRenditionResultCtrl.Instance, "m_TapNextButton"));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance.m_Mode == SQ_GachaRenditionCtrl.MODE.CLICK_WAIT_LOOP && GachaRenditionResultCtrl.Instance.IsFadeInToIconList());
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.Equal(new[] { "x7", "x8" }, GachaRenditionResultCtrl.Instance.GetComponentsInChildren<Text>().Where(t => t.name == "m_ItemCount").Select(t => t.text));
+
+				// The finish button: back to the gacha, its list asked again.
+				Assert.True(ScreenRun.Tap(rendition, "m_RenditionFinishButton"));
+				ScreenRun.RunUntil(() => SQ_GachaRenditionCtrl.Instance == null && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, answers);
+				errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.True(SQ_GachaRenditionCtrl.Instance == null && gacha.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, "mode " + gacha.m_Mode);
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>A step gacha's list answer on step <paramref name="step"/> of its two.</summary>
 		static string Step(int step) => $$"""
 			{"gacha_control":[{"gacha_control_id":"p1721","gacha_type":"normal","current_step_no":{{step}},"max_time":30,"term_times":0,
