@@ -120,6 +120,42 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// A finger that scrolls the item box from an item's icon and lifts opens nothing, however long the list rests after;
+		/// a tap on the icon then opens its dialog.
+		/// </summary>
+		[Fact]
+		public void AScrollFromAnItemsIconOpensNoDialog()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				KeyItems(data);
+				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
+				SQ_ItemBoxCtrl box = null;
+				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, Items));
+				cItemBoxIconCtrl icon = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().First(i => i.ItemID == "i01");
+				ItemBoxDialog dialog = Object.FindObjectOfType<ItemBoxDialog>();
+
+				UnityEngine.StandIn.Engine.RunFrame();
+				UnityEngine.EventSystems.StandInInput.Drag(icon.GetComponentsInChildren<Transform>().First(t => t.name == "m_ButtonCtrl").gameObject, new Vector2(0f, 40f));
+				UnityEngine.EventSystems.StandInInput.Release();
+				UnityEngine.StandIn.Engine.RunFrames(60);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.True(dialog.IsClose());
+				Assert.Equal(SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, box.m_Mode);
+
+				Assert.True(ScreenRun.Tap(icon, "m_ButtonCtrl"));
+				ScreenRun.RunUntil(dialog.IsOpen);
+				Assert.True(dialog.IsOpen());
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// Taps i01's icon and, once its dialog is open, its recover button; the post (i01, one) is answered with
 		/// <paramref name="answer"/>.
 		/// </summary>
