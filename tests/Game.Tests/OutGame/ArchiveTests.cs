@@ -142,6 +142,48 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// A movie that the asset server does not hold: its download, agreed to, ends in the error dialog, whose OK closes the
+		/// loading screen and leaves the one archive view at its content list, which takes taps again.
+		/// </summary>
+		[Fact]
+		public void AMovieMissingOnTheServerGoesBackToItsList()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Directory.CreateDirectory(Path.Combine(data, "AssetServer/mov"));
+				File.WriteAllText(Path.Combine(data, "AssetServer/mov/op01.usm"), string.Empty);
+				ArchiveUI ui = Open(data, """{"main":[],"event":[]}""", """
+					[{"resources_id":"r3","no":1,"sub_category_type":101,"filename":"op01","main_title_text":"Opening"},
+					 {"resources_id":"r4","no":2,"sub_category_type":101,"filename":"ed01","main_title_text":"Ending"}]
+					""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				Tap(ui.m_ArchiveMainListCtrl, "ARCHIVE_MAIN_CATEGORY_MOVIE");
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Tap(ui.m_ArchiveContentListCtrl, "Ending");
+				Assert.True(ScreenRun.DialogButton());
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf && SA.m_ChangeViewLoadingCtrl.IsClose());
+				string error = ScreenRun.Errors();
+
+				Assert.True(error.Length == 0, error);
+				Assert.Single(Object.FindObjectsOfType(typeof(ArchiveUI)));
+				Assert.True(SA.m_ChangeViewLoadingCtrl.IsClose() && !ui.m_ClickLockObject.activeSelf);
+				Assert.True(ui.m_ArchiveContentListCtrl.IsOpen());
+
+				// The list takes taps again: the other movie asks its question, whose No leaves it.
+				Tap(ui.m_ArchiveContentListCtrl, "Opening");
+				Assert.True(ScreenRun.DialogButton(yes: false));
+				ScreenRun.RunUntil(() => !ui.m_ClickLockObject.activeSelf);
+				Assert.False(ui.m_ClickLockObject.activeSelf);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// SQ_Archive opened from the menu for the player (ScreenRun.Player) with its background, given the cleared story list and
 		/// the contents (their JSON rows), and run to its input loop.
 		/// </summary>
