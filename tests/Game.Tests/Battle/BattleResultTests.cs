@@ -329,6 +329,35 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// The auto guide: q001 with guide 1032 (at its first map's battle start). The battle pauses with the guide open and its tap
+		/// icon on the auto button; the auto button's tap ends the pause in auto mode, and the guide stays open while auto plays,
+		/// until the battle leaves its loop: the pause menu's retire ends it, the guide closes and QuestResult posts the abort.
+		/// </summary>
+		[Fact]
+		public void TheAutoGuideStaysOpenWhileAutoPlaysUntilTheBattleEnds()
+		{
+			Battle(null, tutorials: """{"stage_id":"ch001-q001","wave":1,"timing":2,"tutorial_id":1032,"text1":"Tap auto to let her fight."}""", play: () =>
+			{
+				TutorialGuideWindowCtrl guide = SA.m_TutorialManager.GuideWindow;
+				ScreenRun.RunUntil(() => guide.IsOpened);
+				Engine.RunFrames(60);
+				Assert.True(SQ_BattleCtrl.Instance.IsTutorialPause && guide.IsOpened);
+				Assert.True(ScreenRun.Tap("m_AutoButton"));
+				ScreenRun.RunUntil(() => !SQ_BattleCtrl.Instance.IsTutorialPause);
+				Engine.RunFrames(120);
+				Assert.Equal((SQ_BattleCtrl.AUTO_MODE.SPEED_1, true), (SQ_BattleCtrl.Instance.AutoMode, guide.IsOpened));
+
+				Assert.True(ScreenRun.Tap("m_PauseButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP);
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => !guide.IsOpened);
+				Assert.NotEqual(SQ_BattleCtrl.MODE.BATTLE_LOOP, SQ_BattleCtrl.Instance.m_Mode);
+				Assert.Equal("abort", FailedQuestResult());
+			});
+		}
+
+		/// <summary>
 		/// The new player's tutorial battle (battle tutorial step 23): the quest page goes straight to the tutorial quest past that
 		/// step with its tutorial party (SetParty, SetDefault), and as the battle starts guide 1012 shows Navi speaking beside the
 		/// attack button's picture with its caption; the attack taps clear the wave's two enemies and the result posts 8001/25.
