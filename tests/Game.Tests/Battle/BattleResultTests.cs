@@ -153,6 +153,51 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A quest of unlimited continues (continue_limit 0): when the Ogre has brought the party down, the continue dialog offers
+		/// both coins on this first defeat, the silver button (100, of the player's 300) shown; its return button, confirmed,
+		/// gives up the continue and, after the mission-failed notice, QuestResult posts the failure.
+		/// </summary>
+		[Fact]
+		public void AQuestOfUnlimitedContinuesOffersSilverOnItsFirstDefeat()
+		{
+			(BaseProxy, string)[] answers = s_Answers.Select(a => a.Item1 == QuestProxy.m_List
+				? (a.Item1, a.Item2.Replace("\"continue_limit\":1", "\"continue_limit\":0,\"unlimited_continue\":true")) : a).ToArray();
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, Stage(("e00103", 1, 1f)));
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(PageLoop, answers);
+				Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, answers);
+				Assert.Equal((true, 0), (SVO.battle_quest.UnlimitedContinue, SVO.battle_quest.ContinueLimitNum));
+
+				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}""") };
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Engine.RunFrames(60);
+				Assert.NotNull(GameObject.Find("m_GameOverContinueSilver"));
+				// The return's question offers No, Yes and Retry: Yes gives the quest up.
+				Assert.True(ScreenRun.Tap("m_GameOverReturnButton"));
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
+				Engine.RunFrame();
+				ButtonCtrl[] shown = Array.FindAll(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>(), button => button.name == "button");
+				Assert.Equal(3, shown.Length);
+				Assert.True(StandInInput.Tap(shown[1].gameObject));
+				Assert.Equal("failure", FailedQuestResult(shop));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The battle's own buttons, with a Goblin (level 50, 3000 HP) placed away from the party: the stick dragged runs the
 		/// leader towards it; the special skill's button is refused with an empty gauge and, two hits later (50 each), fires;
 		/// the switch button brings the sub chara in, which plays its switch-in to its wait and hits the Goblin; the pause menu
