@@ -70,6 +70,54 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The equip part's auto equip, for Kiyo with two skill slots and an equipment slot open: of the skills held, Slash (power
+		/// 100) takes the first skill slot and Guard (power 0), passed over by power, the second by its rarity; the Ring takes the
+		/// equipment slot. Its question answered yes, SetSlot posts the three in their slots' order, and the confirm dialog closes.
+		/// </summary>
+		[Fact]
+		public void AutoEquipFillsEachSkillSlotAndTheEquipmentSlotInTheirOrder()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				string growth = """
+					"power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g",
+					"tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g",
+					"chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"
+					""";
+				ScreenRun.Player(data, accessories: $$"""
+					{"accessory_id":"a00002","accessory_name":"Ring","accessory_desc":"","protection_desc":"","accessory_type":"equ","rarity":30,"battle_icon_id":"a00002","attack_default":50,"attack_max":100,{{growth}}},
+					{"accessory_id":"a00010","accessory_name":"Slash","accessory_desc":"","protection_desc":"","accessory_type":"skl","rarity":20,"battle_icon_id":"a00010","power_default":100,"power_max":200,{{growth}}},
+					{"accessory_id":"a00011","accessory_name":"Guard","accessory_desc":"","protection_desc":"","accessory_type":"skl","rarity":30,"battle_icon_id":"a00011",{{growth}}}
+					""");
+				string kiyo = """
+					{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,"trust_exp_table":[0,100],
+					 "slot":[{"no":1,"type":"skl"},{"no":2,"type":"skl"},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":[]}
+					""";
+				SQ_CharacterInfoCtrl info = Open(kiyo);
+				string accessories = """
+					{"accessory":[{"accessory_uqid":201,"accessory_id":"a00010","level":1,"max_level":50,"exp_table":[0,100]},{"accessory_uqid":202,"accessory_id":"a00011","level":1,"max_level":50,"exp_table":[0,100]},
+					 {"accessory_uqid":203,"accessory_id":"a00002","level":1,"max_level":50,"exp_table":[0,100]}]}
+					""";
+				Tap(info, "m_EquipButton", (AccessoryProxy.m_List, accessories));
+				Assert.True(ScreenRun.Tap("m_AutoEquipButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_SetSlot, "{\"chara\":" + kiyo + "}"),
+					(AccessoryProxy.m_List, accessories));
+				string error = ScreenRun.Errors();
+				Assert.True(info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP && error.Length == 0, info.mode + "; errors:\n" + error);
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 201L, 202L, 203L }, ["auto"] = true },
+					CharaProxy.m_SetSlot.m_APIProxy.m_param);
+				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
 		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction and her two return gifts (their boxes opened,
 		/// their coins the player's) the board's trust gauge has grown and the Flower's count fallen; a second raises her trust
