@@ -107,6 +107,11 @@ public partial class BattleCharacterBase : MonoBehaviour
                         while (i < m_ChildEffects.Count)
                         {
                             var effect = m_ChildEffects[i];
+                            if (effect == null)
+                            {
+                                i++;
+                                continue;
+                            }
                             effect.TimeScale = GameTimeScale;
                             // Effects flagged to stop on time scale get the game delta as their
                             // time scale instead.
@@ -1233,7 +1238,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                     {
                                         for (int i = m_BulletList.Count - 1; i >= 0; i--)
                                         {
-                                            if (m_BulletList[i].BattleSkill != this.BattleSkill) continue;
+                                            if (m_BulletList[i] == null || m_BulletList[i].BattleSkill != this.BattleSkill) continue;
 
                                             if (m_BulletList[i].AttackCollider != null)
                                             {

@@ -153,6 +153,51 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A quest of unlimited continues (continue_limit 0): when the Ogre has brought the party down, the continue dialog offers
+		/// both coins on this first defeat, the silver button (100, of the player's 300) shown; its return button, confirmed,
+		/// gives up the continue and, after the mission-failed notice, QuestResult posts the failure.
+		/// </summary>
+		[Fact]
+		public void AQuestOfUnlimitedContinuesOffersSilverOnItsFirstDefeat()
+		{
+			(BaseProxy, string)[] answers = s_Answers.Select(a => a.Item1 == QuestProxy.m_List
+				? (a.Item1, a.Item2.Replace("\"continue_limit\":1", "\"continue_limit\":0,\"unlimited_continue\":true")) : a).ToArray();
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, Stage(("e00103", 1, 1f)));
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(PageLoop, answers);
+				Tap<QuestLineCtrl>("0");
+				ScreenRun.RunUntil(PageLoop, answers);
+				Tap<QuestHelperCtrl>("1");
+				ScreenRun.RunUntil(PageLoop, answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, answers);
+				Assert.Equal((true, 0), (SVO.battle_quest.UnlimitedContinue, SVO.battle_quest.ContinueLimitNum));
+
+				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}""") };
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_Dmode == SQ_BattleCtrl.DIALOG_MODE.GAME_OVER_LOOP, shop);
+				Engine.RunFrames(60);
+				Assert.NotNull(GameObject.Find("m_GameOverContinueSilver"));
+				// The return's question offers No, Yes and Retry: Yes gives the quest up.
+				Assert.True(ScreenRun.Tap("m_GameOverReturnButton"));
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && !SA.m_CommonDialogCtrl.IsOpenRq());
+				Engine.RunFrame();
+				ButtonCtrl[] shown = Array.FindAll(SA.m_CommonDialogCtrl.GetComponentsInChildren<ButtonCtrl>(), button => button.name == "button");
+				Assert.Equal(3, shown.Length);
+				Assert.True(StandInInput.Tap(shown[1].gameObject));
+				Assert.Equal("failure", FailedQuestResult(shop));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The battle's own buttons, with a Goblin (level 50, 3000 HP) placed away from the party: the stick dragged runs the
 		/// leader towards it; the special skill's button is refused with an empty gauge and, two hits later (50 each), fires;
 		/// the switch button brings the sub chara in, which plays its switch-in to its wait and hits the Goblin; the pause menu
@@ -329,6 +374,35 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// The auto guide: q001 with guide 1032 (at its first map's battle start). The battle pauses with the guide open and its tap
+		/// icon on the auto button; the auto button's tap ends the pause in auto mode, and the guide stays open while auto plays,
+		/// until the battle leaves its loop: the pause menu's retire ends it, the guide closes and QuestResult posts the abort.
+		/// </summary>
+		[Fact]
+		public void TheAutoGuideStaysOpenWhileAutoPlaysUntilTheBattleEnds()
+		{
+			Battle(null, tutorials: """{"stage_id":"ch001-q001","wave":1,"timing":2,"tutorial_id":1032,"text1":"Tap auto to let her fight."}""", play: () =>
+			{
+				TutorialGuideWindowCtrl guide = SA.m_TutorialManager.GuideWindow;
+				ScreenRun.RunUntil(() => guide.IsOpened);
+				Engine.RunFrames(60);
+				Assert.True(SQ_BattleCtrl.Instance.IsTutorialPause && guide.IsOpened);
+				Assert.True(ScreenRun.Tap("m_AutoButton"));
+				ScreenRun.RunUntil(() => !SQ_BattleCtrl.Instance.IsTutorialPause);
+				Engine.RunFrames(120);
+				Assert.Equal((SQ_BattleCtrl.AUTO_MODE.SPEED_1, true), (SQ_BattleCtrl.Instance.AutoMode, guide.IsOpened));
+
+				Assert.True(ScreenRun.Tap("m_PauseButton"));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance.m_PauseMode == SQ_BattleCtrl.PAUSE_MODE.PAUSE_LOOP);
+				Assert.True(ScreenRun.Tap("m_RetireButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => !guide.IsOpened);
+				Assert.NotEqual(SQ_BattleCtrl.MODE.BATTLE_LOOP, SQ_BattleCtrl.Instance.m_Mode);
+				Assert.Equal("abort", FailedQuestResult());
+			});
+		}
+
+		/// <summary>
 		/// The new player's tutorial battle (battle tutorial step 23): the quest page goes straight to the tutorial quest past that
 		/// step with its tutorial party (SetParty, SetDefault), and as the battle starts guide 1012 shows Navi speaking beside the
 		/// attack button's picture with its caption; the attack taps clear the wave's two enemies and the result posts 8001/25.
@@ -368,6 +442,65 @@ namespace Game.Tests.Battle
 				ScreenRun.RunUntil(() => SVO.user_data.tutorial_progress[8001] == 25, answers);
 				error = ScreenRun.Errors();
 				Assert.Equal(("clear", 25), (JsonSerializer.SerializeToElement(QuestProxy.m_QuestRegister.m_APIProxy.m_param).GetProperty("result").GetString(), SVO.user_data.tutorial_progress[8001]));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The leader's cut-in picture (its bundle's Cutin png) taken away before the sortie: the battle's load logs its failure and
+		/// goes on to its loop, and the leader's attacks bring the wave's two enemies down to the clear.
+		/// </summary>
+		[Fact]
+		public void ALeaderWithoutItsCutInPictureStillLoadsTheBattleAndClearsIt()
+		{
+			Battle(null, helpers: () => System.IO.File.Delete(System.IO.Path.Combine(Engine.DataPath, "StreamingAssets/Android/Tutorial/Archive/character/c00001",
+				"Assets/ExternalResources/character/c00001/Cutin/c00001.png")), play: () =>
+			{
+				Assert.Equal(SQ_BattleCtrl.MODE.BATTLE_LOOP, SQ_BattleCtrl.Instance?.m_Mode);
+				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+				string error = ScreenRun.Errors();
+				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
+			});
+		}
+
+		/// <summary>
+		/// The new player's tutorial battle whose quest has its story after it (m0002) and its step (26) past the one the result
+		/// posts (8001/25), so the battle tutorials are not all done: the story plays with no loading screen over the view and,
+		/// over, the result closes to the quest page.
+		/// </summary>
+		[Fact]
+		public void ATutorialBattlesStoryAfterItPlaysAndTheResultClosesToTheQuestPage()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				Give(data, tutorialQuest: "\"tutorial_progress\":26,\"scenario_id\":[\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"m0002\"]");
+				MemberProxy.GetUserData();
+				ServerAnswer.Send(MemberProxy.m_GetUserData, """
+					{"user":{"user_id":1,"user_name":"Me","rank":1,"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10}],"tutorial_progress":{"8001":23}}}
+					""");
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				(BaseProxy, string)[] answers = [.. s_Answers, (PartyProxy.m_SetParty, "{}"), (PartyProxy.m_SetDefault, "{}"), (MemberProxy.m_TutorialProgress, "{}")];
+				ScreenRun.RunUntil(() => SA.m_TutorialManager?.GuideWindow?.IsOpened == true, answers);
+				BattleEnemy[] enemies = SQ_BattleCtrl.Instance.Map.Enemies.ToArray();
+				Attack(() => enemies.All(e => e.IsDead));
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, answers);
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestResult", answers);
+				LastFrameErrorsOnly();
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => Launcher.ActiveScene == "SQ_QuestPage", answers);
+				error = ScreenRun.Errors();
+
+				Assert.True(Launcher.ActiveScene == "SQ_QuestPage", "scene " + Launcher.ActiveScene + "; errors:\n" + error);
+				Assert.Equal((25, 2), (SVO.user_data.tutorial_progress[8001], SVO._AdventureSelectorReturnValue));
 				Assert.True(error.Length == 0, error);
 			}
 			finally
@@ -429,13 +562,13 @@ namespace Game.Tests.Battle
 		/// What the quest page, the battle and the result read: the player (ScreenRun.Player: 1000 HP, attack 100, 5 gold, 300
 		/// silver; the item Key, i01) with the battle's constants, the masters and bundles below (the stage's enemies as given,
 		/// else Goblin and Orc), the adventure screen and q001's stories before and after its battle (each leaves its own return
-		/// value).
+		/// value); <paramref name="tutorialQuest"/>, the tutorial quest t001's own fields.
 		/// </summary>
-		internal static void Give(string data, string stage = null, string tutorials = "")
+		internal static void Give(string data, string stage = null, string tutorials = "", string tutorialQuest = "\"tutorial_progress\":24")
 		{
 			ScreenRun.Player(data, consts: BattleConstants, stats: "\"hp_default\":1000,\"hp_max\":1000,\"attack_default\":100,\"attack_max\":100,", user: "\"gold_coin\":5,\"silver_coin\":300,",
 				items: """[{"item_id":"i01","name":"Key","rarity":30,"icon_type":"item"}]""");
-			GiveMasters(tutorials);
+			GiveMasters(tutorials, tutorialQuest);
 			GiveBundles(data, stage ?? Stage(("e00101", 1, 1f), ("e00102", 50, 2f)));
 			Adventure.AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Bundle(data, "adventure_scriptdata/main", ("Assets/ExternalResources/Adventure_ScriptData/main/m0001.txt", "RETURN_VALUE return_value=1\nEND\n"),
@@ -547,7 +680,7 @@ namespace Game.Tests.Battle
 		/// The master tables the quest page, the battle's load and the result screen read beside the player's (ScreenRun.Player),
 		/// as the bundled assets hold them.
 		/// </summary>
-		static void GiveMasters(string tutorials)
+		static void GiveMasters(string tutorials, string tutorialQuest)
 		{
 			ServerAnswer.Master("chara_soul_sheet_mast_VOs", "[]", chara_soul_sheet_mast_Proxy.mfLoadAsync, chara_soul_sheet_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_chara_set_mast_VOs", "[]", battle_quest_chara_set_mast_Proxy.mfLoadAsync, battle_quest_chara_set_mast_Proxy.mfIsLoadFinish);
@@ -649,8 +782,8 @@ namespace Game.Tests.Battle
 				[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal","is_helper":1,"scenario_id":["m0001","","","","","","","","m0002"]},
 				 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal"},{"chapter_id":"ch002","quest_id":"q003","quest_name":"Den","battle_type":"normal"},
 				 {"chapter_id":"r11","quest_id":"q021","quest_name":"Hall","battle_type":"normal"},{"chapter_id":"r12","quest_id":"q022","quest_name":"Keep","battle_type":"normal"},
-				 {"chapter_id":"t00001","quest_id":"t001","quest_name":"First","battle_type":"normal","tutorial_progress":24}]
-				""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
+				 {"chapter_id":"t00001","quest_id":"t001","quest_name":"First","battle_type":"normal",
+				""" + tutorialQuest + "}]", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("battle_quest_dificality_mast_VOs", """
 				[{"chapter_id":"ch001","quest_id":"q001","dificality":1},{"chapter_id":"ch001","quest_id":"q002","dificality":1},{"chapter_id":"ch002","quest_id":"q003","dificality":1},
 				 {"chapter_id":"r11","quest_id":"q021","dificality":1},{"chapter_id":"r12","quest_id":"q022","dificality":1},{"chapter_id":"t00001","quest_id":"t001","dificality":0}]

@@ -70,6 +70,54 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// The equip part's auto equip, for Kiyo with two skill slots and an equipment slot open: of the skills held, Slash (power
+		/// 100) takes the first skill slot and Guard (power 0), passed over by power, the second by its rarity; the Ring takes the
+		/// equipment slot. Its question answered yes, SetSlot posts the three in their slots' order, and the confirm dialog closes.
+		/// </summary>
+		[Fact]
+		public void AutoEquipFillsEachSkillSlotAndTheEquipmentSlotInTheirOrder()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				string growth = """
+					"power_growth_id":"g","critical_growth_id":"g","buff_time_growth_id":"g","revision_growth_id":"g","hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g",
+					"tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g","buff_param_growth_id":"g","buff_param2_growth_id":"g","buff_param3_growth_id":"g",
+					"chara_type_buff_param_growth_id":"g","chara_type_buff_param2_growth_id":"g","chara_type_buff_param3_growth_id":"g"
+					""";
+				ScreenRun.Player(data, accessories: $$"""
+					{"accessory_id":"a00002","accessory_name":"Ring","accessory_desc":"","protection_desc":"","accessory_type":"equ","rarity":30,"battle_icon_id":"a00002","attack_default":50,"attack_max":100,{{growth}}},
+					{"accessory_id":"a00010","accessory_name":"Slash","accessory_desc":"","protection_desc":"","accessory_type":"skl","rarity":20,"battle_icon_id":"a00010","power_default":100,"power_max":200,{{growth}}},
+					{"accessory_id":"a00011","accessory_name":"Guard","accessory_desc":"","protection_desc":"","accessory_type":"skl","rarity":30,"battle_icon_id":"a00011",{{growth}}}
+					""");
+				string kiyo = """
+					{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","background_id":"bg001","level":10,"max_level":50,"exp_table":[0,100],"trust_level":1,"trust_exp_table":[0,100],
+					 "slot":[{"no":1,"type":"skl"},{"no":2,"type":"skl"},{"no":3,"type":"equ"},{"no":4,"type":"equ"},{"no":5,"type":"equ"},{"no":6,"type":"equ"}],"chara_story":[]}
+					""";
+				SQ_CharacterInfoCtrl info = Open(kiyo);
+				string accessories = """
+					{"accessory":[{"accessory_uqid":201,"accessory_id":"a00010","level":1,"max_level":50,"exp_table":[0,100]},{"accessory_uqid":202,"accessory_id":"a00011","level":1,"max_level":50,"exp_table":[0,100]},
+					 {"accessory_uqid":203,"accessory_id":"a00002","level":1,"max_level":50,"exp_table":[0,100]}]}
+					""";
+				Tap(info, "m_EquipButton", (AccessoryProxy.m_List, accessories));
+				Assert.True(ScreenRun.Tap("m_AutoEquipButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.KeepLog();
+				ScreenRun.RunUntil(() => info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP, (CharaProxy.m_SetSlot, "{\"chara\":" + kiyo + "}"),
+					(AccessoryProxy.m_List, accessories));
+				string error = ScreenRun.Errors();
+				Assert.True(info.mode == CharacterInfo_Common.MODE.INPUT_WAIT_LOOP && error.Length == 0, info.mode + "; errors:\n" + error);
+				Assert.Equal(new Dictionary<string, object> { ["chara_id"] = "c00001", ["accessory_uqid"] = new List<object> { 201L, 202L, 203L }, ["auto"] = true },
+					CharaProxy.m_SetSlot.m_APIProxy.m_param);
+				Tap(info, Object.FindObjectOfType<CharacterEquipConfirmDialogCtrl>(), "m_CloseButton");
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// The gift part lists the gift items held (not their hidden template); the Cake, held none of, cannot be picked; a Flower
 		/// asks its most (MaxGiftCnt), is given once (Gifting), and after Kiyo's reaction and her two return gifts (their boxes opened,
 		/// their coins the player's) the board's trust gauge has grown and the Flower's count fallen; a second raises her trust
@@ -113,7 +161,12 @@ namespace Game.Tests.OutGame
 				GiftingMessageCtrl message = Object.FindObjectOfType<GiftingMessageCtrl>();
 				// Her reaction, then her return gifts' words, each shown whole on a tap and passed on the next: the boxes open.
 				for (int tap = 0; tap < 4; tap++)
+				{
 					Tap(info, message, "m_ButtonCtrl");
+					// Her reaction passed, the trust gauge waits for a tap to close.
+					if (tap == 1)
+						Tap(info, "m_GiftingButtonCtrl");
+				}
 				// Two of the board's three boxes shown, both opened; the words after them tapped through.
 				Assert.Equal(new[] { true, true }, message.GetComponentsInChildren<DropItemCtrl>().Select(box => box.IsOpen()));
 				Tap(info, message, "m_ButtonCtrl");
@@ -128,6 +181,7 @@ namespace Game.Tests.OutGame
 					"""));
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
 				Tap(info, Object.FindObjectOfType<GiftingMessageCtrl>(), "m_ButtonCtrl");
+				Tap(info, "m_GiftingButtonCtrl");
 				CharacterInfoProductionDialogCtrl levelUp = Object.FindObjectsOfType(typeof(CharacterInfoProductionDialogCtrl)).Cast<CharacterInfoProductionDialogCtrl>().Single(d => d.IsOpen());
 				Assert.Equal("Closer", levelUp.rewardProductionItem.GetComponentsInChildren<Text>()[0].text);
 				Tap(info, levelUp, "m_NextButton", CharacterInfo_Common.MODE.DIALOG_LOOP);
@@ -302,6 +356,38 @@ namespace Game.Tests.OutGame
 				Assert.Equal(0f, rotate.eulerAngles.z, 0.1f);
 				Tap(info, "m_CharaViewReturnButtonCtrl");
 				Assert.Null(Object.FindObjectOfType<CharacterViewUICtrl>());
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
+		/// The view's line button shows a line of four lines (three separators) in a balloon of three lines' height.
+		/// </summary>
+		[Fact]
+		public void TheViewPlaysALineOfFourLines()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, voices: """
+					[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"One\\nTwo\\nThree\\nFour"},
+					 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
+					""");
+				ServerAnswer.Master("chara_emote_mast_VOs", """
+					[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
+					""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+				SQ_CharacterInfoCtrl info = Open(Kiyo());
+				Tap(info, "m_CharacterViewButtonCtrl");
+				CharacterViewUICtrl view = Object.FindObjectOfType<CharacterViewUICtrl>();
+				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
+				Text line = message.GetComponentInChildren<Text>();
+				Tap(info, view, "m_PlayVoiceButtonCtrl");
+				Assert.Equal("One\nTwo\nThree\nFour", line.text);
+				// Its balloon is as high as three lines, the most it has.
+				Assert.Equal(150f, message.GetComponentsInChildren<RectTransform>().First(t => t.name == "m_Background").sizeDelta.y);
 			}
 			finally
 			{
