@@ -196,19 +196,7 @@ public class LocalFileManager
     /// <param name="text">    </param>
     public static void WriteTextAsync( string fileName , string text , Action callback)
     {
-
-        FileStream file = new FileStream(getFilePath(fileName),
-             FileMode.Create, FileAccess.Write, FileShare.Write,
-             STREAM_BUFF_SIZE, true);
-
-        byte[] bytes = Encoding.UTF8.GetBytes(text);
-
-        file.BeginWrite(bytes, 0, bytes.Length, new AsyncCallback((result) =>
-        {
-            file.EndWrite(result);
-            file.Close();
-            callback();
-        }), file);
+        WriteByteAsyncSafeMultiple(fileName, Encoding.UTF8.GetBytes(text), callback);
     }
 
     //同じファイルに対して同時に複数の端末から保存しようとするとアプリが強制終了してしまう頻度が高いので、Safe版を使用する
@@ -235,17 +223,7 @@ public class LocalFileManager
     /// <param name="text">    </param>
     public static void WriteByteAsync( string fileName , byte[] bytes , Action callback)
     {
-
-        FileStream file = new FileStream(getFilePath(fileName),
-             FileMode.Create, FileAccess.Write, FileShare.Write,
-             STREAM_BUFF_SIZE, true);
-
-        file.BeginWrite(bytes, 0, bytes.Length, new AsyncCallback((result) =>
-        {
-            file.EndWrite(result);
-            file.Close();
-            callback();
-        }), file);
+        WriteByteAsyncSafeMultiple(fileName, bytes, callback);
     }
 
     /// <summary>
