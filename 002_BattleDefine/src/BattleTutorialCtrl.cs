@@ -661,6 +661,7 @@ public class BattleTutorialCtrl : MonoBehaviour {
 			if( bossEnemy == null || bossEnemy.IsDead )
 			{
 				Time.timeScale = backupTimeScale;
+				BattleUI.Instance.Screenfade.ColorToUpdate( Color.clear, Color.clear, 0f );
 				RestoreTutorialState1_2_2();
 				yield break;
 			}
@@ -672,6 +673,7 @@ public class BattleTutorialCtrl : MonoBehaviour {
 				{
 					bossEnemy.Buff.DetachBuff(BattleDefine.BUFF_ID.GUTS_NO_COUNT);
 				}
+				BattleUI.Instance.Screenfade.ColorToUpdate( Color.clear, Color.clear, 0f );
 				RestoreTutorialState1_2_2();
 				yield break;
 			}
@@ -747,21 +749,12 @@ public class BattleTutorialCtrl : MonoBehaviour {
 		SA.m_TutorialManager.GuideWindow.Close();
 		EndDispTapIcon();
 
-		SQ_BattleCtrl.Instance.IsTutorialPause = false;
-		SQ_BattleCtrl.Instance.IsTutorialAttackDisable = false;
-		BattleUI.Instance.IsEnableInputStick = true;
-		BattleUI.Instance.IsEnableAttackButton = true;
-		BattleUI.Instance.IsEnableSkillButton = true;
-		BattleUI.Instance.IsEnableSuperSkillButton = true;
-		BattleUI.Instance.IsEnableChangeButton = true;
-		BattleUI.Instance.AttackButton.SetGrayout( false );
-		BattleUI.Instance.SkillButtons[0].SetGrayout( false );
+		RestoreTutorialState1_2_2();
 
 		yield break;
 	}
 	private void RestoreTutorialState1_2_2()
 	{
-		BattleUI.Instance.Screenfade.ColorToUpdate( Color.clear, Color.clear, 0f );
 		SQ_BattleCtrl.Instance.IsTutorialPause = false;
 		SQ_BattleCtrl.Instance.IsTutorialAttackDisable = false;
 		BattleUI.Instance.IsEnableInputStick = true;
