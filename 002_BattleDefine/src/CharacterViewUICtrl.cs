@@ -235,7 +235,14 @@ public class CharacterViewUICtrl : MonoBehaviour
         // mirrored.
         m_IsCliclSystemButton = true;
         m_IsUIPositionFlipped = false;
+        SetControlsPositionFlipped();
+    }
 
+    /// <summary>
+    /// Hands m_IsUIPositionFlipped on to the controls that lay themselves out by it.
+    /// </summary>
+    private void SetControlsPositionFlipped()
+    {
         m_CharacterViewWindowRotateButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
         m_CharacterViewARButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
         m_CharacterViewARCameraMenuBGCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
@@ -684,14 +691,7 @@ public class CharacterViewUICtrl : MonoBehaviour
         // The flip happens before the targets are read, because GetMoveTargetPosition depends on
         // IsPositionFlipped.
         m_IsUIPositionFlipped = !m_IsUIPositionFlipped;
-
-        m_CharacterViewWindowRotateButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewARButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewARCameraMenuBGCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewShutterButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewDeviceCameraSwitchButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewSystemButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
-        m_CharacterViewUIPositionFlipButtonCtrl.IsPositionFlipped = m_IsUIPositionFlipped;
+        SetControlsPositionFlipped();
 
         Vector3 offset = GetUISlideMoveOffset(windowDirection);
         // Negated here when not mirrored, the reverse of StartSlideOut, so the controls enter from
