@@ -366,10 +366,7 @@ namespace Game.Tests.Battle
 					ScreenRun.RunUntil(() => !guide.IsOpened);
 				}
 				Assert.False(SQ_BattleCtrl.Instance.IsTutorialPause);
-				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
-				string error = ScreenRun.Errors();
-				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
+				ClearTheWave();
 			});
 		}
 
@@ -461,10 +458,7 @@ namespace Game.Tests.Battle
 				"Assets/ExternalResources/character/c00001/Cutin/c00001.png")), play: () =>
 			{
 				Assert.Equal(SQ_BattleCtrl.MODE.BATTLE_LOOP, SQ_BattleCtrl.Instance?.m_Mode);
-				Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
-				string error = ScreenRun.Errors();
-				Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
+				ClearTheWave();
 			});
 		}
 
@@ -655,6 +649,15 @@ namespace Game.Tests.Battle
 				Engine.RunFrames(10);
 			}
 			Assert.True(done());
+		}
+
+		/// <summary>Attacks until the wave's enemies are down, then runs the battle to its end (FINALIZE_WAIT) with no errors.</summary>
+		static void ClearTheWave()
+		{
+			Attack(() => SQ_BattleCtrl.Instance.Map.Enemies.All(e => e.IsDead));
+			ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
+			string error = ScreenRun.Errors();
+			Assert.True(SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT && error.Length == 0, error);
 		}
 
 		/// <summary>The run's errors since the log was kept are the battle's last frame's: null references in an Update.</summary>
