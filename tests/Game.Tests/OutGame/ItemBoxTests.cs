@@ -14,6 +14,15 @@ namespace Game.Tests.OutGame
 			{"item":[{"item_id":"i01","item_type":"quest_key","param":10,"cnt":3},{"item_id":"i02","item_type":"quest_key","param":50,"cnt":1}]}
 			""";
 
+		/// <summary>The item box opened, its list answered as given; it waits for input.</summary>
+		static SQ_ItemBoxCtrl OpenBox(string list)
+		{
+			ScreenRun.Open(SQManager.SQ.ITEM_BOX);
+			SQ_ItemBoxCtrl box = null;
+			ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, list));
+			return box;
+		}
+
 		/// <summary>
 		/// The player with the key items' masters and the constant that names the items' type.
 		/// </summary>
@@ -36,9 +45,7 @@ namespace Game.Tests.OutGame
 			try
 			{
 				KeyItems(data);
-				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
-				SQ_ItemBoxCtrl box = null;
-				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, Items));
+				SQ_ItemBoxCtrl box = OpenBox(Items);
 				string error = ScreenRun.Errors();
 				Assert.True(box?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, "mode " + box?.m_Mode + "; errors:\n" + error);
 				Assert.True(error.Length == 0, error);
@@ -87,11 +94,9 @@ namespace Game.Tests.OutGame
 				ServerAnswer.Master("event_control_mast_VOs", "[]", event_control_mast_Proxy.mfLoadAsync, event_control_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("request_type_mast_VOs", """[{"request_type_id":"rt01","request_type_name":"Forest"}]""", request_type_mast_Proxy.mfLoadAsync, request_type_mast_Proxy.mfIsLoadFinish);
 				ServerAnswer.Master("request_mast_VOs", """[{"request_type_id":"rt01","request_id":"r1","request_name":"Herbs"}]""", request_mast_Proxy.mfLoadAsync, request_mast_Proxy.mfIsLoadFinish);
-				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
-				SQ_ItemBoxCtrl box = null;
-				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, """
+				SQ_ItemBoxCtrl box = OpenBox("""
 					{"item":[{"item_id":"i01","item_type":"quest_key","cnt":3},{"item_id":"m01","item_type":"mat","cnt":5},{"item_id":"m02","item_type":"mat","cnt":2}]}
-					"""));
+					""");
 				Assert.True(ScreenRun.Tap("m_MaterialButton"));
 				ScreenRun.RunUntil(() => box.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP);
 				cItemBoxIconCtrl[] icons = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().Where(i => i.ItemVO != null && i.gameObject.activeInHierarchy).ToArray();
@@ -130,9 +135,7 @@ namespace Game.Tests.OutGame
 			try
 			{
 				KeyItems(data);
-				ScreenRun.Open(SQManager.SQ.ITEM_BOX);
-				SQ_ItemBoxCtrl box = null;
-				ScreenRun.RunUntil(() => (box = Object.FindObjectOfType<SQ_ItemBoxCtrl>())?.m_Mode == SQ_ItemBoxCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, Items));
+				SQ_ItemBoxCtrl box = OpenBox(Items);
 				cItemBoxIconCtrl icon = Object.FindObjectsOfType(typeof(cItemBoxIconCtrl)).Cast<cItemBoxIconCtrl>().First(i => i.ItemID == "i01");
 				ItemBoxDialog dialog = Object.FindObjectOfType<ItemBoxDialog>();
 
