@@ -152,11 +152,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }.Select(a => $$"""
-					{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}}}
-					""")));
-				foreach (string id in new[] { "e001", "e002" })
-					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				RingAndCrown(data);
 				CharaProxy.List();
 				ServerAnswer.Send(CharaProxy.m_List, ScreenRun.Charas);
 				ScreenRun.Open(SQManager.SQ.PRESENT_BOX);
@@ -201,11 +197,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }.Select(a => $$"""
-					{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}}}
-					""")));
-				foreach (string id in new[] { "e001", "e002" })
-					ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+				RingAndCrown(data);
 				ServerAnswer.InternalMaster(data, "app_error_text_mast_VOs", """[{"id":"errors.present.received","discrimination_code":"P1","text_ja":"Received"}]""");
 				ExcelMasterUtil.mfLoadInternalAll();
 				CharaProxy.List();
@@ -248,6 +240,16 @@ namespace Game.Tests.OutGame
 		/// <summary>The sell tab's row of the accessory of present <paramref name="id"/>.</summary>
 		static AccessoryCtrl Row(PresentBoxUICtrl ui, long id) =>
 			ui.GetComponentsInChildren<AccessoryCtrl>().Single(row => row.Data != null && row.Data.AccessoryVo.present_id == id);
+
+		/// <summary>The player with 1000 copper and two accessories' masters, a Ring (N, sold for 100) and a Crown (SR, for 500), with their icons.</summary>
+		static void RingAndCrown(string data)
+		{
+			ScreenRun.Player(data, user: "\"copper_coin\":1000,", accessories: string.Join(",", new[] { ("e001", "Ring", 10, 100), ("e002", "Crown", 30, 500) }.Select(a => $$"""
+				{"accessory_id":"{{a.Item1}}","accessory_name":"{{a.Item2}}","accessory_type":"equ","accessory_sub_type":"nor","rarity":{{a.Item3}},"sell_price":{{a.Item4}}}
+				""")));
+			foreach (string id in new[] { "e001", "e002" })
+				ServerAnswer.Bundle(data, "accessory/" + id, ("Assets/ExternalResources/accessory/" + id + "/icon/" + id + ".png", string.Empty));
+		}
 
 		/// <summary>Taps the button a frame after the box waits and runs it until it waits again.</summary>
 		static void Sell(SQ_PresentBoxCtrl box, ButtonCtrl button)
