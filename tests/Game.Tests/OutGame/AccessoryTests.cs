@@ -20,6 +20,9 @@ namespace Game.Tests.OutGame
 		/// <summary>Levels 1 to 20 of the accessories, a hundred exp each.</summary>
 		static readonly string Table = "[" + string.Join(",", Enumerable.Range(0, 20).Select(level => level * 100)) + "]";
 
+		/// <summary>The power-up's check: a hundred copper a material and the accessories' exp table.</summary>
+		static readonly string PowerUpCheck = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + Table + "}";
+
 		/// <summary>
 		/// The equipment's list, opened from the top menu: it lists the player's eight accessories, sorts them by rarity and reverses
 		/// the order; the equipped one's detail shows its chara and refuses its sale; the Ns are filtered out; an accessory is
@@ -85,25 +88,18 @@ namespace Game.Tests.OutGame
 
 				// Accessory 8 levelled up with 4 and 6 (their levels and rarity asked about first), through its movie and result back to the
 				// material list.
-				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + Table + "}";
 				Step(ScreenRun.Tap(SA.m_HeaderCtrl, "m_ReturnButton"));
 				Step(ScreenRun.Tap("m_EquipPowerUpButton"));
-				Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, check));
-				Step(TapRow(4));
-				Step(TapRow(6));
-				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
-				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
-				Step(ScreenRun.Tap(consume, "m_YesButton"));
-				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, $$$"""
+				PowerUp8With4And6($$$"""
 					{"success_degree":"success","copper_coin_before":1200,"copper_coin_after":1000,
 					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":10,"exp_before":700,"exp_after":900,"max_level":20,"exp_table":[700,800,900,1000]}}
-					"""));
+					""");
 				Dictionary<string, object> posted = AccessoryProxy.m_PowerUp.m_APIProxy.m_param;
 				Assert.Equal((8L, 200L), ((long)posted["base_accessory_uqid"], (long)posted["consume_copper_coin"]));
 				Assert.Equal(new long[] { 4, 6 }, (List<long>)posted["material_accessory_uqid"]);
 				Assert.True(Object.FindObjectOfType<AccessoryResultCtrl>().IsOpen());
 				Assert.False(m_Screen.GetComponentsInChildren<ButtonCtrl>(true).Single(button => button.name == "m_SkipButton").gameObject.activeSelf);
-				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, check));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, PowerUpCheck));
 				Assert.Equal((10, 1000L), (SVO.accessory_list.GetAccessoryVOByUqid(8).level, SVO.user_data.copper_coin));
 				Assert.Equal(new long[] { 2, 3, 5 }, Rows().Select(row => row.AccessoryVo.accessory_uqid).OrderBy(id => id));
 
@@ -198,21 +194,14 @@ namespace Game.Tests.OutGame
 			try
 			{
 				Open(data);
-				string check = """{"consume_copper_coin_par_material":100,"exp_element_bonus_rate":1,"exp_table":""" + Table + "}";
 				Step(ScreenRun.Tap("m_EquipButton"));
 				Step(ScreenRun.Tap("m_EquipPowerUpButton"));
-				Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, check));
-				Step(TapRow(4));
-				Step(TapRow(6));
-				Step(StandInInput.Tap(Bar().DecideButton.gameObject));
-				AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
-				Step(ScreenRun.Tap(consume, "m_YesButton"));
-				Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, """
+				PowerUp8With4And6("""
 					{"success_degree":"success","copper_coin_before":1000,"copper_coin_after":800,
 					 "accessory":{"accessory_uqid":8,"accessory_id":"e002","level_before":8,"level_after":20,"exp_before":700,"exp_after":1900,"max_level":20,"exp_table":[1900]}}
-					"""));
+					""");
 				Assert.True(Object.FindObjectOfType<AccessoryResultCtrl>().IsOpen());
-				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, check));
+				Step(ScreenRun.Tap(Object.FindObjectOfType<AccessoryResultCtrl>(), "m_CloseButton"), (AccessoryProxy.m_PowerUpCheck, PowerUpCheck));
 				Assert.Equal((20, 800L), (SVO.accessory_list.GetAccessoryVOByUqid(8).level, SVO.user_data.copper_coin));
 
 				string error = ScreenRun.Errors();
@@ -338,6 +327,21 @@ namespace Game.Tests.OutGame
 
 		/// <summary>The bar shown under the list (the sell, power-up or limit-over bar).</summary>
 		static AccessoryUnderInfoCtrl Bar() => Object.FindObjectsOfType(typeof(AccessoryUnderInfoCtrl)).Cast<AccessoryUnderInfoCtrl>().Single(bar => bar.gameObject.activeInHierarchy);
+
+		/// <summary>
+		/// On the power-up list, accessory 8 chosen (its check answered) with 4 and 6 as its materials, decided and confirmed twice,
+		/// the power-up answered as given.
+		/// </summary>
+		void PowerUp8With4And6(string answer)
+		{
+			Step(TapRow(8), (AccessoryProxy.m_PowerUpCheck, PowerUpCheck));
+			Step(TapRow(4));
+			Step(TapRow(6));
+			Step(StandInInput.Tap(Bar().DecideButton.gameObject));
+			AccessoryConsumeMaterialDialogCtrl consume = Object.FindObjectOfType<AccessoryConsumeMaterialDialogCtrl>();
+			Step(ScreenRun.Tap(consume, "m_YesButton"));
+			Step(ScreenRun.Tap(consume, "m_YesButton"), (AccessoryProxy.m_PowerUp, answer));
+		}
 
 		/// <summary>Taps the row of the list shown for accessory <paramref name="id"/>.</summary>
 		static bool TapRow(long id) =>
