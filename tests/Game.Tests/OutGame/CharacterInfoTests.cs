@@ -328,18 +328,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, voices: """
-					[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"Hello"},
-					 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
-					""");
-				ServerAnswer.Master("chara_emote_mast_VOs", """
-					[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
-					""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
-				SQ_CharacterInfoCtrl info = Open(Kiyo());
-				Tap(info, "m_CharacterViewButtonCtrl");
-				CharacterViewUICtrl view = Object.FindObjectOfType<CharacterViewUICtrl>();
-				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
-				Text line = message.GetComponentInChildren<Text>();
+				(SQ_CharacterInfoCtrl info, CharacterViewUICtrl view, CharacterViewMessageCtrl message, Text line) = OpenView(data, "Hello");
 				Tap(info, view, "m_PlayVoiceButtonCtrl");
 				Assert.Equal("Hello", line.text);
 				// The next line once this one has been said and its balloon closed.
@@ -372,18 +361,7 @@ namespace Game.Tests.OutGame
 			string data = ScreenRun.Start();
 			try
 			{
-				ScreenRun.Player(data, voices: """
-					[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"One\\nTwo\\nThree\\nFour"},
-					 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
-					""");
-				ServerAnswer.Master("chara_emote_mast_VOs", """
-					[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
-					""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
-				SQ_CharacterInfoCtrl info = Open(Kiyo());
-				Tap(info, "m_CharacterViewButtonCtrl");
-				CharacterViewUICtrl view = Object.FindObjectOfType<CharacterViewUICtrl>();
-				CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
-				Text line = message.GetComponentInChildren<Text>();
+				(SQ_CharacterInfoCtrl info, CharacterViewUICtrl view, CharacterViewMessageCtrl message, Text line) = OpenView(data, "One\\nTwo\\nThree\\nFour");
 				Tap(info, view, "m_PlayVoiceButtonCtrl");
 				Assert.Equal("One\nTwo\nThree\nFour", line.text);
 				// Its balloon is as high as three lines, the most it has.
@@ -393,6 +371,25 @@ namespace Game.Tests.OutGame
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// Kiyo's view opened from her board: her two view lines (the first as given, in JSON, then "Again?") and her two faces'
+		/// masters given; the board, the view, its balloon and the balloon's text.
+		/// </summary>
+		static (SQ_CharacterInfoCtrl, CharacterViewUICtrl, CharacterViewMessageCtrl, Text) OpenView(string data, string first)
+		{
+			ScreenRun.Player(data, voices: $$"""
+				[{"chara_id":"c00001","voice_id":"characterViewVoiceList_1","emote_id":1,"trust_level":0,"message":"{{first}}"},
+				 {"chara_id":"c00001","voice_id":"characterViewVoiceList_2","emote_id":1,"trust_level":0,"message":"Again?"}]
+				""");
+			ServerAnswer.Master("chara_emote_mast_VOs", """
+				[{"chara_id":"c00001","face":1,"emote_type":1,"name":"Normal","face_name":"normal"},{"chara_id":"c00001","face":2,"emote_type":2,"name":"Smile","face_name":"smile"}]
+				""", chara_emote_mast_Proxy.mfLoadAsync, chara_emote_mast_Proxy.mfIsLoadFinish);
+			SQ_CharacterInfoCtrl info = Open(Kiyo());
+			Tap(info, "m_CharacterViewButtonCtrl");
+			CharacterViewMessageCtrl message = Object.FindObjectOfType<CharacterViewMessageCtrl>();
+			return (info, Object.FindObjectOfType<CharacterViewUICtrl>(), message, message.GetComponentInChildren<Text>());
 		}
 
 		/// <summary>The rows of that kind of the costume or background board, in their order.</summary>
