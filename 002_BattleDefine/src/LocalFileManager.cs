@@ -19,9 +19,6 @@ public class LocalFileManager
     // テキスト読み込みバッファー
     static string m_readText = string.Empty;
 
-    // テキスト読み込み用デコーダー
-    private static Decoder m_readDecoder = Encoding.UTF8.GetDecoder();
-
 
     // ■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■■
     //   メソッド
