@@ -896,6 +896,7 @@ public class UserInfoPageDialog : MonoBehaviour
 
             //=== 画面 "開け" アニメーション ===
             m_OpenAnim.Play( "Open" );
+            return;
         }
 
         //=== 画面 "開け" アニメーション終了判定 ===
