@@ -92,6 +92,12 @@ public class WebImage : MonoBehaviour
 						SetSprite(sprite);
 				}
 			}
+			else
+			{
+				LogError("WebImage: image could not be decoded " + url);
+				_isError = true;
+				_isReady = true;
+			}
 		}
 	}
 
