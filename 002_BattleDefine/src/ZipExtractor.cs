@@ -139,11 +139,12 @@ public class ZipExtractor : MonoBehaviour
                         switch (result)
                         {
                             case ZipUtil.eResponse.OK:
-                            // Access and other errors still count as done, so the archive is
-                            // deleted and the loop moves on instead of retrying.
+                                isUnzipChk = true;
+                                break;
+                            // Access and other errors are not retried; isUnzipChk stays false,
+                            // the archive is kept and the whole run fails on this file.
                             case ZipUtil.eResponse.NG_ACCESS:
                             case ZipUtil.eResponse.NG_OTHER:
-                                isUnzipChk = true;
                                 break;
                             case ZipUtil.eResponse.NG_READ:
                             case ZipUtil.eResponse.NG_UNPACK:
