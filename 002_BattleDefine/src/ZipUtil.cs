@@ -28,7 +28,7 @@ public static class ZipUtil
 		// Skips the source root and one separator so entries get paths relative to it, e.g. root
 		// "C:\data" and file "C:\data\a\b.txt" give directory "a". Every file must lie under the
 		// root or Substring misreads or throws.
-		int pos = sourcePath.Length + ( sourcePath.EndsWith( @"\" ) ? 0 : 1 );
+		int pos = sourcePath.Length + ( sourcePath.EndsWith( @"\" ) || sourcePath.EndsWith( "/" ) ? 0 : 1 );
 
 		using( ZipFile zip = new ZipFile() )
 		{
