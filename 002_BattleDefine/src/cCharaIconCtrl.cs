@@ -376,6 +376,8 @@ public class cCharaIconCtrl : MonoBehaviour
 
 		var is_busy = CharaVO.is_busy;
 
+		m_Selectable = true;
+
 		// SortableCharaListCtrl must be set, either now or by an earlier Set, or this line throws.
 		switch ( SortableCharaListCtrl.SortAbleCharaListType )
 		{
@@ -406,9 +408,8 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 		}
 
-		// Party-view locking done in SetPartyView is not undone here; only the is_salvage rule can
+		// Party-view locking done in SetPartyView is not undone here; it and the is_salvage rule can
 		// clear m_Selectable.
-		m_Selectable = true;
 
 		if ( is_busy )
 		{
@@ -429,8 +430,8 @@ public class cCharaIconCtrl : MonoBehaviour
 			}
 		}
 
-		// This runs after SetPartyView, so for a selectable character it restores normal colours
-		// but the button lock set there remains. The greyed look is lost, but the lock stays.
+		// This runs after SetPartyView, so a lock set there keeps both its greyed look and its
+		// button lock.
 		_setDisabledColor( !m_Selectable );
 
 		m_SelectButton.SetInteractive( m_Selectable );
@@ -465,6 +466,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				if ( charaVO.IsSameOriginCharaId( m_SelectedOriginCharaVo ) )
 					continue;
 				m_NonSelectableImage.gameObject.SetActive( true );
+				m_Selectable = false;
 				_setDisabledColor( true );
 				m_SelectButton.SetInteractive( false );
 				break;
@@ -503,12 +505,14 @@ public class cCharaIconCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Assumes m_ReviseGuideIcon is assigned. Awake treats it as optional, but this method does
-	/// not.
+	/// m_ReviseGuideIcon is optional, as in Awake.
 	/// </summary>
 	public void Disable3DEffect()
 	{
-		m_ReviseGuideIcon.gameObject.SetActive(false);
+		if (m_ReviseGuideIcon != null)
+		{
+			m_ReviseGuideIcon.gameObject.SetActive(false);
+		}
 		m_SpecialEffectIcon.SetActive(false);
 	}
 
