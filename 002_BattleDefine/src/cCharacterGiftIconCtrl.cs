@@ -91,8 +91,8 @@ public class cCharacterGiftIconCtrl : MonoBehaviour
 	public void UpdateInfomation()
 	{
 		// Reads the count again from the item list so it reflects gifts already given.
-		var item = SVO.item_list.GetItemVoFromId(this.m_ItemVo.item_id);
-		int now_cnt = item.cnt;
+		var item = SVO.item_list.GetItemVoFromId(this.m_ItemId);
+		int now_cnt = item == null ? 0 : item.cnt;
 
 		this.SetItemCount(now_cnt);
 	}
