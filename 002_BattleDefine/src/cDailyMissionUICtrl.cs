@@ -1317,10 +1317,15 @@ public class cDailyMissionUICtrl : MonoBehaviour, IInfiniteScrollSetup
 
         case INSERT_ANIMATION_PHASE.FINISH:
             // The follow-up achievement is placed directly after the received one. Afterwards,
-            // keys in m_NewAchievements that were taken before this insert point one row too high
-            // for later entries.
+            // keys in m_NewAchievements below this row are moved down by one row.
             m_AchievementVOList.Insert( _index + 1, _target );
             m_NewAchievements.Remove( _index );
+            Dictionary<int, AchievementVO> l_ShiftedAchievements = new Dictionary<int, AchievementVO>();
+            foreach( KeyValuePair<int, AchievementVO> pending in m_NewAchievements )
+            {
+                l_ShiftedAchievements.Add( pending.Key > _index ? pending.Key + 1 : pending.Key, pending.Value );
+            }
+            m_NewAchievements = l_ShiftedAchievements;
             m_DailyMissionContentInfiniteScroll.UpdateList( this, m_DailyMissionContentScrollRect.content, m_AchievementVOList.Count, false );
             SetClearedDisplay();
 
