@@ -50,11 +50,11 @@ public class cItemBoxIconCtrl : MonoBehaviour
     {
         this.ItemVO = null;
         this.DisplayedAccessoryVO = null;
-        // The icon field is not cleared after being returned, so a later Make reuses that
-        // reference without requesting a new one.
+        // The icon field is cleared after being returned, so a later Make requests a new one.
         if (m_PoolIconCtrl != null && SA.m_ItemIconPoolCtrl != null)
         {
             SA.m_ItemIconPoolCtrl.Return(m_PoolIconCtrl);
+            m_PoolIconCtrl = null;
         }
     }
 
