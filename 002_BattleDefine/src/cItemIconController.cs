@@ -263,6 +263,10 @@ public class cItemIconController : MonoBehaviour
 		// The sprite is given directly, so no load runs and m_LoadCompleteCallback is never
 		// invoked on this path.
 		m_IsLoadComplete = true;
+		m_ItemID = a_ItemId;
+		m_ItemType = a_ItemType;
+		m_LoadCompleteCallback = null;
+		IsItemCountDisplay = m_ItemType != TYPE_ITEM_COSTUME && m_ItemType != TYPE_ITEM_BG;
 		m_StatusImage.gameObject.SetActive(false);
 		m_LoadingIconObject.SetActive(false);
 		m_ItemCountObject.SetActive(false);
