@@ -49,7 +49,7 @@ public class chara_sort_mast_Proxy
     private static CharacterType _parse_chara_sort_id(string _charaType)
     {
         // { "CH01", ...} なので、2番目から文字列に出来る
-        string idStr = _charaType.Substring(1, 2);
+        string idStr = _charaType.Substring(2, 2);
         int type = 0;
         if (int.TryParse(idStr, out type))
         {
