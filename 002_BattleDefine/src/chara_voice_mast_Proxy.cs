@@ -109,7 +109,7 @@ public class chara_voice_mast_Proxy
 		sortList.Sort( DecendingSortByTrustLevel );
 		
 		// If no row is at or under the level, index 0, the highest row, is returned anyway; an
-		// empty list throws.
+		// empty list returns null.
 		int decideIndex = 0;
 		for( int i = 0; i < sortList.Count; ++i )
 		{
@@ -119,7 +119,7 @@ public class chara_voice_mast_Proxy
 			}
 		}
 		
-		return sortList[ decideIndex ];
+		return sortList.Count > 0 ? sortList[ decideIndex ] : null;
 	}
 	
 	/// <summary> trust_state指定時、trust_lvは45方式で記述
