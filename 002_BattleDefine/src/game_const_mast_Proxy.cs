@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class game_const_mast_Proxy
 {
@@ -146,9 +147,9 @@ public class game_const_mast_Proxy
 			if(m_game_const_mast_VOs_local.elements[i].id == a_id)
 			{
 				float pms = 0;
-				// float.TryParse uses the current culture, so the decimal separator in param must
-				// match it.
-				if(!float.TryParse(m_game_const_mast_VOs_local.elements[i].param, out pms)) { new BaseDebug().LogError("game_const パースエラー:" + a_id + ":" + m_game_const_mast_VOs_local.elements[i].param); }
+				// float.TryParse uses the invariant culture, so param must use a point as the decimal
+				// separator.
+				if(!float.TryParse(m_game_const_mast_VOs_local.elements[i].param, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pms)) { new BaseDebug().LogError("game_const パースエラー:" + a_id + ":" + m_game_const_mast_VOs_local.elements[i].param); }
 				return pms;
 			}
 		}
