@@ -89,6 +89,46 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void AZipThatCannotBeUnpackedIsKeptAndItsRetryDownloadsAndUnpacksIt()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"},{"id":"DATA_DOWNLOAD_RETRY_MESSAGE","text_ja":"Retry?"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				ScreenRun.Player(data);
+				// Two zips on the server, one bundle each; where the second's bundle is unpacked a folder of its name is in the way.
+				string zips = Directory.CreateDirectory(Path.Combine(data, Launcher.AssetServer, "Zip/Android")).FullName;
+				foreach (string name in new[] { "base", "chara" })
+				{
+					string folder = Directory.CreateDirectory(Path.Combine(data, "zip-" + name, name)).FullName;
+					File.WriteAllText(Path.Combine(folder, name + "1.bytes"), name);
+					ZipFile.CreateFromDirectory(Path.GetDirectoryName(folder), Path.Combine(zips, name + ".zip"));
+				}
+				File.WriteAllText(Path.Combine(zips, "ziplist.json"), """[{"fileName":"base","hash":"h1","fileSize":"10"},{"fileName":"chara","hash":"h2","fileSize":"10"}]""");
+				string chara = LocalFileManager.getFilePath("Archive/chara/chara1.bytes");
+				Directory.CreateDirectory(chara);
+
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+				Assert.True(ScreenRun.DialogButton());
+				// The first is unpacked and deleted; the second, not unpacked, is kept and a retry is offered (its left button).
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().Any(t => t.text == "Retry?"));
+				Assert.True(SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().Any(t => t.text == "Retry?"));
+				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/base/base1.bytes")) && !File.Exists(LocalFileManager.getFilePath("Archive/base.zip")));
+				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+				Directory.Delete(chara);
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(() => File.Exists(chara) && !File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+				Assert.Equal("chara", File.ReadAllText(chara));
+				Assert.False(File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Kiyo's touch and zoom rect: her body (area 1) over the whole picture.</summary>
 		const string Rect = """[{"chara_id":"c00001","area_no":1,"area_rect":[-5000,-5000,10000,10000],"voice_id":["body"]}]""";
 
