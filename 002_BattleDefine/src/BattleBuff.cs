@@ -106,7 +106,7 @@ public class BattleBuff {
                 // bad entry gives a TimeRate of 0 after the error is logged. An entry with no ':'
                 // has no args[1], and indexing it throws.
                 float arensu = 100f;
-                if (float.TryParse(args[1], out arensu) == false) {
+                if (float.TryParse(args[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out arensu) == false) {
                     BaseDebug baseDebug = new BaseDebug();
                     baseDebug.LogError("バフ時間量耐性書式エラー:id=" + parent.Id + ":" + splitList[cnt]);
                 }
@@ -123,7 +123,7 @@ public class BattleBuff {
                 var buffAndParam = splitList[cnt].Split(':');
                 // As with the time form, a failed parse leaves param at 0, so ParamRate becomes 0.
                 float param = 100f;
-                if (float.TryParse(buffAndParam[1], out param) == false) {
+                if (float.TryParse(buffAndParam[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out param) == false) {
                     BaseDebug baseDebug = new BaseDebug();
                     baseDebug.LogError("バフ効果量耐性書式エラー:id=" + parent.Id + ":" + splitList[cnt]);
                 }

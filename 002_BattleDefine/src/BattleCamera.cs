@@ -1060,7 +1060,7 @@ public class BattleCamera : MonoBehaviour
 					}
 					m_CameraMinHeight = 0.0f;
 					// If parsing fails, TryParse leaves 0, so following starts from height 0.
-					float.TryParse(signParam[1], out m_CameraMinHeight);
+					float.TryParse(signParam[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out m_CameraMinHeight);
 					m_IsCameraLookAtAll = true;
 
 					break;

@@ -662,7 +662,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 				{
 					// A numeric MoveParam becomes a vertical offset above the target. For example,
 					// "1.5" aims 1.5 units up.
-					if ( float.TryParse( BattleMoveData.MoveParam, out yValue ) )
+					if ( float.TryParse( BattleMoveData.MoveParam, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out yValue ) )
 					{
 						moveOffset.y = yValue;
 					}

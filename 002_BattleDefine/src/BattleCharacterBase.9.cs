@@ -300,7 +300,7 @@ public partial class BattleCharacterBase : MonoBehaviour {
                     if(smEnemy != null){
                         string[] param = effectData.EffectParam.Split(':');
                         int formatinoNo = int.Parse(param[0]);
-                        float time = float.Parse(param[1]);
+                        float time = float.Parse(param[1], System.Globalization.CultureInfo.InvariantCulture);
                         smEnemy.ModeChangeToFakeClone(formatinoNo,time);
                     }
                 break;
@@ -490,7 +490,7 @@ public partial class BattleCharacterBase : MonoBehaviour {
                     m_IsTimerActive = true;
                     m_DurationTime = 0f;
                     bool ret;
-                    ret = float.TryParse (effectData.EffectParam,out m_DurationTimeLimit);
+                    ret = float.TryParse (effectData.EffectParam, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out m_DurationTimeLimit);
                     break;
                 case "ReleaseThrowTarget":
                     ReleaseThrowChild();

@@ -543,9 +543,9 @@ public class BattleEnemy : BattleCharacterBase
 				string[] hpBarRate = m_EnemyMastVo.hp_gauge_rate.Split(',');
 				for (int i = 0; i < m_EnemyMastVo.hp_gauge_num; ++i)
 				{
-					// float.Parse uses the current culture, and hp_gauge_rate needs at least
+					// float.Parse uses the invariant culture, and hp_gauge_rate needs at least
 					// hp_gauge_num entries.
-					m_HpBarRate[i] = float.Parse(hpBarRate[i]);
+					m_HpBarRate[i] = float.Parse(hpBarRate[i], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}

@@ -39,7 +39,7 @@ public class BattleParamCtrl
 			for (int i = 0; i < array.Length; i++)
 			{
 				float item = 0f;
-				if (float.TryParse(array[i], out item))
+				if (float.TryParse(array[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out item))
 				{
 					if (this.m_ParamFloatList == null)
 					{
