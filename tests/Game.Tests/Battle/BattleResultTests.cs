@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 using BattleDefineStart;
@@ -277,6 +278,31 @@ namespace Game.Tests.Battle
 				string error = ScreenRun.Errors();
 				Assert.True(error.Length == 0, error);
 			});
+		}
+
+		/// <summary>
+		/// On a device whose locale writes decimals with a comma (de-DE), the battle's constants still read as the master writes
+		/// them (BATTLE_PINCH_HP_RATE 0.3): the leader at full HP is not in a pinch, her face shows her own icon, not the break icon.
+		/// </summary>
+		[Fact]
+		public void OnACommaDecimalDeviceTheLeaderAtFullHpShowsNoPinch()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Battle(null, () =>
+				{
+					BattlePlayer leader = SQ_BattleCtrl.Instance.Player;
+					BattleUICharacterFace face = Active<BattleUICharacterFace>().Single();
+					Engine.RunFrame();
+					Assert.Equal((1000f, leader.CutInParam.m_CharacterIcon), (leader.Hp, face.m_Icon.sprite));
+				});
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		/// <summary>
