@@ -62,6 +62,52 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// SQ_Party with Kiyo leading alone and her twin (c00002, of her origin) on the roster: the leader's slot lists the twin free,
+		/// and she takes the lead; the empty first sub slot then lists Kiyo locked (her tap opens nothing and posts nothing), and
+		/// Jin joins there.
+		/// </summary>
+		[Fact]
+		public void ATwinOfAMemberIsLockedInTheListButMayTakeHerPlace()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, twin: true);
+				ScreenRun.Open(SQManager.SQ.PARTY);
+				SQ_PartyCtrl party = null;
+				ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock,
+					(CharaProxy.m_List, ScreenRun.Charas[..^2] + """,{"chara_id":"c00002","chara_group_id":"g004","costume_id":"c00002","background_id":"bg001","level":15,"max_level":50,"exp_table":[0,100]}]}"""),
+					(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
+				Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + ScreenRun.Errors());
+				ScreenRun.KeepLog();
+
+				Assert.Contains("c00002", Change(party, 0, "c00002"));
+				Assert.Equal("g004", PartyProxy.m_SetParty.m_APIProxy.m_param["leader_chara_group_id"]);
+
+				// Kiyo, of the leader's origin, is listed for the sub slot but locked: her tap is refused without a word.
+				APIProxy posted = PartyProxy.m_SetParty.m_APIProxy;
+				Assert.True(ScreenRun.Tap(Slot(1), "m_ButtonChangeChara"));
+				ScreenRun.RunUntil(() => !party.m_ClickLock);
+				Assert.Contains("c00001", ScreenRun.ListRows());
+				ScreenRun.TapListRow("c00001");
+				Engine.RunFrames(10);
+				Assert.True(SA.m_CommonDialogCtrl.IsClose() && !SA.m_CommonDialogCtrl.IsOpenRq(), "Kiyo's tap was taken");
+				Assert.Same(posted, PartyProxy.m_SetParty.m_APIProxy);
+
+				Assert.True(ScreenRun.TapListRow("c00011"));
+				ScreenRun.RunUntil(() => !party.m_ClickLock, (PartyProxy.m_SetParty, "{}"));
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.Equal(new Dictionary<string, object> { ["party_no"] = 1, ["leader_chara_group_id"] = "g004", ["sub1_chara_group_id"] = "g002", ["sub2_chara_group_id"] = "", ["strength"] = 9999 },
+					PartyProxy.m_SetParty.m_APIProxy.m_param);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// SQ_Party with three parties (Kiyo, Jin and Rei leading): its right arrow goes through them and wraps to the first, its
 		/// left arrow wraps back to the last; a slot flicked to the left shows the next party and, tapped then, lists the charas.
 		/// </summary>

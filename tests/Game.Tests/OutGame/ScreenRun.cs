@@ -41,12 +41,15 @@ static class ScreenRun
 	/// columns of each and <paramref name="user"/> more of the player's, as JSON members), and the bundles their screens load
 	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001). A <paramref name="newPlayer"/> has not
 	/// yet finished the character info tutorial (4001) nor begun my page's (9001) and is given Navi's (c00570, g570) and my page tutorial's
-	/// chara's (c01000, g1000) masters and bundles too.
+	/// chara's (c01000, g1000) masters and bundles too. A <paramref name="twin"/> is given Kiyo's twin's (c00002, g004, of Kiyo's origin)
+	/// masters and bundles too.
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
-		string stats = "", string user = "", bool newPlayer = false)
+		string stats = "", string user = "", bool newPlayer = false, bool twin = false)
 	{
 		Chara[] charas = newPlayer ? [.. s_Charas, new("c00570", "g570", "Navi", 40, 1, "t1", 1), new("c01000", "g1000", "Mia", 30, 2, "t1", 1)] : s_Charas;
+		if (twin)
+			charas = [.. charas, new("c00002", "g004", "Kiyo", 40, 1, "t1", 15)];
 		MemberProxy.GetUserData();
 		ServerAnswer.Send(MemberProxy.m_GetUserData, $$$$"""
 			{"user":{"user_id":1,"user_name":"Me","rank":10,{{{{user}}}}"favorite_chara":[{"chara_id":"c00001","chara_group_id":"g001","costume_id":"c00001","level":10,"trust_level":3}],
