@@ -407,12 +407,11 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
                 
 				// スタート
 				m_ResultVoiceMast  = chara_voice_mast_Proxy.Get_chara_voice_mast_VO_From_TrustLevel( SVO.on_view_chara.voice_key_id, SVO.on_view_chara.trust_level, OutGameConst.burnishResultVoiceKeys, SVO.on_view_chara.user_trust_state );
-				// The start and result voice entries must exist for this character and trust
-				// level. Their emote_id and message are read without a null check here and in
-				// later modes.
-				m_ResultAnimMast   = chara_anime_mast_Proxy.Get_chara_anim_mast_VO( m_ResultVoiceMast.chara_id, ( int )m_ResultVoiceMast.emote_id );
+				// A start or result voice that the table does not hold for this character leaves its
+				// line blank and unvoiced.
+				m_ResultAnimMast   = m_ResultVoiceMast == null ? null : chara_anime_mast_Proxy.Get_chara_anim_mast_VO( m_ResultVoiceMast.chara_id, ( int )m_ResultVoiceMast.emote_id );
 				m_StartVoiceMast   = chara_voice_mast_Proxy.Get_chara_voice_mast_VO_From_TrustLevel( SVO.on_view_chara.voice_key_id, SVO.on_view_chara.trust_level, OutGameConst.burnishStartVoiceKeys, SVO.on_view_chara.user_trust_state );
-				m_StartAnimMast    = chara_anime_mast_Proxy.Get_chara_anim_mast_VO( m_StartVoiceMast.chara_id, ( int )m_StartVoiceMast.emote_id );
+				m_StartAnimMast    = m_StartVoiceMast == null ? null : chara_anime_mast_Proxy.Get_chara_anim_mast_VO( m_StartVoiceMast.chara_id, ( int )m_StartVoiceMast.emote_id );
 				// Dusting and wipe voices are chosen as lists and picked at random per polish.
 				// Unlike start and result, they pass 0 as the last argument instead of the user's
 				// trust state.
@@ -574,7 +573,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 
 			//
 			case MODE.BEFORE_MESSAGE_OPEN_INIT:
-				m_CharacterViewMessageCtrl.SetMessageText( m_StartVoiceMast.message, false, false );
+				m_CharacterViewMessageCtrl.SetMessageText( m_StartVoiceMast == null ? string.Empty : m_StartVoiceMast.message, false, false );
 
 				m_CharacterViewMessageCtrl.FallOpenRq();
 
@@ -584,7 +583,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 			case MODE.BEFORE_MESSAGE_OPEN_LOOP:
                 if ( !m_CharacterViewMessageCtrl.IsOpen() ) { break; }
 
-				m_EmoteVoiceSynchronicity.Play( m_StartAnimMast.chara_id, m_EmoteCtrl, m_StartVoiceMast.voice_id, m_EmoteVoiceParameter, true );
+				if( m_StartVoiceMast != null ) { m_EmoteVoiceSynchronicity.Play( m_StartAnimMast.chara_id, m_EmoteCtrl, m_StartVoiceMast.voice_id, m_EmoteVoiceParameter, true ); }
 
 				ModeChange( MODE.BEFORE_MESSAGE_LOOP );
 				break;
@@ -846,7 +845,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 			case MODE.RESULT_MESSAGE_OPEN_INIT:
 				m_CharacterBurnishInputCtrl.SetClickCallback( OnEndResult );
 
-				m_CharacterViewMessageCtrl.SetMessageText( m_ResultVoiceMast.message, false, false );
+				m_CharacterViewMessageCtrl.SetMessageText( m_ResultVoiceMast == null ? string.Empty : m_ResultVoiceMast.message, false, false );
 
 				m_CharacterViewMessageCtrl.FallOpenRq();
 
@@ -855,7 +854,7 @@ public class SQ_CharacterBurnishCtrl : MonoBehaviour
 			case MODE.RESULT_MESSAGE_OPEN_LOOP:
 				if( !m_CharacterViewMessageCtrl.IsOpen() ) { break; }
 
-					m_EmoteVoiceSynchronicity.Play( m_ResultAnimMast.chara_id, m_EmoteCtrl, m_ResultVoiceMast.voice_id, m_EmoteVoiceParameter, true );
+					if( m_ResultVoiceMast != null ) { m_EmoteVoiceSynchronicity.Play( m_ResultAnimMast.chara_id, m_EmoteCtrl, m_ResultVoiceMast.voice_id, m_EmoteVoiceParameter, true ); }
 
 					m_CharacterBurnishInputCtrl.SetInputMode( CharacterBurnishInputCtrl.MODE_MESSAGE_SKIP );
 					m_CharacterBurnishInputCtrl.SetClickCallback( OnEndResult );
