@@ -2099,7 +2099,7 @@ public class SQ_RequestCtrl : MonoBehaviour
                 StartCoroutine(
                     SA.m_SoundManagerCtrl.PlayVoiceDelay(OutGameConst.CharaTrustUpVoiceDelayTime,
                                                           SVO.request_result.grown_chara.chara_id,
-                                                          m_CharaTrustLVUpVoiceMast.voice_id)
+                                                          m_CharaTrustLVUpVoiceMast == null ? null : m_CharaTrustLVUpVoiceMast.voice_id)
                     );
 
                 ModeChange(MODE.RESULT_LEVELUP_DIALOG_OPEN_LOOP);
