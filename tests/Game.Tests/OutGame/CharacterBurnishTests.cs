@@ -66,6 +66,38 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// Kiyo's table holds no result line for her: the result opens blank and unvoiced, its go-next mark shows, and a tap
+		/// returns to the info screen.
+		/// </summary>
+		[Fact]
+		public void ACharaWithoutAResultLineIsBurnishedToABlankResult()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				SQ_CharacterBurnishCtrl burnish = Open(data, """
+					[{"chara_id":"c00001","voice_id":"burnishStartVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Dusty?"},
+					 {"chara_id":"c00001","voice_id":"burnishDustingVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""},
+					 {"chara_id":"c00001","voice_id":"burnishWipeVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""}]
+					""");
+				bool greeted = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				ScreenRun.RunUntil(() => burnish.m_Mode == SQ_CharacterBurnishCtrl.MODE.INPUT_WAIT_LOOP);
+				bool patted = ScreenRun.Tap("BurnishInputImage");
+				ScreenRun.RunUntil(() => GameObject.Find("m_GoNextObject") != null);
+				string result = Object.FindObjectOfType<CharacterViewMessageCtrl>().GetComponentsInChildren<Text>(true)[0].text;
+				bool ended = ScreenRun.Tap("m_CharacterBurnishInputCtrl");
+				Returned();
+
+				Assert.True(greeted && patted && ended, "taps " + greeted + patted + ended);
+				Assert.Equal("", result);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// Kiyo already polished: her burnish button posts nothing and shows her bad mood (its line, not the greeting's), then the
 		/// tap prompt once the line is over; a tap brings the info board back.
 		/// </summary>
@@ -122,11 +154,11 @@ namespace Game.Tests.OutGame
 
 		/// <summary>
 		/// The info screen's burnish button, answered, opens the burnish screen, which greets with the voice of the chara's trust
-		/// (as the answer raised it): the screen in its greeting.
+		/// (as the answer raised it): the screen in its greeting. <paramref name="voices"/>, if given, are the voice table's rows instead.
 		/// </summary>
-		static SQ_CharacterBurnishCtrl Open(string data)
+		static SQ_CharacterBurnishCtrl Open(string data, string voices = null)
 		{
-			ScreenRun.Player(data, voices: """
+			ScreenRun.Player(data, voices: voices ?? """
 				[{"chara_id":"c00001","voice_id":"burnishStartVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":"Dusty?"},
 				 {"chara_id":"c00001","voice_id":"burnishDustingVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""},
 				 {"chara_id":"c00001","voice_id":"burnishWipeVoiceKeys_1","emote_id":1,"apple_flg":1,"trust_level":0,"message":""},
