@@ -326,6 +326,43 @@ namespace Game.Tests.OutGame
 		}
 
 		/// <summary>
+		/// Chapter ch001's second quest (Hill) for normal charas only (limit type 1): its party's leader Kiyo is one (t1, sort id
+		/// CH01) and Jin not (t3, CH03), so the sortie asks to go without him; asked yes, it posts QuestStart with Kiyo alone.
+		/// </summary>
+		[Fact]
+		public void AQuestForNormalCharasAsksToGoWithoutTheOthersAndStarts()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				// The quest table given before Give's, which is then not read (a table is read once).
+				ServerAnswer.Master("battle_quest_mast_VOs", """
+					[{"chapter_id":"ch001","quest_id":"q001","quest_name":"Field","battle_type":"normal"},
+					 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal","limit_chara_type_group":1}]
+					""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
+				BattleResultTests.Give(data, BattleResultTests.Stage());
+				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				Assert.True(ScreenRun.Tap("m_ChapterButton"));
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				BattleResultTests.Tap<QuestLineCtrl>("1");
+				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				Assert.True(ScreenRun.Tap("m_SortieButton"));
+				Assert.True(ScreenRun.DialogButton());
+				ScreenRun.RunUntil(() => QuestProxy.m_QuestStart.m_call);
+				string error = ScreenRun.Errors();
+
+				Assert.True(QuestProxy.m_QuestStart.m_call, "no QuestStart; scene " + Launcher.ActiveScene + "; errors:\n" + error);
+				Assert.Equal(("q002", "c00001", null), (SVO.battle_quest.quest_id, SVO.battle_party.leader_chara_id, SVO.battle_party.sub1_chara_id));
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// An E1 event (ev12) of three chapters, the last its boss's; the first holds a boss quest (free) that takes two keys (i01).
 		/// </summary>
 		const string E1 = """
