@@ -129,6 +129,46 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void APictureBookPictureThatIsNoImageStillLetsThePlayerTurnToTheNextStory()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				// The picture book's two stories: the first's picture, served, is text and no image; the player past every
+				// tutorial, the download's question and every master the data load reads, empty.
+				string picture = Path.Combine(data, "s1.png");
+				File.WriteAllText(picture, "This file holds no picture at all.");
+				ServerAnswer.InternalMaster(data, "load_main_mast_VOs", "[{\"id\":\"s1\",\"title\":\"First\",\"character\":\"Kiyo\",\"img\":\"file://" + picture
+					+ "\"},{\"id\":\"s2\",\"title\":\"Second\",\"character\":\"Jin\",\"img\":\"load/s2.png\"}]");
+				ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"},{"id":"s2","no":1,"text":"Long ago"}]""");
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				ScreenRun.Player(data);
+				ServerAnswer.EmptyMasters(data);
+				AssetFolder(data);
+
+				// The player agrees to the download; once it is unpacked and the game waits for a tap to start, the player turns
+				// the picture book on to the next story.
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+				Assert.True(ScreenRun.DialogButton());
+				string zip = LocalFileManager.getFilePath("Archive/base.zip"), unpacked = LocalFileManager.getFilePath("Archive/bg/bg001.bytes");
+				for (int i = 0; i < 100000 && (File.Exists(zip) || !File.Exists(unpacked)); i++)
+					Engine.RunFrame();
+				ScreenRun.RunUntil(() => GameObject.Find("m_TapToStart")?.GetComponent<ButtonCtrlColorManager>().enable == true, new[] { ("LoadingImageList", """{"loading_resource":[]}""") });
+				PictureBookCtrl book = Object.FindObjectOfType<PictureBookCtrl>();
+				Text story = book.GetComponentsInChildren<Text>().First(t => t.name == "m_SubTitle");
+				Assert.Equal("Kiyo", story.text);
+				Assert.True(ScreenRun.Tap(book, "m_ButtonNext"));
+				ScreenRun.RunUntil(() => story.text != "Kiyo");
+				Assert.Equal("Jin", story.text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Kiyo's touch and zoom rect: her body (area 1) over the whole picture.</summary>
 		const string Rect = """[{"chara_id":"c00001","area_no":1,"area_rect":[-5000,-5000,10000,10000],"voice_id":["body"]}]""";
 
