@@ -89,6 +89,86 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		[Fact]
+		public void AZipThatCannotBeUnpackedIsKeptAndItsRetryDownloadsAndUnpacksIt()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"},{"id":"DATA_DOWNLOAD_RETRY_MESSAGE","text_ja":"Retry?"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				ScreenRun.Player(data);
+				// Two zips on the server, one bundle each; where the second's bundle is unpacked a folder of its name is in the way.
+				string zips = Directory.CreateDirectory(Path.Combine(data, Launcher.AssetServer, "Zip/Android")).FullName;
+				foreach (string name in new[] { "base", "chara" })
+				{
+					string folder = Directory.CreateDirectory(Path.Combine(data, "zip-" + name, name)).FullName;
+					File.WriteAllText(Path.Combine(folder, name + "1.bytes"), name);
+					ZipFile.CreateFromDirectory(Path.GetDirectoryName(folder), Path.Combine(zips, name + ".zip"));
+				}
+				File.WriteAllText(Path.Combine(zips, "ziplist.json"), """[{"fileName":"base","hash":"h1","fileSize":"10"},{"fileName":"chara","hash":"h2","fileSize":"10"}]""");
+				string chara = LocalFileManager.getFilePath("Archive/chara/chara1.bytes");
+				Directory.CreateDirectory(chara);
+
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+				Assert.True(ScreenRun.DialogButton());
+				// The first is unpacked and deleted; the second, not unpacked, is kept and a retry is offered (its left button).
+				ScreenRun.RunUntil(() => SA.m_CommonDialogCtrl.IsOpen() && SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().Any(t => t.text == "Retry?"));
+				Assert.True(SA.m_CommonDialogCtrl.GetComponentsInChildren<Text>().Any(t => t.text == "Retry?"));
+				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/base/base1.bytes")) && !File.Exists(LocalFileManager.getFilePath("Archive/base.zip")));
+				Assert.True(File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+				Directory.Delete(chara);
+				Assert.True(ScreenRun.DialogButton(false));
+				ScreenRun.RunUntil(() => File.Exists(chara) && !File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+				Assert.Equal("chara", File.ReadAllText(chara));
+				Assert.False(File.Exists(LocalFileManager.getFilePath("Archive/chara.zip")));
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		[Fact]
+		public void APictureBookPictureThatIsNoImageStillLetsThePlayerTurnToTheNextStory()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				// The picture book's two stories: the first's picture, served, is text and no image; the player past every
+				// tutorial, the download's question and every master the data load reads, empty.
+				string picture = Path.Combine(data, "s1.png");
+				File.WriteAllText(picture, "This file holds no picture at all.");
+				ServerAnswer.InternalMaster(data, "load_main_mast_VOs", "[{\"id\":\"s1\",\"title\":\"First\",\"character\":\"Kiyo\",\"img\":\"file://" + picture
+					+ "\"},{\"id\":\"s2\",\"title\":\"Second\",\"character\":\"Jin\",\"img\":\"load/s2.png\"}]");
+				ServerAnswer.InternalMaster(data, "load_scenario_mast_VOs", """[{"id":"s1","no":1,"text":"Once upon a time"},{"id":"s2","no":1,"text":"Long ago"}]""");
+				ServerAnswer.InternalMaster(data, "internal_text_mast_VOs", """[{"id":"DATA_FIRST_DOWNLOAD_MESSAGE","text_ja":"Download {0}?"}]""");
+				ExcelMasterUtil.mfLoadInternalAll();
+				ScreenRun.Player(data);
+				ServerAnswer.EmptyMasters(data);
+				AssetFolder(data);
+
+				// The player agrees to the download; once it is unpacked and the game waits for a tap to start, the player turns
+				// the picture book on to the next story.
+				SA.m_SQManager.LoadAsync(SQManager.SQ.DATA_LOAD);
+				Assert.True(ScreenRun.DialogButton());
+				string zip = LocalFileManager.getFilePath("Archive/base.zip"), unpacked = LocalFileManager.getFilePath("Archive/bg/bg001.bytes");
+				for (int i = 0; i < 100000 && (File.Exists(zip) || !File.Exists(unpacked)); i++)
+					Engine.RunFrame();
+				ScreenRun.RunUntil(() => GameObject.Find("m_TapToStart")?.GetComponent<ButtonCtrlColorManager>().enable == true, new[] { ("LoadingImageList", """{"loading_resource":[]}""") });
+				PictureBookCtrl book = Object.FindObjectOfType<PictureBookCtrl>();
+				Text story = book.GetComponentsInChildren<Text>().First(t => t.name == "m_SubTitle");
+				Assert.Equal("Kiyo", story.text);
+				Assert.True(ScreenRun.Tap(book, "m_ButtonNext"));
+				ScreenRun.RunUntil(() => story.text != "Kiyo");
+				Assert.Equal("Jin", story.text);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		/// <summary>Kiyo's touch and zoom rect: her body (area 1) over the whole picture.</summary>
 		const string Rect = """[{"chara_id":"c00001","area_no":1,"area_rect":[-5000,-5000,10000,10000],"voice_id":["body"]}]""";
 
