@@ -163,20 +163,8 @@ namespace Game.Tests.Battle
 		{
 			(BaseProxy, string)[] answers = s_Answers.Select(a => a.Item1 == QuestProxy.m_List
 				? (a.Item1, a.Item2.Replace("\"continue_limit\":1", "\"continue_limit\":0,\"unlimited_continue\":true")) : a).ToArray();
-			string data = ScreenRun.Start();
-			try
+			Battle(Stage(("e00103", 1, 1f)), () =>
 			{
-				Give(data, Stage(("e00103", 1, 1f)));
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				ScreenRun.RunUntil(PageLoop, answers);
-				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(PageLoop, answers);
-				Tap<QuestLineCtrl>("0");
-				ScreenRun.RunUntil(PageLoop, answers);
-				Tap<QuestHelperCtrl>("1");
-				ScreenRun.RunUntil(PageLoop, answers);
-				Assert.True(ScreenRun.Tap("m_SortieButton"));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, answers);
 				Assert.Equal((true, 0), (SVO.battle_quest.UnlimitedContinue, SVO.battle_quest.ContinueLimitNum));
 
 				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100}]}""") };
@@ -191,11 +179,7 @@ namespace Game.Tests.Battle
 				Assert.Equal(3, shown.Length);
 				Assert.True(StandInInput.Tap(shown[1].gameObject));
 				Assert.Equal("failure", FailedQuestResult(shop));
-			}
-			finally
-			{
-				ScreenRun.Finish(data);
-			}
+			}, answers: answers);
 		}
 
 		/// <summary>
@@ -532,31 +516,42 @@ namespace Game.Tests.Battle
 		/// <summary>
 		/// A battle on the stage given, opened from the quest page as the game opens it (the chapter, its first quest, the second
 		/// helper and the sortie; <paramref name="helpers"/>, if given, before the helper is picked) and played by
-		/// <paramref name="play"/> from its loop; <paramref name="tutorials"/>, more rows of the battle tutorial master.
+		/// <paramref name="play"/> from its loop; <paramref name="tutorials"/>, more rows of the battle tutorial master;
+		/// <paramref name="answers"/>, if given, the server's answers instead of <see cref="s_Answers"/>.
 		/// </summary>
-		static void Battle(string stage, Action play, Action helpers = null, string tutorials = "")
+		static void Battle(string stage, Action play, Action helpers = null, string tutorials = "", (BaseProxy, string)[] answers = null)
 		{
+			answers ??= s_Answers;
 			string data = ScreenRun.Start();
 			try
 			{
 				Give(data, stage, tutorials);
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				ScreenRun.RunUntil(PageLoop, s_Answers);
-				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(PageLoop, s_Answers);
-				Tap<QuestLineCtrl>("0");
-				ScreenRun.RunUntil(PageLoop, s_Answers);
+				OpenQuest("0", answers);
 				helpers?.Invoke();
 				Tap<QuestHelperCtrl>("1");
-				ScreenRun.RunUntil(PageLoop, s_Answers);
+				ScreenRun.RunUntil(PageLoop, answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
-				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, s_Answers);
+				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.BATTLE_LOOP, answers);
 				play();
 			}
 			finally
 			{
 				ScreenRun.Finish(data);
 			}
+		}
+
+		/// <summary>
+		/// The quest page opened, its chapter tapped and in it the quest line named <paramref name="line"/>, each step run to the
+		/// page's input loop on <paramref name="answers"/>.
+		/// </summary>
+		internal static void OpenQuest(string line, (BaseProxy, string)[] answers)
+		{
+			ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
+			ScreenRun.RunUntil(PageLoop, answers);
+			Assert.True(ScreenRun.Tap("m_ChapterButton"));
+			ScreenRun.RunUntil(PageLoop, answers);
+			Tap<QuestLineCtrl>(line);
+			ScreenRun.RunUntil(PageLoop, answers);
 		}
 
 		/// <summary>The quest page waits for a tap.</summary>

@@ -256,12 +256,7 @@ namespace Game.Tests.OutGame
 			try
 			{
 				BattleResultTests.Give(data, BattleResultTests.Stage());
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
-				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
-				BattleResultTests.Tap<QuestLineCtrl>("0");
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				BattleResultTests.OpenQuest("0", BattleResultTests.s_Answers);
 				BattleResultTests.Tap<QuestHelperCtrl>("1");
 				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
 				var shop = new[] { ("GoldShopList", """{"goldshop":[{"category":"continuegame","gold_coin":10,"silver_coin":100},{"category":"expboost","gold_coin":20,"silver_coin":150,"apply_num":3}]}"""),
@@ -341,12 +336,7 @@ namespace Game.Tests.OutGame
 					 {"chapter_id":"ch001","quest_id":"q002","quest_name":"Hill","battle_type":"normal","limit_chara_type_group":1}]
 					""", battle_quest_mast_Proxy.mfLoadAsync, battle_quest_mast_Proxy.mfIsLoadFinish);
 				BattleResultTests.Give(data, BattleResultTests.Stage());
-				ScreenRun.Open(SQManager.SQ.QUEST_PAGE);
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
-				Assert.True(ScreenRun.Tap("m_ChapterButton"));
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
-				BattleResultTests.Tap<QuestLineCtrl>("1");
-				ScreenRun.RunUntil(PageLoop, BattleResultTests.s_Answers);
+				BattleResultTests.OpenQuest("1", BattleResultTests.s_Answers);
 				Assert.True(ScreenRun.Tap("m_SortieButton"));
 				Assert.True(ScreenRun.DialogButton());
 				ScreenRun.RunUntil(() => QuestProxy.m_QuestStart.m_call);
