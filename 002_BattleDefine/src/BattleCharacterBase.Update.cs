@@ -1017,11 +1017,11 @@ public partial class BattleCharacterBase : MonoBehaviour
                                 case BattleDefine.CONDITION.ON_JUST_RELEASE_ATTACK:
                                     if (InputAttackEnable == true)
                                     {
-                                        float num = m_ModeTime - m_ChainStartTime;
+                                        float diffTime = m_ModeTime - m_ChainStartTime;
                                         // This uses the same early/just/late windows as
                                         // ON_JUST_ATTACK, but it is keyed on the button being
                                         // released rather than newly pressed.
-                                        if (num < SQ_BattleCtrl.Instance.GameConstJustInputTimeStart && m_Input.IsAttackButtonPress == false)
+                                        if (diffTime < SQ_BattleCtrl.Instance.GameConstJustInputTimeStart && m_Input.IsAttackButtonPress == false)
                                         {
                                             if (m_EffectComboRing != null)
                                             {
@@ -1029,7 +1029,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                             }
                                             m_ChainEnable = false;
                                         }
-                                        else if (m_ChainEnable && SQ_BattleCtrl.Instance.GameConstJustInputTimeStart <= num && num < SQ_BattleCtrl.Instance.GameConstJustInputTimeEnd && m_Input.IsAttackButtonPress == false)
+                                        else if (m_ChainEnable && SQ_BattleCtrl.Instance.GameConstJustInputTimeStart <= diffTime && diffTime < SQ_BattleCtrl.Instance.GameConstJustInputTimeEnd && m_Input.IsAttackButtonPress == false)
                                         {
                                             isConditionSuccess = true;
                                             m_Input.AttackButtonLastPressTime = 999f;
@@ -1038,7 +1038,7 @@ public partial class BattleCharacterBase : MonoBehaviour
                                                 m_EffectComboRing.SetJust();
                                             }
                                         }
-                                        else if (SQ_BattleCtrl.Instance.GameConstJustInputTimeEnd <= num && m_Input.IsAttackButtonPress == false && m_EffectComboRing != null)
+                                        else if (SQ_BattleCtrl.Instance.GameConstJustInputTimeEnd <= diffTime && m_Input.IsAttackButtonPress == false && m_EffectComboRing != null)
                                         {
                                             m_EffectComboRing.SetSlow();
                                         }
@@ -1095,11 +1095,11 @@ public partial class BattleCharacterBase : MonoBehaviour
                                         // The skill slot is the enum's offset from ON_SKILL1, so
                                         // ON_SKILL1 to ON_SKILL8 must stay contiguous and in
                                         // order. For example, ON_SKILL3 gives slot 2.
-                                        int num2 = condition - BattleDefine.CONDITION.ON_SKILL1;
-                                        if (IsSkillEnable(num2) && m_Input.SkillButtonLastPressTime(num2) < SQ_BattleCtrl.Instance.ScaledPreInputTime)
+                                        int skillIndex = condition - BattleDefine.CONDITION.ON_SKILL1;
+                                        if (IsSkillEnable(skillIndex) && m_Input.SkillButtonLastPressTime(skillIndex) < SQ_BattleCtrl.Instance.ScaledPreInputTime)
                                         {
                                             isConditionSuccess = true;
-                                            m_Input.ResetSkillButtonLastPress(num2);
+                                            m_Input.ResetSkillButtonLastPress(skillIndex);
                                         }
                                     }
                                     break;
@@ -1170,10 +1170,10 @@ public partial class BattleCharacterBase : MonoBehaviour
                                             // X is multiplied by MoveSign so that angle 0 always
                                             // points to the character's front. Negative angles are
                                             // wrapped into [0, 2π).
-                                            float num3 = Mathf.Atan2(m_Input.StickInput.y, m_Input.StickInput.x * MoveSign);
-                                            if (num3 < 0f)
+                                            float stickAngle = Mathf.Atan2(m_Input.StickInput.y, m_Input.StickInput.x * MoveSign);
+                                            if (stickAngle < 0f)
                                             {
-                                                num3 += Mathf.PI * 2f;
+                                                stickAngle += Mathf.PI * 2f;
                                             }
                                             // Each of the eight directions owns a π/4 sector
                                             // centred on its axis. For example, with MoveSign -1
@@ -1183,31 +1183,31 @@ public partial class BattleCharacterBase : MonoBehaviour
                                             switch (condition)
                                             {
                                                 case BattleDefine.CONDITION.STICK_FRONT_UP:
-                                                    isConditionSuccess = (Mathf.PI / 8f <= num3 && num3 < Mathf.PI / 8f * 3f);
+                                                    isConditionSuccess = (Mathf.PI / 8f <= stickAngle && stickAngle < Mathf.PI / 8f * 3f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_UP:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 3f <= num3 && num3 < Mathf.PI / 8f * 5f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 3f <= stickAngle && stickAngle < Mathf.PI / 8f * 5f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_BACK_UP:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 5f <= num3 && num3 < Mathf.PI / 8f * 7f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 5f <= stickAngle && stickAngle < Mathf.PI / 8f * 7f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_BACK:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 7f <= num3 && num3 < Mathf.PI / 8f * 9f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 7f <= stickAngle && stickAngle < Mathf.PI / 8f * 9f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_BACK_DOWN:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 9f <= num3 && num3 < Mathf.PI / 8f * 11f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 9f <= stickAngle && stickAngle < Mathf.PI / 8f * 11f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_DOWN:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 11f <= num3 && num3 < Mathf.PI / 8f * 13f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 11f <= stickAngle && stickAngle < Mathf.PI / 8f * 13f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_FRONT_DOWN:
-                                                    isConditionSuccess = (Mathf.PI / 8f * 13f <= num3 && num3 < Mathf.PI / 8f * 15f);
+                                                    isConditionSuccess = (Mathf.PI / 8f * 13f <= stickAngle && stickAngle < Mathf.PI / 8f * 15f);
                                                     break;
                                                 case BattleDefine.CONDITION.STICK_FRONT:
                                                     // STICK_FRONT is the only sector that straddles the
                                                     // wrap point, so it is tested as a union of [0, π/8)
                                                     // and [15π/8, 2π).
-                                                    isConditionSuccess = (num3 < Mathf.PI / 8f || Mathf.PI / 8f * 15f <= num3);
+                                                    isConditionSuccess = (stickAngle < Mathf.PI / 8f || Mathf.PI / 8f * 15f <= stickAngle);
                                                     break;
                                             }
                                         }
