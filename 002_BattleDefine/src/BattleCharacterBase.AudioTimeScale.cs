@@ -31,9 +31,9 @@ public partial class BattleCharacterBase : MonoBehaviour
 	private void PauseAudio(bool pauseSw)
 	{
 		if (m_AudioPlayer != null) {
-			bool flag = m_AudioPlayer.IsPaused();
+			bool isPaused = m_AudioPlayer.IsPaused();
 			// Pause is toggled only when the requested state differs from the current one.
-			if ((pauseSw && !flag) || (!pauseSw && flag)) {
+			if ((pauseSw && !isPaused) || (!pauseSw && isPaused)) {
 				m_AudioPlayer.Pause(pauseSw);
 			}
 		}
@@ -57,7 +57,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 			voiceKey = OverWriteVoiceKey;
 			OverWriteVoiceKey = null;
 		}
-		string text = null;
+		string voiceName = null;
 		// Only a SwitchIn with a switched-out partner gets a partner-specific key: "_Dead" if that
 		// partner died, otherwise "_" plus its Id. If no voice exists for that key, the plain key
 		// is tried next.
@@ -65,24 +65,24 @@ public partial class BattleCharacterBase : MonoBehaviour
 		{
 			if (SQ_BattleCtrl.Instance.SwitchOutPlayer.IsDead)
 			{
-				text = this.m_BattleVoice.GetRandomVoice(voiceKey + "_Dead");
+				voiceName = this.m_BattleVoice.GetRandomVoice(voiceKey + "_Dead");
 			}
 			else
 			{
-				text = this.m_BattleVoice.GetRandomVoice(voiceKey + "_" + SQ_BattleCtrl.Instance.SwitchOutPlayer.Id);
+				voiceName = this.m_BattleVoice.GetRandomVoice(voiceKey + "_" + SQ_BattleCtrl.Instance.SwitchOutPlayer.Id);
 			}
 		}
-		if (text == null)
+		if (voiceName == null)
 		{
-			text = this.m_BattleVoice.GetRandomVoice(voiceKey);
+			voiceName = this.m_BattleVoice.GetRandomVoice(voiceKey);
 		}
 		// The "_2" suffix is added to the chosen voice name, not the key, and is skipped when no
 		// voice was found so null stays null.
-		if (this.Buff != null && this.Buff.IsBuff(BattleDefine.BUFF_ID.VOICE_CHANGE) && !string.IsNullOrEmpty(text))
+		if (this.Buff != null && this.Buff.IsBuff(BattleDefine.BUFF_ID.VOICE_CHANGE) && !string.IsNullOrEmpty(voiceName))
 		{
-			text += "_2";
+			voiceName += "_2";
 		}
-		return text;
+		return voiceName;
 	}
 
 	public void SetHitStop(float time, Vector3 vibVec)
