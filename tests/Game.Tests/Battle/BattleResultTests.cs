@@ -49,7 +49,7 @@ namespace Game.Tests.Battle
 				Assert.Equal(new[] { 200f, 600f }, enemies.Select(e => e.Hp));
 				Attack(() => enemies.All(e => e.IsDead));
 
-				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.2.cs:71),
+				// The battle runs to its end (FINALIZE_WAIT). Its change to FINISH calls its own OnDestroy (SQ_BattleCtrl.ModeChangeAndUpdate.cs:71),
 				// whose teardown leaves its UI and players, still updating that frame, without the battle: null references in an
 				// Update are the only errors let through until the result scene is in.
 				ScreenRun.RunUntil(() => SQ_BattleCtrl.Instance?.m_Mode == SQ_BattleCtrl.MODE.FINALIZE_WAIT, s_Answers);
