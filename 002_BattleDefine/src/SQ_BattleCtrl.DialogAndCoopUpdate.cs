@@ -106,10 +106,10 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 			// Remaining continues. For example, a limit of 3 with 3 already used gives 0, which
 			// forces failure unless continues are unlimited. The check is == 0, so a count already
 			// past the limit does not count as exhausted.
-			int num = SVO.battle_quest.ContinueLimitNum - SVO.m_QuestRegisterBattleVO.m_QuestContinue;
+			int remainingContinues = SVO.battle_quest.ContinueLimitNum - SVO.m_QuestRegisterBattleVO.m_QuestContinue;
 			// Retire, exhausted continues and map timeup all skip the continue dialog. Co-op must
 			// disconnect first, then it reaches the same failed flow.
-			if (this.m_Retired || (!unlimitedContinue && num == 0) || this.m_MapTimeup)
+			if (this.m_Retired || (!unlimitedContinue && remainingContinues == 0) || this.m_MapTimeup)
 			{
 				if (!this.IsCoop)
 				{
@@ -320,10 +320,10 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 			this.Map.ResetContinue();
 			for (int l = 0; l < this.m_FieldPlayers.Count; l++)
 			{
-				BattlePlayer battlePlayer2 = this.m_FieldPlayers[l];
-				if (battlePlayer2 == this.m_Player)
+				BattlePlayer fieldPlayer = this.m_FieldPlayers[l];
+				if (fieldPlayer == this.m_Player)
 				{
-					battlePlayer2.ModeChange(BattleDefine.CHARA_MODE.CONTINUE);
+					fieldPlayer.ModeChange(BattleDefine.CHARA_MODE.CONTINUE);
 				}
 			}
 			this.DmodeChange(SQ_BattleCtrl.DIALOG_MODE.CONTINUE_LOOP);
@@ -351,10 +351,10 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 					}
 					for (int n = 0; n < this.m_FieldPlayers.Count; n++)
 					{
-						BattlePlayer battlePlayer3 = this.m_FieldPlayers[n];
-						if (battlePlayer3.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NPC)
+						BattlePlayer fieldPlayer = this.m_FieldPlayers[n];
+						if (fieldPlayer.CharacterType == BattleCharacterBase.CHARACTER_TYPE.NPC)
 						{
-							battlePlayer3.ModeChange(BattleDefine.CHARA_MODE.WAIT);
+							fieldPlayer.ModeChange(BattleDefine.CHARA_MODE.WAIT);
 						}
 					}
 				}

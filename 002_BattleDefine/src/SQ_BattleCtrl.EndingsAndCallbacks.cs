@@ -110,8 +110,8 @@ public partial class SQ_BattleCtrl : MonoBehaviour {
         BattleEffectBase focusLine;
         if (enemy != null) {
             for (int i = 0; i < Enemies.Count; i++) {
-                BattleEnemy enemy2 = Enemies[i];
-                enemy2.SetHitStop(0.375f, new Vector3(0f, 0, 0f));
+                BattleEnemy battleEnemy = Enemies[i];
+                battleEnemy.SetHitStop(0.375f, new Vector3(0f, 0, 0f));
             }
             focusLine = BattleUtili.ShowCutInEffect("Focus_line", null, true, (obj) => {
                 OnComleteEffect(obj);

@@ -683,8 +683,8 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 		// StartPos must have at least as many entries as there are field players.
 		for (int i = 0; i < FieldPlayers.Count; ++i)
 		{
-			// num is the start point's distance from the left edge of the move area.
-			float num = m_Map.FieldParam.StartPos[i].x - m_Map.FieldParam.MoveArea.x;
+			// distanceFromLeft is the start point's distance from the left edge of the move area.
+			float distanceFromLeft = m_Map.FieldParam.StartPos[i].x - m_Map.FieldParam.MoveArea.x;
 
 			Vector3 pos;
 			if (!Map.BattleStageParam.m_ReverseScroll)
@@ -695,7 +695,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 			{
 				// Reverse scroll mirrors x about the move area. With the area at x 0 to 20, a
 				// start x of 3 becomes 17.
-				pos = new Vector3(m_Map.FieldParam.MoveArea.xMax - num, m_Map.FieldParam.StartPos[i].y, m_Map.FieldParam.StartPos[i].z);
+				pos = new Vector3(m_Map.FieldParam.MoveArea.xMax - distanceFromLeft, m_Map.FieldParam.StartPos[i].y, m_Map.FieldParam.StartPos[i].z);
 			}
 
 			FieldPlayers[i].transform.position = pos;
