@@ -315,10 +315,10 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			return;
 		}
 		EventChapterListVO eventChapterList = SVO.event_chapters.Find((EventChapterListVO x) => x.event_id == m_SelectQuestListVO.event_id);
-		string text = eventChapterList.bg_image_url;
+		string bgImageUrl = eventChapterList.bg_image_url;
 		string bossImageUrl = eventChapterList.boss_image_url;
 		m_QuestEventCommonInfoCtrl.ResetView();
-		m_QuestEventBGCtrl.LoadBGImage(m_SelectQuestListVO.event_type, m_SelectQuestListVO.event_id, text, bossImageUrl, eventChapterList.data_update_time, eventChapterList.bg_data_last_update_time);
+		m_QuestEventBGCtrl.LoadBGImage(m_SelectQuestListVO.event_type, m_SelectQuestListVO.event_id, bgImageUrl, bossImageUrl, eventChapterList.data_update_time, eventChapterList.bg_data_last_update_time);
 		m_QuestEventCommonInfoCtrl.SetupRemainTimeWindow(m_SelectQuestListVO.to_time);
 		m_QuestEventCommonMenuCtrl.SetToMissionPageButtonCallback(OnClickGotoMission);
 		m_QuestEventCommonMenuCtrl.SwitchActiveInfoButton(false);
@@ -345,12 +345,12 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 	private void SetUpCoopCommonUI()
 	{
 		EventChapterListVO eventChapterList = SVO.event_chapters.Find((EventChapterListVO x) => x.event_id == m_SelectQuestListVO.event_id);
-		string text = eventChapterList.bg_image_url;
+		string bgImageUrl = eventChapterList.bg_image_url;
 		string bossImageUrl = eventChapterList.boss_image_url;
 		m_QuestEventCommonInfoCtrl.ResetView();
 		// Co-op passes 0 for both update times, unlike the event setup, which passes the chapter
 		// list update times.
-		m_QuestEventBGCtrl.LoadBGImage(m_SelectQuestListVO.event_type, m_SelectQuestListVO.event_id, text, bossImageUrl, 0L, 0L);
+		m_QuestEventBGCtrl.LoadBGImage(m_SelectQuestListVO.event_type, m_SelectQuestListVO.event_id, bgImageUrl, bossImageUrl, 0L, 0L);
 		m_QuestEventCommonMenuCtrl.SwitchActiveInfoButton(false);
 		m_QuestEventCommonMenuCtrl.SetHelpButtonCallback(OnEventHelpButtonCallback);
 		string consumeItemId = m_SelectQuestListVO.GetFreeQuestConsumeItemId(m_CurrentDifficulty);
@@ -404,9 +404,9 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 			// closes and HandleError returns to CLICK_INIT through m_RecoverMode.
 			SakashoAPIProxy.GetOriginalTemplateURL_Call(m_EventChapterListVO.m_event_control_mast_VO.webview_url, delegate (Dictionary<string, object> response_GetURL)
 			{
-				string text = response_GetURL["url_with_token"] as string;
-				m_EventInfoWebViewUrl.Add(m_SelectQuestListVO.event_id, text);
-				SA.m_WebViewCtrl.SetUrl(text);
+				string urlWithToken = response_GetURL["url_with_token"] as string;
+				m_EventInfoWebViewUrl.Add(m_SelectQuestListVO.event_id, urlWithToken);
+				SA.m_WebViewCtrl.SetUrl(urlWithToken);
 				SA.m_WebViewCtrl.OpenRq();
 				SA.m_APILoadingCtrl.CloseRq();
 				ModeChange(MODE.CLICK_INIT);
@@ -609,21 +609,21 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 				return;
 			}
 		}
-		int num = a_QuestVO.cost;
+		int questCost = a_QuestVO.cost;
 		// Reset before the campaign check so a campaign flag from an earlier start cannot carry
 		// over. Example: cost 10 and campaign_cost 5 with a campaign active means 5 is compared
 		// against stamina.
 		SVO.is_battle_actpoint_campaign = false;
 		if (this.IsActPointCampaign())
 		{
-			num = a_QuestVO.campaign_cost;
+			questCost = a_QuestVO.campaign_cost;
 			SVO.is_battle_actpoint_campaign = true;
 		}
-		if (SVO.user_data.quest_key.curr < num)
+		if (SVO.user_data.quest_key.curr < questCost)
 		{
 			// If the required stamina is above the maximum, recovery can never cover it, so only a
 			// notice is shown.
-			if (SVO.user_data.quest_key.max < num)
+			if (SVO.user_data.quest_key.max < questCost)
 			{
 				SA.m_CommonDialogCtrl.OpenRq(1, text_mast_Proxy.Get_string("TEXT_CONFIRM"), text_mast_Proxy.Get_string("QUEST_COST_OVER_MESSAGE"), false, string.Empty, null, true, text_mast_Proxy.Get_string("TEXT_OK"), delegate ()
 				{
@@ -787,11 +787,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		m_BaseDebug.Log("特別");
 		// The previous category is captured before it is overwritten, so the part list can be
 		// closed if it was open.
-		int num = m_SelectChapterCategoryId;
+		int previousCategoryId = m_SelectChapterCategoryId;
 		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		m_SelectChapterCategoryId = 1;
 		UpdateQuestPageHierarchy();
-		if (IsOpenNormalQuestPartList(num))
+		if (IsOpenNormalQuestPartList(previousCategoryId))
 		{
 			ModeChange(MODE.QUEST_PART_LIST_CLOSE_INIT);
 			SwitchChapterButton();
@@ -819,11 +819,11 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		m_ClickLock = true;
 		m_BaseDebug.Log("イベント");
 		// The previous category is kept for the same reason as in the special category callback.
-		int num = m_SelectChapterCategoryId;
+		int previousCategoryId = m_SelectChapterCategoryId;
 		SA.m_SoundManagerCtrl.PlayCommonSE(0);
 		m_SelectChapterCategoryId = 2;
 		UpdateQuestPageHierarchy();
-		if (IsOpenNormalQuestPartList(num))
+		if (IsOpenNormalQuestPartList(previousCategoryId))
 		{
 			ModeChange(MODE.QUEST_PART_LIST_CLOSE_INIT);
 			SwitchChapterButton();

@@ -635,8 +635,8 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		{
 			this.m_PartyVO = new PartyVO(guestCharaId);
 		}
-		bool flag = this.m_SelectQuestVO.IsPrologueChapter();
-		if (flag)
+		bool isPrologue = this.m_SelectQuestVO.IsPrologueChapter();
+		if (isPrologue)
 		{
 			string stageId = string.Format("{0}-{1}", this.m_SelectQuestVO.chapter_id, this.m_SelectQuestVO.quest_id);
 			tutorial_party_mast_VO tutorialPartyByStageId = tutorial_party_mast_Proxy.GetTutorialPartyByStageId(stageId);
@@ -654,7 +654,7 @@ public partial class SQ_QuestPageCtrl : MonoBehaviour
 		this.m_QuestPartyGroupCtrl.OpenRq();
 		// Fixed parties, guest or prologue, lock all party buttons and turn off flick switching.
 		// E6 also turns off flicking but leaves button interactivity as it was.
-		if (!guestCharaId.IsNullOrNullStringOrEmpty() || flag)
+		if (!guestCharaId.IsNullOrNullStringOrEmpty() || isPrologue)
 		{
 			this.m_QuestPartyGroupCtrl.SetInteractiveButtonsWithColorChange(false);
 			this.m_QuestPartyGroupCtrl.SetDispMode(0);
