@@ -154,7 +154,7 @@ public partial class SQ_BattleCtrl : MonoBehaviour
 						this.m_Map.ClearMap();
 						this.m_BaseDebug.Log("MAP END:" + this.m_StageNo);
 					}
-					if (this.m_Map.IsAllMapEnd && this.m_StageNo >= (long)((ulong)this.RarityMast.map_num))
+					if (this.m_Map.IsAllMapEnd && this.m_StageNo >= this.RarityMast.map_num)
 					{
 						this.m_GameOver.ShowGameOver(BattleUIGameOver.SHOW_MODE.CLOSE);
 						this.DmodeChange(SQ_BattleCtrl.DIALOG_MODE.CLEAR);
