@@ -190,19 +190,19 @@ public class BattlePlayer : BattleCharacterBase
         {
             // The array is sized by EnableSkillNum, which counts the same non-null slots this loop
             // copies. Example: {A, null} → [own master, A's master].
-            BattleMasterData[] array = new BattleMasterData[1 + this.EnableSkillNum];
-            array[0] = this.m_BattleMaster;
+            BattleMasterData[] masters = new BattleMasterData[1 + this.EnableSkillNum];
+            masters[0] = this.m_BattleMaster;
             int index = 1;
-            int num2 = 0;
-            while (num2 < this.m_Skills.Length)
+            int i = 0;
+            while (i < this.m_Skills.Length)
             {
-                if (this.m_Skills[num2] != null)
+                if (this.m_Skills[i] != null)
                 {
-                    array[index++] = this.m_Skills[num2].m_BattleMaster;
+                    masters[index++] = this.m_Skills[i].m_BattleMaster;
                 }
-                num2++;
+                i++;
             }
-            return array;
+            return masters;
         }
     }
 
@@ -221,24 +221,24 @@ public class BattlePlayer : BattleCharacterBase
             Color color;
             if ((this.IsPinch && !base.IsDead) && (!base.Buff.IsBuff(BattleDefine.BUFF_ID.BODY_BLACK) && !base.Buff.IsBuff(BattleDefine.BUFF_ID.FROST_BITE)))
             {
-                // The pinch flash cycles every 0.4 s of game time. num is the 0.4 s slot at the
-                // start of this frame and num2 the position now; their difference is the fade
+                // The pinch flash cycles every 0.4 s of game time. startSlot is the 0.4 s slot at the
+                // start of this frame and slotPos the position now; their difference is the fade
                 // fraction. It is clamped to 0..1 because a frame that crosses a slot edge yields
-                // more than 1. Example: GameTime 1.0, delta 0.016 → num 2, num2 2.5, fraction 0.5.
-                int num = (int) ((SQ_BattleCtrl.Instance.GameTime - SQ_BattleCtrl.Instance.GameDeltTime) / 0.4f);
-                float num2 = SQ_BattleCtrl.Instance.GameTime / 0.4f;
-                float num3 = (float) (num2 - num);
-                num3 = Mathf.Min(num3, 1f);
-                num3 = Mathf.Max(num3, 0f);
+                // more than 1. Example: GameTime 1.0, delta 0.016 → startSlot 2, slotPos 2.5, fraction 0.5.
+                int startSlot = (int) ((SQ_BattleCtrl.Instance.GameTime - SQ_BattleCtrl.Instance.GameDeltTime) / 0.4f);
+                float slotPos = SQ_BattleCtrl.Instance.GameTime / 0.4f;
+                float fade = slotPos - startSlot;
+                fade = Mathf.Min(fade, 1f);
+                fade = Mathf.Max(fade, 0f);
                 // Even slots fade red to white and odd slots white to red, so the colour swings
                 // back and forth instead of jumping.
-                if ((num % 2) == 0)
+                if ((startSlot % 2) == 0)
                 {
-                    color = (Color.red * num3) + (Color.white * (1f - num3));
+                    color = (Color.red * fade) + (Color.white * (1f - fade));
                 }
                 else
                 {
-                    color = (Color.white * num3) + (Color.red * (1f - num3));
+                    color = (Color.white * fade) + (Color.red * (1f - fade));
                 }
                 color.r = Mathf.Min(color.r, 1f);
                 color.a = Mathf.Min(color.a, 1f);
@@ -438,15 +438,15 @@ public class BattlePlayer : BattleCharacterBase
     {
         get
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < this.m_Skills.Length; i++)
             {
                 if (this.m_Skills[i] != null)
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
     }
 
@@ -1118,19 +1118,19 @@ public class BattlePlayer : BattleCharacterBase
             base.Buff.DetachBuff(BattleDefine.BUFF_ID.COUNT_BUFF);
             base.Buff.AttachBuffFromID(BattleDefine.BUFF_ID.COUNT_BUFF, base.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.COUNT_LIMIT_BUFF, 1f), -1f);
         }
-        bool flag = false;
-        int num = 0;
-        while (num < SQ_BattleCtrl.Instance.FieldPlayers.Count)
+        bool isOnField = false;
+        int i = 0;
+        while (i < SQ_BattleCtrl.Instance.FieldPlayers.Count)
         {
-            if (SQ_BattleCtrl.Instance.FieldPlayers[num] == this)
+            if (SQ_BattleCtrl.Instance.FieldPlayers[i] == this)
             {
-                flag = true;
+                isOnField = true;
                 break;
             }
-            num++;
+            i++;
         }
         // On the field the mini HP bar reopens; a reserve fighter only resets its gauge.
-        if (flag)
+        if (isOnField)
         {
             BattleUiMiniHp.Open();
             BattleUiMiniHp.Show(new Vector3?(Vector3.zero));
@@ -1167,13 +1167,13 @@ public class BattlePlayer : BattleCharacterBase
             }
         }
         // Child effects are walked through a copy; the original list is cleared afterwards.
-        List<BattleEffectBase> list = new List<BattleEffectBase>(this.m_ChildEffects);
-        for (int j = 0; j < list.Count; j++)
+        List<BattleEffectBase> childEffects = new List<BattleEffectBase>(this.m_ChildEffects);
+        for (int j = 0; j < childEffects.Count; j++)
         {
-            if (list[j] != null)
+            if (childEffects[j] != null)
             {
-                this.OnChildEffectDelete(list[j]);
-                list[j] = null;
+                this.OnChildEffectDelete(childEffects[j]);
+                childEffects[j] = null;
             }
         }
         this.m_ChildEffects.Clear();
@@ -1187,20 +1187,20 @@ public class BattlePlayer : BattleCharacterBase
             this.ModeChange(BattleDefine.CHARA_MODE.WAIT);
         }
         this.m_Buff.BuffList.Clear();
-        CharaVO id = SVO.battle_party.GetByID(this.Id);
+        CharaVO chara = SVO.battle_party.GetByID(this.Id);
         CharaVO leaderChara = SVO.battle_party.leader_chara;
         CharaVO friendChara = (SVO.battle_helper != null) ? SVO.battle_helper.m_HelperChara : null;
         BattleStatus status = new BattleStatus();
-        BattleBuff buff = status.Create(id, leaderChara, friendChara, this, null);
+        BattleBuff buff = status.Create(chara, leaderChara, friendChara, this, null);
         this.m_Buff = buff;
         this.m_Status = status;
         this.Buff.ChargeMax();
         BattleUiMiniHp.m_HpGauge.Reset(this);
         BattleUiMiniHp.m_Buff.ResetBuff();
         // Only the current Player stays active, and its ActiveCount restarts at 1.
-        bool flag = (this == SQ_BattleCtrl.Instance.Player);
-        base.gameObject.SetActive(flag);
-        if (!flag)
+        bool isPlayer = (this == SQ_BattleCtrl.Instance.Player);
+        base.gameObject.SetActive(isPlayer);
+        if (!isPlayer)
         {
             BattleUiMiniHp.Close();
         }
@@ -1436,8 +1436,8 @@ public class BattlePlayer : BattleCharacterBase
                                 // slot has charges. The button index equals the slot index.
                                 for (int j = 0; j < this.m_BattleChainData.NextConditionTypes.Length; j++)
                                 {
-                                    BattleDefine.CONDITION condition6 = this.m_BattleChainData.NextConditionTypes[j];
-                                    if (this.IsNpcSkillEnable && (condition6 == BattleDefine.CONDITION.ON_SKILL_ANY))
+                                    BattleDefine.CONDITION condition = this.m_BattleChainData.NextConditionTypes[j];
+                                    if (this.IsNpcSkillEnable && (condition == BattleDefine.CONDITION.ON_SKILL_ANY))
                                     {
                                         int buttonIndex = 0;
                                         for (int k = 0; k < this.m_Skills.Length; k++)
@@ -1489,10 +1489,10 @@ public class BattlePlayer : BattleCharacterBase
             {
                 // With no target, once all waves are over and the stick is idle, the fighter walks
                 // in the scroll direction, which is negative x on reverse-scroll stages.
-                bool flag5 = (this.m_Input.StickInput == Vector2.zero) && SQ_BattleCtrl.Instance.Map.IsAllWaveEnd;
+                bool isAutoWalk = (this.m_Input.StickInput == Vector2.zero) && SQ_BattleCtrl.Instance.Map.IsAllWaveEnd;
                 bool isReverseScroll = SQ_BattleCtrl.Instance.Map.BattleStageParam.m_ReverseScroll;
                 float sign = !isReverseScroll ? 1f : -1f;
-                if (this.IsNpc && flag5)
+                if (this.IsNpc && isAutoWalk)
                 {
                     // An NPC keeps walking only while the Player is more than 1 unit ahead, plus
                     // 0.5 s after that. Example: the Player drops out of range at 10.0 s → the NPC
@@ -1501,49 +1501,48 @@ public class BattlePlayer : BattleCharacterBase
                     {
                         this.AutoNextMapMoveStartTime = SQ_BattleCtrl.Instance.GameTime;
                     }
-                    float num27 = SQ_BattleCtrl.Instance.GameTime - this.AutoNextMapMoveStartTime;
-                    flag5 = num27 < 0.5f;
+                    float autoMoveElapsed = SQ_BattleCtrl.Instance.GameTime - this.AutoNextMapMoveStartTime;
+                    isAutoWalk = autoMoveElapsed < 0.5f;
                 }
-                if (flag5)
+                if (isAutoWalk)
                 {
-                    Vector3 vector5 = base.transform.position + new Vector3(sign, 0f, 0f);
-                    bool flag6 = false;
+                    Vector3 checkPos = base.transform.position + new Vector3(sign, 0f, 0f);
+                    bool isLaneFound = false;
                     if (this.MoveSign == ((int)sign))
                     {
                         // When a wall ahead blocks the way, lanes 1 unit apart are scanned, first
                         // toward higher z up to the move area's edge, then lower. The fighter
                         // steps sideways toward the first free lane.
-                        if (((!isReverseScroll) ? this.IsRightWall : this.IsLeftWall) || (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(vector5, base.BodyCollider.BodySize) != null))
+                        if (((!isReverseScroll) ? this.IsRightWall : this.IsLeftWall) || (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(checkPos, base.BodyCollider.BodySize) != null))
                         {
                             Rect moveArea = SQ_BattleCtrl.Instance.Map.MoveArea;
-                            for (float num28 = base.transform.position.z + 1f; num28 < moveArea.yMax; num28 += 1f)
+                            for (float laneZ = base.transform.position.z + 1f; laneZ < moveArea.yMax; laneZ += 1f)
                             {
-                                vector5.z = num28;
-                                if (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(vector5, base.BodyCollider.BodySize) == null)
+                                checkPos.z = laneZ;
+                                if (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(checkPos, base.BodyCollider.BodySize) == null)
                                 {
-                                    this.m_Input.StickInput = new Vector2(0f, (float)((num28 >= base.transform.position.z) ? 1 : -1));
-                                    flag6 = true;
+                                    this.m_Input.StickInput = new Vector2(0f, (float)((laneZ >= base.transform.position.z) ? 1 : -1));
+                                    isLaneFound = true;
                                     break;
                                 }
                             }
-                            for (float num29 = base.transform.position.z - 1f; (num29 > moveArea.yMin) && !flag6; num29 -= 1f)
+                            for (float laneZ = base.transform.position.z - 1f; (laneZ > moveArea.yMin) && !isLaneFound; laneZ -= 1f)
                             {
-                                vector5.z = num29;
-                                if (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(vector5, base.BodyCollider.BodySize) == null)
+                                checkPos.z = laneZ;
+                                if (SQ_BattleCtrl.Instance.Map.SearchUnbreakableWall(checkPos, base.BodyCollider.BodySize) == null)
                                 {
-                                    this.m_Input.StickInput = new Vector2(0f, (float)((num29 >= base.transform.position.z) ? 1 : -1));
-                                    flag6 = true;
+                                    this.m_Input.StickInput = new Vector2(0f, (float)((laneZ >= base.transform.position.z) ? 1 : -1));
+                                    isLaneFound = true;
                                     break;
                                 }
                             }
                         }
                     }
-                    if (!flag6)
+                    if (!isLaneFound)
                     {
                         // If the way is not blocked, or no free lane exists, the fighter pushes
                         // straight along the scroll direction.
-                        float num31 = !isReverseScroll ? 1f : -1f;
-                        this.m_Input.StickInput = new Vector2(num31, 0f);
+                        this.m_Input.StickInput = new Vector2(sign, 0f);
                     }
                 }
             }
@@ -1562,24 +1561,24 @@ public class BattlePlayer : BattleCharacterBase
             }
             if (this.CanSwitch || this.IsDeadEnd)
             {
-                int num32 = -1;
+                int switchIndex = -1;
                 // The two reserve slots are checked in order. A press within ScaledPreInputTime
                 // counts only if that slot's cooldown rate is full. The first ready slot wins, and
                 // its press is consumed.
-                for (int num33 = 0; num33 < 2; num33++)
+                for (int slot = 0; slot < 2; slot++)
                 {
-                    if (this.m_Input.CharacterSwitchLastPressTime(num33) < SQ_BattleCtrl.Instance.ScaledPreInputTime)
+                    if (this.m_Input.CharacterSwitchLastPressTime(slot) < SQ_BattleCtrl.Instance.ScaledPreInputTime)
                     {
-                        if (SQ_BattleCtrl.Instance.BackGroundPlayers[num33].SwitchCoolTimeRate >= 1f)
+                        if (SQ_BattleCtrl.Instance.BackGroundPlayers[slot].SwitchCoolTimeRate >= 1f)
                         {
-                            num32 = num33;
+                            switchIndex = slot;
                             SVO.m_QuestRegisterBattleVO.m_UseSwitchButtonCount++;
-                            this.m_Input.ResetCharacterSwitchButtonLastPress(num33);
+                            this.m_Input.ResetCharacterSwitchButtonLastPress(slot);
                             break;
                         }
                         // A press on a slot that is still cooling plays se028 while the button is
                         // held, and no switch happens.
-                        if (this.m_Input.IsCharacterSwitchButtonPressNow(num33))
+                        if (this.m_Input.IsCharacterSwitchButtonPressNow(slot))
                         {
                             SQ_BattleCtrl.Instance.SoundManager.PlaySe2D("se028", 1f, 1f);
                         }
@@ -1588,11 +1587,11 @@ public class BattlePlayer : BattleCharacterBase
                 // A knocked-out active player switches even with no slot picked, passing −1 to
                 // SwitchPlayer. A negative result returns at once and skips the rest of this
                 // frame's update.
-                if ((num32 >= 0) || this.IsDeadEnd)
+                if ((switchIndex >= 0) || this.IsDeadEnd)
                 {
                     // A thrown target is released before control moves to another fighter.
                     this.ReleaseThrowChild();
-                    if (SQ_BattleCtrl.Instance.SwitchPlayer(num32) < 0)
+                    if (SQ_BattleCtrl.Instance.SwitchPlayer(switchIndex) < 0)
                     {
                         return;
                     }
@@ -1605,39 +1604,39 @@ public class BattlePlayer : BattleCharacterBase
         {
             if (!this.IsDead && (this.m_Skills != null) && !SQ_BattleCtrl.Instance.IsEvent)
             {
-                float num = 0f;
+                float flowerCharge = 0f;
                 if (base.Mode == BattleDefine.CHARA_MODE.SKILL_RECOVERY_SPEED_UP)
                 {
                     // In SKILL_RECOVERY_SPEED_UP, the FLOWER_CHARGE value popped from the buff's
                     // interval stack is read as a percent and added to every skill through
                     // ChargeNum. Example: 25 → 0.25.
-                    num = this.m_Buff.PopBuffIntervalStackParamSum(BattleDefine.BUFF_ID.FLOWER_CHARGE) / 100f;
+                    flowerCharge = this.m_Buff.PopBuffIntervalStackParamSum(BattleDefine.BUFF_ID.FLOWER_CHARGE) / 100f;
                 }
-                for (int num2 = 0; num2 < this.m_Skills.Length; num2++)
+                for (int i = 0; i < this.m_Skills.Length; i++)
                 {
-                    BattleSkill skill2 = this.m_Skills[num2];
-                    if (skill2 != null)
+                    BattleSkill skill = this.m_Skills[i];
+                    if (skill != null)
                     {
-                        float num3 = 1f;
+                        float readBookRate = 1f;
                         if (base.Mode == BattleDefine.CHARA_MODE.SKILL_RECOVERY_SPEED_UP)
                         {
                             // READ_BOOK multiplies the refill rate only during that mode; outside
                             // it the factor stays 1.
-                            num3 = this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.READ_BOOK, 1f);
+                            readBookRate = this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.READ_BOOK, 1f);
                         }
-                        skill2.ChargeNum(num);
+                        skill.ChargeNum(flowerCharge);
                         // Slot 0, the character skill, uses CHARACTER_SKILL_GAUGE_RATEUP; other
                         // slots use SKILL_GAUGE_RATEUP. Example: delta 0.02, rate-up 1.5,
                         // READ_BOOK 2 → 0.06 of refill time this frame.
-                        if (skill2 == this.CharacterSkill)
+                        if (skill == this.CharacterSkill)
                         {
                             float buffParamSumMul = this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.CHARACTER_SKILL_GAUGE_RATEUP, 1f);
-                            skill2.UpdateLocal(SQ_BattleCtrl.Instance.GameDeltTime * buffParamSumMul * num3);
+                            skill.UpdateLocal(SQ_BattleCtrl.Instance.GameDeltTime * buffParamSumMul * readBookRate);
                         }
                         else
                         {
-                            float num5 = this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SKILL_GAUGE_RATEUP, 1f);
-                            skill2.UpdateLocal(SQ_BattleCtrl.Instance.GameDeltTime * num5 * num3);
+                            float skillRateUp = this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SKILL_GAUGE_RATEUP, 1f);
+                            skill.UpdateLocal(SQ_BattleCtrl.Instance.GameDeltTime * skillRateUp * readBookRate);
                         }
                     }
                 }
@@ -1687,21 +1686,21 @@ public class BattlePlayer : BattleCharacterBase
         // last time 0.2, press 1.0 → queried at 0.8.
         if ((this.m_Input.AttackButtonPressTime > this.m_ChargeEffectLastTime) && (this.m_BattleMotionData.ChargeLoopEffectId > 0))
         {
-            float num7 = this.m_Input.AttackButtonPressTime - this.m_ChargeEffectLastTime;
-            List<BattleEffectData> datas = this.m_BattleEffect.GetDatas(this.m_BattleMotionData.ChargeLoopEffectId, num7, this.m_BattleChargeLoopEffectData, !SQ_BattleCtrl.Instance.IsCoop);
-            for (int num8 = 0; num8 < datas.Count; num8++)
+            float loopTime = this.m_Input.AttackButtonPressTime - this.m_ChargeEffectLastTime;
+            List<BattleEffectData> datas = this.m_BattleEffect.GetDatas(this.m_BattleMotionData.ChargeLoopEffectId, loopTime, this.m_BattleChargeLoopEffectData, !SQ_BattleCtrl.Instance.IsCoop);
+            for (int i = 0; i < datas.Count; i++)
             {
-                BattleEffectData effectData = datas[num8];
+                BattleEffectData effectData = datas[i];
                 if (this.m_BattleChargeLoopEffectData != effectData)
                 {
-                    this.PlayEffect(effectData, num7, false);
+                    this.PlayEffect(effectData, loopTime, false);
                     this.m_BattleChargeLoopEffectData = effectData;
                 }
             }
-            List<BattleSeData> list = this.m_BattleSe.GetDatas(this.m_BattleMotionData.ChargeLoopEffectId, num7, this.m_BattleChargeLoopSeData);
-            for (int num9 = 0; num9 < list.Count; num9++)
+            List<BattleSeData> seDatas = this.m_BattleSe.GetDatas(this.m_BattleMotionData.ChargeLoopEffectId, loopTime, this.m_BattleChargeLoopSeData);
+            for (int i = 0; i < seDatas.Count; i++)
             {
-                BattleSeData seData = list[num9];
+                BattleSeData seData = seDatas[i];
                 if (this.m_BattleChargeLoopSeData != seData)
                 {
                     this.m_BattleChargeLoopSeData = seData;
@@ -1719,25 +1718,25 @@ public class BattlePlayer : BattleCharacterBase
         // the loop's base. Example: start 0.3, press 1.5 → stage time 1.2.
         if (((this.m_Input.AttackButtonPressTime > this.m_ChargeEffectLastTime) && (this.m_BattleMotionData.ChargeEffectId > 0)) && isChargeEffectEnable)
         {
-            float num11 = this.m_Input.AttackButtonPressTime - this.m_ChargeEffectStartPressTime;
-            List<BattleEffectData> list3 = this.m_BattleEffect.GetDatas(this.m_BattleMotionData.ChargeEffectId, num11, this.m_BattleChargeEffectData, !SQ_BattleCtrl.Instance.IsCoop);
-            for (int num12 = 0; num12 < list3.Count; num12++)
+            float chargeTime = this.m_Input.AttackButtonPressTime - this.m_ChargeEffectStartPressTime;
+            List<BattleEffectData> effectDatas = this.m_BattleEffect.GetDatas(this.m_BattleMotionData.ChargeEffectId, chargeTime, this.m_BattleChargeEffectData, !SQ_BattleCtrl.Instance.IsCoop);
+            for (int i = 0; i < effectDatas.Count; i++)
             {
-                BattleEffectData item = list3[num12];
+                BattleEffectData item = effectDatas[i];
                 if (this.m_BattleChargeEffectData != item)
                 {
-                    this.PlayEffect(item, num11, false);
+                    this.PlayEffect(item, chargeTime, false);
                     this.m_BattleChargeEffectData = item;
                 }
             }
-            List<BattleSeData> list4 = this.m_BattleSe.GetDatas(this.m_BattleMotionData.ChargeEffectId, num11, this.m_BattleChargeSeData);
-            for (int num13 = 0; num13 < list4.Count; num13++)
+            List<BattleSeData> seDatas = this.m_BattleSe.GetDatas(this.m_BattleMotionData.ChargeEffectId, chargeTime, this.m_BattleChargeSeData);
+            for (int i = 0; i < seDatas.Count; i++)
             {
-                BattleSeData data3 = list4[num13];
-                if (this.m_BattleChargeSeData != data3)
+                BattleSeData seData = seDatas[i];
+                if (this.m_BattleChargeSeData != seData)
                 {
-                    this.PlaySe(data3);
-                    this.m_BattleChargeSeData = data3;
+                    this.PlaySe(seData);
+                    this.m_BattleChargeSeData = seData;
                 }
             }
         }
@@ -1756,11 +1755,11 @@ public class BattlePlayer : BattleCharacterBase
             if (this.m_Input.IsAttackButtonPressNow && (this.m_ReversalAttackData != this.m_DamageData))
             {
                 this.m_ReversalAttackData = this.m_DamageData;
-                List<BattleEffectData> datas3 = this.m_BattleEffect.GetDatas(20300, 0f, null, !SQ_BattleCtrl.Instance.IsCoop);
-                for (int num14 = 0; num14 < datas3.Count; num14++)
+                List<BattleEffectData> reversalEffectDatas = this.m_BattleEffect.GetDatas(20300, 0f, null, !SQ_BattleCtrl.Instance.IsCoop);
+                for (int i = 0; i < reversalEffectDatas.Count; i++)
                 {
-                    BattleEffectData data4 = datas3[num14];
-                    this.PlayEffect(data4, 0f, false);
+                    BattleEffectData effectData = reversalEffectDatas[i];
+                    this.PlayEffect(effectData, 0f, false);
                 }
                 this.m_Input.AttackButtonLastPressTime = 999f;
             }
@@ -1796,11 +1795,11 @@ public class BattlePlayer : BattleCharacterBase
             // This compares the 0.5 s slot of EffectTime with that of EffectTime plus one frame.
             // On a slot change, the upward shift alternates between 0.1 and 0.2. Example:
             // EffectTime 0.99, delta 0.02 → slots 2 and 1 differ, slot 1 is odd → 0.2.
-            int num15 = (int) ((buffDataTimeMin.EffectTime + SQ_BattleCtrl.Instance.GameDeltTime) / 0.5f);
-            int num16 = (int) (buffDataTimeMin.EffectTime / 0.5f);
-            if ((num15 != num16) && (this.m_AnimShift != null))
+            int nextSlot = (int) ((buffDataTimeMin.EffectTime + SQ_BattleCtrl.Instance.GameDeltTime) / 0.5f);
+            int slot = (int) (buffDataTimeMin.EffectTime / 0.5f);
+            if ((nextSlot != slot) && (this.m_AnimShift != null))
             {
-                if ((num16 % 2) == 0)
+                if ((slot % 2) == 0)
                 {
                     this.m_AnimShiftInv.ShiftToUpdate(new Vector3(0f, 0.1f, 0f), 0.5f, 0.95f);
                 }
@@ -1911,10 +1910,10 @@ public class BattlePlayer : BattleCharacterBase
         // falls back to −1, and the character's own tables are used from then on.
         if (this.m_CurrentSkillIndex >= 0)
         {
-            BattleMotionData motionData2 = this.m_Skills[this.m_CurrentSkillIndex].m_BattleMotion.Get(id, time);
-            if (motionData2 != null)
+            BattleMotionData skillMotionData = this.m_Skills[this.m_CurrentSkillIndex].m_BattleMotion.Get(id, time);
+            if (skillMotionData != null)
             {
-                motionData = motionData2;
+                motionData = skillMotionData;
                 skill = this.m_Skills[this.m_CurrentSkillIndex];
                 chainData = skill.m_BattleChain.Get(motionData.ChainId, time, chainData);
                 moveData = skill.m_BattleMove.Get(motionData.MoveId, time, this.m_DamageTime, this.m_DamageTimeRevGround, this.m_DamageTimeRevAir, this.m_DamageTime * base.DamageMoveWeight, this.m_MoveStartTime, this);
@@ -1938,9 +1937,8 @@ public class BattlePlayer : BattleCharacterBase
             BattleMotionData motionData = this.m_Skills[this.m_CurrentSkillIndex].m_BattleMotion.Get(id, 0f);
             if (motionData != null)
             {
-                BattleMotionData motionData2 = motionData;
                 BattleSkill skill = this.m_Skills[this.m_CurrentSkillIndex];
-                return skill.m_BattleAttack.GetEnableAttackData(motionData2.AttackId);
+                return skill.m_BattleAttack.GetEnableAttackData(motionData.AttackId);
             }
         }
         return base.GetAttackData(id);
@@ -2030,28 +2028,28 @@ public class BattlePlayer : BattleCharacterBase
         {
             // Just-attack links need their unlock revise above zero. JUST_ATTACK7 uses
             // UNLOCK_JUST_ATTACK2; all others use UNLOCK_JUST_ATTACK1.
-            bool flag = true;
+            bool isLocked = true;
             if (chainData.NextMotionIds[index] == BattleDefine.CHARA_MODE.JUST_ATTACK7)
             {
                 if (this.m_CharacterVo.GetReviseValue(CharaReviseType.UNLOCK_JUST_ATTACK2) > 0f)
                 {
-                    flag = false;
+                    isLocked = false;
                 }
             }
             else if (this.m_CharacterVo.GetReviseValue(CharaReviseType.UNLOCK_JUST_ATTACK1) > 0f)
             {
-                flag = false;
+                isLocked = false;
             }
-            return !flag;
+            return !isLocked;
         }
         if (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.DUSH_ATTACK_ON_ATTACK)
         {
-            bool flag2 = true;
+            bool isLocked = true;
             if (this.m_CharacterVo.GetReviseValue(CharaReviseType.UNLOCK_DASH_ATTACK) > 0f)
             {
-                flag2 = false;
+                isLocked = false;
             }
-            return !flag2;
+            return !isLocked;
         }
         if ((chainData.NextConditionTypes[index] == BattleDefine.CONDITION.MODE_CHANGE_ON_ATTACK) ||
             (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.MODE_CHANGE_ON_FLICK_2) || (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.MODE_CHANGE_ON_FLICK_4) ||
@@ -2071,35 +2069,35 @@ public class BattlePlayer : BattleCharacterBase
             (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.EX_ATTACK_FLICK_8))
         {
             // Extra flick attacks open with UNLOCK_JUST_ATTACK1 or with the MODE_CHANGE buff.
-            bool flag3 = true;
+            bool isLocked = true;
             if (this.m_CharacterVo.GetReviseValue(CharaReviseType.UNLOCK_JUST_ATTACK1) > 0f)
             {
-                flag3 = false;
+                isLocked = false;
             }
             if ((this.Buff != null) && this.Buff.IsBuff(BattleDefine.BUFF_ID.MODE_CHANGE))
             {
-                flag3 = false;
+                isLocked = false;
             }
-            return !flag3;
+            return !isLocked;
         }
         if (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.EX_DASH_FLICK)
         {
             // The flick dash opens with UNLOCK_DASH or with DASH_CANCEL.
-            bool flag4 = true;
+            bool isLocked = true;
             if ((this.m_CharacterVo.GetReviseValue(CharaReviseType.UNLOCK_DASH) > 0f) || this.Buff.IsBuff(BattleDefine.BUFF_ID.DASH_CANCEL))
             {
-                flag4 = false;
+                isLocked = false;
             }
-            return !flag4;
+            return !isLocked;
         }
         if (chainData.NextConditionTypes[index] == BattleDefine.CONDITION.SKILL_DASH_FLICK)
         {
-            bool flag5 = true;
+            bool isLocked = true;
             if (this.Buff.IsBuff(BattleDefine.BUFF_ID.SKILL_DASH_CANCEL))
             {
-                flag5 = false;
+                isLocked = false;
             }
-            return !flag5;
+            return !isLocked;
         }
         if (chainData.NextConditionTypes[index].IsRecoverBuffCondition())
         {
@@ -2369,16 +2367,16 @@ public class BattlePlayer : BattleCharacterBase
         }
         // Gauge gain from hits excludes super-skill hits and damage-type attacks. A killing blow
         // adds no damage total but can earn the kill bonus.
-        bool flag = !damageRes.m_IsSuperSkill && !isDamageAttack;
+        bool isGaugeHit = !damageRes.m_IsSuperSkill && !isDamageAttack;
         if ((damageRes.m_Damage > 0f) && !damageRes.m_IsDead)
         {
-            if (flag)
+            if (isGaugeHit)
             {
                 this.ChargeSuperSkillGauge(SQ_BattleCtrl.Instance.GameConstSuperSkillAddGaugeAttackHit, true);
             }
             this.TotalDamage += damageRes.m_Damage;
         }
-        if (damageRes.m_IsKilled && flag)
+        if (damageRes.m_IsKilled && isGaugeHit)
         {
             this.ChargeSuperSkillGauge(SQ_BattleCtrl.Instance.GameConstSuperSkillAddGaugeKill, true);
         }
@@ -2500,14 +2498,14 @@ public class BattlePlayer : BattleCharacterBase
             {
                 // The step is scaled by SWITCH_COOL_DOWN_RATE_UP and clamped to the cap. Example:
                 // delta 0.02 × 1.5 → +0.03; from 9.99 with cap 10 it stops at 10.
-                float num4 = SQ_BattleCtrl.Instance.GameDeltTime * base.Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SWITCH_COOL_DOWN_RATE_UP, 1f);
-                if ((this.m_SwitchCoolTime + num4) >= maxSwitchCoolTIme)
+                float coolTimeStep = SQ_BattleCtrl.Instance.GameDeltTime * base.Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SWITCH_COOL_DOWN_RATE_UP, 1f);
+                if ((this.m_SwitchCoolTime + coolTimeStep) >= maxSwitchCoolTIme)
                 {
                     m_SwitchCoolTime = maxSwitchCoolTIme;
                 }
                 else
                 {
-                    m_SwitchCoolTime += num4;
+                    m_SwitchCoolTime += coolTimeStep;
                 }
             }
             // The "SwitchOk" voice plays once, on the frame the rate first reaches 1.
@@ -2600,8 +2598,7 @@ public class BattlePlayer : BattleCharacterBase
                     // COUNTER_OUGI leaves part of the gauge instead of emptying it, and
                     // SuperSkillSuccess is not called here. Example: multiplier 1.3, max 100 →
                     // gauge 30.
-                    float num = (this.m_Buff.GetBuffParamMul(BattleDefine.BUFF_ID.COUNTER_OUGI) - 1f) * ((float) this.m_SuperSkillGaugeMax);
-                    this.m_SuperSkillGauge.Value = num;
+                    this.m_SuperSkillGauge.Value = (this.m_Buff.GetBuffParamMul(BattleDefine.BUFF_ID.COUNTER_OUGI) - 1f) * ((float) this.m_SuperSkillGaugeMax);
                 }
                 else if (!(this.m_Buff.IsBuff(BattleDefine.BUFF_ID.ORIGINAL_COMBO) && (cond != BattleDefine.CONDITION.ON_SUPER_SKILL_COOP_LOCKED) && (cond != BattleDefine.CONDITION.NO_STOP_SUPER_SKILL_SUCCESS) && (cond != BattleDefine.CONDITION.NO_STOP_FORCE_SUPER_SKILL)))
                 {
@@ -2679,23 +2676,23 @@ public class BattlePlayer : BattleCharacterBase
     {
         // The count is the COUNT_BUFF total truncated to an int. Below 1 the result is false even
         // when 0 are needed. Example: total 2.7 → 2, need 3 → false.
-        int num = 0;
+        int coinCount = 0;
         if (this.Buff != null)
         {
-            num = (int) this.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.COUNT_BUFF, 1f);
+            coinCount = (int) this.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.COUNT_BUFF, 1f);
         }
-        if (num < 1)
+        if (coinCount < 1)
         {
             return false;
         }
-        return (num >= a_NextChargeNeedCoins);
+        return (coinCount >= a_NextChargeNeedCoins);
     }
 
-    public void ChargeSuperSkillNum(float num)
+    public void ChargeSuperSkillNum(float rate)
     {
-        // num is a fraction of the max and bypasses the rate-up buff. Example: 0.25 with max 200 →
+        // rate is a fraction of the max and bypasses the rate-up buff. Example: 0.25 with max 200 →
         // +50.
-        this.ChargeSuperSkillGauge(((float) this.m_SuperSkillGaugeMax) * num, false);
+        this.ChargeSuperSkillGauge(((float) this.m_SuperSkillGaugeMax) * rate, false);
     }
 
     public void ChargeSuperSkillGauge(float gauge, bool enableBuff = true)
@@ -2705,9 +2702,9 @@ public class BattlePlayer : BattleCharacterBase
             // Nothing changes while SHADOW_SUPER_SKILL holds the gauge or while it is paused, and
             // a multiplier of zero or less adds nothing. The result is clamped to the max.
             // Example: max 100, gauge 95, +10 × 1.2 → 107 → 100.
-            float num = enableBuff ? this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SUPER_SKILL_GAUGE_RATEUP, 1f) : 1f;
-            if (num <= 0f) return;
-            this.m_SuperSkillGauge.Value += gauge * num;
+            float rateUp = enableBuff ? this.m_Buff.GetBuffParamSumMul(BattleDefine.BUFF_ID.SUPER_SKILL_GAUGE_RATEUP, 1f) : 1f;
+            if (rateUp <= 0f) return;
+            this.m_SuperSkillGauge.Value += gauge * rateUp;
             if (this.m_SuperSkillGauge > this.m_SuperSkillGaugeMax)
             {
                 this.m_SuperSkillGauge.Value = (float)this.m_SuperSkillGaugeMax;
@@ -2821,12 +2818,12 @@ public class BattlePlayer : BattleCharacterBase
         if (((this.Invalid == BattleDefine.INVALID_TYPE.DODGE) && (this.CharacterType == BattleCharacterBase.CHARACTER_TYPE.PLAYER)) && (this.m_DodgeAttacker == null))
         {
             this.m_DodgeAttacker = attacker;
-            float num = this.BattleMotionData.TryGetFloatInvalidParam(0, 0.2f);
-            float num2 = this.BattleMotionData.TryGetFloatInvalidParam(1, 0.2f);
-            SQ_BattleCtrl.Instance.GameTimeScaleCtrl.Set(BattleTimeScaleCtrl.TIME_SCALE_LAYER.DODGE, num, num2);
+            float timeScale = this.BattleMotionData.TryGetFloatInvalidParam(0, 0.2f);
+            float duration = this.BattleMotionData.TryGetFloatInvalidParam(1, 0.2f);
+            SQ_BattleCtrl.Instance.GameTimeScaleCtrl.Set(BattleTimeScaleCtrl.TIME_SCALE_LAYER.DODGE, timeScale, duration);
             this.m_EffectComboRing = BattleUI.Instance.ComboRing;
             this.m_EffectComboRing.Show(this, false, false, false, false, false, () => this.m_EffectComboRing = null);
-            this.InvalidTime = Mathf.Max((float) (num2 * num), (float) this.InvalidTime);
+            this.InvalidTime = Mathf.Max(duration * timeScale, this.InvalidTime);
         }
     }
 
@@ -2850,10 +2847,10 @@ public class BattlePlayer : BattleCharacterBase
             {
                 name = motion_anim_mast_Proxy.Get_anim(this.Id, name);
             }
-            string str = "02_" + name;
-            if (anim.state.Data.skeletonData.FindAnimation(str) != null)
+            string formChangeName = "02_" + name;
+            if (anim.state.Data.skeletonData.FindAnimation(formChangeName) != null)
             {
-                name = str;
+                name = formChangeName;
             }
         }
         return base.SetAnim(anim, name, eventObj);
