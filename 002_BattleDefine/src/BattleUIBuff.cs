@@ -96,13 +96,13 @@ public class BattleUIBuff : MonoBehaviour
 		{
 			this.m_Buffs = new List<BattleUIBuffIcon>();
 			this.m_Buffs.Add(this.m_BuffOrigin);
-			int num = 1;
-			while (num < 12)
+			int i = 1;
+			while (i < 12)
 			{
 				BattleUIBuffIcon battleUIBuffIcon = UnityEngine.Object.Instantiate<GameObject>(this.m_BuffOrigin.gameObject).GetComponent<BattleUIBuffIcon>();
 				battleUIBuffIcon.transform.SetParent(this.m_BuffOrigin.transform.parent, false);
 				this.m_Buffs.Add(battleUIBuffIcon);
-				num++;
+				i++;
 			}
 			// Positions are read after cloning but come from the origin, which every layout below
 			// is measured from.
@@ -151,8 +151,8 @@ public class BattleUIBuff : MonoBehaviour
 			}
 		}
 		this.m_IsResetWait = false;
-		int num = 0;
-		int num2 = 0;
+		int shownCount = 0;
+		int iconCount = 0;
 		int j = 0;
 		// First pass only counts displayable effects (data present, enabled, with an icon id),
 		// since the layouts centre on the total.
@@ -165,10 +165,10 @@ public class BattleUIBuff : MonoBehaviour
 				{
 					if (!StringExtension.IsNullOrNullStringOrEmpty(battleBuffData.BuffVo.icon_id))
 					{
-						num2++;
+						iconCount++;
 						// The count stops at the pool size: with twelve slots it never exceeds
 						// twelve.
-						if (num2 >= this.m_Buffs.Count)
+						if (iconCount >= this.m_Buffs.Count)
 						{
 							break;
 						}
@@ -179,78 +179,78 @@ public class BattleUIBuff : MonoBehaviour
 		}
 		for (int k = 0; k < buffList.Count; k++)
 		{
-			BattleBuffData battleBuffData2 = buffList[k];
-			int num3 = num;
-			if (battleBuffData2.BuffVo != null)
+			BattleBuffData battleBuffData = buffList[k];
+			int slot = shownCount;
+			if (battleBuffData.BuffVo != null)
 			{
-				if (battleBuffData2.EnableCondition)
+				if (battleBuffData.EnableCondition)
 				{
-					if (!StringExtension.IsNullOrNullStringOrEmpty(battleBuffData2.BuffVo.icon_id))
+					if (!StringExtension.IsNullOrNullStringOrEmpty(battleBuffData.BuffVo.icon_id))
 					{
 						// Slots are filled in list order, so effects past the twelfth are not
 						// shown.
-						if (num3 >= this.m_Buffs.Count)
+						if (slot >= this.m_Buffs.Count)
 						{
 							break;
 						}
-						this.m_Buffs[num3].gameObject.SetActive(true);
-						this.m_Buffs[num3].Reset(battleBuffData2, SQ_BattleCtrl.Instance.EffectManager.GetBuffIcon(battleBuffData2.BuffVo.icon_id));
+						this.m_Buffs[slot].gameObject.SetActive(true);
+						this.m_Buffs[slot].Reset(battleBuffData, SQ_BattleCtrl.Instance.EffectManager.GetBuffIcon(battleBuffData.BuffVo.icon_id));
 						switch (this.m_Mode)
 						{
 						case BattleUIBuff.MODE.MINI_CHARA_HEAD:
 						{
-							float num4 = this.DefaultPosX;
-							float num5 = this.DefaultPosY;
-							int num6 = num3;
-							int num7 = num2;
+							float posX = this.DefaultPosX;
+							float posY = this.DefaultPosY;
+							int column = slot;
+							int rowCount = iconCount;
 							// More than six icons wrap into a second row one m_IconHeight higher,
 							// each row centred on its own count. For 9 icons: the first row
 							// centres 6, the second centres 3 at slots 0 to 2.
-							if (num2 > 6)
+							if (iconCount > 6)
 							{
-								num7 = 6;
-								if (num3 >= 6)
+								rowCount = 6;
+								if (slot >= 6)
 								{
-									num5 = this.DefaultPosY + (float)this.m_IconHeight;
-									num6 = num3 - 6;
-									num7 = num2 - 6;
+									posY = this.DefaultPosY + (float)this.m_IconHeight;
+									column = slot - 6;
+									rowCount = iconCount - 6;
 								}
 							}
 							// Centred about DefaultPosX: with 3 icons and m_OffsetX 32 the X
 							// offsets are -32, 0 and 32.
-							num4 = this.DefaultPosX + (float)this.m_OffsetX * ((float)num6 - (float)(num7 - 1) / 2f);
-							this.m_Buffs[num3].transform.localPosition = new Vector3(num4, num5, 0f);
+							posX = this.DefaultPosX + (float)this.m_OffsetX * ((float)column - (float)(rowCount - 1) / 2f);
+							this.m_Buffs[slot].transform.localPosition = new Vector3(posX, posY, 0f);
 							break;
 						}
 						case BattleUIBuff.MODE.BACK_CHARA:
 							// Back characters fill right to left, so the first effect ends up at
 							// the far right.
-							this.m_Buffs[num3].transform.localPosition = new Vector3(this.DefaultPosX + (float)this.m_OffsetX * (float)(num2 - 1 - num3), this.DefaultPosY, 0f);
+							this.m_Buffs[slot].transform.localPosition = new Vector3(this.DefaultPosX + (float)this.m_OffsetX * (float)(iconCount - 1 - slot), this.DefaultPosY, 0f);
 							break;
 						case BattleUIBuff.MODE.BOSS_ENEMY:
 							// Past the threshold the boss row switches from left-aligned to
 							// centred on m_IconAlignCenterPosX.
-							if (num2 > this.m_IconAlignThreshold)
+							if (iconCount > this.m_IconAlignThreshold)
 							{
-								this.m_Buffs[num3].transform.localPosition = new Vector3(this.m_IconAlignCenterPosX + (float)this.m_OffsetX * ((float)num3 - (float)(num2 - 1) / 2f), this.DefaultPosY, 0f);
+								this.m_Buffs[slot].transform.localPosition = new Vector3(this.m_IconAlignCenterPosX + (float)this.m_OffsetX * ((float)slot - (float)(iconCount - 1) / 2f), this.DefaultPosY, 0f);
 							}
 							else
 							{
-								this.m_Buffs[num3].transform.localPosition = new Vector3(this.DefaultPosX + (float)this.m_OffsetX * (float)num3, this.DefaultPosY, 0f);
+								this.m_Buffs[slot].transform.localPosition = new Vector3(this.DefaultPosX + (float)this.m_OffsetX * (float)slot, this.DefaultPosY, 0f);
 							}
 							break;
 						}
-						num++;
+						shownCount++;
 					}
 				}
 			}
 		}
 		// Unused slots are hidden and cleared so that ChangeBuffParam cannot match stale data.
-		while (num < this.m_Buffs.Count)
+		while (shownCount < this.m_Buffs.Count)
 		{
-			this.m_Buffs[num].gameObject.SetActive(false);
-			this.m_Buffs[num].Reset(null, null);
-			num++;
+			this.m_Buffs[shownCount].gameObject.SetActive(false);
+			this.m_Buffs[shownCount].Reset(null, null);
+			shownCount++;
 		}
 	}
 
