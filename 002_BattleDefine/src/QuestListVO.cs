@@ -85,22 +85,22 @@ public class QuestListVO
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			if (this.quest != null)
 			{
 				foreach (int key in this.quest.Keys)
 				{
-					num += this.quest[key].Count;
+					count += this.quest[key].Count;
 				}
 			}
 			if (this.free_quest != null)
 			{
-				foreach (int key2 in this.free_quest.Keys)
+				foreach (int key in this.free_quest.Keys)
 				{
-					num += this.free_quest[key2].Count;
+					count += this.free_quest[key].Count;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -111,26 +111,26 @@ public class QuestListVO
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			if (this.quest != null)
 			{
 				foreach (int key in this.quest.Keys)
 				{
-					num += (from q in this.quest[key]
+					count += (from q in this.quest[key]
 					where q.flag == "cleared"
 					select q).ToList<QuestVO>().Count;
 				}
 			}
 			if (this.free_quest != null)
 			{
-				foreach (int key2 in this.free_quest.Keys)
+				foreach (int key in this.free_quest.Keys)
 				{
-					num += (from q in this.free_quest[key2]
+					count += (from q in this.free_quest[key]
 					where q.flag == "cleared"
 					select q).ToList<QuestVO>().Count;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -166,7 +166,7 @@ public class QuestListVO
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			if (this.quest != null)
 			{
 				foreach (int key in this.quest.Keys)
@@ -175,25 +175,25 @@ public class QuestListVO
 					{
 						if (current.mission_clear != null)
 						{
-							num += current.mission_clear.Count;
+							count += current.mission_clear.Count;
 						}
 					}
 				}
 			}
 			if (this.free_quest != null)
 			{
-				foreach (int key2 in this.free_quest.Keys)
+				foreach (int key in this.free_quest.Keys)
 				{
-					foreach (QuestVO current2 in this.free_quest[key2])
+					foreach (QuestVO current in this.free_quest[key])
 					{
-						if (current2.mission_clear != null)
+						if (current.mission_clear != null)
 						{
-							num += current2.mission_clear.Count;
+							count += current.mission_clear.Count;
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -204,18 +204,18 @@ public class QuestListVO
 	{
 		get
 		{
-			int num = 0;
+			int count = 0;
 			if (this.quest != null)
 			{
 				foreach (int key in this.quest.Keys)
 				{
 					foreach (QuestVO current in this.quest[key])
 					{
-						foreach (bool current2 in current.mission_clear)
+						foreach (bool isCleared in current.mission_clear)
 						{
-							if (current2)
+							if (isCleared)
 							{
-								num++;
+								count++;
 							}
 						}
 					}
@@ -223,21 +223,21 @@ public class QuestListVO
 			}
 			if (this.free_quest != null)
 			{
-				foreach (int key2 in this.free_quest.Keys)
+				foreach (int key in this.free_quest.Keys)
 				{
-					foreach (QuestVO current3 in this.free_quest[key2])
+					foreach (QuestVO current in this.free_quest[key])
 					{
-						foreach (bool current4 in current3.mission_clear)
+						foreach (bool isCleared in current.mission_clear)
 						{
-							if (current4)
+							if (isCleared)
 							{
-								num++;
+								count++;
 							}
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -264,11 +264,11 @@ public class QuestListVO
 			}
 			if (this.free_quest != null && this.free_quest.Count > 0)
 			{
-				foreach (int key2 in this.free_quest.Keys)
+				foreach (int key in this.free_quest.Keys)
 				{
-					foreach (QuestVO current2 in this.free_quest[key2])
+					foreach (QuestVO current in this.free_quest[key])
 					{
-						if (!current2.IsNullAllMission())
+						if (!current.IsNullAllMission())
 						{
 							return false;
 						}
@@ -286,22 +286,22 @@ public class QuestListVO
 	/// </summary>
 	public int GetProgDenominator()
 	{
-		int num = 0;
+		int count = 0;
 		if (this.quest != null)
 		{
 			foreach (int key in this.quest.Keys)
 			{
-				num += this.quest[key].Count;
+				count += this.quest[key].Count;
 			}
 		}
 		if (this.free_quest != null)
 		{
-			foreach (int key2 in this.free_quest.Keys)
+			foreach (int key in this.free_quest.Keys)
 			{
-				num += this.free_quest[key2].Count;
+				count += this.free_quest[key].Count;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -309,39 +309,39 @@ public class QuestListVO
 	/// </summary>
 	public int GetProgNumerator()
 	{
-		int num = 0;
-		int num2 = 0;
+		int i = 0;
+		int clearedCount = 0;
 		if (this.quest != null)
 		{
 			foreach (int key in this.quest.Keys)
 			{
-				num = 0;
-				while (num < this.quest[key].Count)
+				i = 0;
+				while (i < this.quest[key].Count)
 				{
-					if (this.quest[key][num].flag == "cleared")
+					if (this.quest[key][i].flag == "cleared")
 					{
-						num2++;
+						clearedCount++;
 					}
-					num++;
+					i++;
 				}
 			}
 		}
 		if (this.free_quest != null)
 		{
-			foreach (int key2 in this.free_quest.Keys)
+			foreach (int key in this.free_quest.Keys)
 			{
-				num = 0;
-				while (num < this.free_quest[key2].Count)
+				i = 0;
+				while (i < this.free_quest[key].Count)
 				{
-					if (this.free_quest[key2][num].flag == "cleared")
+					if (this.free_quest[key][i].flag == "cleared")
 					{
-						num2++;
+						clearedCount++;
 					}
-					num++;
+					i++;
 				}
 			}
 		}
-		return num2;
+		return clearedCount;
 	}
 
 	public bool IsChapterLocked()
@@ -375,10 +375,10 @@ public class QuestListVO
 		{
 			foreach (int current in quest.Keys)
 			{
-				List<QuestVO> list = quest[current];
-				for (int i = 0; i < list.Count; i++)
+				List<QuestVO> quests = quest[current];
+				for (int i = 0; i < quests.Count; i++)
 				{
-					if (list[i].m_QuestClearType != QuestClearType.CLEARED)
+					if (quests[i].m_QuestClearType != QuestClearType.CLEARED)
 					{
 						return false;
 					}
@@ -450,10 +450,10 @@ public class QuestListVO
 		{
 			foreach (int key in this.quest.Keys)
 			{
-				List<QuestVO> list = this.quest[key];
-				for (int i = 0; i < list.Count; i++)
+				List<QuestVO> quests = this.quest[key];
+				for (int i = 0; i < quests.Count; i++)
 				{
-					if (list[i].chapter_id == SVO.battle_quest.chapter_id && list[i].quest_id == SVO.battle_quest.quest_id && list[i].m_QuestClearType == QuestClearType.CLEARED)
+					if (quests[i].chapter_id == SVO.battle_quest.chapter_id && quests[i].quest_id == SVO.battle_quest.quest_id && quests[i].m_QuestClearType == QuestClearType.CLEARED)
 					{
 						return true;
 					}
@@ -462,12 +462,12 @@ public class QuestListVO
 		}
 		if (this.free_quest != null && this.free_quest.Count > 0)
 		{
-			foreach (int key2 in this.free_quest.Keys)
+			foreach (int key in this.free_quest.Keys)
 			{
-				List<QuestVO> list2 = this.free_quest[key2];
-				for (int j = 0; j < list2.Count; j++)
+				List<QuestVO> quests = this.free_quest[key];
+				for (int j = 0; j < quests.Count; j++)
 				{
-					if (list2[j].chapter_id == SVO.battle_quest.chapter_id && list2[j].quest_id == SVO.battle_quest.quest_id && list2[j].m_QuestClearType == QuestClearType.CLEARED)
+					if (quests[j].chapter_id == SVO.battle_quest.chapter_id && quests[j].quest_id == SVO.battle_quest.quest_id && quests[j].m_QuestClearType == QuestClearType.CLEARED)
 					{
 						return true;
 					}
@@ -491,9 +491,9 @@ public class QuestListVO
 		{
 			return true;
 		}
-		DateTime dateTime = TimeUtil.UnixTimeToDateTime(this.from_time).ToLocalTime();
-		DateTime dateTime2 = TimeUtil.UnixTimeToDateTime(this.to_time).ToLocalTime();
-		return (TimeUtil.GetNowDateTimeForSv() - dateTime).TotalSeconds > 0.0 && (dateTime2 - TimeUtil.GetNowDateTimeForSv()).TotalSeconds > 0.0;
+		DateTime fromTime = TimeUtil.UnixTimeToDateTime(this.from_time).ToLocalTime();
+		DateTime toTime = TimeUtil.UnixTimeToDateTime(this.to_time).ToLocalTime();
+		return (TimeUtil.GetNowDateTimeForSv() - fromTime).TotalSeconds > 0.0 && (toTime - TimeUtil.GetNowDateTimeForSv()).TotalSeconds > 0.0;
 	}
 
 	/// <summary>
