@@ -238,7 +238,7 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 	public void AccessorySet()
 	{
 		AccessoryScrollCtrl accessoryScrollCtrl = null;
-		int[] array = new int[this.m_AccessoryEnvironmentVO.m_TabMode.Count];
+		int[] itemCounts = new int[this.m_AccessoryEnvironmentVO.m_TabMode.Count];
 
 		for (int i = 0; i < this.m_AccessoryEnvironmentVO.m_TabMode.Count; i++)
 		{
@@ -246,7 +246,7 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 			{
 				continue;
 			}
-			List<AccessoryScrollCtrl.ContentData> list = new List<AccessoryScrollCtrl.ContentData>();
+			List<AccessoryScrollCtrl.ContentData> contents = new List<AccessoryScrollCtrl.ContentData>();
 			if (this.m_AccessoryEnvironmentVO.m_TabMode[i] == 0)
 			{
 				accessoryScrollCtrl = this.m_SkillAccessoryScrollCtrl;
@@ -258,18 +258,18 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 			// Sorting happens before the split below, so the equipped item moved to the front is
 			// taken out of sort order, while the rest keep it.
 			AccessorySortMethods.Sort(this.m_AccessoryDataList[i], this.m_AccessoryEnvironmentVO.m_SortKind[i], this.m_AccessoryEnvironmentVO.m_SortOrderMode[i], false);
-			List<bool> list2 = this.m_AccessoryEnvironmentVO.m_FilterKind[i];
-			// flag stays true when no filter option is checked, so nothing is filtered out.
+			List<bool> filterKind = this.m_AccessoryEnvironmentVO.m_FilterKind[i];
+			// isNoFilter stays true when no filter option is checked, so nothing is filtered out.
 			// Example: filters {false, false} keep every item; {false, true} turns filtering on.
-			bool flag = true;
-			for (int j = 0; j < list2.Count; j++)
+			bool isNoFilter = true;
+			for (int j = 0; j < filterKind.Count; j++)
 			{
-				if (list2[j])
+				if (filterKind[j])
 				{
-					flag = false;
+					isNoFilter = false;
 				}
 			}
-			bool flag2 = false;
+			bool isAnyFiltered = false;
             accessory_mast_VO accessoryMastVO = null;
 			for (int k = 0; k < this.m_AccessoryDataList[i].Count; k++)
 			{
@@ -280,17 +280,17 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 					&& m_AccessoryDataList[i][k].AccessoryVo.accessory_uqid == m_SelectedSlotAccessoryVO.accessory_uqid)
 
 				{
-					list.Insert(0, new AccessoryScrollCtrl.ContentData
+					contents.Insert(0, new AccessoryScrollCtrl.ContentData
 					{
 						AccessoryData = this.m_AccessoryDataList[i][k],
 						NoDispIcon = false
 					});
 				}
-				else if (!flag && AccessorySortMethods.IsFilterTarget(this.m_AccessoryDataList[i][k], list2, false))
+				else if (!isNoFilter && AccessorySortMethods.IsFilterTarget(this.m_AccessoryDataList[i][k], filterKind, false))
 				{
 					// Filtered items are left out of the list. One trailing NoDispIcon entry is
 					// added later so the list can show that some were hidden.
-					flag2 = true;
+					isAnyFiltered = true;
 				}
 				else
 				{
@@ -300,28 +300,28 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 						this.m_AccessoryDataList[i][k].SetEnableTouch(false);
 					}
 
-					list.Add(new AccessoryScrollCtrl.ContentData
+					contents.Add(new AccessoryScrollCtrl.ContentData
 					{
 						AccessoryData = this.m_AccessoryDataList[i][k],
 						NoDispIcon = false
 					});
 				}
 			}
-			if (flag2)
+			if (isAnyFiltered)
 			{
-				list.Add(new AccessoryScrollCtrl.ContentData
+				contents.Add(new AccessoryScrollCtrl.ContentData
 				{
 					AccessoryData = null,
 					NoDispIcon = true
 				});
 			}
-			accessoryScrollCtrl.SetList(list, this.m_FilteredIcon, new Action<AccessoryCtrl>(this.OnUpdateItemIcon));
+			accessoryScrollCtrl.SetList(contents, this.m_FilteredIcon, new Action<AccessoryCtrl>(this.OnUpdateItemIcon));
 			this.m_FilteredIcon.gameObject.SetActive(false);
 			// The count includes the NoDispIcon entry, so the empty text only shows when no item
 			// passes and none were filtered out.
-			array[i] = list.Count;
+			itemCounts[i] = contents.Count;
 		}
-		this.m_NoDispText.SetActive(array[this.m_AccessoryEnvironmentVO.m_TabIndex] == 0);
+		this.m_NoDispText.SetActive(itemCounts[this.m_AccessoryEnvironmentVO.m_TabIndex] == 0);
 		this.SetSortTypeText(this.m_AccessoryEnvironmentVO.m_TabIndex);
 		// Stock counts come from lists 0 and 1, so at least two tabs must exist. They count every
 		// built item, filters ignored, and are only shown on the next SetActiveScrollRect call,
@@ -346,8 +346,7 @@ public class CharacterEquipAccessoryListCtrl : MonoBehaviour
 		ctrl.SetOnAccessoryClickCallback(new Action<AccessoryData>(this.OnAccessoryClickCallback));
 		ctrl.SetOnAccessoryLongPressCallback(new Action<AccessoryData>(this.OnAccessoryLongPressCallback));
 		// Items show the value of the current tab's sort kind.
-		int num = this.m_AccessoryEnvironmentVO.m_SortKind[this.m_AccessoryEnvironmentVO.m_TabIndex];
-		ctrl.DispSortRule(true, num);
+		ctrl.DispSortRule(true, this.m_AccessoryEnvironmentVO.m_SortKind[this.m_AccessoryEnvironmentVO.m_TabIndex]);
 		// The remove button only shows on the accessory that is in the selected slot.
 		if (m_SelectedSlotAccessoryVO != null && ctrl.Data.AccessoryVo.accessory_uqid == m_SelectedSlotAccessoryVO.accessory_uqid) {
 			ctrl.SetActiveRemoveButton(true);
