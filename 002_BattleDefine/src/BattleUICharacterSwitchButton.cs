@@ -186,19 +186,19 @@ public class BattleUICharacterSwitchButton : ScaleButton2D
 		{
 			this.m_IsNpc.gameObject.SetActive(this.m_CoopPlayer.npc);
 		}
-		float num = this.m_Player.SwitchCoolTimeRate;
+		float coolTimeRate = this.m_Player.SwitchCoolTimeRate;
 		// While switching is disabled the cooldown reads as empty, so the ready effect cannot
 		// fire.
 		if (!BattleUI.Instance.IsEnableChangeButton)
 		{
-			num = 0f;
+			coolTimeRate = 0f;
 		}
-		float num2 = Mathf.Max(Mathf.Min(num, 1f), 0f);
-		int num3 = (int)num2;
+		float coolFill = Mathf.Max(Mathf.Min(coolTimeRate, 1f), 0f);
+		int readyCount = (int)coolFill;
 		// The count becomes 1 when cooldown is full and 2 with switch-over. The charge effect
 		// plays when this rises, only for own members while the UI shows and no event runs.
-		num3 += ((!this.m_Player.IsSwitchOver) ? 0 : 1);
-		if (this.m_OldCount < num3)
+		readyCount += ((!this.m_Player.IsSwitchOver) ? 0 : 1);
+		if (this.m_OldCount < readyCount)
 		{
 			if (this.m_Charge != null)
 			{
@@ -237,17 +237,17 @@ public class BattleUICharacterSwitchButton : ScaleButton2D
 			{
 				this.m_Disable.SetActive(false);
 				// Pressable only once the cooldown fill reaches 1.
-				this.m_Button.raycastTarget = (num2 >= 1f);
-				this.m_CoolGauge.fillAmount = num2;
+				this.m_Button.raycastTarget = (coolFill >= 1f);
+				this.m_CoolGauge.fillAmount = coolFill;
 			}
 			base.ButtonEnable = this.m_Button.raycastTarget;
 		}
 		for (int j = 0; j < this.m_Lights.Length; j++)
 		{
-			Image image2 = this.m_Lights[j];
-			image2.enabled = this.m_Player.IsSwitchOver;
+			Image lightImage = this.m_Lights[j];
+			lightImage.enabled = this.m_Player.IsSwitchOver;
 		}
-		this.m_OldCount = num3;
+		this.m_OldCount = readyCount;
 		if (this.m_CoopPlayer != null)
 		{
 			this.UpdateFaceForCoop();
