@@ -53,9 +53,9 @@ public class BattleShadowAvater
         this.m_ShadowPlayer.transform.SetParent(this.m_Parent.transform.parent, false);
         var charaInitArg = new CharacterBaseInitArg();
         var chara_special_skill_level_mast_VO = this.m_Parent.CharacterVo.m_chara_special_skill_level_mast_VO;
-        string text = this.m_Parent.CharacterVo.chara_id;
-        string text2 = "chara_type" + ((this.m_Parent.CharacterVo != null) ? this.m_Parent.CharacterVo.m_chara_mast_VO.chara_type : string.Empty);
-        string text3 = (this.m_Parent.CharacterVo != null) ? chara_special_skill_level_mast_VO.motion_id : string.Empty;
+        string characterId = this.m_Parent.CharacterVo.chara_id;
+        string charaType = "chara_type" + ((this.m_Parent.CharacterVo != null) ? this.m_Parent.CharacterVo.m_chara_mast_VO.chara_type : string.Empty);
+        string superSkillMotionId = (this.m_Parent.CharacterVo != null) ? chara_special_skill_level_mast_VO.motion_id : string.Empty;
 
         float inBodySize = this.m_Parent.DamageBodySize;
 
@@ -66,7 +66,7 @@ public class BattleShadowAvater
 
         charaInitArg.Set(BattleCharacterBase.CHARACTER_TYPE.SHADOW_AVATER, BattleDefine.REGION.PLAYER, 9999, m_Parent.CharacterVo.m_chara_mast_VO.chara_name, m_Parent.CharacterVo.level, m_Parent.Status, buff,
             new BattleInputDummy(), GameObject.Instantiate(this.m_Parent.ImageParam.gameObject), null,
-            new string[] { text, text3, text2, "player", "null" },
+            new string[] { characterId, superSkillMotionId, charaType, "player", "null" },
             m_Parent.CharacterVo.chara_id, inBodySize, inBodySize, inBodySize, inBodySize * 6, 1f, m_Parent.ShadowSize, m_Parent.CharacterVo.damage_move_weight, OnDeadEndEvent);
 
         this.m_Parent.CopyInitForShadow(charaInitArg, this.m_ShadowPlayer);
@@ -121,9 +121,9 @@ public class BattleShadowAvater
                 }
             }
             // Only x is flipped: parent at centre+(3,0,2) puts the shadow at centre+(-3,0,2).
-            Vector3 a = this.m_Parent.transform.position - this.m_CenterPos;
-            a.x = -a.x;
-            Vector3 vector = this.m_CenterPos + a;
+            Vector3 offset = this.m_Parent.transform.position - this.m_CenterPos;
+            offset.x = -offset.x;
+            Vector3 shadowPos = this.m_CenterPos + offset;
             if (this.m_CenterTarget == null)
             {
                 Rect moveArea = SQ_BattleCtrl.Instance.Map.MoveArea;
@@ -137,29 +137,29 @@ public class BattleShadowAvater
                     // When the mirrored point leaves the move area, the centre moves half the
                     // overshoot and the shadow is clamped to the edge. With xMin 0 and a shadow x
                     // of -4, the centre moves +2 and the shadow sits at 0.
-                    if (vector.x < moveArea.xMin)
+                    if (shadowPos.x < moveArea.xMin)
                     {
-                        this.m_CenterPos.x = this.m_CenterPos.x + (moveArea.xMin - vector.x) / 2f;
-                        vector.x = moveArea.xMin;
+                        this.m_CenterPos.x = this.m_CenterPos.x + (moveArea.xMin - shadowPos.x) / 2f;
+                        shadowPos.x = moveArea.xMin;
                     }
-                    else if (moveArea.xMax < vector.x)
+                    else if (moveArea.xMax < shadowPos.x)
                     {
-                        this.m_CenterPos.x = this.m_CenterPos.x - (vector.x - moveArea.xMax) / 2f;
-                        vector.x = moveArea.xMax;
+                        this.m_CenterPos.x = this.m_CenterPos.x - (shadowPos.x - moveArea.xMax) / 2f;
+                        shadowPos.x = moveArea.xMax;
                     }
-                    if (vector.z < moveArea.yMin)
+                    if (shadowPos.z < moveArea.yMin)
                     {
-                        this.m_CenterPos.z = this.m_CenterPos.z + (moveArea.yMin - vector.z) / 2f;
-                        vector.z = moveArea.yMin;
+                        this.m_CenterPos.z = this.m_CenterPos.z + (moveArea.yMin - shadowPos.z) / 2f;
+                        shadowPos.z = moveArea.yMin;
                     }
-                    else if (moveArea.yMax < vector.z)
+                    else if (moveArea.yMax < shadowPos.z)
                     {
-                        this.m_CenterPos.z = this.m_CenterPos.z - (vector.z - moveArea.yMax) / 2f;
-                        vector.z = moveArea.yMax;
+                        this.m_CenterPos.z = this.m_CenterPos.z - (shadowPos.z - moveArea.yMax) / 2f;
+                        shadowPos.z = moveArea.yMax;
                     }
                 }
             }
-            this.m_ShadowPlayer.SetPos(vector, vector - this.m_ShadowPlayer.transform.position);
+            this.m_ShadowPlayer.SetPos(shadowPos, shadowPos - this.m_ShadowPlayer.transform.position);
         }
     }
 
