@@ -36,26 +36,26 @@ public class BattleMapFlash : MonoBehaviour
 	private void Start()
 	{
 		m_Materials = new Material[m_FlashTarget.Length];
-		int num = 0;
+		int materialIndex = 0;
 		for (int i = 0; i < m_FlashTarget.Length; i++)
 		{
 			MeshRenderer meshRenderer = m_FlashTarget[i];
-			m_Materials[num] = Object.Instantiate(meshRenderer.material);
-			meshRenderer.material = m_Materials[num];
-			num++;
+			m_Materials[materialIndex] = Object.Instantiate(meshRenderer.material);
+			meshRenderer.material = m_Materials[materialIndex];
+			materialIndex++;
 		}
 		// The Length read here already needs m_BlackTarget to be non-null, so the null check below
 		// never guards anything.
 		m_BlackMaterials = new Material[m_BlackTarget.Length];
-		num = 0;
+		materialIndex = 0;
 		if (m_BlackTarget != null)
 		{
 			for (int j = 0; j < m_BlackTarget.Length; j++)
 			{
-				MeshRenderer meshRenderer2 = m_BlackTarget[j];
-				m_BlackMaterials[num] = Object.Instantiate(meshRenderer2.material);
-				meshRenderer2.material = m_BlackMaterials[num];
-				num++;
+				MeshRenderer meshRenderer = m_BlackTarget[j];
+				m_BlackMaterials[materialIndex] = Object.Instantiate(meshRenderer.material);
+				meshRenderer.material = m_BlackMaterials[materialIndex];
+				materialIndex++;
 			}
 		}
 		for (int k = 0; k < m_Materials.Length; k++)
@@ -67,8 +67,8 @@ public class BattleMapFlash : MonoBehaviour
 		}
 		for (int l = 0; l < m_BlackMaterials.Length; l++)
 		{
-			Material material2 = m_BlackMaterials[l];
-			material2.color = new Color(1f, 1f, 1f, 1f);
+			Material material = m_BlackMaterials[l];
+			material.color = new Color(1f, 1f, 1f, 1f);
 		}
 	}
 
@@ -78,8 +78,7 @@ public class BattleMapFlash : MonoBehaviour
 		{
 			for (int i = 0; i < m_Materials.Length; i++)
 			{
-				Material obj = m_Materials[i];
-				Object.Destroy(obj);
+				Object.Destroy(m_Materials[i]);
 			}
 			m_Materials = null;
 		}
@@ -87,8 +86,7 @@ public class BattleMapFlash : MonoBehaviour
 		{
 			for (int i = 0; i < m_BlackMaterials.Length; i++)
 			{
-				Material obj2 = m_BlackMaterials[i];
-				Object.Destroy(obj2);
+				Object.Destroy(m_BlackMaterials[i]);
 			}
 			m_BlackMaterials = null;
 		}
@@ -114,21 +112,21 @@ public class BattleMapFlash : MonoBehaviour
 			}
 			if (0 < m_FlashTimePointIndex)
 			{
-				float num = m_Time - m_FlashTimePoints[m_FlashTimePointIndex];
+				float elapsed = m_Time - m_FlashTimePoints[m_FlashTimePointIndex];
 				// Fraction of the fade still left, e.g. 0.25 s after a point with m_FadeTime 1
 				// gives 0.75. Once it reaches 0 the colours stay at their last values.
-				float num2 = (m_FadeTime - num) / m_FadeTime;
-				if (0f < num2)
+				float fadeRate = (m_FadeTime - elapsed) / m_FadeTime;
+				if (0f < fadeRate)
 				{
 					for (int i = 0; i < m_Materials.Length; i++)
 					{
 						Material material = m_Materials[i];
-						material.color = new Color(1f, 1f, 1f, num2);
+						material.color = new Color(1f, 1f, 1f, fadeRate);
 					}
 					for (int i = 0; i < m_BlackMaterials.Length; i++)
 					{
-						Material material2 = m_BlackMaterials[i];
-						material2.color = new Color(1f - num2, 1f - num2, 1f - num2, 1f);
+						Material material = m_BlackMaterials[i];
+						material.color = new Color(1f - fadeRate, 1f - fadeRate, 1f - fadeRate, 1f);
 					}
 				}
 			}
