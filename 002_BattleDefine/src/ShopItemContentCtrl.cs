@@ -154,22 +154,22 @@ public class ShopItemContentCtrl : MonoBehaviour
 
 	private void UpdateLeftTime()
 	{
-		string text = string.Empty;
+		string limitText = string.Empty;
 		// Discount and validity texts are appended in that order into one label; with neither flag
 		// set the label is cleared.
 		if (m_ShopItemVO.is_discount)
 		{
 			// Unix end times are shown as local month and day only, so the year and time of day
 			// are dropped.
-			DateTime dateTime = TimeUtil.UnixTimeToDateTime(m_ShopItemVO.discount_to).ToLocalTime();
-			text += string.Format(text_mast_Proxy.Get_string("SHOP_DISCOUNT_EVENT_LIMIT_FORMAT"), m_ShopItemVO.discount_rate, dateTime.Month, dateTime.Day);
+			DateTime discountTo = TimeUtil.UnixTimeToDateTime(m_ShopItemVO.discount_to).ToLocalTime();
+			limitText += string.Format(text_mast_Proxy.Get_string("SHOP_DISCOUNT_EVENT_LIMIT_FORMAT"), m_ShopItemVO.discount_rate, discountTo.Month, discountTo.Day);
 		}
 		if (m_ShopItemVO.is_validation)
 		{
-			DateTime dateTime2 = TimeUtil.UnixTimeToDateTime(m_ShopItemVO.validation_to_time).ToLocalTime();
-			text += string.Format(text_mast_Proxy.Get_string("SHOP_VALIDATION_LIMIT_FORMAT"), dateTime2.Month, dateTime2.Day);
+			DateTime validationTo = TimeUtil.UnixTimeToDateTime(m_ShopItemVO.validation_to_time).ToLocalTime();
+			limitText += string.Format(text_mast_Proxy.Get_string("SHOP_VALIDATION_LIMIT_FORMAT"), validationTo.Month, validationTo.Day);
 		}
-		m_TextValidationValue.text = text;
+		m_TextValidationValue.text = limitText;
 	}
 
 	public void UpdateStock()
@@ -187,10 +187,10 @@ public class ShopItemContentCtrl : MonoBehaviour
 		m_TextOwnItemValue.text = string.Format(text_mast_Proxy.Get_string("SHOP_ITEM_OWN_VALUE_FORMAT"), m_ShopItemVO.stock_num, m_ShopItemVO.max_stock_num);
 		// Sold out only at exactly zero stock; the button then ignores clicks but keeps its
 		// colour, and the overlay and red count show the state.
-		bool flag = m_ShopItemVO.stock_num == 0;
-		m_ButtonCtrl.SetInteractiveExceptColor(!flag);
-		m_ObjectDisable.SetActive(flag);
-		if (flag)
+		bool isSoldOut = m_ShopItemVO.stock_num == 0;
+		m_ButtonCtrl.SetInteractiveExceptColor(!isSoldOut);
+		m_ObjectDisable.SetActive(isSoldOut);
+		if (isSoldOut)
 		{
 			m_TextOwnItemValue.color = Color.red;
 		}
@@ -200,11 +200,11 @@ public class ShopItemContentCtrl : MonoBehaviour
 	{
 		// With gold and silver both zero only the copper price shows; otherwise gold always shows
 		// and silver only when nonzero.
-		bool flag = m_ShopItemVO.gold_price == 0 && m_ShopItemVO.silver_price == 0;
-		bool flag2 = !flag && m_ShopItemVO.silver_price != 0;
-		m_ObjectGoldPrice.gameObject.SetActive(!flag);
-		m_ObjectSilverPrice.gameObject.SetActive(flag2);
-		m_ObjectCopperPrice.gameObject.SetActive(flag);
+		bool isCopperOnly = m_ShopItemVO.gold_price == 0 && m_ShopItemVO.silver_price == 0;
+		bool isSilverShown = !isCopperOnly && m_ShopItemVO.silver_price != 0;
+		m_ObjectGoldPrice.gameObject.SetActive(!isCopperOnly);
+		m_ObjectSilverPrice.gameObject.SetActive(isSilverShown);
+		m_ObjectCopperPrice.gameObject.SetActive(isCopperOnly);
 	}
 
 	public SlideContentCtrl GetSlideContent()
