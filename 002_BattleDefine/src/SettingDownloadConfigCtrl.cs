@@ -20,9 +20,9 @@ public class SettingDownloadConfigCtrl : MonoBehaviour
 		m_DownloadButton.SetOnPointerClickCallback(callbackDownload, text_mast_Proxy.Get_string("DOWNLOAD_SETTING_BUTTON"));
 		// The menu is hidden only when both conditions hold: the download-all flag reads 2 (a
 		// missing key also counts as 2) and the base asset zip status is 4 or 5.
-		bool flag = PlayerPrefsEx.GetInt(OutGameConst.flag_IsDownloadAll, 2) == 2;
-		bool flag2 = PlayerPrefsEx.GetInt("BaseAssetZipStatus", 0) == 4 || PlayerPrefsEx.GetInt("BaseAssetZipStatus", 0) == 5;
-		if (flag && flag2)
+		bool isDownloadAll = PlayerPrefsEx.GetInt(OutGameConst.flag_IsDownloadAll, 2) == 2;
+		bool isBaseAssetDownloaded = PlayerPrefsEx.GetInt("BaseAssetZipStatus", 0) == 4 || PlayerPrefsEx.GetInt("BaseAssetZipStatus", 0) == 5;
+		if (isDownloadAll && isBaseAssetDownloaded)
 		{
 			base.gameObject.SetActive(value: false);
 		}
