@@ -276,50 +276,50 @@ public class SQ_QuestResultCtrl : BaseSQ
 		m_IsNewRecordMaxCombo = false;
 		// Best records are stored per chapter and quest as a JSON list in PlayerPrefsEx. The new
 		// values are written back before the screen is built.
-		string @string = PlayerPrefsEx.GetString(OutGameConst.key_QuestRecordDatas, null);
-		bool flag = false;
-		List<QuestResultRecordVO> list = null;
-		if (!@string.IsNullOrNullStringOrEmpty())
+		string recordsJson = PlayerPrefsEx.GetString(OutGameConst.key_QuestRecordDatas, null);
+		bool isRecordFound = false;
+		List<QuestResultRecordVO> records = null;
+		if (!recordsJson.IsNullOrNullStringOrEmpty())
 		{
-			list = UnityJsonHelper.FromJson<QuestResultRecordVO>(@string);
-			for (int i = 0; i < list.Count; i++)
+			records = UnityJsonHelper.FromJson<QuestResultRecordVO>(recordsJson);
+			for (int i = 0; i < records.Count; i++)
 			{
-				if (list[i].chapter_id == SVO.battle_quest.chapter_id && list[i].quest_id == SVO.battle_quest.quest_id)
+				if (records[i].chapter_id == SVO.battle_quest.chapter_id && records[i].quest_id == SVO.battle_quest.quest_id)
 				{
 					// A lower clear time and a higher max combo each count as a new record. Both
 					// flags are checked independently.
-					if (list[i].clear_time > SVO.m_QuestRegisterBattleVO.m_ClearTime)
+					if (records[i].clear_time > SVO.m_QuestRegisterBattleVO.m_ClearTime)
 					{
-						list[i].clear_time = SVO.m_QuestRegisterBattleVO.m_ClearTime;
+						records[i].clear_time = SVO.m_QuestRegisterBattleVO.m_ClearTime;
 						m_IsNewRecordClearTime = true;
 					}
-					if (list[i].max_combo < SVO.m_QuestRegisterBattleVO.m_MaxCombo)
+					if (records[i].max_combo < SVO.m_QuestRegisterBattleVO.m_MaxCombo)
 					{
-						list[i].max_combo = SVO.m_QuestRegisterBattleVO.m_MaxCombo;
+						records[i].max_combo = SVO.m_QuestRegisterBattleVO.m_MaxCombo;
 						m_IsNewRecordMaxCombo = true;
 					}
-					flag = true;
+					isRecordFound = true;
 					break;
 				}
 			}
 		}
 		// A quest with no stored entry counts as a new record for both values.
-		if (!flag)
+		if (!isRecordFound)
 		{
-			if (list == null)
+			if (records == null)
 			{
-				list = new List<QuestResultRecordVO>();
+				records = new List<QuestResultRecordVO>();
 			}
 			QuestResultRecordVO questResultRecordVO = new QuestResultRecordVO();
 			questResultRecordVO.chapter_id = SVO.battle_quest.chapter_id;
 			questResultRecordVO.quest_id = SVO.battle_quest.quest_id;
 			questResultRecordVO.clear_time = SVO.m_QuestRegisterBattleVO.m_ClearTime;
 			questResultRecordVO.max_combo = SVO.m_QuestRegisterBattleVO.m_MaxCombo;
-			list.Add(questResultRecordVO);
+			records.Add(questResultRecordVO);
 			m_IsNewRecordClearTime = true;
 			m_IsNewRecordMaxCombo = true;
 		}
-		PlayerPrefsEx.SetString(OutGameConst.key_QuestRecordDatas, UnityJsonHelper.ToJson(list));
+		PlayerPrefsEx.SetString(OutGameConst.key_QuestRecordDatas, UnityJsonHelper.ToJson(records));
 		PlayerPrefsEx.Save();
 	}
 
@@ -329,20 +329,20 @@ public class SQ_QuestResultCtrl : BaseSQ
 		{
 		case SQ_QuestResultCtrl.MODE.START:
 		{
-			bool flag = false;
+			bool isTrial = false;
 			SA.m_CommonCanvasCtrl.SetFade2DOut();
 			event_control_mast_VO eventControlMastFromChapterId = event_control_mast_Proxy.GetEventControlMastFromChapterId(SVO.battle_quest.chapter_id);
 			if (eventControlMastFromChapterId != null)
 			{
 				m_IsCoop = eventControlMastFromChapterId.event_type == "U";
-				flag = eventControlMastFromChapterId.event_type == "G";
+				isTrial = eventControlMastFromChapterId.event_type == "G";
 				m_IsContinuousBattle = eventControlMastFromChapterId.event_type == "E6";
 			}
 			if (m_IsCoop)
 			{
 				ModeChange(SQ_QuestResultCtrl.MODE.COOP_QUEST_RESULT_API_INIT);
 			}
-			else if (flag)
+			else if (isTrial)
 			{
 				ModeChange(SQ_QuestResultCtrl.MODE.TRIAL_QUEST_RESULT_API_INIT);
 			}
@@ -457,8 +457,8 @@ public class SQ_QuestResultCtrl : BaseSQ
 			}
 			else
 			{
-				string text = AdventureConst.mfGetMainScenarioName(SVO.battle_quest.m_battle_quest_mast_VO, AdventureConst.enBattleScenario.After);
-				if (text != null)
+				string scenarioName = AdventureConst.mfGetMainScenarioName(SVO.battle_quest.m_battle_quest_mast_VO, AdventureConst.enBattleScenario.After);
+				if (scenarioName != null)
 				{
 					m_QuestResultScreenCtrl.gameObject.SetActive(false);
 					if (SVO.user_data.IsFinishedAllBattleTutorialQuest())
@@ -746,14 +746,14 @@ public class SQ_QuestResultCtrl : BaseSQ
 		case SQ_QuestResultCtrl.MODE.CHARACTER_LEVEL_UP_DIALOG_INIT:
 		{
 			string[] battlePartyIdsForLevelUp = GetBattlePartyIdsForLevelUp();
-			foreach (string text2 in battlePartyIdsForLevelUp)
+			foreach (string partyCharaId in battlePartyIdsForLevelUp)
 			{
 				foreach (CharaGrowthPatternResponseVO item in SVO.m_QuestRegisterResponseVO.party)
 				{
 					// Each party id is matched against the response party, and the search stops at
 					// the first match. Only a level change creates a dialog, and each dialog stays
 					// hidden until its turn.
-					if (!(text2 != item.chara_id))
+					if (!(partyCharaId != item.chara_id))
 					{
 						if (item.level_after - item.level_before != 0)
 						{
@@ -837,13 +837,13 @@ public class SQ_QuestResultCtrl : BaseSQ
 			{
 				SA.m_APILoadingCtrl.OpenRq();
 				SA.m_SoundManagerCtrl.UnloadByCategory(Adx2Const.CATEGORY.VOICE);
-				string charaId2 = m_CharaLevelUpDialogCtrlList[m_ListIndex].character_Id;
-				CharaVO charaVOByCharaId2 = SVO.chara_list.GetCharaVOByCharaId(m_CharaLevelUpDialogCtrlList[m_ListIndex].character_Id);
-				if (charaVOByCharaId2 != null)
+				string voiceId = m_CharaLevelUpDialogCtrlList[m_ListIndex].character_Id;
+				CharaVO levelUpCharaVO = SVO.chara_list.GetCharaVOByCharaId(m_CharaLevelUpDialogCtrlList[m_ListIndex].character_Id);
+				if (levelUpCharaVO != null)
 				{
-					charaId2 = charaVOByCharaId2.voice_key_id;
+					voiceId = levelUpCharaVO.voice_key_id;
 				}
-				SA.m_SoundManagerCtrl.LoadAsync(Adx2Const.CATEGORY.VOICE, "result_page", string.Format(Adx2Const.OUTGAME_VOICE_ACB_FORMAT, charaId2), string.Format(Adx2Const.OUTGAME_VOICE_AWB_FORMAT, charaId2));
+				SA.m_SoundManagerCtrl.LoadAsync(Adx2Const.CATEGORY.VOICE, "result_page", string.Format(Adx2Const.OUTGAME_VOICE_ACB_FORMAT, voiceId), string.Format(Adx2Const.OUTGAME_VOICE_AWB_FORMAT, voiceId));
 			}
 			SetWait(0.2f, SQ_QuestResultCtrl.MODE.CHARACTER_LEVEL_UP_DIALOG_IMAGE_LOAD_LOOP);
 			break;
@@ -1202,7 +1202,7 @@ public class SQ_QuestResultCtrl : BaseSQ
 			break;
 		case SQ_QuestResultCtrl.MODE.EVENT_POINT_GET_DIALOG_OPEN:
 		{
-			bool flag = false;
+			bool isReceived = false;
 			for (int i = 0; i < SVO.event_chapters.Count; i++)
 			{
 				// The point dialog is told whether the last point reward of the matching event
@@ -1210,11 +1210,11 @@ public class SQ_QuestResultCtrl : BaseSQ
 				if (SVO.event_chapters[i].IsExistQuestListByChapterId(SVO.battle_quest.chapter_id) && SVO.event_chapters[i].event_point_rewards != null && SVO.event_chapters[i].event_point_rewards.Count > 0)
 				{
 					int index = SVO.event_chapters[i].event_point_rewards.Count - 1;
-					flag = SVO.event_chapters[i].event_point_rewards[index].received;
+					isReceived = SVO.event_chapters[i].event_point_rewards[index].received;
 				}
 			}
 			m_EventPointRewardDialogCtrl.SetViewMode(EventPointRewardDialogCtrl.ViewMode.ACQUISITION);
-			m_EventPointRewardDialogCtrl.SetPoint(flag);
+			m_EventPointRewardDialogCtrl.SetPoint(isReceived);
 			m_EventPointRewardDialogCtrl.OpenRq();
 			ModeChange(SQ_QuestResultCtrl.MODE.EVENT_POINT_GET_DIALOG_OPEN_LOOP);
 			break;
@@ -1252,16 +1252,16 @@ public class SQ_QuestResultCtrl : BaseSQ
 			// The event point rewards are paged at the dialog's maximum capacity. For example, 7
 			// rewards with a maximum of 3 are shown as 3, then 3, then 1, and the index advances
 			// by the number shown each time.
-			int num = SVO.m_QuestRegisterResponseVO.event_point_reward.Count - m_EventRewardIndex;
-			if (num > m_EventPointRewardDialogCtrl.MaxViewRewardCount())
+			int restCount = SVO.m_QuestRegisterResponseVO.event_point_reward.Count - m_EventRewardIndex;
+			if (restCount > m_EventPointRewardDialogCtrl.MaxViewRewardCount())
 			{
 				m_EventPointRewardDialogCtrl.SetReward(m_EventRewardIndex, m_EventPointRewardDialogCtrl.MaxViewRewardCount());
 				m_EventRewardIndex += m_EventPointRewardDialogCtrl.MaxViewRewardCount();
 			}
 			else
 			{
-				m_EventPointRewardDialogCtrl.SetReward(m_EventRewardIndex, num);
-				m_EventRewardIndex += num;
+				m_EventPointRewardDialogCtrl.SetReward(m_EventRewardIndex, restCount);
+				m_EventRewardIndex += restCount;
 			}
 			m_EventPointRewardDialogCtrl.SetCloseButtonCallback(delegate
 			{
@@ -1689,19 +1689,19 @@ public class SQ_QuestResultCtrl : BaseSQ
 			}
 			charaVOByCharaId.level = item.level_after;
 			charaVOByCharaId.exp = item.exp_after;
-			List<long> list = new List<long>();
+			List<long> expTable = new List<long>();
 			// Only the last two exp thresholds are kept. For example, [100, 250, 450, 700] becomes
 			// [450, 700]. With fewer than two entries, the response's own list is assigned as is.
 			if (item.exp_table.Count >= 2)
 			{
-				list.Add(item.exp_table[item.exp_table.Count - 2]);
-				list.Add(item.exp_table[item.exp_table.Count - 1]);
+				expTable.Add(item.exp_table[item.exp_table.Count - 2]);
+				expTable.Add(item.exp_table[item.exp_table.Count - 1]);
 			}
 			else
 			{
-				list = item.exp_table;
+				expTable = item.exp_table;
 			}
-			charaVOByCharaId.exp_table = list;
+			charaVOByCharaId.exp_table = expTable;
 		}
 	}
 
@@ -1903,8 +1903,8 @@ public class SQ_QuestResultCtrl : BaseSQ
 		// screen before leaving. Otherwise the screen closes directly.
 		if (!m_Skipflg)
 		{
-			string text = AdventureConst.mfGetMainScenarioName(SVO.battle_quest.m_battle_quest_mast_VO, AdventureConst.enBattleScenario.After);
-			if (text != null)
+			string scenarioName = AdventureConst.mfGetMainScenarioName(SVO.battle_quest.m_battle_quest_mast_VO, AdventureConst.enBattleScenario.After);
+			if (scenarioName != null)
 			{
 				SA.m_ChangeViewLoadingCtrl.OpenRq();
 				ModeChange(SQ_QuestResultCtrl.MODE.QUEST_RESULT_ADVENTURE_PART_INIT);
@@ -2139,7 +2139,7 @@ public class SQ_QuestResultCtrl : BaseSQ
 		// This adds the rounds just gained to the earlier count. For example, 8 earlier plus 2
 		// gained gives 10, which meets a limit of 10, so the max-level dialog is shown. A limit of
 		// 0 or no added rounds never shows it.
-		int num = SVO.battle_quest.AddLvClearCnt + SVO.m_QuestRegisterResponseVO.add_round_cnt;
-		return num >= SVO.battle_quest.m_battle_quest_dificality_VO.limit_add_lv_clear_cnt;
+		int clearCount = SVO.battle_quest.AddLvClearCnt + SVO.m_QuestRegisterResponseVO.add_round_cnt;
+		return clearCount >= SVO.battle_quest.m_battle_quest_dificality_VO.limit_add_lv_clear_cnt;
 	}
 }
