@@ -38,16 +38,16 @@ public class GachaSkillContentCtrl : BaseGachaInfoContent
 
     /// <summary>
     /// a_ProductId must contain a ':' with the accessory id after the first one. Otherwise indexing
-    /// array[1] throws.
+    /// productIdParts[1] throws.
     /// </summary>
     public override void Init(string a_ProductId)
     {
         base.Init(a_ProductId);
-        string[] array = a_ProductId.Split(new char[]
+        string[] productIdParts = a_ProductId.Split(new char[]
         {
             ':'
         });
-        string id = array[1];
+        string id = productIdParts[1];
         accessory_mast_VO accessory_mast_VO = accessory_mast_Proxy.Get_accessory_mast_VO_From_accessory_id(id);
         // The pooled icon is kept across Init calls and only handed back in AllSpriteRelease.
         if (this.m_Icon == null)
@@ -73,11 +73,11 @@ public class GachaSkillContentCtrl : BaseGachaInfoContent
         }
         this.m_EffectTime.text = accessory_mast_VO.buff_time_max.ToString() + text_mast_Proxy.Get_string("GACHA_TIME_SEC");
         // Shot count at max limit break. For example, 3 default + 2 per break × 4 breaks = 11.
-        uint num = (uint)accessory_mast_VO.count_default + (uint)accessory_mast_VO.count_add * accessory_mast_VO.max_limit_over;
-        this.m_BulletNum.text = num.ToString();
+        uint bulletNum = (uint)accessory_mast_VO.count_default + (uint)accessory_mast_VO.count_add * accessory_mast_VO.max_limit_over;
+        this.m_BulletNum.text = bulletNum.ToString();
         // Cooldown at max limit break. For example, 10 - 1.5 × 4 = 4 seconds.
-        float num2 = accessory_mast_VO.cooltime_default - accessory_mast_VO.cooltime_add * (float)accessory_mast_VO.max_limit_over;
-        this.m_CoolTime.text = num2.ToString() + text_mast_Proxy.Get_string("GACHA_TIME_SEC");
+        float coolTime = accessory_mast_VO.cooltime_default - accessory_mast_VO.cooltime_add * (float)accessory_mast_VO.max_limit_over;
+        this.m_CoolTime.text = coolTime.ToString() + text_mast_Proxy.Get_string("GACHA_TIME_SEC");
         // Master text stores line breaks as a literal backslash-n.
         this.m_SkillDescription.text = accessory_mast_VO.accessory_desc.Replace("\\n", "\n");
     }

@@ -92,18 +92,18 @@ public class GachaStepInfoCtrl : MonoBehaviour
     /// </summary>
     private void SetDigitToImage(int step, Image tenImage, Image oneImage)
     {
-        int num = step / 10;
-        int num2 = step % 10;
-        if (num <= 0)
+        int tenDigit = step / 10;
+        int oneDigit = step % 10;
+        if (tenDigit <= 0)
         {
             tenImage.gameObject.SetActive(false);
         }
         else
         {
             tenImage.gameObject.SetActive(true);
-            tenImage.sprite = this.m_NumberSprites[num];
+            tenImage.sprite = this.m_NumberSprites[tenDigit];
         }
-        oneImage.sprite = this.m_NumberSprites[num2];
+        oneImage.sprite = this.m_NumberSprites[oneDigit];
     }
 
     /// <summary>

@@ -112,8 +112,8 @@ public class GachaStepInfoDialog : StandardDialogCtrl
     public void Init()
     {
         this.m_ErrorUrlList.Clear();
-        List<string> list = new List<string>();
-        List<string> list2 = new List<string>();
+        List<string> stepInfoImageIdList = new List<string>();
+        List<string> stepInfoImageUrlList = new List<string>();
         for (int i = 0; i < SVO.m_GachaList.Count; i++)
         {
             if (SVO.m_GachaList[i].gacha == null)
@@ -145,20 +145,20 @@ public class GachaStepInfoDialog : StandardDialogCtrl
                     // Only the first entry of each draw decides whether it shows step info.
                     if (gachaVO.step_disp)
                     {
-                        list.Add(gachaVO.gacha_control_id);
-                        list2.Add(SVO.m_GachaList[i].detail_image_url);
+                        stepInfoImageIdList.Add(gachaVO.gacha_control_id);
+                        stepInfoImageUrlList.Add(SVO.m_GachaList[i].detail_image_url);
                     }
                 }
             }
         }
         // If the set of ids has changed, loading restarts. Cached ids are kept and only the
         // missing ones are fetched.
-        this.m_IsLoadCompleted = this.CheckUpdateInfoSprites(list);
+        this.m_IsLoadCompleted = this.CheckUpdateInfoSprites(stepInfoImageIdList);
         if (this.m_IsLoadCompleted)
         {
             return;
         }
-        base.StartCoroutine(this.LoadStepInfoImage(list, list2));
+        base.StartCoroutine(this.LoadStepInfoImage(stepInfoImageIdList, stepInfoImageUrlList));
     }
 
     /// <summary>
@@ -186,10 +186,10 @@ public class GachaStepInfoDialog : StandardDialogCtrl
     /// </summary>
     public override void AllDestroyGameObjectAndCtrl()
     {
-        List<string> list = new List<string>(this.m_InfoSprites.Keys);
-        for (int i = 0; i < list.Count; i++)
+        List<string> spriteIds = new List<string>(this.m_InfoSprites.Keys);
+        for (int i = 0; i < spriteIds.Count; i++)
         {
-            MemUtil.SafeReleaseSprite(this.m_InfoSprites[list[i]]);
+            MemUtil.SafeReleaseSprite(this.m_InfoSprites[spriteIds[i]]);
         }
         this.m_InfoSprites.Clear();
     }
