@@ -338,18 +338,18 @@ public class CharacterReviseReviseDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	private List<ItemInfo> MakeItemInfoList()
 	{
-		string[] array = m_soulRelease.item_info.Split(';');
-		List<ItemInfo> list = new List<ItemInfo>();
-		for (int i = 0; i < array.Length; i++)
+		string[] entries = m_soulRelease.item_info.Split(';');
+		List<ItemInfo> itemInfos = new List<ItemInfo>();
+		for (int i = 0; i < entries.Length; i++)
 		{
-			string[] array2 = array[i].Split(':');
-			if (array2 == null || array2.Length != 3)
+			string[] fields = entries[i].Split(':');
+			if (fields == null || fields.Length != 3)
 			{
 				continue;
 			}
 			ItemInfo itemInfo = new ItemInfo();
-			itemInfo.item_id = array2[1];
-			itemInfo.needNum = int.Parse(array2[2]);
+			itemInfo.item_id = fields[1];
+			itemInfo.needNum = int.Parse(fields[2]);
 			ItemVO itemVoFromId = SVO.item_list.GetItemVoFromId(itemInfo.item_id);
 			if (itemVoFromId != null)
 			{
@@ -359,9 +359,9 @@ public class CharacterReviseReviseDialogCtrl : BaseDialogCtrl
 			{
 				itemInfo.stockNum = 0;
 			}
-			list.Add(itemInfo);
+			itemInfos.Add(itemInfo);
 		}
-		return list;
+		return itemInfos;
 	}
 
 	private bool IsRevise()
