@@ -86,19 +86,19 @@ public class BattleUICharacterHp : MonoBehaviour
 				return;
 			}
 		}
-		float num = Mathf.Max(Mathf.Min(this.m_Character.HpBarRate - (float)((int)this.m_Character.HpBarRate), 1f), 0f);
-		if (num == 0f && this.m_Character.HpBarRate > 0f)
+		float hpRate = Mathf.Max(Mathf.Min(this.m_Character.HpBarRate - (float)((int)this.m_Character.HpBarRate), 1f), 0f);
+		if (hpRate == 0f && this.m_Character.HpBarRate > 0f)
 		{
-			num = 1f;
+			hpRate = 1f;
 		}
-		float num2 = 0f;
+		float virtualHpRate = 0f;
 		if (this.m_Character.Buff.IsBuff(BattleDefine.BUFF_ID.VIRTUAL_HP))
 		{
-			num2 = this.m_Character.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.VIRTUAL_HP, 1f) / this.m_Character.Buff.GetBuffDefaultParamSum(BattleDefine.BUFF_ID.VIRTUAL_HP);
+			virtualHpRate = this.m_Character.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.VIRTUAL_HP, 1f) / this.m_Character.Buff.GetBuffDefaultParamSum(BattleDefine.BUFF_ID.VIRTUAL_HP);
 		}
 		// Heals above a tenth rise 0.1 per frame after any heal delay. Smaller changes and all
 		// drops snap straight away.
-		if (num - this.m_OldHpRate > 0.1f)
+		if (hpRate - this.m_OldHpRate > 0.1f)
 		{
 			if (this.m_HealDelayTime > 0f)
 			{
@@ -111,7 +111,7 @@ public class BattleUICharacterHp : MonoBehaviour
 		}
 		else
 		{
-			this.m_OldHpRate = num;
+			this.m_OldHpRate = hpRate;
 		}
 		// The back bar holds still during a damage reaction and only catches up afterwards, or at
 		// once on death, down or all-invalid.
@@ -134,9 +134,9 @@ public class BattleUICharacterHp : MonoBehaviour
 				this.m_OldBackHpRate = this.m_OldHpRate;
 			}
 		}
-		if (Mathf.Abs(this.m_OldVirtualHpRate - num2) > 0.05f)
+		if (Mathf.Abs(this.m_OldVirtualHpRate - virtualHpRate) > 0.05f)
 		{
-			if (this.m_OldVirtualHpRate > num2)
+			if (this.m_OldVirtualHpRate > virtualHpRate)
 			{
 				this.m_OldVirtualHpRate -= 0.05f;
 			}
@@ -147,7 +147,7 @@ public class BattleUICharacterHp : MonoBehaviour
 		}
 		else
 		{
-			this.m_OldVirtualHpRate = num2;
+			this.m_OldVirtualHpRate = virtualHpRate;
 		}
 		this.m_BackHp.GaugeRate = this.m_OldBackHpRate;
 		this.m_Hp.GaugeRate = this.m_OldHpRate;
