@@ -112,20 +112,20 @@ public class BattleMapFrontFade : MonoBehaviour
 		}
 		Rect moveArea = SQ_BattleCtrl.Instance.Map.MoveArea;
 		float z = SQ_BattleCtrl.Instance.Player.transform.position.z;
-		float num = 1f;
+		float edgeMargin = 1f;
 		// Depth factor: 1 within 1 unit of the near edge (yMin) of the move area, 0 within 1 unit
 		// of the far edge. E.g. height 8, z 3 units past yMin gives 1-(3-1)/6 ≈ 0.67. It is then
 		// clamped to 0..1.
-		float num2 = 1f - (z - moveArea.yMin - num) / (moveArea.height - num * 2f);
-		num2 = Mathf.Min(num2, 1f);
-		num2 = Mathf.Max(num2, 0f);
-		Vector3 position = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
-		Vector3 position2 = SQ_BattleCtrl.Instance.Player.transform.position;
-		Ray ray = new Ray(position, position2 - position);
+		float depthRate = 1f - (z - moveArea.yMin - edgeMargin) / (moveArea.height - edgeMargin * 2f);
+		depthRate = Mathf.Min(depthRate, 1f);
+		depthRate = Mathf.Max(depthRate, 0f);
+		Vector3 cameraPos = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
+		Vector3 playerPos = SQ_BattleCtrl.Instance.Player.transform.position;
+		Ray ray = new Ray(cameraPos, playerPos - cameraPos);
 		RaycastHit hitInfo;
 		// The ray runs from the camera toward the player and is cut off at the player's distance,
 		// so only a prop standing in front of the player hides it.
-		if (m_Collider.Raycast(ray, out hitInfo, (position2 - position).magnitude))
+		if (m_Collider.Raycast(ray, out hitInfo, (playerPos - cameraPos).magnitude))
 		{
 			m_Mode = MODE.OUT;
 		}
@@ -154,24 +154,24 @@ public class BattleMapFrontFade : MonoBehaviour
 		{
 			m_ModeTime = 0f;
 		}
-		float b;
+		float fadeAlpha;
 		if (m_ModeTime < m_FadeTime)
 		{
-			b = m_FadeOutAlpha + (1f - m_FadeOutAlpha) * m_ModeTime / m_FadeTime;
+			fadeAlpha = m_FadeOutAlpha + (1f - m_FadeOutAlpha) * m_ModeTime / m_FadeTime;
 		}
 		else
 		{
-			b = 1f;
+			fadeAlpha = 1f;
 		}
 		Color current = SQ_BattleCtrl.Instance.Map.FieldParam.ColorObj.Current;
 		// Main renderer is fully shown for depth factor ≥ 0.5; the cross-fade target is fully
 		// shown for ≤ 0.5, so both are opaque at the midpoint.
-		current.a = b * Mathf.Min(num2 * 2f, 1f);
+		current.a = fadeAlpha * Mathf.Min(depthRate * 2f, 1f);
 		m_Material.color = current;
 		m_CurrentColor = current;
 		if (m_MaterialCrossFadeTarget != null)
 		{
-			current.a = b * Mathf.Min(2f - num2 * 2f, 1f);
+			current.a = fadeAlpha * Mathf.Min(2f - depthRate * 2f, 1f);
 			m_MaterialCrossFadeTarget.color = current;
 		}
 	}
@@ -189,19 +189,19 @@ public class BattleMapFrontFade : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 position = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
-		Vector3 position2 = SQ_BattleCtrl.Instance.Player.transform.position;
-		Ray ray = new Ray(position, position2 - position);
+		Vector3 cameraPos = SQ_BattleCtrl.Instance.BattleCamera.TargetCamera.transform.position;
+		Vector3 playerPos = SQ_BattleCtrl.Instance.Player.transform.position;
+		Ray ray = new Ray(cameraPos, playerPos - cameraPos);
 		RaycastHit hitInfo;
-		if (m_Collider.Raycast(ray, out hitInfo, (position2 - position).magnitude))
+		if (m_Collider.Raycast(ray, out hitInfo, (playerPos - cameraPos).magnitude))
 		{
 			Gizmos.color = Color.red;
-			Gizmos.DrawLine(position, base.transform.position);
+			Gizmos.DrawLine(cameraPos, base.transform.position);
 		}
 		else
 		{
 			Gizmos.color = Color.yellow;
-			Gizmos.DrawLine(position, base.transform.position);
+			Gizmos.DrawLine(cameraPos, base.transform.position);
 		}
 	}
 }
