@@ -63,12 +63,12 @@ public class BattleFindTargetSort
 		{
 			return 1;
 		}
-		bool flag = false;
+		bool isLastTarget = false;
 		// With LOW_RANGE the previous target skips the ranking compare and, if it passes the area
 		// and range checks below, wins outright.
 		if (target == this.m_LastTarget && this.m_BattleMoveData.TargetType == BattleDefine.ENEMY_AI_TARGET.LOW_RANGE)
 		{
-			flag = true;
+			isLastTarget = true;
 		}
 		else if (this.FindTargetCompare(target, currentTarget) >= 0)
 		{
@@ -95,7 +95,7 @@ public class BattleFindTargetSort
 		}
 		// Set only after every check has passed, so a previous target that fails range does not
 		// freeze the search.
-		if (flag)
+		if (isLastTarget)
 		{
 			this.m_IsLastTarget = true;
 		}
@@ -205,19 +205,19 @@ public class BattleFindTargetSort
 		case BattleDefine.ENEMY_AI_TARGET.HIGH_HP:
 		{
 			// Negated so higher HP sorts first; HP ties fall back to nearest.
-			int num = this.CompareHp(target, currentTarget) * -1;
-			if (num != 0)
+			int hpOrder = this.CompareHp(target, currentTarget) * -1;
+			if (hpOrder != 0)
 			{
-				return num;
+				return hpOrder;
 			}
 			return this.CompareRange(target, currentTarget);
 		}
 		case BattleDefine.ENEMY_AI_TARGET.LOW_HP:
 		{
-			int num2 = this.CompareHp(target, currentTarget);
-			if (num2 != 0)
+			int hpOrder = this.CompareHp(target, currentTarget);
+			if (hpOrder != 0)
 			{
-				return num2;
+				return hpOrder;
 			}
 			return this.CompareRange(target, currentTarget);
 		}
@@ -264,13 +264,13 @@ public class BattleFindTargetSort
 	/// </summary>
 	private int CompareRange(BattleCharacterBase target, BattleCharacterBase currentTarget)
 	{
-		float sqrMagnitude = (target.transform.position - this.m_Parent.transform.position).sqrMagnitude;
-		float sqrMagnitude2 = (currentTarget.transform.position - this.m_Parent.transform.position).sqrMagnitude;
-		if (sqrMagnitude < sqrMagnitude2)
+		float targetSqrDistance = (target.transform.position - this.m_Parent.transform.position).sqrMagnitude;
+		float currentSqrDistance = (currentTarget.transform.position - this.m_Parent.transform.position).sqrMagnitude;
+		if (targetSqrDistance < currentSqrDistance)
 		{
 			return -1;
 		}
-		if (sqrMagnitude > sqrMagnitude2)
+		if (targetSqrDistance > currentSqrDistance)
 		{
 			return 1;
 		}
