@@ -51,17 +51,17 @@ public class AdventureSelectRequestCtrl : AdventureSelectCtrl
 		m_RequestQuestNameText.text = questName;
 		m_RequestNameObject.SetActive(true);
 		m_selectAction = selectAction;
-		GameObject gameObject = null;
+		GameObject nodeObject = null;
 		// Each option gets its array index as case number, so selectAction receives that index; an
 		// empty array shows the panel with no options.
 		for (int i = 0; i < selectValueArray.Length; i++)
 		{
-			gameObject = UnityEngine.Object.Instantiate(m_obj_SelectCaseNode);
-			gameObject.transform.SetParent(m_objSelectBase.transform, false);
-			AdventureSelectNode component2 = gameObject.GetComponent<AdventureSelectNode>();
-			component2.SetOnPointerClickCallback(OnPointerClickCallback, i);
-			component2._iCaseNo = i;
-			component2._txtName.text = selectValueArray[i];
+			nodeObject = UnityEngine.Object.Instantiate(m_obj_SelectCaseNode);
+			nodeObject.transform.SetParent(m_objSelectBase.transform, false);
+			AdventureSelectNode selectNode = nodeObject.GetComponent<AdventureSelectNode>();
+			selectNode.SetOnPointerClickCallback(OnPointerClickCallback, i);
+			selectNode._iCaseNo = i;
+			selectNode._txtName.text = selectValueArray[i];
 		}
 		m_objSelectBase.SetActive(true);
 		base.gameObject.SetActive(true);
