@@ -116,13 +116,12 @@ public class ItemBoxProxy
 
 	private static ItemVO DeserializeItem(Dictionary<string, object> a_item, string a_cnt_key)
 	{
-		ItemVO item = new ItemVO(
+		return new ItemVO(
 			DictionaryUtil.GetString(a_item, "item_id"),
 			DictionaryUtil.GetString(a_item, "item_type"),
 			DictionaryUtil.GetInt(a_item, "param"),
 			DictionaryUtil.GetLong(a_item, "validation_to_time"),
 			DictionaryUtil.GetInt(a_item, a_cnt_key));
-		return item;
 	}
 
 	/// <summary>
