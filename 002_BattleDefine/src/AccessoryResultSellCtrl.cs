@@ -116,7 +116,7 @@ public class AccessoryResultSellCtrl : BaseDialogCtrl
 	{
 		m_Animator.SetTrigger("Open");
 			
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 	}
 
 	//--------------------------------

@@ -48,7 +48,7 @@ public class CharaInfoLoadingCtrl : MonoBehaviour, IInfiniteScrollSetup
             //脂音の再生
             if( m_IsPlaySe )
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_PAGE_CHANGE );
+                SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_PAGE_CHANGE );
             }
         });
         m_ButtonPrev.SetOnPointerClickCallback( () => { m_ScrollSelector.OnHorizontalPrev( false ); }, null );

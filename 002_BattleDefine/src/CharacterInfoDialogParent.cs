@@ -154,7 +154,7 @@ public class CharacterInfoDialogParent : BaseDialogCtrl
         // starts.
         if (isPlayOpenSE)
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
         }
 
         m_OpenRq = true;

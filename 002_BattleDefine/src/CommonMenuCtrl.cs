@@ -281,7 +281,7 @@ public class CommonMenuCtrl : BaseDialogCtrl
     /// </summary>
     private void CallbackCloseButton()
     {
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
         CloseRq();
     }
 
@@ -299,7 +299,7 @@ public class CommonMenuCtrl : BaseDialogCtrl
             QuestProxy.SaveQuestPageHierarchy();
         }
 
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_PAGE_CHANGE);
 
         if (m_CallbackButton != null)
         {
@@ -487,7 +487,7 @@ public class CommonMenuCtrl : BaseDialogCtrl
     public void Open()
     {
         m_Animator.SetTrigger("Open");
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
         // Badge and shop balloon are refreshed on each open so they reflect the current data.
         m_CompletedRequestBadgeCtrl.Set(SVO.complete_request_no.Count);
         SetShopButtonBalloonText(ShopBannerVO.GetSortedListFirstText(SVO.m_ShopBannerList, SQ_ShopCtrl.SHOP_TRANSITION_TYPE.ALL));

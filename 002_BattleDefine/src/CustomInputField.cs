@@ -23,7 +23,7 @@ public class CustomInputField : InputField
 
 		base.OnSelect( eventData );
 
-		SA.m_SoundManagerCtrl.PlayCommonSE( ( int )SoundManagerCtrl.COMMON_SE_SELECT );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_SELECT );
 	}
 
 	public override void OnPointerClick( PointerEventData eventData )

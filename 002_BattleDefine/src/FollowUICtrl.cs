@@ -334,7 +334,7 @@ public class FollowUICtrl : MonoBehaviour
         // Copies the ID read at click time, not the value shown when the label was set.
         m_ButtonMyUserIdCopy.SetOnPointerClickCallback(delegate ()
         {
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
             UniClipboard.SetText(SVO.user_data.user_uqid);
         }, text_mast_Proxy.Get_string("FOLLOW_COPY_ID"));           // 自分のユーザーIDコピーボタンに文言設定
 
@@ -349,7 +349,7 @@ public class FollowUICtrl : MonoBehaviour
 
 	public void OnTextFieldClick()
 	{
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}
 
 	/// <summary>
@@ -1346,6 +1346,6 @@ public class FollowUICtrl : MonoBehaviour
 
 	public void OnEndEdit()
 	{
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 	}
 }

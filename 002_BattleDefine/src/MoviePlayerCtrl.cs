@@ -217,18 +217,18 @@ public class MoviePlayerCtrl : MonoBehaviour
 			{
 				// 右側の選択肢を選択したとき
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 				MovieCtrl.Pause(false);
 				SequenceValue = Sequence.Running;
 			}, false, string.Empty, null, true, text_mast_Proxy.Get_string("MOVIE_PLAY_SKIP_BUTTON_TEXT"), () =>
 			{
 				// 左側の選択肢を選択したとき
 				SA.m_CommonDialogCtrl.CloseRq();
-				SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+				SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 				Skip();
 			}, false, true, AnimatorUpdateMode.Normal, null);
 
-		SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_WHITE);
+		SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_WHITE);
 		MovieCtrl.Pause(true);
 	}
 

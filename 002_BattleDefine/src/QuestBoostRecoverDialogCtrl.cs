@@ -183,7 +183,7 @@ public class QuestBoostRecoverDialogCtrl : MonoBehaviour, IInfiniteScrollSetup
 		m_Animator.SetTrigger("Open");
 		if (m_IsPlaySe)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		}
 
 		// Each OpenRq pushes a back key callback that CloseRq pops, so the two must stay paired.
@@ -211,7 +211,7 @@ public class QuestBoostRecoverDialogCtrl : MonoBehaviour, IInfiniteScrollSetup
 		m_Animator.SetTrigger("Close");
 		if (m_IsPlaySe)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 		}
 		SA.m_AndroidBackKeyCtrl.PopBackKeyCallback();
 	}
@@ -240,6 +240,6 @@ public class QuestBoostRecoverDialogCtrl : MonoBehaviour, IInfiniteScrollSetup
 			return;
 		}
 		m_CallbackClose();
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 	}
 }

@@ -206,7 +206,7 @@ public class SQ_ActPointRecoverCtrl : MonoBehaviour
 			m_ActPointRecoverDialogCtrl.Init(() => 
 				{
 					ModeChange( MODE.ACT_ITEM_USE_CONFIRM_INIT );
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 				}, () => 
 				{
 					ModeChange( MODE.GO_TO_SHOP_INIT );
@@ -260,7 +260,7 @@ public class SQ_ActPointRecoverCtrl : MonoBehaviour
 				() =>
 				{
 					SA.m_CommonDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 					// Cancelling returns to the open step, reopening the same list without
 					// fetching the items again.
 					ModeChange( MODE.ACT_ITEM_LIST_OPEN_INIT );
@@ -275,7 +275,7 @@ public class SQ_ActPointRecoverCtrl : MonoBehaviour
 				() =>
 				{
 					SA.m_CommonDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 					ModeChange( MODE.ACT_ITEM_USE_API_INIT );
 				},
 				false,
@@ -332,7 +332,7 @@ public class SQ_ActPointRecoverCtrl : MonoBehaviour
 				() =>
 				{
 					SA.m_CommonDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 					ModeChange( MODE.CLOSE );
 				},
 				false,

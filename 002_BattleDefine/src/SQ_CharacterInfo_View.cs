@@ -367,7 +367,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                         if (m_CharacterInfo_Common.clickLock) return;
 
                         m_CharacterInfo_Common.clickLock = true;
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int) SoundManagerCtrl.COMMON_SE_OK);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                         m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.COMMON_DIALOG_CLOSE_INIT;
                     });
                 m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.COMMON_DIALOG_OPEN_LOOP;
@@ -401,7 +401,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                         if (m_CharacterInfo_Common.clickLock) return;
 
                         m_CharacterInfo_Common.clickLock = true;
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int) SoundManagerCtrl.COMMON_SE_OK);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                         m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.COMMON_DIALOG_CLOSE_INIT;
                     });
                 m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.COMMON_DIALOG_OPEN_LOOP;
@@ -481,7 +481,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
                         if (m_CharacterInfo_Common.clickLock) return;
 
                         m_CharacterInfo_Common.clickLock = true;
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int) SoundManagerCtrl.COMMON_SE_OK);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                         m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.COMMON_DIALOG_CLOSE_INIT;
                     });
                 m_BaseDebug.LogWarning(string.Format("スクショ処理が失敗しました。ログ：{0}", DeviceCameraUtil.m_ErrorLog));
@@ -1020,7 +1020,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
     {
         if (m_CharacterInfo_Common.clickLock) return;
 
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         m_CharacterViewUICtrl.gameObject.SetActive(false);
         m_ShowButtonCtrl.gameObject.SetActive(true);
     }
@@ -1052,7 +1052,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
     {
         if (m_CharacterInfo_Common.clickLock) return;
 
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
         // Horizontal goes to vertical, and vertical always goes back to horizontal. The device's
         // LandscapeRight decides which way the view turns: negated rotation and position, with
@@ -1116,7 +1116,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
         m_EmoteCtrl.PlayDefaultAnimation();
 
         m_CharacterInfo_Common.clickLock = true;
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         // Each press toggles the system menu. The lock and the button are released only in the
         // callback that CharacterViewUICtrl runs when its transition ends.
         m_IsClickSystemButton = !m_IsClickSystemButton;
@@ -1150,7 +1150,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
     private void OnARButton()
     {
         if (m_CharacterInfo_Common.clickLock) return;
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         // Turning AR off happens at once. Turning it on goes through the mode machine, locked,
         // starting with the camera check, or with a dialog when the device has no camera.
         if (m_IsARMode)
@@ -1182,7 +1182,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
     private void OnFrontBackDeviceCameraButton()
     {
         if (m_CharacterInfo_Common.clickLock) return;
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
         // The camera background is hidden and unloaded before switching.
         // CHARACTER_VIEW_AR_CAMERA_BOOT_INIT then reloads it, because IsCompleteLoad is false, and
@@ -1199,7 +1199,7 @@ public class SQ_CharacterInfo_View : SQ_CharacterInfo_Base
     {
         if (m_CharacterInfo_Common.clickLock) return;
         m_CharacterInfo_Common.clickLock = true;
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
         m_CharacterViewUICtrl.StartSlideOut(m_CharaViewWindowDirection);
         m_CharacterInfo_Common.mode = CharacterInfo_Common.MODE.CHARACTER_VIEW_UI_SLIDE_OUT_LOOP;
     }

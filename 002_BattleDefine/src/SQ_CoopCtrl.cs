@@ -301,7 +301,7 @@ public class SQ_CoopCtrl : MonoBehaviour
 
                 // ルーム固有のデータを削除する
                 SVO.battle_coop_party.RemoveSubPlayerInfo();
-                SVO.battle_coop_party.player.phase = (int)CoopPlayerVO.PHASE_MATCHING_DEFAULT;
+                SVO.battle_coop_party.player.phase = CoopPlayerVO.PHASE_MATCHING_DEFAULT;
 
                 ModeChange(MODE.LEAVE_ROOM_LOOP);
                 break;
@@ -351,7 +351,7 @@ public class SQ_CoopCtrl : MonoBehaviour
         m_RoomCtrl.SetUserName(PhotonNetwork.player.NickName);
 
         // フェイズをNONEからROOMへ変更する
-        SVO.battle_coop_party.player.phase = (int)CoopPlayerVO.PHASE_MATCHING_IN_ROOM;
+        SVO.battle_coop_party.player.phase = CoopPlayerVO.PHASE_MATCHING_IN_ROOM;
         PhotonNetwork.player.SetCustomProperties(SVO.battle_coop_party.MakePlayerPhaseHash());
 
         // サブプレイヤー数+1をプログレスに使用しているため、最後のサブプレイヤーの次になるようにインデックスを更新する
@@ -433,7 +433,7 @@ public class SQ_CoopCtrl : MonoBehaviour
             // 参加はしているが、Readyしていない人がいるかチェック
             for (int i = 0; i < SVO.battle_coop_party.sub_players.Count; ++i)
             {
-                if (SVO.battle_coop_party.sub_players[i].phase < (int)CoopPlayerVO.PHASE_MATCHING_READY)
+                if (SVO.battle_coop_party.sub_players[i].phase < CoopPlayerVO.PHASE_MATCHING_READY)
                 {
                     SA.m_CommonDialogCtrl.OpenRq(
                         11, text_mast_Proxy.Get_string("COOP_START_DIALOG_TITLE"), text_mast_Proxy.Get_string("COOP_START_DIALOG_TEXT"), true,
@@ -477,7 +477,7 @@ public class SQ_CoopCtrl : MonoBehaviour
             m_RoomCtrl.m_ReadyButton.gameObject.SetActive(false);
 
             // フェイズをReadyにしてコールバックを呼び出す
-            SA.m_PhotonNetworkCtrl.UpdatePlayerPhaseEverywhere((int)CoopPlayerVO.PHASE_MATCHING_READY);
+            SA.m_PhotonNetworkCtrl.UpdatePlayerPhaseEverywhere(CoopPlayerVO.PHASE_MATCHING_READY);
             ModeChange(MODE.BATTLE_START_WAIT_INIT);
         }
     }

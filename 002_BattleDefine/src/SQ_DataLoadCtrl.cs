@@ -240,7 +240,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                 return;
             }
             ModeChange(MODE.MOVIE_TUTORIAL_PROGRESS_CHECK);
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
         },
         internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_FINISH_BUTTON"));
     }
@@ -710,7 +710,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
                         a_R_Callback: () =>
                         {
                             SA.m_CommonDialogCtrl.CloseRq();
-                            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
+                            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                             ModeChange(MODE.PERMISSION_CHECK_INIT);
                             IsPermissionDenied = true;
                         }
@@ -1468,13 +1468,13 @@ public class SQ_DataLoadCtrl : MonoBehaviour
         SA.m_CommonDialogCtrl.OpenRq(CommonDialogCtrl.TYPE_SMALL, "", message, true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_OK"), () =>
         {
             SA.m_CommonDialogCtrl.CloseRq();
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
             ModeChange(MODE.ZIP_EXTRACT_RETRY);
         }, false, " ", () => { },
             true, internal_text_mast_Proxy.Get_string("DATA_DOWNLOAD_RETRY_NG"), () =>
         {
             SA.m_CommonDialogCtrl.CloseRq();
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
             ModeChange(MODE.ZIP_EXTRACT_TITLE);
         }, false);
         ModeChange(MODE.ERROR_DIALOG_LOOP);
@@ -1528,7 +1528,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             a_L_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
@@ -1537,7 +1537,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
                 startDownloadCallback();
                 // Records that the player agreed to download. Existing non-zero values such as 2
                 // are kept.
@@ -1573,7 +1573,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             a_L_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_LISE_SCROLL);
                 cancelCallback();
             },
             // 「はい」ボタン
@@ -1582,7 +1582,7 @@ public class SQ_DataLoadCtrl : MonoBehaviour
             a_R_Callback: () =>
             {
                 SA.m_CommonDialogCtrl.CloseRq();
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
                 startDownloadCallback();
             }
                 

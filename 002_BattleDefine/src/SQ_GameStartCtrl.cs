@@ -478,7 +478,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         m_IsRetryLogin = true;
                         m_IsMaintenance = false;
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_DECIDE);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
                         ModeChange(MODE.GET_STATIC_DATA_API_INIT);
                         return;
                     }
@@ -496,7 +496,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     }
                     else
                     {
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_DECIDE);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_DECIDE);
                         SA.m_SoundManagerCtrl.PlayVoice(m_GameStartVoiceKey, 1f, 1f);
                         ModeChange(MODE.CHECK_SIGNATURE_INIT);
                     }
@@ -1320,7 +1320,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.TAKEOVER_SAKASHO_GET_LINKAGE_TOKEN_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                     },
                     a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
 
@@ -1440,7 +1440,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     a_L_Active: false, a_L_Label: string.Empty, a_L_Callback: null,
                     a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_R_Callback: () =>
                     {
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                         ModeChange(MODE.GET_USER_DATA_API_INIT);
                         SA.m_CommonDialogCtrl.CloseRq();
                     },
@@ -1795,7 +1795,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     true, internal_text_mast_Proxy.Get_string("TEXT_NO"), () => {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.CLICK_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                         // m_CacheClearWarning is not null-checked here, unlike in
                         // DELETE_ALL_RESOURCES_DIALOG_INIT.
                         m_CacheClearWarning.gameObject.SetActive(false);
@@ -1804,13 +1804,13 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     true, internal_text_mast_Proxy.Get_string("TEXT_YES"), () => {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                     },
                     true,
                     true);
 
                 SA.m_CommonDialogCtrl.EnableMessageRichText(true);
-                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_RED);
                 SA.m_CommonDialogCtrl.SetMessageAlignment(TextAnchor.UpperCenter);
                 ModeChange(MODE.DELETE_ALL_RESOURCES_DIALOG_LOOP);
                 break;
@@ -1842,7 +1842,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.CLICK_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                     },
                     false,
                     string.Empty,
@@ -1853,7 +1853,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                     {
                         SA.m_CommonDialogCtrl.CloseRq();
                         ModeChange(MODE.DELETE_ALL_RESOURCES_INIT);
-                        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+                        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                     },
                     true,
                     true);
@@ -1864,7 +1864,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
 
             case MODE.DELETE_ALL_RESOURCES_CONFIRM_DIALOG_LOOP:
                 // The red left-button image is set again every frame while this dialog is open.
-                SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
+                SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_RED);
                 break;
 
             case MODE.DELETE_ALL_RESOURCES_INIT:
@@ -2114,7 +2114,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
             a_L_Callback: () =>
                 {
                     this.ErrorFinish();
-                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
                     SA.m_CommonDialogCtrl.CloseRq();
                 },
             a_R_Active: true,
@@ -2145,7 +2145,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
             a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("GO_TO_STORE_BUTTON_TEXT"), a_R_Callback: () =>
             {
                 Application.OpenURL(SVO.common_defines.store_url);
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
             },
             a_C_Active: false, a_C_Label: string.Empty, a_C_Callback: null);
     }
@@ -2160,7 +2160,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
             a_Message: message ,
             a_L_Active: true, a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_L_Callback: () => {
                                                     SA.m_CommonDialogCtrl.CloseRq();
-                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                                                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                                                 },
             a_R_Active: true, a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_TERMS_OF_SERVICE"), a_R_Callback: () =>
             {
@@ -2174,7 +2174,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                 m_RecoverMode = MODE.GAME_START_BUTTON_OPEN_LOOP;
                 ModeChange(MODE.INFORMATION_WEB_VIEW_OPEN_INIT);
             });
-        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_RED);
     }
 
     /// <summary>
@@ -2196,7 +2196,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
             a_Message: maintenanceMessage,
             a_L_Active: true, a_L_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"), a_L_Callback: () => {
                                                     SA.m_CommonDialogCtrl.CloseRq();
-                                                    SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                                                    SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                                                     ModeChange(MODE.CLICK_INIT);
                                                 },
             a_R_Active: false, a_R_Label: string.Empty, a_R_Callback: null,
@@ -2207,7 +2207,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
                                                             // is NEWS_INIT.
                                                             ModeChange(recoverMode);
                                                         });
-        SA.m_CommonDialogCtrl.SetLeftButtonImage((int)CommonDialogCtrl.BUTTON_TYPE_RED);
+        SA.m_CommonDialogCtrl.SetLeftButtonImage(CommonDialogCtrl.BUTTON_TYPE_RED);
     }
 
     /// <summary>
@@ -2417,7 +2417,7 @@ public class SQ_GameStartCtrl : MonoBehaviour
             a_R_Label: internal_text_mast_Proxy.Get_string("TEXT_CLOSE"),
             a_R_Callback: () =>
             {
-                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                 ErrorFinish();
             },
             a_C_Active: false,

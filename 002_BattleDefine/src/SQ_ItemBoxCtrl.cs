@@ -558,7 +558,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.ConsumptionItem;
-        SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
+        SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -572,7 +572,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Material;
-        SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
+        SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -586,7 +586,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Gift;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -600,7 +600,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Costume;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -614,7 +614,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		
 		m_ClickLock = true;
 		m_RequestViewType = ItemBoxCtrl.ItemViewType.Background;
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_TAB_TAP );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
         ModeChange( MODE.CHANGE_VIEW_ITEM_CHECK );
 	}
 
@@ -632,7 +632,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 		
 		//SEを鳴らす
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 
 		//検索ドロップIDの保存
 		m_SearchDropId = dropId;
@@ -661,7 +661,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CLOSE );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CLOSE );
 
 		//閉じるモードへ遷移
 		ModeChange( MODE.DROP_LOCATION_DIALOG_CLOSE_INIT );
@@ -680,7 +680,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
         m_BaseDebug.Log("任務遷移開始");
         
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 		
 		m_NextScene = SQManager.SQ.QUEST_PAGE;
 
@@ -700,7 +700,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
         m_BaseDebug.Log("依頼遷移開始");
         
 		//SE
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 		
 		m_NextScene = SQManager.SQ.REQUEST;
 
@@ -762,7 +762,7 @@ public class SQ_ItemBoxCtrl : BaseSQ {
 		m_ClickLock = true;
 
 		//SE鳴らす
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 
 		// The back key and the header return button share this handler, and both lead to the my
 		// page scene.

@@ -59,7 +59,7 @@ public class ScrollSECtrl : MonoBehaviour
 
 			if(OldY >= SOUNDCRITERION )
 			{
-				SA.m_SoundManagerCtrl.PlayCommonSE( ( int )SoundManagerCtrl.COMMON_SE_TAB_TAP );
+				SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_TAB_TAP );
 			}
 
 			this.StartCoroutine( this.CoOnScroll() );

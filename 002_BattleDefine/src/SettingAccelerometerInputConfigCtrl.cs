@@ -123,7 +123,7 @@ public class SettingAccelerometerInputConfigCtrl : MonoBehaviour
         PlayerPrefs.SetInt("SETTING_ACCELEROMETER_SHAKE_SWITCH", m_nSwitchButtons);
 
         // 通常効果音
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ public class SettingAdvEventConfigCtrl : MonoBehaviour
         m_SwitchSlider.onValueChanged.AddListener((value) =>
         {
             // 通常効果音
-            SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+            SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
             // ボタンの設定保存
             PlayerPrefs.SetInt("SETTING_ADV_EVENT_SWITCH", (int)value);
             // ONボタンの色、添付された文字を切り替える

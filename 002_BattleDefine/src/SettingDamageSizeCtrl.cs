@@ -75,7 +75,7 @@ public class SettingDamageSizeCtrl : MonoBehaviour
     private void OnSliderValueChangedCallback(float value)
     {
         // 通常効果音
-        SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+        SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 
         // Slider values are whole numbers, so the cast stores 0, 1 or 2.
         PlayerPrefs.SetInt(OutGameConst.key_SettingDamageSize, (int)value);

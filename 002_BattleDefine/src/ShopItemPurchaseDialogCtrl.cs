@@ -237,7 +237,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		// SE
 		if (isPlaySe)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
 		}
 
 		// Each open pushes a back-key handler, and CloseRq pops it. The two must stay paired so
@@ -693,7 +693,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		// SE
 		if (isPlaySe)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CLOSE);
+			SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CLOSE);
 		}
 
 		// This pop matches the push in OpenRq.
@@ -852,7 +852,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		UpdateSelectedCount(m_SelectedCount);
 		UpdatePurchaseButtonList();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 	}
 
 	/// <summary>
@@ -874,7 +874,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		UpdateSelectedCount(m_SelectedCount);
 		UpdatePurchaseButtonList();
 
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 	}
 
 	/// <summary>
@@ -927,7 +927,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		// share this handler, so only the first of them has any effect.
 		this.m_CallbackClose = null;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 	}
 
 	/// <summary>
@@ -950,7 +950,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 
 		this.m_CallbackPurchase(true);
 		this.m_CallbackPurchase = null;
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 	}
 
 	/// <summary>
@@ -977,7 +977,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 		// Purchase callbacks are one-shot, so a second tap before the dialog reopens does nothing.
 		// Each OpenRq call installs a fresh callback.
 		this.m_CallbackPurchase = null;
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 	}
 
 	/// <summary>
@@ -1000,7 +1000,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 
 		this.m_CallbackPurchase(true);
 		this.m_CallbackPurchase = null;
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 	}
 
 	/// <summary>
@@ -1008,7 +1008,7 @@ public class ShopItemPurchaseDialogCtrl : BaseDialogCtrl
 	/// </summary>
 	private void OnClickPurchaseWithIteminfo()
 	{
-		SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_SELECT);
+		SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_SELECT);
 
 		// This opens the web view without consuming the purchase callback or closing the dialog.
 		SA.m_CommonMenuCtrl.LoadOrginalWebView(OutGameUtility.getHappyboxWebSKey(m_ShopItemVO.goods_id));

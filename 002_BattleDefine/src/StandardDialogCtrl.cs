@@ -57,7 +57,7 @@ public class StandardDialogCtrl : BaseUI
 				{
 					if (!m_IsUseCustomSE)
 					{
-						SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OK);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OK);
 					}
 					OnDecisionButton();
 				},
@@ -72,7 +72,7 @@ public class StandardDialogCtrl : BaseUI
 				{
 					if (!m_IsUseCustomSE)
 					{
-						SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+						SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
 					}
 					OnCancellButton();
 				},

@@ -638,7 +638,7 @@ public class cCharaIconCtrl : MonoBehaviour
 
 		switch ( _sortKind )
 		{
-			case (int)CharaSortVO.SORT_KIND_LEVEL_INDEX: 
+			case CharaSortVO.SORT_KIND_LEVEL_INDEX: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_LV,
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
 						 			CharaVO.level.ToString(),
@@ -646,7 +646,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.LevelTitleTextColorBottom,
 									OutGameConst.LevelTitleTextColorOutline );
 				break;
-			case (int)CharaSortVO.SORT_KIND_HP_INDEX			: 
+			case CharaSortVO.SORT_KIND_HP_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_hp.ToString(),
@@ -654,7 +654,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)CharaSortVO.SORT_KIND_ATTACK_INDEX		: 
+			case CharaSortVO.SORT_KIND_ATTACK_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_attack.ToString(),
@@ -662,7 +662,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)CharaSortVO.SORT_KIND_DEFENSE_INDEX		: 
+			case CharaSortVO.SORT_KIND_DEFENSE_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_defense.ToString(),
@@ -670,7 +670,7 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)CharaSortVO.SORT_KIND_TOTAL_INDEX			: 
+			case CharaSortVO.SORT_KIND_TOTAL_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
 									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 									CharaVO.current_total.ToString(),
@@ -678,13 +678,13 @@ public class cCharaIconCtrl : MonoBehaviour
 									OutGameConst.ParamTitleTextColorBottom,
 									OutGameConst.ParamTitleTextColorOutline );
 				break;
-			case (int)CharaSortVO.SORT_KIND_LIMIT_OVER_INDEX: 
+			case CharaSortVO.SORT_KIND_LIMIT_OVER_INDEX: 
 				_setLimit( eCharaIconDisplayType.TYPE_LIMIT, 
 						 						SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
 						 						CharaVO.limit_over_count);
 				break;
 			// The EXP sort shows the level under the level sort's title, index 0.
-			case (int)CharaSortVO.SORT_KIND_GET_INDEX: 
+			case CharaSortVO.SORT_KIND_GET_INDEX: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_LV, 
 										SortableCharaListCtrl.SortKindTitles[0], 
 										CharaVO.level.ToString(),
@@ -692,7 +692,7 @@ public class cCharaIconCtrl : MonoBehaviour
 										OutGameConst.LevelTitleTextColorBottom,
 										OutGameConst.LevelTitleTextColorOutline ) ; 
 					break;
-			case (int)CharaSortVO.SORT_KIND_TRUST_INDEX: 
+			case CharaSortVO.SORT_KIND_TRUST_INDEX: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_TRUST, 
 										SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
 										CharaVO.trust_level.ToString(),
@@ -701,7 +701,7 @@ public class cCharaIconCtrl : MonoBehaviour
 										OutGameConst.TrustTitleTextColorOutline );
 					break;
 			// The default sort also shows the level with title 0.
-			case (int)CharaSortVO.SORT_KIND_RARITY_INDEX			: 
+			case CharaSortVO.SORT_KIND_RARITY_INDEX			: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_LV, 
 										SortableCharaListCtrl.SortKindTitles[0], 
 										CharaVO.level.ToString(),

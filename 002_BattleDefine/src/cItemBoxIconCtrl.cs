@@ -134,19 +134,19 @@ public class cItemBoxIconCtrl : MonoBehaviour
         switch (item_Mast_VO.icon_type)
         {
             case "gft":
-                itemType = (int)cItemIconController.TYPE_ITEM_GIFT;
+                itemType = cItemIconController.TYPE_ITEM_GIFT;
                 break;
             case "oth":
-                itemType = (int)cItemIconController.TYPE_ITEM_OTHER;
+                itemType = cItemIconController.TYPE_ITEM_OTHER;
                 break;
             case "bg":
-                itemType = (int)cItemIconController.TYPE_ITEM_BG;
+                itemType = cItemIconController.TYPE_ITEM_BG;
                 break;
             case "cos":
-                itemType = (int)cItemIconController.TYPE_ITEM_COSTUME;
+                itemType = cItemIconController.TYPE_ITEM_COSTUME;
                 break;
             case "con":
-                itemType = (int)cItemIconController.TYPE_ITEM_CONSUME;
+                itemType = cItemIconController.TYPE_ITEM_CONSUME;
                 break;
             default:
                 break;
