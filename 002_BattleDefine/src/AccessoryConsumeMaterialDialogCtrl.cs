@@ -204,7 +204,7 @@ public class AccessoryConsumeMaterialDialogCtrl : BaseDialogCtrl
 	{
 		for (int i = 0; i < a_AccessoryList.Count; i++)
 		{
-			if ((long)(int)a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.rarity >= (long)AccessorySceneDefine.NEED_CONFIRM_RARITY && a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.accessory_sub_type != "exp" && a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.accessory_sub_type != "rnk")
+			if ((int)a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.rarity >= (int)AccessorySceneDefine.NEED_CONFIRM_RARITY && a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.accessory_sub_type != "exp" && a_AccessoryList[i].AccessoryVo.m_accessory_mast_VO.accessory_sub_type != "rnk")
 			{
 				return true;
 			}

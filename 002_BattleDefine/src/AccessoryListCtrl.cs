@@ -1125,7 +1125,7 @@ public class AccessoryListCtrl : MonoBehaviour {
 			}
 			break;
 		case 2:
-			if( (long)accessoryVO.limit_over == accessoryVO.max_limit_over ) {
+			if( accessoryVO.limit_over == accessoryVO.max_limit_over ) {
 				enable_touch = false;
 				accessoryData.SetNoLimitOver( true );
 			}

@@ -667,12 +667,12 @@ public class AccessoryResultCtrl : BaseDialogCtrl
                 int spriteIndex = 0;
 
                 // The uint counts are widened to long before comparing with the int index.
-                if (addNum > (long)dst)
+                if (addNum > dst)
                 {
                     // リミットオーバー前
                     spriteIndex = 0;
                 }
-                else if (addNum > (long)src)
+                else if (addNum > src)
                 {
                     // ブリンク
                     spriteIndex = 2;

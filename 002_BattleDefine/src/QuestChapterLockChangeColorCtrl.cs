@@ -43,8 +43,8 @@ public class QuestChapterLockChangeColorCtrl : MonoBehaviour {
 	[SerializeField]	private Color[]		m_LockTextOutlineColors		= new Color[(int)CHANGE_COLOR_TYPE.MAX];
 	[SerializeField]	private Color[]		m_UnlockTextOutlineColors	= new Color[(int)CHANGE_COLOR_TYPE.MAX];
 	[ SerializeField ][ Header( "0:ColorLeftの色,1:ColorRightの色" )  ]
-	private Color[]		m_LockGradationTextColors	= new Color[(int)2];
-	[SerializeField]	private Color[]		m_UnlockGradationTextColors	= new Color[(int)2];
+	private Color[]		m_LockGradationTextColors	= new Color[2];
+	[SerializeField]	private Color[]		m_UnlockGradationTextColors	= new Color[2];
 
 	/// <summary>
 	/// 全項目にロック時の色を設定する.

@@ -43,7 +43,7 @@ public class chara_anime_mast_Proxy
 		{
 			if (chara_anime_mast_Proxy.m_chara_anime_mast_VOs.elements[i].chara_id == chara_id)
 			{
-				if ((long)chara_anime_mast_Proxy.m_chara_anime_mast_VOs.elements[i].face == (long)motion_id)
+				if (chara_anime_mast_Proxy.m_chara_anime_mast_VOs.elements[i].face == motion_id)
 				{
 					return chara_anime_mast_Proxy.m_chara_anime_mast_VOs.elements[i];
 				}

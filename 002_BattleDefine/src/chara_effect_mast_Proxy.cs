@@ -43,7 +43,7 @@ public class chara_effect_mast_Proxy : MonoBehaviour
 		{
 			if (chara_effect_mast_Proxy.m_chara_effect_mast_VOs.elements[i].chara_id == chara_id)
 			{
-				if ((long)chara_effect_mast_Proxy.m_chara_effect_mast_VOs.elements[i].effect_id == (long)effect_id)
+				if (chara_effect_mast_Proxy.m_chara_effect_mast_VOs.elements[i].effect_id == effect_id)
 				{
 					return chara_effect_mast_Proxy.m_chara_effect_mast_VOs.elements[i];
 				}
