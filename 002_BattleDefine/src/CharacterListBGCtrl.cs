@@ -33,7 +33,7 @@ public class CharacterListBGCtrl : MonoBehaviour
 			m_Image.gameObject.SetActive(true);
 			// Opening and closing are exclusive, so only one of these branches advances per frame;
 			// alpha starts at 1, so the first open is already complete.
-			m_alpha += 1f * Time.smoothDeltaTime;
+			m_alpha += FADE_PER_SEC * Time.smoothDeltaTime;
 			if (m_alpha >= 1f)
 			{
 				m_alpha = 1f;
@@ -42,7 +42,7 @@ public class CharacterListBGCtrl : MonoBehaviour
 		}
 		if (m_CloseRq)
 		{
-			m_alpha -= 1f * Time.smoothDeltaTime;
+			m_alpha -= FADE_PER_SEC * Time.smoothDeltaTime;
 			if (m_alpha <= 0f)
 			{
 				m_alpha = 0f;

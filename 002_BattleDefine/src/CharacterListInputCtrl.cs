@@ -161,7 +161,7 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 		m_inputVector.x = m_inputMoveCanvasPosition.x / m_minSize;
 		m_inputVector.y = m_inputMoveCanvasPosition.y / m_minSize;
 		// Only horizontal movement drives scrolling; 0.05 gives a speed of 24.
-		m_ScrollSpeed = 480f * m_inputVector.x;
+		m_ScrollSpeed = m_BasePower * m_inputVector.x;
 	}
 
 	private void SetScrollSpeed()
@@ -169,6 +169,6 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 		m_ScrollCallback(m_ScrollSpeed);
 		// Speed falls by 4% per frame, so it shrinks towards zero and keeps Update calling the
 		// callback while it is not zero.
-		m_ScrollSpeed *= 0.96f;
+		m_ScrollSpeed *= m_Attenuation;
 	}
 }

@@ -58,7 +58,7 @@ public class CharacterListMiniCharaCtrl : MonoBehaviour
 			// fixedDeltaTime is constant, so the 5 second wait counts frames rather than real
 			// time.
 			m_WaitCnt += Time.fixedDeltaTime;
-			if (m_WaitCnt >= 5f)
+			if (m_WaitCnt >= ANIMATION_CHANGE_CNT)
 			{
 				// Range(1, 100) % 2 + 1 yields index 1 or 2, so "stand" is never chosen here.
 				SetAnimation(ANIMATION_NAME[UnityEngine.Random.Range(1, 100) % 2 + 1]);

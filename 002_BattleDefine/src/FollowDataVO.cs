@@ -25,7 +25,7 @@ public class FollowDataVO
 		rank = 0;
 		favorite_chara = new CharaVO();
 		is_blacklisted_user = false;
-		relation = 0;
+		relation = RELATION_NON;
 	}
 
 	public long user_id

@@ -36,7 +36,7 @@ public class FriendDataVO
 		last_login_dt = 0;
 		// favorite always has seven empty slots rather than being null.
 		favorite = new FavoriteVO( null );
-		relation = 0;
+		relation = RELATION_NON;
 		is_blacklisted_user = false;
 	}
 
@@ -175,11 +175,11 @@ public class FriendDataVO
 	{
 		switch (relation)
 		{
-			case 0://ノーリレーション
-				relation = 1;
+			case RELATION_NON://ノーリレーション
+				relation = RELATION_FOLLOW;
 				break;
-			case 2://フォロワー
-				relation = 3;//相互フォローに変更
+			case RELATION_FOLLOWER://フォロワー
+				relation = RELATION_MUTUAL_FOLLOW;//相互フォローに変更
 				break;
 			default:
 				break;
@@ -193,11 +193,11 @@ public class FriendDataVO
 		
 		switch (relation)
 		{
-			case 1://フォロー
-				relation = 0;//ノーリレーション
+			case RELATION_FOLLOW://フォロー
+				relation = RELATION_NON;//ノーリレーション
 				break;
-			case 3://相互フォロー
-				relation = 2;//フォロワーに変更
+			case RELATION_MUTUAL_FOLLOW://相互フォロー
+				relation = RELATION_FOLLOWER;//フォロワーに変更
 				break;
 			default:
 				break;

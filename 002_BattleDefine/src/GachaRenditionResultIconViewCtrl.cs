@@ -50,16 +50,16 @@ public class GachaRenditionResultIconViewCtrl : MonoBehaviour
             return;
         }
         this.m_CurrentTime += Time.deltaTime;
-        float num = this.m_CurrentTime / 0.3f;
+        float num = this.m_CurrentTime / FADE_TIME;
         if (this.m_Mode == GachaRenditionResultIconViewCtrl.MODE.FADE_OUT)
         {
             num = 1f - num;
         }
         // Clamps the last frame to exactly 1 or 0 and returns to WAIT, so the callback runs once
         // on that frame.
-        if (this.m_CurrentTime >= 0.3f)
+        if (this.m_CurrentTime >= FADE_TIME)
         {
-            this.m_CurrentTime = 0.3f;
+            this.m_CurrentTime = FADE_TIME;
             if (this.m_Mode == GachaRenditionResultIconViewCtrl.MODE.FADE_IN)
             {
                 num = 1f;

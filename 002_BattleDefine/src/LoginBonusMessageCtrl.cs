@@ -128,7 +128,7 @@ public class LoginBonusMessageCtrl : MonoBehaviour
         // already in that line, and fewer than three pieces leave the later lines unchanged.
         string[] texts = loginBonusSheet.text.Split(';');
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MESSAGE_LINE_CNT; i++)
         {
             if (texts.Length <= i) {
                 return;

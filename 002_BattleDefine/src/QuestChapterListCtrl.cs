@@ -193,7 +193,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 	{
 		m_LeftObject.SetActive( true );
 
-		m_ListMode = 0;
+		m_ListMode = LIST_MODE.NORMAL;
 		// Find returns null when no part has this number, and reading quests from it then throws.
 		m_QuestListVO    = new List<QuestListVO>( SVO.main_quests.Find( x => x.part_no == partNo ).quests );
 
@@ -227,7 +227,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 	{
 		m_LeftObject.SetActive( true );
 
-		m_ListMode	= 1;
+		m_ListMode	= LIST_MODE.SELECTED;
 		var questChapter	= new List<QuestListVO>();
 		for ( var i = 0; i < SVO.event_chapters.Count; ++i )
 		{
@@ -266,7 +266,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 	{
 		m_LeftObject.SetActive( true );
 
-		m_ListMode	= 1;
+		m_ListMode	= LIST_MODE.SELECTED;
 		List<QuestListVO> QuestList = new List<QuestListVO>();
 		for( int i = 0; i < SVO.event_chapters.Count; i++ )
 		{
@@ -305,7 +305,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 		m_LeftObject.SetActive( false );
 
 		// Mode 2 is what OnUpdateItem checks before applying the E6 lock and unlock behaviour.
-		m_ListMode	= 2;
+		m_ListMode	= LIST_MODE.COLLECTION;
 		m_QuestListVO = new List<QuestListVO>();
 		for( int i = 0; i < SVO.event_chapters.Count; i++ )
 		{
@@ -398,7 +398,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 
 		//	英雄クエストで最後の行に解放演出があるなら解放ボタンを変更する.
 		if( 0 < m_QuestListVO.Count
-		&& m_QuestListVO[ 0 ].event_type == "E6" && m_ListMode == 2 )
+		&& m_QuestListVO[ 0 ].event_type == "E6" && m_ListMode == LIST_MODE.COLLECTION )
 		{
 			QuestChapterInfo.UnlockChapterBannerButton();
 			// While an unlock is pending the last row stays locked until its unlock animation
@@ -759,7 +759,7 @@ public class QuestChapterListCtrl : MonoBehaviour, IInfiniteScrollSetup
 		m_SelectQuestListVO	= iListVO;
 		if( m_SelectQuestListVO.IsEvent() )
 		{
-			m_ListMode	= 2;
+			m_ListMode	= LIST_MODE.COLLECTION;
 		}
 	}
 

@@ -223,7 +223,7 @@ public class QuestLineCtrl : MonoBehaviour
 										// Three defending slots. Pooled icons are requested once
 										// per slot and kept across fills. Slots with no party
 										// member at that position stay hidden.
-										for (int i = 0; i < 3; i++)
+										for (int i = 0; i < DEFENDING_CHARA_ICON_NUM_MAX; i++)
 										{
 											if (this.m_DefendingCharaIconCtrl[i] == null)
 											{
@@ -653,15 +653,15 @@ public class QuestLineCtrl : MonoBehaviour
 		this.m_ImageTypeIcon.gameObject.SetActive(false);
 		if (type == OutGameConst.BATTLE_TYPE_LIMIT_TIME)
 		{
-			this.SetIcon(0);
+			this.SetIcon(TYPE_ID_LIMIT_TIME);
 		}
 		else if (type == OutGameConst.BATTLE_TYPE_BOSS)
 		{
-			this.SetIcon(1);
+			this.SetIcon(TYPE_ID_BOSS);
 		}
 		else if (type == OutGameConst.BATTLE_TYPE_BOSS_AND_LIMIT_TIME)
 		{
-			this.SetIcon(2);
+			this.SetIcon(TYPE_ID_LIMIT_TIME_AND_BOSS);
 		}
 		else
 		{
@@ -669,7 +669,7 @@ public class QuestLineCtrl : MonoBehaviour
 			{
 				return;
 			}
-			this.SetIcon(3);
+			this.SetIcon(TYPE_ID_DEFENCE);
 		}
 	}
 
@@ -847,7 +847,7 @@ public class QuestLineCtrl : MonoBehaviour
 	private GameObject m_SuppressionImageObject;
 
 	[SerializeField]
-	private RectTransform[] m_DefendingCharaIconParents = new RectTransform[3];
+	private RectTransform[] m_DefendingCharaIconParents = new RectTransform[DEFENDING_CHARA_ICON_NUM_MAX];
 
 	[SerializeField]
 	private QuestLineLockChangeColorCtrl m_QuestLineChangeColorCtrl;
@@ -898,7 +898,7 @@ public class QuestLineCtrl : MonoBehaviour
 
 	private float m_AlphaRatio;
 
-	private cItemIconController[] m_DefendingCharaIconCtrl = new cItemIconController[3];
+	private cItemIconController[] m_DefendingCharaIconCtrl = new cItemIconController[DEFENDING_CHARA_ICON_NUM_MAX];
 
 	private string m_BossClearCntPrefixStr;
 

@@ -952,7 +952,7 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 				break;
 
 			case MODE.OPEN_CONTENT_LIST_INIT:
-				if (m_SelectMainListType == 2)
+				if (m_SelectMainListType == MAIN_LIST_TYPE_SOUND)
 				{
 					// m_SelectSubListType 0 or 1 becomes sub category 1 or 2; if no such category
 					// exists the content list keeps its previous contents.
@@ -964,7 +964,7 @@ public class SQ_ArchiveCtrl : MonoBehaviour
 					}
 					SetListAnimationInit(ReturnButtonState.SOUND_CATEGORY_LIST);
 				}
-				else if (m_SelectMainListType == 3)
+				else if (m_SelectMainListType == MAIN_LIST_TYPE_MOVIE)
 				{
 					m_ArchiveUI.m_ArchiveContentListCtrl.Init(m_MovieCategoryContentsList[0].contentsList);
 					SetListAnimationInit(ReturnButtonState.MAIN_LIST);

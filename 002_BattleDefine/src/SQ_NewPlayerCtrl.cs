@@ -264,7 +264,7 @@ public class SQ_NewPlayerCtrl : MonoBehaviour
 			// music starts only on paths that stay here.
 			if (this.m_Mode != MODE.CHECK_TUTORIAL_INIT)
 			{
-				SA.m_SoundManagerCtrl.PlayBGM("bgm000001", 1f, false);
+				SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, 1f, false);
 			}
 			break;
 		case MODE.CHECK_STATUS_LOOP:
@@ -575,7 +575,7 @@ public class SQ_NewPlayerCtrl : MonoBehaviour
 			}
 			break;
 		case MODE.SOUND_FILE_CHECK_INIT:
-			SA.m_SoundManagerCtrl.PlayBGM("bgm000001", 1f, false);
+			SA.m_SoundManagerCtrl.PlayBGM(BGM_NAME, 1f, false);
 			base.StartCoroutine(SA.m_Adx2Installer.CoCheckFiles(delegate(string errorMessage)
 			{
 				if (string.IsNullOrEmpty(errorMessage))

@@ -32,7 +32,7 @@ public class UserInfoPageBGCtrl : MonoBehaviour
 		{
 			// The image is shown as soon as fading in begins and hidden only once alpha reaches 0.
 			this.m_Image.gameObject.SetActive(true);
-			this.m_alpha += 1f * Time.smoothDeltaTime;
+			this.m_alpha += FADE_PER_SEC * Time.smoothDeltaTime;
 			if (this.m_alpha >= 1f)
 			{
 				this.m_alpha = 1f;
@@ -41,7 +41,7 @@ public class UserInfoPageBGCtrl : MonoBehaviour
 		}
 		if (this.m_CloseRq)
 		{
-			this.m_alpha -= 1f * Time.smoothDeltaTime;
+			this.m_alpha -= FADE_PER_SEC * Time.smoothDeltaTime;
 			if (this.m_alpha <= 0f)
 			{
 				this.m_alpha = 0f;
