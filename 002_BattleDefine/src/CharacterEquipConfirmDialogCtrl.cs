@@ -242,34 +242,34 @@ public class CharacterEquipConfirmDialogCtrl : BaseDialogCtrl
 		this.m_ParamNumbers[(int)CharaParams.Speed].text = SVO.on_view_chara.current_speed.ToString();
 
 		// 差分.
-		var luckBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, selectUqIDs, slotUqIDs);
+		var hpBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, selectUqIDs, slotUqIDs);
 		// Each stat is computed twice with the slot and selection arguments swapped, and "after
 		// minus before" is shown. For example, results of 12 and -5 display 17. The ParamType
 		// argument picks the stat and the CharaParams index picks the row, so keep the two paired.
-		var luckAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, slotUqIDs, selectUqIDs);
-		this.m_ParamDiffs[(int)CharaParams.Hp].text = this.SetColorToParameterText(luckAfter - luckBefore);
+		var hpAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, slotUqIDs, selectUqIDs);
+		this.m_ParamDiffs[(int)CharaParams.Hp].text = this.SetColorToParameterText(hpAfter - hpBefore);
 
-		var hpBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, selectUqIDs, slotUqIDs);
-		var hpAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, slotUqIDs, selectUqIDs);
-		this.m_ParamDiffs[(int)CharaParams.Attack].text = this.SetColorToParameterText(hpAfter - hpBefore);
+		var attackBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, selectUqIDs, slotUqIDs);
+		var attackAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, slotUqIDs, selectUqIDs);
+		this.m_ParamDiffs[(int)CharaParams.Attack].text = this.SetColorToParameterText(attackAfter - attackBefore);
 
-		var attackBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, selectUqIDs, slotUqIDs);
-		var attackAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, slotUqIDs, selectUqIDs);
-		this.m_ParamDiffs[(int)CharaParams.Defense].text = this.SetColorToParameterText(attackAfter - attackBefore);
+		var defenseBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, selectUqIDs, slotUqIDs);
+		var defenseAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, slotUqIDs, selectUqIDs);
+		this.m_ParamDiffs[(int)CharaParams.Defense].text = this.SetColorToParameterText(defenseAfter - defenseBefore);
 
-		var defenseBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, selectUqIDs, slotUqIDs);
-		var defenseAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, slotUqIDs, selectUqIDs);
+		var techBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, selectUqIDs, slotUqIDs);
+		var techAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, slotUqIDs, selectUqIDs);
 		// Tech and Luck use their own difference formatters, matching how their absolute values
 		// are printed with ToStringCharTech and ToStringLuck above.
-		this.m_ParamDiffs[(int)CharaParams.Tech].text = StringExtension.ToStringCharTechDst(defenseAfter - defenseBefore);
+		this.m_ParamDiffs[(int)CharaParams.Tech].text = StringExtension.ToStringCharTechDst(techAfter - techBefore);
 
-		var techBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, selectUqIDs, slotUqIDs);
-		var techAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, slotUqIDs, selectUqIDs);
-		this.m_ParamDiffs[(int)CharaParams.Luck].text = StringExtension.ToStringLuckDst(techAfter - techBefore);
+		var luckBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, selectUqIDs, slotUqIDs);
+		var luckAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, slotUqIDs, selectUqIDs);
+		this.m_ParamDiffs[(int)CharaParams.Luck].text = StringExtension.ToStringLuckDst(luckAfter - luckBefore);
 
-		var luckBefore5 = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, selectUqIDs, slotUqIDs);
-		var luckAfter5 = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, slotUqIDs, selectUqIDs);
-		this.m_ParamDiffs[(int)CharaParams.Speed].text = this.SetColorToParameterText(luckAfter5 - luckBefore5);
+		var speedBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, selectUqIDs, slotUqIDs);
+		var speedAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, slotUqIDs, selectUqIDs);
+		this.m_ParamDiffs[(int)CharaParams.Speed].text = this.SetColorToParameterText(speedAfter - speedBefore);
 		// Passives are filled from the slots currently on the character, not from the selection
 		// being compared.
 		this.SetPassive();
@@ -331,29 +331,29 @@ public class CharacterEquipConfirmDialogCtrl : BaseDialogCtrl
 		else
 		{
 			// 差分.
-			var luckBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, selectAccessoryVo, slotAccessoryVo);
-			var luckAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Hp].text = this.SetColorToParameterText(luckAfter - luckBefore);
+			var hpBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, selectAccessoryVo, slotAccessoryVo);
+			var hpAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Hp, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Hp].text = this.SetColorToParameterText(hpAfter - hpBefore);
 
-			var hpBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, selectAccessoryVo, slotAccessoryVo);
-			var hpAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Attack].text = this.SetColorToParameterText(hpAfter - hpBefore);
+			var attackBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, selectAccessoryVo, slotAccessoryVo);
+			var attackAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Attack, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Attack].text = this.SetColorToParameterText(attackAfter - attackBefore);
 
-			var attackBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, selectAccessoryVo, slotAccessoryVo);
-			var attackAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Defense].text = this.SetColorToParameterText(attackAfter - attackBefore);
+			var defenseBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, selectAccessoryVo, slotAccessoryVo);
+			var defenseAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Defence, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Defense].text = this.SetColorToParameterText(defenseAfter - defenseBefore);
 
-			var defenseBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, selectAccessoryVo, slotAccessoryVo);
-			var defenseAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Tech].text = StringExtension.ToStringCharTechDst(defenseAfter - defenseBefore);
+			var techBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, selectAccessoryVo, slotAccessoryVo);
+			var techAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Tech, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Tech].text = StringExtension.ToStringCharTechDst(techAfter - techBefore);
 
-			var techBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, selectAccessoryVo, slotAccessoryVo);
-			var techAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Luck].text = StringExtension.ToStringLuckDst(techAfter - techBefore);
+			var luckBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, selectAccessoryVo, slotAccessoryVo);
+			var luckAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Luck, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Luck].text = StringExtension.ToStringLuckDst(luckAfter - luckBefore);
 
-			var luckBefore5 = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, selectAccessoryVo, slotAccessoryVo);
-			var luckAfter5 = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, slotAccessoryVo, selectAccessoryVo);
-			this.m_ParamDiffs[(int)CharaParams.Speed].text = this.SetColorToParameterText(luckAfter5 - luckBefore5);
+			var speedBefore = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, selectAccessoryVo, slotAccessoryVo);
+			var speedAfter = SVO.on_view_chara.CalculateCurrentParamEquipDelta(ParamType.Speed, -1, slotAccessoryVo, selectAccessoryVo);
+			this.m_ParamDiffs[(int)CharaParams.Speed].text = this.SetColorToParameterText(speedAfter - speedBefore);
 		}
 
 		this.SetPassive();
