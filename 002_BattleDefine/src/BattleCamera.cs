@@ -497,12 +497,12 @@ public class BattleCamera : MonoBehaviour
 		if (IsSafeUnlimitMove)
 		{
 			// zoomに応じて、視野角に応じて低い場所が見えてマズイので、ギリギリの低い場所を算出
-			float wpijuo		= COS_DEFAULT_ANGLE * zoom * ZoomToZPosRate;
+			float cameraBackZ		= COS_DEFAULT_ANGLE * zoom * ZoomToZPosRate;
 			float height 		= SIN_DEFAULT_ANGLE * zoom * ZoomToZPosRate + lookat.y;
-			float wpijuo2		= TAN_DEFAULT_VIEW_ANGLE * height;
-			float wpijuo3		= wpijuo - wpijuo2;
+			float lowEdgeReachZ		= TAN_DEFAULT_VIEW_ANGLE * height;
+			float lowEdgeBehindLookZ		= cameraBackZ - lowEdgeReachZ;
 
-			minlookZ = rect.yMin - m_LimitStageBottomOffset + wpijuo3;
+			minlookZ = rect.yMin - m_LimitStageBottomOffset + lowEdgeBehindLookZ;
 			lookat.z = Mathf.Max( lookat.z, minlookZ );
 		}
 
