@@ -139,11 +139,11 @@ public class AccessoryAutoSelectDialog : BaseDialogCtrl
 		// treats it as unset.
 		if (PlayerPrefsEx.HasKey(KEY_SAVE_AUTO_FLAG))
 		{
-			int @int = PlayerPrefsEx.GetInt(KEY_SAVE_AUTO_FLAG, -1);
-			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_POWER_UP_SKILL_FLAG, @int);
-			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_POWER_UP_EQIPMENT_FLAG, @int);
-			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_SELL_SKILL_FLAG, @int);
-			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_SELL_EQIPMENT_FLAG, @int);
+			int savedAutoFlag = PlayerPrefsEx.GetInt(KEY_SAVE_AUTO_FLAG, -1);
+			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_POWER_UP_SKILL_FLAG, savedAutoFlag);
+			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_POWER_UP_EQIPMENT_FLAG, savedAutoFlag);
+			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_SELL_SKILL_FLAG, savedAutoFlag);
+			PlayerPrefsEx.SetInt(KEY_SAVE_AUTO_SELL_EQIPMENT_FLAG, savedAutoFlag);
 			PlayerPrefsEx.Save();
 			PlayerPrefsEx.DeleteKey(KEY_SAVE_AUTO_FLAG);
 		}
@@ -166,14 +166,14 @@ public class AccessoryAutoSelectDialog : BaseDialogCtrl
 	{
 		// -1 means nothing saved yet and brings in the defaults. Any other value is cast straight
 		// to AUTO_FLAG, including bits outside the enum.
-		int @int = PlayerPrefsEx.GetInt(GetKey(), -1);
-		if (@int == -1)
+		int savedAutoFlag = PlayerPrefsEx.GetInt(GetKey(), -1);
+		if (savedAutoFlag == -1)
 		{
 			ResetFlag();
 		}
 		else
 		{
-			m_SelectedAutoFlag = (AUTO_FLAG)@int;
+			m_SelectedAutoFlag = (AUTO_FLAG)savedAutoFlag;
 		}
 	}
 

@@ -558,13 +558,13 @@ public class AccessoryResultCtrl : BaseDialogCtrl
 
     // パラメータが１以上なら先頭に＋記号を付加して返す
     private string GetStringParam(int num) {
-        string flag = string.Empty;
+        string sign = string.Empty;
         if (num > 0) {
-            flag = "+";
+            sign = "+";
         } else if (num == 0) {
             return "-";
         }
-        return string.Format("{0}{1}", flag, num.ToString());
+        return string.Format("{0}{1}", sign, num.ToString());
     }
 
     /// <summary>
@@ -749,8 +749,8 @@ public class AccessoryResultCtrl : BaseDialogCtrl
         // Cool time uses the "down" format with the absolute difference, e.g. 10.0 to 8.5 shows
         // the down text with 1.5.
         if (src != dst) {
-            float num = dst - src;
-            this.m_CoolTimeTo.text = string.Format(text_mast_Proxy.Get_string("ACCESSORY_VALUE_DOWN"), (Math.Abs(num)).ToStringSecondParam(false));
+            float difference = dst - src;
+            this.m_CoolTimeTo.text = string.Format(text_mast_Proxy.Get_string("ACCESSORY_VALUE_DOWN"), (Math.Abs(difference)).ToStringSecondParam(false));
             this.m_CoolTimeTo.color = this.m_GainTextColor;
         } else {
             this.m_CoolTimeTo.text = text_mast_Proxy.Get_string("ACCESSORY_VALUE_DOWN_ZERO");
@@ -767,8 +767,8 @@ public class AccessoryResultCtrl : BaseDialogCtrl
         // Effective time uses the "up" format with the signed difference, so a shorter time would
         // show a negative number in the up text.
         if (src != dst) {
-            float num = dst - src;
-            this.m_EffectiveTimeTo.text = string.Format(text_mast_Proxy.Get_string("ACCESSORY_VALUE_UP"), num.ToStringSecondParam(false));
+            float difference = dst - src;
+            this.m_EffectiveTimeTo.text = string.Format(text_mast_Proxy.Get_string("ACCESSORY_VALUE_UP"), difference.ToStringSecondParam(false));
             this.m_EffectiveTimeTo.color = this.m_GainTextColor;
         } else {
             this.m_EffectiveTimeTo.text = text_mast_Proxy.Get_string("ACCESSORY_VALUE_UP_ZERO");

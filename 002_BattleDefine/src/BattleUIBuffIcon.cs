@@ -61,8 +61,8 @@ public class BattleUIBuffIcon : MonoBehaviour
 				this.m_CountParamPlus.gameObject.SetActive(true);
 				// The count shows only above 1 and is capped at 9, with a "+" beside it past 9; a
 				// param of 12 reads "9+".
-				int num = Mathf.Min((int)this.BuffData.Param, 9);
-				this.m_CountParam.text = ((num > 1) ? num.ToString() : string.Empty);
+				int shownCount = Mathf.Min((int)this.BuffData.Param, 9);
+				this.m_CountParam.text = ((shownCount > 1) ? shownCount.ToString() : string.Empty);
 				this.m_CountParamPlus.text = ((this.BuffData.Param <= 9f) ? string.Empty : "+");
 			}
 			else
@@ -114,8 +114,8 @@ public class BattleUIBuffIcon : MonoBehaviour
 		}
 		// The owning BattleUIBuff holds back rebuilds while this is true.
 		this.IsTrigger = true;
-		int num = Mathf.Min((int)this.BuffData.Param, 9);
-		this.m_CountParam.text = ((num <= 1) ? string.Empty : num.ToString());
+		int shownCount = Mathf.Min((int)this.BuffData.Param, 9);
+		this.m_CountParam.text = ((shownCount <= 1) ? string.Empty : shownCount.ToString());
 		this.m_CountParamPlus.text = ((this.BuffData.Param <= 9f) ? string.Empty : "+");
 	}
 }

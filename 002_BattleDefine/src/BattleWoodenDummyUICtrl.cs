@@ -11,17 +11,17 @@ public class BattleWoodenDummyUICtrl : MonoBehaviour
 	/// </summary>
 	public void DisplayUpdate()
 	{
-		int num = 0;
+		int openIconCount = 0;
 		BattlePlayer player = SQ_BattleCtrl.Instance.Player;
 		if (player.Buff.IsBuff(BattleDefine.BUFF_ID.WOODEN_DUMMY))
 		{
-			num = (int)player.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.WOODEN_DUMMY, 1f);
+			openIconCount = (int)player.Buff.GetBuffParamSum(BattleDefine.BUFF_ID.WOODEN_DUMMY, 1f);
 		}
-		num = Mathf.Clamp(num, 0, this.m_Icons.Length);
+		openIconCount = Mathf.Clamp(openIconCount, 0, this.m_Icons.Length);
 		for (int i = 0; i < this.m_Icons.Length; i++)
 		{
 			AnimatorStateInfo currentAnimatorStateInfo = this.m_Icons[i].GetCurrentAnimatorStateInfo(0);
-			if (i < num)
+			if (i < openIconCount)
 			{
 				this.m_Icons[i].SetBool("Open", true);
 			}

@@ -110,7 +110,7 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 			return;
 		}
 		List<RaycastResult> list = new List<RaycastResult>();
-		string text = string.Empty;
+		string clickedCharacterId = string.Empty;
 		m_EventSystem.RaycastAll(e, list);
 		foreach (RaycastResult item in list)
 		{
@@ -122,18 +122,18 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 			CharacterListContentCtrl componentInParent = item.gameObject.GetComponentInParent<CharacterListContentCtrl>();
 			if (!(componentInParent == null))
 			{
-				text = componentInParent.OnClick(e.position);
+				clickedCharacterId = componentInParent.OnClick(e.position);
 				// The loop stops at the first opaque hit tagged "FrontContent"; otherwise the last
 				// portrait tested decides, even when it returned empty.
-				if (!string.IsNullOrEmpty(text) && item.gameObject.tag == "FrontContent")
+				if (!string.IsNullOrEmpty(clickedCharacterId) && item.gameObject.tag == "FrontContent")
 				{
 					break;
 				}
 			}
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(clickedCharacterId))
 		{
-			m_ContentClickCallback(text);
+			m_ContentClickCallback(clickedCharacterId);
 		}
 		m_OnDrag = false;
 		m_inputVector = Vector2.zero;

@@ -285,8 +285,8 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 		// it.
 		m_CharacterReviseIconCtrl = new List<CharacterReviseIconCtrl>();
 		m_CharacterReviseIconCtrl.Clear();
-		bool flag = true;
-		int num = 0;
+		bool isAllReleased = true;
+		int releasedCount = 0;
 		if (!m_IsEvolveSheet)
 		{
 			for (int j = 0; j < m_SoulSheet.soul_release.Count; j++)
@@ -297,13 +297,13 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 				m_CharacterReviseIconCtrl.Add(characterReviseIconCtrl);
 				if (!m_SoulSheet.soul_release[j].release)
 				{
-					flag = false;
+					isAllReleased = false;
 				}
 				else
 				{
 					// Only normal sheets count released slots; evolve sheets only track whether
 					// all are released.
-					num++;
+					releasedCount++;
 				}
 			}
 		}
@@ -319,14 +319,14 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 				m_CharacterReviseIconCtrl.Add(characterReviseIconCtrl2);
 				if (!nextReleaseGroupForSoulGroupId.release)
 				{
-					flag = false;
+					isAllReleased = false;
 				}
 			}
 		}
 		if (!m_IsEvolveSheet)
 		{
-			m_UnCompleteObject.SetActive(!flag);
-			m_CompleteObject.SetActive(flag);
+			m_UnCompleteObject.SetActive(!isAllReleased);
+			m_CompleteObject.SetActive(isAllReleased);
 			m_EvolveButton.gameObject.SetActive(false);
 		}
 		else
@@ -337,9 +337,9 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 		}
 		// The count text uses soul_release.Count even on an evolve sheet, where icons are per
 		// group.
-		if (!flag)
+		if (!isAllReleased)
 		{
-			m_ReviseOpenCount.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_EQUIP_ITEM_LEVEL"), num.ToString(), m_SoulSheet.soul_release.Count.ToString());
+			m_ReviseOpenCount.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_EQUIP_ITEM_LEVEL"), releasedCount.ToString(), m_SoulSheet.soul_release.Count.ToString());
 			if (m_CompleteIcon == null)
 			{
 				m_CompleteIcon = SA.m_ItemIconPoolCtrl.Request(m_CompleteIconParent);
@@ -372,24 +372,24 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 				m_RankupImages[i].enabled = false;
 			}
 		}
-		bool flag = true;
+		bool isAllReleased = true;
 		if (!m_IsEvolveSheet)
 		{
-			int num = 0;
+			int releasedCount = 0;
 			for (int j = 0; j < m_SoulSheet.soul_release.Count; j++)
 			{
 				if (!m_SoulSheet.soul_release[j].release)
 				{
-					flag = false;
+					isAllReleased = false;
 				}
 				else
 				{
-					num++;
+					releasedCount++;
 				}
 			}
-			m_UnCompleteObject.SetActive(!flag);
-			m_CompleteObject.SetActive(flag);
-			m_ReviseOpenCount.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_EQUIP_ITEM_LEVEL"), num.ToString(), m_SoulSheet.soul_release.Count.ToString());
+			m_UnCompleteObject.SetActive(!isAllReleased);
+			m_CompleteObject.SetActive(isAllReleased);
+			m_ReviseOpenCount.text = string.Format(text_mast_Proxy.Get_string("CHARACTER_EQUIP_ITEM_LEVEL"), releasedCount.ToString(), m_SoulSheet.soul_release.Count.ToString());
 		}
 		else
 		{
@@ -398,7 +398,7 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 			{
 				if (!m_SoulSheet.GetNextReleaseGroupForSoulGroupId(soulGroupIds[k]).release)
 				{
-					flag = false;
+					isAllReleased = false;
 				}
 			}
 			// Evolve sheets always show as active, whatever the open flag, and never show the

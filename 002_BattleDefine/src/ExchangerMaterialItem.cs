@@ -192,9 +192,9 @@ public class ExchangerMaterialItem : MonoBehaviour
 	{
 		// Strictly greater: owning 10 with 5 needed and a multiplier of 2 returns false here,
 		// while IsSameFullMaterial(2) returns true.
-		int num = this.m_NecessaryNum * multipli;
+		int necessaryTotal = this.m_NecessaryNum * multipli;
 		
-		if(m_PosessionNum > num)
+		if(m_PosessionNum > necessaryTotal)
 		{
 			return true;
 		}
@@ -209,8 +209,8 @@ public class ExchangerMaterialItem : MonoBehaviour
 	/// </summary>
 	public bool IsSameFullMaterial(int multipli)
 	{
-		int num = this.m_NecessaryNum * multipli;
-		if(m_PosessionNum == num)
+		int necessaryTotal = this.m_NecessaryNum * multipli;
+		if(m_PosessionNum == necessaryTotal)
 		{
 			return true;
 		}

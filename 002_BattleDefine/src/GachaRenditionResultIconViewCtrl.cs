@@ -50,10 +50,10 @@ public class GachaRenditionResultIconViewCtrl : MonoBehaviour
             return;
         }
         this.m_CurrentTime += Time.deltaTime;
-        float num = this.m_CurrentTime / FADE_TIME;
+        float rate = this.m_CurrentTime / FADE_TIME;
         if (this.m_Mode == GachaRenditionResultIconViewCtrl.MODE.FADE_OUT)
         {
-            num = 1f - num;
+            rate = 1f - rate;
         }
         // Clamps the last frame to exactly 1 or 0 and returns to WAIT, so the callback runs once
         // on that frame.
@@ -62,16 +62,16 @@ public class GachaRenditionResultIconViewCtrl : MonoBehaviour
             this.m_CurrentTime = FADE_TIME;
             if (this.m_Mode == GachaRenditionResultIconViewCtrl.MODE.FADE_IN)
             {
-                num = 1f;
+                rate = 1f;
             }
             else
             {
-                num = 0f;
+                rate = 0f;
             }
             this.m_Mode = GachaRenditionResultIconViewCtrl.MODE.WAIT;
         }
-        this.m_Alpha = num;
-        this.m_Scale = new Vector3(num, num, num);
+        this.m_Alpha = rate;
+        this.m_Scale = new Vector3(rate, rate, rate);
         this.SetParameter();
         // The callback is kept after it runs and is only replaced by the next StartFadeIn or
         // StartFadeOut.

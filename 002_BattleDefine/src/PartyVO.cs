@@ -131,10 +131,10 @@ public class PartyVO
 	{
 		get
 		{
-			int num = 0;
-			num += ((this.leader_chara == null) ? 0 : this.leader_chara.current_total);
-			num += ((this.sub1_chara == null) ? 0 : this.sub1_chara.current_total);
-			return num + ((this.sub2_chara == null) ? 0 : this.sub2_chara.current_total);
+			int total = 0;
+			total += ((this.leader_chara == null) ? 0 : this.leader_chara.current_total);
+			total += ((this.sub1_chara == null) ? 0 : this.sub1_chara.current_total);
+			return total + ((this.sub2_chara == null) ? 0 : this.sub2_chara.current_total);
 		}
 	}
 

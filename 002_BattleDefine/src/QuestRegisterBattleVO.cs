@@ -133,12 +133,12 @@ public class QuestRegisterBattleVO
 
 	public int GetTotalMaxHp()
 	{
-		int num = 0;
+		int totalMaxHp = 0;
 		foreach (string current in this.m_PartyMaxHP.Keys)
 		{
-			num += this.m_PartyMaxHP[current];
+			totalMaxHp += this.m_PartyMaxHP[current];
 		}
-		return num;
+		return totalMaxHp;
 	}
 
 	/// <summary>

@@ -712,26 +712,26 @@ public class SQ_CharacterInfo_Equip : SQ_CharacterInfo_Base
 			return;
 		}
 		// -1 means the slot number did not match any slot.
-		int num = -1;
+		int slotIndex = -1;
 		for (int i = 0; i < SVO.on_view_chara.slot.Count; i++)
 		{
 			if (SVO.on_view_chara.slot[i].no == a_slotNo)
 			{
-				num = i;
+				slotIndex = i;
 				break;
 			}
 		}
 		// Ignores slots that were not found, and slots whose index is at or past the released
 		// count. For example, with 3 released slots, indices 0 to 2 are accepted and index 3 is
 		// ignored.
-		if (num < 0 || SVO.on_view_chara.GetReleasedSlotCount() <= num)
+		if (slotIndex < 0 || SVO.on_view_chara.GetReleasedSlotCount() <= slotIndex)
 		{
 			return;
 		}
 		this.m_CharacterInfo_Common.clickLock = true;
 		// The lock is set only after the slot is validated, so an ignored tap leaves input open.
 		SA.m_SoundManagerCtrl.PlayCommonSE(0);
-		this.m_CharacterEquipDecisionData.selectedSlotVo = SVO.on_view_chara.slot[num];
+		this.m_CharacterEquipDecisionData.selectedSlotVo = SVO.on_view_chara.slot[slotIndex];
 		this.m_CharacterEquipAccessoryListCtrl.m_SelectedSlotAccessoryVO = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_vo;
 		if (this.m_CharacterEquipDecisionData.selectedSlotVo.type == "equ")
 		{

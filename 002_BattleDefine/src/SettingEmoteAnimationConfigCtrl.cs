@@ -45,9 +45,9 @@ public class SettingEmoteAnimationConfigCtrl : MonoBehaviour
 		m_OnOffString[0] = text_mast_Proxy.Get_string("SETTING_SWITCH_LABEL_OFF");
 		m_OnOffString[1] = text_mast_Proxy.Get_string("SETTING_SWITCH_LABEL_ON");
 		// A missing key defaults to 1, so emote animation starts on.
-		int @int = PlayerPrefs.GetInt("SETTING_EMOTE_ANIMATION_SWITCH", 1);
-		m_SwitchSlider.value = @int;
-		SetOnOffText(@int == 1);
+		int switchValue = PlayerPrefs.GetInt("SETTING_EMOTE_ANIMATION_SWITCH", 1);
+		m_SwitchSlider.value = switchValue;
+		SetOnOffText(switchValue == 1);
 		m_SwitchSlider.onValueChanged.AddListener(delegate(float value)
 		{
 			SA.m_SoundManagerCtrl.PlayCommonSE(4);

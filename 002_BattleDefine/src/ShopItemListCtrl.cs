@@ -125,20 +125,20 @@ public class ShopItemListCtrl : ShopListCtrlBase
 			string goods_id = component.GetShopItemVO().goods_id;
 			// item_info is expected to hold "prefix:itemId"; the part after the first colon is the
 			// item id.
-			string text = shop_mast_Proxy.GetItemMasterFromGoodsId(goods_id).item_info.Split(new char[1]
+			string itemId = shop_mast_Proxy.GetItemMasterFromGoodsId(goods_id).item_info.Split(new char[1]
 			{
 				':'
 			})[1];
 			if (isEquipExtension)
 			{
-				if (item_mast_Proxy.IsEquipExtensionItem(text))
+				if (item_mast_Proxy.IsEquipExtensionItem(itemId))
 				{
 					component.OnClickContent();
 					return true;
 				}
 				continue;
 			}
-			if (item_mast_Proxy.IsSkillExtensionItem(text))
+			if (item_mast_Proxy.IsSkillExtensionItem(itemId))
 			{
 				component.OnClickContent();
 				return true;

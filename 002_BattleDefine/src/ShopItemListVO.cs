@@ -27,40 +27,40 @@ public class ShopItemListVO
 		for (int i = 0; i < listDictionary.Count; i++)
 		{
 			Dictionary<string, object> dictionary = listDictionary[i];
-			string @string = DictionaryUtil.GetString(dictionary, "goods_id");
-			this.m_BaseDebug.Log(string.Format("goods_id[{0}]", @string));
+			string goodsId = DictionaryUtil.GetString(dictionary, "goods_id");
+			this.m_BaseDebug.Log(string.Format("goods_id[{0}]", goodsId));
 			ShopItemListVO.ShopItemVO shopItemVO = new ShopItemListVO.ShopItemVO();
-			shopItemVO.goods_id = @string;
+			shopItemVO.goods_id = goodsId;
 			shopItemVO.reward_order = DictionaryUtil.GetListString(dictionary, "reward_order").ToArray();
-			Dictionary<string, object> dictionary2 = DictionaryUtil.GetDictionary(dictionary, "price");
+			Dictionary<string, object> priceDictionary = DictionaryUtil.GetDictionary(dictionary, "price");
 			// Each currency is set only when its key is present, so a missing currency leaves the
 			// price at 0.
-			if (dictionary2.ContainsKey("G"))
+			if (priceDictionary.ContainsKey("G"))
 			{
-				shopItemVO.gold_price = this.GetPrice(dictionary2, "G");
+				shopItemVO.gold_price = this.GetPrice(priceDictionary, "G");
 			}
-			if (dictionary2.ContainsKey("S"))
+			if (priceDictionary.ContainsKey("S"))
 			{
-				shopItemVO.silver_price = this.GetPrice(dictionary2, "S");
+				shopItemVO.silver_price = this.GetPrice(priceDictionary, "S");
 			}
-			if (dictionary2.ContainsKey("C"))
+			if (priceDictionary.ContainsKey("C"))
 			{
-				shopItemVO.copper_price = this.GetPrice(dictionary2, "C");
+				shopItemVO.copper_price = this.GetPrice(priceDictionary, "C");
 			}
 			// The same three currency keys are read again for the undiscounted price, reusing the
 			// variable.
-			dictionary2 = DictionaryUtil.GetDictionary(dictionary, "original_price");
-			if (dictionary2.ContainsKey("G"))
+			priceDictionary = DictionaryUtil.GetDictionary(dictionary, "original_price");
+			if (priceDictionary.ContainsKey("G"))
 			{
-				shopItemVO.gold_original_price = this.GetPrice(dictionary2, "G");
+				shopItemVO.gold_original_price = this.GetPrice(priceDictionary, "G");
 			}
-			if (dictionary2.ContainsKey("S"))
+			if (priceDictionary.ContainsKey("S"))
 			{
-				shopItemVO.silver_original_price = this.GetPrice(dictionary2, "S");
+				shopItemVO.silver_original_price = this.GetPrice(priceDictionary, "S");
 			}
-			if (dictionary2.ContainsKey("C"))
+			if (priceDictionary.ContainsKey("C"))
 			{
-				shopItemVO.copper_original_price = this.GetPrice(dictionary2, "C");
+				shopItemVO.copper_original_price = this.GetPrice(priceDictionary, "C");
 			}
 			shopItemVO.stock_num = DictionaryUtil.GetInt(dictionary, "stock_num");
 			shopItemVO.max_stock_num = DictionaryUtil.GetInt(dictionary, "max_stock_num");
@@ -82,11 +82,11 @@ public class ShopItemListVO
 				string item_info = shop_mast_Proxy.GetItemMasterFromGoodsId(goods_id).item_info;
 				// item_info needs at least one ':' because the part after the first colon becomes
 				// item_id. For "x:123", item_id is "123". With no colon, indexing [1] throws.
-				string text = item_info.Split(new char[]
+				string itemId = item_info.Split(new char[]
 				{
 					':'
 				})[1];
-				shopItemVO.item_id = text;
+				shopItemVO.item_id = itemId;
 				this.List.Add(shopItemVO);
 			}
 		}

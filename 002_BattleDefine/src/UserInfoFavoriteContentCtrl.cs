@@ -98,9 +98,9 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 	{
 		// Index 0 is the large background, 1 the small one; the mask shares the sprite so the clip
 		// shape always matches the background.
-		int num = (!isLage) ? 1 : 0;
-		this.m_BgImage.sprite = this.m_BgSpriteArray[num];
-		this.m_MaskImage.sprite = this.m_BgSpriteArray[num];
+		int bgSpriteIndex = (!isLage) ? 1 : 0;
+		this.m_BgImage.sprite = this.m_BgSpriteArray[bgSpriteIndex];
+		this.m_MaskImage.sprite = this.m_BgSpriteArray[bgSpriteIndex];
 		this.m_BgImage.SetNativeSize();
 	}
 
@@ -145,10 +145,10 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 	public void SetCharacter(CharaVO charaVO)
 	{
 		// A null character shows the empty placeholder and skips all loading.
-		bool flag = charaVO != null;
-		this.m_DisplayObject.SetActive(flag);
-		this.m_EmptyObject.SetActive(!flag);
-		if (!flag)
+		bool hasChara = charaVO != null;
+		this.m_DisplayObject.SetActive(hasChara);
+		this.m_EmptyObject.SetActive(!hasChara);
+		if (!hasChara)
 		{
 			return;
 		}
@@ -162,15 +162,15 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 		string charaId = charaVO.chara_id;
 		// A costume, when set, replaces the chara id both for the image and for the position
 		// lookup; the base chara id is still passed first.
-		string text = charaVO.chara_id;
+		string imageCharaId = charaVO.chara_id;
 		if (!StringExtension.IsNullOrNullStringOrEmpty(charaVO.costume_id))
 		{
-			text = charaVO.costume_id;
+			imageCharaId = charaVO.costume_id;
 		}
-		ResourceUtil.LoadBustupCharaImage(charaId, text, new Action<Texture2D>(this.LoadTextureCallback));
+		ResourceUtil.LoadBustupCharaImage(charaId, imageCharaId, new Action<Texture2D>(this.LoadTextureCallback));
 		// With no position entry the portrait sits at the anchor origin.
 		Vector2 anchoredPosition = Vector2.zero;
-		chara_image_position_mast_VO chara_image_position_mast_VO = chara_image_position_mast_Proxy.Get_chara_image_position_mast_VO_From_chara_id(text);
+		chara_image_position_mast_VO chara_image_position_mast_VO = chara_image_position_mast_Proxy.Get_chara_image_position_mast_VO_From_chara_id(imageCharaId);
 		if (chara_image_position_mast_VO != null)
 		{
 			anchoredPosition.x = chara_image_position_mast_VO.favorite_position[0];
@@ -185,21 +185,21 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 	{
 		// Any rarity other than SR or UR falls back to slot 0 sprites with a default (transparent
 		// black) status colour.
-		int num = 0;
+		int spriteIndex = 0;
 		Color color = default(Color);
 		switch (rarity)
 		{
 		case RarityType.SR:
-			num = 0;
+			spriteIndex = 0;
 			color = OutGameConst.UserInfo.BG_COLOR_CODE_SR.ToColor();
 			break;
 		case RarityType.UR:
-			num = 1;
+			spriteIndex = 1;
 			color = OutGameConst.UserInfo.BG_COLOR_CODE_UR.ToColor();
 			break;
 		}
-		this.m_RarityFrame.sprite = this.m_RarityFrameSpriteArray[num];
-		this.m_RarityIcon.sprite = this.m_RarityIconSpriteArray[num];
+		this.m_RarityFrame.sprite = this.m_RarityFrameSpriteArray[spriteIndex];
+		this.m_RarityIcon.sprite = this.m_RarityIconSpriteArray[spriteIndex];
 		this.m_StatusBg.color = color;
 	}
 
@@ -304,54 +304,54 @@ public class UserInfoFavoriteContentCtrl : MonoBehaviour
 		public void SetElementIcon(Element element)
 		{
 			// Unlisted elements fall back to the first sprite; the array needs 5 entries.
-			int num = 0;
+			int spriteIndex = 0;
 			switch (element)
 			{
 			case Element.JIN:
-				num = 0;
+				spriteIndex = 0;
 				break;
 			case Element.GI:
-				num = 1;
+				spriteIndex = 1;
 				break;
 			case Element.REI:
-				num = 2;
+				spriteIndex = 2;
 				break;
 			case Element.CHI:
-				num = 3;
+				spriteIndex = 3;
 				break;
 			case Element.SHIN:
-				num = 4;
+				spriteIndex = 4;
 				break;
 			}
-			this.SetIcon(this.m_ElementSpriteArray[num], this.m_PositionArray[1]);
+			this.SetIcon(this.m_ElementSpriteArray[spriteIndex], this.m_PositionArray[1]);
 		}
 
 		public void SetCharaTypeIcon(CharacterType charaType)
 		{
 			// Unlisted types fall back to the first sprite; the array needs 6 entries.
-			int num = 0;
+			int spriteIndex = 0;
 			switch (charaType)
 			{
 			case CharacterType.NORMAL:
-				num = 0;
+				spriteIndex = 0;
 				break;
 			case CharacterType.SPEED:
-				num = 1;
+				spriteIndex = 1;
 				break;
 			case CharacterType.DAMAGE:
-				num = 2;
+				spriteIndex = 2;
 				break;
 			case CharacterType.AREA:
-				num = 3;
+				spriteIndex = 3;
 				break;
 			case CharacterType.LANCE:
-				num = 4;
+				spriteIndex = 4;
 				break;
 			case CharacterType.BOW:
-				num = 5;
+				spriteIndex = 5;
 				break;
 			}
-			this.SetIcon(this.m_CharaTypeSpriteArray[num], this.m_PositionArray[3]);
+			this.SetIcon(this.m_CharaTypeSpriteArray[spriteIndex], this.m_PositionArray[3]);
 		}
 
 		public void ReleaseSprite()

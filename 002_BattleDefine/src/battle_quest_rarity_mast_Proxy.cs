@@ -106,14 +106,14 @@ public class battle_quest_rarity_mast_Proxy
 	/// </summary>
 	public int ReturnRareWaveMaximumValue(string chapter_id, string quest_id, int difficulty)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this.m_battle_quest_rarity_VOs_local.elements.Count; i++)
 		{
 			if (this.m_battle_quest_rarity_VOs_local.elements[i].chapter_id == chapter_id && this.m_battle_quest_rarity_VOs_local.elements[i].quest_id == quest_id && this.m_battle_quest_rarity_VOs_local.elements[i].dificality == difficulty)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 }
