@@ -313,10 +313,10 @@ public class CharacterReviseSheetCtrl : MonoBehaviour
 			for (int k = 0; k < soulGroupIds.Count; k++)
 			{
 				SoulSheetVO.SoulRelease nextReleaseGroupForSoulGroupId = m_SoulSheet.GetNextReleaseGroupForSoulGroupId(soulGroupIds[k]);
-				CharacterReviseIconCtrl characterReviseIconCtrl2 = PrefabHolder.InstantiatePrefabTo<CharacterReviseIconCtrl>(m_CharacterReviseIconPrefab, m_IconGroup);
-				characterReviseIconCtrl2.Make(nextReleaseGroupForSoulGroupId, true, m_SoulSheet.sheet_id.ToString(), isEvolveSheet);
-				characterReviseIconCtrl2.SetOnIconClickCallback(OnReviseIconClickCallback);
-				m_CharacterReviseIconCtrl.Add(characterReviseIconCtrl2);
+				CharacterReviseIconCtrl groupReviseIconCtrl = PrefabHolder.InstantiatePrefabTo<CharacterReviseIconCtrl>(m_CharacterReviseIconPrefab, m_IconGroup);
+				groupReviseIconCtrl.Make(nextReleaseGroupForSoulGroupId, true, m_SoulSheet.sheet_id.ToString(), isEvolveSheet);
+				groupReviseIconCtrl.SetOnIconClickCallback(OnReviseIconClickCallback);
+				m_CharacterReviseIconCtrl.Add(groupReviseIconCtrl);
 				if (!nextReleaseGroupForSoulGroupId.release)
 				{
 					isAllReleased = false;

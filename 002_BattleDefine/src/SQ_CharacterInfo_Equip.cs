@@ -255,13 +255,13 @@ public class SQ_CharacterInfo_Equip : SQ_CharacterInfo_Base
 				{
 					if (this.m_CharacterEquipDecisionData.selectedAccessoryVo != null)
 					{
-						long accessory_uqid = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
-						long? accessory_uqid2 = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
+						long selectedUqid = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
+						long? slotUqid = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
 						// The voice plays only when the chosen accessory differs from the one
 						// already in the slot. An empty slot has a null uqid, so it also counts as
 						// different. For example, 42 against null or 17 plays it, but 42 against
 						// 42 does not.
-						if (!(accessory_uqid == accessory_uqid2.GetValueOrDefault() & accessory_uqid2 != null))
+						if (!(selectedUqid == slotUqid.GetValueOrDefault() & slotUqid != null))
 						{
 							this.m_EmoteVoiceSynchronicity.Play(SVO.on_view_chara.chara_id, this.m_EmoteCtrl, OutGameUtility.GetRandomKeys(this.m_RandomVoiceKeys), this.m_EmoteVoiceParameter, true);
 						}
@@ -346,12 +346,12 @@ public class SQ_CharacterInfo_Equip : SQ_CharacterInfo_Base
 		case CharacterInfo_Common.MODE.CHARACTER_EQUIP_ACCESSORY_CONFIRM_DIALOG_OPEN_INIT:
 		{
 			bool isAlreadyEquip = this.m_characterInfoDialogParent.characterEquipChangeDialogCtrl.isAlreadyEquip;
-			long accessory_uqid2 = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
-			long? accessory_uqid = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
+			long selectedUqid = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
+			long? slotUqid = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
 			// When the chosen accessory is already in the slot, the confirm dialog gets null as
 			// the new item. It then shows only the current one, meaning a removal rather than a
 			// swap.
-			if (accessory_uqid2 == accessory_uqid.GetValueOrDefault() && accessory_uqid != null)
+			if (selectedUqid == slotUqid.GetValueOrDefault() && slotUqid != null)
 			{
 				this.m_characterInfoDialogParent.characterEquipConfirmDialog.Init(this.m_CharacterEquipDecisionData.slotAccessoryVo, null, new Action(this.OnCofirmDialogCloseButton), isAlreadyEquip);
 			}
@@ -840,12 +840,12 @@ public class SQ_CharacterInfo_Equip : SQ_CharacterInfo_Base
 		}
 		this.m_CharacterInfo_Common.clickLock = true;
 		SA.m_SoundManagerCtrl.PlayCommonSE(0);
-		long accessory_uqid = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
-		long? accessory_uqid2 = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
+		long selectedUqid = this.m_CharacterEquipDecisionData.selectedAccessoryVo.accessory_uqid;
+		long? slotUqid = this.m_CharacterEquipDecisionData.selectedSlotVo.accessory_uqid;
 		// Picking the accessory that already sits in the slot passes that slot's number, which
 		// releases it. Any other pick passes 0 and clears the auto-equip flag, so the request is
 		// sent as a manual change.
-		if (accessory_uqid == accessory_uqid2.GetValueOrDefault() && accessory_uqid2 != null)
+		if (selectedUqid == slotUqid.GetValueOrDefault() && slotUqid != null)
 		{
 			this.SetAccessoryUqids(this.m_CharacterEquipDecisionData.selectedSlotVo.no);
 		}

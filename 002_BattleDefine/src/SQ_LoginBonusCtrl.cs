@@ -65,14 +65,14 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 						// The server time gets a fixed offset of 18000000 before the calendar-day
 						// comparison, so the day boundary used here is shifted from the raw server
 						// clock by that amount.
-						DateTime dateTime = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
+						DateTime serverDate = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
 						// lastday is read as a yyyyMMdd string, for example "20240115" gives year
 						// 2024, month 1, day 15. A shorter or non-numeric string throws inside
 						// this callback.
-						DateTime dateTime2 = new DateTime(int.Parse(lastday.Substring(0, 4)), int.Parse(lastday.Substring(4, 2)), int.Parse(lastday.Substring(6, 2)), 0, 0, 0);
+						DateTime lastDate = new DateTime(int.Parse(lastday.Substring(0, 4)), int.Parse(lastday.Substring(4, 2)), int.Parse(lastday.Substring(6, 2)), 0, 0, 0);
 						// Compares the calendar date only, so an update is sent at most once per
 						// shifted day, and never when lastday already equals limitday.
-						if (dateTime.Day != dateTime2.Day || dateTime.Month != dateTime2.Month || dateTime.Year != dateTime2.Year)
+						if (serverDate.Day != lastDate.Day || serverDate.Month != lastDate.Month || serverDate.Year != lastDate.Year)
 						{
 							HalfMonthBoostProxy.Update_Call(SVO.user_id);
 						}
@@ -80,21 +80,21 @@ public class SQ_LoginBonusCtrl : SQ_LoginBonusBase
 				});
 				MonthLimitProductProxy.Select_Call(SVO.user_id, delegate(string buyday)
 				{
-					DateTime dateTime = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
-					DateTime dateTime2 = new DateTime(int.Parse(buyday.Substring(0, 4)), int.Parse(buyday.Substring(4, 2)), int.Parse(buyday.Substring(6, 2)), 0, 0, 0);
+					DateTime serverDate = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
+					DateTime buyDate = new DateTime(int.Parse(buyday.Substring(0, 4)), int.Parse(buyday.Substring(4, 2)), int.Parse(buyday.Substring(6, 2)), 0, 0, 0);
 					// A month-limited purchase expires when the shifted server month or year
 					// differs from the purchase month. The day is ignored, so a buy on the 31st
 					// expires on the 1st.
-					if (dateTime.Month != dateTime2.Month || dateTime.Year != dateTime2.Year)
+					if (serverDate.Month != buyDate.Month || serverDate.Year != buyDate.Year)
 					{
 						MonthLimitProductProxy.Delete_Call(SVO.user_id);
 					}
 				});
 				MitamaProxy.Select_Call(SVO.user_id, delegate(string buyday)
 				{
-					DateTime dateTime = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
-					DateTime dateTime2 = new DateTime(int.Parse(buyday.Substring(0, 4)), int.Parse(buyday.Substring(4, 2)), int.Parse(buyday.Substring(6, 2)), 0, 0, 0);
-					if (dateTime.Month != dateTime2.Month || dateTime.Year != dateTime2.Year)
+					DateTime serverDate = TimeUtil.UnixTimeToDateTime(SVO.server_time + 18000000);
+					DateTime buyDate = new DateTime(int.Parse(buyday.Substring(0, 4)), int.Parse(buyday.Substring(4, 2)), int.Parse(buyday.Substring(6, 2)), 0, 0, 0);
+					if (serverDate.Month != buyDate.Month || serverDate.Year != buyDate.Year)
 					{
 						MitamaProxy.Delete_Call(SVO.user_id);
 					}
