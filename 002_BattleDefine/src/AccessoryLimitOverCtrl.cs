@@ -329,7 +329,7 @@ public class AccessoryLimitOverCtrl : MonoBehaviour
     {
         uint a_nowLimitOver = m_AccessoryVO.limit_over;
         uint upLimitOver = a_nowLimitOver + upNum;
-        int maxLimitOver = (int)m_AccessoryVO.max_limit_over;
+        int maxLimitOver = m_AccessoryVO.max_limit_over;
         for (int i = 0; i < m_LimitOverIcons.Length; i++)
         {
             int slotNum = i + 1;

@@ -24,16 +24,16 @@ public class AwardUICtrl : MonoBehaviour
 	[SerializeField] private GameObject m_NoDispGameObject;
 	[SerializeField] private Text m_NoDispText;
 	// キャラタブボタン
-	[SerializeField] private Sprite[] m_CharaCategoryButtonSprite = new Sprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_MAX];
+	[SerializeField] private Sprite[] m_CharaCategoryButtonSprite = new Sprite[CATEGORY_BUTTON_SPRITE_TYPE_MAX];
 	[SerializeField] private ButtonCtrl m_CharaCategoryButtonCtrl;
 	// エネミータブボタン
-	[SerializeField] private Sprite[] m_EnemyCategoryButtonSprite = new Sprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_MAX];
+	[SerializeField] private Sprite[] m_EnemyCategoryButtonSprite = new Sprite[CATEGORY_BUTTON_SPRITE_TYPE_MAX];
 	[SerializeField] private ButtonCtrl m_EnemyCategoryButtonCtrl;
 	// クエストタブボタン
-	[SerializeField] private Sprite[] m_QuestCategoryButtonSprite = new Sprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_MAX];
+	[SerializeField] private Sprite[] m_QuestCategoryButtonSprite = new Sprite[CATEGORY_BUTTON_SPRITE_TYPE_MAX];
 	[SerializeField] private ButtonCtrl m_QuestCategoryButtonCtrl;
 	// 特別タブボタン
-	[SerializeField] private Sprite[] m_SpecialCategoryButtonSprite = new Sprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_MAX];
+	[SerializeField] private Sprite[] m_SpecialCategoryButtonSprite = new Sprite[CATEGORY_BUTTON_SPRITE_TYPE_MAX];
 	[SerializeField] private ButtonCtrl m_SpecialCategoryButtonCtrl;
 	// リストタイプ変更
 	[SerializeField] private ButtonCtrl m_ViewChangeButtonCtrl;
@@ -492,10 +492,10 @@ public class AwardUICtrl : MonoBehaviour
 	private void ChangeCategoryButtonSprite()
 	{
 		// 全カテゴリボタンを青 テキスト通常カラーへ
-		m_CharaCategoryButtonCtrl.SetImageSprite(m_CharaCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
-		m_EnemyCategoryButtonCtrl.SetImageSprite(m_EnemyCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
-		m_QuestCategoryButtonCtrl.SetImageSprite(m_QuestCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
-		m_SpecialCategoryButtonCtrl.SetImageSprite(m_SpecialCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
+		m_CharaCategoryButtonCtrl.SetImageSprite(m_CharaCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
+		m_EnemyCategoryButtonCtrl.SetImageSprite(m_EnemyCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
+		m_QuestCategoryButtonCtrl.SetImageSprite(m_QuestCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
+		m_SpecialCategoryButtonCtrl.SetImageSprite(m_SpecialCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_OFF]);
 		m_CharaCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.NormalButtonTitleColor);
 		m_EnemyCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.NormalButtonTitleColor);
 		m_QuestCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.NormalButtonTitleColor);
@@ -512,28 +512,28 @@ public class AwardUICtrl : MonoBehaviour
 			case AwardVO.CATEGORY.CHARA:
 				// Only the selected tab gets the ON sprite and red outline. It is made
 				// non-interactive so it can't be re-selected.
-				m_CharaCategoryButtonCtrl.SetImageSprite(m_CharaCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_ON]);
+				m_CharaCategoryButtonCtrl.SetImageSprite(m_CharaCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_ON]);
 				m_CharaCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.RedButtonTitleColor);
 				// ボタンを赤に
 				m_CharaCategoryButtonCtrl.SetInteractiveNoChangeColor(false);
 				break;
 
 			case AwardVO.CATEGORY.ENEMY:
-				m_EnemyCategoryButtonCtrl.SetImageSprite(m_EnemyCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_ON]);
+				m_EnemyCategoryButtonCtrl.SetImageSprite(m_EnemyCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_ON]);
 				m_EnemyCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.RedButtonTitleColor);
 				// ボタンを赤に
 				m_EnemyCategoryButtonCtrl.SetInteractiveNoChangeColor(false);
 				break;
 
 			case AwardVO.CATEGORY.QUEST:
-				m_QuestCategoryButtonCtrl.SetImageSprite(m_QuestCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_ON]);
+				m_QuestCategoryButtonCtrl.SetImageSprite(m_QuestCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_ON]);
 				m_QuestCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.RedButtonTitleColor);
 				// ボタンを赤に
 				m_QuestCategoryButtonCtrl.SetInteractiveNoChangeColor(false);
 				break;
 
 			case AwardVO.CATEGORY.SPECIAL:
-				m_SpecialCategoryButtonCtrl.SetImageSprite(m_SpecialCategoryButtonSprite[(int)CATEGORY_BUTTON_SPRITE_TYPE_ON]);
+				m_SpecialCategoryButtonCtrl.SetImageSprite(m_SpecialCategoryButtonSprite[CATEGORY_BUTTON_SPRITE_TYPE_ON]);
 				m_SpecialCategoryButtonCtrl.SetTextOutlineColor(OutGameConst.RedButtonTitleColor);
 				// ボタンを赤に
 				m_SpecialCategoryButtonCtrl.SetInteractiveNoChangeColor(false);

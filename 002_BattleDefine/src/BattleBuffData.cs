@@ -439,7 +439,7 @@ public class BattleBuffData
 		if (11 <= vo.condition_type && vo.condition_type < 20) {
 			// HP〜
 			if (parent == null) return false;
-			if (!(parent as BattleCharacterBase).IsInit) return false;
+			if (!parent.IsInit) return false;
 			if (parent.IsDead) return false;
 			// Condition types 11 to 19 map to an HP ceiling of 0.0 to 0.8. Type 14, for example,
 			// holds while HpRate is at or below 0.3.
@@ -474,7 +474,7 @@ public class BattleBuffData
 		} else if (130 <= vo.condition_type && vo.condition_type <= 140) {
 			// HP〜以上
 			if (parent == null) return false;
-			if (!(parent as BattleCharacterBase).IsInit) return false;
+			if (!parent.IsInit) return false;
 			if (parent.IsDead) return false;
 			// Condition types 130 to 140 map to an HP floor of 0.0 to 1.0. Type 135 holds while
 			// HpRate is at least 0.5.

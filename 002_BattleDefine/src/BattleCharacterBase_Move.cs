@@ -314,7 +314,7 @@ public partial class BattleCharacterBase : MonoBehaviour
 				if (modeTime <= 0 && DeltTime <= 0)
 				{
                     // Before the first step, the heading is the first control-point segment.
-                    speed = ((Vector3)m_BezierPoints[1] - m_BezierPoints[0]).normalized;
+                    speed = (m_BezierPoints[1] - m_BezierPoints[0]).normalized;
                 }
 				else
 				{

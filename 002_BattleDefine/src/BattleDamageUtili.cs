@@ -107,7 +107,7 @@ public static class BattleDamageUtili
 		bool isHeal = attackData.IsHeal;
 
 		// どちらを向いて攻撃しているか
-		bool isFrontAttack = (bool)(target.MoveSign * (BattleUtili.IsDamageReturnLeft(attacker, attackData, target, true) ? 1 : -1) < 0);
+		bool isFrontAttack = (target.MoveSign * (BattleUtili.IsDamageReturnLeft(attacker, attackData, target, true) ? 1 : -1) < 0);
 
 		BattlePlayer battlePlayer = attacker as BattlePlayer;
 		BattlePlayer rootParentPlayer = attacker != null ? attacker.RootParent as BattlePlayer : null;

@@ -92,15 +92,15 @@ public class BattleEnemyAiData
 
 		// The low four decimal digits are the condition and the rest is the area condition.
 		// Example: 30012 gives condition 12, area 3.
-		ConditiionAis[0].Conditiion = (BattleDefine.ENEMY_AI_CONDITION)((int)vo.cond_1 % 10000);
-		ConditiionAis[1].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)((int)vo.cond_2 % 10000);
-		ConditiionAis[2].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)((int)vo.cond_3 % 10000);
-		ConditiionAis[3].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)((int)vo.cond_4 % 10000);
+		ConditiionAis[0].Conditiion = (BattleDefine.ENEMY_AI_CONDITION)(vo.cond_1 % 10000);
+		ConditiionAis[1].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)(vo.cond_2 % 10000);
+		ConditiionAis[2].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)(vo.cond_3 % 10000);
+		ConditiionAis[3].Conditiion  = (BattleDefine.ENEMY_AI_CONDITION)(vo.cond_4 % 10000);
 
-		ConditiionAis[0].AreaConditiion = (BattleDefine.ENEMY_AI_AREA_CONDITION)((int)vo.cond_1 / 10000);
-		ConditiionAis[1].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)((int)vo.cond_2 / 10000);
-		ConditiionAis[2].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)((int)vo.cond_3 / 10000);
-		ConditiionAis[3].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)((int)vo.cond_4 / 10000);
+		ConditiionAis[0].AreaConditiion = (BattleDefine.ENEMY_AI_AREA_CONDITION)(vo.cond_1 / 10000);
+		ConditiionAis[1].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)(vo.cond_2 / 10000);
+		ConditiionAis[2].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)(vo.cond_3 / 10000);
+		ConditiionAis[3].AreaConditiion  = (BattleDefine.ENEMY_AI_AREA_CONDITION)(vo.cond_4 / 10000);
 
 
 		ConditiionAis[0].Ai = (BattleDefine.ENEMY_AI)vo.next_ai_1;

@@ -19,7 +19,7 @@ public class BattleEnemyGroupAi
 	/// <summary>
 	/// Exposes the put-attack cooldown, converted to float.
 	/// </summary>
-	public float PutAttackTime				{ get{ return (float)m_Param.put_attack_cool_time; } }
+	public float PutAttackTime				{ get{ return m_Param.put_attack_cool_time; } }
 	public BattleEnemy[] AttackEnemies		{ get{ return m_AttackEnemies; } }
 	public BattleDefine.REGION AiTargetRegion
 	{
@@ -34,9 +34,9 @@ public class BattleEnemyGroupAi
 				SQ_BattleCtrl.Instance.Map.CurrentMapParam != null &&
 				SQ_BattleCtrl.Instance.Map.CurrentMapParam.m_ClearCondition == CLEAR_CONDITION.GIMMICK_ALIVE
 			) {
-				return (BattleDefine.REGION)( BattleDefine.REGION.PLAYER_GIMMICK );
+				return BattleDefine.REGION.PLAYER_GIMMICK;
 			}
-			return (BattleDefine.REGION)( BattleDefine.REGION.PLAYER | BattleDefine.REGION.PLAYER_GIMMICK );
+			return BattleDefine.REGION.PLAYER | BattleDefine.REGION.PLAYER_GIMMICK;
 		}
 	}
 	public BattleTerritoryCtrl TerritoryCtrl { get { return m_TerritoryCtrl; } }

@@ -1548,7 +1548,7 @@ public class BattleUI : MonoBehaviour, IBattleInput
 		// with it.
 		int loadCount = 0;
 		for(int i = 0 ; i < SQ_BattleCtrl.Instance.AllPlayer.Count ; i++){
-			BattlePlayer playerData = (BattlePlayer)SQ_BattleCtrl.Instance.AllPlayer[i];
+			BattlePlayer playerData = SQ_BattleCtrl.Instance.AllPlayer[i];
 			if( playerData == null ){
 				continue;
 			}

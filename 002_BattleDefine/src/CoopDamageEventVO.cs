@@ -68,7 +68,7 @@ public class CoopDamageEventVO
         // Only the bytes actually written are copied out, so the returned array is exactly the
         // packed length and does not share the scratch buffer.
         byte[] tmp = new byte[index];
-        System.Array.Copy(m_Buffer, tmp, (int)index);
+        System.Array.Copy(m_Buffer, tmp, index);
 
         return tmp;
     }

@@ -883,7 +883,7 @@ public class ResourceUtil
                 return;
             }
         }
-        GameObject prefab = (GameObject)Resources.Load<GameObject>("Battle/" + sName);
+        GameObject prefab = Resources.Load<GameObject>("Battle/" + sName);
 
         if(null != prefab) {
             // ロードした直後にシェーダを再設定

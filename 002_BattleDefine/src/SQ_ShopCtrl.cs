@@ -1203,7 +1203,7 @@ public class SQ_ShopCtrl : MonoBehaviour {
 				break;
 			case MODE.IAP_PURCHASE_INIT:
 				int currentGold = SVO.user_data.gold_coin;
-				int addGold = (int)SVO.shop_iap_list.GetVoById(m_ShopIapListCtrl.GetSelectedIapId()).label;
+				int addGold = SVO.shop_iap_list.GetVoById(m_ShopIapListCtrl.GetSelectedIapId()).label;
 				int maxGold = game_const_mast_Proxy.Get_int("BUY_GOLD_COIN_MAX_AMOUNT");
 				
 				// 所持上限を超えないかをチェック

@@ -53,7 +53,7 @@ public class TipsListDebugMenuCtrl : MonoBehaviour , IInfiniteScrollSetup {
       // The list is built only once, sized to the tip count at that moment. Later opens go through
       // UpdateList, which rereads the count.
       m_InfiniteScroll.InitForLimited(this, m_ScrollRect,
-        (int)internal_loading_tips_Proxy.Get_loading_tips_mast_VOs().elements.Count);
+        internal_loading_tips_Proxy.Get_loading_tips_mast_VOs().elements.Count);
       m_IsCreatedList = true;
     }
     // 表示更新のみ
@@ -80,7 +80,7 @@ public class TipsListDebugMenuCtrl : MonoBehaviour , IInfiniteScrollSetup {
   public void UpdateList()
   {
     m_InfiniteScroll.UpdateList(this, m_ScrollRect.content,
-       (int)internal_loading_tips_Proxy.Get_loading_tips_mast_VOs().elements.Count,
+       internal_loading_tips_Proxy.Get_loading_tips_mast_VOs().elements.Count,
       true
       );
   }

@@ -43,7 +43,7 @@ public class TweenSkeltonAnime : TweenInterface
 		// 1.5 give a 2 second tween.
 		iTween.ValueTo(this.gameObject, iTween.Hash(
 			"from", 0f,
-			"to", (float)(time),
+			"to", time,
 			"delay", delay,
 			"time", time,
 			"looptype", loopType,

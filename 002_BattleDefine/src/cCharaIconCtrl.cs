@@ -640,7 +640,7 @@ public class cCharaIconCtrl : MonoBehaviour
 		{
 			case CharaSortVO.SORT_KIND_LEVEL_INDEX: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_LV,
-									SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
+									SortableCharaListCtrl.SortKindTitles[_sortKind],
 						 			CharaVO.level.ToString(),
 						 			OutGameConst.LevelTitleTextColorTop,
 									OutGameConst.LevelTitleTextColorBottom,
@@ -648,7 +648,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 			case CharaSortVO.SORT_KIND_HP_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
-									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
+									SortableCharaListCtrl.SortKindTitles[_sortKind], 
 									CharaVO.current_hp.ToString(),
 									OutGameConst.ParamTitleTextColorTop,
 									OutGameConst.ParamTitleTextColorBottom,
@@ -656,7 +656,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 			case CharaSortVO.SORT_KIND_ATTACK_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
-									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
+									SortableCharaListCtrl.SortKindTitles[_sortKind], 
 									CharaVO.current_attack.ToString(),
 									OutGameConst.ParamTitleTextColorTop,
 									OutGameConst.ParamTitleTextColorBottom,
@@ -664,7 +664,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 			case CharaSortVO.SORT_KIND_DEFENSE_INDEX		: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
-									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
+									SortableCharaListCtrl.SortKindTitles[_sortKind], 
 									CharaVO.current_defense.ToString(),
 									OutGameConst.ParamTitleTextColorTop,
 									OutGameConst.ParamTitleTextColorBottom,
@@ -672,7 +672,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 			case CharaSortVO.SORT_KIND_TOTAL_INDEX			: 
 				_setParameterValue( eCharaIconDisplayType.TYPE_STATUS, 
-									SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
+									SortableCharaListCtrl.SortKindTitles[_sortKind], 
 									CharaVO.current_total.ToString(),
 									OutGameConst.ParamTitleTextColorTop,
 									OutGameConst.ParamTitleTextColorBottom,
@@ -680,7 +680,7 @@ public class cCharaIconCtrl : MonoBehaviour
 				break;
 			case CharaSortVO.SORT_KIND_LIMIT_OVER_INDEX: 
 				_setLimit( eCharaIconDisplayType.TYPE_LIMIT, 
-						 						SortableCharaListCtrl.SortKindTitles[(int)_sortKind],
+						 						SortableCharaListCtrl.SortKindTitles[_sortKind],
 						 						CharaVO.limit_over_count);
 				break;
 			// The EXP sort shows the level under the level sort's title, index 0.
@@ -694,7 +694,7 @@ public class cCharaIconCtrl : MonoBehaviour
 					break;
 			case CharaSortVO.SORT_KIND_TRUST_INDEX: 
 					_setParameterValue( eCharaIconDisplayType.TYPE_TRUST, 
-										SortableCharaListCtrl.SortKindTitles[(int)_sortKind], 
+										SortableCharaListCtrl.SortKindTitles[_sortKind], 
 										CharaVO.trust_level.ToString(),
 										OutGameConst.TrustTitleTextColorTop,
 										OutGameConst.TrustTitleTextColorBottom,

@@ -51,10 +51,10 @@ public class gacha_step_mast_Proxy
 		for(int i=0;i<m_gacha_step_mast_VOs.elements.Count;i++)
 		{
 			//検索条件が一致？
-			if(	((gacha_step_mast_VO)m_gacha_step_mast_VOs.elements[i]).gacha_control_id	== a_GachaGroupId &&
-				((gacha_step_mast_VO)m_gacha_step_mast_VOs.elements[i]).step_no				== a_StepNo)
+			if(	m_gacha_step_mast_VOs.elements[i].gacha_control_id	== a_GachaGroupId &&
+				m_gacha_step_mast_VOs.elements[i].step_no				== a_StepNo)
 			{
-				return (gacha_step_mast_VO)m_gacha_step_mast_VOs.elements[i];
+				return m_gacha_step_mast_VOs.elements[i];
 			}
 		}
 

@@ -61,7 +61,7 @@ public class game_const_mast_Proxy
 		{
 			if(m_game_const_mast_VOs_local.elements[i].id == a_id)
 			{
-                game_const_mast_VO Deserialize =  (game_const_mast_VO)m_game_const_mast_VOs_local.elements[i];
+                game_const_mast_VO Deserialize =  m_game_const_mast_VOs_local.elements[i];
                 return Deserialize;
             }
 		}

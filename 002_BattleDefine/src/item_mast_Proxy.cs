@@ -49,9 +49,9 @@ public class item_mast_Proxy
 		for(int i=0;i<m_item_mast_VOs.elements.Count;i++)
 		{
 			//検索条件が一致？
-			if(((item_mast_VO)m_item_mast_VOs.elements[i]).item_id == a_ItemId)
+			if(m_item_mast_VOs.elements[i].item_id == a_ItemId)
 			{
-				return (item_mast_VO)m_item_mast_VOs.elements[i];
+				return m_item_mast_VOs.elements[i];
 			}
 		}
 
@@ -68,7 +68,7 @@ public class item_mast_Proxy
 		for(int i=0;i<m_item_mast_VOs.elements.Count;i++)
 		{
 			//検索条件が一致？
-			if(((item_mast_VO)m_item_mast_VOs.elements[i]).item_id == a_ItemId)
+			if(m_item_mast_VOs.elements[i].item_id == a_ItemId)
 			{
 				return (m_item_mast_VOs.elements[i]).name;
 			}

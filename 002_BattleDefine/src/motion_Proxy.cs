@@ -50,9 +50,9 @@ public class motion_Proxy
 		for(int i=0;i<m_motion_VOs.elements.Count;i++)
 		{
 			//検索条件が一致？
-			if(((motion_VO)m_motion_VOs.elements[i]).chara_id == a_chara_id)
+			if(m_motion_VOs.elements[i].chara_id == a_chara_id)
 			{
-				return (motion_VO)m_motion_VOs.elements[i];
+				return m_motion_VOs.elements[i];
 			}
 		}
 
