@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine yield instructions (Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitUntil, WaitWhile, AsyncOperation) (Unity engine).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -42,13 +41,11 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-        internal Action m_OnDone;
         public bool isDone => m_Done;
         internal void Finish()
         {
             if (m_Done) return;
             m_Done = true;
-            m_OnDone?.Invoke();
         }
 
         // a load request ends in a later frame, as Unity's does: at the start of the next frame (Engine.RunFrame)
