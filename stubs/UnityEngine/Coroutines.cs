@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine yield instructions (Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitUntil, WaitWhile, AsyncOperation) (Unity engine).
+// Stand-in for UnityEngine yield instructions (Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation) (Unity engine).
 using System.Collections;
 using System.Collections.Generic;
 

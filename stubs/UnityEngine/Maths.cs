@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's value types Vector2/3/4, Quaternion, Color, Color32, Rect, Bounds (Unity engine): real arithmetic.
+// Stand-in for UnityEngine's value types Vector2, Vector3, Quaternion, Color, Color32, Rect, Matrix4x4 (Unity engine): real arithmetic.
 using System;
 
 namespace UnityEngine
