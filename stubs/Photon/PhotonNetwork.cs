@@ -192,7 +192,7 @@ public static class PhotonNetwork
 			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder");
 			return null;
 		}
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
 		foreach (PhotonView view in go.GetComponentsInChildren<PhotonView>(true))
 		{
 			view.viewID = s_player.ID * 1000 + (++s_lastViewId);
