@@ -33,8 +33,7 @@ namespace Spine
 			{
 				TrackEntry current = tracks[i];
 				if (current == null) continue;
-				float trackDelta = delta * current.TimeScale;
-				current.Time += trackDelta;
+				current.Time += delta * current.TimeScale;
 			}
 		}
 

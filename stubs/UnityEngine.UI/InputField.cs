@@ -125,20 +125,19 @@ namespace UnityEngine.UI
         // Keeps what the content type allows (digits and a leading minus for an integer), cut to the limit.
         private string Accept(string value)
         {
-            string v = value;
             if (m_ContentType == ContentType.IntegerNumber)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                foreach (char ch in v)
+                foreach (char ch in value)
                 {
                     if ((ch >= '0' && ch <= '9') || (ch == '-' && sb.Length == 0))
                         sb.Append(ch);
                 }
-                v = sb.ToString();
+                value = sb.ToString();
             }
-            if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit)
-                v = v.Substring(0, m_CharacterLimit);
-            return v;
+            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit)
+                value = value.Substring(0, m_CharacterLimit);
+            return value;
         }
     }
 }
