@@ -252,7 +252,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(m_SelectAccessoryVO.limit_over == m_SelectAccessoryVO.max_limit_over)
 		{
 			// エラー
-			SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 			SA.m_CommonDialogCtrl.OpenRq( 
 				SCENE_MOVEMODE_LIMIT_OVER_DETAIL_TO_MATERIAL,
 				text_mast_Proxy.Get_string("ACCESSORY_LIMIT_OVER_LIMIT"),
@@ -265,7 +265,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				()=> 
 				{
 					SA.m_CommonDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CLOSE );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CLOSE );
 					// This close callback is the only place that releases the lock taken at the
 					// top of this method on this path. Without it the screen would stay locked
 					// after the dialog closes.
@@ -289,7 +289,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(needCoin > (long)SVO.user_data.copper_coin)
 		{
 			// エラー
-			SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 			SA.m_CommonDialogCtrl.OpenRq( 
 				SCENE_MOVEMODE_LIMIT_OVER_DETAIL_TO_MATERIAL,
 				text_mast_Proxy.Get_string("ACCESSORY_COPPER_NOT_ENOUGH"),
@@ -302,7 +302,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 				()=> 
 				{
 					SA.m_CommonDialogCtrl.CloseRq();
-					SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CLOSE );
+					SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CLOSE );
 					m_ClickLock = false;	// 操作を受け付ける
 				},
 				false,
@@ -314,7 +314,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		}
 
 		// OKか Cancelか!!
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 		// The lock stays set here. The confirm dialog states are left to release it.
 		ModeChange( MODE.CONFIRM_CONSUME_MATERIAL_LIMITOVER_OPEN_INIT );
 
@@ -330,7 +330,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(m_ClickLock) { return; }	// 操作を受け付けない
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_OK );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_OK );
 		ModeChange( MODE.SELL_DIALOG_OPEN_INIT );
 	}
 
@@ -350,7 +350,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(m_ClickLock) { return; }	// 操作を受け付けない
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 
 		m_DialogResult = DialogResult.NO;
 		ModeChange( MODE.SELL_DIALOG_CLOSE_INIT );
@@ -361,7 +361,7 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(m_ClickLock) { return; }	// 操作を受け付けない
 		m_ClickLock = true;
 
-		SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CANCEL );
+		SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CANCEL );
 		ModeChange( MODE.RESULT_SELL_CLOSE_INIT );
 
 
@@ -558,11 +558,11 @@ public partial class SQ_AccessoryCtrl : MonoBehaviour
 		if(id <= 0)  { return; }
 		if(id == OutGameConst.touchRectId_Body)
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CHARA_TAP_OTHER );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CHARA_TAP_OTHER );
 		}
 		else
 		{
-			SA.m_SoundManagerCtrl.PlayCommonSE( (int)SoundManagerCtrl.COMMON_SE_CHARA_TAP_OTHER );
+			SA.m_SoundManagerCtrl.PlayCommonSE( SoundManagerCtrl.COMMON_SE_CHARA_TAP_OTHER );
 		}
 
 

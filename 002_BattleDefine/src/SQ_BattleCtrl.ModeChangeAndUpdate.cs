@@ -702,7 +702,7 @@ public partial class SQ_BattleCtrl:
                                             delegate()
                                             {
                                                 SA.m_CommonDialogCtrl.CloseRq();
-                                                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_CANCEL);
+                                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_CANCEL);
                                                 PauseModeChange(PAUSE_MODE.RETIRE_CLOSE_LOOP_TO_PAUSE);
                                             },
                                             false,
@@ -716,7 +716,7 @@ public partial class SQ_BattleCtrl:
                                             delegate()
                                             {
                                                 SA.m_CommonDialogCtrl.CloseRq();
-                                                SA.m_SoundManagerCtrl.PlayCommonSE((int)SoundManagerCtrl.COMMON_SE_OPEN);
+                                                SA.m_SoundManagerCtrl.PlayCommonSE(SoundManagerCtrl.COMMON_SE_OPEN);
                                                 PauseModeChange(PAUSE_MODE.RETIRE_CLOSE_LOOP);
                                             },
                                             false,
