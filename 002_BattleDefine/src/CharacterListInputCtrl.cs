@@ -110,7 +110,7 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 			return;
 		}
 		List<RaycastResult> list = new List<RaycastResult>();
-		string text = string.Empty;
+		string clickedCharacterId = string.Empty;
 		m_EventSystem.RaycastAll(e, list);
 		foreach (RaycastResult item in list)
 		{
@@ -122,18 +122,18 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 			CharacterListContentCtrl componentInParent = item.gameObject.GetComponentInParent<CharacterListContentCtrl>();
 			if (!(componentInParent == null))
 			{
-				text = componentInParent.OnClick(e.position);
+				clickedCharacterId = componentInParent.OnClick(e.position);
 				// The loop stops at the first opaque hit tagged "FrontContent"; otherwise the last
 				// portrait tested decides, even when it returned empty.
-				if (!string.IsNullOrEmpty(text) && item.gameObject.tag == "FrontContent")
+				if (!string.IsNullOrEmpty(clickedCharacterId) && item.gameObject.tag == "FrontContent")
 				{
 					break;
 				}
 			}
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(clickedCharacterId))
 		{
-			m_ContentClickCallback(text);
+			m_ContentClickCallback(clickedCharacterId);
 		}
 		m_OnDrag = false;
 		m_inputVector = Vector2.zero;
@@ -161,7 +161,7 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 		m_inputVector.x = m_inputMoveCanvasPosition.x / m_minSize;
 		m_inputVector.y = m_inputMoveCanvasPosition.y / m_minSize;
 		// Only horizontal movement drives scrolling; 0.05 gives a speed of 24.
-		m_ScrollSpeed = 480f * m_inputVector.x;
+		m_ScrollSpeed = m_BasePower * m_inputVector.x;
 	}
 
 	private void SetScrollSpeed()
@@ -169,6 +169,6 @@ public class CharacterListInputCtrl : MonoBehaviour, IDragHandler, IPointerDownH
 		m_ScrollCallback(m_ScrollSpeed);
 		// Speed falls by 4% per frame, so it shrinks towards zero and keeps Update calling the
 		// callback while it is not zero.
-		m_ScrollSpeed *= 0.96f;
+		m_ScrollSpeed *= m_Attenuation;
 	}
 }
