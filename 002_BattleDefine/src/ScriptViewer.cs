@@ -203,8 +203,6 @@ public class ScriptViewer : MonoBehaviour
 		DirectoryInfo directoryInfo = new DirectoryInfo(path);
 		FileInfo[] files = directoryInfo.GetFiles("*.txt");
 
-		ListForNodeDataStoring.Clear();
-
 		for (int i = 0; i < files.Length; i++)
 		{
 			ScrollbaseData ScriptScrollData;
@@ -247,6 +245,7 @@ public class ScriptViewer : MonoBehaviour
 			{
 				ScrollbaseDatas.CallbackProcess = delegate ()
 				{
+					ListForNodeDataStoring.Clear();
 					SetupScenarioFilesRecursive(PathData);
 				};
 			}
