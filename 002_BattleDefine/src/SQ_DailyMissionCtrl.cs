@@ -1469,6 +1469,9 @@ public class SQ_DailyMissionCtrl : BaseSQ
     {
         m_BaseDebug.Log("Do_START");
         SetClickLock(true);
+        // The list loop moves to whatever after-mode is held. At start-up this chains into the
+        // achievement list, then the event list, then UI setup.
+        AfterModeChange(MODE.ACHIEVEMENT_LIST_API_INIT);
         ModeChange(MODE.DAILY_MISSION_LIST_API_INIT);
     }
 
@@ -1479,9 +1482,6 @@ public class SQ_DailyMissionCtrl : BaseSQ
         // On an API error the dialog's callback returns here, so the same request is sent again.
         m_ErrorRecoveryMode = MODE.DAILY_MISSION_LIST_API_INIT;
         SA.m_APILoadingCtrl.OpenRq();
-        // The list loop moves to whatever after-mode is held. At start-up this chains into the
-        // achievement list, then the event list, then UI setup.
-        AfterModeChange(MODE.ACHIEVEMENT_LIST_API_INIT);
         ModeChange(MODE.DAILY_MISSION_LIST_API_LOOP);
     }
 

@@ -138,6 +138,46 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// Daily missions whose time is over when their tab is flicked back to are fetched again alone: the list slides out and
+		/// back in, and the achievements are not asked for again.
+		/// </summary>
+		[Fact]
+		public void ExpiredDailyMissionsAreFetchedAgainAloneWhenTheirTabComesBack()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data);
+				ScreenRun.Open(SQManager.SQ.DAILY_MISSION);
+				SQ_DailyMissionCtrl screen = null;
+				ScreenRun.RunUntil(() => (screen = Object.FindObjectOfType<SQ_DailyMissionCtrl>()) != null && Unlocked(),
+					(DailyMissionProxy.DailyMissionListProxy, """{"to_time":1000000000000,"daily_mission":[]}"""),
+					(AchievementProxy.AchievementListProxy, """{"achievements":[],"awards":[]}"""),
+					(AchievementProxy.EventAchievementListProxy, """{"event_achievement":[]}"""));
+				foreach (float x in new[] { -200f, 200f })
+				{
+					Engine.RunFrame();
+					GameObject banner = Object.FindObjectsOfType(typeof(cDailyMissionBannerCtrl)).Cast<cDailyMissionBannerCtrl>().First(b => b.gameObject.activeInHierarchy).gameObject;
+					Assert.True(StandInInput.Drag(banner, new Vector2(x, 0)));
+					Engine.RunFrame();
+					StandInInput.Release();
+					ScreenRun.RunUntil(() => screen.CurrentTabCategory == (x < 0 ? eDailyMission_TabCategory.ACHIEVEMENT : eDailyMission_TabCategory.DAILY_MISSION) && Unlocked(),
+						(DailyMissionProxy.DailyMissionListProxy, """{"to_time":4102444800000,"daily_mission":[]}"""));
+				}
+				string error = ScreenRun.Errors();
+				Assert.True(error.Length == 0, error);
+				Assert.False(AchievementProxy.AchievementListProxy.m_call, "the achievements are asked for again");
+				Assert.Equal(4102444800000, SVO.dailyMission_list.to_time);
+				Assert.True(Unlocked());
+				Assert.Equal(eDailyMission_TabCategory.DAILY_MISSION, screen.CurrentTabCategory);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		static cDailyMissionContentCtrl[] Achievements() =>
 			Object.FindObjectsOfType(typeof(cDailyMissionContentCtrl)).Cast<cDailyMissionContentCtrl>().Where(r => r.gameObject.activeInHierarchy && !string.IsNullOrEmpty(r.ThisAchievementVO?.achievement_id)).OrderBy(r => r.ThisAchievementVO.achievement_id).ToArray();
 
