@@ -111,9 +111,9 @@ public class BattleUIBuffIcon : MonoBehaviour
 		{
 			this.m_Anim.SetInteger("param", (int)this.BuffData.Param);
 			this.m_Anim.SetTrigger("trigger");
+			// The owning BattleUIBuff holds back rebuilds while this is true.
+			this.IsTrigger = true;
 		}
-		// The owning BattleUIBuff holds back rebuilds while this is true.
-		this.IsTrigger = true;
 		int shownCount = Mathf.Min((int)this.BuffData.Param, 9);
 		this.m_CountParam.text = ((shownCount <= 1) ? string.Empty : shownCount.ToString());
 		this.m_CountParamPlus.text = ((this.BuffData.Param <= 9f) ? string.Empty : "+");
