@@ -161,7 +161,10 @@ public class CharacterInfoProductionDialogCtrl : BaseUI
 
         // ランクを一旦非表示
         SetInactiveRankupIcons();
-        SetReviseParam(soulRelease);
+        if (soulRelease != null)
+        {
+            SetReviseParam(soulRelease);
+        }
 
         // 親愛度を非表示
         m_TrustLvObject.SetActive(false);
@@ -388,8 +391,7 @@ public class CharacterInfoProductionDialogCtrl : BaseUI
     /// <param name="soulRelease"></param>
     private void SetReviseParam(SoulSheetVO.SoulRelease soulRelease)
     {
-        // soulRelease is dereferenced here, so the parameter's default of null only works if a
-        // value is always passed.
+        // soulRelease is dereferenced here; SetupRevise calls this only when one is given.
         var soulVO = chara_soul_mast_Proxy.Get_chara_soul_mast_VO_From_soul_type(soulRelease.soul_type);
 
         switch (soulVO.type)
