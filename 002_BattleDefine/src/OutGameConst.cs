@@ -343,6 +343,7 @@ public static class OutGameConst
 	//  サーバー.
 	//=========================================================================
 
+	public const string sakashoAssetBaseUrlASIA = "https://asia-asset.game-server.example/";
 	public const string sakashoAssetBaseUrlDev = "https://dev-asset.game-server.example/";
 	public const string sakashoAssetBaseUrlKOREA = "https://korea-asset.game-server.example/";
 	public const string sakashoAssetBaseUrlKOREAQA = "https://koreaqa-asset.game-server.example/";

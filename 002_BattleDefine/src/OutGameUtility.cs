@@ -45,7 +45,7 @@ public static class OutGameUtility
 			IsInit = SakashoInitializer.Initialize (0, OutGameConst.sakashoGameIdQA, OutGameConst.sakashoCommonKeyQA);
 			break;
 		case ServerDefineType.Asia:
-			SVO.m_SakashoAssetBaseUrl = OutGameConst.sakashoGameIdASIA;
+			SVO.m_SakashoAssetBaseUrl = OutGameConst.sakashoAssetBaseUrlASIA;
 			IsInit = SakashoInitializer.Initialize (0, OutGameConst.sakashoGameIdASIA, OutGameConst.sakashoCommonKeyASIA);
 			break;
 		case ServerDefineType.Korea:

@@ -34,5 +34,26 @@ namespace Game.Tests.Start
             Assert.NotNull(SQ_UserInfoPageCtrl.Instance);
             Directory.Delete(data, true);
         }
+
+        [Fact]
+        public void OnTheSavedAsiaServerTheStartNamesTheAsiaAssetServer()
+        {
+            string data = ServerAnswer.CopyOfStartData();
+            File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), """{"Ints":{"PUSH_FLAG":1,"server_define_type":16}}""");
+            ServerDefineType before = SVO.server_define_type;
+            try
+            {
+                Launcher.Setup(data);
+                for (int i = 0; i < 3000 && Launcher.ActiveScene != "SQ_GameStart"; i++)
+                    Engine.RunFrame();
+                Assert.Equal(ServerDefineType.Asia, SVO.server_define_type);
+                Assert.Equal(OutGameConst.sakashoAssetBaseUrlASIA, SVO.m_SakashoAssetBaseUrl);
+            }
+            finally
+            {
+                SVO.server_define_type = before;
+                Directory.Delete(data, true);
+            }
+        }
     }
 }
