@@ -325,8 +325,8 @@ public class GoogleLogin : MonoBehaviour
                             });
                         });
                     }
-                });
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 }
