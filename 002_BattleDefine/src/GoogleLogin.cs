@@ -312,6 +312,11 @@ public class GoogleLogin : MonoBehaviour
                                     });
                             }, () =>
                             {
+                                // No link was created: signing out of both keeps Awake from
+                                // showing the logout button for it.
+                                auth.SignOut();
+                                GoogleSignIn.DefaultInstance.SignOut();
+
                                 //로딩닫기
                                 SA.m_APILoadingCtrl.CloseRq();
 
