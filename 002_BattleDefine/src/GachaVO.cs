@@ -298,18 +298,16 @@ public class GachaVO
         if (!consumeItemInfo.IsNullOrNullStringOrEmpty())
         {
             string[] split = consumeItemInfo.IsNullOrNullStringOrEmpty() ? null : consumeItemInfo.Split(';');
-            // Unlike GetGachaPrice, the field-count check runs on every entry before the type is
-            // matched. One ticket entry therefore makes a coin lookup return -1.
             for (int ii = 0; ii < split.Length; ii++)
             {
                 string[] disassembly = split[ii].Split(':');
-                if (!ConsumeCountCheck(typeStr, disassembly.Length))
-                {
-                    new BaseDebug().LogErrorFormat("通貨タイプが異常です type{0}", typeStr );
-                    return -1;
-                }
                 if (typeStr == disassembly[0])
                 {
+                    if (!ConsumeCountCheck(typeStr, disassembly.Length))
+                    {
+                        new BaseDebug().LogErrorFormat("通貨タイプが異常です type{0}", typeStr );
+                        return -1;
+                    }
                     if (typeStr == "I")
                     {
                         return long.Parse(disassembly[2]);
