@@ -722,13 +722,13 @@ public class GachaVO
             for (int ii = 0; ii < split.Length; ii++)
             {
                 string[] disassembly = split[ii].Split(':');
-                if (!ConsumeCountCheck(typeStr, disassembly.Length))
-                {
-                    new BaseDebug().LogErrorFormat("通貨タイプが異常です type{0}", typeStr );
-                    return -1;
-                }
                 if (typeStr == disassembly[0])
                 {
+                    if (!ConsumeCountCheck(typeStr, disassembly.Length))
+                    {
+                        new BaseDebug().LogErrorFormat("通貨タイプが異常です type{0}", typeStr );
+                        return -1;
+                    }
                     if (typeStr == "I")
                     {
                         return long.Parse(disassembly[2]);

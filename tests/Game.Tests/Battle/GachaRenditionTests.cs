@@ -146,6 +146,37 @@ namespace Game.Tests.Battle
 		}
 
 		/// <summary>
+		/// A silver gacha whose one draw's discount (of a variation gacha) and ten draws' fixed price each list a ticket's price
+		/// first: its two buttons show the silver prices listed (10, 200), not the full ones (25, 250).
+		/// </summary>
+		[Fact]
+		public void ADiscountAndAFixedPriceListedAfterATicketsShowOnTheButtons()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, consts: """{"id":"GACHA_SILVER_DEFAULT_CONSUME","param":"25"}""", user: "\"silver_coin\":5000,");
+				GiveMasters(false);
+				ScreenRun.SakashoPlayer();
+				ScreenRun.Open(SQManager.SQ.GACHA);
+				ScreenRun.RunUntil(() => Object.FindObjectOfType<SQ_GachaCtrl>()?.m_Mode == SQ_GachaCtrl.MODE.INPUT_WAIT_LOOP, (ItemBoxProxy.m_List, """{"item":[]}"""),
+					(GachaProxy.m_GachaList, List.Replace("\"count_n\":1,\"consume_item_info_n\":\"C:100\"", """
+						"count_1":1,"consume_item_info_1":"S:25","gacha_weight_id_1":"ax1","count_n":1,"consume_item_info_n":"S:250",
+						"discount":{"consume_item_info_1":"I:t01:1;S:10"},"fixed":{"k_gacha_max_time":-1,"k_consume_item_info_n":"I:t01:3;S:200"}
+						""")));
+				string errors = ScreenRun.Errors();
+				Assert.True(errors.Length == 0, errors);
+				Assert.Equal(new[] { "10", "200" }, Object.FindObjectsOfType(typeof(GachaButtonCtrl)).Cast<GachaButtonCtrl>().Where(b => b.gameObject.activeInHierarchy)
+					.Select(b => b.GetComponentsInChildren<Text>().First(t => t.name == "m_PriceText").text));
+				SA.m_SQManager.Unload(SQManager.SQ.GACHA);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
+		/// <summary>
 		/// A draw of a new chara, a rank-up and a coin, watched prize by prize or skipped: the new chara's dialog and the rank-up's
 		/// each open and one tap of their next goes on, and the last prize closes back to the gacha with its result list.
 		/// </summary>
