@@ -202,6 +202,12 @@ public class SQ_Debug_EmoteCtrl : MonoBehaviour
                         // SetPosition and OpenRq calls are guarded.
                         m_EmoteCtrl = m_EmoteImageCtrl.m_EmoteCtrl;
                         m_EmoteCtrl.Init();
+                        // Read here, once the load has set m_EmoteImageCtrl and m_EmoteCtrl, as the load may end
+                        // a frame after the request.
+                        m_Scale = m_EmoteImageCtrl.gameObject.transform.localScale;
+                        // The emote reads the view input vector as an outer force, so dragging the view
+                        // also pushes the emote.
+                        m_EmoteCtrl.SetOuterForce(m_CharacterViewInputCtrl.m_inputVector);
                     }
                 });
 
@@ -211,13 +217,6 @@ public class SQ_Debug_EmoteCtrl : MonoBehaviour
                 m_CharacterViewInputCtrl.SetDoubleClickCallback(() => { });
                 m_CharacterViewInputCtrl.SetMoveCallback(OnCharacterMove);
                 m_CharacterViewInputCtrl.SetScaleCallback(OnCharacterScale);
-                // Reads the scale of m_EmoteImageCtrl right after the load request; this assumes
-                // the load callback has already run, since m_EmoteImageCtrl is only assigned
-                // inside it.
-                m_Scale = m_EmoteImageCtrl.gameObject.transform.localScale;
-                // The emote reads the view input vector as an outer force, so dragging the view
-                // also pushes the emote.
-                m_EmoteCtrl.SetOuterForce(m_CharacterViewInputCtrl.m_inputVector);
 
                 //--- メインメニュー ---
                 m_DebugEmoteMainMenuCtrl.m_CharaSelectButton.SetOnPointerClickCallback(OnCharaSelectOpenButton);

@@ -10,20 +10,40 @@ namespace Game.Tests.Adventure
 	[Collection("Unity frame loop")]
 	public class EmoteViewerTests
 	{
-		[Fact]
-		public void TheEmoteViewerLoadsAChosenCharacterAndWaitsForInputAgain()
+		/// <summary>
+		/// The viewer with the adventure screen resident (as SQ_DataLoad leaves it when the master names it) or, when it is not,
+		/// loaded from its downloaded bundle, which ends a frame or more after the request.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void TheEmoteViewerLoadsAChosenCharacterAndWaitsForInputAgain(bool resident)
 		{
 			string data = ScreenRun.Start();
-			AdventureRunTests.CacheAdventureUI();
+			if (resident)
+				AdventureRunTests.CacheAdventureUI();
 			ServerAnswer.Master("chara_anime_mast_VOs", "[]", chara_anime_mast_Proxy.mfLoadAsync, chara_anime_mast_Proxy.mfIsLoadFinish);
 			ServerAnswer.Master("chara_image_position_mast_VOs", "[]", chara_image_position_mast_Proxy.mfLoadAsync, chara_image_position_mast_Proxy.mfIsLoadFinish);
 
 			// A character this device has downloaded: the server's lists of the character bundles, the same lists as downloaded,
 			// and the bundle in the archive folder (its motion data: "wave" and "nod" timelines). The viewer names a file by its
-			// listed asset less "assets/externalresources/character/", so the entry reads as the name its load takes.
+			// listed asset less "assets/externalresources/character/", so the entry reads as the name its load takes. The
+			// adventure screen's bundle is downloaded too, as the app ships it.
 			string jsons = LocalFileManager.getFilePath("Archive/jsons");
 			Directory.CreateDirectory(jsons);
-			string dirs = """{"_sAssetVersionName":"v1","_sDate":"2026-01-01","_lAssetBundleDirLists":[{"_sDirName":"character","_sHashCode":"h1"}]}""";
+			string dirs = """
+				{"_sAssetVersionName":"v1","_sDate":"2026-01-01","_lAssetBundleDirLists":[{"_sDirName":"character","_sHashCode":"h1"},{"_sDirName":"scene_ui","_sHashCode":"h2"}]}
+				""";
+			string ui = """{"_sHashCode":"h2","_sName":"scene_ui","_lAssetBundleFileLists":[{"_sName":"adventure.bytes","_sPath":"scene_ui/adventure.bytes","_sHashCode":"f2"}]}""";
+			File.WriteAllText(Path.Combine(jsons, "new_scene_ui.json"), ui);
+			File.WriteAllText(Path.Combine(jsons, "scene_ui.json"), ui);
+			string shipped = Path.Combine(data, "StreamingAssets/Android/Tutorial/Archive/scene_ui");
+			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				string copy = LocalFileManager.getFilePath("Archive/scene_ui/" + Path.GetRelativePath(shipped, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
 			string files = """
 				{"_sHashCode":"h1","_sName":"character","_lAssetBundleFileLists":[{"_sName":"c00009.bytes","_sPath":"character/c00009.bytes","_sHashCode":"f1",
 					"_lsInAssets":["assets/externalresources/character/c00009psb"]}]}
