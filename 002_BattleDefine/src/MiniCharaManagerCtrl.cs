@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Singleton that keeps mini character models by id. The objects parented under m_Pool are the
+/// Singleton that keeps mini character models by file name (ResourceUtil gives it less the light
+/// mark; a default model's is its chara id). The objects parented under m_Pool are the
 /// managed ones, and only those are counted for eviction.
 /// </summary>
 public class MiniCharaManagerCtrl : MonoBehaviour

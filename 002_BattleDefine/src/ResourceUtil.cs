@@ -125,13 +125,16 @@ public class ResourceUtil
         // "c00010" is full. An empty name gives -1 on both sides of the comparison, so it counts
         // as light.
         bool isFullModel = fileName.LastIndexOf("l") != fileName.Length - 1 ;
+        // The cache is keyed by the file name less the light mark, so a costume's model is kept apart
+        // from the character's default one, while a full model still answers a light request of its file.
+        string cacheName = isFullModel ? fileName : fileName.Substring(0, Mathf.Max(fileName.Length - 1, 0));
 
         // キャッシュにあるならそれを返す
-        if(MiniCharaManagerCtrl.Instance.HasCached(chara_id, isFullModel))
+        if(MiniCharaManagerCtrl.Instance.HasCached(cacheName, isFullModel))
         {
             // The cache keeps full and light models apart, so a cached light model never answers a
             // full-model request.
-            callbackLoadFinished?.Invoke(MiniCharaManagerCtrl.Instance.GetModel(chara_id, isFullModel));
+            callbackLoadFinished?.Invoke(MiniCharaManagerCtrl.Instance.GetModel(cacheName, isFullModel));
             return;
         }
 
@@ -159,7 +162,7 @@ public class ResourceUtil
 
                 // Only successful loads are cached. A failed load reaches the callback as null and
                 // is retried on the next call.
-                MiniCharaManagerCtrl.Instance.Cache(chara_id, gameObject, isFullModel);
+                MiniCharaManagerCtrl.Instance.Cache(cacheName, gameObject, isFullModel);
             }
             callbackLoadFinished?.Invoke(gameObject);
         });

@@ -195,6 +195,38 @@ namespace Game.Tests.OutGame
 			}
 		}
 
+		/// <summary>
+		/// SQ_Party with Kiyo leading alone in a costume (her mini chara file c00001_s) after a screen before (a battle, a request)
+		/// has loaded her default full mini chara (c00001): her slot shows the costume's light mini chara.
+		/// </summary>
+		[Fact]
+		public void TheLeaderIsShownInHerCostumeAfterHerDefaultMiniCharaWasLoaded()
+		{
+			string data = ScreenRun.Start();
+			try
+			{
+				ScreenRun.Player(data, kiyosMiniChara: "c00001_s");
+				string assets = "Assets/ExternalResources/character/c00001/MiniChar/";
+				string prefab = "{\"components\":[\"SkeletonAnimation\"],\"assets\":{\"skeletonDataAsset\":\"c00001_SkeletonData.asset\"}}";
+				ServerAnswer.Bundle(data, "character/c00001", (assets + "c00001.prefab", prefab), (assets + "c00001_sl.prefab", prefab));
+				ResourceUtil.LoadMiniChara("c00001", null);
+				ScreenRun.RunUntil(() => MiniCharaManagerCtrl.Instance.HasCached("c00001", true));
+				ScreenRun.Open(SQManager.SQ.PARTY);
+				SQ_PartyCtrl party = null;
+				ScreenRun.RunUntil(() => (party = Object.FindObjectOfType<SQ_PartyCtrl>()) != null && !party.m_ClickLock && Slot(0).GetComponentInChildren<SkeletonAnimation>() != null,
+					(CharaProxy.m_List, ScreenRun.Charas),
+					(PartyProxy.m_List, """{"default_party_no":1,"last_use_party_no":1,"party":[{"party_no":1,"leader_chara_id":"c00001","leader_chara_group_id":"g001"}]}"""));
+				string error = ScreenRun.Errors();
+				Assert.True(party != null && !party.m_ClickLock, "no input loop; errors:\n" + error);
+				Assert.StartsWith("c00001_sl", Slot(0).GetComponentInChildren<SkeletonAnimation>()?.name);
+				Assert.True(error.Length == 0, error);
+			}
+			finally
+			{
+				ScreenRun.Finish(data);
+			}
+		}
+
 		static PartyCharaOneCtrl Slot(int index) => Object.FindObjectsOfType(typeof(PartyCharaOneCtrl)).Cast<PartyCharaOneCtrl>().Single(one => one.m_Index == index);
 
 		/// <summary>Taps slot <paramref name="slot"/>, then the list's row of <paramref name="chara"/>, answering the save: the rows listed.</summary>

@@ -42,10 +42,10 @@ static class ScreenRun
 	/// (mini chara, icon, bust-up, pose, E-mote motion, profile pictures; the background bg001). A <paramref name="newPlayer"/> has not
 	/// yet finished the character info tutorial (4001) nor begun my page's (9001) and is given Navi's (c00570, g570) and my page tutorial's
 	/// chara's (c01000, g1000) masters and bundles too. A <paramref name="twin"/> is given Kiyo's twin's (c00002, g004, of Kiyo's origin)
-	/// masters and bundles too.
+	/// masters and bundles too. <paramref name="kiyosMiniChara"/> is the file of Kiyo's mini chara (her costume's, in her bundle).
 	/// </summary>
 	public static void Player(string data, string voices = "[]", string souls = "[]", string consts = "", string accessories = "", string items = "[]",
-		string stats = "", string user = "", bool newPlayer = false, bool twin = false)
+		string stats = "", string user = "", bool newPlayer = false, bool twin = false, string kiyosMiniChara = "c00001")
 	{
 		Chara[] charas = newPlayer ? [.. s_Charas, new("c00570", "g570", "Navi", 40, 1, "t1", 1), new("c01000", "g1000", "Mia", 30, 2, "t1", 1)] : s_Charas;
 		if (twin)
@@ -57,7 +57,7 @@ static class ScreenRun
 			""");
 		ServerAnswer.Master("chara_mast_VOs", Rows(charas, c => $$"""
 			{"chara_id":"{{c.id}}","chara_group_id":"{{c.group}}","chara_name":"{{c.name}}","chara_rubi_name":"{{c.name}}","chara_desc":"","rarity":{{c.rarity}},"element_type":{{c.element}},"chara_type":"{{c.type}}",
-			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{c.id}}",{{stats}}
+			 "accessory_default_id":"a00001","costume_id":"{{c.id}}","minichara_filename_normal":"{{(c.id == "c00001" ? kiyosMiniChara : c.id)}}",{{stats}}
 			 "hp_growth_id":"g","attack_growth_id":"g","defense_growth_id":"g","tech_growth_id":"g","speed_growth_id":"g","luck_growth_id":"g"}
 			"""), chara_mast_Proxy.mfLoadAsync, chara_mast_Proxy.mfIsLoadFinish);
 		ServerAnswer.Master("growth_mast_VOs", "[{\"growth_id\":\"g\",\"level\":1,\"rate\":0},{\"growth_id\":\"g\",\"level\":50,\"rate\":100}]",
